@@ -1,0 +1,56 @@
+using ValnoVio.DocumentManagerBase;
+using ValnoVio.DocumentManagerLib;
+
+namespace ValnoVio.DocumentManager
+{
+    /// <summary>
+    /// Offline checkout uses only the local step; no database step is added.
+    /// </summary>
+    public class CheckoutOffline<T> : ITransferCommand<T> where T : KeyItem
+    {
+        private CompensatingTransaction<T> compensatingTransaction;
+
+        public CheckoutOffline() 
+        {
+            // Built once and reused for every Execute on this instance.
+            compensatingTransaction = new CompensatingTransaction<T>();
+
+            ITransactionFactory<T> transactionFactory = new OfflineLocalCommunicationFactory<T>();
+
+            ITransaction<T> transaction = transactionFactory.CreateTransaction(TransferArt.CheckoutOffline);
+
+            ICompensatable<T> compensatable = new DocumentServiceCompensatable<T>(transaction);
+
+            compensatingTransaction.Add(compensatable);                
+       }
+
+        ~CheckoutOffline() { }
+
+        public void Execute(TransferItemComposite<T> transferItemComposite)
+        {
+            TotalResult result = compensatingTransaction.Commit(transferItemComposite);
+
+            transferItemComposite.TransferItem_.TotalResult_ = result;
+
+            // Done needs both the transaction and its inner result to succeed; otherwise Error.
+            if (   (result.TransactionResult_ == CompensatingTransactionResult.Ok)
+                && (result.Result_.Ok_ == true))
+            {
+                transferItemComposite.TransferItem_.TransferStatus_ = TransferStatus.Done;
+
+                // Done is set first, so a throwing action leaves ActionExecuted false.
+                if (transferItemComposite.TransferItem_.Action_ != null)
+                {
+                    transferItemComposite.TransferItem_.Action_.Execute(transferItemComposite.TransferItem_.Document_);
+
+                    transferItemComposite.TransferItem_.ActionExecuted = true;
+                }
+
+            }
+            else
+            {
+                transferItemComposite.TransferItem_.TransferStatus_ = TransferStatus.Error;
+            }
+        }
+    }
+}

@@ -1,0 +1,130 @@
+using System.IO;
+
+using System.Security.Cryptography.X509Certificates;
+using DocumentManagerBase;
+
+
+namespace ValnoVio.DocumentManagerBase
+{
+	#region DocumentStatus
+
+	/// <summary>
+	/// Enthält Status-Infomationen zu einem DocumentInstance
+	/// </summary>
+	public enum DocumentStatus
+	{
+		/// <summary>
+		/// Das Dokument liegt aktuell in der DocumentManagerBase auf dem Server (CheckedIn)
+		/// </summary>
+		CheckedIn = 0,
+		/// <summary>
+		/// Das Dokument liegt aktuell nicht in der DocumentManagerBase auf dem Server (LocalAdded)
+		/// </summary>
+		LocalAdded = 1,
+		/// <summary>
+		/// Das Dokument liegt aktuell in der DocumentManagerBase aber befindet sich auf CheckedOut
+		/// </summary>
+		CheckedOut = 2,
+		/// <summary>
+		/// Explicit numbers keep each state's value fixed when members are added or reordered. A
+		/// new state needs a number not yet used.
+		/// </summary>
+		CheckedOutFromDifferentUser = 3,
+
+		CheckedOutExclusive = 4
+	}
+
+	#endregion
+
+	#region ContentType
+
+	/// <summary>
+	/// Bestimmt, ob ein LocalPath oder ein Stream dem Dokument / der File zur Verfügung steht
+	/// </summary>
+	public enum ContentType
+	{
+		/// <summary>
+		/// Pfad zum lokalen Verzeicnis des geladenen Dokuments liegt vor (DocumentDownloadFolder)
+		/// </summary>
+		LocalPath = 0,
+		/// <summary>
+		/// Stream von einem im SQL liegenden byte[][] liegt vor
+		/// </summary>
+		Stream = 1
+	}
+	#endregion
+
+	#region CompressionMode
+
+
+	/// <summary>
+	/// Bestimmt, ob und wie die Daten des InstanceData geZIPped werden
+	/// </summary>
+	public enum CompressionMode
+	{
+		/// <summary>
+		/// Daten liegen noch nicht ZIPped vor
+		/// </summary>
+		None = 0,
+		///<summary>
+		///Daten liegen ZIP-File vor
+		///</summary>
+		Zip = 1
+	}
+
+	#endregion
+
+
+	/// <summary>
+	/// Definiert eine CustomPostActionDelegate Method
+	/// </summary>
+	/// <param name="transferItem">CustomPostActionDelegate Method</param>
+	public delegate void CustomPostActionDelegate(TransferItem transferItem);
+
+
+	#region CompensatingTransactionResult
+
+	/// <summary>
+	/// Das Gesamtergebnis nach BeginTansaction - EndTransaction.
+	/// </summary>
+	public enum CompensatingTransactionResult
+	{
+		/// <summary>
+		/// Das ist der Normalfall.
+		/// </summary>
+		Commited = 0,
+		/// <summary>
+		/// Es wurde ein Compensation gemacht nach einem Abbruch, Compensation-Aktionen haben sauber funktioniert.
+		/// </summary>
+		Rollback = 1,
+		/// <summary>
+		/// Es wurde ein Compensation gemacht nach einem Abbruch, aber hier haben Fehler aufgetreten, die man abfangen mussste.
+		/// </summary>
+		RollbackError = 2,
+		/// <summary>
+		/// Es sind mehrere Fehler aufgetreten, man muesste die Fehler überprüfen.
+		/// </summary>
+		CheckError = 3
+	}
+	#endregion
+
+
+	#region DeactivationMode
+
+	/// <summary>
+	/// Bestimmt, ob die DocumentInstanceId im Backward Mapping ausgewechselt wird
+	/// </summary>
+	public enum DeactivationMode
+	{
+		/// <summary>
+		/// Auswechslung nicht periodisch (DEFAULT)
+		/// </summary>
+		NoDeactivation = 0,
+		/// <summary>
+		/// Backward Table enthält ausgewechselte, DocumentInstanceIds
+		/// </summary>
+		PeriodicallyDeactivation = 1
+	}
+	#endregion
+
+}

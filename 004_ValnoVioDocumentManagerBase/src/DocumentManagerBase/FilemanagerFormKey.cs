@@ -1,0 +1,186 @@
+namespace DocumentManagerBase
+{
+    /// <summary>
+    /// Every key has an explicit number, and the list is neither contiguous nor sorted. For
+    /// example, Eingangsrechnung = 131 comes after AzAuftragSpesen = 136, and 35, 36, 49, 53, 68,
+    /// 70, 83, 103, 110, 125, 126, 133, 135, 145 and 165 to 167 are unused. Check the whole list
+    /// before choosing a number for a new key, and never change an existing one.
+    /// </summary>
+    public enum FilemanagerFormKey
+    {
+        /// <summary>
+        /// -1 lies outside every real key, the lowest of which is 27.
+        /// </summary>
+        NotSet = -1,
+        Landwirt = 27,
+        Default = 28,
+        Auftrag = 29,
+        AZAbfragen = 30,
+        Document = 31,
+        Gesuch = 32,
+        KonzertSammelAuftrag = 33,
+        Person = 34,
+
+        KontrolldienstleistungLogo = 37,
+
+        AnalyseAuftrag = 38,
+
+        ZertifikatFiles = 39,
+        Produktstamm = 40,
+        Inputs = 41,
+
+        Duengemittelstamm = 42,
+
+        UmsatzDeklaration = 43,
+        Zertauftrag = 44,
+
+        Lieferant = 45,
+        Rezepte = 46,
+        Etiketten = 47,
+
+        GesuchButton = 48,
+
+        InputStatusHistory = 50,
+        KonzertdienstleistungZuKunde = 51,
+
+        Fundraising = 52,
+
+        DocumentAdditionalPdf = 54,
+
+        ExpressService = 55,
+        InspectionService = 56,
+
+        Leitfaden = 57,
+        Checkliste = 58,
+
+        ChecklisteAbweichung = 59,
+        ChecklisteAbweichungMassnahme = 60,
+        Adresse = 61,
+        AbweichungenMassnahmen = 62,
+
+        Sanktionsschreiben = 63,
+        /// <summary>
+        /// AbweichungenMassnahmen (62), spelled with "ss", and the members spelled with "ß" are
+        /// distinct identifiers, so search for both spellings.
+        /// </summary>
+        AbweichungenMaßnahmenErfuellungsmethode = 64,
+        Stellenbeschreibung = 65,
+        WarenbegleitzertifikatRechnung = 66,
+        WarenbegleitzertifikatLieferschein = 67,
+        Zertifikat = 69,
+
+        KontrolleCheckliste = 71,
+        KontrolleChecklistLeitfaden = 72,
+        Postausgang = 73,
+        Posteingang = 74,
+        Telefonnotiz = 75,
+        Fehlerbericht = 76,
+        Etikettendruck = 77,
+        Rechnung = 78,
+        Warenbegleitzertifikate = 79,
+        VignettenDruck = 80,
+        Arbeitszeit = 81,
+        Arbeitszeitschnellerfassung = 82,
+        Landwirtsuche = 84,
+        Notizen = 85,
+        BetriebsmittelProdukt = 86,
+        CO2Article = 87,
+        CO2InputToProcess = 88,
+        CO2TransportToOutputProcessToProcess = 89,
+        CO2OutputToProcess = 90,
+
+        FisheryAssessment = 91,                             //Name FAME-Archiv
+        FisheryAssessmentDocuments = 92,                    //Name Documents- FAME-Archiv
+        FisheryAssessmentOtherDocument = 93,                //Name OtherDocuments - FAME-Archiv
+
+        ZertifikateBlank = 94,
+        TrainerDokumente = 95,
+        Courseware = 96,
+        Managementsystem = 97,
+        Pruefungsaufsicht = 98,
+        Infrastruktur = 99,
+
+        ZertAntragKDLDokument = 100,
+        QS_Zertifikate = 101,
+
+        Verantwortlichkeiten = 102,
+
+        CFHSubmission = 104,
+        CFHStakeholderNotification = 105,
+        OSPFiles = 106,
+        PersonWeb = 107,
+
+        CFHKonZertStatus = 108,
+        AdHocSubmissions = 109,     // com_DOCUMENT.pk = sap_documentnummer | documentname = webDescription (FMDoc)
+        AssessmentProcess = 111,    // com_DOCUMENT.pk = sap_documentnummer | documentname = context AssessmentProcess
+
+        CertificateHolder = 112,    // com_DOCUMENT.pk = UnqiueID | documentname = context CertificateHolder
+        Postbuch = 113,
+
+        QMHandbuchVorlage = 114,
+        QMHandbuchDokument = 115,
+        Kontrolleinteilung = 116,
+        BetriebsmittelReport = 117,
+        Betriebssuche = 118,
+        QMHandbuchHilfsmittel = 119,
+        MSCDeviationValidation = 120,
+        PersonLogo = 121,
+        CoCAudits = 122,
+        CoCCertificates = 123,
+        FisheryFiles = 124,
+        VerarbeitungsproduktIngredients = 127,
+        Kontrollstatus = 128,
+        FeedbackMail = 129,
+        TransactionCertificate = 130,
+        Scope = 132,
+        Help = 134,
+        AzAuftragSpesen = 136,
+
+        Eingangsrechnung = 131,
+        AuditProject = 137,
+        PersonWebCheckTemplate = 138,
+        PersonWebLieferantenManagementCheckTemplate = 139,
+
+        SOP = 140,
+        BrandMasterdata = 141,
+
+        Getreidetransaktion = 142,
+        ImportProduct = 143,
+        Quotation = 144,
+        DataServices = 146,
+        QuotationOrder = 147,
+        TextTemplate = 148,
+
+        CerealTransactionImport = 149,
+        CerealTransactionMill = 150,
+        CerealTransactionMixedFeed = 151,
+        CerealTransactionCollectingPoint = 152,
+        CoCTransfer = 153,
+        RechnungSammelliste = 154,
+        KonCheckZuPersonZuLieferant = 155,
+
+        NutriEinstalldaten = 156,
+        NutriAuslauftagebuch = 157,
+        NutriPflanzenschutzmittel = 158,
+        NutriArzneimittel = 159,
+        NutriStaelle = 160,
+        NutriFuttermittel = 161,
+        NutriFeldstuecke = 162,
+        NutriBehandlung = 163,
+        Rechnungsdokumente = 164,
+        AbweichungenMaßnahmenRootCauseAnalysis = 168,
+        AbweichungenMaßnahmenExtendAnalysis = 169,
+        AbweichungenMaßnahmenImplementationCheck = 170,
+        NutriEi = 171,
+        GenericFiles = 172,
+        NutriSchlag = 173,
+        /// <summary>
+        /// The numbering jumps here to a separate range, and 3151497 to 3151499 are unused.
+        /// </summary>
+        AbweichungenMaßnahmenMaßnahme = 3151496,
+
+        AbweichungenMaßnahmenMaßnahmeBeschreibung = 3151500,
+
+        Auditplan = 3151501
+    }
+}

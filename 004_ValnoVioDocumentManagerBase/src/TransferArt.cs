@@ -1,0 +1,54 @@
+namespace ValnoVio.DocumentManagerBase
+{
+    using System;
+
+    /// <summary>Kommandos zum Datenaustausch</summary>
+    [Flags]
+    public enum TransferArt
+    {
+        /// <summary>Neues Dokument anlegen (Dokumentenbeginn)</summary>
+        AddNew = 1, 
+        /// <summary>Dokument einchecken (nachträgliches Anhängen von Daten; Hinweis: Revision ist immer gesetzt worden)</summary>
+        Checkin = 2, 
+        /// <summary>Dokument auschecken (Kopie vom letzten Dokument erstellen)</summary>
+        Checkout = 4, 
+        /// <summary>Auschecken zurücknehmen (Wird zur Zeit nicht verwendet)</summary>
+        RevokeCheckout = 8, 
+        /// <summary>Letzte Version eines Dokumentes holen (Wird zur Zeit nicht verwendet)</summary>
+        GetLatestVersion = 16, 
+        /// <summary>Ein Dokument kopieren (Die Kopie liegt im gleichen Verzeichnis, aber die Kennung wird neu vergeben; Hinweis: Revision ist dabei immer gesetzt worden)</summary>
+        Copy = 32, 
+        /// <summary>Ein Dokument löschen (Markierung in Datenbank auf gelöscht; Hinweis: Physisches Löschen wird durch reorg_documents erreicht)</summary>
+        Delete = 64, 
+        /// <summary>Ein lokales Dokument löschen (Markierung in Datenbank; veraltet# - nicht mehr in Benutzung)</summary>
+        DeleteLocal = 128, 
+        /// <summary>Ein Dokument physisch löschen (Aus der Datenbank löschen; veraltet# - nicht mehr in Benutzung)</summary>
+        DeletePhysical = 256, 
+        /// <summary>Eine Reset der Versionierung</summary>
+        HistoryReset = 512, 
+        /// <summary>Eine alte Version anlegen und ein neues Dokument auschecken (nur angezeigt; erfolgt im hintergrund als Auscheckvorgang)</summary>
+        HistoryCheckout = 1024, 
+        /// <summary>Ein Dokument umbenennen (Markierung in Datenbank auf umbenannt; alter Name nur noch als Link verfügbar; Hinweis: Physisches Löschen wird durch reorg_documents erreicht)</summary>
+        Rename = 2048, 
+        /// <summary>Ein Dokument lokaleum benennen (Markierung in Datenbank; veraltet# - nicht mehr in Benutzung)</summary>
+        RenameLocal = 4096, 
+        /// <summary>Ein markiertes Dokument wiederherstellen (Markierung in Datenbank auf OK; nur anzeigt; im Hintergrund wird eine Kopie des insaktiven Dokument erstellt mit der Endung -undeleted)</summary>
+        Undelete = 8192, 
+        /// <summary>Eine Post Action (Hinweis: Wird nicht über Transferring verwaltet)</summary>
+        PostAction = 16384,
+        /// <summary>Löschen eines Links eines Dokumentes (mit den Parametern "LinkCategoryType" "LinkCategoryName" "LinkConnectTarget_NachID" dieser Link wird gelöscht)</summary>
+        DeleteLink = 32768, 
+        /// <summary>Neue Version eines Dokumentes (für "Neu" und "Datei bearbeiten"-Vorgänge)</summary>
+        AddNewHistory = 65536,
+        /// <summary>Copy der letzten Dokumentenversionen</summary>
+        HistoryCopy = 131072,
+        /// <summary>Anlegen eines Dokumentes als verlinktes Attachment</summary>
+        AddNewAsLink = 262144,
+        /// <summary>Rückabwickelung des Checkout-Vorgangs. Reservierung wird entfernt, Dokument gehört wieder dem alter User.</summary>
+        UndoCheckout = 524288,
+        /// <summary>Zusatzrequest beim Undo Checkout Vorgang, um temporäre Files zu löschen</summary>
+        PostUndoCheckout = 1048576,
+        /// <summary>Physisches löschen von der Station</summary>
+        DeleteStrict = 2097152
+    }
+}

@@ -1,0 +1,35 @@
+namespace ValnoVio.DocumentManagerBase
+{
+    /// <summary>Transferart wird hier näher spezifiziert, wenn ein Fehlerfall eintritt</summary>
+    public enum TransferArtErrors
+    {
+        /// <summary>Undefinierter Transferfehler</summary>
+        Undefiened = 0, 
+        /// <summary>Datei ist bereits vorhanden</summary>
+        FileAllreadyExists = 1, 
+        /// <summary>Datei nicht gefunden</summary>
+        FileNotFound = 2, 
+        /// <summary>DataEntry nicht gefunden</summary>
+        FileEntryNotFound = 3, 
+        /// <summary>Falscher Einchecken Status - bereits "eingecheckt"</summary>
+        WrongCheckinStatus = 4, 
+        /// <summary>Falscher Auschecken Status - bereits "ausgecheckt"</summary>
+        WrongCheckoutStatus = 5, 
+        /// <summary>Datei kann nicht gelöscht werden</summary>
+        DeleteNotPossible = 6, 
+        /// <summary>Version steht nicht zur Verfügung</summary>
+        NoHistoryFound = 7, 
+        /// <summary>Der Dateiname darf nicht verändert werden (bei ALBEBEX-Fileservice: Dateiname von Versionierung muss bei umbenennen beibehalten werden.</summary>
+        WrongRenameFilename = 8, 
+        /// <summary>Der Kommunikationsprozess Fileservice existiert nicht</summary>
+        FileserviceUnreachable = 9, 
+        /// <summary>Die Transferart wird von den Komponenten nicht unterstützt.</summary>
+        CommandNotSupported = 10,
+        /// <summary>
+        /// The caller lacks the rights for the requested operation. The values are stored and
+        /// exchanged as numbers, so existing members must keep their values and new ones are
+        /// appended after eleven.
+        /// </summary>
+        AccessDenied = 11,
+    }
+}

@@ -1,0 +1,11 @@
+namespace ValnoVio.DocumentManagerBase
+{
+    /// <summary>Art Verarbeitung (Filtern)</summary>
+    public enum TransferProcessing
+    {
+        /// <summary>Lokale Visualisierung</summary>
+        Local = 0, 
+        /// <summary>Globale Visualisierung</summary>
+        Global = 1
+    }
+}

@@ -1,0 +1,8 @@
+namespace DocumentDienst
+{
+    internal enum ReadWritePackageMode : short
+    {
+        None = 0,
+        Package = 1
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace DocumentDienst 
+{
+    public class RemoteEventArgs : EventArgs
+    {
+        public RemoteEventArgs()
+            : base()
+        {
+        
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
+
+namespace Midetec.eCDal
+{
+    /// <summary>
+    /// Read-only lookup of all number ranges. Nothing is written back.
+    /// </summary>
+    public class Get_AlleNrKreis : Dal
+    {
+        #region eigene Methoden
+
+        public Get_AlleNrKreis()
+            : base()
+        {
+        }
+
+        protected override void InitUpdateCommands()
+        {
+        }
+
+        #endregion
+
+        #region overrides
+
+        /// <summary>
+        /// param is ignored. No key is set on the table that is returned.
+        /// </summary>
+        public override DataTable GetDaten(string[] param)
+        {
+            DataTable dtDaten = new DataTable();
+            try
+            {
+                DataAdapter.SelectCommand.Parameters.Clear();
+                DataAdapter.SelectCommand.CommandType = CommandType.StoredProcedure;
+                DataAdapter.SelectCommand.CommandText = "Sel_AlleNrKreis";
+
+                DataAccessBaseObject.FillData(DataAdapter, dtDaten);
+                // Callers that look up this table by name rely on the name hilNrKreis.
+                dtDaten.TableName = "hilNrKreis";
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+            finally
+            {
+                CleanUp();
+            }
+            return dtDaten;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,6 @@
+namespace Ecert.Onsite.Core.Commands
+{
+    public abstract class CommandArgument
+  {
+  }
+}

@@ -1,0 +1,9 @@
+namespace Ecert.Onsite.Core.Commands
+{
+    public interface IContextualCommandTarget
+    {
+        bool AcceptsContext(CommandContext context);
+
+        void ExecuteContext(CommandContext context);
+    }
+}

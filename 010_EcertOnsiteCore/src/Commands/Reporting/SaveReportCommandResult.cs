@@ -1,0 +1,6 @@
+namespace Ecert.Onsite.Core.Commands.Reporting
+{
+    public class SaveReportCommandResult : CommandResult
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ecert.Onsite.Core.IO
+{
+	/// <summary>
+	/// Declared with no members and visible only inside this assembly.
+	/// </summary>
+	class DataSetStorageWriter
+	{
+	}
+}

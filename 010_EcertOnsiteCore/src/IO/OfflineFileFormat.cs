@@ -1,0 +1,8 @@
+namespace Ecert.Onsite.Core.IO
+{
+    public enum OfflineFileFormat
+    {
+        Xml,
+        Zip
+    }
+}

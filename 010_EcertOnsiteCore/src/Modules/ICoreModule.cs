@@ -1,0 +1,9 @@
+using System;
+
+namespace Ecert.Onsite.Core.Modules
+{
+    public interface ICoreModule : IModule, IDisposable
+    {
+        void OnStartupReady();
+    }
+}

@@ -1,0 +1,9 @@
+using Ecert.Onsite.Core.Host;
+
+namespace Ecert.Onsite.Core.Services
+{
+    public interface IHostProviderService
+  {
+      IModuleHost GetHost();
+  }
+}

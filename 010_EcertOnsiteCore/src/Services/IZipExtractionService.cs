@@ -1,0 +1,9 @@
+using System.IO;
+
+namespace Ecert.Onsite.Core.Services
+{
+    public interface IZipExtractionService
+  {
+      ExtractionResult Extract(FileInfo[] zipFiles, string tempPath);
+  }
+}

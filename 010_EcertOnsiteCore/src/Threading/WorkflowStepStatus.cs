@@ -1,0 +1,15 @@
+namespace Ecert.Onsite.Core.Threading
+{
+    public enum WorkflowStepStatus
+  {
+      Pending,
+
+      InProgress,
+
+      Finished,
+
+      Error,
+
+      Skipped
+  }
+}

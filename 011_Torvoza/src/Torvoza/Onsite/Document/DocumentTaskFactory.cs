@@ -1,0 +1,26 @@
+using Torvoza.Onsite.DocumentBase;
+using Torvoza.Onsite.DocumentBase.PriorityQueue;
+using Torvoza.Onsite.Core.Data.Classes;
+
+namespace Torvoza.Onsite.Document
+{
+    public class DocumentTaskFactory
+    {
+        /// <summary>
+        /// Download makes a DownloadTask. Every other task type makes an UploadTask, which does not
+        /// use inspectionOrder.
+        /// </summary>
+        public static DocumentTask CreateTask(
+            DocumentTaskType documentTaskType, 
+            OrderItem order, 
+            StatusUpdaterProxy statusUpdateProxy, 
+            QueuePriority queuePriority = QueuePriority.MiddleFocusedInspection, 
+            InspectionOrder inspectionOrder = null)
+        {
+            if (documentTaskType == DocumentTaskType.Download)
+                return new DownloadTask(order, statusUpdateProxy, queuePriority, inspectionOrder);
+            else
+                return new UploadTask(order, statusUpdateProxy, queuePriority);
+        }
+    }
+}

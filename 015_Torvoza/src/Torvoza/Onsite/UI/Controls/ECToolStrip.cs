@@ -1,0 +1,13 @@
+using System.Windows.Forms;
+
+namespace Torvoza.Onsite.UI.Controls 
+{
+    /// <summary>
+    /// Shared base type for the application's toolbars.
+    /// </summary>
+    public class ECToolStrip : ToolStrip
+    {
+        public ECToolStrip() : base()
+        { }
+    }
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Windows.Forms;
+
+namespace ValnoVio.eCInterfaces.Checkliste
+{
+    /// <summary>
+    /// Integer values are written out, so stored numbers keep their meaning if members are
+    /// reordered.
+    /// </summary>
+    public enum StageEnum
+    {
+        NoStage = 0,
+        StageOne = 1,
+        StageTwo = 2
+    }
+
+    /// <summary>
+    /// Four states: besides checked and unchecked there is an in-between state and one for a point
+    /// that does not apply.
+    /// </summary>
+    public enum ChecklisteCheckBoxState : int
+    {
+        NichtAngehakt = 0,
+        Angehakt = 1,
+        Intermediate = 2,
+        NotAvailable = 3
+    }
+
+    /// <summary>
+    /// The numbers have gaps, with no 4, 5 or 8; they are written out, so a new mode must not reuse
+    /// a stored value.
+    /// </summary>
+    public enum KontrollModusEnum : int
+    {
+        NotSet = -1,
+        Kontrolle = 0,
+        Zertifizierung = 1,
+        Selbstauskunft = 2,
+        Review = 3,
+        GesuchSachbearbeiter = 6,
+        GesuchAbteilungsleiter = 7,
+        SammelKontrolle = 9,
+        BackOffice = 10
+    }
+
+    /// <summary>
+    /// Error is set to 99, apart from the real node types 0 to 5.
+    /// </summary>
+    public enum MassnahmenKnotenTyp
+    {
+        Root = 0,
+        AntwortKnoten = 1,
+        Gruppe = 2,
+        Massnahme = 3,
+        MassnahmeInGruppe = 4,
+        FristenGruppe = 5,
+
+        Error = 99
+    }
+
+    /// <summary>
+    /// There is no 8, Error is 99 and MasterCheckpunkt is 100; the inline note marks answer nodes
+    /// as starting from 100.
+    /// </summary>
+    public enum LeitfadenKnotenType
+    {
+        Root = 0,
+        Ordner = 1,
+        Checkpunkt = 2,
+        Delete = 3,
+        Cut = 4,
+        Check = 5,
+        CustomOrdner = 6,
+        Gruppe = 7,
+
+        MergeGruppe = 9,
+        MergeCheckpunkt = 10,
+        MasterCheckpunkt = 100,  // ab hier kommen Antworten in Leitfaden
+
+        Error = 99
+    }
+
+    /// <summary>
+    /// The large values are written out and must stay exactly as they are; NotSet is 0.
+    /// </summary>
+    public enum MeasurementDatenTyp
+    {
+        NotSet = 0,
+        Date = 3120114,
+        Integer = 3120115,
+        Decimal1 = 3120116,
+        Decimal2 = 3120117
+    }
+
+    /// <summary>
+    /// Values look like bit flags: SetAndDel is 3, which is Del 1 plus Set 2, and EditAbw is 4 and
+    /// EditMassn 8, so they can be combined.
+    /// </summary>
+    public enum MassnahmenBegruendungEnum
+    {
+        NotSet = 0,
+        Del = 1,
+        Set = 2,
+        SetAndDel = 3,
+        EditAbw = 4,
+        EditMassn = 8
+    }
+}
+
+namespace ValnoVio.eCInterfaces.Controls
+{
+    using System;
+
+    /// <summary>
+    /// Holds separators as strings, so a separator may be longer than one character.
+    /// </summary>
+    public struct SpracheCultureSeperatorInfo
+    {
+        public String NumericDecimalSeperator;
+        public String NumericGroupSeperator;
+    }
+}

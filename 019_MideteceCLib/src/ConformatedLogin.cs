@@ -1,0 +1,84 @@
+using System;
+using System.Data;
+using ValnoVio.eCInterfaces;
+using Midetec.eCLib.Exceptions;
+
+namespace Midetec.eCLib
+{
+	/// <summary>
+	/// Loads and saves the login rows, one transaction per save.
+	/// </summary>
+	public class ConformatedLogin : eCDataLib, IDataLib
+	{
+		public ConformatedLogin() { }
+
+		#region MetaDaten
+            
+			private static DataSet _dsMeta;
+			protected override DataSet _DsMeta
+			{
+				get
+				{
+					return _dsMeta;
+				}
+				set
+				{
+					_dsMeta = value;
+				}
+			}
+			public override void GetMetaDaten()
+			{
+				DsMeta = new DataSet();
+
+				try
+				{
+				}
+				catch (Exception)
+				{
+					throw;
+				}
+			}
+			#endregion
+			
+			#region Daten holen
+			public void GetDaten(string[] param)
+			{
+				try
+				{
+					DataSet tmp = new DataSet();
+					IDataAccessLayerBase.IDataAccessObject doAccess = 
+						getDataAccessObject("ConformatedLogin");
+					tmp.Tables.Add(doAccess.GetDaten(param));
+					DsDaten.Clear();
+					DsDaten.Merge(tmp);
+					// Metadata is merged after the data so its tables travel with the loaded set.
+					DsDaten.Merge(DsMetaDaten);
+				}
+				catch (Exception)
+				{
+					throw;
+				}
+			}
+			#endregion
+			#region
+			public void Update()
+			{
+				try
+				{
+					IDataAccessLayerBase.IDataAccessObject doAccess = 
+						getDataAccessObject("ConformatedLogin");
+					// The access object is created before the transaction, so a failure there
+					// still triggers the rollback.
+					BeginnTran();
+					doAccess.Update(DsDaten.Tables["ConformatedLogin"]);
+					CommitTran();
+				}
+				catch (Exception)
+				{
+					RollBackTran();
+					throw;
+				}
+			}
+			#endregion
+	}
+}

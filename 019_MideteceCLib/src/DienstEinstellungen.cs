@@ -1,0 +1,85 @@
+using System;
+using ValnoVio.eCInterfaces;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
+using eCDAL = Midetec.eCDal;
+using DbType = IDataAccessLayerBase.DbType;
+using Midetec.eCLib.eCLibBuilder;
+
+
+namespace Midetec.eCLib
+{
+	/// <summary>
+    /// LIbrary für die Einstellung der Anwendung
+	/// </summary>
+    public class DienstEinstellungen : eCDataLib, IDataLib
+    {
+	    private static System.Data.DataSet _dsMeta = null;
+	    protected override System.Data.DataSet _DsMeta
+	    {
+	        get
+	        {
+	            return _dsMeta;
+	        }
+	        set
+	        {
+	            _dsMeta = value;
+	        }
+	    }
+
+        public DienstEinstellungen() { }
+
+        public override void GetMetaDaten()
+        {
+            base.DsMeta = new System.Data.DataSet();
+            System.Data.DataSet ds = base.DsMeta;
+            try
+            {
+            }
+            catch (System.Exception exc)
+            {
+                throw exc;
+            }
+
+        }
+
+        public void GetDaten(string[] param)
+        {
+            System.Data.DataSet ds = new System.Data.DataSet();
+            try
+            {
+                // hier der Zugriff auf die Datenbank
+                IDataAccessObject cmd = getDataAccessObject("DienstEinstellungen");
+                ds.Tables.Add(cmd.GetDaten(param));
+                DsDaten.Clear();
+                DsDaten.Merge(ds);
+                DsDaten.Merge(DsMetaDaten);
+            }
+            catch (System.Exception exc)
+            {
+                throw exc;
+            }
+
+        }
+
+        public void Update()
+        {
+            IDataAccessObject cmd
+                = getDataAccessObject("DienstEinstellungen", true);
+            try
+            {
+                BeginnTran();
+
+                cmd.Update(this.DsDaten.Tables[0]);
+
+                CommitTran();
+            }
+            catch (System.Exception exc)
+            {
+                RollBackTran();
+                throw exc;
+            }
+
+        }
+	}
+}

@@ -1,0 +1,10 @@
+namespace Midetec.eCLib.Reminder
+{
+	/// <summary>
+	/// Has no members.
+	/// </summary>
+	public class UsdaImportCertificationData
+	{
+	}
+
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Data;
+using Midetec.eCLib.Interfaces;
+using ValnoVio.eCInterfaces;
+using BusinessLayerBase;
+using ecMessages;
+using Midetec.DataServices.Security;
+using Midetec.DataServices.Session;
+using IDataAccessLayerBase;
+using IBusinessLayerBase.Application;
+using IBusinessLayerBase.Authentication;
+using DocumentUtil;
+
+namespace Midetec.eCLib.ZertAuftrag
+{
+    public class TrainingsInstitutUnterlagen : eCDataLib, IDataLib
+    {
+        public const string _TrainingsInstitutUnterlagen = "TrainingsInstitutUnterlagen";
+
+        private static DataSet _dsMeta;
+
+        public TrainingsInstitutUnterlagen(ZertObjektTypen typ)
+        {
+            CheckLanguage(typ.ToString(), _TrainingsInstitutUnterlagen); 
+            // The type name becomes the table name, so each type has its own table in DsDaten.
+            TableName = typ.ToString();
+            System.Diagnostics.Debug.Assert(!string.IsNullOrEmpty(TableName));
+        }
+
+
+        protected override DataSet _DsMeta
+        {
+            get
+            {
+                return _dsMeta;
+            }
+            set
+            {
+                _dsMeta = value;
+            }
+        }
+
+        public override void GetMetaDaten()
+        {
+            DataSet dsMeta = DsMeta = new DataSet();
+
+        }
+
+        public string TableName { get; private set; }
+
+        public DataTable DtTrainingsInstitutUnterlagen
+        {
+            get
+            {
+                return DsDaten.Tables[TableName];
+            }
+        }
+
+        #region IDataLib Members
+
+        void IDataLib.GetDaten(string[] param)
+        {
+
+        }
+
+        #endregion
+
+        public void GetDaten(Guid fk_PersonTrainingsInstitug, ZertObjektTypen typ)
+        {
+            // The typ parameter is sent as its integer value. The table name still comes from the
+            // type given to the constructor, so the two types should match.
+            DataTable dt =
+                addDsTable(
+                    _TrainingsInstitutUnterlagen,
+                    TableName,
+                    true,
+                    false,
+                    fk_PersonTrainingsInstitug.ToString(),
+                    ((int)typ).ToString());
+            mergeMetadatenToDsDaten();
+        }
+
+        public void Update()
+        {
+        }
+    }
+}

@@ -1,0 +1,121 @@
+using System.Data;
+using BusinessLayerBase;
+using ValnoVio.eCInterfaces;
+
+namespace Midetec.eCLib.eCLibBuilder
+{
+    /// <summary>
+    /// Generated data library. Its data methods delegate to the static DynamicLibFactory, which
+    /// runs code emitted for this instance's statement.
+    /// </summary>
+    public class ExtendedGeneric: eCDataLib, IDataLib
+    {
+        BusinessObjectCompiler.DynamicLibFactory dynamicLibFactory_ = null;
+        public BusinessObjectCompiler.DynamicLibFactory DynamicLibFactory_
+        {
+            get { return dynamicLibFactory_; }
+            set { dynamicLibFactory_ = value; }
+        }
+
+        /// <summary>
+        /// Constant to call the implemented method of the dynamic created lib (GetMetaDaten)
+        /// </summary>
+        const string  genericGetMetaDaten = "GenericGetMetaDaten";
+       
+
+        /// <summary>
+        /// Constant to call the implemented method of the dynamic created lib (GetDaten)
+        /// </summary>
+        const string  genericGetDaten = "GenericGetDaten";
+
+
+        /// <summary>
+        /// Constant to call the implemented method of the dynamic created lib (Update)
+        /// </summary>
+        const string genericUpdate = "GenericUpdate";
+
+        /// <summary>
+        /// Static, so the metadata data set, with its lookup and language tables, is shared by
+        /// every ExtendedGeneric instance. A later GetMetaDaten on any instance replaces it for
+        /// all.
+        /// </summary>
+        static DataSet _dsMeta = null;
+        #region GenericGetMetaDaten
+        /// <summary>
+        /// These name properties return the method names used to call the generated
+        /// implementations, so they must match the names emitted by DynamicLibFactory.
+        /// </summary>
+        public string GenericGetMetaDaten
+        {
+            get
+            {
+                return genericGetMetaDaten;
+            }
+        }
+        #endregion
+
+        #region GenericGetDaten
+        public string GenericGetDaten
+        {
+            get
+            {
+                return genericGetDaten;
+            }
+        }
+
+        #endregion
+
+        #region GenericUpdate
+        public string GenericUpdate
+        {
+            get
+            {
+                return genericUpdate;
+            }
+        }
+        #endregion
+
+        protected override DataSet _DsMeta
+        {
+            get { return _dsMeta; }
+            set { _dsMeta = value; }
+        }
+
+        #region ctor
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public ExtendedGeneric()
+        {
+        }
+        #endregion
+
+
+        #region IDataLib Members
+
+        #region Implemented Interface Methodes
+        public override void GetMetaDaten()
+        {
+            // delegate to the static DynamicLibFactory
+            BusinessObjectCompiler.DynamicLibFactory.GetMetaDaten(this);
+        }
+
+        public void GetDaten(string[] param)
+        {
+            // delegate to the static DynamicLibFactory
+            BusinessObjectCompiler.DynamicLibFactory.GetDaten(this,param);
+        }
+
+        public void Update()
+        {
+            // delegate to the static DynamicLibFactory
+            BusinessObjectCompiler.DynamicLibFactory.Update(this);
+        }
+
+        
+         #endregion
+
+        #endregion
+
+    }
+}

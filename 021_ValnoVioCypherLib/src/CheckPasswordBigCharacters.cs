@@ -1,0 +1,26 @@
+using System.Text.RegularExpressions;
+
+namespace ValnoVio.CypherLib
+{
+	public class CheckPasswordBigCharacters:ICheckPasswordPart
+	{
+
+		#region ICheckPasswordPart-Member
+
+		public int Check(string password)
+		{
+			Regex regex = new Regex("[A-Z]");
+
+			if (regex.IsMatch(password))
+			{
+				return 0;
+			}
+			else
+			{
+				return -20;
+			}
+		}
+
+		#endregion
+	}
+}

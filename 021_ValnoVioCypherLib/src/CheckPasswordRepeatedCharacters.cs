@@ -1,0 +1,38 @@
+namespace ValnoVio.CypherLib
+{
+	public class CheckPasswordRepeatedCharacters:ICheckPasswordPart
+	{
+
+		#region ICheckPasswordPart-Member
+
+		public int Check(string password)
+		{
+			int counter = 0;
+			char lastChar = ' ';
+			
+			foreach(char c in password)
+			{
+				if (counter >= 2)
+				{
+					return -20;
+				}
+
+				if (c == lastChar)
+				{
+					counter++;
+				}
+				else
+				{
+					counter = 0;
+				}
+
+				lastChar = c;
+
+			}
+			
+			return 0;
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,11 @@
+namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
+{
+    /// <summary>Die Daten werden in Kontrolle und Zertifizierung unterschiedlich geladen.</summary>
+    public enum ErfGradCalcModus
+    {
+        /// <summary>Teil der Kontrollseite: Berechnungen beziehen sich auf die Kontrolle.</summary>
+        Kontrolle,
+        /// <summary>Teil der Zertifizierungsseite: Berechnungen beziehen sich auf die Ko-Zertifizierung, das schreiben von Kontrollergebnissen ist deaktiviert.</summary>
+        Zertifizierung
+    }
+}

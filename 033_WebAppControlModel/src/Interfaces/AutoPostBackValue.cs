@@ -1,0 +1,13 @@
+namespace WebApp.ControlModel.Interfaces
+{
+    /// <summary>
+    /// Explicit values keep the stored and sent numbers stable when members are added.
+    /// </summary>
+    public enum AutoPostBackValue
+    {
+        False = 0,
+        True = 1,
+        WithoutValidation = 2,
+        NoValidationSilent = 3,
+    }
+}

@@ -1,0 +1,16 @@
+using System.Runtime.Serialization;
+
+namespace WebApp.Interfaces
+{
+    /// <summary>
+    /// Chooses whether a postback sends only changed values or all values with the changes.
+    /// </summary>
+    [DataContract]
+    public enum PostBackData
+    {
+        [EnumMember]
+        OnlyChanged,
+        [EnumMember]
+        AllIncludeChanges
+    }
+}

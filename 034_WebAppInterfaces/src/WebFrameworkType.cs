@@ -1,0 +1,13 @@
+namespace WebApp.Interfaces
+{
+    /// <summary>
+    /// Chooses between the older page framework and Knockout.js rendering; OldFramework is the
+    /// default 0.
+    /// </summary>
+    public enum WebFrameworkType
+    {
+        OldFramework,
+        KnockoutJs
+    }
+
+}
