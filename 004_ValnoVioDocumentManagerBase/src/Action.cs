@@ -1,5 +1,4 @@
 using System;
-using EncryptionLib;
 
 namespace ValnoVio.DocumentManagerBase
 {
