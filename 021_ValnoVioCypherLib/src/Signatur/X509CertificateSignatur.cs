@@ -5,7 +5,6 @@ using Aspose.Pdf;
 using Aspose.Pdf.Facades;
 using Aspose.Pdf.Forms;
 using System.Drawing;
-using ValnoVio.Utils;
 
 namespace ValnoVio.CypherLib.Signatur
 {
