@@ -35,6 +35,7 @@ namespace ValnoVio.CypherLib
         {
             Configuration config = ConfigurationManager.OpenExeConfiguration
                 (ConfigurationUserLevel.None);
+            UnprotectConfig(config);
         }
         public static void UnprotectConfig(string exePath)
         {
