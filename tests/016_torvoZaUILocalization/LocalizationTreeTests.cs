@@ -82,5 +82,35 @@ namespace Tests.LocalizationTests
                 Assert.Equal("Other", lblOther.Text);
             }
         }
+
+        [Fact]
+        public void UserControlsAreObjectsOfTheirOwnAndOverridesRenameTheLookup()
+        {
+            using (var form = new Form { Name = "LocForm" })
+            {
+                var uc = new UserControl { Name = "ucAddress" };
+                var lblStreet = new Label { Name = "lblStreet", Text = "Street" };
+                var lblCity = new Label { Name = "lblCity", Text = "City" };
+                uc.Controls.AddRange(new Control[] { lblStreet, lblCity });
+                form.Controls.Add(uc);
+
+                var data = new LocalizationDataSet();
+                var formObj = new LocalizationObject { Name = "OfflineLight.LocForm" };
+                var ucObj = new LocalizationObject { Name = "OfflineLight.ucAddress" };
+                data.Objects.Add(formObj.Name, formObj);
+                data.Objects.Add(ucObj.Name, ucObj);
+                Item(formObj, "lblStreet.Text", "Strasse (Formular)", "Rue (formulaire)");
+                Item(ucObj, "lblStreet.Text", "Strasse", "Rue");
+                Item(ucObj, "Ort", "Ort", "Lieu");
+
+                using (LocalizationTree tree = new WindowsLocalizationTreeBuilder().BuildTree(form))
+                {
+                    tree.Apply(data, "de-CH", new System.Collections.Generic.Dictionary<string, string> { { "lblCity", "Ort" } });
+                }
+
+                Assert.Equal("Strasse", lblStreet.Text);
+                Assert.Equal("Ort", lblCity.Text);
+            }
+        }
     }
 }
