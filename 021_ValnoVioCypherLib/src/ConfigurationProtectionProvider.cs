@@ -13,6 +13,8 @@ namespace ValnoVio.CypherLib
 
         public override XmlNode Decrypt(XmlNode encryptedNode)
         {
+            // Mono hands over the document holding the EncryptedData element, .NET the element.
+            if (encryptedNode is XmlDocument) encryptedNode = ((XmlDocument)encryptedNode).DocumentElement;
             string decryptNode = cypher.Decrypt(encryptedNode.InnerXml, true);
             encryptedNode.RemoveAll();
             encryptedNode.InnerXml = decryptNode;
