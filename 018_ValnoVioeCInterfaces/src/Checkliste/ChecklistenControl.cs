@@ -89,7 +89,15 @@ namespace ValnoVio.eCInterfaces.Checkliste
         Date = 3120114,
         Integer = 3120115,
         Decimal1 = 3120116,
-        Decimal2 = 3120117
+        Decimal2 = 3120117,
+        // The key of the calendar-week type is not in the code; the next free one is assumed.
+        DatenTypKalenderwoche = 3120118,
+        // Names the Onsite module (013) and the checklist model (030) use.
+        NoType = NotSet,
+        Int = Integer,
+        DatenTypDatum = Date,
+        DatenTypGanzzahl = Integer,
+        DatenTypDezimalzahl = Decimal1
     }
 
     /// <summary>

@@ -15,7 +15,11 @@ namespace ValnoVio.eCInterfaces.DataContracts
 	{ 
 		OK,
 		NotOK,
-		Error
+		Error,
+		// Names the service (026) returns: rejected credentials and a failure inside the service.
+		Ok = OK,
+		UserLocked = NotOK,
+		LoginFailed = Error
 	};
     /// <summary>
     /// Returned by SetPassword.
@@ -25,6 +29,14 @@ namespace ValnoVio.eCInterfaces.DataContracts
         OK,
         ServiceError,
         UserNotFoundError,
-        PasswordPolicyError
+        PasswordPolicyError,
+        /// <summary>The client (027) could not reach the user's domain.</summary>
+        NotReachable,
+        // Names the service (026) and the eCLib (019) use for the results above.
+        Ok = OK,
+        PasswordSuccessfulChanged = OK,
+        PasswordResetFromLdapConnectorFailed = ServiceError,
+        UserNotFound = UserNotFoundError,
+        InvalidPasswordEntered = PasswordPolicyError
     }
 }

@@ -24,6 +24,11 @@ namespace ValnoVio.eCInterfaces.Validation
 		/// Callback prior to saving
 		/// </summary>
 		[EnumMember]
-		BeforeSave = 2
+		BeforeSave = 2,
+
+		/// <summary>
+		/// Callback on saving; the time of a rule that names none (eCLib ValidationFactory).
+		/// </summary>
+		Save = BeforeSave
 	}
 }

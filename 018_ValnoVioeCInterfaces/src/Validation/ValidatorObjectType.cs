@@ -27,6 +27,11 @@ namespace ValnoVio.eCInterfaces.Validation
 		Zertifizierung,
 
 		/// <summary>
+		/// The name eCLib's certification uses for Zertifizierung.
+		/// </summary>
+		eCZertifizierung = Zertifizierung,
+
+		/// <summary>
 		/// The caller is a work time entry.
 		/// </summary>
 		[EnumMember]

@@ -6,6 +6,11 @@ namespace ValnoVio.eCInterfaces.Wizard
 	public enum WizardItemStatus
 	{
 		/// <summary>
+		/// No status set yet: the wizard runtime (eCLib WizardRT) selects only such items.
+		/// </summary>
+		Unknown = 0,
+
+		/// <summary>
 		/// The wizrad item is in active state.
 		/// </summary>
 		Active,
