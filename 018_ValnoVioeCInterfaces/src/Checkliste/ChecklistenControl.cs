@@ -40,7 +40,62 @@ namespace ValnoVio.eCInterfaces.Checkliste
         GesuchSachbearbeiter = 6,
         GesuchAbteilungsleiter = 7,
         SammelKontrolle = 9,
-        BackOffice = 10
+        BackOffice = 10,
+
+        // Modes the eCLib (019) and Shared (030) use. Only their names are in the code; they get
+        // new values above the stored ones (DB keys go through FK_KontrollModusEnum in eCLib).
+        Beide = 11,
+        Sach,
+        Bearbeiten,
+        Buchung,
+        Zertifikat,
+        ZertifikatVisieren,
+        ZertifikatVisierenAblehnen,
+        RestoreFromZertifikat,
+        PDZReadOnly,
+        StKoReadOnly,
+        StKoAenderungFuerZertifizierer,
+        QSReadOnly,
+        KO,
+        KOZ,
+        KN_Modus,
+        KN_Modus_KO,
+        KN_ModusFinal_SA,
+        KN_ModusFinal_ZU_SA,
+        KN_ModusFinal_ZU_SA_KO,
+        KN_Modus_SixPack,
+        Kn_ModusQM,
+        final,
+        nichtfinal,
+        arm_sop_final,
+        trainings_final,
+        managementsystem_final,
+        Zerfifikatsdruck,
+        Auditor,
+        Prüfung,
+        Prüfung_Ohne_Erfassung_vorhandener_Produkte,
+        Raw,
+        RegulärerPlan,
+        KontrolleFührt,
+        KompletterPlan,
+        KontrolleBegleitet,
+        ReadOnly,
+        ExtraRollen,
+        AccessRightsUndCreationOnly,
+        AbKlaerung,
+        Plausibilisieren,
+        ModusZurNutzung,
+        NachDienstleistung,
+        Kontrollanweisung,
+        Zeiterfassung,
+        Auditdurchfuehrung,
+
+        // eCLib's deadline management sends this number to the database ("+ 10 Korrespondenz").
+        Korrespondenz = 10,
+        // Other spellings of the modes above.
+        Backoffice = BackOffice,
+        bearbeiten = Bearbeiten,
+        None = NotSet
     }
 
     /// <summary>
