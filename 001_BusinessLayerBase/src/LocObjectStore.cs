@@ -160,6 +160,11 @@ namespace BusinessLayerBase
             Add(obj);
         }
 
+        public ILocObject TryGet(string name)
+        {
+            return TryGet(name, null);
+        }
+
         public ILocObject TryGet(string name, string mode)
         {
             return TryGet(name, mode, true);

@@ -64,6 +64,11 @@ namespace IBusinessLayerBase {
 		ILocObject AddClone(ILocObject obj, string name);
 
 		/// <summary>
+		/// Tries to get the object of the given name assuming that the mode is null. Returns null if it doesn't exist.
+		/// </summary>
+		ILocObject TryGet(string name);
+
+		/// <summary>
 		/// Tries to get the object of the given name and mode. Returns null if it doesn't exist.
 		/// </summary>
 		ILocObject TryGet(string name, string mode);

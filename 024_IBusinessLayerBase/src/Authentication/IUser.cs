@@ -1,4 +1,3 @@
-using IBusinessLayerBase.BusinessObject;
 using System;
 using System.Collections.Generic;
 using System.Data;
