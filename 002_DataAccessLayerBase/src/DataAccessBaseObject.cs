@@ -670,12 +670,17 @@ namespace DataAccessLayerBase
 			throw new System.Exception(methodNotImplemented);
 		}
 
+		/// <summary>
+		/// Callers pass one loose string here as the first parameter value (GetDaten(timeout),
+		/// GetDaten(objectName)), since a single string binds to this overload rather than to the
+		/// params one; it is handed on to GetDaten(string[]).
+		/// </summary>
 		public virtual System.Data.DataTable GetDaten(string TableName)
 		{
-			throw new System.Exception(methodNotImplemented);
+			return GetDaten(new string[] { TableName });
 		}
 
-		public virtual DataTable GetDaten(string[] param)
+		public virtual DataTable GetDaten(params string[] param)
 		{
 			throw new System.Exception(methodNotImplemented);
 		}

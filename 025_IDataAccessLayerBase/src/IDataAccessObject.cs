@@ -5,7 +5,11 @@ using System.Data.SqlClient;
 
 namespace IDataAccessLayerBase
 {
-    public enum ParameterCommandType { Sel, Ins, Upd, Del }
+    /// <summary>
+    /// Select, Insert, Update and Delete are the spellings most callers use; they have the values
+    /// of Sel, Ins, Upd and Del.
+    /// </summary>
+    public enum ParameterCommandType { Sel, Ins, Upd, Del, Select = Sel, Insert = Ins, Update = Upd, Delete = Del }
     
     /// <summary>
     /// Count is the number of rows about to be written.
@@ -183,8 +187,12 @@ namespace IDataAccessLayerBase
         DataTable GetDatenSuche(string[] param);
         DataTable GetDatenSuche(string[] param, bool loc);
         DataTable GetDaten();
+        /// <summary>
+        /// A call with one loose string binds here, not to the params overload; the data access
+        /// object takes that string as its first parameter value.
+        /// </summary>
         DataTable GetDaten(string TableName);
-        DataTable GetDaten(string[] param);
+        DataTable GetDaten(params string[] param);
         DataTable GetDaten(string[] param, string TableName);
         DataTable GetDaten(ProzedurParameter[] param);
         DataTable GetDaten(ProzedurParameter[] param, string TableName);
