@@ -80,11 +80,11 @@ namespace Midetec.eCDal
                     result.Tables[0].Columns.Remove("is_nullable");
                     result.Tables[0].Columns.Remove("ss_data_type");
                                                             
-                    result.Tables[0].Columns.Add("Ins",Type.GetType("System.Boolean"));
-                    result.Tables[0].Columns.Add("Up",Type.GetType("System.Boolean"));
-                    result.Tables[0].Columns.Add("Del",Type.GetType("System.Boolean"));
-                    result.Tables[0].Columns.Add("Where",Type.GetType("System.Boolean"));
-                    result.Tables[0].Columns.Add("Out",Type.GetType("System.Boolean"));
+                    result.Tables[0].Columns.Add("Ins", System.Type.GetType("System.Boolean"));
+                    result.Tables[0].Columns.Add("Up", System.Type.GetType("System.Boolean"));
+                    result.Tables[0].Columns.Add("Del", System.Type.GetType("System.Boolean"));
+                    result.Tables[0].Columns.Add("Where", System.Type.GetType("System.Boolean"));
+                    result.Tables[0].Columns.Add("Out", System.Type.GetType("System.Boolean"));
                 }
             }
             catch (Exception ex)
@@ -117,11 +117,11 @@ namespace Midetec.eCDal
 
 				if (result.Tables.Count > 1)
 				{
-					result.Tables[1].Columns.Add("Ins", Type.GetType("System.Boolean"));
-					result.Tables[1].Columns.Add("Up", Type.GetType("System.Boolean"));
-					result.Tables[1].Columns.Add("Del", Type.GetType("System.Boolean"));
-					result.Tables[1].Columns.Add("Where", Type.GetType("System.Boolean"));
-					result.Tables[1].Columns.Add("Out", Type.GetType("System.Boolean"));
+					result.Tables[1].Columns.Add("Ins", System.Type.GetType("System.Boolean"));
+					result.Tables[1].Columns.Add("Up", System.Type.GetType("System.Boolean"));
+					result.Tables[1].Columns.Add("Del", System.Type.GetType("System.Boolean"));
+					result.Tables[1].Columns.Add("Where", System.Type.GetType("System.Boolean"));
+					result.Tables[1].Columns.Add("Out", System.Type.GetType("System.Boolean"));
 
 				}
 			}

@@ -4,7 +4,7 @@ using System.Data;
 using DataAccessLayerBase;
 using System.Windows.Forms;
 using Midetec.Core;
-using eCDal;
+using Midetec.eCDal;
 
 
 namespace Midetec.eCDal

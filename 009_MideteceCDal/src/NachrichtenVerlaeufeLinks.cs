@@ -51,7 +51,7 @@ namespace Midetec.eCDal
                 // IndexOutOfRangeException.
                 DataAdapter.SelectCommand.Parameters.AddWithValue("@PK", param[0]);
                 DataAdapter.SelectCommand.Parameters.AddWithValue("@PK_Original", param[1]);
-                this.FillData(DataAdapter, MyTable);
+                DataAccessLayerBase.DataAccessBaseObject.FillData(DataAdapter, MyTable);
                 MyTable.TableName = "NachrichtenVerlaeufeLinks";
                 SetPK(MyTable);
             }

@@ -50,7 +50,7 @@ namespace Midetec.eCDal
                 this.DataAdapter.SelectCommand.CommandText = "Sel_NachrichtenVerlaeufeRechts";
                 // param[0] is the only filter; an empty array throws IndexOutOfRangeException.
                 DataAdapter.SelectCommand.Parameters.AddWithValue("@PK", param[0]);
-                this.FillData(DataAdapter, MyTable);
+                DataAccessLayerBase.DataAccessBaseObject.FillData(DataAdapter, MyTable);
                 MyTable.TableName = "NachrichtenVerlaeufeRechts";
                 SetPK(MyTable);
             }

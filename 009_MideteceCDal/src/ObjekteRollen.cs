@@ -1,9 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.Data;
-using Midetec.Core.ErrAndLogWork;
 using DataAccessLayerBase;
-using CoreBase = Midetec.Core.TypeAndConstants.Constants.CoreConstants;
 
 namespace Midetec.eCDal
 {

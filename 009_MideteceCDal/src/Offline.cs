@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Midetec.Core.ErrAndLogWork;
 using DataAccessLayerBase;
 
 namespace Midetec.eCDal

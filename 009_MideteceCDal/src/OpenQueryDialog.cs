@@ -1,5 +1,4 @@
 using System;
-using Midetec.Core.ErrAndLogWork;
 using DataAccessLayerBase;
 using System.Data;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using System.Data;
-using Midetec.Core.ErrAndLogWork;
 using DataAccessLayerBase;
 
 namespace Midetec.eCDal

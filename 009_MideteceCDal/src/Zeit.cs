@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using Midetec.Core.DataAccessBase;
 using DataAccessLayerBase;
 
 namespace Midetec.eCDal

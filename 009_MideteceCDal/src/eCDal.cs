@@ -2,7 +2,6 @@ using System;
 using System.Data; 
 using System.Data.SqlClient;
 using System.Reflection;
-using Midetec.BaseAbstraction;
 
 using DataAccessLayerBase;
 using IDataAccessLayerBase;
