@@ -12,7 +12,7 @@ namespace Midetec.eCMessages
         private static DataTable _dtStatusTexte;
         private static DataTable _dtErrorTexte;
         private static DataTable _dtErrorOffline;
-        private static eCDal.MetaDaten md = new eCDal.MetaDaten(false);
+        private static Midetec.eCDal.MetaDaten md = new Midetec.eCDal.MetaDaten(false);
 
         /// <summary>
         /// True once Refresh has loaded the status texts; it does not check the two error tables.
