@@ -20,7 +20,7 @@ using ValnoVio.eCInterfaces;
 using ValnoVio.Model;
 
 using IDataAccessLayerBase;
-using eCDal;
+using Midetec.eCDal;
 
 
 

@@ -1,5 +1,5 @@
 using System;
-using eCDal;
+using Midetec.eCDal;
 using Midetec.eCLib;
 using ValnoVio.eCInterfaces;
 

@@ -7,7 +7,7 @@ using Midetec.ActiveDirectoryAccess.Info;
 using BusinessLayerBase;
 using IDataAccessLayerBase;
 using IBusinessLayerBase;
-using eCDal;
+using Midetec.eCDal;
 using DocumentManagerBase;
 
 

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using eCDal;
+using Midetec.eCDal;
 using System.Diagnostics;
 using ValnoVio.eCInterfaces;
 using Midetec.eCLib.UmsatzDeklarationLizenzen;

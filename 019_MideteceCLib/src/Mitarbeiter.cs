@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
-using eCDal;
+using Midetec.eCDal;
 using eCInterfaces;
 using Midetec.Core.Data;
 using ValnoVio.eCInterfaces;

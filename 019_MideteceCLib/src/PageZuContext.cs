@@ -6,7 +6,7 @@ using System.Data;
 using BusinessLayerBase;
 using Midetec.Core;
 using Midetec.Core.Data;
-using eCDal;
+using Midetec.eCDal;
 using MassenmailingViews;
 using DocumentUtil;
 

@@ -2,7 +2,7 @@ using System;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using BusinessLayerBase;
-using ValnoVio.eCDal;
+using Midetec.eCDal;
 using System.Data;
 
 namespace Midetec.eCLib

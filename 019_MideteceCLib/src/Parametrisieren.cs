@@ -2,11 +2,11 @@ using System;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using BusinessLayerBase;
-using ValnoVio.eCDal;
+using Midetec.eCDal;
 using System.Data;
 using System.Data.SqlClient;
 using Midetec.Core;
-using eCDal;
+using Midetec.eCDal;
 
 namespace Midetec.eCLib
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using BusinessLayerBase;
-using ValnoVio.eCDal;
+using Midetec.eCDal;
 using System.Data;
 using Midetec.ActiveDirectoryAccessClient;
 using BusinessLayerBase.Authentication;

@@ -5,7 +5,7 @@ using BusinessLayerBase;
 
 using ValnoVio.eCInterfaces;
 
-using eCDal;
+using Midetec.eCDal;
 
 using IDataAccessLayerBase;
 

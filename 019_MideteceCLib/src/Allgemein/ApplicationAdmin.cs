@@ -4,7 +4,7 @@ using ValnoVio.eCInterfaces;
 
 namespace Midetec.eCLib.Allgemein
 {
-    using eCDal;
+    using Midetec.eCDal;
 
     using IDataAccessLayerBase;
 

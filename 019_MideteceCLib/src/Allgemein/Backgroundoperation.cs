@@ -4,7 +4,7 @@ using ValnoVio.eCInterfaces;
 
 namespace Midetec.eCLib.Allgemein
 {
-    using eCDal;
+    using Midetec.eCDal;
 
     /// <summary>
     /// Module with no data and an empty metadata set. GetDaten and Update do nothing.

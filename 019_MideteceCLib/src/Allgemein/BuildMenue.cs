@@ -5,7 +5,7 @@ using ValnoVio.eCInterfaces;
 
 using BusinessLayerBase;
 
-using eCDal;
+using Midetec.eCDal;
 
 using IDataAccessLayerBase;
 

@@ -5,7 +5,7 @@ using ValnoVio.eCInterfaces;
 
 namespace Midetec.eCLib.Allgemein
 {
-    using eCDal;
+    using Midetec.eCDal;
 
     using IDataAccessLayerBase;
 

@@ -1,5 +1,5 @@
 using System;
-using eCDal;
+using Midetec.eCDal;
 using ValnoVio.eCInterfaces;
 using System.Data;
 

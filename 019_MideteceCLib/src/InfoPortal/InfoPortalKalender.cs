@@ -4,7 +4,7 @@ namespace Midetec.eCLib.InfoPortal
 	using System.Data;
 	using System.Linq;
 	using Midetec.Core.Data;
-	using eCDal;
+	using Midetec.eCDal;
 
 	public class InfoPortalKalender : eCDataLib, ValnoVio.eCInterfaces.IDataLib
 	{

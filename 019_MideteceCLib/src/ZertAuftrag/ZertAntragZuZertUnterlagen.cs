@@ -8,7 +8,7 @@ using DocumentManagerBase;
 
 using DataAccessLayerBase;
 
-using eCDal;
+using Midetec.eCDal;
 using eCI = ValnoVio.eCInterfaces;
 
 using BusinessLayerBase;

@@ -9,7 +9,7 @@ using System.Linq;
 using DocumentManagerBase;
 using DataAccessLayerBase;
 
-using eCDal;
+using Midetec.eCDal;
 using eCI = ValnoVio.eCInterfaces;
 
 using BusinessLayerBase;

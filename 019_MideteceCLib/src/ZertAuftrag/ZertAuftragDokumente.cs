@@ -6,7 +6,7 @@ using System.Data;
 using DocumentManagerBase;
 using DataAccessLayerBase;
 
-using eCDal;
+using Midetec.eCDal;
 using eCI = ValnoVio.eCInterfaces;
 
 using DocumentUtil;

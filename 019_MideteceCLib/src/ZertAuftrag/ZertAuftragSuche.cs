@@ -8,7 +8,7 @@ using System.Data;
 using IBusinessLayerBase.Authentication;
 using DataAccessLayerBase;
 using IDataAccessLayerBase;
-using eCDal;
+using Midetec.eCDal;
 using eCI = ValnoVio.eCInterfaces;
 
 using BusinessLayerBase;

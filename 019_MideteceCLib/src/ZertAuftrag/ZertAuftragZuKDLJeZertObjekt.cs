@@ -4,7 +4,7 @@ using System.Data;
 
 using eCI = ValnoVio.eCInterfaces;
 using DataAccessLayerBase;
-using eCDal;
+using Midetec.eCDal;
 using BusinessLayerBase;
 using System.Diagnostics;
 

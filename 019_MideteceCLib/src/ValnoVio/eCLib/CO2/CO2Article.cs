@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using ValnoVio.eCDal;
+using Midetec.eCDal;
 using eCITV;
 
 namespace ValnoVio.eCLib.CO2

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using ValnoVio.eCDal;
+using Midetec.eCDal;
 using eCITV;
 
 namespace ValnoVio.eCLib.CO2
