@@ -1307,35 +1307,16 @@ namespace Midetec.ProzedurAdapter.Builder
                     }
                     else if (item.Type_ == TokenType.And)
                     {
-                        if (output.Count >= 2 && (output[output.Count - 1] == TokenType.True
-                                                  || output[output.Count - 1] == TokenType.False) &&
-                            (output[output.Count - 2] == TokenType.True
-                             || output[output.Count - 2] == TokenType.False))
-                        {
-                            output.Add(item.Type_);
-                        }
-                        else
-                        {
-                            stack.Push(item.Type_);
-                        }
-
+                        // and binds tighter than or: only waiting and operators go out first.
+                        while (stack.Count > 0 && stack.Peek() == TokenType.And)
+                            output.Add(stack.Pop());
+                        stack.Push(item.Type_);
                     }
                     else if (item.Type_ == TokenType.Or)
                     {
-                        if (stack.Count > 0)
-                        {
-                            var peek = stack.Peek();
-                            while (peek == TokenType.And || peek == TokenType.Or)
-                            {
-                                if (stack.Count > 0)
-                                {
-                                    peek = stack.Pop();
-                                    output.Add(peek);
-                                }
-                                else
-                                    break;
-                            }
-                        }
+                        // Stops at an open bracket, which stays on the stack for its closing one.
+                        while (stack.Count > 0 && (stack.Peek() == TokenType.And || stack.Peek() == TokenType.Or))
+                            output.Add(stack.Pop());
                         stack.Push(item.Type_);
                     }
                     else if (item.Type_ == TokenType.Ident)
@@ -2045,6 +2026,9 @@ namespace Midetec.ProzedurAdapter.Builder
                 if (lookahead[lookaheadIndex] == '|')
                 {
                     ConsumeItem();
+                    // "||" is one operator
+                    if (lookahead[lookaheadIndex] == '|')
+                        ConsumeItem();
                     return new Token(TokenType.Or, "||");
                 }
                 else
@@ -2057,6 +2041,9 @@ namespace Midetec.ProzedurAdapter.Builder
                 if (lookahead[lookaheadIndex] == '&')
                 {
                     ConsumeItem();
+                    // "&&" is one operator
+                    if (lookahead[lookaheadIndex] == '&')
+                        ConsumeItem();
                     return new Token(TokenType.And, "&&");
                 }
                 else
