@@ -933,8 +933,11 @@ namespace Midetec.ProzedurAdapter.Builder
             var removeChildren = new List<XmlNode>();
             var summaryChild = (XmlNode)null;
             
-            for (var child = root.FirstChild; child != null; child = child.NextSibling)
+            // The next sibling is taken first: a filter or sort tag replaced by its text has none left.
+            XmlNode next;
+            for (var child = root.FirstChild; child != null; child = next)
             {
+                next = child.NextSibling;
                 if (child.NodeType == XmlNodeType.Element)
                 {
                     var tagName = child.Name.ToLowerInvariant();
