@@ -146,7 +146,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Classes
             doc.Name = document.Name;
             doc.Length = length;
             doc.KB = length / 1024;
-            var cypher = new Ecert.Onsite.DocumentBase.Cypher();
+            var cypher = new ValnoVio.CypherLib.Cypher();
             doc.EncryptedPK = cypher.Encrypt(newId.ToString());
             doc.HashCode = hashCode;
             doc.Aenderungsdatum = changeDate;

@@ -52,13 +52,13 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Commands
 				}
 				new DocumentTaskSerializerBase(runtimeService.ActiveProfile.Name).Delete(tupel);
 
-				UI.UploadDownloadCounter.RemoveDownload(this.orderItem.ID);
+				UploadDownloadCounter.RemoveDownload(this.orderItem.ID);
 			});
 			#endregion
 			runtimeService.ShowAsMdiChildWithoutEvents(DocumentManagerFormObject.documentManager);
 			// The counter is raised before the task starts so the completion callback's decrement
 			// always has a matching increment.
-			UI.UploadDownloadCounter.AddDownload(this.orderItem.ID);
+			UploadDownloadCounter.AddDownload(this.orderItem.ID);
 			DocumentTaskFactory.CreateTask(DocumentTaskType.DOWNLOAD, orderItem, eventProxy, QueuePriority.INTERMEDIATE, inspectionOrder).Execute();
 		}
 	}

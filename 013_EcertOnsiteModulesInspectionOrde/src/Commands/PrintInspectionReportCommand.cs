@@ -13,7 +13,6 @@ using Ecert.Onsite.DocumentBase;
 using ValnoVio.Shared.Extensions;
 using Ecert.Onsite.Modules.InspectionOrder.ReportDatasources;
 using Ecert.Onsite.Core.Services.Reporting.HistoryReport;
-using Ecert.Onsite.DocumentBase.Enum;
 using Ecert.Onsite.Core.Data.Enumerations;
 using ValnoVio.Shared;
 

@@ -37,7 +37,6 @@ using ValnoVio.Shared.Documents;
 using InspectOrder = ValnoVio.eCInterfaces.Inspection;
 using Ecert.Onsite.UI;
 using Ecert.Onsite.DocumentBase;
-using Ecert.Onsite.DocumentBase.Entities;
 using Ecert.InspectionOrder.CustomPages;
 using Ecert.Onsite.Document;
 using ValnoVio.eCInterfaces.CustomPages;

@@ -9,7 +9,6 @@ using Ecert.Onsite.Communication;
 using Ecert.Onsite.Core;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.Document;
-using Ecert.Onsite.DocumentBase.Data;
 using Ecert.Onsite.Modules.InspectionOrder.Templates;
 using Ecert.Onsite.UI;
 using Ecert.Onsite.UI.Packages;

@@ -6,7 +6,6 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
     using System.Linq;
     using System.Text;
 
-    using Ecert.Onsite.DocumentBase.Client;
     using Ecert.Onsite.Core.Data;
     using Ecert.Onsite.Core.Data.Classes;
     using Ecert.Onsite.Core.Services.Reporting;

@@ -5,7 +5,6 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
     using System.Data;
     using System.Text;
 
-    using Ecert.Onsite.DocumentBase.Client;
     using Ecert.Onsite.Core.Data;
     using Ecert.Onsite.Core.Data.Classes;
     using Ecert.Onsite.Core.Services.Reporting;

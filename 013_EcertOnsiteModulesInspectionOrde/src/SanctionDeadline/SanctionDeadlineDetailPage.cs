@@ -29,7 +29,6 @@ using Image = Ecert.Onsite.UI.Toolbars.Image;
 using Ecert.Onsite.Document;
 using System.Runtime.InteropServices;
 using ValnoVio.Shared.EncryptionsStrings;
-using Ecert.Onsite.DocumentBase.DataAccess.Internal;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.SanctionDeadline
 {

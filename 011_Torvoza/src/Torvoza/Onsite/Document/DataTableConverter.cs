@@ -2,9 +2,9 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Reflection;
-using Torvoza.Onsite.DocumentBase;
+using Ecert.Onsite.DocumentBase;
 
-namespace Torvoza.Onsite.Document
+namespace Ecert.Onsite.Document
 {
     /// <summary>
     /// Builds a DataTable schema from an object's public properties and copies an object's values
@@ -58,20 +58,20 @@ namespace Torvoza.Onsite.Document
                         dataRow[property.Name] = System.Convert.ChangeType(obValue, obValue.GetType());
                     }
                 }
-                else if (property.PropertyType == typeof(Torvoza.Onsite.DocumentBase.Status))
+                else if (property.PropertyType == typeof(Ecert.Onsite.DocumentBase.Status))
                 {                    
-                    var obValue = (Torvoza.Onsite.DocumentBase.Status)property.GetValue(obj, null);
+                    var obValue = (Ecert.Onsite.DocumentBase.Status)property.GetValue(obj, null);
                     if (dataRow.Table.Columns.Contains(property.Name))
                     {
                         // Status is stored by name, which matches the string column that Convert
                         // creates for enums.
-                        dataRow[property.Name] = Enum.GetName(typeof(Torvoza.Onsite.DocumentBase.Status), obValue);                        
+                        dataRow[property.Name] = Enum.GetName(typeof(Ecert.Onsite.DocumentBase.Status), obValue);                        
                     }
                 }
                 else if (property.Name == "Error")
                 {
                     // The cast to Error throws if a property named "Error" has a different type.
-                    var obValue = (Torvoza.Onsite.DocumentBase.Error)property.GetValue(obj, null);
+                    var obValue = (Ecert.Onsite.DocumentBase.Error)property.GetValue(obj, null);
                     if (dataRow.Table.Columns.Contains(property.Name))
                     {
                         // A missing Error is written as an empty string rather than DBNull.

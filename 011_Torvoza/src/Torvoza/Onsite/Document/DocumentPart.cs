@@ -1,4 +1,4 @@
-namespace Torvoza.Onsite.Document
+namespace Ecert.Onsite.Document
 {
     public static class DocumentPart
     {

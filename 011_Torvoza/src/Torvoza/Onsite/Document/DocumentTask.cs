@@ -4,13 +4,13 @@ using System.Linq;
 using System.Text;
 
 using Torvoza.Onsite.Core.InspectionOrderService;
-using Torvoza.Onsite.DocumentBase;
-using Torvoza.Onsite.DocumentBase.PriorityQueue;
+using Ecert.Onsite.DocumentBase;
+using Ecert.Onsite.DocumentBase.PriorityQueue;
 using System.Xml.Serialization;
 using Torvoza.Onsite.Core.Data;
 using Torvoza.Onsite.Core.Data.Classes;
 
-namespace Torvoza.Onsite.Document
+namespace Ecert.Onsite.Document
 {
     /// <summary>
     /// Base class for queued document work on a single order, with checks that local copies are

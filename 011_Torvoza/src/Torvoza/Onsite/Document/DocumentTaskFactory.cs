@@ -1,8 +1,8 @@
-using Torvoza.Onsite.DocumentBase;
-using Torvoza.Onsite.DocumentBase.PriorityQueue;
+using Ecert.Onsite.DocumentBase;
+using Ecert.Onsite.DocumentBase.PriorityQueue;
 using Torvoza.Onsite.Core.Data.Classes;
 
-namespace Torvoza.Onsite.Document
+namespace Ecert.Onsite.Document
 {
     public class DocumentTaskFactory
     {

@@ -2,11 +2,11 @@ using System;
 
 using Torvoza.Onsite.Core.Services;
 using Torvoza.Onsite.Core.InspectionOrderService;
-using Torvoza.Onsite.DocumentBase;
+using Ecert.Onsite.DocumentBase;
 using System.IO;
 using Torvoza.Onsite.Core.Data;
 
-namespace Torvoza.Onsite.Document
+namespace Ecert.Onsite.Document
 {
     /// <summary>
     /// Moves document content between the local stream and the server, either in chunks or in a

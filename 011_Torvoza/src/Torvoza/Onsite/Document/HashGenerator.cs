@@ -1,6 +1,6 @@
 using Torvoza.Onsite.Core.Data.Classes;
 
-namespace Torvoza.Onsite.Document
+namespace Ecert.Onsite.Document
 {
     /// <summary>
     /// Forwards to the core HashGenerator for both file-info types.

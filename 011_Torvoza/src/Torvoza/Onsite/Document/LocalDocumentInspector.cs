@@ -1,10 +1,10 @@
 using System;
-using Torvoza.Onsite.DocumentBase;
+using Ecert.Onsite.DocumentBase;
 using System.IO;
 using System.Security.Cryptography;
 using Torvoza.Onsite.Core.Data.Classes;
 
-namespace Torvoza.Onsite.Document
+namespace Ecert.Onsite.Document
 {
     /// <summary>
     /// Checks local copies of documents: whether they exist, whether they can be opened, their MD5

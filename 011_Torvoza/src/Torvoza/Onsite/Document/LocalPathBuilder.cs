@@ -1,9 +1,9 @@
 using System;
-using Torvoza.Onsite.DocumentBase;
+using Ecert.Onsite.DocumentBase;
 using System.IO;
 using Torvoza.Onsite.Core.Services;
 
-namespace Torvoza.Onsite.Document
+namespace Ecert.Onsite.Document
 {
     /// <summary>
     /// Creates and returns the Documents folder under the application data folder and the per-order

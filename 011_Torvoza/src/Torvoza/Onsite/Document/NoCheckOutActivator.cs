@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace Torvoza.Onsite.Document
+namespace Ecert.Onsite.Document
 {
     /// <summary>
     /// Makes a file read-only. The attributes are changed only if the file exists and is not

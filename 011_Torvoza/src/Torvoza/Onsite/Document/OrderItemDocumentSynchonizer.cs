@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Torvoza.Onsite.DocumentBase;
+using Ecert.Onsite.DocumentBase;
 
 
-namespace Torvoza.Onsite.Document
+namespace Ecert.Onsite.Document
 {
     /// <summary>
     /// Swaps an order's document for the given one with the same Id. Nothing is added when no

@@ -63,14 +63,14 @@ namespace Torvoza.Onsite.Modules.InspectionOrder
             // Tools are looked up by the key given to ButtonTool, so the key and every later
             // lookup must stay identical.
             hostForm.ToolbarMgr.Tools["OverviewPage"].SharedProps.Caption = "Overview";
-            hostForm.ToolbarMgr.Tools["OverviewPage"].SharedProps.AppearancesSmall.Appearance.Image = torvoZa.Resources.ResourceManager.GetImage(torvoZa.Resources.ResourceRepository.Common, "InspectionOrders", torvoZa.Resources.ImageSize.Size16x16);
+            hostForm.ToolbarMgr.Tools["OverviewPage"].SharedProps.AppearancesSmall.Appearance.Image = eCert.Resources.ResourceManager.GetImage(eCert.Resources.ResourceRepository.Common, "InspectionOrders", eCert.Resources.ImageSize.Size16x16);
             hostForm.ToolbarMgr.Tools["OverviewPage"].ToolClick += new ToolClickEventHandler(OverviewPageClick);
 
             // The document manager icon is read back from this tool when the main toolbar buttons
             // are built, so the tool must exist before that point.
             hostForm.ToolbarMgr.Tools.Add(new ButtonTool("DocumentManager"));
             hostForm.ToolbarMgr.Tools["DocumentManager"].SharedProps.Caption = "Document Manager";
-            hostForm.ToolbarMgr.Tools["DocumentManager"].SharedProps.AppearancesSmall.Appearance.Image = torvoZa.Resources.ResourceManager.GetImage(torvoZa.Resources.ResourceRepository.DocumentManager, "document_manager", torvoZa.Resources.ImageSize.Size16x16);
+            hostForm.ToolbarMgr.Tools["DocumentManager"].SharedProps.AppearancesSmall.Appearance.Image = eCert.Resources.ResourceManager.GetImage(eCert.Resources.ResourceRepository.DocumentManager, "document_manager", eCert.Resources.ImageSize.Size16x16);
             hostForm.ToolbarMgr.Tools["DocumentManager"].ToolClick += new ToolClickEventHandler(DocumentManagerClick);
 
             // The popup menu key is also its caption and the key passed to InsertTool and AddTool.

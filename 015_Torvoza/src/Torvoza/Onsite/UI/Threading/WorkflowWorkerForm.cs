@@ -6,7 +6,7 @@ using Torvoza.Onsite.Core.Threading;
 using Infragistics.Win.UltraWinGrid;
 using Torvoza.Onsite.Core;
 using System.ComponentModel;
-using torvoZa.Resources;
+using eCert.Resources;
 
 namespace Torvoza.Onsite.UI.Threading
 {
@@ -134,7 +134,7 @@ namespace Torvoza.Onsite.UI.Threading
                 // This returns null for any step with no row in the bound list, so when the
                 // worker's steps change, RefreshSteps must be called before the events fire.
                 UltraGridRow row = FindUIItem(step);
-                row.Cells["Name"].Appearance.Image = torvoZa.Resources.ResourceManager.GetImage(torvoZa.Resources.ResourceRepository.Viewer, torvoZa.Resources.StandardImage.UnknownRow, torvoZa.Resources.ImageSize.Small);
+                row.Cells["Name"].Appearance.Image = eCert.Resources.ResourceManager.GetImage(eCert.Resources.ResourceRepository.Viewer, eCert.Resources.StandardImage.UnknownRow, eCert.Resources.ImageSize.Small);
                 row.Cells["Message"].Value = "";
                 row.Cells["Status"].Value = step.Status.ToString();
             }
@@ -181,12 +181,12 @@ namespace Torvoza.Onsite.UI.Threading
                 if (e.Error != null)
                 {
                     row.Cells["Message"].Value = e.Error.Message;
-                    row.Cells["Name"].Appearance.Image = torvoZa.Resources.ResourceManager.GetImage(torvoZa.Resources.ResourceRepository.Viewer, torvoZa.Resources.StandardImage.Warn, torvoZa.Resources.ImageSize.Small);
+                    row.Cells["Name"].Appearance.Image = eCert.Resources.ResourceManager.GetImage(eCert.Resources.ResourceRepository.Viewer, eCert.Resources.StandardImage.Warn, eCert.Resources.ImageSize.Small);
                 }
                 else
                 {
                     row.Cells["Message"].Value = "Success.";
-                    row.Cells["Name"].Appearance.Image = torvoZa.Resources.ResourceManager.GetImage(torvoZa.Resources.ResourceRepository.Viewer, torvoZa.Resources.StandardImage.Check, torvoZa.Resources.ImageSize.Small);
+                    row.Cells["Name"].Appearance.Image = eCert.Resources.ResourceManager.GetImage(eCert.Resources.ResourceRepository.Viewer, eCert.Resources.StandardImage.Check, eCert.Resources.ImageSize.Small);
                 }
 
                 // Set status

@@ -8,9 +8,9 @@ namespace Torvoza.Onsite.Modules.Reporting.Commands
     using System.IO;
     using System.Linq;
     using Torvoza.Onsite.Core.Data.Classes;
-    using Torvoza.Onsite.Document;
+    using Ecert.Onsite.Document;
     using CrystalDecisions.Shared;
-    using Torvoza.Onsite.DocumentBase;
+    using Ecert.Onsite.DocumentBase;
     using System.Data;
     using Torvoza.Onsite.Modules.InspectionOrder;
     using System.Windows.Forms;
