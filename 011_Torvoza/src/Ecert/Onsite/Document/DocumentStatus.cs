@@ -6,7 +6,10 @@ namespace Ecert.Onsite.Document
 	public enum DocumentTaskType
 	{
 		DowloadTask = 0,
-		UploadTask = 1
+		UploadTask = 1,
+		Download = DowloadTask,
+		DOWNLOAD = DowloadTask,
+		Upload = UploadTask
 	}
 
 	public enum LoaderType
