@@ -203,7 +203,7 @@ namespace BusinessLayerBase
                     // rethrown to the caller.
                     BeginnTran();
 
-                    this.getDataAccessObject(DAO_BenutzereinstellungenWeb).Update(dr);
+                    this.getDataAccessObject(DAO_BenutzereinstellungenWeb).Update(new[] { dr });
                     CommitTran();
                 }
                 catch
@@ -247,7 +247,7 @@ namespace BusinessLayerBase
                     }
                     BeginnTran();
 
-                    this.getDataAccessObject(DAO_BenutzereinstellungenWebDefault).Update(dr);
+                    this.getDataAccessObject(DAO_BenutzereinstellungenWebDefault).Update(new[] { dr });
                     CommitTran();
                 }
                 catch

@@ -612,7 +612,7 @@ namespace BusinessLayerBase.Authentication
                     else
                     {
                         _Context[upperKey] = value;
-                        if (key == keySprache.ToUpper())
+                        if (upperKey == keySprache.ToUpper())
                             user.Sprache = value.ToString();
                     }
                 }

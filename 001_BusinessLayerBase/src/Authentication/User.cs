@@ -6,7 +6,6 @@ using System.Security.Principal;
 
 using Midetec.Core;
 using ValnoVio.CypherLib;
-using BusinessLayerBase.App_GlobalResources;
 using IBusinessLayerBase;
 using IBusinessLayerBase.Authentication;
 
