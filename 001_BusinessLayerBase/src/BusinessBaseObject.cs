@@ -243,18 +243,19 @@ namespace BusinessLayerBase
         /// <summary>
         /// "Typ, Assembly" wird über die DAOBaseFactory erzeugt; ein einfacher Name sucht die Klasse
         /// {DataLayerName}.{name} und nimmt sonst das generische Objekt ("eCert_{name}@Sel"). Mit
-        /// sp_Update arbeitet das Objekt in der Transaktion dieses Objekts.
+        /// t1 (Transaktion) arbeitet das Objekt in der Transaktion dieses Objekts. Der Name t1 ist
+        /// der, den die Aufrufer in 005 nennen (getDataAccessObject(name, t1: true)).
         /// </summary>
-        protected virtual IDataAccessObject getDataAccessObject(string name, bool sp_Update)
+        protected virtual IDataAccessObject getDataAccessObject(string name, bool t1)
         {
-            return GetDataAccessObject(DBConnectionInfo.ConnectionString, name, sp_Update);
+            return GetDataAccessObject(DBConnectionInfo.ConnectionString, name, t1);
         }
 
-        protected IDataAccessObject GetDataAccessObject(string connectionString, string name, bool sp_Update = false)
+        protected IDataAccessObject GetDataAccessObject(string connectionString, string name, bool t1 = false)
         {
             IDataAccessObject dao = CreateDataAccessObject(connectionString, name, DataLayerName);
             InitDataAccessObject(dao, Ticket);
-            if (sp_Update)
+            if (t1)
                 dao.Trans = Trans;
             return dao;
         }
@@ -279,20 +280,20 @@ namespace BusinessLayerBase
         /// Daten, eCDal und SqlDAL gehen über getDataAccessObject(name); die anderen Namen sind der
         /// Präfix der Prozeduren des generischen Objekts (eCert: "eCert_{name}@Sel").
         /// </summary>
-        protected IDataAccessObject getDataAccessObject(DALName dalName, string name, bool sp_Update)
+        protected IDataAccessObject getDataAccessObject(DALName dalName, string name, bool t1)
         {
             switch (dalName)
             {
                 case DALName.Daten:
                 case DALName.eCDal:
                 case DALName.SqlDAL:
-                    return getDataAccessObject(name, sp_Update);
+                    return getDataAccessObject(name, t1);
             }
             // Ecert hat denselben Wert wie eCert; ToString liefert dafür nicht sicher "eCert".
             string nameSpace = dalName == DALName.eCert ? DefaultNamespace : dalName.ToString();
             IDataAccessObject dao = new DataBaseObjectWrapper(DBConnectionInfo.ConnectionString, nameSpace, name);
             InitDataAccessObject(dao, Ticket);
-            if (sp_Update)
+            if (t1)
                 dao.Trans = Trans;
             return dao;
         }
@@ -415,9 +416,22 @@ namespace BusinessLayerBase
         }
 
         /// <summary>
+        /// Lädt über getDataAccessObject(objectName) mit den Werten der Reihe nach.
+        /// </summary>
+        protected DataTable FillDaten(string objectName, params string[] param)
+        {
+            return FillDaten(getDataAccessObject(objectName), objectName, param, false, true, SearchMethod.Default);
+        }
+
+        /// <summary>
         /// dalName als Text: ein Name von DALName oder direkt der Prozedurpräfix.
         /// </summary>
-        protected DataTable FillDaten(string dalName, string objectName, string[] param, SearchMethod sm = SearchMethod.Default, string optionalTableName = null)
+        protected DataTable FillDaten(string dalName, string objectName, string[] param)
+        {
+            return FillDaten(dalName, objectName, param, SearchMethod.Default);
+        }
+
+        protected DataTable FillDaten(string dalName, string objectName, string[] param, SearchMethod sm, string optionalTableName = null)
         {
             DALName dal;
             IDataAccessObject dao;

@@ -17,7 +17,7 @@ namespace Tests.BusinessLayerBaseTests
         /// <summary>A business object of the tests; it only opens the protected base calls.</summary>
         class Kunde : BusinessBaseObject
         {
-            public IDataAccessObject Dao(string name, bool sp_Update = false) { return getDataAccessObject(name, sp_Update); }
+            public IDataAccessObject Dao(string name, bool t1 = false) { return getDataAccessObject(name, t1); }
             public IDataAccessObject Dao(DALName dal, string name) { return getDataAccessObject(dal, name); }
             public DataTable Fill(IDataAccessObject dao, string table, SearchMethod sm) { return FillDaten(dao, table, new[] { "1" }, sm); }
             public void Begin() { BeginnTran(); }
