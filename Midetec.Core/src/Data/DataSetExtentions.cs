@@ -22,6 +22,14 @@ namespace Midetec.Core.Data
         }
 
         /// <summary>
+        /// Wert der Spalte in Zeile rowIndex der Tabelle tableName; default(T), wenn Tabelle, Zeile oder Spalte fehlt.
+        /// </summary>
+        public static T FieldWithCheck<T>(this DataSet daten, string tableName, string columnName, int rowIndex)
+        {
+            return GetTable(daten, tableName).FieldWithCheck(columnName, rowIndex, default(T));
+        }
+
+        /// <summary>
         /// Fügt die geladene Tabelle neu in das DataSet ein und liefert die Tabelle im DataSet.
         /// Gibt es dort schon eine Tabelle gleichen Namens, gilt:
         /// keepObject behält das vorhandene Tabellenobjekt (Bindungen bleiben gültig) und übernimmt die Zeilen;

@@ -322,11 +322,6 @@ namespace Midetec.Core.Data
             return FieldI(rows[rowIndex], columnName, defaultValue);
         }
 
-        public static T FieldWithCheck<T>(this DataRow[] rows, string columnName, int rowIndex)
-        {
-            return FieldWithCheck(rows, columnName, rowIndex, default(T));
-        }
-
         public static T FieldWithCheck<T>(this DataRow[] rows, string columnName, T defaultValue)
         {
             return FieldWithCheck(rows, columnName, 0, defaultValue);
@@ -350,16 +345,6 @@ namespace Midetec.Core.Data
         public static T FieldWithCheck<T>(this DataView view, string columnName, int rowIndex)
         {
             return FieldWithCheck(view, columnName, rowIndex, default(T));
-        }
-
-        public static T FieldWithCheck<T>(this DataView view, string columnName, T defaultValue)
-        {
-            return FieldWithCheck(view, columnName, 0, defaultValue);
-        }
-
-        public static T FieldWithCheck<T>(this DataView view, string columnName)
-        {
-            return FieldWithCheck(view, columnName, 0, default(T));
         }
 
         #endregion
