@@ -36,16 +36,31 @@ namespace Tests.MidetecCoreTests
         }
 
         [Fact]
-        public void SetFieldIWritesDbNullSkipsMissingColumnsAndOverflowsOnlyWhenAsked()
+        public void SetFieldIWritesDbNullSkipsMissingColumnsAndUnchangedValues()
+        {
+            DataTable table = CreateTable();
+            DataRow row = table.Rows.Add(Guid.NewGuid(), "Anna", 3);
+            table.AcceptChanges();
+
+            row.SetFieldI("Name", "Anna");
+            row.SetFieldI("Fehlt", 1);
+            Assert.Equal(DataRowState.Unchanged, row.RowState);
+            row.SetFieldI("Name", "Anna", false);
+            Assert.Equal(DataRowState.Modified, row.RowState);
+
+            row.SetFieldI("Alter", (object)null);
+            Assert.True(row.IsNull("Alter"));
+        }
+
+        [Fact]
+        public void SetFieldIRaisesMaxLengthOrCutsTheText()
         {
             DataTable table = CreateTable();
             DataRow row = table.Rows.Add(Guid.NewGuid(), "Anna", 3);
 
-            row.SetFieldI("Alter", (object)null);
-            row.SetFieldI("Fehlt", 1);
-            Assert.True(row.IsNull("Alter"));
-            Assert.Throws<ArgumentException>(() => row.SetFieldI("Name", "Annabella"));
-            row.SetFieldI("Name", "Annabella", overflowMaxLen: true);
+            row.SetFieldI("Name", "Annabella", overflowMaxLen: false);
+            Assert.Equal("Annab", row["Name"]);
+            row.SetFieldI("Name", "Annabella");
             Assert.Equal("Annabella", row["Name"]);
         }
 

@@ -82,36 +82,47 @@ namespace Midetec.Core.Data
         #region DataRow schreiben
 
         /// <summary>
-        /// Setzt den Wert der Spalte (null wird DBNull). Eine fehlende Spalte wird übergangen.
-        /// Mit overflowMaxLen darf ein Text länger als MaxLength der Spalte sein (MaxLength wird aufgehoben);
-        /// sonst gilt MaxLength wie beim normalen Setzen.
+        /// Setzt den Wert der Spalte (null wird DBNull); eine fehlende Spalte wird übergangen.
+        /// onlyIfChanged: ein gleicher Wert wird nicht geschrieben, die Zeile bleibt dann unverändert (false erzwingt das Schreiben).
+        /// overflowMaxLen: ein Text länger als MaxLength der Spalte hebt MaxLength auf; sonst wird er auf MaxLength gekürzt.
         /// </summary>
-        public static void SetFieldI<T>(this DataRow row, string columnName, T value, bool overflowMaxLen = false)
+        public static void SetFieldI<T>(this DataRow row, string columnName, T value, bool onlyIfChanged = true, bool overflowMaxLen = true)
         {
             if (row == null || columnName == null || !row.Table.Columns.Contains(columnName))
                 return;
             DataColumn column = row.Table.Columns[columnName];
-            string text = value as string;
-            if (overflowMaxLen && text != null && column.MaxLength >= 0 && text.Length > column.MaxLength)
-                column.MaxLength = -1;
-            row[column] = CompareEx.IsNull(value) ? DBNull.Value : (object)value;
+            object newValue = CompareEx.IsNull(value) ? DBNull.Value : (object)value;
+
+            string text = newValue as string;
+            if (text != null && column.DataType == typeof(string) && column.MaxLength >= 0 && text.Length > column.MaxLength)
+            {
+                if (overflowMaxLen)
+                    column.MaxLength = -1;
+                else
+                    newValue = text.Substring(0, column.MaxLength);
+            }
+
+            if (onlyIfChanged && row.RowState != DataRowState.Deleted && row.RowState != DataRowState.Detached
+                && CompareEx.IsEqual(row[column], newValue))
+                return;
+            row[column] = newValue;
         }
 
         /// <summary>
-        /// <see cref="SetFieldI{T}(DataRow, string, T, bool)"/> für die Zeile der DataRowView.
+        /// <see cref="SetFieldI{T}(DataRow, string, T, bool, bool)"/> für die Zeile der DataRowView.
         /// </summary>
-        public static void SetFieldI<T>(this DataRowView rowView, string columnName, T value, bool overflowMaxLen = false)
+        public static void SetFieldI<T>(this DataRowView rowView, string columnName, T value, bool onlyIfChanged = true, bool overflowMaxLen = true)
         {
             if (rowView != null)
-                SetFieldI(rowView.Row, columnName, value, overflowMaxLen);
+                SetFieldI(rowView.Row, columnName, value, onlyIfChanged, overflowMaxLen);
         }
 
         /// <summary>
-        /// Wie <see cref="SetFieldI{T}"/> für Nullable-Werte; ohne Wert wird DBNull gesetzt.
+        /// Wie <see cref="SetFieldI{T}(DataRow, string, T, bool, bool)"/> für Nullable-Werte; ohne Wert wird DBNull gesetzt.
         /// </summary>
-        public static void SetFieldNullable<T>(this DataRow row, string columnName, T? value, bool overflowMaxLen = false) where T : struct
+        public static void SetFieldNullable<T>(this DataRow row, string columnName, T? value, bool onlyIfChanged = true) where T : struct
         {
-            SetFieldI(row, columnName, value.HasValue ? (object)value.Value : DBNull.Value, overflowMaxLen);
+            SetFieldI(row, columnName, value.HasValue ? (object)value.Value : DBNull.Value, onlyIfChanged);
         }
 
         /// <summary>
