@@ -14,7 +14,6 @@ namespace Midetec.Core.Diagnostics
         public DateTime TimeStamp { get; internal set; }
         /// <summary>Der Aufruf als ausführbares SQL (exec Prozedur @p = 'Wert', …).</summary>
         public string SqlCall { get; internal set; }
-        public TimeSpan Duration { get; internal set; }
         /// <summary>Dauer und gegebenenfalls der Fehler des Aufrufs.</summary>
         public string Log { get; internal set; }
     }
@@ -35,7 +34,7 @@ namespace Midetec.Core.Diagnostics
     public static class RuntimeTracing
     {
         /// <summary>So viele Einträge je Liste werden behalten; ältere fallen heraus.</summary>
-        public const int MaxEntries = 500;
+        private const int MaxEntries = 500;
 
         private static readonly LinkedList<DbCallTrace> s_dbCalls = new LinkedList<DbCallTrace>();
         private static readonly LinkedList<LogTrace> s_logs = new LinkedList<LogTrace>();
@@ -55,7 +54,7 @@ namespace Midetec.Core.Diagnostics
             string log = string.Format("{0} ms", (long)duration.TotalMilliseconds);
             if (exception != null)
                 log += " - " + exception.GetType().Name + ": " + exception.Message;
-            Add(s_dbCalls, new DbCallTrace { TimeStamp = DateTime.Now, SqlCall = FormatCommand(command), Duration = duration, Log = log });
+            Add(s_dbCalls, new DbCallTrace { TimeStamp = DateTime.Now, SqlCall = FormatCommand(command), Log = log });
         }
 
         /// <summary>
