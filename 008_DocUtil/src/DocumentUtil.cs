@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Data;
+using System.Configuration;
 using System.Reflection;
 using System.Net.Sockets;
 using System.Runtime.Remoting;
@@ -121,6 +122,9 @@ namespace DocUtil
             // path is fixed once per Init. A later change to appPath_ only reaches GetPath after
             // another Init.
             path = GetAppDataDirectory();
+            servicename = servicename ?? ConfigurationManager.AppSettings["fileservicename"];
+            server = server ?? ConfigurationManager.AppSettings["fileserver"];
+            port = port ?? ConfigurationManager.AppSettings["fileport"];
             // The settings are read only when none of the three values is known. After the first
             // read they stay cached for every later Init, including after Dispose.
             if (servicename == null && server == null && port == null)
@@ -168,7 +172,7 @@ namespace DocUtil
 
             // eCLib.dll is loaded by reflection from that folder. Its DienstEinstellungen type
             // fills DsDaten when GetDaten is called with an empty string array.
-            assembly = Assembly.LoadFrom(basisPfad + @"\eCLib.dll");
+            assembly = Assembly.LoadFrom(Path.Combine(basisPfad, "eCLib.dll"));
             Type type = assembly.GetType("Midetec.eCLib.DienstEinstellungen");
 
             object ot = Activator.CreateInstance(type);

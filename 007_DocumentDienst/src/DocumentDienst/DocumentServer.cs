@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using IDataAccessLayerBase;
 using System.Diagnostics;
-using DocumentDienst.ExceptionHandling;
 using System.Runtime.CompilerServices;
 using System.IO;
 using DocumentDienst;

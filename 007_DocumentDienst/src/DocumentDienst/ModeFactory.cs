@@ -8,7 +8,7 @@ namespace DocumentDienst
 		{
 			switch (databaseMode)
 			{
-				case DatabaseModeEnum.Produktiv:
+				case DatabaseModeEnum.Productiv:
 					return new ProduktivMode(produktivPath);
 
 				case DatabaseModeEnum.Release:

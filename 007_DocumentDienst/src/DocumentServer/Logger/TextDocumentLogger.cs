@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using IDataAccessLayerBase;
 
-namespace DocumentServer.Logger
+namespace DocumentServer
 {
 	/// <summary>
 	/// Zusammenfassung für TextDocumentLogger.
