@@ -121,4 +121,15 @@ namespace Tests.DocumentDienstTests
             return ms.ToArray();
         }
     }
+
+    public class DocumentLoggerFactoryTests
+    {
+        [Fact]
+        public void FactoryCreatesEachLoggerTypeByName()
+        {
+            // DocumentServer and Mode switch to the text logger when the setting Logging is true.
+            foreach (DocumentServer.Logger.DocumentLoggerType type in Enum.GetValues(typeof(DocumentServer.Logger.DocumentLoggerType)))
+                Assert.Equal(type.ToString(), DocumentServer.Logger.IDocumentLoggerFactory.CreateInstance(type).GetType().Name);
+        }
+    }
 }
