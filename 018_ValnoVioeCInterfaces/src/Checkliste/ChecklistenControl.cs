@@ -23,7 +23,15 @@ namespace ValnoVio.eCInterfaces.Checkliste
         NichtAngehakt = 0,
         Angehakt = 1,
         Intermediate = 2,
-        NotAvailable = 3
+        NotAvailable = 3,
+        // Names the checklist model (030) uses.
+        Nein = NichtAngehakt,
+        Ja = Angehakt,
+        Checked = Angehakt,
+        Teilweise = Intermediate,
+        Child = Intermediate,
+        Unbekannt = NotAvailable,
+        Undefined = NotAvailable
     }
 
     /// <summary>
@@ -40,7 +48,21 @@ namespace ValnoVio.eCInterfaces.Checkliste
         GesuchSachbearbeiter = 6,
         GesuchAbteilungsleiter = 7,
         SammelKontrolle = 9,
-        BackOffice = 10
+        BackOffice = 10,
+        // Modes the checklist model (030) uses; their stored numbers are not in the code, so they
+        // follow the highest one.
+        ZertifikatVisieren = 11,
+        ZertifikatVisierenAblehnen = 12,
+        Bearbeiten = 13,
+        Buchung = 14,
+        Zertifikat = 15,
+        RestoreFromZertifikat = 16,
+        PDZReadOnly = 17,
+        StKoReadOnly = 18,
+        StKoAenderungFuerZertifizierer = 19,
+        QSReadOnly = 20,
+        KO = 21,
+        KOZ = 22
     }
 
     /// <summary>
@@ -77,7 +99,56 @@ namespace ValnoVio.eCInterfaces.Checkliste
         MergeCheckpunkt = 10,
         MasterCheckpunkt = 100,  // ab hier kommen Antworten in Leitfaden
 
-        Error = 99
+        Error = 99,
+
+        // Names the checklist model (030) uses. Art 9 is the merge node whose values are written
+        // on to its children (KontrolleNavTreeNode.SetValue), the criteria of the scoring models
+        // are checkpoints (Art 2).
+        LEITFADEN = Root,
+        Master = Root,
+        KATEGORIE = Ordner,
+        Kategorie = Ordner,
+        CHECKPUNKT = Checkpunkt,
+        Checkpoint = Checkpunkt,
+        Krit = Checkpunkt,
+        Merge = MergeGruppe,
+        MERGECHECKPUNKT = MergeGruppe,
+        NodeMerged = MergeGruppe,
+        Mergecheckpunkt = MergeCheckpunkt,
+        MERGECHECKPUNKTCHILD = MergeCheckpunkt,
+        MASTERCHECKPUNKT = MasterCheckpunkt,
+        CheckpointMasterCL = MasterCheckpunkt,
+        // Their stored numbers are not in the code; they follow the highest one.
+        FRAGEBOGEN = 101,
+        MASTERCLQUESTIONNAIRE = 102,
+        CHECKLISTE = 103,
+        MERGECHECKPKT4M = 104,
+        MERGECHECKLIST4M = 105,
+        Unterkategorie = 106,
+        Kapitel = 107,
+        Überschrift = 108,
+        Dienstleistung = 109,
+        KatCMWF = 110,
+        KritCMWF = 111,
+        Generic = 112,
+        Pruefpunkt = 113,
+        Pruefpunktergebnis = 114,
+        StichprobenAbhängig = 115,
+        Unabhängig = 116,
+        FuerMassnahme = 117,
+        Frage = 118,
+        Punkt = 119,
+        Line = 120,
+        Hinweis = 121,
+        LeitfadenAbbruch = 122,
+        Unbekannt = 123,
+        Leer = 124,
+        Basettel = 125,
+        Massnahme = 126,
+        AnzBer = 127,
+        Geraet = 128,
+        GeraeteVon = 129,
+        GeraeteGruppe = 130
     }
 
     /// <summary>
@@ -111,7 +182,18 @@ namespace ValnoVio.eCInterfaces.Checkliste
         Set = 2,
         SetAndDel = 3,
         EditAbw = 4,
-        EditMassn = 8
+        EditMassn = 8,
+        // Names the checklist model (030) uses: Force asks for a reason when a measure is
+        // switched off, Clear when one is switched on, ForceBoth for both.
+        NichtErforderlich = NotSet,
+        DeleteErforderlich = Del,
+        Force = Del,
+        SetErforderlich = Set,
+        Clear = Set,
+        BeideErforderlich = SetAndDel,
+        ForceBoth = SetAndDel,
+        AbwTextEdit = EditAbw,
+        MassnTextEdit = EditMassn
     }
 }
 
