@@ -386,6 +386,11 @@ namespace ValnoVio.Shared
 			return Data.Tables["KontrolleCheckliste"];
 		}
 
+		DataTable IErfGradBerechnValues.GetSanktionsStufe()
+		{
+			return Data.Tables[ _SanktionsStufe ];
+		}
+
 		DataTable IErfGradBerechnValues.GetKontrolleChecklisteErgebnisse()
 		{
 			return Data.Tables["ChecklisteZuKontrollErgebnis"];

@@ -1,12 +1,8 @@
 using Midetec.Core;
 using Midetec.Core.Data;
-using Midetec.Core.Vertrag.Business;
 using ValnoVio.eCInterfaces;
 using ValnoVio.eCInterfaces.Checkliste;
-using ValnoVio.Ortung;
 using ValnoVio.Shared.Checkliste;
-using ValnoVio.Shared.Modules.Generate;
-using ValnoVio.Update.Modul;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using ValnoVio.eCInterfaces.Checkliste;
 
 namespace ValnoVio.Shared.Checkliste
@@ -123,7 +124,7 @@ namespace ValnoVio.Shared.Checkliste
                                 // 1 to 0 before the point turns inactive.
                                 if (!aufMasterErgebnis.AktiviertFrage)
                                 {
-                                    DataRow[] m = child.DataManager.GetMassnahmen(child, data);
+                                    DataRow[] m = child.DataManager.GetMassnahmen(child, data).ToArray();
                                     foreach (DataRow dr in m)
                                     {
                                         int isset = (int)dr["JaNein"];

@@ -40,19 +40,19 @@ namespace ValnoVio.Shared.Checkliste
                 int fk_DataType=0;
                 if (dr.Table.Columns.Contains("FK_DataType"))
                 {
-                    fk_DataType = DataTableExtensions.FieldI<int>(dr, "FK_DataType",0);
+                    fk_DataType = Midetec.Core.Data.DataTableExtensions.FieldI<int>(dr, "FK_DataType",0);
                 }
                 
                 string description=string.Empty;
                 if (dr.Table.Columns.Contains("Beschreibung"))
                 {
-                    description = DataTableExtensions.FieldI<string>(dr, "Beschreibung");
+                    description = Midetec.Core.Data.DataTableExtensions.FieldI<string>(dr, "Beschreibung");
                 }
 
                 bool measurementField = false;
                 if(dr.Table.Columns.Contains("MeasurementField"))
                 {
-                    measurementField = DataTableExtensions.FieldI<bool>(dr, "MeasurementField");                    
+                    measurementField = Midetec.Core.Data.DataTableExtensions.FieldI<bool>(dr, "MeasurementField");                    
                 }
 
                 antworten.Add(new KontrolleChecklisteAntwort(pk_CheckListeZuKontrollErgebnis, fk_KontrollErgebnis, standardErgebnis, hinweistext, value,fk_DataType, description,measurementField));

@@ -34,7 +34,7 @@ namespace ValnoVio.Shared.Checkliste
 				Guid fk_Objekt = Guid.Empty;
 				if (dt_KontrolleCheckListe.Columns.Contains("FK_Objekt"))
 				{
-					fk_Objekt = DataTableExtensions.FieldI<System.Guid>(mdrs[i], "FK_Objekt", Guid.Empty);
+					fk_Objekt = Midetec.Core.Data.DataTableExtensions.FieldI<System.Guid>(mdrs[i], "FK_Objekt", Guid.Empty);
 				}
 
 				string kcltuple = KontrolleChecklisteTuple.BuildKey(pk_Checkliste, mdrs[i].Field<Guid>("FK_Kontrolle"), fk_Objekt);

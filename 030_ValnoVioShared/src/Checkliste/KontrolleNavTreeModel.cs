@@ -7,11 +7,9 @@ using Midetec.Core.Data;
 
 namespace ValnoVio.Shared.Checkliste
 {
-  using eCert.eCInterfaces.Checkliste;
+  using ValnoVio.eCInterfaces.Checkliste;
   using System.ComponentModel;
-  using WS.Checkliste;
   using Shared.CustomFields;
-  using Shared.eCertWS;
   using System.Web.Script.Serialization;
 
   public class KontrolleNavTreeModel : IDisposable
@@ -904,7 +902,7 @@ namespace ValnoVio.Shared.Checkliste
       {
         data.Modified = modified;
       }
-      if (data.Aktion != ChecklisteChangeAktionType.Nichts)
+      if (data.Aktion != KontrolleChecklisteChangeQuestions.SetorRemove.NoAction)
       {
         node.SetErgebnis(data);
 

@@ -4,7 +4,6 @@ namespace ValnoVio.Shared.CustomFields {
   using System.Linq;
   using System.ComponentModel;
   using System.Runtime.Serialization;
-  using SDE_HTML.Shared;
   using Midetec.Core;
   using Newtonsoft.Json;
   using Newtonsoft.Json.Linq;

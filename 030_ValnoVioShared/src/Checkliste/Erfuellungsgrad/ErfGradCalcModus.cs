@@ -6,6 +6,8 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
         /// <summary>Teil der Kontrollseite: Berechnungen beziehen sich auf die Kontrolle.</summary>
         Kontrolle,
         /// <summary>Teil der Zertifizierungsseite: Berechnungen beziehen sich auf die Ko-Zertifizierung, das schreiben von Kontrollergebnissen ist deaktiviert.</summary>
-        Zertifizierung
+        Zertifizierung,
+        /// <summary>Erfassung des Coop-Kontrollberichts (KOE 01): Berechnungen beziehen sich auf die Kontrolle.</summary>
+        Koe01erfassung
     }
 }

@@ -49,7 +49,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
 				// TotalPoints is raised per child row here but reset at line 445; only the value
 				// of 4 per subchapter is stored.
 				eg.TotalPoints = eg.NumberSubChapter * 4;
-				DataRow[] drSubKCL = GetChildRows(dtKCL, fk_Checkliste, PK_Kontrolle);
+				DataRow[] drSubKCL = GetChildRows(dtKCL, fk_Checkliste, PK_Kontrolle).ToArray();
 				for (int j = 0; j < drSubKCL.Length; j++) {
 					object oFk_Kriterien = drSubKCL[j]["FK_Kriterien"];
 					int fk_Kriterien = 0;

@@ -112,7 +112,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
 			for (int i = 0; i < drKCL.Length; i++) {
 				Guid fk_Checkliste = (Guid)drKCL[i]["FK_Checkliste"];
 				Dictionary<int, ErfGrad> eg = new Dictionary<int, ErfGrad>();
-				DataRow[] drSubKCL = GetChildRows(dtKCL, fk_Checkliste, this.PK_Kontrolle);
+				DataRow[] drSubKCL = GetChildRows(dtKCL, fk_Checkliste, this.PK_Kontrolle).ToArray();
 				for (int j = 0; j < drSubKCL.Length; j++) {
 					if (drSubKCL[j]["FK_Kriterien"] != DBNull.Value) {
 						int key = (int)drSubKCL[j]["FK_Kriterien"];

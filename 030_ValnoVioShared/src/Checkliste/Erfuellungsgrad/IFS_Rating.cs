@@ -12,7 +12,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
 	/// Computes the food-safety rating for audits or certifications and writes it to the rating
 	/// table and the audit record.
 	/// </summary>
-	class IFS_Rating : ErfuellungsGradCalcBase
+	class IFS_Rating : ErfuellungsGradCalcBase, IErfuellungsGradCalc
 	{
 		public IFS_Rating(DataRow drKontrolle, IErfGradBerechnValues data) : base(drKontrolle, data)
 		{
