@@ -1,0 +1,58 @@
+using System.Data;
+using System.Globalization;
+using ValnoVio.Shared.Correspondence;
+using ValnoVio.Shared.Reports;
+using Xunit;
+
+namespace Tests.SharedTests
+{
+    public class ReportAndSignatureTests
+    {
+        [Fact]
+        public void HtmlFragmentIsBuiltFromATableWithMapsAndHiddenColumns()
+        {
+            const string definition =
+                "<settings>" +
+                "<map name=\"ok\"><val src=\"True\">ja</val><val default=\"true\">nein</val></map>" +
+                "<template column=\"Erfuellt\" type=\"System.Boolean\" map=\"ok\">{{value}}</template>" +
+                "<headertemplate column=\"Intern\" visible=\"false\"></headertemplate>" +
+                "</settings>" +
+                "<bodytemplate><table><tr><th data-bind=\"headers\"></th></tr>" +
+                "<tr data-bind=\"rows\"><td data-bind=\"columns\"></td></tr></table></bodytemplate>";
+            var table = new DataTable();
+            table.Columns.Add("Punkt", typeof(string)).Caption = "Prüfpunkt";
+            table.Columns.Add("Erfuellt", typeof(bool));
+            table.Columns.Add("Intern", typeof(string));
+            table.Rows.Add("Hygiene <A>", true, "x");
+            table.Rows.Add("Lager", false, "y");
+
+            string html = new HtmlTemplateBuilder(definition).Build(new HtmlTemplateBuilderArgs
+            {
+                Table = table,
+                RowFilter = "Punkt <> 'Lager'",
+                Culture = CultureInfo.InvariantCulture
+            });
+
+            Assert.Contains("<th><span>Prüfpunkt</span></th>", html);
+            Assert.Contains("<td><span>Hygiene &lt;A&gt;</span></td><td>ja</td>", html);
+            Assert.DoesNotContain("Lager", html);
+            Assert.DoesNotContain("Intern", html);
+            Assert.DoesNotContain("data-bind", html);
+        }
+
+        [Fact]
+        public void SignatureIsPlacedAboveTheOriginalMessage()
+        {
+            var signature = new Signature();
+            string clean = signature.AddStandardSignature("<html><body><b>M. Muster</b></body></html>");
+            Assert.Equal("<b>M. Muster</b>", clean);
+
+            string memo = signature.UpdateSignature("Guten Tag", clean);
+
+            int sig = memo.IndexOf("<b>M. Muster</b>");
+            int original = memo.IndexOf("original message");
+            int text = memo.IndexOf("<pre style=\"font-family:'Times New Roman',serif; font-size:12pt;\">Guten Tag</pre>");
+            Assert.True(sig >= 0 && sig < original && original < text, memo);
+        }
+    }
+}
