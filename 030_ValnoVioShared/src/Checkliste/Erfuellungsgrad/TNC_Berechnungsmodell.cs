@@ -183,7 +183,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
             }
 
             // Existing rows of types no longer present are flagged Del = 1; matched types are
-            // written and removed, so only new types remain afterwards.
+            // written and marked as existing, so only new types get a row afterwards.
             foreach(DataRow drerf in dtErfGrad.Select(string.Format("FK_Kontrolle = '{0}'", this.PK_Kontrolle)))
             {
                 int kritArt = (int)drerf["FK_KriterienArt"];
@@ -192,7 +192,6 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
                 else
                 {
                     setRowValues(drerf, ergGrad[kritArt], this.PK_Kontrolle);
-                    ergGrad.Remove(kritArt);
                 }
             }
 
@@ -208,8 +207,8 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
                     setRowValues(drerf, eg, this.PK_Kontrolle);
                 }
             }
-            // The returned map holds only types that had no existing row; the grade in
-            // setKontrolleErg is based on those alone.
+            // The returned map holds every type, so the grade in setKontrolleErg is the same on a
+            // recalculation.
             return ergGrad;
         }
 
