@@ -175,14 +175,16 @@ namespace Midetec.Core.Data
 
         /// <summary>
         /// Fügt eine Spalte vom Typ T mit dem Defaultwert defaultValue hinzu (vorhandene Spalte: wird geliefert).
+        /// Vorhandene Zeilen erhalten den Defaultwert.
         /// </summary>
         public static DataColumn AddColumn<T>(this DataTable table, string columnName, T defaultValue = default(T))
         {
             DataColumn column = table.Columns[columnName];
             if (column != null)
                 return column;
-            column = AddColumn(table, columnName, typeof(T));
+            column = new DataColumn(columnName, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
             column.DefaultValue = CompareEx.IsNull(defaultValue) ? DBNull.Value : (object)defaultValue;
+            table.Columns.Add(column);
             return column;
         }
 
