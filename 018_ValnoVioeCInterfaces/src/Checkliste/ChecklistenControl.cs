@@ -24,14 +24,16 @@ namespace ValnoVio.eCInterfaces.Checkliste
         Angehakt = 1,
         Intermediate = 2,
         NotAvailable = 3,
-        // Names the checklist model (030) uses.
+        // Names the checklist model (030) uses: an offered answer not chosen is Nein (Undefined
+        // when it is clicked), a group with some children answered is Teilweise (Child), an answer
+        // not offered is Unbekannt.
         Nein = NichtAngehakt,
+        Undefined = NichtAngehakt,
         Ja = Angehakt,
         Checked = Angehakt,
         Teilweise = Intermediate,
         Child = Intermediate,
-        Unbekannt = NotAvailable,
-        Undefined = NotAvailable
+        Unbekannt = NotAvailable
     }
 
     /// <summary>
