@@ -33,5 +33,23 @@ namespace Tests.SharedTests
             Assert.False(CustomFieldFactory.DeSerialize(idSet, "<kein/>", out CustomFieldSet broken));
             Assert.Same(CustomFieldSet.Empty, broken);
         }
+
+        [Fact]
+        public void TextLengthRulesApplyToTheTrimmedText()
+        {
+            var form = CustomFieldFactory.CreateFieldSet(Guid.NewGuid(), "de", Guid.Empty);
+            var code = form.CreateField<CustomField_TextInput>();
+            code.MinLength = 2;
+            code.MaxLength = 4;
+            var results = form.GetResultSet();
+            var result = results.Find(code.IDCustomField);
+
+            result.SetResult("  ab  ");
+            Assert.True(results.Validate());
+            result.SetResult("abcde");
+            Assert.False(results.Validate());
+            result.SetResult(" ");
+            Assert.False(results.Validate());
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.Globalization;
 using ValnoVio.Shared.Correspondence;
@@ -53,6 +54,20 @@ namespace Tests.SharedTests
             int original = memo.IndexOf("original message");
             int text = memo.IndexOf("<pre style=\"font-family:'Times New Roman',serif; font-size:12pt;\">Guten Tag</pre>");
             Assert.True(sig >= 0 && sig < original && original < text, memo);
+        }
+
+        [Fact]
+        public void DefinitionWithoutBodyAndValueWithoutMapEntryAreRefused()
+        {
+            Assert.Equal("No body template defined!", Assert.Throws<Exception>(() => new HtmlTemplateBuilder("<settings></settings>")).Message);
+
+            var table = new DataTable();
+            table.Columns.Add("Status", typeof(string));
+            table.Rows.Add("offen");
+            var builder = new HtmlTemplateBuilder("<settings><map name=\"s\"><val src=\"zu\">geschlossen</val></map>" +
+                "<template column=\"Status\" map=\"s\"></template></settings><bodytemplate><p data-bind=\"rows\"><b data-bind=\"columns\"></b></p></bodytemplate>");
+            var error = Assert.Throws<Exception>(() => builder.Build(new HtmlTemplateBuilderArgs { Table = table, Culture = CultureInfo.InvariantCulture }));
+            Assert.Equal("no map found for value offen", error.Message);
         }
     }
 }
