@@ -263,8 +263,8 @@ namespace Midetec.ActiveDirectoryAccess
             // Activates the user by setting the useraccessflags
             if (user.Active)
             {
-                int val = (int)newUser.Properties[ActiveDirectoryAttributes.UserAccountControl].Value;
-                newUser.Properties[ActiveDirectoryAttributes.UserAccountControl].Value = val & ~0x0002;
+                int val = System.Convert.ToInt32(newUser.Properties[ActiveDirectoryAttributes.UserAccountControl].Value);
+                newUser.Properties[ActiveDirectoryAttributes.UserAccountControl].Value = (val & ~0x0002).ToString();
             }
             newUser.CommitChanges();
         }

@@ -29,7 +29,7 @@ namespace Midetec.ActiveDirectoryAccess
         private string domainControllerWithDomain_;
         private string[] domainNameParts_;
         private string domainControllerName_;
-        private string domainOrganisationUnitPath_;        
+        private string domainOrganisationUnitPath_ = string.Empty;        
         /// <summary>
         /// Domain component suffix built by SplitDomainParts. It always starts with a comma, so it
         /// can be appended straight after a container or OU. For "a.b" it is ", DC = a , DC = b ".
@@ -148,9 +148,10 @@ namespace Midetec.ActiveDirectoryAccess
         public LdapAccessor(string domainName, string domainControllerName, string domainOrganisationUnitPath, string username, string password, bool useDomainControllerAndDomainNameForLdapAccess = false, bool allowUserAuthenticationInWholeDomain = false)
             : this(domainName, domainControllerName, username, password, useDomainControllerAndDomainNameForLdapAccess, allowUserAuthenticationInWholeDomain)
         {
-            // The other constructors leave this field null. Null is not string.Empty, so the entry
-            // properties then take the OU branch.
-            domainOrganisationUnitPath_ = PathToLdapPathConverter.Convert(domainOrganisationUnitPath);
+            // Without an OU path the field stays empty, so the entry properties take the
+            // CN=Users / domain root branch.
+            if (!string.IsNullOrEmpty(domainOrganisationUnitPath))
+                domainOrganisationUnitPath_ = PathToLdapPathConverter.Convert(domainOrganisationUnitPath);
         }
 
         private void SplitDomainParts(string domainName)

@@ -53,7 +53,7 @@ namespace Midetec.ActiveDirectoryAccess
         /// Creates an instance of LocalActiveDirectoryAccess
         /// </summary>
         /// <param name="domain">domain containing the information for Ldap access</param>
-        public LocalActiveDirectoryAccess(eCInterfaces.DataContracts.Domain domain)
+        public LocalActiveDirectoryAccess(ValnoVio.eCInterfaces.DataContracts.Domain domain)
         {
             this.domain = domain ;
         }
@@ -572,8 +572,8 @@ namespace Midetec.ActiveDirectoryAccess
                     DirectoryEntry deletingEntry = sr.GetDirectoryEntry();
                     // The cast assumes the attribute holds an integer. If the attribute is missing
                     // or of another type, the cast throws and the method returns false.
-                    int val = (int)deletingEntry.Properties[attribute].Value;
-                    deletingEntry.Properties[attribute].Value = attributeValueSetter(val);
+                    int val = Convert.ToInt32(deletingEntry.Properties[attribute].Value);
+                    deletingEntry.Properties[attribute].Value = attributeValueSetter(val).ToString();
                     deletingEntry.CommitChanges();
                 }
                 return true;
@@ -598,8 +598,8 @@ namespace Midetec.ActiveDirectoryAccess
             {
                 // The value is read, transformed and committed immediately. Earlier uncommitted
                 // property changes on the same entry are committed along with it.
-                int val = (int)directoryEntry.Properties[attribute].Value;
-                directoryEntry.Properties[attribute].Value = attributeValueSetter(val);
+                int val = Convert.ToInt32(directoryEntry.Properties[attribute].Value);
+                directoryEntry.Properties[attribute].Value = attributeValueSetter(val).ToString();
                 directoryEntry.CommitChanges();
                 return true;
             }
@@ -921,8 +921,7 @@ namespace Midetec.ActiveDirectoryAccess
 
                 var userList2 = users2.AsEnumerable().ToList();
 
-                // The second query is enumerated again here for the count.
-                if (users2.AsEnumerable().Count() == 1)
+                if (userList2.Count() == 1)
                     return true;
                 else
                 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.DirectoryServices;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 
@@ -97,9 +98,20 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
         {
             foreach (var value in item)
             {
-                return (TResultItem)value;
+                return (TResultItem)ToType(value, typeof(TResultItem));
             };
             return default(TResultItem);
+        }
+
+        /// <summary>
+        /// Windows (ADSI) hands over integer and date attributes typed; Mono's System.DirectoryServices
+        /// hands over every value as text (dates as GeneralizedTime, e.g. 20200101120000Z).
+        /// </summary>
+        private static object ToType(object value, Type type)
+        {
+            if (value is string && type == typeof(DateTime))
+                return DateTime.ParseExact((string)value, new[] { "yyyyMMddHHmmss'Z'", "yyyyMMddHHmmss.f'Z'" }, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
+            return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -257,7 +269,7 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
                 {
                     foreach (var whencreated in (ResultPropertyValueCollection)prop.Value)
                     {
-                        group.CreationDate = (DateTime)whencreated;
+                        group.CreationDate = (DateTime)ToType(whencreated, typeof(DateTime));
                     }
                 }
 
@@ -344,6 +356,26 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             {
                 methodExpression = value;
             }
+        }
+
+        public IEnumerable<T> Process()
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<T> Process(Expression expression)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<T> Process<TIn>(IEnumerable<TIn> iEnumerable)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<T> Process<TLocalResult>(TLocalResult query)
+        {
+            throw new NotSupportedException();
         }
     }
 }

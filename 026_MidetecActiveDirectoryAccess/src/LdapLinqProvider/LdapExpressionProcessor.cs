@@ -91,7 +91,7 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
                     // The property name Active maps to the account control attribute. Every other
                     // property name is lowercased and used as the attribute name.
                     if (((MemberExpression)expression).Member.Name.ToLower() == "active")
-                        stringBuilder.Append(Midetec.ActiveDirectoryAccess.ActiveDirectoryAttributes.UserAccountControl.ToLower());
+                        stringBuilder.Append(ActiveDirectoryAttributes.UserAccountControl.ToLower());
                     else
                         stringBuilder.Append(((MemberExpression)expression).Member.Name.ToLower());                    
                 }

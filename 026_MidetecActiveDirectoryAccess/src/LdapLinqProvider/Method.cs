@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq.Expressions;
 
 namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
@@ -25,6 +27,26 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
                 methodExpression = value;
             }
         }
+
+        public IEnumerable<T> Process()
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<T> Process(Expression expression)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<T> Process<TIn>(IEnumerable<TIn> iEnumerable)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<T> Process<TLocalResult>(TLocalResult query)
+        {
+            throw new NotSupportedException();
+        }
     }
 
     public class EndsWithMethod<T> : IMethod<T>
@@ -43,6 +65,26 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             {
                 methodExpression = value;
             }
+        }
+
+        public IEnumerable<T> Process()
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<T> Process(Expression expression)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<T> Process<TIn>(IEnumerable<TIn> iEnumerable)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<T> Process<TLocalResult>(TLocalResult query)
+        {
+            throw new NotSupportedException();
         }
     }
 }

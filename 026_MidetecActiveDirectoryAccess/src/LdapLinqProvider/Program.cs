@@ -10,8 +10,10 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
     {
         public static void Main(string[] args)
         {
+            // The server and the account of the domain come from the configuration (App.config).
+            LdapInformation domain = new ActiveDirectoryAccessConfiguration("corp.example").LdapInformation;
             // The final two flags are passed through to LdapAccessor as they stand.
-            LdapAccessor ldapAccessor = new LdapAccessor("corp.example", "dc01.corp.example", "testuser", "<password>", false, false);
+            LdapAccessor ldapAccessor = new LdapAccessor("corp.example", domain.DomainController, domain.Username, domain.Password, false, false);
 
             QuerableProviderContext context = new QuerableProviderContext(ldapAccessor);
 
@@ -22,7 +24,7 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             
             string regexNumber = @"(?=.*\d)";       // must contain one digit from 0-9
             string regexChar = @"(?=.*\w)";          // must contain one word char
-            string regexUpperCase = @"(?=.*\p{Lu})";       // must contain one uppercase char
+            string regexUpperCase = @"(?=.*\p{{Lu}})";     // must contain one uppercase char (braces doubled: the pattern goes through string.Format)
             string regexSpecial = @"(?=.*\W)";       // must contain one special symbol
             int passwordLength = 6;
             string regEpassword = ".{"+ passwordLength + ",}";

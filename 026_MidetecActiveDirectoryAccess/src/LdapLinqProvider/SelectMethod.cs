@@ -100,6 +100,10 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             {
                 items = P<ValnoVio.eCInterfaces.DataContracts.Group>(querableSource, lambdaExpression);
             }
+            if (lambdaExpression.ReturnType == typeof(Group))
+            {
+                items = P<Group>(querableSource, lambdaExpression);
+            }
             if (lambdaExpression.ReturnType == typeof(string))
             {
                 items = P<string>(querableSource, lambdaExpression);
