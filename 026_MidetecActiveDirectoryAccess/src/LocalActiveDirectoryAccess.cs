@@ -28,8 +28,8 @@ namespace Midetec.ActiveDirectoryAccess
         /// SAMACCOUNTNAMEUSERSTRING, with its own parentheses. For example,
         /// "(&amp;(objectClass=user)(cn=jdoe))".
         /// </summary>
-        private readonly string OBJECTCLASSUSERSTRING = "(&(objectClass=user)({0}))";
-        private readonly string OBJECTCLASSGROUPSTRING = "(&(objectClass=group)({0}))";
+        private readonly string OBJECTCLASSUSERSTRING = "(&(objectClass=user){0})";
+        private readonly string OBJECTCLASSGROUPSTRING = "(&(objectClass=group){0})";
         private readonly string CNUSERSTRING = "(cn={0})";
         private readonly string SAMACCOUNTNAMEUSERSTRING = "(samAccountname={0})";
 

@@ -1,0 +1,167 @@
+using System;
+using System.Linq;
+using Midetec.ActiveDirectoryAccess;
+using Midetec.ActiveDirectoryAccess.LdapLinqProvider;
+using ValnoVio.eCInterfaces.DataContracts;
+using Xunit;
+using Group = Midetec.ActiveDirectoryAccess.LdapLinqProvider.Group;
+
+namespace Tests.ActiveDirectoryAccessTests
+{
+    // Against the Active Directory stand-in (stubs/ActiveDirectory/slapd.sh start, domain corp.example
+    // from Tests.dll.config). Each changing test works on its own seed user.
+    public class ActiveDirectoryAccessTests
+    {
+        // The domain as the client (027) builds it from the configuration, in local mode.
+        private static Domain LoadDomain(string domainName)
+        {
+            LdapInformation ldap = new ActiveDirectoryAccessConfiguration(domainName).LdapInformation;
+            return new Domain
+            {
+                DomainName = ldap.DomainName,
+                DomainController = ldap.DomainController,
+                DomainOrganisationUnitPath = ldap.DomainOrganisationUnitPath,
+                UseDomainControllerAndDomainNameForLdapAccess = ldap.UseDomainControllerAndDomainNameForLdapAccess,
+                AllowUserAuthenticationInWholeDomain = ldap.AllowUserAuthenticationInWholeDomain,
+                Username = ldap.Username,
+                Password = ldap.Password
+            };
+        }
+
+        private static IActiveDirectoryAccess Access()
+        {
+            return new LocalActiveDirectoryAccessFactory().Create(LoadDomain("corp.example"));
+        }
+
+        private static QuerableProviderContext Provider()
+        {
+            return new QuerableProviderContext(LdapAccessorFactory.CreateInstance(LoadDomain("corp.example")));
+        }
+
+        [Fact]
+        public void LinqProvider_FiltersUsersOnTheServerAndOrdersThem()
+        {
+            var users = from u in new QuerableContext<User>(Provider())
+                        where u.SamAccountname.StartsWith("j")
+                        orderby u.LastName
+                        select u;
+            Assert.Equal(new[] { "Doe", "Smith" }, users.AsEnumerable().Select(u => u.LastName).ToArray());
+
+            var byName = from u in new QuerableContext<User>(Provider())
+                         where u.SamAccountname == "nobody"
+                         select u;
+            Assert.Empty(byName.AsEnumerable().ToList());
+        }
+
+        [Fact]
+        public void LinqProvider_ListsGroupsWithMembersAndCreationDate()
+        {
+            var groups = (from g in new QuerableContext<Group>(Provider()) select g).AsEnumerable().ToList();
+
+            Group inspectors = groups.Single(g => g.Name == "Inspectors");
+            Assert.Equal(new[] { "cn=jdoe,cn=Users,dc=corp,dc=example" }, inspectors.Members);
+            Assert.Equal(new DateTime(2020, 1, 1, 12, 0, 0), inspectors.CreationDate);
+            Assert.Contains(groups, g => g.Name == "Auditors");
+
+            var one = from g in new QuerableContext<Group>(Provider()) where g.Name == "Auditors" select g;
+            Assert.Equal("Auditors", one.AsEnumerable().Single().Name);
+        }
+
+        [Fact]
+        public void CheckDomain_AndTheUsersDomain()
+        {
+            IActiveDirectoryAccess access = Access();
+            Assert.True(access.CheckDomain());
+            Assert.True(access.CheckDomainForUser("jdoe", false));
+            Assert.False(access.CheckDomainForUser("nobody", false));
+
+            // A domain the configuration does not hold.
+            Domain other = LoadDomain("corp.example");
+            other.DomainName = "other.example";
+            Assert.False(new LocalActiveDirectoryAccess(other).CheckDomain());
+        }
+
+        [Fact]
+        public void GetUserAccount_ReadsTheAccountData()
+        {
+            User user = Access().GetUserAccount("jdoe", false);
+
+            Assert.Equal("jdoe", user.SamAccountname);
+            Assert.Equal("John", user.FirstName);
+            Assert.Equal("Doe", user.LastName);
+            Assert.Equal("jdoe@corp.example", user.Loginname);
+            Assert.Equal("Example Corp", user.Company);
+            Assert.Equal("Berlin", user.City);
+            Assert.True(user.Active);
+            Assert.Equal(new DateTime(2020, 1, 1, 12, 0, 0), user.WhenCreated);
+            Assert.False(Access().GetUserAccount("jsmith", false).Active);
+            Assert.Null(Access().GetUserAccount("nobody", false));
+        }
+
+        [Fact]
+        public void CheckUserActive_BySamAccountNameOrName()
+        {
+            IActiveDirectoryAccess access = Access();
+            Assert.True(access.CheckUserActive("jdoe"));
+            Assert.False(access.CheckUserActive("jsmith"));
+            // Not a sAMAccountName: the second query, by name, finds the user.
+            Assert.True(access.CheckUserActive("Eva Schulz"));
+            Assert.False(access.CheckUserActive("nobody"));
+        }
+
+        [Fact]
+        public void SaveUserAccount_WritesTheAttributes()
+        {
+            IActiveDirectoryAccess access = Access();
+            User user = access.GetUserAccount("lwagner", false);
+            user.Company = "New Company";
+            user.Description = "Inspector";
+            user.Telephonenumber = "+49 30 123";
+            user.Active = false;
+
+            Assert.True(access.SaveUserAccount(user));
+
+            User saved = access.GetUserAccount("lwagner", false);
+            Assert.Equal("New Company", saved.Company);
+            Assert.Equal("Inspector", saved.Description);
+            Assert.Equal("+49 30 123", saved.Telephonenumber);
+            Assert.Equal("Wagner", saved.LastName);
+            Assert.False(saved.Active);
+        }
+
+        [Fact]
+        public void SetUserInactive_ThenActive()
+        {
+            IActiveDirectoryAccess access = Access();
+            var user = new User { Name = "mmiller" };
+
+            Assert.True(access.SetUserInactive(user));
+            Assert.False(access.CheckUserActive("mmiller"));
+            Assert.True(access.SetUserActive(user));
+            Assert.True(access.CheckUserActive("mmiller"));
+            Assert.False(access.SetUserActive(new User { Name = "nobody" }));
+        }
+
+        [Fact]
+        public void DeleteUserAccount_RemovesTheAccount()
+        {
+            IActiveDirectoryAccess access = Access();
+
+            Assert.True(access.DeleteUserAccount(new User { Name = "kbauer" }));
+            Assert.Null(access.GetUserAccount("kbauer", false));
+            Assert.False(access.DeleteUserAccount(new User { Name = "kbauer" }));
+        }
+
+        [Fact]
+        public void SetPassword_ChecksUserAndConventionBeforeTheDirectory()
+        {
+            IActiveDirectoryAccess access = Access();
+
+            Assert.Equal(TryResetPasswordResult.UserNotFound, access.SetPassword(new User { Name = "nobody" }, "Neu-Pass123"));
+            Assert.Equal(TryResetPasswordResult.InvalidPasswordEntered, access.SetPassword(new User { Name = "jdoe" }, "abc"));
+            // The account is found; Mono's DirectoryEntry has no Invoke("SetPassword"), so the reset
+            // ends there as a connector failure.
+            Assert.Equal(TryResetPasswordResult.PasswordResetFromLdapConnectorFailed, access.SetPassword(new User { Name = "jdoe" }, "Neu-Pass123"));
+        }
+    }
+}
