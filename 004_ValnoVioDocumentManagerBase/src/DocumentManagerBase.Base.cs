@@ -31,7 +31,33 @@ namespace ValnoVio.DocumentManagerBase
 		/// </summary>
 		CheckedOutFromDifferentUser = 3,
 
-		CheckedOutExclusive = 4
+		CheckedOutExclusive = 4,
+
+		/// <summary>
+		/// Names the data objects (005) use: not checked out is CheckedIn, busy editing or locked
+		/// is CheckedOut, an offline added document is LocalAdded.
+		/// </summary>
+		NotCheckedOut = CheckedIn,
+		BusyEditing = CheckedOut,
+		Locked = CheckedOut,
+		OfflineCheckIn = LocalAdded,
+		/// <summary>
+		/// A checkout that RevokeCheckout may take back only for the same user and computer: the
+		/// normal checkout.
+		/// </summary>
+		CheckedOutInRevokeState = CheckedOut,
+		/// <summary>
+		/// A copy just created, open to every user.
+		/// </summary>
+		NewOpen = 5,
+		/// <summary>
+		/// A checkout that any user may revoke or undo.
+		/// </summary>
+		CheckedOutInRevokeCheckedOutState = 6,
+		/// <summary>
+		/// Checked out by the migration; a history reset is allowed.
+		/// </summary>
+		CheckedOutForMigration = 7
 	}
 
 	#endregion

@@ -31,5 +31,18 @@ namespace ValnoVio.DocumentManagerBase
         /// appended after eleven.
         /// </summary>
         AccessDenied = 11,
+        /// <summary>Keine Version vergeben: der Dokumentdatensatz fehlt</summary>
+        VersionsNummer_Error = 12,
+
+        // Names the data objects (005) use for the errors above.
+        UnknownError = Undefiened,
+        PK_Error = FileAllreadyExists,
+        Document_Not_Found_Error = FileEntryNotFound,
+        DocumentNotFound = FileEntryNotFound,
+        NotFound = FileEntryNotFound,
+        CheckedOut = WrongCheckoutStatus,
+        CheckedOut_Error = WrongCheckoutStatus,
+        FileIsAlreadyCheckedOut = WrongCheckoutStatus,
+        Document_Already_Checkedin_Migrated_Erros = WrongCheckoutStatus,
     }
 }

@@ -10,7 +10,7 @@ namespace ValnoVio.DocumentManager.DataLib
     /// <summary>
     /// Klasse für die Manipulierung der MetaDaten 
     /// </summary>
-    public class CheckDocument : DocumentManager.DataLib.DocumentManagerBaseDataLib, IDocumentManagerDataLib
+    public class CheckDocument : ValnoVio.DocumentManager.DataLib.DocumentManagerBaseDataLib, IDocumentManagerDataLib
     {
         #region Override Properties
 

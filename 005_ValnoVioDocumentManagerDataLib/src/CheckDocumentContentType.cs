@@ -9,7 +9,7 @@ namespace ValnoVio.DocumentManager.DataLib
     /// <summary>
     /// Klasse für die Manipulierung der MetaDaten 
     /// </summary>
-    public class CheckDocumentContentType: DocumentManager.DataLib.DocumentManagerBaseDataLib, IDocumentManagerDataLib
+    public class CheckDocumentContentType: ValnoVio.DocumentManager.DataLib.DocumentManagerBaseDataLib, IDocumentManagerDataLib
     {
         #region Override Properties
 

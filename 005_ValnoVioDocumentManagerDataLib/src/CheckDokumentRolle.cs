@@ -9,7 +9,7 @@ namespace ValnoVio.DocumentManager.DataLib
     /// <summary>
     /// Klasse für die Manipulierung der MetaDaten 
     /// </summary>
-    public class CheckDokumentRolle: DocumentManager.DataLib.DocumentManagerBaseDataLib, IDocumentManagerDataLib
+    public class CheckDokumentRolle: ValnoVio.DocumentManager.DataLib.DocumentManagerBaseDataLib, IDocumentManagerDataLib
     {
         #region Override Properties
 

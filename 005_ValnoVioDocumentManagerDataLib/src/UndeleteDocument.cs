@@ -2,7 +2,6 @@ using System;
 using ValnoVio.DocumentManagerBase;
 using System.Data;
 using IDataAccessLayerBase;
-using ValnoVio.EncryptionLib;
 
 namespace ValnoVio.DocumentManager.DataLib
 {

@@ -12,6 +12,14 @@ namespace DocumentManagerBase
         /// -1 lies outside every real key, the lowest of which is 27.
         /// </summary>
         NotSet = -1,
+        /// <summary>
+        /// The spelling HistoryResetCopyDocument (005) uses for NotSet.
+        /// </summary>
+        nichtSetzen = NotSet,
+        /// <summary>
+        /// Stored as 0: documents filed as another invoice.
+        /// </summary>
+        RechnungAnderes = 0,
         Landwirt = 27,
         Default = 28,
         Auftrag = 29,
