@@ -56,3 +56,54 @@ namespace Aspose.Pdf.Facades
         }
     }
 }
+
+namespace Aspose.Pdf.Facades
+{
+    // Stand-in for the Aspose.Pdf.Facades PdfViewer (the licensed Aspose.Pdf library is not
+    // available here). It drives a System.Drawing print job with one sheet per PDF page and asks
+    // PdfQueryPageSettings for each page's settings; it cannot render PDF pages, so the sheets
+    // stay blank.
+    public delegate void PdfQueryPageSettingsEventHandler(object sender, System.Drawing.Printing.QueryPageSettingsEventArgs e, PdfPrintPageInfo currentPageInfo);
+
+    public class PdfPrintPageInfo
+    {
+        internal PdfPrintPageInfo(int pageNumber)
+        {
+            PageNumber = pageNumber;
+        }
+
+        public int PageNumber { get; private set; }
+    }
+
+    public class PdfViewer : IDisposable
+    {
+        private readonly Document document;
+
+        public PdfViewer(Document document)
+        {
+            this.document = document;
+        }
+
+        public event PdfQueryPageSettingsEventHandler PdfQueryPageSettings;
+
+        public void PrintDocumentWithSettings(System.Drawing.Printing.PrinterSettings settings)
+        {
+            int page = 1;
+            using (System.Drawing.Printing.PrintDocument print = new System.Drawing.Printing.PrintDocument())
+            {
+                print.PrinterSettings = settings;
+                print.QueryPageSettings += (s, e) =>
+                {
+                    if (PdfQueryPageSettings != null)
+                        PdfQueryPageSettings(this, e, new PdfPrintPageInfo(page));
+                };
+                print.PrintPage += (s, e) => e.HasMorePages = ++page <= document.Pages.Count;
+                print.Print();
+            }
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
