@@ -26,7 +26,14 @@ namespace ValnoVio.DocumentManager.DocumentManagerPrint
 		PDF,
 		RTF,
 		CrystalReport,
-		DefaultDocument
+		DefaultDocument,
+		/// <summary>
+		/// The names the document manager (PrintDocumentFactory) uses; an image prints through
+		/// the shell like every type without its own class.
+		/// </summary>
+		Pdf = PDF,
+		Msword = MicrosoftWord,
+		Image = DefaultDocument
 	}
 
 }
