@@ -31,7 +31,7 @@ namespace Aspose.Pdf
                 ? new Rectangle(Document.Number(box[0]), Document.Number(box[1]), Document.Number(box[2]), Document.Number(box[3]))
                 : new Rectangle(0, 0, document.PageInfo.Width, document.PageInfo.Height);
             Contents = new OperatorCollection();
-            Resources = new Resources(this);
+            Resources = new Resources();
         }
 
         internal int Number { get; private set; }
@@ -113,7 +113,7 @@ namespace Aspose.Pdf
 
     public class Resources
     {
-        internal Resources(Page page)
+        internal Resources()
         {
             Images = new XImageCollection();
         }
