@@ -6,6 +6,7 @@ using Ecert.Onsite.Core.Data;
 using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.Core.IO;
 using ValnoVio.Shared;
+using ValnoVio.DocumentManagerBase.ExtendedFile;
 
 namespace Ecert.Onsite.Modules.InspectionOrder
 {

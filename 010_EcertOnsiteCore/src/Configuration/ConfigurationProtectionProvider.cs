@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Xml;
 
-using EncryptionLib;
 
 namespace Ecert.Onsite.Core.Configuration
 {

@@ -1,11 +1,9 @@
-using Ecert.Onsite.Core.Data.Securables;
 
 using Ecert.Onsite.Core.InspectionOrderService;
 using torvoZa.UI.Localization;
 using Ecert.Onsite.Core.Hooks;
 using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.Core.Services;
-using Ecert.Onsite.Core.Data.Repositories;
 using ValnoVio.Shared;
 
 namespace Ecert.Onsite.Core.Data

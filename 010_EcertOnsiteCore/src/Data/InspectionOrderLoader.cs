@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using ValnoVio.CypherLib;
+using HashingModeEnum = ValnoVio.CypherLib.HashingModeEnum;
 using Ecert.Onsite.Core.InspectionOrderService;
 using Ecert.Onsite.Core.Data.Classes;
 

@@ -9,6 +9,7 @@ using Ecert.Onsite.Core.InspectionOrderService;
 using ValnoVio.Shared;
 using Ecert.Onsite.Core.Services;
 using ValnoVio.CypherLib;
+using HashingModeEnum = ValnoVio.CypherLib.HashingModeEnum;
 using Ecert.Onsite.Core.Data.Classes;
 
 namespace Ecert.Onsite.Core.Data
@@ -690,18 +691,18 @@ namespace Ecert.Onsite.Core.Data
                         // The hash input is the trimmed username followed by the raw password,
                         // while the untrimmed username is sent as the login.
                         string hash = new Hashing(settingsHashingAlgorithm).Compute(username.Trim() + password, hashingMode);
-                        result = m_service.Login(username, hash, hashingMode, hashingAlgorithmInt, runtimeVersion.ToString());
+                        result = m_service.Login(username, hash, (InspectionOrderService.HashingModeEnum)hashingMode, hashingAlgorithmInt, runtimeVersion.ToString());
                         if (!result.Success)
                         {
                             hash = new Hashing().Compute(username.Trim() + password, hashingMode);
-                            result = m_service.Login(username, hash, hashingMode, hashingAlgorithmInt, runtimeVersion.ToString());
+                            result = m_service.Login(username, hash, (InspectionOrderService.HashingModeEnum)hashingMode, hashingAlgorithmInt, runtimeVersion.ToString());
                         }
                     }
                     else
                     {
                         string hash = new ValnoVio.CypherLib.Hashing().Compute(username.Trim() + password, hashingMode);
 
-                        result = m_service.Login(username, hash, hashingMode, hashingAlgorithmInt, runtimeVersion.ToString());
+                        result = m_service.Login(username, hash, (InspectionOrderService.HashingModeEnum)hashingMode, hashingAlgorithmInt, runtimeVersion.ToString());
                     }
                 }
                 else
@@ -713,7 +714,7 @@ namespace Ecert.Onsite.Core.Data
                     var loginForHash = clearText.Substring(0, separator);
                     var passwordHash = clearText.Substring(separator + 4);
 
-                    result = m_service.Login(loginForHash, passwordHash, hashingMode, hashingAlgorithmInt, runtimeVersion.ToString());
+                    result = m_service.Login(loginForHash, passwordHash, (InspectionOrderService.HashingModeEnum)hashingMode, hashingAlgorithmInt, runtimeVersion.ToString());
                 }
 
                 LoginResult loginResult = new LoginResult();

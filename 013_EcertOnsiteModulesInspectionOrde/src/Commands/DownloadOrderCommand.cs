@@ -17,6 +17,7 @@ using Ecert.Onsite.DocumentBase.PriorityQueue;
 using Ecert.Onsite.Document;
 using Ecert.Onsite.UI;
 using OrderItem = Ecert.Onsite.DocumentBase.OrderItem;
+using ValnoVio.DocumentManagerBase.ExtendedFile;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.Commands
 {

@@ -2,6 +2,7 @@ using System.IO;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using Ecert.Onsite.Core.Data.Classes;
+using ValnoVio.DocumentManagerBase.ExtendedFile;
 namespace Ecert.Onsite.Modules.InspectionOrder.Commands
 {
 	using Document = Ecert.Onsite.Core.Data.Classes.Document;

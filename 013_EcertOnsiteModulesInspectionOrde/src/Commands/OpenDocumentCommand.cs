@@ -6,7 +6,7 @@ using ValnoVio.Shared;
 using DEBUG = System.Diagnostics.Debug;
 using ValnoVio.Shared.Extensions;
 using Ecert.Onsite.Core.Data.Enumerations;
-using IFileInfo = Ecert.Onsite.Core.Data.Classes.IFileInfo;
+using IFileInfo = ValnoVio.DocumentManagerBase.ExtendedFile.IFileInfo;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.DocumentBase;
 

@@ -1,6 +1,6 @@
 using System;
 using Ecert.Onsite.Core.Data.Classes;
-using IFileInfo = Ecert.Onsite.Core.Data.Classes.IFileInfo;
+using IFileInfo = ValnoVio.DocumentManagerBase.ExtendedFile.IFileInfo;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.Commands
 {

@@ -21,6 +21,7 @@ using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 using iTextSharp.text.pdf;
 using eCert.Resources;
+using ValnoVio.DocumentManagerBase.ExtendedFile;
 
 #endregion
 

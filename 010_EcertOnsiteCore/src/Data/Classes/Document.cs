@@ -1,16 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using omtCommon;
 using Ecert.Onsite.DocumentBase;
 using Ecert.Onsite.Core.Services;
-using Ecert.Onsite.Core.Output;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using ValnoVio.Shared;
 using ValnoVio.Shared.Queries;
 using Ecert.Onsite.Core.Properties;
+using ValnoVio.DocumentManagerBase.ExtendedFile;
 
 namespace Ecert.Onsite.Core.Data.Classes
 {

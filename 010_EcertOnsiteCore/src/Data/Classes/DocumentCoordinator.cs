@@ -1,4 +1,3 @@
-using Ecert.Onsite.Core.Data.Interfaces;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.DocumentBase;
 using ValnoVio.Shared;

@@ -1,4 +1,3 @@
-using Ecert.Onsite.Core.Data.Interfaces;
 using Ecert.Onsite.DocumentBase;
 using System;
 using System.Collections.Generic;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using Ecert.Onsite.DocumentBase;
+using ValnoVio.DocumentManagerBase.ExtendedFile;
 
 namespace Ecert.Onsite.Core.Data.Classes
 {

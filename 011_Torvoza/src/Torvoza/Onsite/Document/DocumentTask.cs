@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-using Torvoza.Onsite.Core.InspectionOrderService;
+using Ecert.Onsite.Core.InspectionOrderService;
 using Torvoza.Onsite.DocumentBase;
 using Torvoza.Onsite.DocumentBase.PriorityQueue;
 using System.Xml.Serialization;
-using Torvoza.Onsite.Core.Data;
-using Torvoza.Onsite.Core.Data.Classes;
+using Ecert.Onsite.Core.Data;
+using Ecert.Onsite.Core.Data.Classes;
 
 namespace Torvoza.Onsite.Document
 {

@@ -1,6 +1,6 @@
 using Torvoza.Onsite.DocumentBase;
 using Torvoza.Onsite.DocumentBase.PriorityQueue;
-using Torvoza.Onsite.Core.Data.Classes;
+using Ecert.Onsite.Core.Data.Classes;
 
 namespace Torvoza.Onsite.Document
 {

@@ -1,10 +1,10 @@
 using System;
 
-using Torvoza.Onsite.Core.Services;
-using Torvoza.Onsite.Core.InspectionOrderService;
+using Ecert.Onsite.Core.Services;
+using Ecert.Onsite.Core.InspectionOrderService;
 using Torvoza.Onsite.DocumentBase;
 using System.IO;
-using Torvoza.Onsite.Core.Data;
+using Ecert.Onsite.Core.Data;
 
 namespace Torvoza.Onsite.Document
 {

@@ -1,4 +1,5 @@
-using Torvoza.Onsite.Core.Data.Classes;
+using Ecert.Onsite.Core.Data.Classes;
+using ValnoVio.DocumentManagerBase.ExtendedFile;
 
 namespace Torvoza.Onsite.Document
 {
@@ -9,12 +10,12 @@ namespace Torvoza.Onsite.Document
     {
         public static byte[] CalculateHash(System.IO.FileInfo fileInfo)
         {
-            return Torvoza.Onsite.Core.Data.Classes.HashGenerator.CalculateHash(fileInfo);
+            return Ecert.Onsite.Core.Data.Classes.HashGenerator.CalculateHash(fileInfo);
         }
 
         public static byte[] CalculateHash(IFileInfo fileInfo)
         {
-            return Torvoza.Onsite.Core.Data.Classes.HashGenerator.CalculateHash(fileInfo);
+            return Ecert.Onsite.Core.Data.Classes.HashGenerator.CalculateHash(fileInfo);
         }
     }
 }

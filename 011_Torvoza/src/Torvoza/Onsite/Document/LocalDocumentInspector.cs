@@ -2,7 +2,8 @@ using System;
 using Torvoza.Onsite.DocumentBase;
 using System.IO;
 using System.Security.Cryptography;
-using Torvoza.Onsite.Core.Data.Classes;
+using Ecert.Onsite.Core.Data.Classes;
+using ValnoVio.DocumentManagerBase.ExtendedFile;
 
 namespace Torvoza.Onsite.Document
 {

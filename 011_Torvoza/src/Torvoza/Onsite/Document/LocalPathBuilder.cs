@@ -1,7 +1,7 @@
 using System;
 using Torvoza.Onsite.DocumentBase;
 using System.IO;
-using Torvoza.Onsite.Core.Services;
+using Ecert.Onsite.Core.Services;
 
 namespace Torvoza.Onsite.Document
 {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
-using Torvoza.Onsite.Core.Services;
+using Ecert.Onsite.Core.Services;
 using Torvoza.Onsite.UI.Controls;
 using torvoZa.UI.Localization;
 using torvoZa.UI.Localization.Windows;

@@ -1,5 +1,5 @@
-using Torvoza.Onsite.Core;
-using Torvoza.Onsite.Core.Services;
+using Ecert.Onsite.Core;
+using Ecert.Onsite.Core.Services;
 using Torvoza.Onsite.UI.Controls;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
-using Torvoza.Onsite.Core.Services;
+using Ecert.Onsite.Core.Services;
 using Torvoza.Onsite.UI.Controls;
 using Torvoza.Onsite.UI.Properties;
 using Infragistics.Win.UltraWinDock;

@@ -1,7 +1,7 @@
-using Torvoza.Onsite.Core.Commands;
-using Torvoza.Onsite.Core.Host;
-using Torvoza.Onsite.Core.Modules;
-using Torvoza.Onsite.Core.Services;
+using Ecert.Onsite.Core.Commands;
+using Ecert.Onsite.Core.Host;
+using Ecert.Onsite.Core.Modules;
+using Ecert.Onsite.Core.Services;
 using Torvoza.Onsite.Modules.InspectionOrder.Commands;
 using Torvoza.Onsite.UI;
 using torvoZa;

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Torvoza.Onsite.Core.Threading;
+using Ecert.Onsite.Core.Threading;
 using Infragistics.Win.UltraWinGrid;
-using Torvoza.Onsite.Core;
+using Ecert.Onsite.Core;
 using System.ComponentModel;
 using torvoZa.Resources;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Torvoza.Onsite.Core.Data.Classes;
+using Ecert.Onsite.Core.Data.Classes;
 using Torvoza.Onsite.Modules.InspectionOrder.Documents;
 using Torvoza.Onsite.Modules.InspectionOrder.SanctionDeadline;
 using Torvoza.Onsite.UI;
@@ -59,7 +59,7 @@ namespace Torvoza.Onsite.Modules.InspectionOrder.InspectionPages
 		/// <param name="pageContainer"></param>
 		/// <param name="inspectionOrder"></param>
 		/// <param name="isNew"></param>
-		public InspectionPageBase ShowPage(string key, Control pageContainer, Torvoza.Onsite.Core.Data.Classes.InspectionOrder inspectionOrder, out bool isNew)
+		public InspectionPageBase ShowPage(string key, Control pageContainer, Ecert.Onsite.Core.Data.Classes.InspectionOrder inspectionOrder, out bool isNew)
 		{
 			if (IsDisposed)
 			{
@@ -148,7 +148,7 @@ namespace Torvoza.Onsite.Modules.InspectionOrder.InspectionPages
 		/// </summary>
 		/// <param name="key"></param>
 		/// <param name="inspectionOrder"></param>
-		public InspectionPageBase CreateForm(string key, Torvoza.Onsite.Core.Data.Classes.InspectionOrder inspectionOrder)
+		public InspectionPageBase CreateForm(string key, Ecert.Onsite.Core.Data.Classes.InspectionOrder inspectionOrder)
 		{
 			InspectionPageBase page = null;
 

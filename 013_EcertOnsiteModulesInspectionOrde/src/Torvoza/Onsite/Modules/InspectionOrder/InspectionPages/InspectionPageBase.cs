@@ -1,5 +1,5 @@
 using C1.Win.C1FlexGrid;
-using Torvoza.Onsite.Core.Services;
+using Ecert.Onsite.Core.Services;
 using Torvoza.Onsite.UI;
 using Torvoza.Onsite.UI.Controls;
 using Infragistics.Win;
@@ -43,12 +43,12 @@ namespace Torvoza.Onsite.Modules.InspectionOrder.InspectionPages
 
 		#region OO Property
 
-		private Torvoza.Onsite.Core.Data.Classes.InspectionOrder m_InspectionOrder;
+		private Ecert.Onsite.Core.Data.Classes.InspectionOrder m_InspectionOrder;
 
 		/// <summary>
 		/// Gets the reference of the selectd inspection order
 		/// </summary>
-		internal Torvoza.Onsite.Core.Data.Classes.InspectionOrder InspectionOrder
+		internal Ecert.Onsite.Core.Data.Classes.InspectionOrder InspectionOrder
 		{
 			get
 			{
@@ -122,7 +122,7 @@ namespace Torvoza.Onsite.Modules.InspectionOrder.InspectionPages
 		/// Databinding is within override done
 		/// </summary>
 		/// <param name="inspectionOrder"></param>
-		internal virtual void DataBind(Torvoza.Onsite.Core.Data.Classes.InspectionOrder inspectionOrder)
+		internal virtual void DataBind(Ecert.Onsite.Core.Data.Classes.InspectionOrder inspectionOrder)
 		{
 			m_InspectionOrder = inspectionOrder;
 		}

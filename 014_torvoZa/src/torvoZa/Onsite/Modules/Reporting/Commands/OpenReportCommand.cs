@@ -1,8 +1,8 @@
 namespace Torvoza.Onsite.Modules.Reporting.Commands
 {
-    using Torvoza.Onsite.Core.Commands;
-    using Torvoza.Onsite.Core.Commands.Reporting;
-    using Torvoza.Onsite.Core.Services;
+    using Ecert.Onsite.Core.Commands;
+    using Ecert.Onsite.Core.Commands.Reporting;
+    using Ecert.Onsite.Core.Services;
 
     /// <summary>
     /// Opens a report through the reporting service and passes back its async handle when there is

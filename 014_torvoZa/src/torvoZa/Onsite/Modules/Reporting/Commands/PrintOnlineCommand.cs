@@ -1,7 +1,7 @@
 namespace Torvoza.Onsite.Modules.Reporting.Commands
 {
-    using Torvoza.Onsite.Core.Commands;
-    using Torvoza.Onsite.Core.Services;
+    using Ecert.Onsite.Core.Commands;
+    using Ecert.Onsite.Core.Services;
 
     /// <summary>
     /// Forwards the PRINTONLINE context to the active document when that document accepts it.

@@ -2,12 +2,12 @@ using System;
 
 namespace Torvoza.Onsite.Modules.Reporting.Commands
 {
-    using Torvoza.Onsite.Core.Services;
-    using Torvoza.Onsite.Core.Commands;
+    using Ecert.Onsite.Core.Services;
+    using Ecert.Onsite.Core.Commands;
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
-    using Torvoza.Onsite.Core.Data.Classes;
+    using Ecert.Onsite.Core.Data.Classes;
     using Torvoza.Onsite.Document;
     using CrystalDecisions.Shared;
     using Torvoza.Onsite.DocumentBase;
