@@ -2,11 +2,11 @@ using System;
 
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.Core.InspectionOrderService;
-using Torvoza.Onsite.DocumentBase;
+using Ecert.Onsite.DocumentBase;
 using System.IO;
 using Ecert.Onsite.Core.Data;
 
-namespace Torvoza.Onsite.Document
+namespace Ecert.Onsite.Document
 {
     /// <summary>
     /// Moves document content between the local stream and the server, either in chunks or in a

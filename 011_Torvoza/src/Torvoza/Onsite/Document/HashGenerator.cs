@@ -1,7 +1,7 @@
 using Ecert.Onsite.Core.Data.Classes;
 using ValnoVio.DocumentManagerBase.ExtendedFile;
 
-namespace Torvoza.Onsite.Document
+namespace Ecert.Onsite.Document
 {
     /// <summary>
     /// Forwards to the core HashGenerator for both file-info types.

@@ -1,11 +1,11 @@
 using System;
-using Torvoza.Onsite.DocumentBase;
+using Ecert.Onsite.DocumentBase;
 using System.IO;
 using System.Security.Cryptography;
 using Ecert.Onsite.Core.Data.Classes;
 using ValnoVio.DocumentManagerBase.ExtendedFile;
 
-namespace Torvoza.Onsite.Document
+namespace Ecert.Onsite.Document
 {
     /// <summary>
     /// Checks local copies of documents: whether they exist, whether they can be opened, their MD5
