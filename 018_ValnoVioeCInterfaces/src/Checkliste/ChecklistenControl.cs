@@ -152,6 +152,8 @@ namespace ValnoVio.eCInterfaces.Checkliste
         CHECKPUNKT = Checkpunkt,
         Checkpoint = Checkpunkt,
         Krit = Checkpunkt,
+        KontrollPunkt = Checkpunkt,
+        CheckListPoint = Checkpunkt,
         Merge = MergeGruppe,
         MERGECHECKPUNKT = MergeGruppe,
         NodeMerged = MergeGruppe,
