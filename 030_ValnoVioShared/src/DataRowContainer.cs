@@ -104,7 +104,7 @@ namespace ValnoVio.Shared
             }
         }
 
-        protected T GetValueRef<T, TV>(string name, TV valueIfNull, string table, string fkColumn, string column, T valueRefIfNull, bool useFind)
+        protected T GetValueRef<T, TV>(string name, TV valueIfNull, string table, string fkColumn, string column, T valueRefIfNull, bool useFind = false)
         {
             return GetValueRef<T, TV>(m_Row, name, valueIfNull, table, fkColumn, column, valueRefIfNull, useFind);
         }
@@ -265,7 +265,7 @@ namespace ValnoVio.Shared
             return BuildObjectListFromRows<T>(this.Row.Table.DataSet, tableName, rowFilter, sort);
         }
 
-        protected List<T> BuildObjectListFromRows<T>(DataSet ds, string tableName, string rowFilter, string sort)
+        protected List<T> BuildObjectListFromRows<T>(DataSet ds, string tableName, string rowFilter = "", string sort = "")
         {
             List<T> objList = new List<T>();
             // A missing table gives an empty list rather than an error.
