@@ -14,7 +14,6 @@ using Ecert.Onsite.Core.Data.Classes;
 using System.Security.AccessControl;
 using Ecert.Onsite.Core.InspectionOrderService;
 using Ecert.Onsite.Core.Data.eCertWeb;
-using ValnoVio.Shared.CustomFields.data.customfieldobjectmapping;
 using ValnoVio.Shared.CustomFields;
 
 namespace Ecert.Onsite.Core.Data

@@ -13,7 +13,7 @@ namespace Ecert.Onsite.Core.IO
 		/// Xml gives one instance for the whole stream and Zip one per entry; any other format
 		/// gives an empty list.
 		/// </summary>
-		public List<T> Read<T>(Stream stream, OfflineFileFormat format) where T : DataStorageBase, new()
+		public T[] Read<T>(Stream stream, OfflineFileFormat format) where T : DataStorageBase, new()
 		{
 			List<T> retVal = new List<T>();
 
@@ -29,7 +29,7 @@ namespace Ecert.Onsite.Core.IO
 					break;
 			}
 
-			return retVal;
+			return retVal.ToArray();
 		}
 
 		public void Dispose()

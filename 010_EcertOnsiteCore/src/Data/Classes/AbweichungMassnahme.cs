@@ -21,7 +21,7 @@ namespace Ecert.Onsite.Core.Data.Classes
         /// <summary>
         /// setStandardMassnahme is accepted but not used by this constructor.
         /// </summary>
-        public AbweichungMassnahme(ChecklistPoint point, DataRow row, bool setStandardMassnahme)
+        public AbweichungMassnahme(ChecklistPoint point, DataRow row, bool setStandardMassnahme = false)
             : base(row)
         {
             this.m_checklistPoint = point;

@@ -7,7 +7,6 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using ValnoVio.Shared;
-using ValnoVio.Shared.Queries;
 using Ecert.Onsite.Core.Properties;
 using ValnoVio.DocumentManagerBase.ExtendedFile;
 

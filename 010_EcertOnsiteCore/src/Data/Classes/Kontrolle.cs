@@ -170,7 +170,7 @@ namespace Ecert.Onsite.Core.Data.Classes
         /// </summary>
         public bool IsScoreChecklist
         {
-            get { return GetValue("FK_ChecklistenBerechungsart", 0) == (int)econChecklistenBerechungsartTyp.Scorecheckliste; }
+            get { return GetValue("FK_ChecklistenBerechungsart", 0) == (int)ValnoVio.Shared.Checkliste.Erfuellungsgrad.ChecklisteBerechnungsArt.CyvaLia_Scoring; }
         }
 
         public Guid FK_KontrollArt
