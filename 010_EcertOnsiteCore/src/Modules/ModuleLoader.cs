@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Midetec.Core.Diagnostics;
 
@@ -27,7 +28,9 @@ namespace Ecert.Onsite.Core.Modules
 		{
 			// LoadDir
 
-			foreach (FileInfo file in directory.GetFiles(searchPattern))
+			// Name order, as Windows lists them; Mono on Linux gives directory order, and Base must
+			// attach before the modules that use its services.
+			foreach (FileInfo file in directory.GetFiles(searchPattern).OrderBy(f => f.Name, StringComparer.OrdinalIgnoreCase))
 			{
 				try
 				{
