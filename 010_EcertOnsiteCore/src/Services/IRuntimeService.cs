@@ -43,7 +43,7 @@ namespace Ecert.Onsite.Core.Services
         /// </summary>
         /// <param name="forceNewLogin">Angabe, ob ein neuer Login durchgeführt werden muss.</param>
         /// <returns>Login-Information.</returns>
-        LoginInformation RequestLogin(bool forceNewLogin);
+        LoginInformation RequestLogin(bool forceNewLogin = false);
 
         void Save();
 

@@ -3062,7 +3062,10 @@ namespace Ecert.Onsite.Core.Data.Classes
 			ExactWorkingTimeEntryMode,
 			DurationEntryMode,
 			PlannedDaysMode,
-			ChargeableMode
+			ChargeableMode,
+			// Modes the working-time and expense pages test for.
+			Disabled,
+			Projektspesen
 		}
 
 		public DateTime CurrentDate { get; private set; }

@@ -12,6 +12,19 @@ namespace Ecert.Onsite.Core.Data.Classes
         Downloading,
         DownloadingError,
         Uploading,
-        UploadingError
+        UploadingError,
+        // States the document pages and the server name (stored and parsed by name).
+        None,
+        Waiting,
+        InProcessing,
+        CreatedLocal,
+        NotYetUploaded,
+        TechnicalUploaded,
+        CustomerDownload,
+        Delivered,
+        DownLoaded,
+        NoDocument,
+        CheckedIn,
+        CheckedOut
     }
 }

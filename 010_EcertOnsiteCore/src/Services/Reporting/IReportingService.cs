@@ -31,7 +31,7 @@ namespace Ecert.Onsite.Core.Services.Reporting
       /// <summary>
       /// Online and Offline verfügbare Reports bereit
       /// </summary>
-      ReportConfiguration[] GetAvailableReports(bool onlinePrint, Guid? FK_KZA);
+      ReportConfiguration[] GetAvailableReports(bool onlinePrint, Guid? FK_KZA = null);
 
       /// <summary>
       /// Prüft, ob der Report existiert.
