@@ -11,11 +11,13 @@ out=$(mktemp)
 status=0
 # Mono 6.8 (seen on aarch64) can crash or lose LDAP search results when the GC finalizes
 # System.DirectoryServices connections; a large nursery keeps collections out of the LDAP tests.
-MONO_GC_PARAMS=nursery-size=256m xvfb-run -a mono "$runner" tests/bin/Release/net48/Tests.dll -noshadow -parallel none 2>&1 | tee "$out" || status=$?
-line=$(grep -E 'Total: [0-9]+' "$out" | tail -1)
-total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$line")
-failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$line")
-errors=$(sed -E 's/.*Errors: ([0-9]+).*/\1/' <<<"$line")
-skipped=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$line")
+export MONO_GC_PARAMS=nursery-size=256m
+# Tests that create web-service clients run in a process of their own: Mono then swaps the
+# process's configuration system, and later tests would no longer see Tests.dll.config.
+for filter in "-notrait Process=WebServiceClient" "-trait Process=WebServiceClient"; do
+  xvfb-run -a mono "$runner" tests/bin/Release/net48/Tests.dll -noshadow -parallel none $filter 2>&1 | tee -a "$out" || status=$?
+done
+sum() { grep -E 'Total: [0-9]+' "$out" | sed -E "s/.*$1: ([0-9]+).*/\1/" | paste -sd+ | bc; }
+total=$(sum Total); failed=$(sum Failed); errors=$(sum Errors); skipped=$(sum Skipped)
 echo "$((total - failed - skipped)) passed, $((failed + errors)) failed"
 exit $status

@@ -18,6 +18,9 @@ namespace Tests.EcertOnsiteCore
     /// The loader and its SOAP client against a small responder on 127.0.0.1 that answers each
     /// SOAPAction with a fixed body and keeps the requests.
     /// </summary>
+    // Mono swaps the process's configuration system once a web-service client is created, so
+    // these run in their own test process (build-and-test.sh).
+    [Trait("Process", "WebServiceClient")]
     public class InspectionOrderServiceTests : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
