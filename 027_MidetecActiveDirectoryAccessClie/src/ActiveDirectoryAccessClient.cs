@@ -179,7 +179,8 @@ namespace Midetec.ActiveDirectoryAccessClient
             }
             catch (Exception exception)
             {
-                throw exception;
+                // The callers (AccessActiveDirectoy, 019's PasswortAendern) catch this when the service is not reachable.
+                throw new DomainNotreachableException(exception);
             }            
         }
 
