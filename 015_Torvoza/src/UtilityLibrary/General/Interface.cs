@@ -1,6 +1,6 @@
 using System;
 
-using Torvoza.Onsite.UI;
+using Ecert.Onsite.UI;
 
 
 namespace UtilityLibrary.General

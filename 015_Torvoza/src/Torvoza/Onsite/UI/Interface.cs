@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 
 
-namespace Torvoza.Onsite.UI
+namespace Ecert.Onsite.UI
 {
 	/// <summary>
 	/// Implemented by controls that load and save their own settings through the given holder.

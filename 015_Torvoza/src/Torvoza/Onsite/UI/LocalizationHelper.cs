@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
-using Torvoza.Onsite.Core.Services;
-using Torvoza.Onsite.UI.Controls;
+using Ecert.Onsite.Core.Services;
+using Ecert.Onsite.UI.Controls;
 using torvoZa.UI.Localization;
 using torvoZa.UI.Localization.Windows;
 using Infragistics.Win.UltraWinDock;
@@ -18,7 +18,7 @@ using Infragistics.Win.Misc;
 
 #endregion
 
-namespace Torvoza.Onsite.UI {
+namespace Ecert.Onsite.UI {
 	/// <summary>
 	/// Applies localized captions, tooltips and visibility/enabled rules to a control tree. Lookups
 	/// go through the registered ILocalizationService; when none is registered, Localize returns

@@ -1,6 +1,6 @@
-using Torvoza.Onsite.Core;
-using Torvoza.Onsite.Core.Services;
-using Torvoza.Onsite.UI.Controls;
+using Ecert.Onsite.Core;
+using Ecert.Onsite.Core.Services;
+using Ecert.Onsite.UI.Controls;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -12,7 +12,7 @@ using System.Windows.Forms;
 using System.Configuration;
 using Midetec.Core.Net;
 
-namespace Torvoza.Onsite.UI
+namespace Ecert.Onsite.UI
 {
     /// <summary>
     /// Options dialog for proxy settings, tablet mode and resetting saved grid layouts. Proxy

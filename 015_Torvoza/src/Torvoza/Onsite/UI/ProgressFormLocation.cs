@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace Torvoza.Onsite.UI
+namespace Ecert.Onsite.UI
 {
 	#region ProgressFormLocation
 	/// <summary>

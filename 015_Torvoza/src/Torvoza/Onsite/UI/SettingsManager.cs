@@ -5,13 +5,13 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
-using Torvoza.Onsite.Core.Services;
-using Torvoza.Onsite.UI.Controls;
-using Torvoza.Onsite.UI.Properties;
+using Ecert.Onsite.Core.Services;
+using Ecert.Onsite.UI.Controls;
+using Ecert.Onsite.UI.Properties;
 using Infragistics.Win.UltraWinDock;
 using Infragistics.Win.UltraWinGrid;
 
-namespace Torvoza.Onsite.UI
+namespace Ecert.Onsite.UI
 {
     public class SettingsHolder
     {

@@ -1,4 +1,4 @@
-namespace Torvoza.Onsite.UI.Controls
+namespace Ecert.Onsite.UI.Controls
 {
 	# region ControlTypeEnum
 	public enum ControlTypeEnum

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using Midetec.Core;
 
-namespace Torvoza.Onsite.UI.Controls
+namespace Ecert.Onsite.UI.Controls
 {
     public class CustomControlStyle
     {

@@ -1,7 +1,7 @@
 using Infragistics.Win.UltraWinExplorerBar;
 using System.Windows.Forms;
 
-namespace Torvoza.Onsite.UI.Controls
+namespace Ecert.Onsite.UI.Controls
 {
     /// <summary>
     /// Infragistics explorer bar kept as a base type for the application's explorer bars.

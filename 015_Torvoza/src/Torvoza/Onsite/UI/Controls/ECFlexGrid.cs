@@ -5,12 +5,12 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Torvoza.Onsite.Core;
-using Torvoza.Onsite.Core.Services;
+using Ecert.Onsite.Core;
+using Ecert.Onsite.Core.Services;
 
 using C1.Win.C1FlexGrid;
 
-namespace Torvoza.Onsite.UI.Controls
+namespace Ecert.Onsite.UI.Controls
 {
     /// <summary>
     /// Basisklasse für FlexGrids; ermöglicht einheitliche Konfiguration der versch. FlexGrid-Einstellungen.

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using Infragistics.Shared;
 using Infragistics.Win.UltraWinTabbedMdi;
 
-namespace Torvoza.Onsite.UI.Controls
+namespace Ecert.Onsite.UI.Controls
 {
     /// <summary>
     /// Tabbed MDI manager base used so all windows share one manager type.

@@ -5,7 +5,7 @@ using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win;
 using Infragistics.Win.Misc;
 
-namespace Torvoza.Onsite.UI.Controls
+namespace Ecert.Onsite.UI.Controls
 {
     /// <summary>
     /// Outlook-style explorer bar; adds nothing to ECExplorerBar yet.

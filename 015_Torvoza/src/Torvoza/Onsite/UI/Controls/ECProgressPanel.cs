@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Torvoza.Onsite.UI.Controls
+namespace Ecert.Onsite.UI.Controls
 {
     /// <summary>
     /// Dims its whole parent and keeps a white message box centred on it.
@@ -72,10 +72,10 @@ namespace Torvoza.Onsite.UI.Controls
 
         private void InitializeComponent()
         {
-            this.TransparentPanel = new Torvoza.Onsite.UI.Controls.ECTransparentPanel();
+            this.TransparentPanel = new Ecert.Onsite.UI.Controls.ECTransparentPanel();
             this.OverlayPanel = new System.Windows.Forms.Panel();
             this.ProgressLabel = new System.Windows.Forms.Label();
-            this.ProgressRoller = new Torvoza.Onsite.UI.Controls.ECProgressRoller();
+            this.ProgressRoller = new Ecert.Onsite.UI.Controls.ECProgressRoller();
             this.TransparentPanel.SuspendLayout();
             this.OverlayPanel.SuspendLayout();
             this.SuspendLayout();
@@ -113,7 +113,7 @@ namespace Torvoza.Onsite.UI.Controls
             // 
             // ProgressRoller
             // 
-            this.ProgressRoller.ControlType = Torvoza.Onsite.UI.Controls.ControlTypeEnum.Running;
+            this.ProgressRoller.ControlType = Ecert.Onsite.UI.Controls.ControlTypeEnum.Running;
             this.ProgressRoller.Location = new System.Drawing.Point(40, 22);
             this.ProgressRoller.Name = "ProgressRoller";
             this.ProgressRoller.Size = new System.Drawing.Size(30, 30);

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace Torvoza.Onsite.UI.Controls 
+namespace Ecert.Onsite.UI.Controls 
 {
     /// <summary>
     /// Shared base type for the application's toolbars.

@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Windows.Forms.Design;
 using System.Data;
 
-namespace Torvoza.Onsite.UI.Controls
+namespace Ecert.Onsite.UI.Controls
 {
     [DefaultProperty("Items")]
     [ToolStripItemDesignerAvailability(ToolStripItemDesignerAvailability.ToolStrip)]

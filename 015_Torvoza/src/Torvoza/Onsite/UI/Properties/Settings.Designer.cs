@@ -1,4 +1,4 @@
-namespace Torvoza.Onsite.UI.Properties {
+namespace Ecert.Onsite.UI.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

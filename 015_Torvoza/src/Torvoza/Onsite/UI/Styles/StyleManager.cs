@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Torvoza.Onsite.UI.Controls;
+using Ecert.Onsite.UI.Controls;
 using System.Reflection;
 using Infragistics.Win.UltraWinExplorerBar;
 using C1.Win.C1FlexGrid;
@@ -13,7 +13,7 @@ using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.Misc;
 using System.Drawing;
 
-namespace Torvoza.Onsite.UI.Styles
+namespace Ecert.Onsite.UI.Styles
 {
     /// <summary>
     /// Central place for the house look. Every overload only sets appearance properties on the
@@ -154,11 +154,11 @@ namespace Torvoza.Onsite.UI.Styles
         }
         public static void ApplyStyle(UserControl userControl)
         {
-            userControl.BackColor = TorvozaColors.FormBackColor;
+            userControl.BackColor = EcertColors.FormBackColor;
         }
         public static void ApplyStyle(Form form)
         {
-            form.BackColor = TorvozaColors.FormBackColor;
+            form.BackColor = EcertColors.FormBackColor;
 
             // The property is looked up by name at run time, so any form type that declares a
             // BorderColor property gets the border colour without sharing a base class. If the
@@ -166,12 +166,12 @@ namespace Torvoza.Onsite.UI.Styles
             PropertyInfo prop = form.GetType().GetProperty("BorderColor");
             if (prop != null)
             {
-                prop.SetValue(form, TorvozaColors.BorderColor, null);
+                prop.SetValue(form, EcertColors.BorderColor, null);
             }
         }
         public static void ApplyStyle(MidetecHeadingLabel label)
         {
-            label.ForeColor = TorvozaColors.MainColor;
+            label.ForeColor = EcertColors.MainColor;
         }
         public static void ApplyStyle(Button button)
         {
@@ -184,17 +184,17 @@ namespace Torvoza.Onsite.UI.Styles
                 return;
             }
 
-            button.BackColor = TorvozaColors.ButtonBackColor;
+            button.BackColor = EcertColors.ButtonBackColor;
             // Flat style is set so that the FlatAppearance border colour on the next line is
             // actually drawn.
             button.FlatStyle = FlatStyle.Flat;
-            button.FlatAppearance.BorderColor = TorvozaColors.BorderColor;
+            button.FlatAppearance.BorderColor = EcertColors.BorderColor;
         }
         public static void ApplyStyle(Panel panel)
         {
             if (panel is MidetecPanel)
             {
-                ((MidetecPanel)panel).BorderColor = TorvozaColors.BorderColor;
+                ((MidetecPanel)panel).BorderColor = EcertColors.BorderColor;
             }
             // Only a panel still on the system default Control colour is whitened. A back colour
             // chosen explicitly in the designer is kept.
@@ -216,7 +216,7 @@ namespace Torvoza.Onsite.UI.Styles
             textbox.BorderStyle = BorderStyle.FixedSingle;
             // The border colour is applied alongside the FixedSingle style so the custom colour
             // has a border to show on.
-            textbox.BorderColor = TorvozaColors.BorderColor;
+            textbox.BorderColor = EcertColors.BorderColor;
         }
         public static void ApplyStyle(MidetecComboBox combobox)
         {
@@ -224,12 +224,12 @@ namespace Torvoza.Onsite.UI.Styles
             // more stylish border. A border color of control is closest, but doesn't clean up the
             // focus effect. Bonk!
 
-            combobox.BorderColor = TorvozaColors.BorderColor;
+            combobox.BorderColor = EcertColors.BorderColor;
             combobox.FlatStyle = FlatStyle.Flat;
         }
         public static void ApplyStyle(MidetecDateTimePicker dateTimePicker)
         {
-            dateTimePicker.BorderColor = TorvozaColors.BorderColor;
+            dateTimePicker.BorderColor = EcertColors.BorderColor;
             // On this picker FlatStyle is a bool, not the FlatStyle enum used by the combo box.
             dateTimePicker.FlatStyle = true;
         }
@@ -249,20 +249,20 @@ namespace Torvoza.Onsite.UI.Styles
             dockMgr.DefaultPaneSettings.BorderStyleCaption = Infragistics.Win.UIElementBorderStyle.Solid;
             dockMgr.DefaultPaneSettings.CaptionAppearance.BackColor = Color.White;
             dockMgr.DefaultPaneSettings.CaptionAppearance.BackColor2 = Color.White;
-            dockMgr.DefaultPaneSettings.CaptionAppearance.ForeColor = TorvozaColors.MainColor;
-            dockMgr.DefaultPaneSettings.CaptionAppearance.BorderColor = TorvozaColors.MainColor;
+            dockMgr.DefaultPaneSettings.CaptionAppearance.ForeColor = EcertColors.MainColor;
+            dockMgr.DefaultPaneSettings.CaptionAppearance.BorderColor = EcertColors.MainColor;
             // The active caption uses the light main colour to stand out from inactive white
             // captions. Both gradient ends are set the same to give a flat fill.
-            dockMgr.DefaultPaneSettings.ActiveCaptionAppearance.BackColor = TorvozaColors.MainColorLight;
-            dockMgr.DefaultPaneSettings.ActiveCaptionAppearance.BackColor2 = TorvozaColors.MainColorLight;
-            dockMgr.DefaultPaneSettings.ActiveCaptionAppearance.ForeColor = TorvozaColors.MainColor;
-            dockMgr.DefaultPaneSettings.ActiveCaptionAppearance.BorderColor = TorvozaColors.MainColorLight;
+            dockMgr.DefaultPaneSettings.ActiveCaptionAppearance.BackColor = EcertColors.MainColorLight;
+            dockMgr.DefaultPaneSettings.ActiveCaptionAppearance.BackColor2 = EcertColors.MainColorLight;
+            dockMgr.DefaultPaneSettings.ActiveCaptionAppearance.ForeColor = EcertColors.MainColor;
+            dockMgr.DefaultPaneSettings.ActiveCaptionAppearance.BorderColor = EcertColors.MainColorLight;
             // Active tabs are filled with the main colour and white text, while inactive tabs stay
             // white with black text.
-            dockMgr.DefaultPaneSettings.ActiveTabAppearance.BackColor = TorvozaColors.MainColor;
-            dockMgr.DefaultPaneSettings.ActiveTabAppearance.BackColor2 = TorvozaColors.MainColor;
+            dockMgr.DefaultPaneSettings.ActiveTabAppearance.BackColor = EcertColors.MainColor;
+            dockMgr.DefaultPaneSettings.ActiveTabAppearance.BackColor2 = EcertColors.MainColor;
             dockMgr.DefaultPaneSettings.ActiveTabAppearance.ForeColor = Color.White;
-            dockMgr.DefaultPaneSettings.ActiveTabAppearance.BorderColor = TorvozaColors.MainColor;
+            dockMgr.DefaultPaneSettings.ActiveTabAppearance.BorderColor = EcertColors.MainColor;
             dockMgr.DefaultPaneSettings.TabAppearance.BackColor = Color.White;
             dockMgr.DefaultPaneSettings.TabAppearance.BackColor2 = Color.White;
             dockMgr.DefaultPaneSettings.TabAppearance.BorderColor = Color.White;
@@ -285,40 +285,40 @@ namespace Torvoza.Onsite.UI.Styles
             toolbar.Ribbon.GroupSettings.Appearance.BackColor2 = Color.White;
             toolbar.Ribbon.TabSettings.Appearance.BackColor = Color.White;
             toolbar.Ribbon.TabSettings.Appearance.BackColor2 = Color.White;
-            toolbar.Ribbon.TabSettings.Appearance.BorderColor = TorvozaColors.MainColorLight;
-            toolbar.Ribbon.TabSettings.TabItemAppearance.BorderColor = TorvozaColors.MainColorLight;
-            toolbar.Ribbon.TabSettings.TabItemAppearance.BorderColor2 = TorvozaColors.MainColorLight;
+            toolbar.Ribbon.TabSettings.Appearance.BorderColor = EcertColors.MainColorLight;
+            toolbar.Ribbon.TabSettings.TabItemAppearance.BorderColor = EcertColors.MainColorLight;
+            toolbar.Ribbon.TabSettings.TabItemAppearance.BorderColor2 = EcertColors.MainColorLight;
             // A transparent 3D base colour removes the shaded edge from tab items.
             toolbar.Ribbon.TabSettings.TabItemAppearance.BorderColor3DBase = Color.Transparent;
-            toolbar.Ribbon.GroupSettings.Appearance.BorderColor = TorvozaColors.BorderColor;
-            toolbar.Ribbon.GroupSettings.Appearance.BorderColor2 = TorvozaColors.BorderColor;
-            toolbar.Ribbon.GroupSettings.CaptionAppearance.BackColor = TorvozaColors.MainColor;
-            toolbar.Ribbon.GroupSettings.CaptionAppearance.BackColor2 = TorvozaColors.MainColor;
+            toolbar.Ribbon.GroupSettings.Appearance.BorderColor = EcertColors.BorderColor;
+            toolbar.Ribbon.GroupSettings.Appearance.BorderColor2 = EcertColors.BorderColor;
+            toolbar.Ribbon.GroupSettings.CaptionAppearance.BackColor = EcertColors.MainColor;
+            toolbar.Ribbon.GroupSettings.CaptionAppearance.BackColor2 = EcertColors.MainColor;
             toolbar.Ribbon.GroupSettings.CaptionAppearance.ForeColor = Color.White;
             toolbar.Ribbon.TabSettings.HotTrackTabItemAppearance.BackColor = Color.White;
             toolbar.Ribbon.TabSettings.HotTrackTabItemAppearance.BackColor2 = Color.White;
-            toolbar.Ribbon.TabSettings.HotTrackTabItemAppearance.ForeColor = TorvozaColors.MainColor;
-            toolbar.Ribbon.TabSettings.HotTrackSelectedTabItemAppearance.BorderColor = TorvozaColors.MainColor;
-            toolbar.Ribbon.TabSettings.HotTrackSelectedTabItemAppearance.BorderColor2 = TorvozaColors.MainColor;
-            toolbar.Ribbon.TabSettings.HotTrackSelectedTabItemAppearance.BackColor = TorvozaColors.MainColor;
-            toolbar.Ribbon.TabSettings.HotTrackSelectedTabItemAppearance.BackColor2 = TorvozaColors.MainColor;
+            toolbar.Ribbon.TabSettings.HotTrackTabItemAppearance.ForeColor = EcertColors.MainColor;
+            toolbar.Ribbon.TabSettings.HotTrackSelectedTabItemAppearance.BorderColor = EcertColors.MainColor;
+            toolbar.Ribbon.TabSettings.HotTrackSelectedTabItemAppearance.BorderColor2 = EcertColors.MainColor;
+            toolbar.Ribbon.TabSettings.HotTrackSelectedTabItemAppearance.BackColor = EcertColors.MainColor;
+            toolbar.Ribbon.TabSettings.HotTrackSelectedTabItemAppearance.BackColor2 = EcertColors.MainColor;
             toolbar.Ribbon.TabSettings.HotTrackSelectedTabItemAppearance.ForeColor = Color.White;
-            toolbar.Ribbon.TabSettings.SelectedTabItemAppearance.BackColor = TorvozaColors.MainColor;
-            toolbar.Ribbon.TabSettings.SelectedTabItemAppearance.BackColor2 = TorvozaColors.MainColor;
-            toolbar.Ribbon.TabSettings.SelectedTabItemAppearance.BorderColor = TorvozaColors.MainColor;
+            toolbar.Ribbon.TabSettings.SelectedTabItemAppearance.BackColor = EcertColors.MainColor;
+            toolbar.Ribbon.TabSettings.SelectedTabItemAppearance.BackColor2 = EcertColors.MainColor;
+            toolbar.Ribbon.TabSettings.SelectedTabItemAppearance.BorderColor = EcertColors.MainColor;
             toolbar.Ribbon.TabSettings.SelectedTabItemAppearance.BorderColor3DBase = Color.Transparent;
             // An opaque border alpha keeps the selected tab border fully drawn in the main colour.
             toolbar.Ribbon.TabSettings.SelectedTabItemAppearance.BorderAlpha = Infragistics.Win.Alpha.Opaque;
-            toolbar.Ribbon.TabSettings.SelectedTabItemAppearance.BorderColor2 = TorvozaColors.MainColor;
+            toolbar.Ribbon.TabSettings.SelectedTabItemAppearance.BorderColor2 = EcertColors.MainColor;
             toolbar.Ribbon.TabSettings.SelectedTabItemAppearance.ForeColor = Color.White;
-            toolbar.Ribbon.GroupSettings.PressedAppearance.BackColor = TorvozaColors.MainColorLight;
-            toolbar.Ribbon.GroupSettings.PressedAppearance.BackColor2 = TorvozaColors.MainColorLight;
-            toolbar.Ribbon.GroupSettings.PressedAppearance.BorderColor = TorvozaColors.MainColorLight;
-            toolbar.Ribbon.GroupSettings.PressedAppearance.BorderColor2 = TorvozaColors.MainColorLight;
-            toolbar.Ribbon.GroupSettings.HotTrackAppearance.BackColor = TorvozaColors.MainColorLight;
-            toolbar.Ribbon.GroupSettings.HotTrackAppearance.BackColor2 = TorvozaColors.MainColorLight;
-            toolbar.Ribbon.GroupSettings.HotTrackAppearance.BorderColor = TorvozaColors.MainColorLight;
-            toolbar.Ribbon.GroupSettings.HotTrackAppearance.BorderColor2 = TorvozaColors.MainColorLight;
+            toolbar.Ribbon.GroupSettings.PressedAppearance.BackColor = EcertColors.MainColorLight;
+            toolbar.Ribbon.GroupSettings.PressedAppearance.BackColor2 = EcertColors.MainColorLight;
+            toolbar.Ribbon.GroupSettings.PressedAppearance.BorderColor = EcertColors.MainColorLight;
+            toolbar.Ribbon.GroupSettings.PressedAppearance.BorderColor2 = EcertColors.MainColorLight;
+            toolbar.Ribbon.GroupSettings.HotTrackAppearance.BackColor = EcertColors.MainColorLight;
+            toolbar.Ribbon.GroupSettings.HotTrackAppearance.BackColor2 = EcertColors.MainColorLight;
+            toolbar.Ribbon.GroupSettings.HotTrackAppearance.BorderColor = EcertColors.MainColorLight;
+            toolbar.Ribbon.GroupSettings.HotTrackAppearance.BorderColor2 = EcertColors.MainColorLight;
             // The style is assigned after the appearance values. The appearance objects set above
             // are not replaced by it.
             toolbar.Style = ToolbarStyle.VisualStudio2005;
@@ -331,14 +331,14 @@ namespace Torvoza.Onsite.UI.Styles
             // Hot tracking is off, so tabs only change look when active or selected.
             tab.UseHotTracking = Infragistics.Win.DefaultableBoolean.False;
 
-            tab.ActiveTabAppearance.BackColor = TorvozaColors.MainColor;
-            tab.ActiveTabAppearance.BackColor2 = TorvozaColors.MainColor;
-            tab.ActiveTabAppearance.BorderColor = TorvozaColors.MainColor;
+            tab.ActiveTabAppearance.BackColor = EcertColors.MainColor;
+            tab.ActiveTabAppearance.BackColor2 = EcertColors.MainColor;
+            tab.ActiveTabAppearance.BorderColor = EcertColors.MainColor;
             tab.ActiveTabAppearance.ForeColor = Color.White;
 
-            tab.SelectedTabAppearance.BackColor = TorvozaColors.MainColor;
-            tab.SelectedTabAppearance.BackColor2 = TorvozaColors.MainColor;
-            tab.SelectedTabAppearance.BorderColor = TorvozaColors.MainColor;
+            tab.SelectedTabAppearance.BackColor = EcertColors.MainColor;
+            tab.SelectedTabAppearance.BackColor2 = EcertColors.MainColor;
+            tab.SelectedTabAppearance.BorderColor = EcertColors.MainColor;
             tab.SelectedTabAppearance.ForeColor = Color.White;
 
             tab.Appearance.BorderColor = Color.White;
@@ -347,7 +347,7 @@ namespace Torvoza.Onsite.UI.Styles
             tab.Appearance.ForeColor = Color.Black;
 
             // The client area keeps the house border colour while the tab row itself stays white.
-            tab.ClientAreaAppearance.BorderColor = TorvozaColors.BorderColor;
+            tab.ClientAreaAppearance.BorderColor = EcertColors.BorderColor;
             tab.ClientAreaAppearance.BackColor = Color.White;
             tab.ClientAreaAppearance.BackColor2 = Color.White;
             
@@ -360,9 +360,9 @@ namespace Torvoza.Onsite.UI.Styles
             progressBar.UseAppStyling = false;
             progressBar.UseOsThemes = Infragistics.Win.DefaultableBoolean.False;
             progressBar.BorderStyle = Infragistics.Win.UIElementBorderStyle.Solid;
-            progressBar.Appearance.BorderColor = TorvozaColors.BorderColor;
-            progressBar.FillAppearance.BackColor = TorvozaColors.MainColor;
-            progressBar.FillAppearance.BackColor2 = TorvozaColors.MainColorLight;
+            progressBar.Appearance.BorderColor = EcertColors.BorderColor;
+            progressBar.FillAppearance.BackColor = EcertColors.MainColor;
+            progressBar.FillAppearance.BackColor2 = EcertColors.MainColorLight;
             // The fill runs vertically from the main colour to its light variant.
             progressBar.FillAppearance.BackGradientStyle = Infragistics.Win.GradientStyle.Vertical;
         }
@@ -370,50 +370,50 @@ namespace Torvoza.Onsite.UI.Styles
         {
             explorerBar.BorderStyle = Infragistics.Win.UIElementBorderStyle.Solid;
             explorerBar.UseAppStyling = false;
-            explorerBar.Appearance.BorderColor = TorvozaColors.BorderColor;
+            explorerBar.Appearance.BorderColor = EcertColors.BorderColor;
             explorerBar.Appearance.BackColor = Color.White;
             // The toolbox and explorer-bar styles get solid main-colour headers with white text.
             // All other styles get button-coloured headers with the normal text colour.
             if (explorerBar.Style == UltraExplorerBarStyle.VisualStudio2005Toolbox || 
                 explorerBar.Style == UltraExplorerBarStyle.ExplorerBar)
             {
-                explorerBar.GroupSettings.AppearancesSmall.HeaderAppearance.BackColor = TorvozaColors.MainColor;
-                explorerBar.GroupSettings.AppearancesSmall.HeaderAppearance.BackColor2 = TorvozaColors.MainColor;
+                explorerBar.GroupSettings.AppearancesSmall.HeaderAppearance.BackColor = EcertColors.MainColor;
+                explorerBar.GroupSettings.AppearancesSmall.HeaderAppearance.BackColor2 = EcertColors.MainColor;
                 explorerBar.GroupSettings.AppearancesSmall.HeaderAppearance.ForeColor = Color.White;
 
             }
             else
             {
-                explorerBar.GroupSettings.AppearancesSmall.HeaderAppearance.BackColor = TorvozaColors.ButtonBackColor;
-                explorerBar.GroupSettings.AppearancesSmall.HeaderAppearance.BackColor2 = TorvozaColors.ButtonBackColor;
-                explorerBar.GroupSettings.AppearancesSmall.HeaderAppearance.ForeColor = TorvozaColors.TextForeColor;
+                explorerBar.GroupSettings.AppearancesSmall.HeaderAppearance.BackColor = EcertColors.ButtonBackColor;
+                explorerBar.GroupSettings.AppearancesSmall.HeaderAppearance.BackColor2 = EcertColors.ButtonBackColor;
+                explorerBar.GroupSettings.AppearancesSmall.HeaderAppearance.ForeColor = EcertColors.TextForeColor;
             }
             // Settings from here on apply whatever the explorer bar style is.
-            explorerBar.NavigationOverflowButtonAreaAppearance.BackColor = TorvozaColors.ButtonBackColor;
-            explorerBar.NavigationOverflowButtonAreaAppearance.BackColor2 = TorvozaColors.ButtonBackColor;
-            explorerBar.GroupSettings.AppearancesSmall.ActiveHeaderAppearance.BackColor = TorvozaColors.MainColor;
-            explorerBar.GroupSettings.AppearancesSmall.ActiveHeaderAppearance.BackColor2 = TorvozaColors.MainColor;
+            explorerBar.NavigationOverflowButtonAreaAppearance.BackColor = EcertColors.ButtonBackColor;
+            explorerBar.NavigationOverflowButtonAreaAppearance.BackColor2 = EcertColors.ButtonBackColor;
+            explorerBar.GroupSettings.AppearancesSmall.ActiveHeaderAppearance.BackColor = EcertColors.MainColor;
+            explorerBar.GroupSettings.AppearancesSmall.ActiveHeaderAppearance.BackColor2 = EcertColors.MainColor;
             explorerBar.GroupSettings.AppearancesSmall.ActiveHeaderAppearance.ForeColor = Color.White;
-            explorerBar.GroupSettings.AppearancesSmall.SelectedHeaderAppearance.BackColor = TorvozaColors.MainColor;
-            explorerBar.GroupSettings.AppearancesSmall.SelectedHeaderAppearance.BackColor2 = TorvozaColors.MainColor;
+            explorerBar.GroupSettings.AppearancesSmall.SelectedHeaderAppearance.BackColor = EcertColors.MainColor;
+            explorerBar.GroupSettings.AppearancesSmall.SelectedHeaderAppearance.BackColor2 = EcertColors.MainColor;
             explorerBar.GroupSettings.AppearancesSmall.SelectedHeaderAppearance.ForeColor = Color.White;
-            explorerBar.GroupSettings.AppearancesSmall.HeaderHotTrackAppearance.BackColor = TorvozaColors.MainColorLight;
-            explorerBar.GroupSettings.AppearancesSmall.HeaderHotTrackAppearance.BackColor2 = TorvozaColors.MainColorLight;
-            explorerBar.GroupSettings.AppearancesSmall.HeaderHotTrackAppearance.ForeColor = TorvozaColors.TextForeColor;
+            explorerBar.GroupSettings.AppearancesSmall.HeaderHotTrackAppearance.BackColor = EcertColors.MainColorLight;
+            explorerBar.GroupSettings.AppearancesSmall.HeaderHotTrackAppearance.BackColor2 = EcertColors.MainColorLight;
+            explorerBar.GroupSettings.AppearancesSmall.HeaderHotTrackAppearance.ForeColor = EcertColors.TextForeColor;
 
-            explorerBar.GroupSettings.AppearancesSmall.NavigationPaneHeaderAppearance.BackColor = TorvozaColors.MainColor;
-            explorerBar.GroupSettings.AppearancesSmall.NavigationPaneHeaderAppearance.BackColor2 = TorvozaColors.MainColor;
+            explorerBar.GroupSettings.AppearancesSmall.NavigationPaneHeaderAppearance.BackColor = EcertColors.MainColor;
+            explorerBar.GroupSettings.AppearancesSmall.NavigationPaneHeaderAppearance.BackColor2 = EcertColors.MainColor;
             explorerBar.GroupSettings.AppearancesSmall.NavigationPaneHeaderAppearance.ForeColor = Color.White;
             
 
-            explorerBar.ItemSettings.AppearancesSmall.ActiveAppearance.ForeColor = TorvozaColors.MainColor;
+            explorerBar.ItemSettings.AppearancesSmall.ActiveAppearance.ForeColor = EcertColors.MainColor;
             explorerBar.ItemSettings.AppearancesSmall.ActiveAppearance.BackColor = Color.White;
             // The active item is shown in bold with the main colour rather than with a filled
             // background.
             explorerBar.ItemSettings.AppearancesSmall.ActiveAppearance.FontData.Bold = Infragistics.Win.DefaultableBoolean.True;
 
-            explorerBar.ItemSettings.AppearancesSmall.HotTrackAppearance.BackColor = TorvozaColors.MainColorLight;
-            explorerBar.ItemSettings.AppearancesSmall.HotTrackAppearance.BackColor2 = TorvozaColors.MainColorLight;
+            explorerBar.ItemSettings.AppearancesSmall.HotTrackAppearance.BackColor = EcertColors.MainColorLight;
+            explorerBar.ItemSettings.AppearancesSmall.HotTrackAppearance.BackColor2 = EcertColors.MainColorLight;
             explorerBar.ItemSettings.AppearancesSmall.HotTrackAppearance.ForeColor = Color.Black;
 
             explorerBar.ItemSettings.AppearancesSmall.Appearance.BorderColor = Color.White;
@@ -422,7 +422,7 @@ namespace Torvoza.Onsite.UI.Styles
             explorerBar.NavigationSplitterAppearance.BackColor = Color.White;
             explorerBar.NavigationSplitterAppearance.BackColor2 = Color.White;
 
-            explorerBar.NavigationSplitterAppearance.BorderColor = TorvozaColors.BorderColor;
+            explorerBar.NavigationSplitterAppearance.BorderColor = EcertColors.BorderColor;
             // Item tooltips are turned off for every explorer bar styled here.
             explorerBar.ItemSettings.ShowToolTips = Infragistics.Win.DefaultableBoolean.False;
             explorerBar.Appearance.BackColor = Color.White;
@@ -434,12 +434,12 @@ namespace Torvoza.Onsite.UI.Styles
             // built-in scheme.
             grid.VisualStyle = VisualStyle.Custom;
             grid.BorderStyle = C1.Win.C1FlexGrid.Util.BaseControls.BorderStyleEnum.None;
-            grid.Styles.Normal.Border.Color = TorvozaColors.GridLineColor;
-            grid.Styles.NewRow.Border.Color = TorvozaColors.GridLineColor;
-            grid.Styles.EmptyArea.Border.Color = TorvozaColors.GridLineColor;
-            grid.Styles.Fixed.Border.Color = TorvozaColors.GridLineColor;
-            grid.Styles.Highlight.Border.Color = TorvozaColors.GridLineColor;
-            grid.Styles.Focus.Border.Color = TorvozaColors.GridLineColor;
+            grid.Styles.Normal.Border.Color = EcertColors.GridLineColor;
+            grid.Styles.NewRow.Border.Color = EcertColors.GridLineColor;
+            grid.Styles.EmptyArea.Border.Color = EcertColors.GridLineColor;
+            grid.Styles.Fixed.Border.Color = EcertColors.GridLineColor;
+            grid.Styles.Highlight.Border.Color = EcertColors.GridLineColor;
+            grid.Styles.Focus.Border.Color = EcertColors.GridLineColor;
             // System WindowText is used so cell text follows the Windows colour setting rather
             // than a house colour.
             grid.Styles.Normal.ForeColor = Color.FromKnownColor( KnownColor.WindowText);
@@ -447,7 +447,7 @@ namespace Torvoza.Onsite.UI.Styles
             grid.Styles.EmptyArea.ForeColor = Color.FromKnownColor(KnownColor.WindowText);
             grid.Styles.Highlight.ForeColor = Color.FromKnownColor(KnownColor.WindowText);
             grid.Styles.Focus.ForeColor = Color.FromKnownColor(KnownColor.WindowText);
-            grid.Styles.EmptyArea.BackColor = TorvozaColors.EmptyBackColor;
+            grid.Styles.EmptyArea.BackColor = EcertColors.EmptyBackColor;
             grid.Styles.Fixed.Border.Style = BorderStyleEnum.Flat;
             // Fixed cells get white text. Their background is left as it is, and the renderer
             // assigned below draws with it.
@@ -478,20 +478,20 @@ namespace Torvoza.Onsite.UI.Styles
             mdiMgr.UseAppStyling = false;
             mdiMgr.UseFlatMode = Infragistics.Win.DefaultableBoolean.True;
 
-            mdiMgr.TabSettings.ActiveTabAppearance.BackColor = TorvozaColors.MainColor;
-            mdiMgr.TabSettings.ActiveTabAppearance.BackColor2 = TorvozaColors.MainColor;
-            mdiMgr.TabSettings.ActiveTabAppearance.BorderColor = TorvozaColors.MainColor;
+            mdiMgr.TabSettings.ActiveTabAppearance.BackColor = EcertColors.MainColor;
+            mdiMgr.TabSettings.ActiveTabAppearance.BackColor2 = EcertColors.MainColor;
+            mdiMgr.TabSettings.ActiveTabAppearance.BorderColor = EcertColors.MainColor;
             mdiMgr.TabSettings.ActiveTabAppearance.ForeColor = Color.White;
             mdiMgr.TabSettings.HotTrackTabAppearance.BackColor = Color.White;
             mdiMgr.TabSettings.HotTrackTabAppearance.BackColor2 = Color.White;
             mdiMgr.TabSettings.HotTrackTabAppearance.BorderColor = Color.White;
-            mdiMgr.TabSettings.HotTrackTabAppearance.ForeColor = TorvozaColors.MainColor;
+            mdiMgr.TabSettings.HotTrackTabAppearance.ForeColor = EcertColors.MainColor;
             mdiMgr.TabSettings.TabAppearance.BackColor = Color.White;
             mdiMgr.TabSettings.TabAppearance.BackColor2 = Color.White;
             mdiMgr.TabSettings.TabAppearance.BorderColor = Color.White;
             mdiMgr.TabGroupSettings.TabAreaAppearance.BackColor = Color.White;
-            mdiMgr.Appearance.BorderColor = TorvozaColors.BorderColor;
-            mdiMgr.BorderColor = TorvozaColors.BorderColor;
+            mdiMgr.Appearance.BorderColor = EcertColors.BorderColor;
+            mdiMgr.BorderColor = EcertColors.BorderColor;
             // The MDI client border is removed, while tab and area borders use the house border
             // colour set above.
             mdiMgr.BorderStyle = Infragistics.Win.UltraWinTabbedMdi.MdiClientBorderStyle.None;
@@ -503,64 +503,64 @@ namespace Torvoza.Onsite.UI.Styles
         {
             // Without this the header colours below could be replaced by application styling.
             groupBox.UseAppStyling = false;
-            groupBox.HeaderAppearance.BackColor = TorvozaColors.MainColor;
-            groupBox.HeaderAppearance.BackColor2 = TorvozaColors.MainColor;
+            groupBox.HeaderAppearance.BackColor = EcertColors.MainColor;
+            groupBox.HeaderAppearance.BackColor2 = EcertColors.MainColor;
             groupBox.HeaderAppearance.ForeColor = Color.White;
         }
         public static void ApplyStyle(Infragistics.Win.UltraWinGrid.UltraGrid grid)
         {
             grid.UseAppStyling = false;
-            grid.DisplayLayout.Appearance.BackColor = TorvozaColors.EmptyBackColor;
-            grid.DisplayLayout.Override.HeaderAppearance.BackColor = TorvozaColors.MainColor;
-            grid.DisplayLayout.Override.HeaderAppearance.BackColor2 = TorvozaColors.MainColor;
+            grid.DisplayLayout.Appearance.BackColor = EcertColors.EmptyBackColor;
+            grid.DisplayLayout.Override.HeaderAppearance.BackColor = EcertColors.MainColor;
+            grid.DisplayLayout.Override.HeaderAppearance.BackColor2 = EcertColors.MainColor;
             grid.DisplayLayout.Override.HeaderAppearance.ForeColor = Color.White;
-            grid.DisplayLayout.Override.HeaderAppearance.BorderColor = TorvozaColors.BorderColor;
+            grid.DisplayLayout.Override.HeaderAppearance.BorderColor = EcertColors.BorderColor;
             grid.DisplayLayout.Override.HeaderStyle = Infragistics.Win.HeaderStyle.Standard;
             grid.DisplayLayout.Override.BorderStyleHeader = Infragistics.Win.UIElementBorderStyle.Solid;
             grid.DisplayLayout.Override.BorderStyleCell = Infragistics.Win.UIElementBorderStyle.Dotted;
-            grid.DisplayLayout.Override.HotTrackHeaderAppearance.BackColor = TorvozaColors.MainColor;
-            grid.DisplayLayout.Override.HotTrackHeaderAppearance.BackColor2 = TorvozaColors.MainColor;
+            grid.DisplayLayout.Override.HotTrackHeaderAppearance.BackColor = EcertColors.MainColor;
+            grid.DisplayLayout.Override.HotTrackHeaderAppearance.BackColor2 = EcertColors.MainColor;
             grid.DisplayLayout.Override.HotTrackHeaderAppearance.ForeColor = Color.White;
             grid.DisplayLayout.Override.BorderStyleRowSelector = Infragistics.Win.UIElementBorderStyle.Solid;
-            grid.DisplayLayout.Override.CellAppearance.BorderColor = TorvozaColors.GridLineColor;
+            grid.DisplayLayout.Override.CellAppearance.BorderColor = EcertColors.GridLineColor;
             grid.DisplayLayout.Override.CellAppearance.TextHAlign = Infragistics.Win.HAlign.Left;
             grid.DisplayLayout.Override.CellAppearance.TextVAlign = Infragistics.Win.VAlign.Middle;
-            grid.DisplayLayout.Override.RowAppearance.BorderColor = TorvozaColors.GridLineColor;
-            grid.DisplayLayout.Override.RowSelectorAppearance.BorderColor = TorvozaColors.BorderColor;
-            grid.DisplayLayout.Override.RowSelectorAppearance.BackColor = TorvozaColors.ButtonBackColor;
-            grid.DisplayLayout.Override.RowSelectorAppearance.BackColor2 = TorvozaColors.ButtonBackColor;
-            grid.DisplayLayout.Override.ActiveRowAppearance.BackColor = TorvozaColors.MainColorLight;
-            grid.DisplayLayout.Override.ActiveRowAppearance.BackColor2 = TorvozaColors.MainColorLight;
+            grid.DisplayLayout.Override.RowAppearance.BorderColor = EcertColors.GridLineColor;
+            grid.DisplayLayout.Override.RowSelectorAppearance.BorderColor = EcertColors.BorderColor;
+            grid.DisplayLayout.Override.RowSelectorAppearance.BackColor = EcertColors.ButtonBackColor;
+            grid.DisplayLayout.Override.RowSelectorAppearance.BackColor2 = EcertColors.ButtonBackColor;
+            grid.DisplayLayout.Override.ActiveRowAppearance.BackColor = EcertColors.MainColorLight;
+            grid.DisplayLayout.Override.ActiveRowAppearance.BackColor2 = EcertColors.MainColorLight;
             grid.DisplayLayout.Override.ActiveRowAppearance.ForeColor = Color.Black;
-            grid.DisplayLayout.Override.HotTrackRowCellAppearance.BackColor = TorvozaColors.MainColorLight;
-            grid.DisplayLayout.Override.HotTrackRowCellAppearance.BackColor2 = TorvozaColors.MainColorLight;
+            grid.DisplayLayout.Override.HotTrackRowCellAppearance.BackColor = EcertColors.MainColorLight;
+            grid.DisplayLayout.Override.HotTrackRowCellAppearance.BackColor2 = EcertColors.MainColorLight;
             grid.DisplayLayout.Override.HotTrackRowCellAppearance.ForeColor = Color.Black;
-            grid.DisplayLayout.Override.HotTrackRowAppearance.BackColor = TorvozaColors.MainColorLight;
-            grid.DisplayLayout.Override.HotTrackRowAppearance.BackColor2 = TorvozaColors.MainColorLight;
+            grid.DisplayLayout.Override.HotTrackRowAppearance.BackColor = EcertColors.MainColorLight;
+            grid.DisplayLayout.Override.HotTrackRowAppearance.BackColor2 = EcertColors.MainColorLight;
             grid.DisplayLayout.Override.HotTrackRowAppearance.ForeColor = Color.Black;
-            grid.DisplayLayout.Override.HotTrackCellAppearance.BackColor = TorvozaColors.MainColorLight;
-            grid.DisplayLayout.Override.HotTrackCellAppearance.BackColor2 = TorvozaColors.MainColorLight;
+            grid.DisplayLayout.Override.HotTrackCellAppearance.BackColor = EcertColors.MainColorLight;
+            grid.DisplayLayout.Override.HotTrackCellAppearance.BackColor2 = EcertColors.MainColorLight;
             grid.DisplayLayout.Override.HotTrackCellAppearance.ForeColor = Color.Black;
-            grid.DisplayLayout.Override.SelectedRowAppearance.BackColor = TorvozaColors.MainColorLight;
-            grid.DisplayLayout.Override.SelectedRowAppearance.BackColor2 = TorvozaColors.MainColorLight;
+            grid.DisplayLayout.Override.SelectedRowAppearance.BackColor = EcertColors.MainColorLight;
+            grid.DisplayLayout.Override.SelectedRowAppearance.BackColor2 = EcertColors.MainColorLight;
             grid.DisplayLayout.Override.SelectedRowAppearance.ForeColor = Color.Black;
             // Removing the active row image leaves the row selector colour, changed by the
             // selection handlers, as the only marker.
             grid.DisplayLayout.RowSelectorImages.ActiveRowImage = null;
             // The default row height is 20, matching the FlexGrid rows above.
             grid.DisplayLayout.Override.DefaultRowHeight = 20;
-            grid.DisplayLayout.GroupByBox.Appearance.BackColor = TorvozaColors.EmptyBackColor;
+            grid.DisplayLayout.GroupByBox.Appearance.BackColor = EcertColors.EmptyBackColor;
             // Copying BackColor into BackColor2 gives the group-by box a flat fill in the
             // empty-area colour.
             grid.DisplayLayout.GroupByBox.Appearance.BackColor2 = grid.DisplayLayout.GroupByBox.Appearance.BackColor;
-            grid.DisplayLayout.GroupByBox.Appearance.BorderColor = TorvozaColors.BorderColor;
+            grid.DisplayLayout.GroupByBox.Appearance.BorderColor = EcertColors.BorderColor;
             grid.DisplayLayout.GroupByBox.PromptAppearance.BackColor = Color.Transparent;
             grid.DisplayLayout.GroupByBox.PromptAppearance.BackColor2 = Color.Transparent;
             grid.DisplayLayout.GroupByBox.PromptAppearance.ForeColor = Color.Black;
             grid.DisplayLayout.GroupByBox.ButtonBorderStyle = Infragistics.Win.UIElementBorderStyle.Solid;
             grid.DisplayLayout.GroupByBox.BorderStyle = Infragistics.Win.UIElementBorderStyle.None;
             grid.DisplayLayout.GroupByBox.Style = Infragistics.Win.UltraWinGrid.GroupByBoxStyle.Full;
-            grid.DisplayLayout.Override.GroupByRowAppearance.ForeColor = TorvozaColors.MainColor;
+            grid.DisplayLayout.Override.GroupByRowAppearance.ForeColor = EcertColors.MainColor;
             grid.DisplayLayout.Override.GroupByRowAppearance.BackColor = Color.White;
             grid.DisplayLayout.Override.GroupByRowAppearance.BackColor2 = Color.White;
             // These handlers colour the row selectors of selected rows. Disposed is hooked so all
@@ -577,7 +577,7 @@ namespace Torvoza.Onsite.UI.Styles
         {
             foreach (UltraGridRow row in ((UltraGrid)sender).Selected.Rows)
             {
-                row.RowSelectorAppearance.BackColor = TorvozaColors.GridSelectorColor;
+                row.RowSelectorAppearance.BackColor = EcertColors.GridSelectorColor;
             }
         }
         /// <summary>
@@ -589,7 +589,7 @@ namespace Torvoza.Onsite.UI.Styles
         {
             foreach (UltraGridRow row in ((UltraGrid)sender).Selected.Rows)
             {
-                row.RowSelectorAppearance.BackColor = TorvozaColors.ButtonBackColor;
+                row.RowSelectorAppearance.BackColor = EcertColors.ButtonBackColor;
             }
         }
         /// <summary>

@@ -1,4 +1,4 @@
-namespace Torvoza.Onsite.UI.Threading
+namespace Ecert.Onsite.UI.Threading
 {
     partial class WorkflowWorkerForm
     {
@@ -30,7 +30,7 @@ namespace Torvoza.Onsite.UI.Threading
         {
             Infragistics.Win.Appearance appearance1 = new Infragistics.Win.Appearance();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(WorkflowWorkerForm));
-            this.grdOperations = new Torvoza.Onsite.UI.Controls.ECUltraGrid();
+            this.grdOperations = new Ecert.Onsite.UI.Controls.ECUltraGrid();
             this.btClose = new System.Windows.Forms.Button();
             this.btStart = new System.Windows.Forms.Button();
             this.ProgressPic = new System.Windows.Forms.PictureBox();
@@ -116,7 +116,7 @@ namespace Torvoza.Onsite.UI.Threading
 
         #endregion
 
-        private Torvoza.Onsite.UI.Controls.ECUltraGrid grdOperations;
+        private Ecert.Onsite.UI.Controls.ECUltraGrid grdOperations;
         private System.Windows.Forms.Button btClose;
         private System.Windows.Forms.Button btStart;
         private System.Windows.Forms.PictureBox ProgressPic;

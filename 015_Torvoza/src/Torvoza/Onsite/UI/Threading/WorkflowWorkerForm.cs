@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Torvoza.Onsite.Core.Threading;
+using Ecert.Onsite.Core.Threading;
 using Infragistics.Win.UltraWinGrid;
-using Torvoza.Onsite.Core;
+using Ecert.Onsite.Core;
 using System.ComponentModel;
 using eCert.Resources;
 
-namespace Torvoza.Onsite.UI.Threading
+namespace Ecert.Onsite.UI.Threading
 {
     /// <summary>
     /// Form used to run a 'long-running' workflow

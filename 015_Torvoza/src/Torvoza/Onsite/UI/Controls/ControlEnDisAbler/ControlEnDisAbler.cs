@@ -10,7 +10,7 @@ using System.Linq.Expressions;
 using System.Linq;
 using Infragistics.Win.UltraWinTabControl;
 
-namespace Torvoza.Onsite.UI.Controls.ControlEnDisAbler
+namespace Ecert.Onsite.UI.Controls.ControlEnDisAbler
 {
     /// <summary>
     /// Switches a control tree into a read-only view and back. Each list records only what this

@@ -1,0 +1,123 @@
+// Stand-in for Infragistics.Win's Appearance and its shared enums (Infragistics is not available
+// here): the colours, image and alignment an Infragistics element is drawn with. Stand-in controls
+// copy what applies to their framework control.
+using System;
+using System.Drawing;
+
+namespace Infragistics.Win
+{
+    public class Appearance
+    {
+        public Appearance()
+        {
+            this.FontData = new FontData();
+        }
+
+        /// <summary>
+        /// Raised when a value changes, so the control using the appearance can redraw itself.
+        /// </summary>
+        public event EventHandler Changed;
+
+        Color m_backColor = Color.Empty;
+        Color m_foreColor = Color.Empty;
+        Image m_image;
+
+        public Color BackColor
+        {
+            get { return m_backColor; }
+            set { m_backColor = value; OnChanged(); }
+        }
+
+        public Color ForeColor
+        {
+            get { return m_foreColor; }
+            set { m_foreColor = value; OnChanged(); }
+        }
+
+        public object Image
+        {
+            get { return m_image; }
+            set { m_image = value as Image; OnChanged(); }
+        }
+
+        public Color BackColor2 { get; set; }
+        public Color BorderColor { get; set; }
+        public Color BorderColor2 { get; set; }
+        public Color BorderColor3DBase { get; set; }
+        public Alpha BorderAlpha { get; set; }
+        public GradientStyle BackGradientStyle { get; set; }
+        public HAlign TextHAlign { get; set; }
+        public VAlign TextVAlign { get; set; }
+        public HAlign ImageHAlign { get; set; }
+        public VAlign ImageVAlign { get; set; }
+        public FontData FontData { get; private set; }
+
+        void OnChanged()
+        {
+            if (this.Changed != null)
+                this.Changed(this, EventArgs.Empty);
+        }
+    }
+
+    public class FontData
+    {
+        public DefaultableBoolean Bold { get; set; }
+    }
+
+    public enum DefaultableBoolean
+    {
+        Default,
+        True,
+        False
+    }
+
+    public enum GradientStyle
+    {
+        Default,
+        None,
+        Vertical,
+        Horizontal
+    }
+
+    public enum UIElementBorderStyle
+    {
+        Default,
+        None,
+        Solid,
+        Dotted,
+        Dashed,
+        Rounded1
+    }
+
+    public enum HAlign
+    {
+        Default,
+        Left,
+        Center,
+        Right
+    }
+
+    public enum VAlign
+    {
+        Default,
+        Top,
+        Middle,
+        Bottom
+    }
+
+    public enum Alpha
+    {
+        Default,
+        Opaque,
+        Transparent,
+        UseAlphaLevel
+    }
+
+    public enum HeaderStyle
+    {
+        Default,
+        Standard,
+        WindowsXPCommand,
+        XPThemed
+    }
+}
