@@ -1,7 +1,10 @@
 // Stand-in for Infragistics' UltraGridBand (Infragistics is not available here): its columns are the
-// DataGridView columns of the grid, each wrapped once.
+// DataGridView columns of the grid, each wrapped once (or, for a layout loaded from XML, the columns
+// read); its filters hide the rows that fail them, its sorted columns sort the grid.
+using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinGrid
@@ -10,16 +13,30 @@ namespace Infragistics.Win.UltraWinGrid
     {
         readonly UltraGrid m_grid;
         readonly Dictionary<DataGridViewColumn, UltraGridColumn> m_columns = new Dictionary<DataGridViewColumn, UltraGridColumn>();
+        readonly List<UltraGridColumn> m_detachedColumns = new List<UltraGridColumn>();
 
-        internal UltraGridBand(UltraGrid grid)
+        internal UltraGridBand(UltraGrid grid, int index)
         {
             m_grid = grid;
+            this.Index = index;
+            this.ColumnFilters = new ColumnFiltersCollection(this);
+            this.SortedColumns = new SortedColumnsCollection(this);
         }
+
+        internal UltraGrid Grid
+        {
+            get { return m_grid; }
+        }
+
+        public int Index { get; private set; }
 
         public ColumnsCollection Columns
         {
             get
             {
+                if (m_grid == null)
+                    return new ColumnsCollection(m_detachedColumns);
+
                 List<UltraGridColumn> columns = new List<UltraGridColumn>();
                 foreach (DataGridViewColumn column in m_grid.Columns)
                 {
@@ -36,6 +53,52 @@ namespace Infragistics.Win.UltraWinGrid
                 return new ColumnsCollection(columns);
             }
         }
+
+        internal void AddDetachedColumn(UltraGridColumn column)
+        {
+            m_detachedColumns.Add(column);
+        }
+
+        public ColumnFiltersCollection ColumnFilters { get; private set; }
+
+        public SortedColumnsCollection SortedColumns { get; private set; }
+
+        /// <summary>
+        /// Shows the rows that pass every column filter and hides the others.
+        /// </summary>
+        internal void ApplyFilters()
+        {
+            if (m_grid == null)
+                return;
+            CurrencyManager manager = null;
+            if (m_grid.DataSource != null && m_grid.BindingContext != null)
+                manager = (CurrencyManager)m_grid.BindingContext[m_grid.DataSource, m_grid.DataMember];
+            if (manager != null)
+                manager.SuspendBinding();
+            try
+            {
+                foreach (DataGridViewRow row in m_grid.GridRows)
+                {
+                    if (row.IsNewRow)
+                        continue;
+                    bool visible = true;
+                    foreach (ColumnFilter filter in this.ColumnFilters)
+                    {
+                        if (!filter.Matches(row.Cells[filter.Column.Key].Value))
+                        {
+                            visible = false;
+                            break;
+                        }
+                    }
+                    row.Visible = visible;
+                }
+            }
+            finally
+            {
+                if (manager != null)
+                    manager.ResumeBinding();
+            }
+        }
     }
 
     public class ColumnsCollection : IEnumerable<UltraGridColumn>
@@ -45,6 +108,90 @@ namespace Infragistics.Win.UltraWinGrid
         internal ColumnsCollection(List<UltraGridColumn> columns)
         {
             m_columns = columns;
+        }
+
+        public int Count
+        {
+            get { return m_columns.Count; }
+        }
+
+        public UltraGridColumn this[int index]
+        {
+            get { return m_columns[index]; }
+        }
+
+        /// <summary>
+        /// Throws KeyNotFoundException for an unknown key.
+        /// </summary>
+        public UltraGridColumn this[string key]
+        {
+            get
+            {
+                UltraGridColumn column = m_columns.Find(c => c.Key == key);
+                if (column == null)
+                    throw new KeyNotFoundException("No column with the key '" + key + "'.");
+                return column;
+            }
+        }
+
+        public bool Exists(string key)
+        {
+            return m_columns.Exists(c => c.Key == key);
+        }
+
+        public IEnumerator<UltraGridColumn> GetEnumerator()
+        {
+            return m_columns.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
+    public class SortedColumnsCollection : IEnumerable<UltraGridColumn>
+    {
+        readonly UltraGridBand m_band;
+        readonly List<UltraGridColumn> m_columns = new List<UltraGridColumn>();
+
+        internal SortedColumnsCollection(UltraGridBand band)
+        {
+            m_band = band;
+        }
+
+        public int Count
+        {
+            get { return m_columns.Count; }
+        }
+
+        public void Clear()
+        {
+            foreach (UltraGridColumn column in m_columns)
+                column.SortIndicator = SortIndicator.None;
+            m_columns.Clear();
+        }
+
+        /// <summary>
+        /// Sorts by the column with this key; the grid sorts by the last column added.
+        /// </summary>
+        public UltraGridColumn Add(string key, bool ascending, bool groupBy)
+        {
+            UltraGridColumn column = m_band.Columns[key];
+            column.SortIndicator = ascending ? SortIndicator.Ascending : SortIndicator.Descending;
+            column.IsGroupByColumn = groupBy;
+            m_columns.Remove(column);
+            m_columns.Add(column);
+            if (m_band.Grid != null && column.GridColumn != null && column.GridColumn.SortMode != DataGridViewColumnSortMode.NotSortable
+                && (m_band.Grid.DataSource == null || m_band.Grid.DataSource is IBindingList && ((IBindingList)m_band.Grid.DataSource).SupportsSorting
+                    || m_band.Grid.DataSource is IListSource))
+                m_band.Grid.Sort(column.GridColumn, ascending ? ListSortDirection.Ascending : ListSortDirection.Descending);
+            return column;
+        }
+
+        internal void AddDetached(UltraGridColumn column)
+        {
+            m_columns.Add(column);
         }
 
         public IEnumerator<UltraGridColumn> GetEnumerator()

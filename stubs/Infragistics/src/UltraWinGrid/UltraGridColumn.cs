@@ -1,5 +1,5 @@
 // Stand-in for Infragistics' UltraGridColumn (Infragistics is not available here): reads and writes
-// the DataGridView column it wraps.
+// the DataGridView column it wraps; a column of a layout loaded from XML keeps its values itself.
 using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinGrid
@@ -7,6 +7,9 @@ namespace Infragistics.Win.UltraWinGrid
     public class UltraGridColumn
     {
         readonly DataGridViewColumn m_column;
+        readonly string m_key;
+        int m_width = 100;
+        bool m_hidden;
 
         internal UltraGridColumn(DataGridViewColumn column)
         {
@@ -14,23 +17,61 @@ namespace Infragistics.Win.UltraWinGrid
             this.Header = new ColumnHeader(column);
         }
 
+        internal UltraGridColumn(string key)
+        {
+            m_key = key;
+            this.Header = new ColumnHeader(null);
+        }
+
+        internal DataGridViewColumn GridColumn
+        {
+            get { return m_column; }
+        }
+
         public string Key
         {
-            get { return m_column.Name; }
+            get { return m_column != null ? m_column.Name : m_key; }
+        }
+
+        public int Index
+        {
+            get { return m_column != null ? m_column.Index : -1; }
         }
 
         public ColumnHeader Header { get; private set; }
 
         public bool Hidden
         {
-            get { return !m_column.Visible; }
-            set { m_column.Visible = !value; }
+            get { return m_column != null ? !m_column.Visible : m_hidden; }
+            set
+            {
+                if (m_column != null)
+                    m_column.Visible = !value;
+                else
+                    m_hidden = value;
+            }
+        }
+
+        public int Width
+        {
+            get { return m_column != null ? m_column.Width : m_width; }
+            set
+            {
+                if (m_column != null)
+                    m_column.Width = value;
+                else
+                    m_width = value;
+            }
         }
 
         /// <summary>
         /// The stand-in grid has no column chooser; the value is only kept.
         /// </summary>
         public ExcludeFromColumnChooser ExcludeFromColumnChooser { get; set; }
+
+        public SortIndicator SortIndicator { get; set; }
+
+        public bool IsGroupByColumn { get; set; }
 
         Activation m_cellActivation = Activation.AllowEdit;
 
@@ -40,7 +81,8 @@ namespace Infragistics.Win.UltraWinGrid
             set
             {
                 m_cellActivation = value;
-                m_column.ReadOnly = (value != Activation.AllowEdit);
+                if (m_column != null)
+                    m_column.ReadOnly = (value != Activation.AllowEdit);
             }
         }
     }
@@ -48,6 +90,10 @@ namespace Infragistics.Win.UltraWinGrid
     public class ColumnHeader
     {
         readonly DataGridViewColumn m_column;
+        string m_caption;
+        string m_toolTipText;
+        int m_visiblePosition;
+        bool m_fixed;
 
         internal ColumnHeader(DataGridViewColumn column)
         {
@@ -56,14 +102,56 @@ namespace Infragistics.Win.UltraWinGrid
 
         public string Caption
         {
-            get { return m_column.HeaderText; }
-            set { m_column.HeaderText = value; }
+            get { return m_column != null ? m_column.HeaderText : m_caption; }
+            set
+            {
+                if (m_column != null)
+                    m_column.HeaderText = value;
+                else
+                    m_caption = value;
+            }
         }
 
         public string ToolTipText
         {
-            get { return m_column.ToolTipText; }
-            set { m_column.ToolTipText = value; }
+            get { return m_column != null ? m_column.ToolTipText : m_toolTipText; }
+            set
+            {
+                if (m_column != null)
+                    m_column.ToolTipText = value;
+                else
+                    m_toolTipText = value;
+            }
+        }
+
+        /// <summary>
+        /// The column's place among the shown columns.
+        /// </summary>
+        public int VisiblePosition
+        {
+            get { return m_column != null ? m_column.DisplayIndex : m_visiblePosition; }
+            set
+            {
+                if (m_column == null)
+                    m_visiblePosition = value;
+                else if (m_column.DataGridView != null)
+                    m_column.DisplayIndex = System.Math.Max(0, System.Math.Min(value, m_column.DataGridView.Columns.Count - 1));
+            }
+        }
+
+        /// <summary>
+        /// A fixed column stays in view when the grid scrolls sideways.
+        /// </summary>
+        public bool Fixed
+        {
+            get { return m_column != null ? m_column.Frozen : m_fixed; }
+            set
+            {
+                if (m_column != null)
+                    m_column.Frozen = value;
+                else
+                    m_fixed = value;
+            }
         }
     }
 
@@ -79,6 +167,15 @@ namespace Infragistics.Win.UltraWinGrid
         AllowEdit,
         ActivateOnly,
         NoEdit,
+        Disabled
+    }
+
+    public enum SortIndicator
+    {
+        Default,
+        None,
+        Ascending,
+        Descending,
         Disabled
     }
 }

@@ -52,6 +52,18 @@ namespace Infragistics.Win
         public VAlign ImageVAlign { get; set; }
         public FontData FontData { get; private set; }
 
+        public string TextHAlignAsString
+        {
+            get { return this.TextHAlign.ToString(); }
+            set { this.TextHAlign = (HAlign)Enum.Parse(typeof(HAlign), value, true); }
+        }
+
+        public string TextVAlignAsString
+        {
+            get { return this.TextVAlign.ToString(); }
+            set { this.TextVAlign = (VAlign)Enum.Parse(typeof(VAlign), value, true); }
+        }
+
         void OnChanged()
         {
             if (this.Changed != null)
