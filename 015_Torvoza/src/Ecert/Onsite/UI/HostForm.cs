@@ -255,7 +255,9 @@ namespace Ecert.Onsite.UI
             try
             {
                 using (var client = new WebClient())
-                using (client.OpenRead("https://www.google.com"))
+                // The address checked is the app setting InternetCheckUrl (https://www.google.com
+                // when it is not set).
+                using (client.OpenRead(ConfigurationManager.AppSettings["InternetCheckUrl"] ?? "https://www.google.com"))
                 {
                     return true;
                 }

@@ -13,6 +13,10 @@ namespace Ecert.Onsite.UI.Controls
 	{
 		H1,
 		Normal,
+		/// <summary>
+		/// The other spelling of Normal, used by the forms.
+		/// </summary>
+		Standard = Normal,
 	}
 	#endregion
 
