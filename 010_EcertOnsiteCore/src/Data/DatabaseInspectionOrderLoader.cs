@@ -5,17 +5,15 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using ValnoVio.CypherLib;
+using HashingModeEnum = ValnoVio.CypherLib.HashingModeEnum;
 using Midetec.Core;
-using ValnoVio.Labo.Services;
 using ValnoVio.Shared.Checkliste.Erfuellungsgrad;
 using Midetec.Core.Data;
-using Ecert.Onsite.Core.SearchService;
 using Ecert.Onsite.DataService;
 using Ecert.Onsite.Core.Data.Classes;
 using System.Security.AccessControl;
 using Ecert.Onsite.Core.InspectionOrderService;
 using Ecert.Onsite.Core.Data.eCertWeb;
-using ValnoVio.Shared.CustomFields.data.customfieldobjectmapping;
 using ValnoVio.Shared.CustomFields;
 
 namespace Ecert.Onsite.Core.Data
