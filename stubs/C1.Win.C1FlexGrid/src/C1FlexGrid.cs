@@ -195,6 +195,21 @@ namespace C1.Win.C1FlexGrid
             }
         }
 
+        /// <summary>
+        /// The text the cell shows: the column's DataMap text for the value, else the value as
+        /// text ("" for none).
+        /// </summary>
+        public string GetDataDisplay(int row, int col)
+        {
+            object value = this[row, col];
+            if (value == null || value is DBNull)
+                return "";
+            System.Collections.IDictionary map = col >= this.Cols.Fixed ? this.Cols[col].DataMap : null;
+            if (map != null && map.Contains(value))
+                return Convert.ToString(map[value]);
+            return Convert.ToString(value);
+        }
+
         public void SetCellStyle(int row, int col, CellStyle style)
         {
             DataGridViewCell cell = GetGridCell(row, col);

@@ -17,6 +17,12 @@ namespace Infragistics.Win.UltraWinGrid
             m_grid = grid;
             this.GridRow = row;
             this.Cells = new CellsCollection(this);
+            this.Appearance = new Appearance();
+            this.Appearance.Changed += delegate
+            {
+                row.DefaultCellStyle.BackColor = this.Appearance.BackColor;
+                row.DefaultCellStyle.ForeColor = this.Appearance.ForeColor;
+            };
             this.RowSelectorAppearance = new Appearance();
             this.RowSelectorAppearance.Changed += delegate
             {
@@ -43,6 +49,11 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         public CellsCollection Cells { get; private set; }
+
+        /// <summary>
+        /// The row's colours (empty colours leave the grid's).
+        /// </summary>
+        public Appearance Appearance { get; private set; }
 
         public Appearance RowSelectorAppearance { get; private set; }
     }

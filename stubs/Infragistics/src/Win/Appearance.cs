@@ -41,6 +41,29 @@ namespace Infragistics.Win
         }
 
         public Color BackColor2 { get; set; }
+        public Color BackColorDisabled { get; set; }
+        public Color BackColorDisabled2 { get; set; }
+
+        public void ResetBackColor()
+        {
+            this.BackColor = Color.Empty;
+        }
+
+        public void ResetForeColor()
+        {
+            this.ForeColor = Color.Empty;
+        }
+
+        public void ResetBackColor2()
+        {
+            this.BackColor2 = Color.Empty;
+        }
+
+        public void ResetBackColorDisabled()
+        {
+            this.BackColorDisabled = Color.Empty;
+        }
+
         public Color BorderColor { get; set; }
         public Color BorderColor2 { get; set; }
         public Color BorderColor3DBase { get; set; }

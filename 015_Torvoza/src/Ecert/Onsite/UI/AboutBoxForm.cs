@@ -27,7 +27,7 @@ namespace Ecert.Onsite.UI
             this.StartPosition = FormStartPosition.CenterParent;
             this.ClientSize = new Size(420, 300);
 
-            lblProduct.HeadingStyle = Controls.HeadingLabelStyle.H1;
+            lblProduct.HeadingStyle = Ecert.Onsite.UI.Controls.HeadingLabelStyle.H1;
             lblProduct.Location = new Point(12, 12);
             lblProduct.Size = new Size(350, 24);
             lblProduct.Text = "Ecert Onsite";

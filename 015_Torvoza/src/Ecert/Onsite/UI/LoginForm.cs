@@ -106,7 +106,7 @@ namespace Ecert.Onsite.UI
         public static WebServiceInspectionOrderLoader Login(ApplicationProfileElement profile, string username, string password, HashingAlgorithmEnum hashingAlgorithm, Version version, out string error, string encrypted = null)
         {
             var loader = new WebServiceInspectionOrderLoader(profile.InspectionOrderUrl);
-            LoginResult result = loader.Login(username, password, Ecert.Onsite.Core.InspectionOrderService.HashingModeEnum.Standard, (int)hashingAlgorithm, version, encrypted);
+            LoginResult result = loader.Login(username, password, HashingModeEnum.Standard, (int)hashingAlgorithm, version, encrypted);
             if (result == null || !result.Success)
             {
                 error = result == null ? "Login failed." : result.Message;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Ecert.Onsite.Core.Threading;
+using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 using Ecert.Onsite.Core;
 using System.ComponentModel;
