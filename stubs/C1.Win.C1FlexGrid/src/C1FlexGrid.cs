@@ -27,6 +27,7 @@ namespace C1.Win.C1FlexGrid
             this.Styles = new CellStyleCollection(this);
             this.Renderer = new C1FlexGridRenderer();
             this.AllowEditing = true;
+            this.AllowAddNew = false;
             this.Redraw = true;
         }
 
@@ -380,12 +381,12 @@ namespace C1.Win.C1FlexGrid
         internal void OnStyleChanged(CellStyle style)
         {
             if (style == this.Styles.Normal)
-                this.DefaultCellStyle = style.ToGridStyle();
+                style.ApplyTo(this.DefaultCellStyle);
             else if (style == this.Styles.Fixed)
             {
                 this.EnableHeadersVisualStyles = false;
-                this.ColumnHeadersDefaultCellStyle = style.ToGridStyle();
-                this.RowHeadersDefaultCellStyle = style.ToGridStyle();
+                style.ApplyTo(this.ColumnHeadersDefaultCellStyle);
+                style.ApplyTo(this.RowHeadersDefaultCellStyle);
             }
             else if (style == this.Styles.Highlight)
             {

@@ -64,13 +64,21 @@ namespace C1.Win.C1FlexGrid
         internal DataGridViewCellStyle ToGridStyle()
         {
             DataGridViewCellStyle style = new DataGridViewCellStyle();
+            ApplyTo(style);
+            return style;
+        }
+
+        /// <summary>
+        /// Copies the values this style sets; the others stay as they are.
+        /// </summary>
+        internal void ApplyTo(DataGridViewCellStyle style)
+        {
             if (!m_backColor.IsEmpty)
                 style.BackColor = m_backColor;
             if (!m_foreColor.IsEmpty)
                 style.ForeColor = m_foreColor;
             if (m_font != null)
                 style.Font = m_font;
-            return style;
         }
     }
 

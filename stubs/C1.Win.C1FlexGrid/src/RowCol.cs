@@ -24,9 +24,12 @@ namespace C1.Win.C1FlexGrid
             get { return m_column == null ? 0 : m_column.Index + m_grid.Cols.Fixed; }
         }
 
+        /// <summary>
+        /// The bound field's name; "" for the fixed column.
+        /// </summary>
         public string Name
         {
-            get { return m_column == null ? null : m_column.Name; }
+            get { return m_column == null ? "" : m_column.Name; }
             set { if (m_column != null) m_column.Name = value; }
         }
 

@@ -82,6 +82,15 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
+        /// <summary>
+        /// The cell already wrapped for this column key, or null.
+        /// </summary>
+        internal UltraGridCell Existing(string key)
+        {
+            UltraGridCell cell;
+            return m_cells.TryGetValue(key, out cell) ? cell : null;
+        }
+
         internal UltraGridCell Find(string key)
         {
             UltraGridCell cell;
