@@ -64,39 +64,54 @@ namespace Infragistics.Win.UltraWinGrid
         public SortedColumnsCollection SortedColumns { get; private set; }
 
         /// <summary>
-        /// Shows the rows that pass every column filter and hides the others.
+        /// Shows the rows that pass every column filter and hides the others. The current row
+        /// moves to the first shown row first, as the current row of a bound grid cannot be hidden
+        /// (when no row passes, that one row stays shown).
         /// </summary>
         internal void ApplyFilters()
         {
             if (m_grid == null)
                 return;
-            CurrencyManager manager = null;
-            if (m_grid.DataSource != null && m_grid.BindingContext != null)
-                manager = (CurrencyManager)m_grid.BindingContext[m_grid.DataSource, m_grid.DataMember];
-            if (manager != null)
-                manager.SuspendBinding();
-            try
+            List<DataGridViewRow> shown = new List<DataGridViewRow>();
+            List<DataGridViewRow> hidden = new List<DataGridViewRow>();
+            foreach (DataGridViewRow row in m_grid.GridRows)
             {
-                foreach (DataGridViewRow row in m_grid.GridRows)
+                if (row.IsNewRow)
+                    continue;
+                bool visible = true;
+                foreach (ColumnFilter filter in this.ColumnFilters)
                 {
-                    if (row.IsNewRow)
-                        continue;
-                    bool visible = true;
-                    foreach (ColumnFilter filter in this.ColumnFilters)
+                    if (!filter.Matches(row.Cells[filter.Column.Key].Value))
                     {
-                        if (!filter.Matches(row.Cells[filter.Column.Key].Value))
-                        {
-                            visible = false;
-                            break;
-                        }
+                        visible = false;
+                        break;
                     }
-                    row.Visible = visible;
+                }
+                (visible ? shown : hidden).Add(row);
+            }
+            foreach (DataGridViewRow row in shown)
+                row.Visible = true;
+            if (shown.Count > 0 && m_grid.CurrentRow != null && hidden.Contains(m_grid.CurrentRow))
+            {
+                foreach (DataGridViewCell cell in shown[0].Cells)
+                {
+                    if (cell.Visible)
+                    {
+                        m_grid.CurrentCell = cell;
+                        break;
+                    }
                 }
             }
-            finally
+            foreach (DataGridViewRow row in hidden)
             {
-                if (manager != null)
-                    manager.ResumeBinding();
+                try
+                {
+                    row.Visible = false;
+                }
+                catch (InvalidOperationException)
+                {
+                    // The bound list's current row: it stays shown.
+                }
             }
         }
     }

@@ -69,17 +69,11 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         /// <summary>
-        /// Throws KeyNotFoundException for an unknown column key.
+        /// The cell of the column with this key, or null when the grid has no such column.
         /// </summary>
         public UltraGridCell this[string key]
         {
-            get
-            {
-                UltraGridCell cell = Find(key);
-                if (cell == null)
-                    throw new KeyNotFoundException("No column with the key '" + key + "'.");
-                return cell;
-            }
+            get { return Find(key); }
         }
 
         /// <summary>
@@ -121,6 +115,16 @@ namespace Infragistics.Win.UltraWinGrid
         DataGridViewCell GridCell
         {
             get { return m_row.GridRow.Cells[m_key]; }
+        }
+
+        public UltraGridRow Row
+        {
+            get { return m_row; }
+        }
+
+        public UltraGridColumn Column
+        {
+            get { return m_row.Grid.DisplayLayout.Bands[0].Columns[m_key]; }
         }
 
         public object Value
