@@ -4,8 +4,18 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.Misc
 {
-    public class UltraGroupBox : GroupBox
+    public class UltraGroupBox : GroupBox, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit()
+        {
+            this.SuspendLayout();
+        }
+
+        public void EndInit()
+        {
+            this.ResumeLayout();
+        }
+
         public UltraGroupBox()
         {
             this.HeaderAppearance = new Appearance();

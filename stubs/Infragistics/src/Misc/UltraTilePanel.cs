@@ -6,8 +6,18 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.Misc
 {
-    public class UltraTilePanel : FlowLayoutPanel
+    public class UltraTilePanel : FlowLayoutPanel, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit()
+        {
+            this.SuspendLayout();
+        }
+
+        public void EndInit()
+        {
+            this.ResumeLayout();
+        }
+
         readonly List<UltraTile> m_tiles = new List<UltraTile>();
 
         public event TileStateChangingEventHandler TileStateChanging;

@@ -6,8 +6,19 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinExplorerBar
 {
-    public class UltraExplorerBar : UserControl
+    public class UltraExplorerBar : UserControl, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit()
+        {
+            this.SuspendLayout();
+        }
+
+        public void EndInit()
+        {
+            this.ShowGroups();
+            this.ResumeLayout();
+        }
+
         readonly TreeView m_tree = new TreeView();
 
         public UltraExplorerBar()

@@ -7,8 +7,19 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinTabControl
 {
-    public class UltraTabControl : TabControl
+    public class UltraTabControl : TabControl, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit()
+        {
+            this.SuspendLayout();
+        }
+
+        public void EndInit()
+        {
+            this.ShowTabs();
+            this.ResumeLayout();
+        }
+
         public UltraTabControl()
         {
             this.Tabs = new UltraTabsCollection(this);
