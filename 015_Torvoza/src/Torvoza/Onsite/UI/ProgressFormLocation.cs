@@ -1,14 +1,17 @@
 using System.Windows.Forms;
 
-namespace Torvoza.Onsite.UI
+namespace Ecert.Onsite.UI
 {
 	#region ProgressFormLocation
 	/// <summary>
-	/// Only one placement is defined. RightBottom is value 0, so it is also the default.
+	/// RightBottom is value 0, so it is also the default.
 	/// </summary>
 	public enum ProgressFormLocation
 	{
 		RightBottom,
+		Center,
+		PARENT,
+		Manual,
 	}
 	#endregion
 }

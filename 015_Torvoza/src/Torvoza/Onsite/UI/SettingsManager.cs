@@ -6,12 +6,12 @@ using System.Linq;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
 using Ecert.Onsite.Core.Services;
-using Torvoza.Onsite.UI.Controls;
-using Torvoza.Onsite.UI.Properties;
+using Ecert.Onsite.UI.Controls;
+using Ecert.Onsite.UI.Properties;
 using Infragistics.Win.UltraWinDock;
 using Infragistics.Win.UltraWinGrid;
 
-namespace Torvoza.Onsite.UI
+namespace Ecert.Onsite.UI
 {
     public class SettingsHolder
     {

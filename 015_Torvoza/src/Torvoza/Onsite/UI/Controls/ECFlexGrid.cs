@@ -10,7 +10,7 @@ using Ecert.Onsite.Core.Services;
 
 using C1.Win.C1FlexGrid;
 
-namespace Torvoza.Onsite.UI.Controls
+namespace Ecert.Onsite.UI.Controls
 {
     /// <summary>
     /// Basisklasse für FlexGrids; ermöglicht einheitliche Konfiguration der versch. FlexGrid-Einstellungen.

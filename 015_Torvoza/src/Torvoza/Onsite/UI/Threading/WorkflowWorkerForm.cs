@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Ecert.Onsite.Core.Threading;
+using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 using Ecert.Onsite.Core;
 using System.ComponentModel;
 using eCert.Resources;
 
-namespace Torvoza.Onsite.UI.Threading
+namespace Ecert.Onsite.UI.Threading
 {
     /// <summary>
     /// Form used to run a 'long-running' workflow
