@@ -31,7 +31,13 @@ namespace ValnoVio.DocumentManagerBase
 		/// </summary>
 		CheckedOutFromDifferentUser = 3,
 
-		CheckedOutExclusive = 4
+		CheckedOutExclusive = 4,
+
+		// Further spellings of the states above (same value).
+		Ok = CheckedIn,
+		Normal = CheckedIn,
+		Checkedout = CheckedOut,
+		CHECKED_OUT = CheckedOut
 	}
 
 	#endregion
@@ -50,7 +56,15 @@ namespace ValnoVio.DocumentManagerBase
 		/// <summary>
 		/// Stream von einem im SQL liegenden byte[][] liegt vor
 		/// </summary>
-		Stream = 1
+		Stream = 1,
+
+		// Further spellings of the kinds above (same value).
+		File = LocalPath,
+		LocalFile = LocalPath,
+		InFileSystem = LocalPath,
+		CTFile = LocalPath,
+		ByteArray = Stream,
+		CTByteArray = Stream
 	}
 	#endregion
 
@@ -104,7 +118,39 @@ namespace ValnoVio.DocumentManagerBase
 		/// <summary>
 		/// Es sind mehrere Fehler aufgetreten, man muesste die Fehler überprüfen.
 		/// </summary>
-		CheckError = 3
+		CheckError = 3,
+		/// <summary>
+		/// Der Vorgang ist in diesem Betrieb (z.B. offline) nicht vorgesehen.
+		/// </summary>
+		ConceptualError = 4,
+		/// <summary>
+		/// Der Vorgang wurde vor der Ausführung abgebrochen.
+		/// </summary>
+		ABBORTING = 5,
+		/// <summary>
+		/// Der Vorgang ist fehlgeschlagen, bevor eine Transaktion lief.
+		/// </summary>
+		CommitFailed = 6,
+		/// <summary>
+		/// Ein Fehler ist aufgetreten, es wurde nichts kompensiert.
+		/// </summary>
+		NotCompensated = 7,
+		/// <summary>
+		/// Es war keine Transaktion nötig.
+		/// </summary>
+		NotNeccessary = 8,
+		/// <summary>
+		/// Die Transaktion wurde nicht ausgeführt.
+		/// </summary>
+		CompensatingTransactionNotExecuted = 9,
+
+		// Further spellings of the results above (same value).
+		NoRollback = Commited,
+		Ok = Commited,
+		Success = Commited,
+		CommitSuccessfull = Commited,
+		CompensatingTransactionOk = Commited,
+		RollbackOk = Rollback
 	}
 	#endregion
 

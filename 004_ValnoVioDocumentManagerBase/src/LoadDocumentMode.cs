@@ -6,6 +6,7 @@ namespace ValnoVio.DocumentManagerBase
         /// <summary>Standard-Herunterladen</summary>
         Standard = 0,
         /// <summary>Alle Dokumentenversionen</summary>
-        History = 1
+        History = 1,
+        Document = Standard
     }
 }

@@ -6,6 +6,8 @@ namespace ValnoVio.DocumentManagerBase
         /// <summary>Nicht blockweise und transferweise (Größe wird auf der Station bestimmt).</summary>
         None = 0,
         /// <summary>Blockweise und transferweise (Größe wird auf der Station bestimmt).</summary>
-        Block = 1
+        Block = 1,
+        NoPackage = None,
+        Blocksize = Block
     }
 }

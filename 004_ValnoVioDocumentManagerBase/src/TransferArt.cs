@@ -49,6 +49,49 @@ namespace ValnoVio.DocumentManagerBase
         /// <summary>Zusatzrequest beim Undo Checkout Vorgang, um temporäre Files zu löschen</summary>
         PostUndoCheckout = 1048576,
         /// <summary>Physisches löschen von der Station</summary>
-        DeleteStrict = 2097152
+        DeleteStrict = 2097152,
+
+        // Further spellings of the commands above, as the command classes and factories write them (same value).
+        CheckIn = Checkin,
+        CheckOut = Checkout,
+        CheckoutOffline = Checkout,
+        RevokeCheckOut = RevokeCheckout,
+        /// <summary>Rücknahme des Auscheckens im Offline-Betrieb</summary>
+        CheckOutUndo = RevokeCheckout,
+        GetLatestVersionOnline = GetLatestVersion,
+        CopyOffline = Copy,
+        /// <summary>Physisches Löschen in Datenbank und auf dem Fileservice</summary>
+        eeHD = DeletePhysical,
+        HistoryCheckOut = HistoryCheckout,
+        CheckOutHistory = HistoryCheckout,
+        RenameOnline = Rename,
+        RenameDocument = Rename,
+        RenameCommunication = Rename,
+        LocalRename = RenameLocal,
+        UnDelete = Undelete,
+        UndeleteOnline = Undelete,
+        PostActionOperation = PostAction,
+        AddHistory = AddNewHistory,
+        CopyHistory = HistoryCopy,
+        /// <summary>Anlegen ohne Dateiübertragung (als verlinktes Attachment)</summary>
+        AddNewWithoutFileTransfer = AddNewAsLink,
+        UndoCheckoutFromDatabase = UndoCheckout,
+        /// <summary>Nachführen des Undo Checkout in der Datenbank (Halter und Status zurücksetzen)</summary>
+        UndoCheckoutUpdateOnline = PostUndoCheckout,
+
+        // Commands of their own: each is tested beside one of the commands above (in the same
+        // switch or as a further flag), so each takes a bit still free.
+        /// <summary>Ein Dokument als neues Dokument übernehmen (zusätzlich zu AddNew)</summary>
+        ConvertAddNew = 4194304,
+        /// <summary>Neues Dokument im Massenverkehr (Objekte werden verlinkt)</summary>
+        AddNewInMassenverkehr = 8388608,
+        /// <summary>Neues Dokument, strikter Modus</summary>
+        AddStrictMode = 16777216,
+        /// <summary>Neues Dokument aus einer wiederhergestellten (Offline-)Datenbank</summary>
+        AddNewFromRecoverDatabase = 33554432,
+        /// <summary>Neues Dokument auf Basis eines lokalen Dokumentes kopieren</summary>
+        CopyNewDocumentBasedOnLocalDocument = 67108864,
+        /// <summary>Dokument auf dem Fileservice löschen</summary>
+        DeleteDocument = 134217728
     }
 }

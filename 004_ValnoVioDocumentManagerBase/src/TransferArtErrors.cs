@@ -31,5 +31,45 @@ namespace ValnoVio.DocumentManagerBase
         /// appended after eleven.
         /// </summary>
         AccessDenied = 11,
+        /// <summary>Hochladen auf den Fileservice fehlgeschlagen</summary>
+        UploadError = 12,
+        /// <summary>Herunterladen vom Fileservice fehlgeschlagen</summary>
+        DownloadError = 13,
+        /// <summary>Das Dokument konnte nach der Übertragung nicht bestätigt werden</summary>
+        VerificationError = 14,
+        /// <summary>Der Fileservice hat den Auftrag nicht ausgeführt</summary>
+        Service_Error = 15,
+        /// <summary>Fehler im lokalen Dateisystem</summary>
+        FILESYSTEM = 16,
+        /// <summary>Eine Vorbedingung ist nicht erfüllt</summary>
+        PrequisittionFailed = 17,
+        /// <summary>Das Dokument hat ein falsches Format</summary>
+        FormatError = 18,
+        /// <summary>Eine Geschäftsregel des Dokumentes ist verletzt</summary>
+        DocumentBusinessRuleError = 19,
+        /// <summary>Die Rückabwicklung ist fehlgeschlagen</summary>
+        UndoError = 20,
+
+        // Further spellings of the errors above (same value).
+        Unknown = Undefiened,
+        GeneralApplicationError = Undefiened,
+        NotFoundInFileSystem = FileNotFound,
+        LocalNotFound = FileNotFound,
+        FileOrFolderNotFound = FileNotFound,
+        Delete_Error = DeleteNotPossible,
+        NotDeletedExist = DeleteNotPossible,
+        Functional_Effect = FileserviceUnreachable,
+        ChecksoomService = FileserviceUnreachable,
+        DMS_D_SERVICE_DOWN = FileserviceUnreachable,
+        ServiceDownlights = FileserviceUnreachable,
+        UploadFileServiceError = FileserviceUnreachable,
+        DOCUMENTMANAGEMENT = FileserviceUnreachable,
+        OfflineNotSupported = CommandNotSupported,
+        FUNCTION_NOT_AVAILABLE = CommandNotSupported,
+        TransferArtNotAllowed = CommandNotSupported,
+        AuthorityError = AccessDenied,
+        E_DOCUMENTMANAGERSERVICE = Service_Error,
+        ErrorServiceNotOkay = Service_Error,
+        PreCheckError = PrequisittionFailed,
     }
 }

@@ -6,6 +6,9 @@ namespace ValnoVio.DocumentManagerBase
         /// <summary>Ein synchroner Dokumententransfer</summary>
         Synchron = 0, 
         /// <summary>Ein asynchroner Dokumententransfer</summary>
-        Asynchron = 1
+        Asynchron = 1,
+        ecSynchron = Synchron,
+        Synchonous = Synchron,
+        ecAsynchron = Asynchron
     }
 }

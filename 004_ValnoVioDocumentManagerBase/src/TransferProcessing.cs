@@ -6,6 +6,10 @@ namespace ValnoVio.DocumentManagerBase
         /// <summary>Lokale Visualisierung</summary>
         Local = 0, 
         /// <summary>Globale Visualisierung</summary>
-        Global = 1
+        Global = 1,
+        /// <summary>Lokale Warteschlange: nacheinander</summary>
+        Sequence = Local,
+        /// <summary>Globale Warteschlange</summary>
+        Parallel = Global
     }
 }

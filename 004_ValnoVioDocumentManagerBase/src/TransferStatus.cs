@@ -16,6 +16,26 @@ namespace ValnoVio.DocumentManagerBase
         /// <summary>Aktion hatte Fehler</summary>
         Error = 5, 
         /// <summary>FileCorrupted</summary>
-        FileCorrupted = 6
+        FileCorrupted = 6,
+        /// <summary>Aktion beendet, aber die Hashcodes fehlen noch</summary>
+        SuccessfullyProcessedWithMissingHashCodes = 7,
+        /// <summary>Aktion steht in der Warteschlange zur Verarbeitung</summary>
+        Running = 8,
+
+        // Further spellings of the states above (same value).
+        Start = Started,
+        Processing = Started,
+        Stop = Stopped,
+        Done = Finished,
+        Completed = Finished,
+        Ok = Finished,
+        SuccessfullyProcessed = Finished,
+        TRANSFERRED = Finished,
+        Closed = Finished,
+        Postprocessed = SuccessfullyProcessedWithMissingHashCodes,
+        Failed = Error,
+        ERROR = Error,
+        ProcessingError = Error,
+        Unfulfilled = Error
     }
 }

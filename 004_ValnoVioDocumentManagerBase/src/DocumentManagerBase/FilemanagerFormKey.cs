@@ -12,6 +12,8 @@ namespace DocumentManagerBase
         /// -1 lies outside every real key, the lowest of which is 27.
         /// </summary>
         NotSet = -1,
+        UNSET = NotSet,
+        UndefinedForm = NotSet,
         Landwirt = 27,
         Default = 28,
         Auftrag = 29,
