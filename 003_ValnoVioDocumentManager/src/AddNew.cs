@@ -1,6 +1,5 @@
 using ValnoVio.DocumentManagerBase;
 using ValnoVio.DocumentManager.DataLib;
-using DocumentManager.Transaction.OnlineTransferCommand;
 
 namespace ValnoVio.DocumentManager {
   /// <summary>

@@ -37,9 +37,9 @@ namespace ValnoVio.DocumentManager
             // Stored on both paths, so the outcome is readable even when the item ends in ERROR.
             transferItemComposite.TransferItem_.TotalResult_ = totalResult;
 
-            // Success needs both a NoResult transaction outcome and an Ok result; anything else
+            // Success needs both a NoRollback transaction outcome and an Ok result; anything else
             // marks the item ERROR and skips the action.
-            if ((totalResult.TransactionResult_ == CompensatingTransactionResult.CompensatingTransactionNoResult) &&
+            if ((totalResult.TransactionResult_ == CompensatingTransactionResult.NoRollback) &&
                 (totalResult.Result_.Ok_ == true))
             {
                 transferItemComposite.TransferItem_.Document_.Status = DocumentStatus.CHECKED_OUT;

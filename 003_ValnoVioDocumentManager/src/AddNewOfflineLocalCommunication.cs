@@ -1,4 +1,4 @@
-using ValnoVio.DocumentServer.ServerAccess;
+using DocumentServer;
 using System.IO;
 using ValnoVio.DocumentManagerBase;
 

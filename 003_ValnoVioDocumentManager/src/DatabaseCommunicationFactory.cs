@@ -22,7 +22,7 @@ namespace ValnoVio.DocumentManager
         #endregion
 
         /// <summary>
-        /// Maps each transfer kind to its database step, with Add and AddStrictMode sharing one
+        /// Maps each transfer kind to its database step, with AddNew and AddStrictMode sharing one
         /// implementation. Any kind not listed gets NoOperationDatabaseCommunication rather than an
         /// exception. A new TransferArt value therefore needs its own case here to reach a specific
         /// database step.
@@ -31,7 +31,7 @@ namespace ValnoVio.DocumentManager
         {
             switch (transferArt)
             {
-                case TransferArt.Add:
+                case TransferArt.AddNew:
                 case TransferArt.AddStrictMode:
                     return new AddNewDatabaseCommunication<T>();
                 case TransferArt.Checkin:

@@ -1,5 +1,5 @@
 using ValnoVio.DocumentManagerBase;
-using ValnoVio.DocumentManagerLib;
+using DocumentManagerLib;
 
 
 namespace ValnoVio.DocumentManager

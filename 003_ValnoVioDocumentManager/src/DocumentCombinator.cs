@@ -153,7 +153,7 @@ namespace ValnoVio.DocumentManager
         {
             get
             {
-                var result = eCMessages.StatusTexte.StatusText(eCMessages.StatusMessages.ZipFehler_Zeimende_Exceeded);
+                var result = Midetec.eCMessages.StatusTexte.StatusText(Midetec.eCMessages.StatusMessages.ZipFehler_Zeimende_Exceeded);
 
                 return Format(result, fileCount, fileMaxCount);
             }
@@ -173,7 +173,7 @@ namespace ValnoVio.DocumentManager
         {
             get
             {
-                var result = eCMessages.StatusTexte.StatusText(eCMessages.StatusMessages.ZipFehler_Zeimende_Groeße);
+                var result = Midetec.eCMessages.StatusTexte.StatusText(Midetec.eCMessages.StatusMessages.ZipFehler_Zeimende_Groeße);
 
                 return Format(result, fileName);
             }

@@ -6,7 +6,7 @@ using System.Runtime.Remoting;
 using DocumentDienst;
 using ValnoVio.DocumentManager.DataLib;
 using ValnoVio.DocumentManagerBase;
-using ValnoVio.DocumentServer;
+using DocumentServer;
 
 namespace ValnoVio.DocumentManager
 {
@@ -467,7 +467,7 @@ namespace ValnoVio.DocumentManager
       serviceSetting = new ServiceSettings();
 
       DienstEinstellungen dlDienstEinstellungen = new DienstEinstellungen();
-      dlDienstEinstellungen.GetDaten();
+      dlDienstEinstellungen.GetDaten(new string[] { });
       DataTable dataTable = dlDienstEinstellungen.DsDaten.Tables["DienstEinstellungen"];
 
       DataRow[] dataRows = dataTable.Select(" Name = 'fileservicename'");

@@ -1,6 +1,4 @@
 using System;
-using ValnoVio.DocumentOperation;
-using ClientOperation = ValnoVio.DocumentOperation.DocumentOperation;
 using ValnoVio.DocumentManagerBase;
 
 namespace ValnoVio.DocumentManager

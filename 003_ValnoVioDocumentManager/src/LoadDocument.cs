@@ -40,10 +40,10 @@ namespace ValnoVio.DocumentManager
 
     bool CheckDocument(Guid? pk)
     {
-      CheckDocument checkDocument = new CheckDocument();
+      DataLib.CheckDocument checkDocument = new DataLib.CheckDocument();
       if (pk.HasValue)
       {
-        checkDocument.GetDaten(pk.ToString());
+        checkDocument.GetDaten(new string[] { pk.ToString() });
         if (checkDocument.DsDaten.Tables["CheckDocument"].Rows.Count == 1)
         {
           loadDocumentMode_ = LoadDocumentMode.Document;
@@ -61,7 +61,7 @@ namespace ValnoVio.DocumentManager
       CheckDocumentHistory checkDocument = new CheckDocumentHistory();
       if (pk.HasValue)
       {
-        checkDocument.GetDaten(pk.ToString());
+        checkDocument.GetDaten(new string[] { pk.ToString() });
         if (checkDocument.DsDaten.Tables["DocumentManagerHistory"].Rows.Count == 1)
         {
           loadDocumentMode_ = LoadDocumentMode.History;

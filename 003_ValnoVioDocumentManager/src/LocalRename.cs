@@ -1,9 +1,9 @@
 using ValnoVio.DocumentManagerBase;
-using ValnoVio.DocumentManagerLib;
+using DocumentManagerLib;
 
-using ValnoVio.DocumentServer;
+using DocumentServer;
 
-using ecMessages;
+using Midetec.eCMessages;
 
 
 namespace ValnoVio.DocumentManager

@@ -1,6 +1,3 @@
-using ValnoVio.DocumentOperation;
-using ClientOperation = ValnoVio.DocumentOperation.DocumentOperation;
-using DatabaseOperation = ValnoVio.DocumentManager.DataLib.DocumentDatabaseOperation;
 using ValnoVio.DocumentManagerBase;
 using ValnoVio.DocumentManager.DataLib;
 

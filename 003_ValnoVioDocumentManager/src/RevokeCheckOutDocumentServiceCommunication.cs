@@ -1,5 +1,3 @@
-using ValnoVio.DocumentOperation;
-using ClientOperation = ValnoVio.DocumentOperation.DocumentOperation;
 using ValnoVio.DocumentManagerBase;
 
 namespace ValnoVio.DocumentManager

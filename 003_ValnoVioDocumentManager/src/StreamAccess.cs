@@ -40,4 +40,17 @@ namespace ValnoVio.DocumentManager
             stream = document.Stream_;
         }
     }
+
+    public class AsynchronStreamAccess : IStreamAccess
+    {
+        /// <summary>
+        /// A queued transfer may not have run yet: the caller keeps its own stream until the
+        /// document carries one.
+        /// </summary>
+        public void Access(ref Stream stream, Document document)
+        {
+            if (document.Stream_ != null)
+                stream = document.Stream_;
+        }
+    }
 }

@@ -1,4 +1,3 @@
-using ValnoVio.DocumentOperation;
 using System.Collections.Generic;
 using ValnoVio.DocumentManager.DataLib;
 using ValnoVio.DocumentManagerBase;

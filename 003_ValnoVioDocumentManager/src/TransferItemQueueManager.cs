@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using ValnoVio.DocumentManagerBase;
-using ValnoVio.BusinessLayerBase;
+using BusinessLayerBase;
 using System.Threading;
 
 namespace ValnoVio.DocumentManager
