@@ -31,24 +31,38 @@ namespace ValnoVio.DocumentManagerBase
         /// appended after eleven.
         /// </summary>
         AccessDenied = 11,
+        /// <summary>Keine Version vergeben: der Dokumentdatensatz fehlt</summary>
+        VersionsNummer_Error = 12,
+
+        // Names the data objects (005) use for the errors above.
+        UnknownError = Undefiened,
+        PK_Error = FileAllreadyExists,
+        Document_Not_Found_Error = FileEntryNotFound,
+        DocumentNotFound = FileEntryNotFound,
+        NotFound = FileEntryNotFound,
+        CheckedOut = WrongCheckoutStatus,
+        CheckedOut_Error = WrongCheckoutStatus,
+        FileIsAlreadyCheckedOut = WrongCheckoutStatus,
+        Document_Already_Checkedin_Migrated_Erros = WrongCheckoutStatus,
+
         /// <summary>Hochladen auf den Fileservice fehlgeschlagen</summary>
-        UploadError = 12,
+        UploadError = 13,
         /// <summary>Herunterladen vom Fileservice fehlgeschlagen</summary>
-        DownloadError = 13,
+        DownloadError = 14,
         /// <summary>Das Dokument konnte nach der Übertragung nicht bestätigt werden</summary>
-        VerificationError = 14,
+        VerificationError = 15,
         /// <summary>Der Fileservice hat den Auftrag nicht ausgeführt</summary>
-        Service_Error = 15,
+        Service_Error = 16,
         /// <summary>Fehler im lokalen Dateisystem</summary>
-        FILESYSTEM = 16,
+        FILESYSTEM = 17,
         /// <summary>Eine Vorbedingung ist nicht erfüllt</summary>
-        PrequisittionFailed = 17,
+        PrequisittionFailed = 18,
         /// <summary>Das Dokument hat ein falsches Format</summary>
-        FormatError = 18,
+        FormatError = 19,
         /// <summary>Eine Geschäftsregel des Dokumentes ist verletzt</summary>
-        DocumentBusinessRuleError = 19,
+        DocumentBusinessRuleError = 20,
         /// <summary>Die Rückabwicklung ist fehlgeschlagen</summary>
-        UndoError = 20,
+        UndoError = 21,
 
         // Further spellings of the errors above (same value).
         Unknown = Undefiened,

@@ -14,6 +14,14 @@ namespace DocumentManagerBase
         NotSet = -1,
         UNSET = NotSet,
         UndefinedForm = NotSet,
+        /// <summary>
+        /// The spelling HistoryResetCopyDocument (005) uses for NotSet.
+        /// </summary>
+        nichtSetzen = NotSet,
+        /// <summary>
+        /// Stored as 0: documents filed as another invoice.
+        /// </summary>
+        RechnungAnderes = 0,
         Landwirt = 27,
         Default = 28,
         Auftrag = 29,
