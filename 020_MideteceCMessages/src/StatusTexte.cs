@@ -622,6 +622,9 @@ namespace Midetec.eCMessages
         ConformationNoTerminateStandardVorlage,
         ConformationNoIssueStandardVorlage,
         ErrorNoRowsForGoogleMaps,
+        DocumentHasNoExtension,
+        ZipFehler_Zeimende_Exceeded,
+        ZipFehler_Zeimende_Groeße,
     }
 
 
