@@ -82,6 +82,24 @@ namespace ValnoVio.DocumentManager.DataLib {
         throw ex;
       }
     }
+
+    /// <summary>
+    /// True when the document's content type (its extension, as stored in ContentType) is marked
+    /// ReadOnly: such documents are fetched as latest version instead of being checked out.
+    /// </summary>
+    public static bool CheckReadOnlyContentType(ValnoVio.DocumentManagerBase.Document document) {
+      DocumentContentType documentContentType = new DocumentContentType();
+      documentContentType.GetDaten(new string[] { });
+      DataTable dataTable = documentContentType.DsDaten.Tables["DocumentContentType"];
+      if (dataTable == null || !dataTable.Columns.Contains("ReadOnly") || String.IsNullOrEmpty(document.ContentType))
+        return false;
+
+      foreach (DataRow dataRow in dataTable.Rows) {
+        if (String.Equals(Convert.ToString(dataRow["ContentType"]), document.ContentType, StringComparison.OrdinalIgnoreCase))
+          return dataRow["ReadOnly"] != DBNull.Value && Convert.ToBoolean(dataRow["ReadOnly"]);
+      }
+      return false;
+    }
     #endregion
   }
   #endregion
