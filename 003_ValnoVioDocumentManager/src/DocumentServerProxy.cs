@@ -183,10 +183,9 @@ namespace ValnoVio.DocumentManager
           CompressBinaryDocumentContent compressBinary = new CompressBinaryDocumentContent(data);
           documentServer.WriteCompressedFile(transferItem.Document_.Serverfilename, transferPosition, compressBinary.Data);
 
-          // This advances by the compressed length while the source stream advances by the
-          // uncompressed length. The server offset and the loop bound therefore count compressed
-          // bytes.
-          transferPosition = transferPosition + compressBinary.Data.Length;
+          // The server writes the decompressed block at this offset, so it advances by the
+          // uncompressed length, as the source stream does.
+          transferPosition = transferPosition + data.Length;
           transferItem.PackageAttitude_.TransferPosition = transferPosition;
         }
       }
@@ -306,6 +305,7 @@ namespace ValnoVio.DocumentManager
       {
         memStream.Position = 0;
         byte[] data_Temp;
+        int blockLength;
         do
         {
           data_Temp = documentServer.ReadCompressedFile(transferItem.Document_.Serverfilename, transferPosition);
@@ -315,11 +315,12 @@ namespace ValnoVio.DocumentManager
           DecompressBinaryDocumentContent decompressedBinary = new DecompressBinaryDocumentContent(data_Temp);
           memStream.Write(decompressedBinary.Data, 0, decompressedBinary.Data.Length);
 
-          // The server offset counts compressed bytes, which matches how
-          // SaveBlockCompressionModeZip writes.
-          transferPosition = transferPosition + data_Temp.Length;
+          // The server reads the block at an offset into the uncompressed file, so the offset and
+          // the end test count decompressed bytes.
+          blockLength = decompressedBinary.Data.Length;
+          transferPosition = transferPosition + blockLength;
           transferItem.PackageAttitude_.TransferPosition = transferPosition;
-        } while (!(data_Temp.Length < packageSize));
+        } while (!(blockLength < packageSize));
 
         byte[] data = new byte[memStream.Length];
         memStream.Position = 0;
