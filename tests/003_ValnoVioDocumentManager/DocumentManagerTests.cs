@@ -3,7 +3,11 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
 using BusinessLayerBase;
 using BusinessLayerBase.Authentication;
 using IDataAccessLayerBase;
@@ -11,6 +15,8 @@ using Tests.DocumentDienstTests;
 using ValnoVio.DocumentManager;
 using ValnoVio.DocumentManager.DataLib;
 using ValnoVio.DocumentManagerBase;
+using ValnoVio.ExternalSignature.DocuSign;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using Document = ValnoVio.DocumentManagerBase.Document;
 
@@ -181,6 +187,59 @@ namespace Tests.DocumentManagerTests
 
             Assert.Equal(string.Join(",", jobs.Select(j => (int)j)), string.Join(",", failed.Select(i => (int)i.TransferArt_)));
             Assert.All(failed, i => Assert.Equal(CompensatingTransactionResult.ABBORTING, i.TotalResult_.TransactionResult_));
+        }
+    }
+
+    public class DocuSignTests
+    {
+        [Fact]
+        public void SigningPostsToTheEndpointOfTheSystemSettingsThenTransfersTheSignedDocument()
+        {
+            Dm.Login();
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string endpoint = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/sign/";
+            probe.Stop();
+            // The system settings as loaded from the database, with the signing service on this machine.
+            var settings = (SystemEinstellungen)BusinessBaseObject.Ticket.SysEinstellungen;
+            typeof(SystemEinstellungen).GetField("isLoaded", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, true);
+            settings.Add("DocuSignInterface.OnPremiseEndpoint", endpoint);
+            string path = LocalStandardDocumentPath.LocalPath + "vertrag.pdf";
+            File.WriteAllBytes(path, Encoding.ASCII.GetBytes("%PDF"));
+
+            var manager = new ValnoVio.DocumentManager.DocumentManager(TransferMode.Synchron);
+            var failed = new List<TransferItem>();
+            manager.OnErrorTransfer += (art, item) => failed.Add(item);
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(endpoint);
+                listener.Start();
+                JObject received = null;
+                Task service = Task.Run(() =>
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    using (var reader = new StreamReader(context.Request.InputStream))
+                        received = JObject.Parse(reader.ReadToEnd());
+                    string signed = Convert.ToBase64String(Encoding.ASCII.GetBytes(Encoding.ASCII.GetString(Convert.FromBase64String((string)received["FileData"])) + "S"));
+                    byte[] reply = Encoding.UTF8.GetBytes(new JObject { ["Success"] = true, ["SignedDocument"] = signed }.ToString());
+                    context.Response.OutputStream.Write(reply, 0, reply.Length);
+                    context.Response.Close();
+                });
+
+                Document document = manager.Transfer<Document>(TransferArt.AddNew, "vertrag.pdf", path, null, null, new Guid[0], 0, "Vertrag", DateTime.Today, "",
+                    null, null, true, "user", "secret", "approved", 80, 20);
+                service.Wait();
+                Assert.Equal("user", (string)received["Username"]);
+                Assert.Equal("%PDFS", Encoding.ASCII.GetString(document.DocumentContent_.Data));
+                Assert.True(document.SignatureWithDocuSign && document.ElectronicSignature);
+            }
+
+            // Without credentials nothing is signed; the unsigned document still goes to the transfer.
+            var e = Assert.Throws<DocusignException>(() => manager.Transfer<Document>(TransferArt.AddNew, "vertrag.pdf", path, null, null, new Guid[0], 0, "Vertrag", DateTime.Today, "",
+                null, null, true, "user", "", "approved", 80, 20));
+            Assert.Equal("ERROR.NoCredentialsFound", e.ErrorMessage);
+            // Both transfers then stopped at the database check.
+            Assert.Equal(2, failed.Count);
         }
     }
 
