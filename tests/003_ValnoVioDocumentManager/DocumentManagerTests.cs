@@ -251,8 +251,10 @@ namespace Tests.DocumentManagerTests
             Dm.Login();
             var settings = ConfigurationManager.AppSettings;
             // The proxy reads the server's address from DienstEinstellungen (SQL); here it is this machine's host.
+            // The address is registered once per process; the server object is made anew in the host now running.
+            DocumentServer.DocumentServerInitializer.Initialize(settings["fileserver"], settings["fileport"], settings["fileservicename"], DatabaseModeEnum.Productiv);
             typeof(DocumentServerProxy).GetField("documentServer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null,
-                DocumentServer.DocumentServerInitializer.Initialize(settings["fileserver"], settings["fileport"], settings["fileservicename"], DatabaseModeEnum.Productiv));
+                DocumentServer.DocumentServerInitializer.ReCreateServerProxy());
             var content = new byte[300000];
             new Random(3).NextBytes(content);
             for (int i = 0; i < content.Length; i += 2)
