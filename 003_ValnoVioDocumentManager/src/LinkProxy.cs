@@ -59,9 +59,10 @@ namespace ValnoVio.DocumentManager
                                    FileMode.Open,
                                    FileAccess.Read))
                     {
-                        // Reads into the existing Data array, so Data must already be at least as
-                        // long as the file.
-                        fs.Read(transferItem.Document_.DocumentContent_.Data, 0, (int)fs.Length);
+                        // The file at the link becomes the document's content, whatever it held before.
+                        byte[] data = new byte[fs.Length];
+                        fs.Read(data, 0, data.Length);
+                        transferItem.Document_.DocumentContent_ = new BinaryDocumentContent(data);
                     }
                 }
             }

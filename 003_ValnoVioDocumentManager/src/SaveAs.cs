@@ -18,9 +18,8 @@ namespace ValnoVio.DocumentManager
             DirectoryInfo dirInfo = new DirectoryInfo(pathToSave);
             if (dirInfo.Exists)
             {
-                // Here the path is a folder, so GetFileName returns its last folder name, which
-                // becomes the file name inside it, e.g. C:\Out gives C:\Out\Out.
-                string filename = Path.GetFileName(pathToSave);
+                // Here the path is a folder: the file keeps the document's name inside it.
+                string filename = document.Filename;
                 Save(document, filename, pathToSave);
             }
             else

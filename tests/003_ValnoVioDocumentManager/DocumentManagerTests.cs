@@ -174,6 +174,26 @@ namespace Tests.DocumentManagerTests
         }
 
         [Fact]
+        public void LinkedDocumentAndSaveAsWriteWhereTheyPoint()
+        {
+            Dm.Login();
+            var document = Dm.Doc("plan.pdf", new byte[] { 37, 80, 68, 70 });
+            document.Link_.IsLink = true;
+            document.Link_.DocumentLink = LocalStandardDocumentPath.LocalPath + "share-plan.pdf";
+            var item = new TransferItem(document, TransferArt.AddNewAsLink);
+            new LinkProxy().Save(item);
+            document.DocumentContent_ = null;
+            new LinkProxy().Load(item);
+            Assert.Equal(new byte[] { 37, 80, 68, 70 }, document.DocumentContent_.Data);
+
+            // SaveAs into a folder keeps the document's file name.
+            string folder = LocalStandardDocumentPath.LocalPath + "export";
+            Directory.CreateDirectory(folder);
+            new SaveAs(folder).Execute(document);
+            Assert.Equal(new byte[] { 37, 80, 68, 70 }, File.ReadAllBytes(Path.Combine(folder, "plan.pdf")));
+        }
+
+        [Fact]
         public void EachJobStopsAtTheDatabaseCheckAndReportsTheItemAborted()
         {
             Dm.Login();
