@@ -6,6 +6,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.Remoting.Activation;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
 using System.Text;
 using System.Threading.Tasks;
 using BusinessLayerBase;
@@ -271,10 +274,12 @@ namespace Tests.DocumentManagerTests
             Dm.Login();
             var settings = ConfigurationManager.AppSettings;
             // The proxy reads the server's address from DienstEinstellungen (SQL); here it is this machine's host.
-            // The address is registered once per process; the server object is made anew in the host now running.
-            DocumentServer.DocumentServerInitializer.Initialize(settings["fileserver"], settings["fileport"], settings["fileservicename"], DatabaseModeEnum.Productiv);
+            // The server object is made there directly, leaving DocumentServerInitializer's process-wide proxy to the 007 tests.
+            if (ChannelServices.GetChannel("dm003") == null)
+                ChannelServices.RegisterChannel(new TcpClientChannel("dm003", new BinaryClientFormatterSinkProvider()), false);
+            string url = "tcp://" + settings["fileserver"] + ":" + settings["fileport"] + "/" + settings["fileservicename"];
             typeof(DocumentServerProxy).GetField("documentServer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null,
-                DocumentServer.DocumentServerInitializer.ReCreateServerProxy());
+                Activator.CreateInstance(typeof(DocumentDienst.DocumentServer), new object[] { DatabaseModeEnum.Productiv }, new object[] { new UrlAttribute(url) }));
             var content = new byte[300000];
             new Random(3).NextBytes(content);
             for (int i = 0; i < content.Length; i += 2)
@@ -282,9 +287,8 @@ namespace Tests.DocumentManagerTests
 
             var document = Dm.Doc("gross.bin", content);
             document.Serverfilename = Guid.NewGuid() + ".bin";
-            var item = new TransferItem(document, TransferArt.AddNew, TransferMode.Synchron, CompressionMode.Zip);
-            item.PackageAttitude_.PackageMode_ = PackageMode.Blocksize;
-            item.PackageAttitude_.TransferSize = content.Length;
+            var attitude = new PackageAttitude { PackageMode_ = PackageMode.Blocksize, TransferSize = content.Length };
+            var item = new TransferItem(document, TransferArt.AddNew, TransferMode.Synchron, CompressionMode.Zip, attitude);
             var proxy = new DocumentServerProxy();
             proxy.SaveBlock(item);
 
