@@ -489,6 +489,7 @@ namespace ValnoVio.DocumentManager
         /// <param name="addElectronicSignature">Flag für die elektronische Signatur</param>
         public void Transfer(TransferArt transferArt, Document document, bool addElectronicSignature)
         {
+            document.AddElectronicSignature = addElectronicSignature;
             CreateAndExecuteTransferItem(transferArt, document);
         }
 
