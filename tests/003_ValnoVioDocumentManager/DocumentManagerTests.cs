@@ -33,16 +33,16 @@ namespace Tests.DocumentManagerTests
             ApplicationSettings.IsDesignMode = false;
             DBConnectionInfo.SetConnection(DBConnectionInfo.DefaultDBConnection);
             BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
-            LocalStandardDocumentPath.LocalPath = Path.Combine(Path.GetTempPath(), "dm003-" + Guid.NewGuid().ToString("N")) + "/";
+            LocalStandardDocumentPath.LocalPath = Path.Combine(Path.GetTempPath(), "dm003-tests") + "/";
             ApplicationDataDirectory.CreateApplicationDataDirectory();
         }
 
         /// <summary>What OrganisationVersion would answer (one row "Offline" or not), cached as IsOnline caches it.</summary>
-        public static void Online(bool online)
+        public static void Online(bool? online)
         {
             var t = typeof(DocumentManagerBaseDataLib);
-            t.GetField("isOnline", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, online);
-            t.GetField("isOnlineIsSet", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+            t.GetField("isOnline", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, online ?? true);
+            t.GetField("isOnlineIsSet", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, online.HasValue);
         }
 
         public static Document Doc(string name, byte[] content)
@@ -82,7 +82,7 @@ namespace Tests.DocumentManagerTests
                 // Undo checkout, rename and strict delete have no offline command.
                 Assert.Empty(Commands(TransferArt.UndoCheckout | TransferArt.Rename | TransferArt.DeleteStrict));
             }
-            finally { Dm.Online(true); }
+            finally { Dm.Online(null); }
         }
 
         [Fact]
