@@ -11,7 +11,9 @@ namespace InspectionOrderServiceStub
     /// mono InspectionOrderService.exe [port] [data folder]: serves
     /// http://127.0.0.1:port/InspectionOrderService.asmx (port 5380 by default, the client's
     /// default address) on the data folder (./InspectionOrderServiceData by default), which is
-    /// filled from the seed data when it does not exist yet. Runs until the process is stopped.
+    /// filled from the seed data (seed/: user "inspector" with password "onsite", who is also the
+    /// inspector of order 2026-001 with one document) when it does not exist yet. Runs until the
+    /// process is stopped.
     /// </summary>
     public static class Program
     {
