@@ -233,11 +233,11 @@ namespace Tests.InspectionOrderService
                 {
                     ReportFileName = (string)report["DocumentName"],
                     ReportId = (Guid)report["PK_Document"],
-                    Parameters = new[] { new ReportParameter { Name = "@Sprache", Value = "en-GB" }, new ReportParameter { Name = "@Modus", Value = 0 } }
+                    Parameters = new[] { new ReportParameter { Name = "@PK_KonZertAuftrag", Value = OnsiteServer.Order }, new ReportParameter { Name = "@Sprache", Value = "en-GB" }, new ReportParameter { Name = "@Modus", Value = 0 } }
                 });
 
                 Assert.Equal(File.ReadAllBytes(Path.Combine(server.DataDirectory, "OnlineReports", (string)report["DocumentName"])), result.FileData);
-                Assert.Equal(new object[] { "@Sprache", "en-GB", "@Modus", 0 }, result.Parameters.SelectMany(p => new[] { p.Name, p.Value }).ToArray());
+                Assert.Equal(new object[] { "@PK_KonZertAuftrag", OnsiteServer.Order, "@Sprache", "en-GB", "@Modus", 0 }, result.Parameters.SelectMany(p => new[] { p.Name, p.Value }).ToArray());
             }
         }
     }

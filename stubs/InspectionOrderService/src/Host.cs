@@ -28,6 +28,8 @@ namespace InspectionOrderServiceStub
             Store.Open(dataDirectory);
             m_listener = new HttpListener();
             m_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            // The client's default address names localhost.
+            m_listener.Prefixes.Add("http://localhost:" + port + "/");
             m_listener.Start();
             new Thread(Listen) { IsBackground = true }.Start();
         }
