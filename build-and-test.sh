@@ -14,7 +14,8 @@ status=0
 export MONO_GC_PARAMS=nursery-size=256m
 # Tests that create web-service clients run in a process of their own: Mono then swaps the
 # process's configuration system, and later tests would no longer see Tests.dll.config.
-for filter in "-notrait Process=WebServiceClient" "-trait Process=WebServiceClient"; do
+# The LDAP tests too: Mono's finalizers of LDAP connections hang a later AppDomain unload.
+for filter in "-notrait Process=WebServiceClient -notrait Process=Ldap" "-trait Process=WebServiceClient" "-trait Process=Ldap"; do
   xvfb-run -a mono "$runner" tests/bin/Release/net48/Tests.dll -noshadow -parallel none $filter 2>&1 | tee -a "$out" || status=$?
 done
 sum() { grep -E 'Total: [0-9]+' "$out" | sed -E "s/.*$1: ([0-9]+).*/\1/" | paste -sd+ | bc; }

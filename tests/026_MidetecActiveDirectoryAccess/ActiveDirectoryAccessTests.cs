@@ -10,6 +10,9 @@ namespace Tests.ActiveDirectoryAccessTests
 {
     // Against the Active Directory stand-in (stubs/ActiveDirectory/slapd.sh start, domain corp.example
     // from Tests.dll.config). Each changing test works on its own seed user.
+    // Mono's LDAP connections misbehave when finalized beside other tests (an AppDomain unload
+    // then hangs), so these run in a test process of their own (build-and-test.sh).
+    [Trait("Process", "Ldap")]
     public class ActiveDirectoryAccessTests
     {
         // The domain as the client (027) builds it from the configuration, in local mode.
