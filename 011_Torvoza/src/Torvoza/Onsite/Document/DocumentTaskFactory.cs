@@ -1,6 +1,6 @@
 using Ecert.Onsite.DocumentBase;
 using Ecert.Onsite.DocumentBase.PriorityQueue;
-using Torvoza.Onsite.Core.Data.Classes;
+using Ecert.Onsite.Core.Data.Classes;
 
 namespace Ecert.Onsite.Document
 {

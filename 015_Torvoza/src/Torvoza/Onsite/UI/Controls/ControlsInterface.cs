@@ -1,4 +1,4 @@
-namespace Torvoza.Onsite.UI.Controls
+namespace Ecert.Onsite.UI.Controls
 {
 	# region ControlTypeEnum
 	public enum ControlTypeEnum
@@ -13,6 +13,10 @@ namespace Torvoza.Onsite.UI.Controls
 	{
 		H1,
 		Normal,
+		/// <summary>
+		/// The other spelling of Normal, used by the forms.
+		/// </summary>
+		Standard = Normal,
 	}
 	#endregion
 
