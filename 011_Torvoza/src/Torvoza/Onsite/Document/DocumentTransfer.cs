@@ -31,8 +31,8 @@ namespace Ecert.Onsite.Document
             IRuntimeService runtimeService = ServiceManager.Current.GetService<IRuntimeService>();
 
             var documentInfo = new DocumentInfo();
-            documentInfo.DocumentInfoTransferMode = DocumentInfoTransferMode.InPeaceAsBlob;
-            documentInfo.DocumentServiceTransferProtocol = DocumentServiceTransferProtocol.SoapHttps;
+            documentInfo.DocumentInfoTransferMode = DocumentInfoTransferMode.TransferInPeaces;
+            documentInfo.DocumentServiceTransferProtocol = DocumentServiceTransferProtocol.Soap;
             // The length is cast to int, so files of 2 GiB or more do not fit.
             documentInfo.Filelength = (int)document.Length;
             documentInfo.Filename = document.Name;
@@ -131,8 +131,8 @@ namespace Ecert.Onsite.Document
             var taskSerializer = new DocumentTaskSerializer();
 
             var documentInfo = new DocumentInfo();
-            documentInfo.DocumentInfoTransferMode = DocumentInfoTransferMode.InOne;
-            documentInfo.DocumentServiceTransferProtocol = DocumentServiceTransferProtocol.SoapHttps;
+            documentInfo.DocumentInfoTransferMode = DocumentInfoTransferMode.TransferInOne;
+            documentInfo.DocumentServiceTransferProtocol = DocumentServiceTransferProtocol.Soap;
             documentInfo.Filelength = (int)document.Length;
             documentInfo.Filename = document.Name;
             documentInfo.HashCode = document.HashCode;
@@ -169,8 +169,8 @@ namespace Ecert.Onsite.Document
             var taskSerializer = new DocumentTaskSerializer();
 
             var documentInfo = new DocumentInfo();
-            documentInfo.DocumentInfoTransferMode = DocumentInfoTransferMode.InPeaceAsBlob;
-            documentInfo.DocumentServiceTransferProtocol = DocumentServiceTransferProtocol.SoapHttps;
+            documentInfo.DocumentInfoTransferMode = DocumentInfoTransferMode.TransferInPeaces;
+            documentInfo.DocumentServiceTransferProtocol = DocumentServiceTransferProtocol.Soap;
             documentInfo.Filelength = (int)document.Length;
             documentInfo.Filename = document.Name;
             documentInfo.HashCode = document.HashCode;
@@ -285,8 +285,8 @@ namespace Ecert.Onsite.Document
             var taskSerializer = new DocumentTaskSerializer();
 
             var documentInfo = new DocumentInfo();
-            documentInfo.DocumentInfoTransferMode = DocumentInfoTransferMode.InOne;
-            documentInfo.DocumentServiceTransferProtocol = DocumentServiceTransferProtocol.SoapHttps;
+            documentInfo.DocumentInfoTransferMode = DocumentInfoTransferMode.TransferInOne;
+            documentInfo.DocumentServiceTransferProtocol = DocumentServiceTransferProtocol.Soap;
             documentInfo.Filelength = (int)document.Length;
             documentInfo.Filename = document.Name;
             documentInfo.HashCode = document.HashCode;
