@@ -7,6 +7,10 @@ using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.Core.Services.Reporting;
 using Ecert.Onsite.Core;
 using Ecert.Onsite.Core.Commands;
+using Ecert.Onsite.Core.Host;
+using Ecert.Onsite.Modules.Base.ServiceImpl;
+using Ecert.Onsite.UI;
+using Ecert.Onsite.UI.Commands;
 
 using Infragistics.Win.UltraWinToolbars;
 using System.Configuration;
@@ -33,6 +37,51 @@ namespace Ecert.Onsite.Modules.Base
         public string Name
         {
             get { return "Base module"; }
+        }
+
+        /// <summary>
+        /// Registers the base services the host and the other modules use, the system-file import
+        /// command and the Extras menu (updates and About). It runs before the other modules are
+        /// attached, and after the host is registered as IRuntimeService: every service
+        /// constructor reads the runtime's data directory or events.
+        /// </summary>
+        public void Attach(IModuleHost host)
+        {
+            ServiceManager.Current.AddService<IHostProviderService>(new HostProviderService(host));
+            ServiceManager.Current.AddService<IUserSettingsService>(new UserSettingsService());
+            ServiceManager.Current.AddService<ISystemSettingsService>(new SystemSettingsService());
+            ServiceManager.Current.AddService<ILocalizationService>(new LocalizationService());
+            ServiceManager.Current.AddService<IZipExtractionService>(new ZipExtractionService());
+            ServiceManager.Current.AddService<ICommandProviderService>(new CommandProviderService());
+
+            ServiceManager.Current.GetService<ICommandProviderService>().Add(new ImportSystemFilesCommand());
+
+            // The menu is on HostForm's toolbar manager, so the host must be a HostForm.
+            HostForm hostForm = (HostForm)host;
+            this.AddTool(hostForm, "UpdateAll", "Update all", this.UpdateAllClick);
+            this.AddTool(hostForm, "UpdateLocalization", "Update localization", this.UpdateLocalizationClick);
+            this.AddTool(hostForm, "UpdateSettings", "Update settings", this.UpdateSettingsClick);
+            this.AddTool(hostForm, "UpdateReports", "Update reports", this.UpdateReportsClick);
+            this.AddTool(hostForm, "About", "About", this.AboutClick);
+            hostForm.ToolbarMgr.Tools["UpdateAll"].SharedProps.AppearancesSmall.Appearance.Image = m_resources.ImageList.Images["Upload"];
+
+            hostForm.ToolbarMgr.Tools.Add(new PopupMenuTool("Extras"));
+            hostForm.ToolbarMgr.Tools["Extras"].SharedProps.Caption = "Extras";
+            // Last on the main menu bar; modules attached later insert their menus before it.
+            hostForm.ToolbarMgr.Toolbars[0].Tools.AddTool("Extras");
+            PopupMenuTool extras = (PopupMenuTool)hostForm.ToolbarMgr.Tools["Extras"];
+            extras.Tools.AddTool("UpdateAll");
+            extras.Tools.AddTool("UpdateLocalization");
+            extras.Tools.AddTool("UpdateSettings");
+            extras.Tools.AddTool("UpdateReports");
+            extras.Tools.AddTool("About").InstanceProps.IsFirstInGroup = true;
+        }
+
+        private void AddTool(HostForm hostForm, string key, string caption, ToolClickEventHandler click)
+        {
+            hostForm.ToolbarMgr.Tools.Add(new ButtonTool(key));
+            hostForm.ToolbarMgr.Tools[key].SharedProps.Caption = caption;
+            hostForm.ToolbarMgr.Tools[key].ToolClick += click;
         }
 
         public void OnStartupReady()
