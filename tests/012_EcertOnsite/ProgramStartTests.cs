@@ -1,18 +1,21 @@
 using System;
+using System.CodeDom.Compiler;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.UI;
 using Ecert.Onsite.UI.Commands;
+using Microsoft.CSharp;
 using Xunit;
 
 namespace Tests.EcertOnsite
 {
     /// <summary>
-    /// The Onsite program's start: Ecert.Onsite.exe's Main runs in its own application domain (so
-    /// the exe is the entry assembly, as the Base services expect) with its app.config, and a probe
-    /// looks at the shown window and closes it. Needs a display: run under Xvfb.
+    /// The Onsite program's start: Ecert.Onsite.exe's Main runs in a process of its own (started
+    /// by a small exe, which is the entry assembly as the Base services expect) with the program's
+    /// app.config; a probe looks at the shown window and closes it. Needs a display: run under Xvfb.
     /// </summary>
     public class ProgramStartTests
     {
@@ -24,70 +27,79 @@ namespace Tests.EcertOnsite
         private static string RunProgram(string profileName, string probeArgument)
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            string config = Path.Combine(Path.GetTempPath(), profileName + ".config");
-            File.WriteAllText(config, File.ReadAllText(Path.Combine(dir, "Ecert.Onsite.exe.config"))
+            string exe = Path.Combine(dir, profileName + ".exe");
+            var options = new CompilerParameters(new[] { typeof(ProgramStartTests).Assembly.Location }, exe) { GenerateExecutable = true };
+            string source = "public static class P { [System.STAThread] public static void Main(string[] a) { Tests.EcertOnsite.ProgramStartTests.ProbeMain(a); } }";
+            Assert.Empty(new CSharpCodeProvider().CompileAssemblyFromSource(options, source).Errors);
+            File.WriteAllText(exe + ".config", File.ReadAllText(Path.Combine(dir, "Ecert.Onsite.exe.config"))
                 .Replace("Name=\"Local\"", "Name=\"" + profileName + "\"")
                 .Replace("OnStartup\" value=\"true\"", "OnStartup\" value=\"false\""));
-            AppDomain domain = AppDomain.CreateDomain(profileName, null, new AppDomainSetup { ApplicationBase = dir, ConfigurationFile = config });
             try
             {
-                domain.SetData("probe", probeArgument);
-                domain.DoCallBack(Probe.Install);
-                domain.ExecuteAssembly(Path.Combine(dir, "Ecert.Onsite.exe"));
-                return (string)domain.GetData("answer");
+                using (Process process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + probeArgument) { UseShellExecute = false, RedirectStandardOutput = true }))
+                {
+                    string answer = process.StandardOutput.ReadToEnd();
+                    process.WaitForExit();
+                    return answer.Trim();
+                }
             }
             finally
             {
-                AppDomain.Unload(domain);
-                File.Delete(config);
+                File.Delete(exe);
+                File.Delete(exe + ".config");
             }
         }
 
+        private static string s_answer;
+
         /// <summary>
-        /// Runs inside the program's domain.
+        /// The probe process: Program.Main with a look at the window once it is idle.
         /// </summary>
-        private static class Probe
+        public static void ProbeMain(string[] args)
         {
-            public static void Install()
+            string language = args.Length > 0 ? args[0] : null;
+            EventHandler idle = null;
+            idle = delegate
             {
-                Application.Idle += Idle;
-            }
+                Application.Idle -= idle;
+                Probe(language);
+            };
+            Application.Idle += idle;
+            Ecert.Onsite.Program.Main();
+            Console.WriteLine(s_answer);
+        }
 
-            private static void Idle(object sender, EventArgs e)
+        private static void Probe(string language)
+        {
+            HostForm host = (HostForm)ServiceManager.Current.GetService<IRuntimeService>();
+            ILocalizationService localization = ServiceManager.Current.GetService<ILocalizationService>();
+            bool importRegistered = false;
+            try
             {
-                Application.Idle -= Idle;
-                AppDomain domain = AppDomain.CurrentDomain;
-                HostForm host = (HostForm)ServiceManager.Current.GetService<IRuntimeService>();
-                ILocalizationService localization = ServiceManager.Current.GetService<ILocalizationService>();
-                bool importRegistered = false;
-                try
-                {
-                    ServiceManager.Current.GetService<ICommandProviderService>().Add(new ImportSystemFilesCommand());
-                }
-                catch (ArgumentException)
-                {
-                    importRegistered = true;
-                }
-                domain.SetData("answer", string.Join(";",
-                    host.Visible,
-                    ServiceManager.Current.GetService<IHostProviderService>().GetHost() == host,
-                    ServiceManager.Current.GetService<IUserSettingsService>() != null,
-                    ServiceManager.Current.GetService<ISystemSettingsService>() != null,
-                    ServiceManager.Current.GetService<IZipExtractionService>() != null,
-                    importRegistered,
-                    host.ToolbarMgr.Toolbars[0].Tools.Exists("Extras"),
-                    localization.CurrentCultureUI.Name));
-
-                string language = (string)domain.GetData("probe");
-                if (language != null)
-                    localization.SetCultureUI(new CultureInfo(language));
-                host.Close();
+                ServiceManager.Current.GetService<ICommandProviderService>().Add(new ImportSystemFilesCommand());
             }
+            catch (ArgumentException)
+            {
+                importRegistered = true;
+            }
+            s_answer = string.Join(";",
+                host.Visible,
+                ServiceManager.Current.GetService<IHostProviderService>().GetHost() == host,
+                ServiceManager.Current.GetService<IUserSettingsService>() != null,
+                ServiceManager.Current.GetService<ISystemSettingsService>() != null,
+                ServiceManager.Current.GetService<IZipExtractionService>() != null,
+                importRegistered,
+                host.ToolbarMgr.Toolbars[0].Tools.Exists("Extras"),
+                localization.CurrentCultureUI.Name);
+
+            if (language != null)
+                localization.SetCultureUI(new CultureInfo(language));
+            host.Close();
         }
 
         private static string NewProfileName()
         {
-            return "Test" + Guid.NewGuid().ToString("N");
+            return "OnsiteTest" + Guid.NewGuid().ToString("N");
         }
 
         /// <summary>
