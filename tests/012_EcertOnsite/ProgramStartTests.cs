@@ -38,9 +38,10 @@ namespace Tests.EcertOnsite
             {
                 using (Process process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + probeArgument) { UseShellExecute = false, RedirectStandardOutput = true }))
                 {
-                    string answer = process.StandardOutput.ReadToEnd();
-                    process.WaitForExit();
-                    return answer.Trim();
+                    // A program stuck in a dialog is ended; its answer is then empty.
+                    if (!process.WaitForExit(60000))
+                        process.Kill();
+                    return process.StandardOutput.ReadToEnd().Trim();
                 }
             }
             finally
