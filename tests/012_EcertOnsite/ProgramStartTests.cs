@@ -3,6 +3,7 @@ using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.UI;
@@ -91,11 +92,25 @@ namespace Tests.EcertOnsite
                 ServiceManager.Current.GetService<IZipExtractionService>() != null,
                 importRegistered,
                 host.ToolbarMgr.Toolbars[0].Tools.Exists("Extras"),
-                localization.CurrentCultureUI.Name);
+                localization.CurrentCultureUI.Name,
+                CheckedLanguage(host));
 
             if (language != null)
                 localization.SetCultureUI(new CultureInfo(language));
             host.Close();
+        }
+
+        /// <summary>
+        /// The culture of the checked item in the status bar's language menu.
+        /// </summary>
+        private static string CheckedLanguage(HostForm host)
+        {
+            foreach (StatusStrip strip in host.Controls.OfType<StatusStrip>())
+                foreach (ToolStripDropDownButton button in strip.Items.OfType<ToolStripDropDownButton>())
+                    foreach (ToolStripMenuItem item in button.DropDownItems.OfType<ToolStripMenuItem>())
+                        if (item.Checked && item.Tag is CultureInfo)
+                            return ((CultureInfo)item.Tag).Name;
+            return null;
         }
 
         private static string NewProfileName()
@@ -119,8 +134,8 @@ namespace Tests.EcertOnsite
             string profile = NewProfileName();
             try
             {
-                // Shown, host provider, user/system settings, zip, ImportSystemFiles, Extras menu, language
-                Assert.Equal("True;True;True;True;True;True;True;en-GB", RunProgram(profile, null));
+                // Shown, host provider, user/system settings, zip, ImportSystemFiles, Extras menu, language, checked language
+                Assert.Equal("True;True;True;True;True;True;True;en-GB;en-GB", RunProgram(profile, null));
             }
             finally
             {
@@ -135,7 +150,7 @@ namespace Tests.EcertOnsite
             try
             {
                 RunProgram(profile, "de-DE");
-                Assert.EndsWith(";de-DE", RunProgram(profile, null));
+                Assert.EndsWith(";de-DE;de-DE", RunProgram(profile, null));
             }
             finally
             {

@@ -626,10 +626,9 @@ namespace Ecert.Onsite.UI
                 // them. Any other item type would throw InvalidCastException here.
                 foreach (ToolStripMenuItem item in this.SpellCheckToolstripButton.DropDownItems)
                 {
-                    // Tag is typed object, so == compares references. An item is checked only when
-                    // the service returns the same CultureInfo instance that
-                    // GetSupportedSpellCheckLanguages put in the list.
-                    item.Checked = (item.Tag == localizationService.CurrentCultureSpellCheck);
+                    // Equal cultures match, also when the service holds another CultureInfo
+                    // instance than GetSupportedSpellCheckLanguages put in the list (start-up).
+                    item.Checked = localizationService.CurrentCultureSpellCheck.Equals(item.Tag);
                 }
 
                 this.SpellCheckToolstripButton.Text = localizationService.CurrentCultureSpellCheck.DisplayName;
@@ -643,9 +642,9 @@ namespace Ecert.Onsite.UI
             {
                 foreach (ToolStripMenuItem item in this.LanguageToolstripButton.DropDownItems)
                 {
-                    // This is a reference comparison, as in the spell-check handler. It matches
-                    // only the exact instance taken from GetSupportedLanguages.
-                    item.Checked = (item.Tag == localizationService.CurrentCultureUI);
+                    // Equal cultures match, as in the spell-check handler, so the start-up
+                    // language (a new CultureInfo from the user settings) shows checked too.
+                    item.Checked = localizationService.CurrentCultureUI.Equals(item.Tag);
                 }
 
                 this.LanguageToolstripButton.Text = localizationService.CurrentCultureUI.DisplayName;

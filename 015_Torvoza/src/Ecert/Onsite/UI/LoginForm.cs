@@ -109,7 +109,7 @@ namespace Ecert.Onsite.UI
             LoginResult result = loader.Login(username, password, HashingModeEnum.Standard, (int)hashingAlgorithm, version, encrypted);
             if (result == null || !result.Success)
             {
-                error = result == null ? "Login failed." : result.Message;
+                error = result == null ? "Login failed." : ErrorLocalization.LocalizeErrorMessage(result.Message);
                 loader.Dispose();
                 return null;
             }
