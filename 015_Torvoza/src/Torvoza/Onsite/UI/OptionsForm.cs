@@ -185,9 +185,9 @@ namespace Ecert.Onsite.UI
                 IUserSettingsService userSettings = ServiceManager.Current.GetService<IUserSettingsService>();
 
                 // welche Einstellungen sind für welches Fenster
-                string[] keysOrderList = new string[] { "Torvoza.Onsite.Modules.InspectionOrder.SelectOrderForm.grdInspectionOrders." };
-                string[] keysChecklist = new string[] { "Torvoza.Onsite.Modules.InspectionOrder.InspectionPages.KonZertChecklistPage.grdAbweichungMassnahme.", "Torvoza.Onsite.Modules.InspectionOrder.InspectionPages.KonZertChecklistPage.grdKontrolleCheckliste." };
-                string[] keysOverview = new string[] { "Torvoza.Onsite.Modules.InspectionOrder.InspectionOrderWelcomeForm.grdInspectionOrders." };
+                string[] keysOrderList = new string[] { "Ecert.Onsite.Modules.InspectionOrder.SelectOrderForm.grdInspectionOrders." };
+                string[] keysChecklist = new string[] { "Ecert.Onsite.Modules.InspectionOrder.InspectionPages.KonZertChecklistPage.grdAbweichungMassnahme.", "Ecert.Onsite.Modules.InspectionOrder.InspectionPages.KonZertChecklistPage.grdKontrolleCheckliste." };
+                string[] keysOverview = new string[] { "Ecert.Onsite.Modules.InspectionOrder.InspectionOrderWelcomeForm.grdInspectionOrders." };
 
                 List<string> include = new List<string>();
                 List<string> exclude = new List<string>();
