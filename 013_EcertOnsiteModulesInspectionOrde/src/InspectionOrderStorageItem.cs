@@ -108,7 +108,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder
                 {
                     var manager = new DataSetStorageReader();
 
-                    var items = manager.Read<InspectionDataSetStorage>(stream);
+                    var items = manager.Read<InspectionDataSetStorage>(stream, OfflineFileFormat.Xml);
                     // Only the first item read becomes the order; any further items in the same
                     // file are ignored.
                     foreach (var item in items)

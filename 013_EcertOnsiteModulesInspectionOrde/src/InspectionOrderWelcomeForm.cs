@@ -8,21 +8,18 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using Ecert.Onsite.Core;
-using Ecert.Onsite.Core.Controls;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.Core.Commands;
 using Ecert.Onsite.Core.Data;
 using Ecert.Onsite.Modules.InspectionOrder.Commands;
 using Ecert.Onsite.Modules.InspectionOrder.Classes;
-using Ecert.Onsite.Modules.InspectionOrder.Dashboard;
 using Ecert.Onsite.UI;
 using Ecert.Onsite.UI.Controls;
 using Ecert.Onsite.Document;
 using Ecert.Onsite.DocumentBase;
 using eCert.Resources;
 using Infragistics.Win.UltraWinGrid;
-using ValnoVio.Shared.Controls;
 
 namespace Ecert.Onsite.Modules.InspectionOrder
 {

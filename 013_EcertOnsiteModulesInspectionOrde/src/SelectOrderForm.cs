@@ -13,8 +13,6 @@ using Ecert.Onsite.Core.Data;
 using Ecert.Onsite.DocumentBase;
 using Ecert.Onsite.Core;
 using Ecert.Onsite.Core.Services;
-using Ecert.Onsite.Core.Caching;
-using Ecert.Onsite.Core.Hierarchy;
 using Ecert.Onsite.UI;
 using Midetec.Core;
 using Ecert.Onsite.UI.Controls;

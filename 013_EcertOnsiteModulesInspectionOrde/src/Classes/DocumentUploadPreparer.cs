@@ -5,6 +5,7 @@ using System.Linq;
 using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.Core.Services;
 using ValnoVio.Shared;
+using Document = Ecert.Onsite.Core.Data.Classes.Document;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.Classes
 {

@@ -1,5 +1,4 @@
 using Ecert.Onsite.Core.Data.Classes;
-using Ecert.Onsite.Core.OnsiteData.Classes;
 using System;
 using System.Data;
 using System.Linq;

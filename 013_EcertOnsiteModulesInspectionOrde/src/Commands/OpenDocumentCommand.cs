@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using ValnoVio.Shared;
 using DEBUG = System.Diagnostics.Debug;
-using ValnoVio.Shared.Extensions;
-using Ecert.Onsite.Core.Data.Enumerations;
 using IFileInfo = ValnoVio.DocumentManagerBase.ExtendedFile.IFileInfo;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.DocumentBase;

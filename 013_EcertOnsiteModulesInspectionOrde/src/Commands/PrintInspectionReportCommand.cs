@@ -10,10 +10,7 @@ using Ecert.Onsite.Core.Commands;
 using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.DocumentBase;
-using ValnoVio.Shared.Extensions;
 using Ecert.Onsite.Modules.InspectionOrder.ReportDatasources;
-using Ecert.Onsite.Core.Services.Reporting.HistoryReport;
-using Ecert.Onsite.Core.Data.Enumerations;
 using ValnoVio.Shared;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.Commands

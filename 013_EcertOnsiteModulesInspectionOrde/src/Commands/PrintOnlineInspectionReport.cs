@@ -5,14 +5,11 @@ using Ecert.Onsite.Core.Commands;
 using Ecert.Onsite.Core.Commands.Reporting;
 using Ecert.Onsite.Core.Data;
 using Ecert.Onsite.Core.Data.Classes;
-using Ecert.Onsite.Core.Data.Enumerations;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.Core.Services.Reporting;
-using Ecert.Onsite.Core.Services.Reporting.HistoryReport;
 using Ecert.Onsite.DocumentBase;
 using Ecert.Onsite.Modules.InspectionOrder.ReportDatasources;
 using Ecert.Onsite.UI;
-using ValnoVio.Shared.Extensions;
 using System.Windows.Forms;
 using ValnoVio.Shared;
 

@@ -14,7 +14,6 @@ using System.Linq;
 using Ecert.Onsite.DocumentBase.PriorityQueue;
 using Ecert.Onsite.Document;
 using Ecert.Onsite.Modules.InspectionOrder.Classes;
-using ValnoVio.Shared.Extensions;
 using System.Data;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.Commands

@@ -3,7 +3,6 @@ using Ecert.Onsite.Core.Data;
 using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.DocumentBase;
 using ValnoVio.Shared;
-using ValnoVio.Shared.PropertyGrid;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.Commands
 {

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Ecert.Onsite.Core;
 using Ecert.Onsite.Core.Data.Classes;
-using Ecert.Onsite.Core.Data.Services;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.Document;
 using Ecert.Onsite.DocumentBase;

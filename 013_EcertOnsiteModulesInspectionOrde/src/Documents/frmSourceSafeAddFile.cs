@@ -12,13 +12,9 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
     using Infragistics.Win;
     using Infragistics.Win.UltraWinGrid;
     using Midetec.Core;
-    using ValnoVio.Shared.Controls;
     using Ecert.Onsite.UI;
     using Ecert.Onsite.UI.Controls;
-    using Ecert.Onsite.Core.UI;
-    using Ecert.Onsite.UI.Hyperlinks;
     using Ecert.Onsite.Core;
-    using Ecert.Onsite.Core.UI.Office;
 
     public partial class frmSourceSafeAddFile : Ecert.Onsite.UI.OfflineFormBase
     {

@@ -7,6 +7,7 @@ using Ecert.Onsite.Core.Data.Classes;
 using System.Collections.Generic;
 using Midetec.Core;
 using System.Linq;
+using Document = Ecert.Onsite.Core.Data.Classes.Document;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.Documents
 {

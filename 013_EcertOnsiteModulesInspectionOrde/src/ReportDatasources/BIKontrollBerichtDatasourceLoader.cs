@@ -4,8 +4,6 @@ using System.Text;
 using System.Data;
 using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.Core;
-using Ecert.Onsite.Core.Data.BusinessClasses;
-using ImageLib;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
 {

@@ -6,8 +6,6 @@ using System.Text;
 
 using Ecert.Onsite.Core.Data.Classes;
 
-using eC.Documents.Collections;
-using eC.Documents.Objects;
 using Ecert.Onsite.Core.Services;
 
 using ValnoVio.eCInterfaces.Checkliste;

@@ -11,7 +11,6 @@ using Infragistics.Win.UltraWinGrid;
 using ValnoVio.eCInterfaces.Checkliste;
 using DataSetStorage = ValnoVio.Shared.DataSetStorage;
 using System.Text;
-using ValnoVio.Shared.Controls;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources {
     using InspectionOrder = Ecert.Onsite.Core.Data.Classes.InspectionOrder;

@@ -2,14 +2,14 @@ using Ecert.Onsite.Core.Commands;
 using Ecert.Onsite.Core.Host;
 using Ecert.Onsite.Core.Modules;
 using Ecert.Onsite.Core.Services;
-using Torvoza.Onsite.Modules.InspectionOrder.Commands;
-using Torvoza.Onsite.UI;
+using Ecert.Onsite.Modules.InspectionOrder.Commands;
+using Ecert.Onsite.UI;
 using torvoZa;
 using Infragistics.Win.UltraWinToolbars;
 using System;
 using System.Windows.Forms;
 
-namespace Torvoza.Onsite.Modules.InspectionOrder
+namespace Ecert.Onsite.Modules.InspectionOrder
 {
     /// <summary>
     /// Plug-in entry point that registers the inspection-order commands, menu entries and toolbar

@@ -1,4 +1,4 @@
-namespace Torvoza.Onsite.Modules.InspectionOrder
+namespace Ecert.Onsite.Modules.InspectionOrder
 {
     partial class RTFTextForm
     {
@@ -20,7 +20,7 @@ namespace Torvoza.Onsite.Modules.InspectionOrder
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(RTFTextForm));
             this.rtfContent = new System.Windows.Forms.RichTextBox();
-            this.ecSpellChecker1 = new Torvoza.Onsite.UI.Controls.ECSpellChecker();
+            this.ecSpellChecker1 = new Ecert.Onsite.UI.Controls.ECSpellChecker();
             this.SuspendLayout();
             // 
             // rtfContent
@@ -54,6 +54,6 @@ namespace Torvoza.Onsite.Modules.InspectionOrder
         #endregion
 
         private System.Windows.Forms.RichTextBox rtfContent;
-        private Torvoza.Onsite.UI.Controls.ECSpellChecker ecSpellChecker1;
+        private Ecert.Onsite.UI.Controls.ECSpellChecker ecSpellChecker1;
     }
 }

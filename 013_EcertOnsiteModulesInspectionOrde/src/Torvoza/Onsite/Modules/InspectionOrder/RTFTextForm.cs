@@ -1,11 +1,11 @@
-using Torvoza.Onsite.UI.Controls;
+using Ecert.Onsite.UI.Controls;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 
-namespace Torvoza.Onsite.Modules.InspectionOrder
+namespace Ecert.Onsite.Modules.InspectionOrder
 {
     public partial class RTFTextForm : Form
     {

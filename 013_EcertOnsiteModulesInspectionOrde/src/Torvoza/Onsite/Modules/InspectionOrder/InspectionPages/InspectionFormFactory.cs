@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Ecert.Onsite.Core.Data.Classes;
-using Torvoza.Onsite.Modules.InspectionOrder.Documents;
-using Torvoza.Onsite.Modules.InspectionOrder.SanctionDeadline;
-using Torvoza.Onsite.UI;
-using Torvoza.Onsite.UI.Styles;
+using Ecert.Onsite.Modules.InspectionOrder.Documents;
+using Ecert.Onsite.Modules.InspectionOrder.SanctionDeadline;
+using Ecert.Onsite.UI;
+using Ecert.Onsite.UI.Styles;
 
-namespace Torvoza.Onsite.Modules.InspectionOrder.InspectionPages
+namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 {
 	/// <summary>
 	/// Fabrik zum Erstellen von InspectionPageBase
