@@ -54,6 +54,17 @@ namespace Infragistics.Win.UltraWinGrid
 
         public RowSelectorImages RowSelectorImages { get; private set; }
 
+        // Scroll regions and band view style have no counterpart in the DataGridView; they are kept.
+        public int MaxColScrollRegions { get; set; }
+
+        public int MaxRowScrollRegions { get; set; }
+
+        public ScrollBounds ScrollBounds { get; set; }
+
+        public ScrollStyle ScrollStyle { get; set; }
+
+        public ViewStyleBand ViewStyleBand { get; set; }
+
         /// <summary>
         /// ExtendLastColumn lets the last column fill the grid's width; ResizeAllColumns shares the
         /// width among all columns.
@@ -239,5 +250,24 @@ namespace Infragistics.Win.UltraWinGrid
         Default,
         Full,
         Compact
+    }
+
+    public enum ScrollBounds
+    {
+        ScrollToLastItem,
+        ScrollToFill,
+    }
+
+    public enum ScrollStyle
+    {
+        Deferred,
+        Immediate,
+    }
+
+    public enum ViewStyleBand
+    {
+        Vertical,
+        Horizontal,
+        OutlookGroupBy,
     }
 }

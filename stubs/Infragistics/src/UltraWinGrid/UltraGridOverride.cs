@@ -16,6 +16,8 @@ namespace Infragistics.Win.UltraWinGrid
         int m_defaultRowHeight;
         int m_minRowHeight;
         Appearance m_cellAppearance = new Appearance();
+        CellClickAction m_cellClickAction;
+        HeaderClickAction m_headerClickAction;
 
         internal UltraGridOverride(UltraGrid grid)
         {
@@ -57,6 +59,18 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         public SelectType SelectTypeCell { get; set; }
+
+        public CellClickAction CellClickAction
+        {
+            get { return m_cellClickAction; }
+            set { m_cellClickAction = value; Apply(); }
+        }
+
+        public HeaderClickAction HeaderClickAction
+        {
+            get { return m_headerClickAction; }
+            set { m_headerClickAction = value; Apply(); }
+        }
 
         public SelectType SelectTypeCol { get; set; }
 
@@ -109,6 +123,16 @@ namespace Infragistics.Win.UltraWinGrid
             m_grid.RowHeadersVisible = m_rowSelectors != DefaultableBoolean.False;
             m_grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             m_grid.MultiSelect = m_selectTypeRow == SelectType.Extended || m_selectTypeRow == SelectType.Default;
+            // A click on a cell edits it unless the click selects the row or the cell.
+            m_grid.EditMode = m_cellClickAction == CellClickAction.Edit || m_cellClickAction == CellClickAction.EditAndSelectText
+                ? DataGridViewEditMode.EditOnEnter : DataGridViewEditMode.EditOnKeystrokeOrF2;
+            if (m_headerClickAction != HeaderClickAction.Default)
+            {
+                // Only the sort actions sort on a header click.
+                bool sort = m_headerClickAction == HeaderClickAction.SortSingle || m_headerClickAction == HeaderClickAction.SortMulti;
+                foreach (DataGridViewColumn column in m_grid.Columns)
+                    column.SortMode = sort ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
+            }
             int height = System.Math.Max(m_defaultRowHeight, m_minRowHeight);
             if (height > 0)
             {
@@ -165,5 +189,24 @@ namespace Infragistics.Win.UltraWinGrid
         Extended,
         SingleAutoDrag,
         ExtendedAutoDrag
+    }
+
+    public enum CellClickAction
+    {
+        Default,
+        Edit,
+        EditAndSelectText,
+        RowSelect,
+        CellSelect,
+    }
+
+    public enum HeaderClickAction
+    {
+        Default,
+        Select,
+        SortSingle,
+        SortMulti,
+        ExternalSortSingle,
+        ExternalSortMulti,
     }
 }
