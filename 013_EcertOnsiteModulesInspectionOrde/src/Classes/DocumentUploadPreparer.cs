@@ -5,10 +5,10 @@ using System.Linq;
 using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.Core.Services;
 using ValnoVio.Shared;
-using Document = Ecert.Onsite.Core.Data.Classes.Document;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.Classes
 {
+    using Document = Ecert.Onsite.Core.Data.Classes.Document;
     /// <summary>
     /// Collects the documents of an inspection order that should go up with the upload and adds
     /// them to the order item; documents whose local file cannot be opened are returned instead.

@@ -5,6 +5,7 @@ using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.DocumentBase;
 using ValnoVio.Shared;
+using ValnoVio.CypherLib;
 using ValnoVio.DocumentManagerBase.ExtendedFile;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.Commands

@@ -1,5 +1,6 @@
 using ICSharpCode.SharpZipLib.Zip;
 using ValnoVio.Shared;
+using ValnoVio.CypherLib;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -5,6 +5,7 @@ using System.IO;
 using ValnoVio.Shared;
 using DEBUG = System.Diagnostics.Debug;
 using IFileInfo = ValnoVio.DocumentManagerBase.ExtendedFile.IFileInfo;
+using ValnoVio.DocumentManagerBase.ExtendedFile;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.DocumentBase;
 

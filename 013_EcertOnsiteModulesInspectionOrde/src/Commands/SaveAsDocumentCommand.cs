@@ -1,6 +1,7 @@
 using System;
 using Ecert.Onsite.Core.Data.Classes;
 using IFileInfo = ValnoVio.DocumentManagerBase.ExtendedFile.IFileInfo;
+using ValnoVio.DocumentManagerBase.ExtendedFile;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.Commands
 {

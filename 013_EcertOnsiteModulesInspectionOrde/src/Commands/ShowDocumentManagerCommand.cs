@@ -13,7 +13,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Commands
         public ShowDocumentManagerCommand()
         {
             // The "DOCUMENTMANAGER" key is the context this command is registered under.
-            Context = new CommandContext(new object[] { "DOCUMENTMANAGER" });
+            Context = new CommandContext("DOCUMENTMANAGER");
         }
 
         public override CommandResult Execute(CommandArgument args)

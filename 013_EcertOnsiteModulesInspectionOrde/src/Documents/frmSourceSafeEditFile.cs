@@ -7,10 +7,10 @@ using Ecert.Onsite.Core.Data.Classes;
 using System.Collections.Generic;
 using Midetec.Core;
 using System.Linq;
-using Document = Ecert.Onsite.Core.Data.Classes.Document;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.Documents
 {
+    using Document = Ecert.Onsite.Core.Data.Classes.Document;
 	public class frmSourceSafeEditFile : OfflineFormBase
 	{
 		private System.ComponentModel.IContainer components;
