@@ -37,6 +37,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder
 		public InspectionOrderStorage(DirectoryInfo directory)
 		{
 			this.Directory = directory;
+			EnsureDirectory();
 		}
 
 		public DirectoryInfo Directory { get; private set; }
@@ -104,7 +105,6 @@ namespace Ecert.Onsite.Modules.InspectionOrder
 		/// </summary>
 		public void Import(string name, Stream stream)
 		{
-			EnsureDirectory();
 			using (var target = File.Create(Path.Combine(Directory.FullName, Path.GetFileName(name))))
 			{
 				stream.CopyTo(target);
@@ -128,7 +128,6 @@ namespace Ecert.Onsite.Modules.InspectionOrder
 
 		private List<InspectionOrderStorageItem> ReadItems()
 		{
-			EnsureDirectory();
 			var result = new List<InspectionOrderStorageItem>();
 			foreach (FileInfo file in Directory.GetFiles("*.xml"))
 			{
