@@ -10,7 +10,6 @@ using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.UI;
 using Ecert.Onsite.UI.Controls;
-using Ecert.Onsite.UI.FormEngine;
 using eCert.Resources;
 using ValnoVio.Shared;
 

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 
 using C1.Win.C1FlexGrid;
 using Midetec.Core;
-using ValnoVio.Shared.Controls;
 
 using Ecert.Onsite.Core;
 using Ecert.Onsite.Core.Data;

@@ -11,21 +11,9 @@ using System.Data.Common;
 using System.Windows.Forms;
 
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
-using Infragistics.Win.UltraWinGrid.Filter;
 using C1.Win.C1FlexGrid;
 
-using ValnoVio.Shared.ExceptionHandling;
-using ValnoVio.Shared.Databinding;
-using ValnoVio.Shared.DataFilter;
-using ValnoVio.Shared.TextBox;
 using ValnoVio.Shared.Checkliste;
-using ValnoVio.Shared.CustomStructures;
-using ValnoVio.Shared.SpecialFieldTypes.CarrierAssignment;
-using ValnoVio.Shared.SpecialFieldTypes;
-using ValnoVio.Shared.NavigationProvider;
-using ValnoVio.Shared.Generic;
-using ValnoVio.Shared.Helpers;
-using ValnoVio.Shared.Controls;
 using ValnoVio.eCInterfaces.Controls;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.UI;

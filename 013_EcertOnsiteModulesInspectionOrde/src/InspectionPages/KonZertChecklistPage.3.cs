@@ -4,12 +4,10 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Ecert.Onsite.Core.Entities;
 using C1.Win.C1FlexGrid.Util;
 using C1.Win.C1FlexGrid;
 using System.Runtime.InteropServices;
 using Infragistics.Win.UltraWinGrid;
-using Infragistics.Win.UltraWinChart;
 using Ecert.Onsite.Core;
 
 using Ecert.Onsite.Core.Services;
@@ -17,29 +15,16 @@ using Ecert.Onsite.UI.Controls;
 using Midetec.Core;
 using Midetec.Core.Data;
 using ValnoVio.eCInterfaces.Checkliste;
-using Ecert.Onsite.Utils;
-using InspectModel = ValnoVio.eCInterfaces.Inspection;
 using ValnoVio.eCInterfaces;
-using ValnoVio.Shared.SchadenBegutachten;
 
 using eCert.Resources;
 using C1GridView = C1.Win.C1FlexGrid.C1FlexGrid;
-using ValnoVio.Shared.Core.Entities.Versicherungswert;
 using ValnoVio.eCInterfaces.Controls;
-using Ecert.Document;
-using Ecert.UI;
 using Image = System.Drawing.Image;
-using eCert.Common.SRC.Forms;
-using Ecert.Onsite.Core.Utils;
-using ValnoVio.Shared.Controls;
 using ValnoVio.Shared;
-using ValnoVio.Shared.Documents;
-using InspectOrder = ValnoVio.eCInterfaces.Inspection;
 using Ecert.Onsite.UI;
 using Ecert.Onsite.DocumentBase;
-using Ecert.InspectionOrder.CustomPages;
 using Ecert.Onsite.Document;
-using ValnoVio.eCInterfaces.CustomPages;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 {

@@ -10,26 +10,13 @@ using ValnoVio.Shared.Checkliste;
 using ValnoVio.eCInterfaces.Checkliste;
 using ValnoVio.eCInterfaces.Controls;
 using ValnoVio.Shared;
-using ValnoVio.Shared.Controls;
 
-using Ecert.Onsite.Modules.InspectionOrder.InspectionTasks;
 
 using Ecert.Onsite.Core;
 using Ecert.Onsite.Core.Services;
-using Ecert.Onsite.Core.Services.Helpers;
-using Ecert.Onsite.Core.Services.AzureBlobStorage;
-using Ecert.Onsite.Core.Services.Ausstellungsnachweise;
-using Ecert.Onsite.Core.Services.ModulInformationen;
 using Ecert.Onsite.UI;
-using Ecert.Onsite.UI.Forms;
 using Ecert.Onsite.UI.Controls;
-using Ecert.Resources;
 
-using Ecert.Onsite.Question.Business;
-using Ecert.ImageLib;
-using Ecert.Onsite.ItemNavigator;
-using Ecert.Onsite.Modules.InspectionOrder.Printing;
-using Ecert.Onsite.Document.Controls;
 using System.Drawing.Drawing2D;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages

@@ -5,25 +5,14 @@ using System.Linq;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
 using Ecert.Onsite.Core;
-using Ecert.Onsite.Exceptions;
 using Ecert.Onsite.UI.Controls;
-using Ecert.Onsite.UI.TempControls;
 using ValnoVio.eCInterfaces.Controls;
 using ValnoVio.Shared;
-using ValnoVio.Shared.Konzert;
-using ValnoVio.Shared.Print;
-using ValnoVio.Shared.Print.Document;
 using c1 = C1.Win.C1FlexGrid;
-using ifgUI = ValnoVio.Shared.Controls.UI;
 using KonZertCheckliste = ValnoVio.Shared.Checkliste.ChecklistenDaten;
 using eCert.Resources;
-using RTF = ValnoVio.Shared.Print.Document.RichTextDocument;
 using System.Drawing;
 using Midetec.Core;
-using ValnoVio.Shared.DocumentUtil;
-using ValnoVio.Shared.UI.Controls;
-using ValnoVio.Shared.TableDescription;
-using ValnoVio.Shared.Controls;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 {

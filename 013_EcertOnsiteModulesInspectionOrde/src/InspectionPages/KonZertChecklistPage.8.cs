@@ -5,28 +5,21 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Ecert.Onsite.Communication;
 using Ecert.Onsite.Core;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.Document;
-using Ecert.Onsite.Modules.InspectionOrder.Templates;
 using Ecert.Onsite.UI;
-using Ecert.Onsite.UI.Packages;
-using Ecert.Onsite.UI.Storage;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinDock;
-using Infragistics.Win.UltraWinEditors;
 
 using Midetec.Core;
 using Midetec.Core.Data;
 using ValnoVio.eCInterfaces.Controls;
 using ValnoVio.Shared.Checkliste;
-using ValnoVio.WinImportExport;
 
 
 using C1.Win.C1FlexGrid;
 using Infragistics.Win.UltraWinGrid;
-using ImageLib;
 using eCert.Resources;
 using ValnoVio.Shared;
 

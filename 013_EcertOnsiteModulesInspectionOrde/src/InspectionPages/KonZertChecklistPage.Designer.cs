@@ -8,16 +8,10 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
     using System.Text;
     using System.Windows.Forms;
 
-    using Ecert.Onsite.Modules.InspectionOrder.Data;
-    using Ecert.Onsite.Modules.InspectionOrder.Data.InspectionOrderDataSetTableAdapters;
     using Ecert.Onsite.UI.Controls;
-    using Ecert.Onsite.UI.Resources;
     using Infragistics.Win;
     using Infragistics.Win.UltraWinGrid;
     using ValnoVio.Shared;
-    using ValnoVio.Shared.Controls;
-    using ValnoVio.Shared.Properties;
-    using Infragistics.Win.UltraWinEditors;
     using System.Data.Common;
 
     partial class KonZertChecklistPage

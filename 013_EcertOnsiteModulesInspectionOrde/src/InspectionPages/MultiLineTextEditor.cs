@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Ecert.Onsite.UI.Controls;
 using C1.Win.C1FlexGrid;
 using System.Drawing;
-using Ecert.Onsite.UI.ExtensionMethods;
 
 
 namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages

@@ -2,10 +2,8 @@ namespace Ecert.Onsite.Modules.InspectionOrder.SanctionDeadline
 {
     using Ecert.Onsite.Core.Data.Classes;
     using Ecert.Onsite.UI;
-    using Ecert.Onsite.UI.Forms;
     using Midetec.Core;
     using ValnoVio;
-    using ValnoVio.UI;
     using System;
     using System.Windows.Forms;
 

@@ -11,24 +11,15 @@ using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.UI;
 using Ecert.Onsite.UI.Controls;
 using Ecert.Onsite.UI.DataBinder;
-using Ecert.Onsite.UI.Extensions;
-using Ecert.Onsite.UI.Toolbars;
-using Ecert.Onsite.UI.Toolbars.Actions;
-using Ecert.Onsite.UI.Toolbars.Actions.Commands;
-using Ecert.Resources;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 using Midetec.Core;
-using ValnoVio.Shared.Controls;
-using Ecert.Onsite.Core.ServiceImpl;
 using Ecert.Onsite.UI.Controls.ControlEnDisAbler;
 using System.Linq;
 using System.ComponentModel.Design;
 using C1.Win.C1FlexGrid;
-using Image = Ecert.Onsite.UI.Toolbars.Image;
 using Ecert.Onsite.Document;
 using System.Runtime.InteropServices;
-using ValnoVio.Shared.EncryptionsStrings;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.SanctionDeadline
 {

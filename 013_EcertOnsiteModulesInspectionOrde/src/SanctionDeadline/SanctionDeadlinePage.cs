@@ -10,14 +10,12 @@ using System.Runtime.CompilerServices;
 using Ecert.Onsite.Modules.InspectionOrder.InspectionPages;
 using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.Core.Services;
-using Ecert.Onsite.Components.SupplierPicker;
 using Ecert.Onsite.Core;
 
 using Ecert.Onsite.UI;
 using Ecert.Onsite.UI.Controls;
 using Ecert.Onsite.Modules.InspectionOrder.Classes;
 using Ecert.Onsite.Document;
-using ValnoVio.eCInterfaces.Controls.FontSizeChangeEvent;
 using ValnoVio.eCInterfaces.Controls;
 using Infragistics.Win.UltraWinGrid;
 

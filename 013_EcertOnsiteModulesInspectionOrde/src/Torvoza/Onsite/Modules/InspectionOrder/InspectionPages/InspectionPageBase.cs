@@ -1,13 +1,13 @@
 using C1.Win.C1FlexGrid;
 using Ecert.Onsite.Core.Services;
-using Torvoza.Onsite.UI;
-using Torvoza.Onsite.UI.Controls;
+using Ecert.Onsite.UI;
+using Ecert.Onsite.UI.Controls;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinTabControl;
 using System.Windows.Forms;
 
-namespace Torvoza.Onsite.Modules.InspectionOrder.InspectionPages
+namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 {
 	/// <summary>
 	/// Basisklasse für alle Pages in der Inspektionsoberfläche.
