@@ -11,7 +11,7 @@ using System.Windows.Forms;
 
 namespace C1.Win.C1FlexGrid
 {
-    public class C1FlexGridBase : DataGridView
+    public partial class C1FlexGridBase : DataGridView
     {
         readonly Dictionary<DataGridViewCell, CellStyle> m_cellStyles = new Dictionary<DataGridViewCell, CellStyle>();
         readonly Dictionary<DataGridViewRow, Row> m_rows = new Dictionary<DataGridViewRow, Row>();
@@ -299,7 +299,7 @@ namespace C1.Win.C1FlexGrid
             }
         }
 
-        protected override void OnEditingControlShowing(DataGridViewEditingControlShowingEventArgs e)
+        void RaiseSetupEditor(DataGridViewEditingControlShowingEventArgs e)
         {
             base.OnEditingControlShowing(e);
             if (this.SetupEditor != null && this.CurrentCell != null)

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 namespace C1.Win.C1FlexGrid
 {
-    public class Column
+    public partial class Column
     {
         readonly C1FlexGridBase m_grid;
         readonly DataGridViewColumn m_column;
@@ -95,7 +95,7 @@ namespace C1.Win.C1FlexGrid
         }
     }
 
-    public class ColumnCollection : IEnumerable<Column>
+    public partial class ColumnCollection : IEnumerable<Column>
     {
         readonly C1FlexGridBase m_grid;
 
@@ -265,7 +265,7 @@ namespace C1.Win.C1FlexGrid
         }
     }
 
-    public class RowCollection : IEnumerable<Row>
+    public partial class RowCollection : IEnumerable<Row>
     {
         readonly C1FlexGridBase m_grid;
         readonly Row m_fixedRow;
