@@ -138,3 +138,14 @@ namespace Infragistics.Win.UltraWinDock
     {
     }
 }
+
+namespace Infragistics.Win.UltraWinDock
+{
+    /// <summary>
+    /// The control an unpinned pane slides out in; Owner is its dock manager.
+    /// </summary>
+    public class AutoHideControl : Panel
+    {
+        public UltraDockManager Owner { get; set; }
+    }
+}
