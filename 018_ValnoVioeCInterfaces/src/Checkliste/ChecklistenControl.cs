@@ -148,11 +148,14 @@ namespace ValnoVio.eCInterfaces.Checkliste
         // on to its children (KontrolleNavTreeNode.SetValue), the criteria of the scoring models
         // are checkpoints (Art 2).
         LEITFADEN = Root,
+        Leitfaden = Root,
         Master = Root,
         KATEGORIE = Ordner,
         Kategorie = Ordner,
+        kategorie = Ordner,
         CHECKPUNKT = Checkpunkt,
         Checkpoint = Checkpunkt,
+        Criteria = Checkpunkt,
         Krit = Checkpunkt,
         KontrollPunkt = Checkpunkt,
         CheckListPoint = Checkpunkt,
