@@ -13,9 +13,9 @@ namespace Ecert.Onsite.Core.Data
 	{
 		private DataTable m_table = null;
 
-		public static DataRowContainerBindingList<T2> CreateBindinglist<T2>(DataTable dt) where T2 : DataRowContainer
+		public static DataRowContainerBindingList<T> CreateBindinglist(DataTable dt)
 		{
-			return new DataRowContainerBindingList<T2>(dt) { AllowEdit = true, AllowNew = true, AllowRemove = true };
+			return new DataRowContainerBindingList<T>(dt) { AllowEdit = true, AllowNew = true, AllowRemove = true };
 		}
 
 		public DataRowContainerBindingList(DataTable table)
