@@ -425,7 +425,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
             if (point.Type == LeitfadenKnotenType.kategorie)
             {
                
-                List<AbweichungMassnahme> loadAbweichungMassnahmen = point.LoadAlleAbweichungMassnahmen(dt);
+                List<AbweichungMassnahme> loadAbweichungMassnahmen = point.LoadAlleAbweichungMassnahmen(dt).ToList();
                 foreach (AbweichungMassnahme abweichungMassnahme in loadAbweichungMassnahmen)
                 {
                     DefaultReportDatasource.DeviationRow rowA = rds.Deviation.NewDeviationRow();

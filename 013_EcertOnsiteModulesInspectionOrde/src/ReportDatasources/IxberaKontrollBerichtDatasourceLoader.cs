@@ -30,7 +30,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
 
             IxberaKontrollBerichtDatasource rds = CreateDatasource();
 
-            SanktionsUndFristenNanagementList fristen = order.GetSanktionsUndFristenManagement();
+            SanktionsUndFristenNanagementList fristen = order.GetSanktionsUndFristenManagement(false);
 
             #region Einstiegsseite
             IxberaKontrollBerichtDatasource.EntryPageRow row = rds.EntryPage.NewEntryPageRow();
@@ -567,7 +567,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
 
                 // An unset FK_Sanktionsstufe becomes Guid.Empty, so the lookup only matches a
                 // level whose ID is Guid.Empty.
-                var sanctionLevel = order.GetSanktionsStufen().FirstOrDefault(ss =>
+                var sanctionLevel = order.GetSanktionsStufen(Guid.Empty).FirstOrDefault(ss =>
                     ss.ID == GetValue(sanction.FK_Sanktionsstufe, Guid.Empty));
                 if (sanctionLevel != null) sanctionRow.SanctionLevelSequence = sanctionLevel.Reihung;
 
@@ -579,7 +579,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
 
             #region Sanctionen History
             foreach (SanktionUndFristenManagement sanction in
-                order.GetSanktionsUndFristenManagementHistory(false))
+                order.GetSanktionsUndFristenManagementHistory(false, null))
             {
                 IxberaKontrollBerichtDatasource.SanctionsHistoryRow sanctionRow = rds.SanctionsHistory.NewSanctionsHistoryRow();
                 if (!CompareEx.IsNull(sanction.FaelligAm)) sanctionRow.Deadline = GetValue(sanction.FaelligAm, DateTime.Now);
@@ -643,7 +643,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
 
                 sanctionRow.Reference = GetValue(sanction.ReferenzAbw, "");
 
-                var sanctionLevel = order.GetSanktionsStufen().FirstOrDefault(ss =>
+                var sanctionLevel = order.GetSanktionsStufen(Guid.Empty).FirstOrDefault(ss =>
                     ss.ID == GetValue(sanction.FK_Sanktionsstufe, Guid.Empty));
                 if (sanctionLevel != null) sanctionRow.SanctionLevelSequence = sanctionLevel.Reihung;
 
