@@ -1,0 +1,124 @@
+// DataSet CyvaLiaChecklistReportDatasource: the stored-procedure-shaped tables and columns its report loader fills.
+using System;
+using System.Data;
+
+namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
+{
+    public class CyvaLiaChecklistReportDatasource : DataSet
+    {
+        public CyvaLiaChecklistReportDatasource()
+        {
+            this.DataSetName = "CyvaLiaChecklistReportDatasource";
+            DataTable table = this.Tables.Add("Report_FLO_InspectionReport;1");
+            table.Columns.Add("FK_KontrollSammelAuftrag", typeof(System.Guid));
+            table.Columns.Add("PK_Person", typeof(System.Guid));
+            table.Columns.Add("ClientNumber1", typeof(string));
+            table.Columns.Add("ClientNameFull", typeof(string));
+            table.Columns.Add("AuditorNameFull", typeof(string));
+            table.Columns.Add("CertificationOfficer", typeof(string));
+            table.Columns.Add("Country", typeof(string));
+            table.Columns.Add("DateAudit", typeof(System.DateTime));
+            table.Columns.Add("Saison", typeof(string));
+            table.Columns.Add("InspectionserviceName", typeof(object));
+            table.Columns.Add("InspectionType", typeof(object));
+            table.Columns.Add("InspectionNumber", typeof(string));
+            table.Columns.Add("AuditFromDate", typeof(object));
+            table.Columns.Add("AuditToDate", typeof(object));
+            table.Columns.Add("BeginOfInspectionDate", typeof(object));
+            table.Columns.Add("BeginOfInspectionTime", typeof(object));
+            table.Columns.Add("EndOfInspectionDate", typeof(object));
+            table.Columns.Add("EndOfInspectionTime", typeof(object));
+            table.Columns.Add("CoAuditorNames", typeof(object));
+            table.Columns.Add("IsScore", typeof(bool));
+            table.Columns.Add("NotAudited", typeof(bool));
+            table = this.Tables.Add("Report_FLO_InspectionReportScore_Detail;1");
+            table.Columns.Add("PK_KonZertSammelauftrag", typeof(System.Guid));
+            table.Columns.Add("PK_KontrolleCheckliste", typeof(object));
+            table.Columns.Add("PK_KonzertDienstleistung", typeof(System.Guid));
+            table.Columns.Add("InspectionService", typeof(string));
+            table.Columns.Add("TypeOfAudit", typeof(string));
+            table.Columns.Add("VersionChecklist", typeof(string));
+            table.Columns.Add("ChecklistComment", typeof(string));
+            table.Columns.Add("ChecklistName", typeof(string));
+            table.Columns.Add("ApprovalOn", typeof(System.DateTime));
+            table.Columns.Add("PK_Checkliste1", typeof(System.Guid));
+            table.Columns.Add("EintragIndex", typeof(int));
+            table.Columns.Add("PK_Checkliste", typeof(System.Guid));
+            table.Columns.Add("CodeChapterMain", typeof(object));
+            table.Columns.Add("ChapterMain", typeof(object));
+            table.Columns.Add("CodeCheckpointChapter", typeof(object));
+            table.Columns.Add("CheckpointChapter", typeof(object));
+            table.Columns.Add("CodeCheckpointChapterSub", typeof(object));
+            table.Columns.Add("CheckpointChapterSub", typeof(object));
+            table.Columns.Add("CodeCheckpoint", typeof(object));
+            table.Columns.Add("CheckpointText", typeof(string));
+            table.Columns.Add("Memo", typeof(string));
+            table.Columns.Add("Reference", typeof(string));
+            table.Columns.Add("CriteriaCode", typeof(object));
+            table.Columns.Add("Criteria", typeof(string));
+            table.Columns.Add("Level_Year", typeof(object));
+            table.Columns.Add("CommenTotCheckpoint", typeof(string));
+            table.Columns.Add("DeviationCode", typeof(string));
+            table.Columns.Add("CheckpointResultText", typeof(string));
+            table.Columns.Add("ResultCode", typeof(object));
+            table.Columns.Add("Reihung", typeof(int));
+            table.Columns.Add("ConfRank1", typeof(object));
+            table.Columns.Add("ConfRank2", typeof(object));
+            table.Columns.Add("ConfRank3", typeof(object));
+            table.Columns.Add("ConfRank4", typeof(object));
+            table.Columns.Add("ConfRank5", typeof(object));
+            table.Columns.Add("SelectedRank", typeof(object));
+            table.Columns.Add("Scorechecklist", typeof(bool));
+            table = this.Tables.Add("Report_FLO_InspectionReport_Detail;1");
+            table.Columns.Add("HasCheckpointWithResult", typeof(object));
+            table.Columns.Add("PK_KonZertSammelauftrag", typeof(System.Guid));
+            table.Columns.Add("PK_KontrolleCheckliste", typeof(object));
+            table.Columns.Add("PK_KonzertDienstleistung", typeof(System.Guid));
+            table.Columns.Add("InspectionService", typeof(string));
+            table.Columns.Add("TypeOfAudit", typeof(string));
+            table.Columns.Add("VersionChecklist", typeof(string));
+            table.Columns.Add("ChecklistComment", typeof(string));
+            table.Columns.Add("ChecklistName", typeof(string));
+            table.Columns.Add("ApprovalOn", typeof(System.DateTime));
+            table.Columns.Add("EintragIndex", typeof(int));
+            table.Columns.Add("PK_Checkliste1", typeof(System.Guid));
+            table.Columns.Add("PK_Checkliste", typeof(System.Guid));
+            table.Columns.Add("CodeChapterMain", typeof(object));
+            table.Columns.Add("ChapterMain", typeof(object));
+            table.Columns.Add("CodeCheckpointChapter", typeof(object));
+            table.Columns.Add("CheckpointChapter", typeof(object));
+            table.Columns.Add("CodeCheckpointChapterSub", typeof(object));
+            table.Columns.Add("CheckpointChapterSub", typeof(object));
+            table.Columns.Add("CodeCheckpoint", typeof(object));
+            table.Columns.Add("CheckpointText", typeof(string));
+            table.Columns.Add("Memo", typeof(string));
+            table.Columns.Add("Reference", typeof(string));
+            table.Columns.Add("CriteriaCode", typeof(object));
+            table.Columns.Add("Criteria", typeof(string));
+            table.Columns.Add("Level_Year", typeof(object));
+            table.Columns.Add("CommenTotCheckpoint", typeof(string));
+            table.Columns.Add("DeviationCode", typeof(string));
+            table.Columns.Add("Deviation", typeof(string));
+            table.Columns.Add("MeasureCode", typeof(string));
+            table.Columns.Add("Measure", typeof(string));
+            table.Columns.Add("CheckpointResultText", typeof(string));
+            table.Columns.Add("ResultCode", typeof(object));
+            table.Columns.Add("ConfirmationMehtod", typeof(string));
+            table.Columns.Add("ResponsiblePerson", typeof(string));
+            table.Columns.Add("Reihung", typeof(int));
+            table.Columns.Add("Scorechecklist", typeof(bool));
+            table.Columns.Add("IsActive", typeof(bool));
+            table.Columns.Add("IsDependentCheckpoint", typeof(bool));
+            table.Columns.Add("DependentCheckpointResultCode", typeof(object));
+            table = this.Tables.Add("Report_FLO_InspectionProducts;1");
+            table.Columns.Add("PK_VerarbeitungsproduktZuVerarbeiter", typeof(object));
+            table.Columns.Add("ProductCategory", typeof(string));
+            table.Columns.Add("ProductForm", typeof(string));
+            table.Columns.Add("ProductType", typeof(string));
+            table.Columns.Add("PK_KontrolleCheckliste", typeof(object));
+            table.Columns.Add("Conformity", typeof(string));
+            table.Columns.Add("JaNein", typeof(object));
+            table.Columns.Add("Rank", typeof(object));
+        }
+    }
+}
