@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.Misc
 {
-    public class UltraTilePanel : FlowLayoutPanel, System.ComponentModel.ISupportInitialize
+    public partial class UltraTilePanel : FlowLayoutPanel, System.ComponentModel.ISupportInitialize
     {
         public void BeginInit()
         {
@@ -49,7 +49,7 @@ namespace Infragistics.Win.Misc
         }
     }
 
-    public class UltraTile : GroupBox
+    public partial class UltraTile : GroupBox
     {
         public string Caption
         {

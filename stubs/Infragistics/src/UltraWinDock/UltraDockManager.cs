@@ -11,7 +11,7 @@ using Infragistics.Shared;
 
 namespace Infragistics.Win.UltraWinDock
 {
-    public class UltraDockManager : UltraComponentBase
+    public partial class UltraDockManager : UltraComponentBase
     {
         public UltraDockManager()
             : this(null)
@@ -71,7 +71,7 @@ namespace Infragistics.Win.UltraWinDock
         public Appearance TabAppearance { get; } = new Appearance();
     }
 
-    public abstract class DockablePaneBase
+    public abstract partial class DockablePaneBase
     {
         public string Key { get; set; }
 
@@ -80,7 +80,7 @@ namespace Infragistics.Win.UltraWinDock
         public System.Drawing.Size Size { get; set; }
     }
 
-    public class DockableGroupPane : DockablePaneBase
+    public partial class DockableGroupPane : DockablePaneBase
     {
         public DockableGroupPane()
         {
@@ -93,7 +93,7 @@ namespace Infragistics.Win.UltraWinDock
     /// <summary>
     /// A pane showing one control; its text is the control's text.
     /// </summary>
-    public class DockableControlPane : DockablePaneBase
+    public partial class DockableControlPane : DockablePaneBase
     {
         public DockableControlPane(string key, string text, Control control)
         {
@@ -102,7 +102,7 @@ namespace Infragistics.Win.UltraWinDock
             this.Text = text;
         }
 
-        public Control Control { get; private set; }
+        public Control Control { get; set; }
 
         public override string Text
         {
@@ -120,21 +120,21 @@ namespace Infragistics.Win.UltraWinDock
     /// <summary>
     /// The control a dock area is shown in.
     /// </summary>
-    public class WindowDockingArea : Panel
+    public partial class WindowDockingArea : Panel
     {
     }
 
     /// <summary>
     /// The control holding the tabs of unpinned panes.
     /// </summary>
-    public class UnpinnedTabArea : Panel
+    public partial class UnpinnedTabArea : Panel
     {
     }
 
     /// <summary>
     /// The window a pane's control is shown in.
     /// </summary>
-    public class DockableWindow : Panel
+    public partial class DockableWindow : Panel
     {
     }
 }

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinGrid
 {
-    public class UltraGridColumn
+    public partial class UltraGridColumn
     {
         readonly DataGridViewColumn m_column;
         readonly string m_key;
@@ -87,7 +87,7 @@ namespace Infragistics.Win.UltraWinGrid
         }
     }
 
-    public class ColumnHeader
+    public partial class ColumnHeader
     {
         readonly DataGridViewColumn m_column;
         string m_caption;

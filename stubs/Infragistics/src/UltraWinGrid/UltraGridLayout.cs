@@ -12,7 +12,7 @@ using System.Xml.Linq;
 
 namespace Infragistics.Win.UltraWinGrid
 {
-    public class UltraGridLayout
+    public partial class UltraGridLayout
     {
         readonly UltraGrid m_grid;
         readonly List<UltraGridBand> m_bands = new List<UltraGridBand>();
@@ -50,7 +50,7 @@ namespace Infragistics.Win.UltraWinGrid
 
         public GroupByBox GroupByBox { get; private set; }
 
-        public Appearance Appearance { get; private set; }
+        public Appearance Appearance { get; set; }
 
         public RowSelectorImages RowSelectorImages { get; private set; }
 
@@ -196,7 +196,7 @@ namespace Infragistics.Win.UltraWinGrid
     /// <summary>
     /// The group-by box; the stand-in grid does not group, so it shows nothing of it.
     /// </summary>
-    public class GroupByBox
+    public partial class GroupByBox
     {
         public GroupByBox()
         {
@@ -208,8 +208,8 @@ namespace Infragistics.Win.UltraWinGrid
 
         public string Prompt { get; set; }
         public bool Hidden { get; set; }
-        public Appearance Appearance { get; private set; }
-        public Appearance PromptAppearance { get; private set; }
+        public Appearance Appearance { get; set; }
+        public Appearance PromptAppearance { get; set; }
         public UIElementBorderStyle ButtonBorderStyle { get; set; }
         public UIElementBorderStyle BorderStyle { get; set; }
         public GroupByBoxStyle Style { get; set; }

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinGrid
 {
-    public class UltraGridOverride
+    public partial class UltraGridOverride
     {
         readonly UltraGrid m_grid;
         AllowAddNew m_allowAddNew;
@@ -88,16 +88,16 @@ namespace Infragistics.Win.UltraWinGrid
         public UIElementBorderStyle BorderStyleCell { get; set; }
         public UIElementBorderStyle BorderStyleRowSelector { get; set; }
 
-        public Appearance HeaderAppearance { get; } = new Appearance();
+        public Appearance HeaderAppearance { get; set; } = new Appearance();
         public Appearance HotTrackHeaderAppearance { get; } = new Appearance();
-        public Appearance RowAppearance { get; } = new Appearance();
+        public Appearance RowAppearance { get; set; } = new Appearance();
         public Appearance RowSelectorAppearance { get; } = new Appearance();
-        public Appearance ActiveRowAppearance { get; } = new Appearance();
+        public Appearance ActiveRowAppearance { get; set; } = new Appearance();
         public Appearance HotTrackRowCellAppearance { get; } = new Appearance();
         public Appearance HotTrackRowAppearance { get; } = new Appearance();
         public Appearance HotTrackCellAppearance { get; } = new Appearance();
         public Appearance SelectedRowAppearance { get; } = new Appearance();
-        public Appearance GroupByRowAppearance { get; } = new Appearance();
+        public Appearance GroupByRowAppearance { get; set; } = new Appearance();
 
         internal void Apply()
         {

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinGrid
 {
-    public class UltraGridRow
+    public partial class UltraGridRow
     {
         readonly UltraGrid m_grid;
 
@@ -99,7 +99,7 @@ namespace Infragistics.Win.UltraWinGrid
         }
     }
 
-    public class UltraGridCell
+    public partial class UltraGridCell
     {
         readonly UltraGridRow m_row;
         readonly string m_key;

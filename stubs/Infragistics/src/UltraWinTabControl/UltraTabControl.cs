@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinTabControl
 {
-    public class UltraTabControl : TabControl, System.ComponentModel.ISupportInitialize
+    public partial class UltraTabControl : TabControl, System.ComponentModel.ISupportInitialize
     {
         public void BeginInit()
         {

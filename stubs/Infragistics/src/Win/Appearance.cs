@@ -6,7 +6,7 @@ using System.Drawing;
 
 namespace Infragistics.Win
 {
-    public class Appearance
+    public partial class Appearance
     {
         public Appearance()
         {
