@@ -288,7 +288,7 @@ namespace C1.Win.C1FlexGrid
                 this.AfterDeleteRow(this, e);
         }
 
-        protected override void OnCellBeginEdit(DataGridViewCellCancelEventArgs e)
+        void RaiseStartEdit(DataGridViewCellCancelEventArgs e)
         {
             base.OnCellBeginEdit(e);
             if (this.StartEdit != null)
@@ -306,7 +306,7 @@ namespace C1.Win.C1FlexGrid
                 this.SetupEditor(this, new RowColEventArgs(this.Row, this.Col));
         }
 
-        protected override void OnCellEndEdit(DataGridViewCellEventArgs e)
+        void RaiseLeaveEdit(DataGridViewCellEventArgs e)
         {
             base.OnCellEndEdit(e);
             if (this.LeaveEdit != null)
@@ -343,7 +343,7 @@ namespace C1.Win.C1FlexGrid
         /// <summary>
         /// Every second row without a style of its own gets the renderer's alternating background.
         /// </summary>
-        protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
+        void RaiseCellPainting(DataGridViewCellPaintingEventArgs e)
         {
             base.OnCellPainting(e);
             if (e.Handled || this.Renderer == null || e.RowIndex < 0 || e.ColumnIndex < 0 || e.RowIndex % 2 == 0

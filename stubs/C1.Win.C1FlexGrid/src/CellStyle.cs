@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace C1.Win.C1FlexGrid
 {
-    public class CellStyle
+    public partial class CellStyle
     {
         readonly C1FlexGridBase m_grid;
         Color m_backColor = Color.Empty;
@@ -106,7 +106,7 @@ namespace C1.Win.C1FlexGrid
         }
     }
 
-    public class CellStyleCollection
+    public partial class CellStyleCollection
     {
         readonly C1FlexGridBase m_grid;
         readonly Dictionary<string, CellStyle> m_styles = new Dictionary<string, CellStyle>(StringComparer.OrdinalIgnoreCase);

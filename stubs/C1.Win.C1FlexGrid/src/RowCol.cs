@@ -174,7 +174,7 @@ namespace C1.Win.C1FlexGrid
         }
     }
 
-    public class Row
+    public partial class Row
     {
         readonly C1FlexGridBase m_grid;
         readonly DataGridViewRow m_row;
@@ -228,17 +228,20 @@ namespace C1.Win.C1FlexGrid
 
         public object UserData { get; set; }
 
+        Node m_node;
+
         /// <summary>
-        /// Outline rows are not shown by the stand-in grid.
+        /// An outline row (group row); its Node holds its level.
         /// </summary>
         public bool IsNode
         {
-            get { return false; }
+            get { return m_node != null; }
+            set { m_node = value ? (m_node ?? new Node()) : null; }
         }
 
         public Node Node
         {
-            get { return null; }
+            get { return m_node; }
         }
 
         public CellStyle Style
@@ -332,8 +335,8 @@ namespace C1.Win.C1FlexGrid
     /// <summary>
     /// An outline node (group row).
     /// </summary>
-    public class Node
+    public partial class Node
     {
-        public int Level { get; internal set; }
+        public int Level { get; set; }
     }
 }
