@@ -106,21 +106,11 @@ namespace Infragistics.Win.UltraWinGrid
 {
     public enum ColumnStyle { Default, Edit, EditButton, CheckBox, DropDown, DropDownList, DropDownValidate, Button, Date, DateWithoutDropDown, Time, Integer, Double, Currency, FormattedText }
 
-    public enum CellClickAction { Default, Edit, RowSelect, CellSelect, EditAndSelectText, ActivateOnly }
-
-    public enum HeaderClickAction { Default, Select, SortSingle, SortMulti, ExternalSortSingle, ExternalSortMulti }
-
     public enum AllowMultiCellOperation { None, Copy, Cut, Delete, Paste, Undo, Redo, All }
 
     public enum RowSelectorHeaderStyle { Default, None, ExtendFirstColumn, SeparateElement, ColumnChooserButton }
 
     public enum RowSelectorStyle { Default, None, Standard, Header }
-
-    public enum ScrollBounds { ScrollToLastItem, ScrollToFill }
-
-    public enum ScrollStyle { Deferred, Immediate }
-
-    public enum ViewStyleBand { Horizontal, Vertical, OutlookGroupBy }
 
     public enum FixedHeaderIndicator { Default, Button, None, InSwapDropDown }
 
@@ -143,16 +133,6 @@ namespace Infragistics.Win.UltraWinGrid
         public DefaultableBoolean CaptionVisible { get; set; }
 
         public int MaxBandDepth { get; set; }
-
-        public int MaxColScrollRegions { get; set; }
-
-        public int MaxRowScrollRegions { get; set; }
-
-        public ScrollBounds ScrollBounds { get; set; }
-
-        public ScrollStyle ScrollStyle { get; set; }
-
-        public ViewStyleBand ViewStyleBand { get; set; }
 
         readonly Infragistics.Win.ValueListsCollection m_valueLists = new Infragistics.Win.ValueListsCollection();
 
@@ -178,9 +158,7 @@ namespace Infragistics.Win.UltraWinGrid
         public AllowMultiCellOperation AllowMultiCellOperations { get; set; }
         public DefaultableBoolean AllowRowFiltering { get; set; }
         public UIElementBorderStyle BorderStyleRow { get; set; }
-        public CellClickAction CellClickAction { get; set; }
         public int CellPadding { get; set; }
-        public HeaderClickAction HeaderClickAction { get; set; }
         public int MaxSelectedRows { get; set; }
         public RowSelectorHeaderStyle RowSelectorHeaderStyle { get; set; }
         public RowSelectorStyle RowSelectorStyle { get; set; }
