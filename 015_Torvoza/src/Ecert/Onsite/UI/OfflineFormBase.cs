@@ -62,6 +62,48 @@ namespace Ecert.Onsite.UI
                 this.Icon = main.Icon;
         }
 
+        private Controls.ECSpellChecker m_spellChecker;
+
+        /// <summary>
+        /// Turns spell checking of the control (and the text boxes in it) on or off.
+        /// </summary>
+        public void ActivateSpellChecking(Control control, bool active)
+        {
+            if (m_spellChecker == null)
+                m_spellChecker = new Controls.ECSpellChecker();
+            m_spellChecker.SetSpellChecking(control, active);
+        }
+
+        /// <summary>
+        /// Shows the form inside the container as a borderless child control, filling it when fill is set.
+        /// </summary>
+        public void ShowAsControl(Control container, bool fill)
+        {
+            this.TopLevel = false;
+            this.FormBorderStyle = FormBorderStyle.None;
+            if (fill)
+                this.Dock = DockStyle.Fill;
+            container.Controls.Add(this);
+            this.Show();
+        }
+
+        /// <summary>
+        /// Ends the edits still open in the form's grids, so their values reach the data.
+        /// </summary>
+        public virtual void EndEdit()
+        {
+            EndGridEdits(this);
+        }
+
+        private static void EndGridEdits(Control control)
+        {
+            DataGridView grid = control as DataGridView;
+            if (grid != null && grid.IsCurrentCellInEditMode)
+                grid.EndEdit();
+            foreach (Control child in control.Controls)
+                EndGridEdits(child);
+        }
+
         protected override void OnLoad(EventArgs e)
         {
             StyleManager.ApplyStyle(this, true);

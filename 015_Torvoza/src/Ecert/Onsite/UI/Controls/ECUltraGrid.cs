@@ -14,7 +14,7 @@ namespace Ecert.Onsite.UI.Controls
     /// The application's grid: an UltraGrid set up by modes, with localizable grid texts and a
     /// filter image in the header of every column that has an active filter.
     /// </summary>
-    public class ECUltraGrid : UltraGrid
+    public partial class ECUltraGrid : UltraGrid
     {
         [Flags]
         public enum GridModes

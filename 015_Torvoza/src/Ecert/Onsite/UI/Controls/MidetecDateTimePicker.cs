@@ -38,6 +38,35 @@ namespace Ecert.Onsite.UI.Controls
             }
         }
 
+        /// <summary>
+        /// The value for the database: DBNull when the picker's check box is shown and unchecked,
+        /// else the date. Setting DBNull or null unchecks it.
+        /// </summary>
+        [Browsable(false)]
+        public object DBValue
+        {
+            get { return this.ShowCheckBox && !this.Checked ? (object)System.DBNull.Value : this.Value; }
+            set
+            {
+                if (value == null || value is System.DBNull)
+                {
+                    if (this.ShowCheckBox)
+                        this.Checked = false;
+                }
+                else
+                {
+                    this.Value = System.Convert.ToDateTime(value);
+                    if (this.ShowCheckBox)
+                        this.Checked = true;
+                }
+            }
+        }
+
+        /// <summary>
+        /// How the picker sizes itself in a layout (kept for the designer).
+        /// </summary>
+        public AutoSizeMode AutoSizeMode { get; set; }
+
         protected override void WndProc(ref Message m)
         {
             base.WndProc(ref m);
