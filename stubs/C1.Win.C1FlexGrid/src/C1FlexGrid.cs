@@ -109,8 +109,25 @@ namespace C1.Win.C1FlexGrid
         /// </summary>
         public Control Editor
         {
-            get { return this.EditingControl; }
+            get { return m_editor ?? this.EditingControl; }
+            set
+            {
+                if (m_editor != null && m_editor != value)
+                    m_editor.Visible = false;
+                m_editor = value;
+                if (value == null)
+                    return;
+                Rectangle cell = GetCellRect(this.Row, this.Col);
+                if (value.Parent != this)
+                    this.Controls.Add(value);
+                value.Bounds = cell;
+                value.Visible = true;
+                value.BringToFront();
+                value.Focus();
+            }
         }
+
+        Control m_editor;
 
         /// <summary>
         /// Outline nodes; the stand-in grid shows no subtotals, so there are none.

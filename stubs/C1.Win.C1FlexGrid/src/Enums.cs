@@ -40,7 +40,10 @@ namespace C1.Win.C1FlexGrid
     {
         None,
         Above,
-        Below
+        Below,
+        Both,
+        Flat,
+        UserClick
     }
 
     public enum DrawModeEnum

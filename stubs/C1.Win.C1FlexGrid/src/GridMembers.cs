@@ -9,6 +9,8 @@ using System.Windows.Forms;
 
 namespace C1.Win.C1FlexGrid
 {
+    public enum AllowFiltering { None, Default, ByValue, ByCondition, Custom }
+
     public enum ImageAlignEnum { LeftTop, LeftCenter, LeftBottom, CenterTop, CenterCenter, CenterBottom, RightTop, RightCenter, RightBottom, Scale, Stretch, Tile, Hide, General }
 
     public enum TextAlignEnum { LeftTop, LeftCenter, LeftBottom, CenterTop, CenterCenter, CenterBottom, RightTop, RightCenter, RightBottom, GeneralTop, GeneralCenter, GeneralBottom }
@@ -166,7 +168,7 @@ namespace C1.Win.C1FlexGrid
             }
         }
 
-        public bool AllowFiltering { get; set; }
+        public AllowFiltering AllowFiltering { get; set; }
 
         /// <summary>
         /// The column's left edge in the grid, in pixels.
@@ -271,7 +273,7 @@ namespace C1.Win.C1FlexGrid
 
         public event RowColEventHandler CellChanged;
 
-        public event EventHandler AfterSelChange;
+        public event RangeEventHandler AfterSelChange;
 
         protected override void OnCellValueChanged(DataGridViewCellEventArgs e)
         {
@@ -313,7 +315,7 @@ namespace C1.Win.C1FlexGrid
         {
             base.OnSelectionChanged(e);
             if (this.AfterSelChange != null)
-                this.AfterSelChange(this, e);
+                this.AfterSelChange(this, new RangeEventArgs(this.Selection, this.Selection));
         }
 
         protected override void OnCellMouseEnter(DataGridViewCellEventArgs e)

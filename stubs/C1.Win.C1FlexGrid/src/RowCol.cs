@@ -104,14 +104,35 @@ namespace C1.Win.C1FlexGrid
             m_grid = grid;
         }
 
+        int m_fixed = 1;
+
+        /// <summary>
+        /// 1: column 0 is the row-header column; 0: no row headers, column 0 is the first grid column.
+        /// </summary>
         public int Fixed
         {
-            get { return 1; }
+            get { return m_fixed; }
+            set
+            {
+                m_fixed = Math.Min(1, Math.Max(0, value));
+                m_grid.RowHeadersVisible = m_fixed > 0;
+            }
         }
 
+        /// <summary>
+        /// Setting the count adds unbound text columns or removes the last ones.
+        /// </summary>
         public int Count
         {
             get { return m_grid.Columns.Count + this.Fixed; }
+            set
+            {
+                int wanted = Math.Max(0, value - this.Fixed);
+                while (m_grid.Columns.Count > wanted)
+                    m_grid.Columns.RemoveAt(m_grid.Columns.Count - 1);
+                while (m_grid.Columns.Count < wanted)
+                    Add();
+            }
         }
 
         public Column this[int index]
@@ -284,9 +305,20 @@ namespace C1.Win.C1FlexGrid
             get { return 1; }
         }
 
+        /// <summary>
+        /// Setting the count adds empty rows or removes the last ones (unbound grid).
+        /// </summary>
         public int Count
         {
             get { return m_grid.GridRows.Count + this.Fixed; }
+            set
+            {
+                int wanted = Math.Max(0, value - this.Fixed);
+                while (m_grid.GridRows.Count > wanted)
+                    m_grid.GridRows.RemoveAt(m_grid.GridRows.Count - 1);
+                if (m_grid.GridRows.Count < wanted && m_grid.Columns.Count > 0)
+                    m_grid.GridRows.Add(wanted - m_grid.GridRows.Count);
+            }
         }
 
         public int DefaultSize

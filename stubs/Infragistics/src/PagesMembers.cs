@@ -110,8 +110,6 @@ namespace Infragistics.Win.UltraWinGrid
 
     public enum RowSelectorHeaderStyle { Default, None, ExtendFirstColumn, SeparateElement, ColumnChooserButton }
 
-    public enum RowSelectorStyle { Default, None, Standard, Header }
-
     public enum FixedHeaderIndicator { Default, Button, None, InSwapDropDown }
 
     public enum RefreshRow { RefreshDisplay, FireInitializeRow, ReloadData }
@@ -161,7 +159,7 @@ namespace Infragistics.Win.UltraWinGrid
         public int CellPadding { get; set; }
         public int MaxSelectedRows { get; set; }
         public RowSelectorHeaderStyle RowSelectorHeaderStyle { get; set; }
-        public RowSelectorStyle RowSelectorStyle { get; set; }
+        public HeaderStyle RowSelectorStyle { get; set; }
     }
 
     public partial class GroupByBox
@@ -222,6 +220,14 @@ namespace Infragistics.Win.UltraWinGrid
                 return false;
             this.GridRow.DataGridView.Rows.Remove(this.GridRow);
             return true;
+        }
+
+        /// <summary>
+        /// Removes the row (the stand-in asks no question first).
+        /// </summary>
+        public bool Delete(bool displayPrompt)
+        {
+            return Delete();
         }
 
         public void Refresh()

@@ -27,7 +27,7 @@ namespace Infragistics.Win.UltraWinTabControl
 
         public UltraTabsCollection Tabs { get; private set; }
 
-        public UltraTabSharedControlsPage SharedControlsPage { get; private set; }
+        public UltraTabSharedControlsPage SharedControlsPage { get; set; }
 
         public bool UseAppStyling { get; set; }
         public DefaultableBoolean UseFlatMode { get; set; }

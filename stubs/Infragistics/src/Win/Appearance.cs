@@ -97,6 +97,8 @@ namespace Infragistics.Win
     public class FontData
     {
         public DefaultableBoolean Bold { get; set; }
+
+        public DefaultableBoolean Italic { get; set; }
     }
 
     public enum DefaultableBoolean
