@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinTabControl
 {
-    public class UltraTabControl : TabControl, System.ComponentModel.ISupportInitialize
+    public partial class UltraTabControl : TabControl, System.ComponentModel.ISupportInitialize
     {
         public void BeginInit()
         {
@@ -27,7 +27,7 @@ namespace Infragistics.Win.UltraWinTabControl
 
         public UltraTabsCollection Tabs { get; private set; }
 
-        public UltraTabSharedControlsPage SharedControlsPage { get; private set; }
+        public UltraTabSharedControlsPage SharedControlsPage { get; set; }
 
         public bool UseAppStyling { get; set; }
         public DefaultableBoolean UseFlatMode { get; set; }
