@@ -6,6 +6,8 @@ using Ecert.Onsite.Core.Configuration;
 using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.Modules.InspectionOrder;
+using Ecert.Onsite.Modules.InspectionOrder.ReportDatasources;
+using Ecert.Onsite.Core.Services.Reporting;
 using Ecert.Onsite.UI;
 using ValnoVio.Shared;
 using Xunit;
@@ -78,8 +80,11 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             points.Rows.Add(Guid.NewGuid(), kontrolle, point1, module, 2, true, 1, full1, full1, DBNull.Value, leitfaden, 2);
             points.Rows.Add(Guid.NewGuid(), kontrolle, point2, module, 2, true,
                 secondAnswered ? (object)1 : DBNull.Value, secondAnswered ? (object)none2 : DBNull.Value, secondAnswered ? (object)none2 : DBNull.Value, DBNull.Value, leitfaden, 3);
-            Table(ds, "KontrolleCheckListeLeitfaden", "PK_KontrolleCheckListeLeitfaden", typeof(Guid), "FK_Kontrolle", typeof(Guid), "FK_Checkliste", typeof(Guid), "Code", typeof(string), "Checkliste_Text", typeof(string))
+            Table(ds, "KontrolleCheckListeLeitfaden", "PK_KontrolleCheckListeLeitfaden", typeof(Guid), "FK_Kontrolle", typeof(Guid), "FK_Checkliste", typeof(Guid), "Code", typeof(string), "Checkliste_Text", typeof(string),
+                "CheckListe_Bezeichnung", typeof(string), "CheckListe_Beschreibung", typeof(string), "Kriterienart", typeof(int), "Level", typeof(int), "Prioritaet", typeof(int), "Referenz", typeof(string))
                 .Rows.Add(Guid.NewGuid(), kontrolle, point2, "1.2", "Lager sauber");
+            ds.Tables["KontrolleCheckListeLeitfaden"].Rows.Add(Guid.NewGuid(), kontrolle, module, "1", "Lager");
+            ds.Tables["KontrolleCheckListeLeitfaden"].Rows.Add(Guid.NewGuid(), kontrolle, point1, "1.1", "Lager trocken");
             DataTable answers = Table(ds, "ChecklisteZuKontrollErgebnis", "PK_CheckListeZuKontrollErgebnis", typeof(Guid), "FK_Checkliste", typeof(Guid),
                 "FK_KontrollErgebnis", typeof(int), "Value", typeof(decimal));
             answers.PrimaryKey = new[] { answers.Columns[0] };
@@ -100,6 +105,10 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             Table(ds, "WorkflowValidators", "PK_KonZertWorkFlowValidation", typeof(Guid), "ValidierungsText", typeof(string), "Verbindlich", typeof(bool))
                 .Rows.Add(Validator, "Not answered: {0}", true);
             Table(ds, "KDLWorkflowValidators", "PK_KonZertWorkFlowValidation", typeof(Guid), "FK_KonZertDienstleistung", typeof(Guid), "Verbindlich", typeof(bool));
+            Table(ds, "KontrollbegleitungZuEinstiegsseite", "BegleitungName", typeof(string), "FunktionsName", typeof(string), "FK_Kontrollbegleitung", typeof(int));
+            Table(ds, "AuditbegleitungZuEinstiegsseite", "BegleitungName", typeof(string), "FunktionsName", typeof(string), "FK_Auditbegleitung", typeof(int));
+            Table(ds, "KontrollZeitZuEinstiegsSeite", "PK_KontrollZeitZuEinstiegsSeite", typeof(Guid));
+            Table(ds, "KontrolleCheckListeZuAbweichungMassnahme", "PK_KontrolleCheckListeZuAbweichungMassnahme", typeof(Guid), "FK_KontrolleCheckliste", typeof(Guid), "FK_Kontrolle", typeof(Guid), "ID_CheckListeZuAbweichungZuMassnahme", typeof(Guid));
             Table(ds, "STMemoSubject", "PK_ST", typeof(int), "FK_STParent", typeof(int));
             Table(ds, "Notizen", "PK_Notizen", typeof(Guid), "FK_Person", typeof(Guid), "Betreff", typeof(string));
 
@@ -141,6 +150,20 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             Assert.Equal(new object[] { "high", 3 }, saved.Tables["HeaderData"].Rows[0].ItemArray.Skip(4).Take(2).ToArray());
             InspectionOrderStorage.Instance.Refresh(); // as the order form does after saving
             Assert.Equal(StorageItemStatus.Modified, InspectionOrderStorage.Instance.Items.Single().Status);
+        }
+
+        [Fact]
+        public void TheDefaultReportDataSetHoldsTheOrderAndItsChecklist()
+        {
+            WriteOrder(true);
+            InspectionOrder order = InspectionOrderStorage.Instance.Load(orderId);
+
+            // As PrintInspectionReportCommand creates the configured loader and hands the result to "OpenReport".
+            var report = (DataSetReportDatasource)new DefaultReportDatasourceLoader().Load(order);
+
+            var data = (DefaultReportDatasource)report.Data;
+            Assert.Equal("Hof Muster", ((DefaultReportDatasource.EntryPageRow)data.EntryPage.Rows[0]).InspectedClient);
+            Assert.Equal(3, data.Checklist.Rows.Count);
         }
 
         [Fact]
