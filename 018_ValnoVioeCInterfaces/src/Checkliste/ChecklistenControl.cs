@@ -193,7 +193,16 @@ namespace ValnoVio.eCInterfaces.Checkliste
         AnzBer = 127,
         Geraet = 128,
         GeraeteVon = 129,
-        GeraeteGruppe = 130
+        GeraeteGruppe = 130,
+
+        // Names the inspection-order checklist page (013) uses for the node kinds of its grid rows.
+        Leitfadenobjekt = Root,
+        Compound = Ordner,
+        Block = Gruppe,
+        Item = Checkpunkt,
+        MergedItem = MergeGruppe,
+        WFKlasse = 131,
+        Eingabe = 132
     }
 
     /// <summary>

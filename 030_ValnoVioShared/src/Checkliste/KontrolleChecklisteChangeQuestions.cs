@@ -28,7 +28,9 @@ namespace ValnoVio.Shared.Checkliste
         {
             NoAction = 0,
             Set,
-            Remove
+            Remove,
+            // Only a question is asked; nothing is set or removed by itself.
+            AskOnly
         }
 
         /// <summary>
