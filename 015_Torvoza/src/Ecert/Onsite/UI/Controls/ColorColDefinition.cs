@@ -24,7 +24,9 @@ namespace Ecert.Onsite.UI.Controls
         /// </summary>
         public enum AnwendenAufEnum
         {
-            Schrift = 0, Hintergrund = 1, HintergrundVerlauf = 2, DisabledHintergrund = 3, DisabledHintergrundVerlauf = 4
+            Schrift = 0, Hintergrund = 1, HintergrundVerlauf = 2, DisabledHintergrund = 3, DisabledHintergrundVerlauf = 4,
+            // The sanctions page colours overdue rows' text by this older name.
+            description = Schrift
         }
 
         private ColorColDefinition.RowIsColoredDelegate isRowColored = null;
