@@ -355,6 +355,11 @@ namespace C1.Win.C1FlexGrid
             e.Handled = true;
         }
 
+        public bool SetData(int row, string colName, object value, bool coerce)
+        {
+            return SetData(row, this.Cols[colName].Index, value, coerce);
+        }
+
         public object this[int row, string colName]
         {
             get { return this[row, this.Cols[colName].Index]; }

@@ -291,10 +291,45 @@ namespace Infragistics.Win.UltraWinDock
         public DockedLocation DockedLocation { get; private set; }
 
         public Guid Id { get; private set; }
+
+        /// <summary>
+        /// The dock area this one is placed before (designer layout).
+        /// </summary>
+        public Guid DockedBefore { get; set; }
+
+        public Point FloatingLocation { get; set; }
+    }
+
+    /// <summary>
+    /// The dock manager's texts: customized ones, else the text's name.
+    /// </summary>
+    public static class Resources
+    {
+        static readonly Dictionary<string, string> s_texts = new Dictionary<string, string>();
+
+        public static void SetCustomizedString(string name, string text)
+        {
+            s_texts[name] = text;
+        }
+
+        public static string GetString(string name)
+        {
+            string text;
+            return s_texts.TryGetValue(name, out text) ? text : name;
+        }
     }
 
     public partial class DockableGroupPane
     {
+        /// <summary>
+        /// The designer's form: the group's id, its floating and docked parents' ids and indexes.
+        /// </summary>
+        public DockableGroupPane(Guid id, Guid floatingParentId, int floatingIndex, Guid dockedParentId, int dockedIndex)
+            : this()
+        {
+            Key = id.ToString();
+        }
+
         public ChildPaneStyle ChildPaneStyle { get; set; }
 
         public int SelectedTabIndex { get; set; }
@@ -417,7 +452,19 @@ namespace Infragistics.Win.UltraWinDock
 
         IEnumerable<DockableControlPane> All()
         {
-            return m_manager.DockAreas.SelectMany(a => a.Panes).OfType<DockableControlPane>();
+            return m_manager.DockAreas.SelectMany(Flatten);
+        }
+
+        static IEnumerable<DockableControlPane> Flatten(DockableGroupPane group)
+        {
+            foreach (DockablePaneBase pane in group.Panes)
+            {
+                if (pane is DockableControlPane)
+                    yield return (DockableControlPane)pane;
+                else if (pane is DockableGroupPane)
+                    foreach (DockableControlPane inner in Flatten((DockableGroupPane)pane))
+                        yield return inner;
+            }
         }
 
         public int Count
@@ -436,7 +483,14 @@ namespace Infragistics.Win.UltraWinDock
         public void Remove(DockableControlPane pane)
         {
             foreach (DockableGroupPane area in m_manager.DockAreas)
-                area.Panes.Remove(pane);
+                Remove(area, pane);
+        }
+
+        static void Remove(DockableGroupPane group, DockableControlPane pane)
+        {
+            group.Panes.Remove(pane);
+            foreach (DockableGroupPane inner in group.Panes.OfType<DockableGroupPane>())
+                Remove(inner, pane);
         }
 
         public IEnumerator<DockableControlPane> GetEnumerator()
