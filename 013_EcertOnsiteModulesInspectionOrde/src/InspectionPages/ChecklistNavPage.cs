@@ -232,8 +232,8 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
                 expandAll(false);
             }
 
-            this.tooKontrolleCheckliste_Nav.ApplyStyle();
-            this.tooKontrolleCheckliste_Filter.ApplyStyle();
+            StyleManager.ApplyStyle(this.tooKontrolleCheckliste_Nav);
+            StyleManager.ApplyStyle(this.tooKontrolleCheckliste_Filter);
         }
 
         private void updateLFRCombo(ChecklistenDaten clDaten)

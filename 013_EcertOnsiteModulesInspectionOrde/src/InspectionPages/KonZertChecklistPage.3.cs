@@ -604,7 +604,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
         /// Returns the named style, creating it from basedOn on first use. An existing style is
         /// returned unchanged even when basedOn differs.
         /// </summary>
-        private static CellStyle checkStyle(C1GridView _flex, string styleKey, CellStyle basedOn)
+        private CellStyle checkStyle(C1GridView _flex, string styleKey, CellStyle basedOn)
         {
             CellStyle cp;
             if (_flex.Styles.Contains(styleKey))

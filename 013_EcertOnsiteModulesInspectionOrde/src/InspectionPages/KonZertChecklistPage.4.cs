@@ -492,7 +492,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
                     {
                         // prevent multiple Leitfaden
                         List<string> aList = new List<string>();
-                        foreach (var item in dataObject.getAllSubNodes(currentNode, (n) => true))
+                        foreach (var item in dataObject.getAllSubNodes(currentNode, (n) => true, false, false))
                             if (!aList.Contains(item.FK_Leitfaden.ToString()))
                                 aList.Add(item.FK_Leitfaden.ToString());
                         aLeitfaden = aList.ToArray();
@@ -516,7 +516,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
             int dataSource = -1;
             // The collective order key is appended after the selected keys, so aPKs[0] is still
             // the first checklist key.
-            string[] aPKs = aKontrolle.Concat(new string[] { objKonZertCheckliste.PK_KonZertSammelAuftrag.ToString() });
+            string[] aPKs = aKontrolle.Concat(new string[] { objKonZertCheckliste.PK_KonZertSammelAuftrag.ToString() }).ToArray();
 
             if (art == (int)KontrollCheckListEnum.Folder)
                 dataSource = 72; //edDROrdnerCheckliste

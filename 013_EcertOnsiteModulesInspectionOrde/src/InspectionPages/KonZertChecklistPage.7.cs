@@ -76,7 +76,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 
                         if (!string.IsNullOrEmpty(abwBeschreibung) && !beschreibungen.Contains(abwBeschreibung))
                         {
-                            System.Data.DataRow[] listeRow = objKonZertCheckliste.GetChecklistDataRows(r["FK_KontrolleCheckliste"].ToString());
+                            System.Data.DataRow[] listeRow = objKonZertCheckliste.GetChecklistDataRows(new[] { r["FK_KontrolleCheckliste"].ToString() });
 
                             items.Add(new RTFTextFormItem(listeRow.Length > 0 ? listeRow[0]["Leitfaden"].ToString() : string.Empty, r["Code"].ToString(), r[textCol].ToString(), abwBeschreibung));
                             if (hasReferenz)
@@ -87,7 +87,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
                         }
                         else if (hasReferenz)
                         {
-                            System.Data.DataRow[] listeRow = objKonZertCheckliste.GetChecklistDataRows(r["FK_KontrolleCheckliste"].ToString());
+                            System.Data.DataRow[] listeRow = objKonZertCheckliste.GetChecklistDataRows(new[] { r["FK_KontrolleCheckliste"].ToString() });
                             items.Add(new RTFTextFormItem(listeRow.Length > 0 ? listeRow[0]["Leitfaden"].ToString() : string.Empty, r["Code"].ToString(), r[textCol].ToString(), referenz));
                         }
 				    }

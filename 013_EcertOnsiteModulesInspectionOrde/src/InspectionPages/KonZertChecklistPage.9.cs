@@ -381,7 +381,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages {
                         newMassnRow = getCurrentAbwMassnahmeRow(grdAbweichungMassnahme);
                         if(newMassnRow != null && newMassnRow.FieldI<bool>("Fristen", false)) {
                             var pk_Massn = newMassnRow.Field<Guid>("PK_KontrollechecklisteZuAbweichungMassnahme");
-                            var frist = SanctionsUndFristenNanagementList.BuildFristen(InspectionOrder, forSanctionGroup: true).Find(frist2 => ConvertEx.GuidFromValue(frist2.FK_ID) == pk_Massn);
+                            var frist = SanktionsUndFristenNanagementList.BuildFristen(InspectionOrder, aktivOnly: false).Find(frist2 => ConvertEx.GuidFromValue(frist2.FK_ID) == pk_Massn);
 
                             if(frist != null) {
 
@@ -409,7 +409,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages {
                         // are left untouched.
                         if(newMassnRow != null && newMassnRow.FieldI<bool>("Fristen", false) && newMassnRow.Field<bool>("Frei")) {
                             var pk_Massn = newMassnRow.Field<Guid>("PK_KontrollechecklisteZuAbweichungMassnahme");
-                            var frist = SanctionsUndFristenNanagementList.BuildFristen(InspectionOrder, forSanctionGroup: true).Find(frist2 => ConvertEx.GuidFromValue(frist2.FK_ID) == pk_Massn);
+                            var frist = SanktionsUndFristenNanagementList.BuildFristen(InspectionOrder, aktivOnly: false).Find(frist2 => ConvertEx.GuidFromValue(frist2.FK_ID) == pk_Massn);
                             if(frist != null) {
                                 frist.Delete();
                                 // The deadline object and its row are both removed. newMassnRow

@@ -353,7 +353,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 
             cmbZeitEinheit_Bezeichnung.ValueMember = "Key";
             cmbZeitEinheit_Bezeichnung.DisplayMember = "Value";
-            cmbZeitEinheit_Bezeichnung.DataSource = GetSTDataSource(this.storage.Dt_STZeiteinheiten);
+            cmbZeitEinheit_Bezeichnung.DataSource = GetSTDataSource(this.storage.Dt_STZeiteinheiten, false);
 
             #endregion
 

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
+using frmChecklistScoringDetail = Ecert.Onsite.Modules.InspectionOrder.InspectionForms.frmChecklistScoringDetail;
 
 
 namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
