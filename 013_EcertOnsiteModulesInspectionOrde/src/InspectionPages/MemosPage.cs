@@ -130,12 +130,12 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
                     readOnly = readonlyvalue1.ToType<bool>();
                 }
 
-                if (Editablevalue != null && readonlyvalue1 != DBNull.Value)
+                if (Editablevalue != null && Editablevalue != DBNull.Value)
                 {
                     editable = Editablevalue.ToType<bool>();
                 }
 
-                if (Deletevalue != null && readonlyvalue1 != DBNull.Value)
+                if (Deletevalue != null && Deletevalue != DBNull.Value)
                 {
                     delete = Deletevalue.ToType<bool>();
                 }
