@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinExplorerBar
 {
-    public class UltraExplorerBar : UserControl, System.ComponentModel.ISupportInitialize
+    public partial class UltraExplorerBar : UserControl, System.ComponentModel.ISupportInitialize
     {
         public void BeginInit()
         {
@@ -43,9 +43,9 @@ namespace Infragistics.Win.UltraWinExplorerBar
             set { base.BorderStyle = value == UIElementBorderStyle.None ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle; }
         }
 
-        public Appearance Appearance { get; } = new Appearance();
-        public Appearance NavigationOverflowButtonAreaAppearance { get; } = new Appearance();
-        public Appearance NavigationSplitterAppearance { get; } = new Appearance();
+        public Appearance Appearance { get; set; } = new Appearance();
+        public Appearance NavigationOverflowButtonAreaAppearance { get; set; } = new Appearance();
+        public Appearance NavigationSplitterAppearance { get; set; } = new Appearance();
         public GroupSettings GroupSettings { get; private set; }
         public ItemSettings ItemSettings { get; private set; }
 
@@ -72,7 +72,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
         }
     }
 
-    public class GroupsCollection : IEnumerable<UltraExplorerBarGroup>
+    public partial class GroupsCollection : IEnumerable<UltraExplorerBarGroup>
     {
         readonly UltraExplorerBar m_bar;
         readonly List<UltraExplorerBarGroup> m_groups = new List<UltraExplorerBarGroup>();
@@ -118,7 +118,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
         }
     }
 
-    public abstract class ExplorerBarElement
+    public abstract partial class ExplorerBarElement
     {
         string m_text;
         bool m_visible = true;
@@ -146,7 +146,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
         }
     }
 
-    public class UltraExplorerBarGroup : ExplorerBarElement
+    public partial class UltraExplorerBarGroup : ExplorerBarElement
     {
         public UltraExplorerBarGroup()
         {
@@ -163,7 +163,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
         public ItemsCollection Items { get; private set; }
     }
 
-    public class UltraExplorerBarItem : ExplorerBarElement
+    public partial class UltraExplorerBarItem : ExplorerBarElement
     {
         internal UltraExplorerBarGroup Group { get; set; }
 
@@ -173,7 +173,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
         }
     }
 
-    public class ItemsCollection : IEnumerable<UltraExplorerBarItem>
+    public partial class ItemsCollection : IEnumerable<UltraExplorerBarItem>
     {
         readonly UltraExplorerBarGroup m_group;
         readonly List<UltraExplorerBarItem> m_items = new List<UltraExplorerBarItem>();
@@ -220,13 +220,13 @@ namespace Infragistics.Win.UltraWinExplorerBar
         public GroupAppearances AppearancesSmall { get; } = new GroupAppearances();
     }
 
-    public class GroupAppearances
+    public partial class GroupAppearances
     {
-        public Appearance HeaderAppearance { get; } = new Appearance();
-        public Appearance ActiveHeaderAppearance { get; } = new Appearance();
-        public Appearance SelectedHeaderAppearance { get; } = new Appearance();
-        public Appearance HeaderHotTrackAppearance { get; } = new Appearance();
-        public Appearance NavigationPaneHeaderAppearance { get; } = new Appearance();
+        public Appearance HeaderAppearance { get; set; } = new Appearance();
+        public Appearance ActiveHeaderAppearance { get; set; } = new Appearance();
+        public Appearance SelectedHeaderAppearance { get; set; } = new Appearance();
+        public Appearance HeaderHotTrackAppearance { get; set; } = new Appearance();
+        public Appearance NavigationPaneHeaderAppearance { get; set; } = new Appearance();
     }
 
     public class ItemSettings
@@ -235,11 +235,11 @@ namespace Infragistics.Win.UltraWinExplorerBar
         public DefaultableBoolean ShowToolTips { get; set; }
     }
 
-    public class ItemAppearances
+    public partial class ItemAppearances
     {
-        public Appearance Appearance { get; } = new Appearance();
-        public Appearance ActiveAppearance { get; } = new Appearance();
-        public Appearance HotTrackAppearance { get; } = new Appearance();
+        public Appearance Appearance { get; set; } = new Appearance();
+        public Appearance ActiveAppearance { get; set; } = new Appearance();
+        public Appearance HotTrackAppearance { get; set; } = new Appearance();
     }
 
     public enum UltraExplorerBarStyle
