@@ -8,27 +8,15 @@ using System.Linq;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
 using Ecert.Onsite.Core;
-using Ecert.Onsite.Core.Environment.Culture;
-using Ecert.Onsite.Core.Interfaces;
-using Ecert.Onsite.Core.System.Objects.Beans;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.UI;
-using Ecert.Onsite.UI.BusinessComponents.ClauseTextEdit;
-using Ecert.Onsite.UI.Configuration;
 using Ecert.Onsite.UI.Controls;
-using Ecert.Onsite.UI.Events;
 using Ecert.Onsite.Modules.InspectionOrder.InspectionPages.CustomFields;
 using Ecert.Onsite.Modules.InspectionOrder.SanctionDeadline;
 using eCert.Resources;
-using ValnoVio.eCWinForms.Kontrolle;
-using ValnoVio.eCWinForms.Settings;
 using ValnoVio.eCInterfaces.Checkliste;
-using ValnoVio.Extensions;
 using ValnoVio.Shared.Checkliste;
 using ValnoVio.Shared.CustomFields;
-using ValnoVio.Shared.Document;
-using ValnoVio.Shared.Interfaces.UI;
-using ValnoVio.Shared.Utility;
 using Midetec.Core;
 using Midetec.Core.Data;
 
@@ -504,7 +492,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
                     {
                         // prevent multiple Leitfaden
                         List<string> aList = new List<string>();
-                        foreach (var item in dataObject.getAllSubNodes(currentNode, (n) => true))
+                        foreach (var item in dataObject.getAllSubNodes(currentNode, (n) => true, false, false))
                             if (!aList.Contains(item.FK_Leitfaden.ToString()))
                                 aList.Add(item.FK_Leitfaden.ToString());
                         aLeitfaden = aList.ToArray();
@@ -528,7 +516,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
             int dataSource = -1;
             // The collective order key is appended after the selected keys, so aPKs[0] is still
             // the first checklist key.
-            string[] aPKs = aKontrolle.Concat(new string[] { objKonZertCheckliste.PK_KonZertSammelAuftrag.ToString() });
+            string[] aPKs = aKontrolle.Concat(new string[] { objKonZertCheckliste.PK_KonZertSammelAuftrag.ToString() }).ToArray();
 
             if (art == (int)KontrollCheckListEnum.Folder)
                 dataSource = 72; //edDROrdnerCheckliste

@@ -5,25 +5,13 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
-using Ecert.Client.Forms.InspectionObjectClientUI.Shared.Controls;
 using Ecert.Onsite.Core;
 using Ecert.Onsite.Core.Data.Classes;
-using Ecert.Onsite.Core.Data.DataSets;
 using Ecert.Onsite.DocumentBase;
 using Ecert.Onsite.UI;
 using Ecert.Onsite.UI.Controls;
 using Ecert.Onsite.Modules.InspectionOrder.Classes;
-using Ecert.Onsite.Modules.InspectionOrder.Classes.Kdv;
-using Ecert.Onsite.Modules.InspectionOrder.Classes.Utils;
-using Ecert.Onsite.Modules.InspectionOrder.Classes.Validation;
-using Ecert.Onsite.Modules.InspectionOrder.Classes.Validation.FieldChecks.Checkliste;
-using Ecert.Onsite.Modules.InspectionOrder.Controls;
-using Ecert.Onsite.Modules.InspectionOrder.Forms;
-using ECInterfaces;
-using eCInterfaces;
-using ECInterfaces.Checkliste;
 using Infragistics.Shared;
-using Infragistics.UltraChart.Data;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinTabControl;
@@ -33,18 +21,11 @@ using ValnoVio.eCInterfaces.Checkliste;
 using ValnoVio.eCInterfaces.Controls;
 using ValnoVio.Shared;
 using ValnoVio.Shared.Checkliste;
-using ValnoVio.Shared.Controls;
 using Infragistics.Win.UltraWinDock;
-using Infragistics.UltraChart.Core.Primitives;
 using Ecert.Onsite.Core.Data;
-using Ecert.Onsite.Modules.InspectionOrder.Forms.PrintForm;
-using Ecert.Resources;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.Modules.InspectionOrder.SanctionDeadline;
-using Ecert.Onsite.Modules.InspectionOrder.ECalRiskmanagement;
-using ValnoVio.Shared.Document;
 using System.Collections.Generic;
-using ValnoVio.Shared.Checkliste.Validation;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages {
     public partial class KonZertChecklistPage : InspectionPageBase, IHandleCustomSettings, IFontSizeChange {
@@ -400,7 +381,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages {
                         newMassnRow = getCurrentAbwMassnahmeRow(grdAbweichungMassnahme);
                         if(newMassnRow != null && newMassnRow.FieldI<bool>("Fristen", false)) {
                             var pk_Massn = newMassnRow.Field<Guid>("PK_KontrollechecklisteZuAbweichungMassnahme");
-                            var frist = SanctionsUndFristenNanagementList.BuildFristen(InspectionOrder, forSanctionGroup: true).Find(frist2 => ConvertEx.GuidFromValue(frist2.FK_ID) == pk_Massn);
+                            var frist = SanktionsUndFristenNanagementList.BuildFristen(InspectionOrder, aktivOnly: false).Find(frist2 => ConvertEx.GuidFromValue(frist2.FK_ID) == pk_Massn);
 
                             if(frist != null) {
 
@@ -428,7 +409,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages {
                         // are left untouched.
                         if(newMassnRow != null && newMassnRow.FieldI<bool>("Fristen", false) && newMassnRow.Field<bool>("Frei")) {
                             var pk_Massn = newMassnRow.Field<Guid>("PK_KontrollechecklisteZuAbweichungMassnahme");
-                            var frist = SanctionsUndFristenNanagementList.BuildFristen(InspectionOrder, forSanctionGroup: true).Find(frist2 => ConvertEx.GuidFromValue(frist2.FK_ID) == pk_Massn);
+                            var frist = SanktionsUndFristenNanagementList.BuildFristen(InspectionOrder, aktivOnly: false).Find(frist2 => ConvertEx.GuidFromValue(frist2.FK_ID) == pk_Massn);
                             if(frist != null) {
                                 frist.Delete();
                                 // The deadline object and its row are both removed. newMassnRow

@@ -1,20 +1,15 @@
 using C1.Win.C1FlexGrid;
 using Ecert.Onsite.Core;
-using Ecert.Onsite.Core.BOFactory;
 using Ecert.Onsite.Core.Data.Classes;
-using Ecert.Onsite.Core.Exports;
 using Ecert.Onsite.Core.Services;
-using Ecert.Onsite.Modules.InspectionOrder.Helpers;
 using Ecert.Onsite.UI;
 using Ecert.Onsite.UI.Controls;
-using Ecert.Onsite.UI.Exports;
 using eCert.Resources;
 using Infragistics.Win.UltraWinDock;
 using Infragistics.Win.UltraWinGrid;
 using ValnoVio.eCInterfaces.Controls;
 using ValnoVio.Shared;
 using ValnoVio.Shared.Checkliste;
-using ValnoVio.Shared.Controls;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -27,7 +22,6 @@ using System.Threading;
 using System.Windows.Forms;
 using ComboBox = System.Windows.Forms.ComboBox;
 using ContentAlignment = System.Drawing.ContentAlignment;
-using CormOrg = Midetec.Core.IdentitySystem.Service.Entities.CormOrg;
 using Image = System.Drawing.Image;
 using Label = System.Windows.Forms.Label;
 using Panel = System.Windows.Forms.Panel;
@@ -359,7 +353,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 
             cmbZeitEinheit_Bezeichnung.ValueMember = "Key";
             cmbZeitEinheit_Bezeichnung.DisplayMember = "Value";
-            cmbZeitEinheit_Bezeichnung.DataSource = GetSTDataSource(this.storage.Dt_STZeiteinheiten);
+            cmbZeitEinheit_Bezeichnung.DataSource = GetSTDataSource(this.storage.Dt_STZeiteinheiten, false);
 
             #endregion
 

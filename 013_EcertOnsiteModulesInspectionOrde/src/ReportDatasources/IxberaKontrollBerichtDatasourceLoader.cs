@@ -6,8 +6,6 @@ using System.Text;
 
 using Ecert.Onsite.Core.Data.Classes;
 
-using eC.Documents.Collections;
-using eC.Documents.Objects;
 using Ecert.Onsite.Core.Services;
 
 using ValnoVio.eCInterfaces.Checkliste;
@@ -32,7 +30,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
 
             IxberaKontrollBerichtDatasource rds = CreateDatasource();
 
-            SanktionsUndFristenNanagementList fristen = order.GetSanktionsUndFristenManagement();
+            SanktionsUndFristenNanagementList fristen = order.GetSanktionsUndFristenManagement(false);
 
             #region Einstiegsseite
             IxberaKontrollBerichtDatasource.EntryPageRow row = rds.EntryPage.NewEntryPageRow();
@@ -569,7 +567,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
 
                 // An unset FK_Sanktionsstufe becomes Guid.Empty, so the lookup only matches a
                 // level whose ID is Guid.Empty.
-                var sanctionLevel = order.GetSanktionsStufen().FirstOrDefault(ss =>
+                var sanctionLevel = order.GetSanktionsStufen(Guid.Empty).FirstOrDefault(ss =>
                     ss.ID == GetValue(sanction.FK_Sanktionsstufe, Guid.Empty));
                 if (sanctionLevel != null) sanctionRow.SanctionLevelSequence = sanctionLevel.Reihung;
 
@@ -581,7 +579,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
 
             #region Sanctionen History
             foreach (SanktionUndFristenManagement sanction in
-                order.GetSanktionsUndFristenManagementHistory(false))
+                order.GetSanktionsUndFristenManagementHistory(false, null))
             {
                 IxberaKontrollBerichtDatasource.SanctionsHistoryRow sanctionRow = rds.SanctionsHistory.NewSanctionsHistoryRow();
                 if (!CompareEx.IsNull(sanction.FaelligAm)) sanctionRow.Deadline = GetValue(sanction.FaelligAm, DateTime.Now);
@@ -645,7 +643,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
 
                 sanctionRow.Reference = GetValue(sanction.ReferenzAbw, "");
 
-                var sanctionLevel = order.GetSanktionsStufen().FirstOrDefault(ss =>
+                var sanctionLevel = order.GetSanktionsStufen(Guid.Empty).FirstOrDefault(ss =>
                     ss.ID == GetValue(sanction.FK_Sanktionsstufe, Guid.Empty));
                 if (sanctionLevel != null) sanctionRow.SanctionLevelSequence = sanctionLevel.Reihung;
 

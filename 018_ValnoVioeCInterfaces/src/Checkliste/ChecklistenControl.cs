@@ -148,11 +148,14 @@ namespace ValnoVio.eCInterfaces.Checkliste
         // on to its children (KontrolleNavTreeNode.SetValue), the criteria of the scoring models
         // are checkpoints (Art 2).
         LEITFADEN = Root,
+        Leitfaden = Root,
         Master = Root,
         KATEGORIE = Ordner,
         Kategorie = Ordner,
+        kategorie = Ordner,
         CHECKPUNKT = Checkpunkt,
         Checkpoint = Checkpunkt,
+        Criteria = Checkpunkt,
         Krit = Checkpunkt,
         KontrollPunkt = Checkpunkt,
         CheckListPoint = Checkpunkt,
@@ -193,7 +196,16 @@ namespace ValnoVio.eCInterfaces.Checkliste
         AnzBer = 127,
         Geraet = 128,
         GeraeteVon = 129,
-        GeraeteGruppe = 130
+        GeraeteGruppe = 130,
+
+        // Names the inspection-order checklist page (013) uses for the node kinds of its grid rows.
+        Leitfadenobjekt = Root,
+        Compound = Ordner,
+        Block = Gruppe,
+        Item = Checkpunkt,
+        MergedItem = MergeGruppe,
+        WFKlasse = 131,
+        Eingabe = 132
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 
 namespace C1.Win.C1FlexGrid
 {
-    public class C1FlexGridBase : DataGridView
+    public partial class C1FlexGridBase : DataGridView
     {
         readonly Dictionary<DataGridViewCell, CellStyle> m_cellStyles = new Dictionary<DataGridViewCell, CellStyle>();
         readonly Dictionary<DataGridViewRow, Row> m_rows = new Dictionary<DataGridViewRow, Row>();
@@ -109,8 +109,25 @@ namespace C1.Win.C1FlexGrid
         /// </summary>
         public Control Editor
         {
-            get { return this.EditingControl; }
+            get { return m_editor ?? this.EditingControl; }
+            set
+            {
+                if (m_editor != null && m_editor != value)
+                    m_editor.Visible = false;
+                m_editor = value;
+                if (value == null)
+                    return;
+                Rectangle cell = GetCellRect(this.Row, this.Col);
+                if (value.Parent != this)
+                    this.Controls.Add(value);
+                value.Bounds = cell;
+                value.Visible = true;
+                value.BringToFront();
+                value.Focus();
+            }
         }
+
+        Control m_editor;
 
         /// <summary>
         /// Outline nodes; the stand-in grid shows no subtotals, so there are none.
@@ -288,7 +305,7 @@ namespace C1.Win.C1FlexGrid
                 this.AfterDeleteRow(this, e);
         }
 
-        protected override void OnCellBeginEdit(DataGridViewCellCancelEventArgs e)
+        void RaiseStartEdit(DataGridViewCellCancelEventArgs e)
         {
             base.OnCellBeginEdit(e);
             if (this.StartEdit != null)
@@ -299,14 +316,14 @@ namespace C1.Win.C1FlexGrid
             }
         }
 
-        protected override void OnEditingControlShowing(DataGridViewEditingControlShowingEventArgs e)
+        void RaiseSetupEditor(DataGridViewEditingControlShowingEventArgs e)
         {
             base.OnEditingControlShowing(e);
             if (this.SetupEditor != null && this.CurrentCell != null)
                 this.SetupEditor(this, new RowColEventArgs(this.Row, this.Col));
         }
 
-        protected override void OnCellEndEdit(DataGridViewCellEventArgs e)
+        void RaiseLeaveEdit(DataGridViewCellEventArgs e)
         {
             base.OnCellEndEdit(e);
             if (this.LeaveEdit != null)
@@ -343,7 +360,7 @@ namespace C1.Win.C1FlexGrid
         /// <summary>
         /// Every second row without a style of its own gets the renderer's alternating background.
         /// </summary>
-        protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
+        void RaiseCellPainting(DataGridViewCellPaintingEventArgs e)
         {
             base.OnCellPainting(e);
             if (e.Handled || this.Renderer == null || e.RowIndex < 0 || e.ColumnIndex < 0 || e.RowIndex % 2 == 0

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 namespace C1.Win.C1FlexGrid
 {
-    public class Column
+    public partial class Column
     {
         readonly C1FlexGridBase m_grid;
         readonly DataGridViewColumn m_column;
@@ -95,7 +95,7 @@ namespace C1.Win.C1FlexGrid
         }
     }
 
-    public class ColumnCollection : IEnumerable<Column>
+    public partial class ColumnCollection : IEnumerable<Column>
     {
         readonly C1FlexGridBase m_grid;
 
@@ -104,14 +104,35 @@ namespace C1.Win.C1FlexGrid
             m_grid = grid;
         }
 
+        int m_fixed = 1;
+
+        /// <summary>
+        /// 1: column 0 is the row-header column; 0: no row headers, column 0 is the first grid column.
+        /// </summary>
         public int Fixed
         {
-            get { return 1; }
+            get { return m_fixed; }
+            set
+            {
+                m_fixed = Math.Min(1, Math.Max(0, value));
+                m_grid.RowHeadersVisible = m_fixed > 0;
+            }
         }
 
+        /// <summary>
+        /// Setting the count adds unbound text columns or removes the last ones.
+        /// </summary>
         public int Count
         {
             get { return m_grid.Columns.Count + this.Fixed; }
+            set
+            {
+                int wanted = Math.Max(0, value - this.Fixed);
+                while (m_grid.Columns.Count > wanted)
+                    m_grid.Columns.RemoveAt(m_grid.Columns.Count - 1);
+                while (m_grid.Columns.Count < wanted)
+                    Add();
+            }
         }
 
         public Column this[int index]
@@ -174,7 +195,7 @@ namespace C1.Win.C1FlexGrid
         }
     }
 
-    public class Row
+    public partial class Row
     {
         readonly C1FlexGridBase m_grid;
         readonly DataGridViewRow m_row;
@@ -228,17 +249,20 @@ namespace C1.Win.C1FlexGrid
 
         public object UserData { get; set; }
 
+        Node m_node;
+
         /// <summary>
-        /// Outline rows are not shown by the stand-in grid.
+        /// An outline row (group row); its Node holds its level.
         /// </summary>
         public bool IsNode
         {
-            get { return false; }
+            get { return m_node != null; }
+            set { m_node = value ? (m_node ?? new Node()) : null; }
         }
 
         public Node Node
         {
-            get { return null; }
+            get { return m_node; }
         }
 
         public CellStyle Style
@@ -265,7 +289,7 @@ namespace C1.Win.C1FlexGrid
         }
     }
 
-    public class RowCollection : IEnumerable<Row>
+    public partial class RowCollection : IEnumerable<Row>
     {
         readonly C1FlexGridBase m_grid;
         readonly Row m_fixedRow;
@@ -281,9 +305,20 @@ namespace C1.Win.C1FlexGrid
             get { return 1; }
         }
 
+        /// <summary>
+        /// Setting the count adds empty rows or removes the last ones (unbound grid).
+        /// </summary>
         public int Count
         {
             get { return m_grid.GridRows.Count + this.Fixed; }
+            set
+            {
+                int wanted = Math.Max(0, value - this.Fixed);
+                while (m_grid.GridRows.Count > wanted)
+                    m_grid.GridRows.RemoveAt(m_grid.GridRows.Count - 1);
+                if (m_grid.GridRows.Count < wanted && m_grid.Columns.Count > 0)
+                    m_grid.GridRows.Add(wanted - m_grid.GridRows.Count);
+            }
         }
 
         public int DefaultSize
@@ -332,8 +367,8 @@ namespace C1.Win.C1FlexGrid
     /// <summary>
     /// An outline node (group row).
     /// </summary>
-    public class Node
+    public partial class Node
     {
-        public int Level { get; internal set; }
+        public int Level { get; set; }
     }
 }

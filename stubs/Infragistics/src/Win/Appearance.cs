@@ -6,7 +6,7 @@ using System.Drawing;
 
 namespace Infragistics.Win
 {
-    public class Appearance
+    public partial class Appearance
     {
         public Appearance()
         {
@@ -97,6 +97,8 @@ namespace Infragistics.Win
     public class FontData
     {
         public DefaultableBoolean Bold { get; set; }
+
+        public DefaultableBoolean Italic { get; set; }
     }
 
     public enum DefaultableBoolean
