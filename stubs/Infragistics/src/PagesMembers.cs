@@ -274,7 +274,7 @@ namespace Infragistics.Win.UltraWinDock
 
     public enum DragWindowStyle { Default, Outline, LayeredWindow, LayeredWindowWithIndicators }
 
-    public enum WindowStyle { Default, Office2003, VisualStudio2005, VisualStudio2008 }
+    public enum WindowStyle { Default, Office2003, Office2007, VisualStudio2005, VisualStudio2008 }
 
     /// <summary>
     /// A dock area: a group of panes at one side of the host (or floating).

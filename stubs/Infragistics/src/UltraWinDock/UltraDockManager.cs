@@ -61,7 +61,7 @@ namespace Infragistics.Win.UltraWinDock
         public Appearance TabAreaAppearance { get; } = new Appearance();
     }
 
-    public class PaneSettings
+    public partial class PaneSettings
     {
         public UIElementBorderStyle BorderStylePane { get; set; }
         public UIElementBorderStyle BorderStyleCaption { get; set; }

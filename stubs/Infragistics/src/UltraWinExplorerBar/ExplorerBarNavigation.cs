@@ -68,7 +68,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
         public ItemAppearances AppearancesSmall { get; } = new ItemAppearances();
     }
 
-    public class ExplorerBarItemSettings
+    public partial class ExplorerBarItemSettings
     {
         public ItemStyle Style { get; set; }
         public DefaultableBoolean UseDefaultImage { get; set; }

@@ -94,7 +94,7 @@ namespace Infragistics.Win
         }
     }
 
-    public class FontData
+    public partial class FontData
     {
         public DefaultableBoolean Bold { get; set; }
 

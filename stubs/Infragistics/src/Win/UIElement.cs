@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win
 {
-    public class UIElement
+    public partial class UIElement
     {
         public UIElement(Rectangle rect)
         {

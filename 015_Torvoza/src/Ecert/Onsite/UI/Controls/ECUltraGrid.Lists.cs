@@ -49,6 +49,11 @@ namespace Ecert.Onsite.UI.Controls
             }
         }
 
+        public void ShowFilterRow()
+        {
+            ShowFilterRow(true, true);
+        }
+
         /// <summary>
         /// Shows the filter row (row filtering on) or hides it.
         /// </summary>
