@@ -72,8 +72,28 @@ namespace Infragistics.Win.UltraWinGrid
         public bool ReInitialize { get; private set; }
     }
 
+    public delegate void ClickCellEventHandler(object sender, ClickCellEventArgs e);
+
+    public class ClickCellEventArgs : EventArgs
+    {
+        public ClickCellEventArgs(UltraGridCell cell) { Cell = cell; }
+        public UltraGridCell Cell { get; private set; }
+    }
+
     public partial class UltraGrid
     {
+        /// <summary>
+        /// Raised when a data cell is clicked.
+        /// </summary>
+        public event ClickCellEventHandler ClickCell;
+
+        protected override void OnCellClick(DataGridViewCellEventArgs e)
+        {
+            base.OnCellClick(e);
+            if (this.ClickCell != null && e.RowIndex >= 0 && e.ColumnIndex >= 0 && e.RowIndex < base.Rows.Count)
+                this.ClickCell(this, new ClickCellEventArgs(Wrap(base.Rows[e.RowIndex]).Cells[this.Columns[e.ColumnIndex].Name]));
+        }
+
         /// <summary>
         /// Raised when a data source is bound (the columns are new).
         /// </summary>
