@@ -18,6 +18,14 @@ namespace Ecert.Onsite.Core.Data
 			return new DataRowContainerBindingList<T>(dt) { AllowEdit = true, AllowNew = true, AllowRemove = true };
 		}
 
+		/// <summary>
+		/// The same for the item type given to the call (the pages call it in this form).
+		/// </summary>
+		public static DataRowContainerBindingList<T2> CreateBindinglist<T2>(DataTable dt) where T2 : DataRowContainer
+		{
+			return new DataRowContainerBindingList<T2>(dt) { AllowEdit = true, AllowNew = true, AllowRemove = true };
+		}
+
 		public DataRowContainerBindingList(DataTable table)
 		{
 			m_table = table;

@@ -52,7 +52,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
         {
             base.DataBind(inspectionOrder);
             // bind the numbers to the grid
-            var numbers = DataRowContainerBindingList<Number>.CreateBindinglist<Number>(inspectionOrder.Storage.Dt_Nummern);
+            var numbers = DataRowContainerBindingList<Number>.CreateBindinglist(inspectionOrder.Storage.Dt_Nummern);
             grdNummer.DataSource = numbers;
             grdNummer.SetKeyColsVisible(false);
             grdNummer.SetColsVisible(false, new[] { "EditableInKoWF", "__RowStyle", "FK_STChangeType", "isReadOnly" });
