@@ -25,7 +25,7 @@ namespace Tests.EcertOnsite
         /// turned off; the probe (with its argument) runs once the window is idle and its answer
         /// is returned.
         /// </summary>
-        private static string RunProgram(string profileName, string probeArgument)
+        internal static string RunProgram(string profileName, string probeArgument)
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             string exe = Path.Combine(dir, profileName + ".exe");
@@ -74,6 +74,12 @@ namespace Tests.EcertOnsite
         private static void Probe(string language)
         {
             HostForm host = (HostForm)ServiceManager.Current.GetService<IRuntimeService>();
+            if (language != null && language.StartsWith("job:"))
+            {
+                s_answer = ProgramJobsTests.Probe(language.Substring(4), host);
+                host.Close();
+                return;
+            }
             ILocalizationService localization = ServiceManager.Current.GetService<ILocalizationService>();
             bool importRegistered = false;
             try
@@ -113,7 +119,7 @@ namespace Tests.EcertOnsite
             return null;
         }
 
-        private static string NewProfileName()
+        internal static string NewProfileName()
         {
             return "OnsiteTest" + Guid.NewGuid().ToString("N");
         }
@@ -121,9 +127,14 @@ namespace Tests.EcertOnsite
         /// <summary>
         /// The profile's data folder, as HostForm.ApplicationDataDirectory names it.
         /// </summary>
-        private static void DeleteProfileData(string profileName)
+        internal static string ProfileDataPath(string profileName)
         {
-            var data = new DirectoryInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Example Vendor", "Ecert.Onsite", "Profiles." + profileName));
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Example Vendor", "Ecert.Onsite", "Profiles." + profileName);
+        }
+
+        internal static void DeleteProfileData(string profileName)
+        {
+            var data = new DirectoryInfo(ProfileDataPath(profileName));
             if (data.Exists)
                 data.Delete(true);
         }
