@@ -25,15 +25,17 @@ namespace Tests.EcertOnsiteCore
         }
 
         [Fact]
+        // The test modules carry names of their own: the real module assemblies may already be
+        // loaded in this test process, and a file of the same assembly name would resolve to them.
         public void ModulesLoadInNameOrderBeforeCustomizationsAndOtherFilesAreSkipped()
         {
             var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
             try
             {
-                CompileModule(Path.Combine(dir.FullName, "Ecert.Customizations.Zeta.dll"), "Zeta");
-                CompileModule(Path.Combine(dir.FullName, "Ecert.Onsite.Modules.Reporting.dll"), "Reporting");
-                CompileModule(Path.Combine(dir.FullName, "Ecert.Onsite.Modules.Base.dll"), "Base");
-                CompileModule(Path.Combine(dir.FullName, "Ecert.Onsite.Tools.dll"), "NotAModuleFile");
+                CompileModule(Path.Combine(dir.FullName, "Test.Customizations.Zeta.dll"), "Zeta");
+                CompileModule(Path.Combine(dir.FullName, "Test.Onsite.Modules.Reporting.dll"), "Reporting");
+                CompileModule(Path.Combine(dir.FullName, "Test.Onsite.Modules.Base.dll"), "Base");
+                CompileModule(Path.Combine(dir.FullName, "Test.Onsite.Tools.dll"), "NotAModuleFile");
                 File.WriteAllText(Path.Combine(dir.FullName, "Broken.Modules.X.dll"), "not an assembly");
 
                 IModule[] modules = new ModuleLoader().LoadModules(dir);
