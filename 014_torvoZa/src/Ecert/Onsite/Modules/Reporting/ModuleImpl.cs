@@ -1,7 +1,7 @@
 using System;
 using Ecert.Onsite.Core.Modules;
 using Ecert.Onsite.Core.Host;
-using torvoZa.Onsite.Modules.Reporting.ServiceImpl;
+using Ecert.Onsite.Modules.Reporting.ServiceImpl;
 using Ecert.Onsite.Core.Services.Reporting;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.Modules.Reporting.Commands;

@@ -1,4 +1,4 @@
-namespace Torvoza.Onsite.Modules.Reporting
+namespace Ecert.Onsite.Modules.Reporting
 {
     using System;
     using System.Collections;
@@ -92,7 +92,7 @@ namespace Torvoza.Onsite.Modules.Reporting
         {
             // Reads a private AppDomain field by reflection; if the field is missing or has no
             // handlers this throws and Dispose(bool) swallows it.
-            Delegate[] domainUnloadList = typeof(AppDomain).GetField("_domainUnload", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppDomain.CurrentDomain)
+            Delegate[] domainUnloadList = ((Delegate)typeof(AppDomain).GetField("_domainUnload", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppDomain.CurrentDomain))
                                                            .GetInvocationList();
             for (short i = 0; i < domainUnloadList.Length; i++)
             {
@@ -101,7 +101,7 @@ namespace Torvoza.Onsite.Modules.Reporting
                     AppDomain.CurrentDomain.DomainUnload -= (EventHandler)(object)del;
             }
 
-            Delegate[] processExitList = typeof(AppDomain).GetField("_processExit", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppDomain.CurrentDomain)
+            Delegate[] processExitList = ((Delegate)typeof(AppDomain).GetField("_processExit", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppDomain.CurrentDomain))
                                                           .GetInvocationList();
             for (short i = 0; i < processExitList.Length; i++)
             {

@@ -1,4 +1,4 @@
-namespace Torvoza.Onsite.Modules.Reporting.Commands
+namespace Ecert.Onsite.Modules.Reporting.Commands
 {
     using Ecert.Onsite.Core.Commands;
     using Ecert.Onsite.Core.Commands.Reporting;

@@ -1,5 +1,5 @@
 using System;
-namespace Torvoza.Onsite.Modules.Reporting.Commands
+namespace Ecert.Onsite.Modules.Reporting.Commands
 {
     /// <summary>
     /// Generiert den Namen für einen zu speichernden Bericht anhand

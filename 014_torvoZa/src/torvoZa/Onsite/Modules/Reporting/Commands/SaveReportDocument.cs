@@ -1,6 +1,6 @@
 using System;
 
-namespace Torvoza.Onsite.Modules.Reporting.Commands
+namespace Ecert.Onsite.Modules.Reporting.Commands
 {
     using Ecert.Onsite.Core.Services;
     using Ecert.Onsite.Core.Commands;
@@ -12,7 +12,9 @@ namespace Torvoza.Onsite.Modules.Reporting.Commands
     using CrystalDecisions.Shared;
     using Ecert.Onsite.DocumentBase;
     using System.Data;
-    using Torvoza.Onsite.Modules.InspectionOrder;
+    using Ecert.Onsite.Modules.InspectionOrder;
+    using Ecert.Onsite.Core.Commands.Reporting;
+    using InspectionOrder = Ecert.Onsite.Core.Data.Classes.InspectionOrder;
     using System.Windows.Forms;
 
     /// <summary>
@@ -60,6 +62,37 @@ namespace Torvoza.Onsite.Modules.Reporting.Commands
         public SaveReportDocument(CrystalDecisions.CrystalReports.Engine.ReportDocument reportDocument)
         {
             this.reportDocument = reportDocument;
+        }
+
+        /// <summary>
+        /// Saves the report as a PDF document of the inspection order open under <see cref="ItemID"/>;
+        /// an <see cref="OpenReportCommandArgument"/> gives the report's file manager form key and
+        /// system file type.
+        /// </summary>
+        public override CommandResult Execute(CommandArgument args)
+        {
+            SaveReportCommandResult result = new SaveReportCommandResult();
+
+            Form form = GetOpenOrderForm(ItemID);
+            if (form == null)
+            {
+                result.Exception = new Exception("The inspection order " + ItemID + " of the report is not open.");
+                return result;
+            }
+            inspectionOrder = ((InspectionOrderForm)form).InspectionOrder;
+
+            int formKey = fk_FileManagerFormKey;
+            int? fileart = null;
+            OpenReportCommandArgument reportArgs = args as OpenReportCommandArgument;
+            if (reportArgs != null)
+            {
+                formKey = reportArgs.ReportStartInfo.FilemanagerFormKey ?? formKey;
+                fileart = reportArgs.ReportStartInfo.Systemfileart;
+            }
+
+            SaveDocument(inspectionOrder, ItemID, formKey, fileart);
+            result.Success = fullFileName != null;
+            return result;
         }
 
         /// <summary>

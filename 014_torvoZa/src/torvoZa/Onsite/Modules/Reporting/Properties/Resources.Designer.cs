@@ -1,4 +1,4 @@
-namespace Torvoza.Onsite.Modules.Reporting.Properties {
+namespace Ecert.Onsite.Modules.Reporting.Properties {
     
     
     /// <summary>
@@ -28,7 +28,7 @@ namespace Torvoza.Onsite.Modules.Reporting.Properties {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Torvoza.Onsite.Modules.Reporting.Properties.Resources", typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Ecert.Onsite.Modules.Reporting.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -20,7 +20,7 @@ using Ecert.Onsite.Core.InspectionOrderService;
 using Ecert.Onsite.Modules.Reporting;
 using ReportParameter = Ecert.Onsite.Core.Services.Reporting.ReportParameter;
 
-namespace torvoZa.Onsite.Modules.Reporting.ServiceImpl
+namespace Ecert.Onsite.Modules.Reporting.ServiceImpl
 {
     /// <summary>
     /// Represents the standard <see cref="IReportingService"/> implementation.
