@@ -1,0 +1,17 @@
+using Ecert.Onsite.Modules.Reporting.Commands;
+using Xunit;
+
+namespace Tests.Reporting
+{
+    public class ReportFilenameGeneratorTests
+    {
+        [Fact]
+        public void PlaceholdersAreFilledAndAnEmptyValueDropsItsSeparator()
+        {
+            var generator = new ReportFilenameGenerator("booking_place", "", "ABC", "Muster", "4711", "Audit");
+
+            Assert.Equal("booking_place_ABC_Muster", generator.GenerateFileName("{Filename}_{Nr1}_{Nr2}_{PersonName}"));
+            Assert.Equal("4711_Audit_", generator.GenerateFileName("{InspectionNr}_{Betreff}_{Bezeichnung}"));
+        }
+    }
+}
