@@ -1,29 +1,21 @@
 using System;
-using System.Collections.Generic;
 using System.Windows.Forms;
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Windows.Forms;
-using Ecert.Onsite.Core;
-using Ecert.Onsite.Core.Commands;
 using Ecert.Onsite.Core.Commands.Reporting;
-using Ecert.Onsite.Core.Host;
-using Ecert.Onsite.Modules.Reporting.Commands;
-using eCert.Resources;
 
 namespace Ecert.Onsite.Modules.Reporting
 {
     /// <summary>
     /// Preview window of an opened report (shown by the reporting service as an MDI child): the
-    /// report viewer, and a save button in the host's toolbar that stores the report as a PDF
-    /// document of its inspection order (<see cref="SaveReportDocument"/>).
+    /// report viewer; PreviewForm.Save.cs adds the button that saves the report to the order.
     /// </summary>
-    public class PreviewForm : Form, IHaveMyOwnToolStripItems
+    public partial class PreviewForm : Form
     {
         internal CrystalReportViewer crystalReportViewer1;
 
         private readonly ReportDocument m_document;
         private readonly OpenReportCommandArgument m_reportArgs;
-        private readonly ToolStripButton m_tsbSaveReport;
 
         public PreviewForm(ReportDocument document, OpenReportCommandArgument reportArgs)
         {
@@ -35,27 +27,15 @@ namespace Ecert.Onsite.Modules.Reporting
             Name = "PreviewForm";
             Text = reportArgs.ReportStartInfo.Reportname + " - " + reportArgs.CurrentItemText;
 
-            m_tsbSaveReport = new ToolStripButton(ResourceManager.GetImage(ResourceRepository.Common, StandardImage.Save, ImageSize.Medium))
-                              {
-                                  Name = "tsbSaveReport",
-                                  ToolTipText = "Save report to the order's documents"
-                              };
-            m_tsbSaveReport.Click += SaveReportClick;
+            AddSaveButton();
         }
+
+        partial void AddSaveButton();
 
         /// <summary>
         /// The inspection order the report was opened for.
         /// </summary>
         public Guid ItemID { get; set; }
-
-        public IEnumerable<ToolStripItem> FormToolStripItems
-        {
-            get { return new ToolStripItem[] { m_tsbSaveReport }; }
-        }
-
-        private void SaveReportClick(object sender, EventArgs e)
-        {
-        }
 
         protected override void Dispose(bool disposing)
         {
