@@ -15,6 +15,9 @@ namespace Ecert.Onsite.Modules.Reporting.Commands
     using Ecert.Onsite.Modules.InspectionOrder;
     using Ecert.Onsite.Core.Commands.Reporting;
     using InspectionOrder = Ecert.Onsite.Core.Data.Classes.InspectionOrder;
+    using Document = Ecert.Onsite.Core.Data.Classes.Document;
+    using HashGenerator = Ecert.Onsite.Core.Data.Classes.HashGenerator;
+    using ValnoVio.CypherLib;
     using System.Windows.Forms;
 
     /// <summary>
