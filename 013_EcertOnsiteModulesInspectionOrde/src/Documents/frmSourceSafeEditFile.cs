@@ -10,6 +10,7 @@ using System.Linq;
 
 namespace Ecert.Onsite.Modules.InspectionOrder.Documents
 {
+    using Document = Ecert.Onsite.Core.Data.Classes.Document;
 	public class frmSourceSafeEditFile : OfflineFormBase
 	{
 		private System.ComponentModel.IContainer components;
