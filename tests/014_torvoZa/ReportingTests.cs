@@ -8,9 +8,12 @@ using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using CrystalDecisions.Windows.Forms;
 using Ecert.Onsite.Core.Commands.Reporting;
+using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.Core.Services.Reporting;
+using Ecert.Onsite.Modules.InspectionOrder.ReportDatasources;
 using Ecert.Onsite.UI;
+using ValnoVio.Shared;
 using Xunit;
 
 namespace Tests.Reporting
@@ -51,8 +54,8 @@ namespace Tests.Reporting
 
         /// <summary>
         /// Runs inside the program's domain: "print" puts a report template into the reporting
-        /// service's folder, opens it through the "OpenReport" command with the order's report data
-        /// (as a report datasource loader builds it) and exports the previewed report; "config"
+        /// service's folder, opens it through the "OpenReport" command with the report data 013's
+        /// report datasource loader builds from an order, and exports the previewed report; "config"
         /// imports report files and a configuration and reads back what the service offers.
         /// </summary>
         private static class Probe
@@ -98,21 +101,59 @@ namespace Tests.Reporting
                     string.Join(",", report.Parameters.Select(p => p.Name + "=" + p.Value + "/" + p.Visible))));
             }
 
+            private static DataTable Table(DataSet ds, string name, params object[] columns)
+            {
+                DataTable table = ds.Tables.Add(name);
+                for (int i = 0; i < columns.Length; i += 2)
+                    table.Columns.Add((string)columns[i], (Type)columns[i + 1]);
+                return table;
+            }
+
+            /// <summary>
+            /// An order file with its header and entrance data and the (empty) tables the report
+            /// data is read from.
+            /// </summary>
+            private static InspectionOrder LoadOrder(string file)
+            {
+                var storage = new InspectionDataSetStorage();
+                DataSet ds = storage.Data;
+                Table(ds, "HeaderData", "PK_KonZertSammelauftrag", typeof(Guid), "Version", typeof(int), "PK_Person", typeof(Guid), "HasLocalChanges", typeof(bool))
+                    .Rows.Add(Guid.NewGuid(), 3, Guid.NewGuid(), false);
+                Table(ds, "Einstiegsseite", "FK_Kunde", typeof(Guid), "KontrolliertePerson", typeof(string), "InspectionNumber", typeof(string))
+                    .Rows.Add(Guid.NewGuid(), "Hof Muster", "K-4711");
+                Table(ds, "Kontrolle", "PK_Kontrolle", typeof(Guid), "Bezeichnung", typeof(string));
+                Table(ds, "KontrolleCheckListe", "PK_KontrolleCheckListe", typeof(Guid));
+                Table(ds, "KontrolleCheckListeLeitfaden", "PK_KontrolleCheckListeLeitfaden", typeof(Guid));
+                Table(ds, "STMemoSubject", "PK_ST", typeof(int), "FK_STParent", typeof(int));
+                Table(ds, "Notizen", "PK_Notizen", typeof(Guid), "FK_Person", typeof(Guid), "Betreff", typeof(string));
+                Table(ds, "KontrolleCheckListeZuAbweichungMassnahme", "FK_KontrolleCheckliste", typeof(Guid), "ID_CheckListeZuAbweichungZuMassnahme", typeof(Guid));
+                Table(ds, "SanktionUndFristenManagement", "PK_SanktionUndFristenManagement", typeof(Guid), "FK_ID", typeof(Guid));
+                Table(ds, "KontrollbegleitungZuEinstiegsseite", "BegleitungName", typeof(string));
+                Table(ds, "AuditbegleitungZuEinstiegsseite", "BegleitungName", typeof(string));
+
+                using (var stream = File.Create(file))
+                    storage.Save(stream);
+                var read = new InspectionDataSetStorage();
+                using (var stream = File.OpenRead(file))
+                    read.Read(stream);
+                return new InspectionOrder(file, read);
+            }
+
             private static void PrintReport(HostForm host)
             {
                 IReportingService reporting = ServiceManager.Current.GetService<IReportingService>();
                 File.WriteAllText(Path.Combine(reporting.Directory.FullName, "InspectionReport.rpt"),
                                   "<Report Title=\"Inspection report\"><Parameter Name=\"@Sprache\" /></Report>");
 
-                DataSet data = new DataSet("DefaultReportDatasource");
-                DataTable entryPage = data.Tables.Add("EntryPage");
-                entryPage.Columns.Add("InspectedClient");
-                entryPage.Columns.Add("InspectionNo");
-                entryPage.Rows.Add("Muster AG", "K-4711");
+                // The report data as PrintInspectionReportCommand builds it: the order's report
+                // datasource loader over the order file.
+                string orderFile = Path.GetTempFileName();
+                DataSet data = ((DataSetReportDatasource)new DefaultReportDatasourceLoader().Load(LoadOrder(orderFile))).Data;
+                File.Delete(orderFile);
 
                 using (ProgressForm progress = new ProgressForm())
                 {
-                    var args = new OpenReportCommandArgument { ProgressForm = progress, CurrentItem = Guid.NewGuid(), CurrentItemText = "Muster AG" };
+                    var args = new OpenReportCommandArgument { ProgressForm = progress, CurrentItem = Guid.NewGuid(), CurrentItemText = "Hof Muster" };
                     args.ReportStartInfo.Reportname = "InspectionReport";
                     args.ReportStartInfo.Datasource = new DataSetReportDatasource(data);
                     args.ReportStartInfo.Parameters.Add(new ReportParameter(typeof(string), "@Sprache", "DE", false));
@@ -136,7 +177,9 @@ namespace Tests.Reporting
             Assert.StartsWith("%PDF-", pdf);
             Assert.Contains("(Inspection report)", pdf);
             Assert.Contains("(@Sprache: DE)", pdf);
-            Assert.Contains("(Muster AG | K-4711)", pdf);
+            Assert.Contains("([EntryPage])", pdf);
+            Assert.Contains(" | Hof Muster | ", pdf);
+            Assert.Contains(" | K-4711 | ", pdf);
         }
     
         [Fact]
