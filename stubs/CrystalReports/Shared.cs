@@ -8,13 +8,11 @@ namespace CrystalDecisions.Shared
 {
     public enum ExportFormatType
     {
-        NoFormat,
         PortableDocFormat
     }
 
     public enum ExportDestinationType
     {
-        NoDestination,
         DiskFile
     }
 
