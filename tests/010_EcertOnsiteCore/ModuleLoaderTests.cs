@@ -31,14 +31,16 @@ namespace Tests.EcertOnsiteCore
             try
             {
                 CompileModule(Path.Combine(dir.FullName, "Ecert.Customizations.Zeta.dll"), "Zeta");
-                CompileModule(Path.Combine(dir.FullName, "Ecert.Onsite.Modules.Reporting.dll"), "Reporting");
-                CompileModule(Path.Combine(dir.FullName, "Ecert.Onsite.Modules.Base.dll"), "Base");
+                // Names of no real module: Mono keeps a loaded assembly by name for later loads of the
+                // real module (Reporting, Base) in this process.
+                CompileModule(Path.Combine(dir.FullName, "Ecert.Onsite.Modules.Beta.dll"), "Beta");
+                CompileModule(Path.Combine(dir.FullName, "Ecert.Onsite.Modules.Alpha.dll"), "Alpha");
                 CompileModule(Path.Combine(dir.FullName, "Ecert.Onsite.Tools.dll"), "NotAModuleFile");
                 File.WriteAllText(Path.Combine(dir.FullName, "Broken.Modules.X.dll"), "not an assembly");
 
                 IModule[] modules = new ModuleLoader().LoadModules(dir);
 
-                Assert.Equal(new[] { "Base", "Reporting", "Zeta" }, modules.Select(m => m.Name).ToArray());
+                Assert.Equal(new[] { "Alpha", "Beta", "Zeta" }, modules.Select(m => m.Name).ToArray());
             }
             finally
             {
