@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Net.Mail;
-using Tundra.IDL;
 
 namespace WebApp.Interfaces
 {

@@ -1081,7 +1081,7 @@ namespace WebApp.WebPageFramework
         /// Yields all descendants in pre-order except the whole subtree of skip, which is compared
         /// by reference.
         /// </summary>
-        public IEnumerable<PathLocation> nextInTree(PathLocation skip)
+        public IEnumerable<PathLocation> nextInTree(PathLocation skip = null)
         {
             foreach (var n in next)
             {
