@@ -143,6 +143,29 @@ namespace WebApp.Interfaces
         /// </summary>
         [EnumMember]
         CustomFieldFeedback = 268435456,
+        [EnumMember]
+        Laden = 536870912,
+        /// <summary>
+        /// Blättern zum vorigen/nächsten Datensatz (commandValue Prev/Next)
+        /// </summary>
+        [EnumMember]
+        Navigation = 1073741824,
+        /// <summary>
+        /// Alle Buttons
+        /// </summary>
+        [EnumMember]
+        MaskAllButtons = -1,
+        //alte Namen, die die Controls verwenden
+        None = Null,
+        Custom = CustomButton,
+        TBBCUSTOM = CustomButton,
+        Lookup = LookupButton,
+        DeleteKo = LookupButtonDel,
+        NeuSpeichern = SpeichernUnter,
+        Search = Suchen,
+        Print = Druck,
+        TBBGRIDEXCEL = Excel,
+        UndoFilter = ResetFilter,
         /// <summary>
         /// The combined members have no EnumMember, so they are not part of the data contract;
         /// callers should send their parts as flags. OKUebernehmen is 1 | 4 = 5.

@@ -11,6 +11,11 @@ namespace WebApp.Interfaces
         [EnumMember]
         OnlyChanged,
         [EnumMember]
-        AllIncludeChanges
+        AllIncludeChanges,
+        /// <summary>
+        /// No post data is sent with the button.
+        /// </summary>
+        [EnumMember]
+        None
     }
 }

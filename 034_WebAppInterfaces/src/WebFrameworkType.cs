@@ -7,7 +7,10 @@ namespace WebApp.Interfaces
     public enum WebFrameworkType
     {
         OldFramework,
-        KnockoutJs
+        KnockoutJs,
+        // Names used by the grid: the traditional WebForms pages and the Knockout (core) framework.
+        WebFormsTraditional = OldFramework,
+        Core = KnockoutJs
     }
 
 }

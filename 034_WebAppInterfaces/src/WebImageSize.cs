@@ -18,6 +18,25 @@ namespace WebApp.Interfaces
         [EnumMember]
         _32x32 = 32,
         [EnumMember]
-        Custom = -1
+        Custom = -1,
+        /// <summary>
+        /// Old spellings used by the controls, by pixel size; Unknown is no size.
+        /// </summary>
+        [EnumMember]
+        Unknown = 0,
+        [EnumMember]
+        Size16 = 16,
+        [EnumMember]
+        SMALL_16 = 16,
+        [EnumMember]
+        ico16x16 = 16,
+        [EnumMember]
+        img16 = 16,
+        [EnumMember]
+        Size24 = 24,
+        [EnumMember]
+        img24 = 24,
+        [EnumMember]
+        img32 = 32
     }
 }

@@ -332,6 +332,15 @@ namespace WebApp.Interfaces
         /// Append new images after this last member to keep the existing numbers.
         /// </summary>
         [EnumMember]
-        Search
+        Search,
+        /// <summary>
+        /// Old spellings used by the controls; they take the numbers of the images they name.
+        /// </summary>
+        [EnumMember]
+        None = Null,
+        [EnumMember]
+        Delete_13000030 = DeleteLookupBtn,
+        [EnumMember]
+        ICO_PublicDelete_General = DeleteLookupBtn
     }
 }
