@@ -17,7 +17,7 @@ using WebApp.Interfaces;
 using WebApp.KnockoutControls.Protokoll;
 using GridType = WebApp.ControlModel.GridModel.GridType;
 using SelectionMode = WebApp.ControlModel.Nig.NigFeatureSelection.SelectionMode;
-using WebApp.PageFramework;
+using WebApp.WebPageFramework;
 using WebApp.Interfaces.WebExtentions;
 
 namespace WebApp.KnockoutControls

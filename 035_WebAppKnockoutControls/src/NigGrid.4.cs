@@ -15,7 +15,7 @@ using IBusinessLayerBase;
 using WebImageTypes = WebApp.Interfaces.WebImageTypes;
 using WebApp.ControlModel;
 using WebApp.ControlModel.Validation;
-using WebApp.PageFramework;
+using WebApp.WebPageFramework;
 
 
 namespace WebApp.KnockoutControls

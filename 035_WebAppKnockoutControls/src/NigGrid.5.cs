@@ -11,7 +11,7 @@ using Midetec.Core;
 using ValnoVio.Shared.WebService;
 using WebApp.Interfaces;
 using WebApp.ControlModel.Validation;
-using WebApp.PageFramework.BaseObjects;
+using WebApp.WebPageFramework.BaseObjects;
 using WebApp.ControlModel;
 using System.Web.UI.HtmlControls;
 using System.Web.Script.Serialization;

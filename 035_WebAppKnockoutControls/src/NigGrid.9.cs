@@ -11,7 +11,7 @@ using WebApp.ControlModel.Validation;
 using WebApp.ControlModel.Validation.Validators;
 using WebApp.Interfaces;
 using WebApp.KnockoutControls.Layout;
-using WebApp.PageFramework;
+using WebApp.WebPageFramework;
 using ControlCollection = System.Web.UI.ControlCollection;
 
 namespace WebApp.KnockoutControls
