@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Web;
 
 namespace WebApp.Interfaces
@@ -33,7 +34,10 @@ namespace WebApp.Interfaces
         {
             if (!_customName)
             {
-                string sizeName = Enum.GetName(typeof(WebImageSize), size);
+                // The first declared name of the value: the later old spellings (img16, Size24, ...) share
+                // the numbers, and Enum.GetName could return any of them.
+                string sizeName = typeof(WebImageSize).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+                    .FirstOrDefault(f => (WebImageSize)f.GetValue(null) == size)?.Name;
                 sizeName = sizeName.Substring(0, 3);
                 return string.Format(@"{0}{1}{2}.{3}", 
                     _imagePathToRoot, _imageBaseName, sizeName, FileExtension);

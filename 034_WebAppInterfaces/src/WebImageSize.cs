@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Runtime.Serialization;
 
 namespace WebApp.Interfaces
@@ -22,21 +22,13 @@ namespace WebApp.Interfaces
         /// <summary>
         /// Old spellings used by the controls, by pixel size; Unknown is no size.
         /// </summary>
-        [EnumMember]
         Unknown = 0,
-        [EnumMember]
         Size16 = 16,
-        [EnumMember]
         SMALL_16 = 16,
-        [EnumMember]
         ico16x16 = 16,
-        [EnumMember]
         img16 = 16,
-        [EnumMember]
         Size24 = 24,
-        [EnumMember]
         img24 = 24,
-        [EnumMember]
         img32 = 32
     }
 }

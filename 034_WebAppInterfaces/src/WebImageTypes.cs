@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Runtime.Serialization;
 
 namespace WebApp.Interfaces
@@ -336,11 +336,8 @@ namespace WebApp.Interfaces
         /// <summary>
         /// Old spellings used by the controls; they take the numbers of the images they name.
         /// </summary>
-        [EnumMember]
         None = Null,
-        [EnumMember]
         Delete_13000030 = DeleteLookupBtn,
-        [EnumMember]
         ICO_PublicDelete_General = DeleteLookupBtn
     }
 }
