@@ -679,7 +679,7 @@ namespace WebApp.ControlModel
 		/// When the default comparer finds the values equal, this returns false and raises nothing.
 		/// For Value that comparison is object.Equals.
 		/// </summary>
-		protected bool SetField<T>(ref T field, T value, string propertyName)
+		protected bool SetField<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
 		{
 			if (EqualityComparer<T>.Default.Equals(field, value))
 				return false;

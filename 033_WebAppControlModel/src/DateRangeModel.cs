@@ -114,7 +114,7 @@ namespace WebApp.ControlModel
             DataTable table = daten.Tables[this.DataObjekt];
             if (!table.Columns.Contains(this.DataAttribute))
                 return;
-            this.DataSource = (object)table;
+            this.DataSource = table;
             // A non-DateTime cell such as DBNull becomes a null DateFrom through the "as" cast,
             // and Value mirrors DateFrom.
             this.Value = (object)(this.DateFrom = table.DefaultView[this.getPosition(table)][this.DataAttribute] as DateTime?);

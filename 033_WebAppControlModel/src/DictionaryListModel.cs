@@ -259,7 +259,7 @@ namespace WebApp.ControlModel
                 {
                     dataTable = dsDaten.GetTable(keyValueListItem.DataItemObjekt, dsMetaDaten);
                     if (dataTable != null && dataTable.Columns.Contains(keyValueListItem.ValueMember) && dataTable.Columns.Contains(keyValueListItem.DisplayMember))
-                        keyValueListItem.ItemSource = (object)dataTable;
+                        keyValueListItem.ItemSource = dataTable;
                 }
             }
         }

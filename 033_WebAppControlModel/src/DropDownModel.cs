@@ -5,9 +5,7 @@ using System.Data;
 using System.Linq;
 using System.Runtime.Serialization;
 
-using WebApp.Classes;
 using Midetec.Core.Data;
-using WebApp.WebControls;
 
 namespace WebApp.ControlModel
 {

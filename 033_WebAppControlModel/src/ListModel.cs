@@ -1,7 +1,6 @@
 namespace WebApp.ControlModel
 {
 	using Midetec.Core.Data;
-	using Midetec.Core.Shared;
 	using IBusinessLayerBase;
 	using System;
 	using System.Collections.Generic;
