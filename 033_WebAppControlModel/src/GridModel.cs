@@ -15,7 +15,10 @@ namespace WebApp.ControlModel
     {
         public GridModel(){ }
 
-        public enum GridType { DataView = 1, DataEdit = 2 }
+        public enum GridType { DataView = 1, DataEdit = 2,
+            // Names the controls use: the edit grid under three names, the view grid under one.
+            Edit = DataEdit, EditGrid = DataEdit, Editing = DataEdit, ViewGrid = DataView,
+            RowSelect = 3, Readonly = 4, Dialog = 5, Save = 6, Search = 7, ResponsiveTable1024 = 8, jqxTreeGrid = 9 }
 
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]

@@ -80,6 +80,7 @@ namespace WebApp.ControlModel
         /// No execution
         /// </summary>
         NoTree,
+        None = NoTree,
         /// <summary>
         /// build tree order by index column
         /// </summary>

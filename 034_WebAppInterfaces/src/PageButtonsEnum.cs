@@ -143,6 +143,32 @@ namespace WebApp.Interfaces
         /// </summary>
         [EnumMember]
         CustomFieldFeedback = 268435456,
+        [EnumMember]
+        NeuSpeichern = 536870912,
+        [EnumMember]
+        Laden = 1073741824,
+        /// <summary>
+        /// Sent by the grid when a cell click starts a request (the sign bit, the last free one).
+        /// </summary>
+        [EnumMember]
+        AutoRequestAfterCellClicked = -2147483648,
+        /// <summary>
+        /// Other names the controls use for the buttons above; MaskAllButtons holds every bit.
+        /// </summary>
+        None = Null,
+        Print = Druck,
+        Search = Suchen,
+        UndoFilter = ResetFilter,
+        Custom = CustomButton,
+        TBBCUSTOM = CustomButton,
+        TBBGRIDEXCEL = Excel,
+        Lookup = LookupButton,
+        DeleteKo = LookupButtonDel,
+        MaskAllButtons = -1,
+        /// <summary>
+        /// The toolbar's Prev/Next pair (Zurueck | Vor).
+        /// </summary>
+        Navigation = 8192 | 16384,
         /// <summary>
         /// The combined members have no EnumMember, so they are not part of the data contract;
         /// callers should send their parts as flags. OKUebernehmen is 1 | 4 = 5.

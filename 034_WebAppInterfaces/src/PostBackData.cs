@@ -9,6 +9,8 @@ namespace WebApp.Interfaces
     public enum PostBackData
     {
         [EnumMember]
+        None = -1,
+        [EnumMember]
         OnlyChanged,
         [EnumMember]
         AllIncludeChanges

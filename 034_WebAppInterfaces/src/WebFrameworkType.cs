@@ -7,7 +7,9 @@ namespace WebApp.Interfaces
     public enum WebFrameworkType
     {
         OldFramework,
-        KnockoutJs
+        KnockoutJs,
+        WebFormsTraditional = OldFramework,
+        Core
     }
 
 }

@@ -18,6 +18,15 @@ namespace WebApp.Interfaces
         [EnumMember]
         _32x32 = 32,
         [EnumMember]
-        Custom = -1
+        Custom = -1,
+        // Other spellings of the sizes used by the controls.
+        Unknown = 0,
+        Size16 = _16x16,
+        SMALL_16 = _16x16,
+        img16 = _16x16,
+        ico16x16 = _16x16,
+        Size24 = _24x24,
+        img24 = _24x24,
+        img32 = _32x32
     }
 }

@@ -17,6 +17,7 @@ namespace WebApp.Interfaces
         /// </summary>
         [EnumMember]
         Null,
+        None = Null,
         [EnumMember]
         acceptFile,
         [EnumMember]
@@ -79,6 +80,8 @@ namespace WebApp.Interfaces
         Delete_Certificate,
         [EnumMember]
         DeleteLookupBtn,
+        Delete_13000030 = DeleteLookupBtn,
+        ICO_PublicDelete_General = DeleteLookupBtn,
         [EnumMember]
         DocumentHistory,
         [EnumMember]

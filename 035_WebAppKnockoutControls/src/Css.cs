@@ -6,10 +6,10 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using WebApp.ControlModel;
-using WebApp.ControlModel.GridModel;
 using WebApp.ControlModel.Interfaces;
 using WebApp.ControlModel.Validation;
 using WebApp.Interfaces;
+using GridType = WebApp.ControlModel.GridModel.GridType;
 
 namespace WebApp.KnockoutControls
 {

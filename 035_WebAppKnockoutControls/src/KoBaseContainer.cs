@@ -3,7 +3,6 @@ using System.Web.UI;
 using WebApp.ControlModel;
 using WebApp.ControlModel.Interfaces;
 using WebApp.ControlModel.Validation;
-using WebApp.IBusinessLayer;
 using WebApp.KnockoutControls.KnockoutSerializer;
 using WebApp.KnockoutControls.Protokoll;
 using System.Collections.Generic;

@@ -70,7 +70,7 @@ namespace WebApp.KnockoutControls
 
             // The extra class is only added for a right-hand label, and it must be set before
             // renderBegin writes the label.
-            if (!string.IsNullOrEmpty(ModelData.HelpText) && Label.Position == ControlModel.LabelPosition.Right)
+            if (!string.IsNullOrEmpty(ModelData.HelpText) && Label.Position == LabelPosition.Right)
             {
                 Label.Class += " HelpIconContainer";
             }

@@ -12,12 +12,9 @@ using WebApp.ControlModel.Interfaces;
 using WebApp.ControlModel.Validation;
 
 using IBusinessLayerBase.Authentication;
-using WebApp.ControlModel.Data;
-using WebApp.ControlModel.Extender;
 using WebApp.KnockoutControls.KnockoutSerializer;
 
 using WebApp.Interfaces;
-using WebApp.MidetecAppBlock.Authentication;
 using WebApp.WebPageFramework;
 
 

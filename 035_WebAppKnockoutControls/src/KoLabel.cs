@@ -7,7 +7,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using Midetec.Core;
 using WebApp.ControlModel;
-using WebApp.ControlModel.Data;
 using WebApp.ControlModel.Interfaces;
 using WebApp.ControlModel.Validation;
 using WebApp.KnockoutControls.KnockoutSerializer;

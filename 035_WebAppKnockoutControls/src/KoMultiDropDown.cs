@@ -250,7 +250,7 @@ namespace WebApp.KnockoutControls
             // the class attribute.
             checkClassAdded("searchableDropDown");
             //Standardattribut
-            WriteCommonHtmlAttributes(writer: output);
+            WriteCommonHtmlAttributes(output: output);
             output.Write(">");
 
             output.WriteEndTag("select");

@@ -118,8 +118,8 @@ namespace WebApp.KnockoutControls
             }
             // The value binds through Knockout's textInput at the model path named by the
             // composite key, so the input and the view model stay in sync in both directions.
-            var dataBindSb = GetStandardDataBindings(dataBindingKey:"textInput", 
-                                       viewModelPath:compKey, dataSourceAttribute:"val");
+            var dataBindSb = GetStandardDataBindings(bindingType:"textInput", 
+                                       compositeKey:compKey, attribute:"val");
             // With afterkeydown the view model changes on each keystroke instead of on blur, so
             // any model-driven request fires while the user is still typing.
             if (SendRequestOn == RequestOn.InputChanged)
@@ -137,7 +137,7 @@ namespace WebApp.KnockoutControls
 
         public override IWebAppSerializableData CreateSerializableData(IWebAppSerializableDataEventArgs eventArgs)
         {
-            return new KoJsonSerializableValueData(construct: _model, view: this);
+            return new KoJsonSerializableValueData(_model: _model, view: this);
         }
     }
 }

@@ -17,12 +17,12 @@ namespace WebApp.KnockoutControls
     [ParseChildren(true), PersistChildren(false)]
     public class NigColumn
     {
-        public enum ColumnAlignment { Auto, Left, Center, Right }
+        public enum ColumnAlignment { Auto, Left, Center, Right, left = Left }
         public enum TypeEnum { Default, Image, Combo, ComboAutoSuggest, Button, ComboMultiSelect, SingleSelectCheckbox }
 
         // 1*geholt 2*unsichtbar, kann aber geholt werden 3* disabled sichtbar
-        public enum TypeStatus { Visible = 1, Hidden, Disabled, NoRender, AdminHidden, AlwaysEnabled }
-        public enum ComboAbhTypEnum { NotSet, EinsZuN, NzuN, NzuEins }
+        public enum TypeStatus { Visible = 1, Hidden, Disabled, NoRender, AdminHidden, AlwaysEnabled, HiddenRequired }
+        public enum ComboAbhTypEnum { NotSet, EinsZuN, NzuN, NzuEins, None = NotSet }
 
         internal NigGrid.NigColumnUserSetting UsrSetting => _usrSetting;
 

@@ -57,6 +57,7 @@ namespace WebApp.KnockoutControls
         public enum FilteringConditionTypeEnum
         {
             NotSet,
+            None = NotSet,
 
             // empty
             Empty,

@@ -21,7 +21,8 @@ namespace WebApp.KnockoutControls
         public enum SelectionMode
         {
             row,
-            cell
+            cell,
+            SingleRow = row
         }
 
         [DefaultValue(null)]

@@ -6,18 +6,15 @@ using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Midetec.Core.Data;
-using Midetec.Core.Text.Extensions;
-using ValnoVio.Shared.Reporting.Util.Extensions;
-using ValnoVio.Shared.Util.Extensions;
+using Midetec.Core;
 using WebApp.ControlModel;
 using WebApp.ControlModel.Interfaces;
-using WebApp.ControlModel.Nig;
 using WebApp.ControlModel.Validation;
 using WebApp.Interfaces;
 using WebApp.KnockoutControls.Protokoll;
 using GridType = WebApp.ControlModel.GridModel.GridType;
-using SelectionMode = WebApp.ControlModel.Nig.NigFeatureSelection.SelectionMode;
-using WebApp.PageFramework;
+using SelectionMode = WebApp.KnockoutControls.NigFeatureSelection.SelectionMode;
+using WebApp.WebPageFramework;
 using WebApp.Interfaces.WebExtentions;
 
 namespace WebApp.KnockoutControls
@@ -395,7 +392,7 @@ namespace WebApp.KnockoutControls
         {
             // Takes the posted value when post data exists, otherwise the hidden "Search" form
             // field of this grid.
-            var selectItem = (hasPostData) ? Convert.ToString(this.PostData.getValue()) : Page.Request.Form[BaseControl.getTableAttributeName("Search")];
+            var selectItem = (hasPostData) ? Convert.ToString(this.PostData.getValue()) : Page.Request.Form[getTableAttributeName("Search")];
 
             if (pds != null)
             {
@@ -411,7 +408,7 @@ namespace WebApp.KnockoutControls
                     if (aPropI != null)
                     {
                         var aRequest = aPropI.GetValue(Page.Master, null) as AjaxRequest;
-                        if (aRequest != null && aRequest.PageButtonEnum == enumPageButtons.AutoRequestAfterCellClicked && aRequest.Hint == _model.Key)
+                        if (aRequest != null && aRequest.PageButtonEnum == PageButtonsEnum.AutoRequestAfterCellClicked && aRequest.Hint == _model.Key)
                         {
                             // The clicked key replaces whatever came from the form field.
                             selectItem = aRequest.Key;
@@ -483,7 +480,7 @@ namespace WebApp.KnockoutControls
         /// </summary>
         private void processPostBackSave()
         {
-            string transactions =  Page.Request.Form[BaseControl.getTableAttributeName("transactions")];
+            string transactions =  Page.Request.Form[getTableAttributeName("transactions")];
             if (_model.GridModelDataSet == null || string.IsNullOrEmpty(_model.DataObjekt) || String.IsNullOrEmpty(transactions))
                 return;
 

@@ -733,8 +733,8 @@ namespace WebApp.KnockoutControls
                     // Expects exactly "column direction". Any direction other than "asc" sorts
                     // descending. Other shapes are ignored.
                     column.SortingCurrentSortDirection = string.Equals(aOrderBy[1], "asc", StringComparison.InvariantCultureIgnoreCase)
-                                                               ? NigFeatureSorting.SortingDirection.asc
-                                                               : NigFeatureSorting.SortingDirection.desc;
+                                                               ? NigFeatureSorting.SortingDirection.ascending
+                                                               : NigFeatureSorting.SortingDirection.descending;
                 }
             }
         }

@@ -7,15 +7,13 @@ using System.Web.UI.WebControls;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using WebApp.Interfaces;
-using eCInterfaces;
-using ValnoVio.Shared.UserData;
 using Math = System.Math;
 
 using IBusinessLayerBase;
 using WebImageTypes = WebApp.Interfaces.WebImageTypes;
 using WebApp.ControlModel;
 using WebApp.ControlModel.Validation;
-using WebApp.PageFramework;
+using WebApp.WebPageFramework;
 
 
 namespace WebApp.KnockoutControls
@@ -208,7 +206,7 @@ namespace WebApp.KnockoutControls
 
         #region EnabledRow
 
-        private void renderEnabledRowCondition(DataView dataView, StringBuilder sb)
+        private void renderEnabledRowCondition(DataView dataView, StringBuilder sb = null)
         {
             if (!string.IsNullOrEmpty(RowEnabledCondition))
             {
@@ -277,7 +275,7 @@ namespace WebApp.KnockoutControls
 
         #region DeletingRow
 
-        private void renderDeleteRowCondition(DataView dataView, StringBuilder sb)
+        private void renderDeleteRowCondition(DataView dataView, StringBuilder sb = null)
         {
             if (!string.IsNullOrEmpty(RowDeletingAllowedCondition))
             {

@@ -14,7 +14,7 @@ using WebApp.ControlModel.Interfaces;
 using WebApp.ControlModel.Validation;
 using WebApp.Interfaces;
 using WebApp.KnockoutControls.KnockoutSerializer;
-using WebApp.PageFramework;
+using WebApp.WebPageFramework;
 
 namespace WebApp.KnockoutControls
 {

@@ -8,10 +8,8 @@ using Midetec.Core.Data;
 using Newtonsoft.Json;
 using WebApp.ControlModel;
 using WebApp.ControlModel.Validation;
-using WebApp.ControlModel.Validation.Validators;
 using WebApp.Interfaces;
-using WebApp.KnockoutControls.Layout;
-using WebApp.PageFramework;
+using WebApp.WebPageFramework;
 using ControlCollection = System.Web.UI.ControlCollection;
 
 namespace WebApp.KnockoutControls

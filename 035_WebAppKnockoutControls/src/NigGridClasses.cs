@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.Adapters;
 using Newtonsoft.Json;
-using WebApp.ControlModel.GridModel;
 using WebApp.ControlModel.Interfaces;
 using WebApp.Interfaces;
 using System.Runtime.Serialization;

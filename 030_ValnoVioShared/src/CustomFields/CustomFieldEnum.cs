@@ -36,6 +36,14 @@ namespace ValnoVio.Shared.CustomFields
         [EnumMember]
         Break = 14,
         [EnumMember]
-        Spacer = 15
+        Spacer = 15,
+        // Names the Knockout custom-field set uses.
+        Decimal = Numeric,
+        [EnumMember]
+        Reserved = 16,
+        [EnumMember]
+        Vbe = 17,
+        [EnumMember]
+        Lov = 18
     }
 }

@@ -19,5 +19,9 @@ namespace ValnoVio.Shared.CustomFields
         SevenLines = 7,
         [EnumMember]
         TenLines = 10,
+        Large3 = ThreeLines,
+        Large5 = FiveLines,
+        Large7 = SevenLines,
+        Large10 = TenLines,
     }
 }

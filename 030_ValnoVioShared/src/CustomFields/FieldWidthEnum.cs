@@ -16,6 +16,11 @@ namespace ValnoVio.Shared.CustomFields
         [EnumMember]
         Half = 2,
         [EnumMember]
-        Full = 3
+        Full = 3,
+        ThirdOfRowWidth = Quarter,
+        HalfOfRowWidth = Half,
+        FullRowWidth = Full,
+        [EnumMember]
+        ThreeFourthsOfRowWidth = 4
     }
 }

@@ -15,6 +15,7 @@ namespace ValnoVio.Shared.CustomFields
         Checkbox = 1,
         [EnumMember]
         DropDown = 2,
+        Dropdown = DropDown,
         [EnumMember]
         Numeric = 3,
         [EnumMember]

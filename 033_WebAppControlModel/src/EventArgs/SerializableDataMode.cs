@@ -6,6 +6,9 @@ namespace WebApp.ControlModel.EventArgs
     public enum SerializableDataMode
     {
         Render = 1,
-        AjaxPostLoad = 2
+        AjaxPostLoad = 2,
+        Full = 3,
+        DirtyOnly = 4,
+        UserDefinedData = 5
     }
 }

@@ -9,5 +9,15 @@ namespace WebApp.ControlModel.Interfaces
         True = 1,
         WithoutValidation = 2,
         NoValidationSilent = 3,
+        // Names the controls use.
+        None = False,
+        Disabled = False,
+        Request = True,
+        RequestSilent = NoValidationSilent,
+        RequestWithPostData = 4,
+        WithEvents = 5,
+        OnChangeKeys = 6,
+        OnChangeKeysNOnSelectionChange = 7,
+        NNoCurrencyValidation = 8,
     }
 }

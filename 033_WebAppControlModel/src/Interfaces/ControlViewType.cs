@@ -66,6 +66,104 @@ namespace WebApp.ControlModel.Interfaces
         [EnumMember]
         cfs,
         [EnumMember]
-        btc
+        btc,
+        // Long names the controls use for the kinds above.
+        [EnumMember]
+        Button = btn,
+        [EnumMember]
+        KoButtonContext = btc,
+        [EnumMember]
+        KoCalendar = cal,
+        [EnumMember]
+        KoCheckboxForm = chk,
+        [EnumMember]
+        CustomCheckbox = chk,
+        [EnumMember]
+        DateRange = drap,
+        [EnumMember]
+        KoDateVonBis = drap,
+        [EnumMember]
+        DateTimePicker = dtp,
+        [EnumMember]
+        KoDate = dtp,
+        [EnumMember]
+        KnockoutDatePicker = dtp,
+        [EnumMember]
+        DropDownList = drp,
+        [EnumMember]
+        KoDropDown = drp,
+        [EnumMember]
+        GridTable = grd,
+        [EnumMember]
+        KnockoutList = ulol,
+        [EnumMember]
+        KnockoutListTemplate = tpl,
+        [EnumMember]
+        KnockoutLookUp = lkp,
+        [EnumMember]
+        LookupList = lkp,
+        [EnumMember]
+        KoCustomFields = cfs,
+        [EnumMember]
+        KoImage = img,
+        [EnumMember]
+        KoLabel = lbl,
+        [EnumMember]
+        CustomLabel = lbl,
+        [EnumMember]
+        KoMainMenu = menu,
+        [EnumMember]
+        KoMainTitle = title,
+        [EnumMember]
+        KoMultiDropDown = multidrp,
+        [EnumMember]
+        MultipleSelectBox = multidrp,
+        [EnumMember]
+        KoPanel = pnl,
+        [EnumMember]
+        PanelView = pnl,
+        [EnumMember]
+        KoSubMenu = submenu,
+        [EnumMember]
+        KoTabControl = tbc,
+        [EnumMember]
+        KoTabPage = tab,
+        [EnumMember]
+        NumericTextBox = num,
+        [EnumMember]
+        CustomNumerical_Decimal = num,
+        [EnumMember]
+        SpinEdit = num,
+        [EnumMember]
+        RadioButton = rdb,
+        [EnumMember]
+        RichText = rte,
+        [EnumMember]
+        SingleFileUpload = sfu,
+        [EnumMember]
+        TextBox = txt,
+        // Kinds without a short name.
+        [EnumMember]
+        ContainerControl = 30,
+        [EnumMember]
+        ContainerGroup = 31,
+        [EnumMember]
+        ContainerTPL = 32,
+        [EnumMember]
+        CustomManagement = 33,
+        [EnumMember]
+        CustomMatrix = 34,
+        [EnumMember]
+        EditFrameless = 35,
+        [EnumMember]
+        JSAndHTML = 36,
+        [EnumMember]
+        Link = 37,
+        [EnumMember]
+        MultiList = 38,
+        [EnumMember]
+        Popup = 39,
+        [EnumMember]
+        ValueViewer = 40
     }
 }

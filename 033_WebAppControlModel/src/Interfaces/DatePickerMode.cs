@@ -16,6 +16,10 @@ namespace WebApp.ControlModel.Interfaces
         [EnumMember]
         Time = 2,
         [EnumMember]
-        DateTime = 3
+        DateTime = 3,
+        [EnumMember]
+        DateAndTime = DateTime,
+        [EnumMember]
+        DateTimeButDisplayDateOnly = 4 | DateTime
     }
 }

@@ -6,6 +6,13 @@ namespace WebApp.ControlModel.Interfaces
     public enum RenderModeEnum
     {
         Control = 1,
-        Label = 2
+        Label = 2,
+        // Names the controls use.
+        InputField = Control,
+        KO = Control,
+        ReadOnly = Label,
+        View = Label,
+        TEXT = Label,
+        GenerateDivElement = 3
     }
 }

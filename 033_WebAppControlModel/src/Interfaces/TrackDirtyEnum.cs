@@ -12,6 +12,10 @@ namespace WebApp.ControlModel.Interfaces
         False,
         True,
         IfDataObjectIsSet,
-        DoNotTrack
+        DoNotTrack,
+        // Names the controls use.
+        DontTrackDirty = DoNotTrack,
+        OnInit,
+        Rows
     }
 }

@@ -17,5 +17,21 @@ namespace WebApp.Interfaces.Toolbar
         PostBack,
         [EnumMember]
         Attachement,
+        [EnumMember]
+        Default,
+        [EnumMember]
+        Standard,
+        [EnumMember]
+        Command,
+        [EnumMember]
+        Custom,
+        [EnumMember]
+        DirectServerEvent,
+        [EnumMember]
+        LookupModal,
+        [EnumMember]
+        Split,
+        [EnumMember]
+        NoSplit,
     }
 }

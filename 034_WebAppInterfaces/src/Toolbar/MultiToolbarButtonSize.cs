@@ -13,6 +13,14 @@ namespace WebApp.Interfaces.Toolbar
         [EnumMember]
         ImageAndText,
         [EnumMember]
-        Text
+        Text,
+        [EnumMember]
+        Mini,
+        [EnumMember]
+        Small,
+        [EnumMember]
+        Medium,
+        [EnumMember]
+        Large
     }
 }

@@ -13,6 +13,12 @@ namespace WebApp.Interfaces.Toolbar
         [EnumMember]
         IndividualButtons,
         [EnumMember]
-        ExportAndSystem
+        ExportAndSystem,
+        [EnumMember]
+        Left,
+        [EnumMember]
+        Middle,
+        [EnumMember]
+        Right
     }
 }

@@ -4,12 +4,6 @@ using System.Data;
 
 namespace WebApp.KnockoutControls.Graph
 {
-    public enum GoJsGraphType
-    {
-        GraphLinksModel,
-        TreeModel
-    };
-
     public class GoJsRendering
     {
         public string NodeJson { get; private set; }

@@ -173,7 +173,7 @@ namespace WebApp.KnockoutControls.KnockoutSerializer
                                 valValue = parsedFloat;
                             }
                         }
-                        return KoJsonSerializableNumericData.CreateNumeric(info, valValue, step: 1);
+                        return KoJsonSerializableNumericData.CreateNumeric(info, valValue, null, 1);
                     }
                 default:
                     return KoJsonSerializableValueData.Create(info, valValue);

@@ -1,7 +1,6 @@
 using System;
 using WebApp.ControlModel;
 using System.Runtime.Serialization;
-using WebApp.Shared;
 using WebApp.ControlModel.Interfaces;
 
 namespace WebApp.KnockoutControls.KnockoutSerializer

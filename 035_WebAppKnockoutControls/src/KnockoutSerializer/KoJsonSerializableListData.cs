@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 using WebApp.ControlModel;
 using WebApp.ControlModel.Interfaces;
@@ -16,6 +17,41 @@ namespace WebApp.KnockoutControls.KnockoutSerializer
         protected KoJsonSerializableListData(KoSerializableInfo info, Object value)
             :base(info, value)
         {
+        }
+
+        /// <summary>
+        /// Model data of a list: the value of the model and its items.
+        /// </summary>
+        public KoJsonSerializableListData(IWebAppControlModelNode model, IWebAppControlModelView view, IEnumerable<T> items)
+            : base(model, view)
+        {
+            Items = items == null ? null : new List<T>(items);
+            ShowCount = Items == null ? 0 : Items.Count;
+            AllCount = ShowCount;
+        }
+
+        /// <summary>
+        /// Model data of a list template: items, text, key-value and data items by their attribute key,
+        /// paging state and counts (allCount is the calculated match count when there is one).
+        /// </summary>
+        public KoJsonSerializableListData(IWebAppControlModelNode model, IWebAppControlModelView view, IEnumerable<T> items,
+            IEnumerable<DataItem> textItems, bool paging, int pageSize, int pageIndex, bool lazyLoading, bool virtualScrolling,
+            string scrollContainer, IEnumerable<KeyValueListItem> keyValueListItems, IEnumerable<DataItem> dataItems, int? calculatedMatchCount)
+            : this(model, view, items)
+        {
+            if (textItems != null)
+                TextItems = textItems.ToDictionary(i => i.AttributeKey());
+            if (keyValueListItems != null)
+                KeyValueListItems = keyValueListItems.ToDictionary(i => i.AttributeKey());
+            if (dataItems != null)
+                DataItems = dataItems.ToDictionary(i => i.AttributeKey());
+            Paging = paging;
+            PageSize = pageSize;
+            PageIndex = pageIndex;
+            LazyLoading = lazyLoading;
+            VirtualScrolling = virtualScrolling;
+            ScrollContainer = scrollContainer;
+            AllCount = calculatedMatchCount ?? ShowCount;
         }
 
         public static KoJsonSerializableListData<T> CreateDrp(KoSerializableInfo info, object value)

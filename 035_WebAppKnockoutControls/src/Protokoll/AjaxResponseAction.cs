@@ -11,7 +11,7 @@ namespace WebApp.KnockoutControls.Protokoll
     /// the order of execution.
     /// </summary>
     [DataContract(IsReference = false)]
-    public class AjaxResponseAction : IComparable, IKoJsonSerializable
+    public partial class AjaxResponseAction : IComparable, IKoJsonSerializable
     {
         public AjaxResponseAction(string name)
         {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
-using WebApp.PageFramework;
+using WebApp.WebPageFramework;
 using Midetec.Core.Data;
 
 namespace WebApp.KnockoutControls.SideBarMenu
