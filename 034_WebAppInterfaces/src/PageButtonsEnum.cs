@@ -144,28 +144,31 @@ namespace WebApp.Interfaces
         [EnumMember]
         CustomFieldFeedback = 268435456,
         [EnumMember]
-        Laden = 536870912,
+        NeuSpeichern = 536870912,
+        [EnumMember]
+        Laden = 1073741824,
         /// <summary>
-        /// Blättern zum vorigen/nächsten Datensatz (commandValue Prev/Next)
+        /// Sent by the grid when a cell click starts a request (the sign bit, the last free one).
         /// </summary>
         [EnumMember]
-        Navigation = 1073741824,
+        AutoRequestAfterCellClicked = -2147483648,
         /// <summary>
-        /// Alle Buttons
+        /// Other names the controls use for the buttons above; MaskAllButtons holds every bit.
         /// </summary>
-        [EnumMember]
-        MaskAllButtons = -1,
-        //alte Namen, die die Controls verwenden
         None = Null,
+        Print = Druck,
+        Search = Suchen,
+        UndoFilter = ResetFilter,
         Custom = CustomButton,
         TBBCUSTOM = CustomButton,
+        TBBGRIDEXCEL = Excel,
         Lookup = LookupButton,
         DeleteKo = LookupButtonDel,
-        NeuSpeichern = SpeichernUnter,
-        Search = Suchen,
-        Print = Druck,
-        TBBGRIDEXCEL = Excel,
-        UndoFilter = ResetFilter,
+        MaskAllButtons = -1,
+        /// <summary>
+        /// The toolbar's Prev/Next pair (Zurueck | Vor).
+        /// </summary>
+        Navigation = 8192 | 16384,
         /// <summary>
         /// The combined members have no EnumMember, so they are not part of the data contract;
         /// callers should send their parts as flags. OKUebernehmen is 1 | 4 = 5.

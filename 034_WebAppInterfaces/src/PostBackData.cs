@@ -9,13 +9,10 @@ namespace WebApp.Interfaces
     public enum PostBackData
     {
         [EnumMember]
+        None = -1,
+        [EnumMember]
         OnlyChanged,
         [EnumMember]
-        AllIncludeChanges,
-        /// <summary>
-        /// No post data is sent with the button.
-        /// </summary>
-        [EnumMember]
-        None
+        AllIncludeChanges
     }
 }

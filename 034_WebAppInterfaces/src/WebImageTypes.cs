@@ -17,6 +17,7 @@ namespace WebApp.Interfaces
         /// </summary>
         [EnumMember]
         Null,
+        None = Null,
         [EnumMember]
         acceptFile,
         [EnumMember]
@@ -79,6 +80,8 @@ namespace WebApp.Interfaces
         Delete_Certificate,
         [EnumMember]
         DeleteLookupBtn,
+        Delete_13000030 = DeleteLookupBtn,
+        ICO_PublicDelete_General = DeleteLookupBtn,
         [EnumMember]
         DocumentHistory,
         [EnumMember]
@@ -332,12 +335,6 @@ namespace WebApp.Interfaces
         /// Append new images after this last member to keep the existing numbers.
         /// </summary>
         [EnumMember]
-        Search,
-        /// <summary>
-        /// Old spellings used by the controls; they take the numbers of the images they name.
-        /// </summary>
-        None = Null,
-        Delete_13000030 = DeleteLookupBtn,
-        ICO_PublicDelete_General = DeleteLookupBtn
+        Search
     }
 }
