@@ -8,8 +8,9 @@ namespace WebApp.Interfaces
     {
         OldFramework,
         KnockoutJs,
+        // Names used by the grid: the traditional WebForms pages and the Knockout (core) framework.
         WebFormsTraditional = OldFramework,
-        Core
+        Core = KnockoutJs
     }
 
 }

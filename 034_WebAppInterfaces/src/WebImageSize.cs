@@ -19,14 +19,16 @@ namespace WebApp.Interfaces
         _32x32 = 32,
         [EnumMember]
         Custom = -1,
-        // Other spellings of the sizes used by the controls.
+        /// <summary>
+        /// Old spellings used by the controls, by pixel size; Unknown is no size.
+        /// </summary>
         Unknown = 0,
-        Size16 = _16x16,
-        SMALL_16 = _16x16,
-        img16 = _16x16,
-        ico16x16 = _16x16,
-        Size24 = _24x24,
-        img24 = _24x24,
-        img32 = _32x32
+        Size16 = 16,
+        SMALL_16 = 16,
+        ico16x16 = 16,
+        img16 = 16,
+        Size24 = 24,
+        img24 = 24,
+        img32 = 32
     }
 }

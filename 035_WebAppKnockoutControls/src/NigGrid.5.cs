@@ -10,6 +10,7 @@ using System.Web.UI.WebControls;
 using Midetec.Core;
 using WebApp.Interfaces;
 using WebApp.ControlModel.Validation;
+using WebApp.WebPageFramework.BaseObjects;
 using WebApp.ControlModel;
 using System.Web.UI.HtmlControls;
 using System.Web.Script.Serialization;
