@@ -9,10 +9,13 @@ namespace WebApp.Interfaces
     public enum PostBackData
     {
         [EnumMember]
-        None = -1,
-        [EnumMember]
         OnlyChanged,
         [EnumMember]
-        AllIncludeChanges
+        AllIncludeChanges,
+        /// <summary>
+        /// No post data is sent with the button.
+        /// </summary>
+        [EnumMember]
+        None
     }
 }
