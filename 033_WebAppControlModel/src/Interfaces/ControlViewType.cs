@@ -164,6 +164,40 @@ namespace WebApp.ControlModel.Interfaces
         [EnumMember]
         Popup = 39,
         [EnumMember]
-        ValueViewer = 40
+        ValueViewer = 40,
+        // Names the custom-field preview (ValnoVio.Shared.Controls) reads back; the ones the custom-field
+        // generator also writes stand for those kinds, the others are kinds of their own.
+        [EnumMember]
+        KoControlSection = cfs,
+        [EnumMember]
+        KoControlSelect = drp,
+        [EnumMember]
+        KoControlCheckbox = chk,
+        [EnumMember]
+        KoControlText = txt,
+        [EnumMember]
+        KoControlRadios = rdb,
+        [EnumMember]
+        KoControlNumeric = num,
+        [EnumMember]
+        KoControlButton = btn,
+        [EnumMember]
+        KoControlDate = dtp,
+        [EnumMember]
+        KoControlTextarea = 41,
+        [EnumMember]
+        KoControlMultiText = 42,
+        [EnumMember]
+        KoControlMultiDate = 43,
+        [EnumMember]
+        KoControlGridText = 44,
+        [EnumMember]
+        KoControlGridNumeric = 45,
+        [EnumMember]
+        KoControlGridDate = 46,
+        [EnumMember]
+        KoControlGridTime = 47,
+        [EnumMember]
+        KoControlTime = 48
     }
 }
