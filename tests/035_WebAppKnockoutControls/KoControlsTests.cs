@@ -1,0 +1,50 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using Moq;
+using WebApp.Interfaces;
+using WebApp.KnockoutControls;
+using Xunit;
+
+namespace Tests.WebAppKnockoutControls
+{
+    public class KoControlsTests
+    {
+        internal static Page NewPage()
+        {
+            var page = new Mock<Page> { CallBase = true };
+            page.As<IVController_All>().SetupAllProperties();
+            return page.Object;
+        }
+
+        static string Render(Control c)
+        {
+            var sw = new StringWriter();
+            c.RenderControl(new HtmlTextWriter(sw));
+            return sw.ToString();
+        }
+
+        [Fact]
+        public void EachKindOfControlRendersItsKnockoutBinding()
+        {
+            var page = NewPage();
+            // Each kind of control writes its input with the Knockout binding of its model path.
+            var cases = new (WebControl control, string binding)[] {
+                (new KoTextBox { ID = "txtName", DataMember = "Obj.Name" }, "textInput : "),
+                (new KoCheckBox { ID = "chkActive", DataMember = "Obj.Active" }, "checked : "),
+                (new KoNumeric { ID = "numCount", DataMember = "Obj.Count" }, "numeric : "),
+                (new KoLabel { ID = "lblName", DataMember = "Obj.Name" }, "text : "),
+                (new KoDate { ID = "dtpDay", DataMember = "Obj.Day" }, "datepicker : "),
+            };
+            foreach (var (control, binding) in cases)
+            {
+                control.Page = page;
+                string html = Render(control);
+                Assert.Contains("data-bind", html);
+                Assert.Contains(binding, html);
+            }
+        }
+    }
+}
