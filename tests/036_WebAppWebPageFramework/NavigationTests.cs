@@ -16,6 +16,8 @@ using Xunit;
 
 namespace Tests.WebPageFrameworkTests
 {
+    // A process of its own: the web request built here makes Mono swap the process's configuration system.
+    [Trait("Process", "WebServiceClient")]
     public class NavigationTests
     {
         // The page handling the request: PageRequest reads the path key from the URL (?path=).
