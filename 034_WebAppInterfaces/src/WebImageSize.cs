@@ -18,6 +18,17 @@ namespace WebApp.Interfaces
         [EnumMember]
         _32x32 = 32,
         [EnumMember]
-        Custom = -1
+        Custom = -1,
+        /// <summary>
+        /// Old spellings used by the controls, by pixel size; Unknown is no size.
+        /// </summary>
+        Unknown = 0,
+        Size16 = 16,
+        SMALL_16 = 16,
+        ico16x16 = 16,
+        img16 = 16,
+        Size24 = 24,
+        img24 = 24,
+        img32 = 32
     }
 }

@@ -332,6 +332,12 @@ namespace WebApp.Interfaces
         /// Append new images after this last member to keep the existing numbers.
         /// </summary>
         [EnumMember]
-        Search
+        Search,
+        /// <summary>
+        /// Old spellings used by the controls; they take the numbers of the images they name.
+        /// </summary>
+        None = Null,
+        Delete_13000030 = DeleteLookupBtn,
+        ICO_PublicDelete_General = DeleteLookupBtn
     }
 }
