@@ -10,6 +10,8 @@ using Xunit;
 
 namespace Tests.WebAppKnockoutControls
 {
+    // Builds web requests: Mono then swaps the configuration system, so a test process of its own.
+    [Trait("Process", "WebServiceClient")]
     public class KoControlsTests
     {
         internal static Page NewPage()
