@@ -1,6 +1,8 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Reflection;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Moq;
@@ -16,6 +18,10 @@ namespace Tests.WebAppKnockoutControls
         {
             var page = new Mock<Page> { CallBase = true };
             page.As<IVController_All>().SetupAllProperties();
+            // The page's request, as the ASP.NET runtime gives it to the page it runs.
+            var context = new HttpContext(new HttpRequest("Page.aspx", "http://127.0.0.1/Page.aspx", ""), new HttpResponse(new StringWriter()));
+            foreach (var (field, value) in new (string, object)[] { ("_context", context), ("_request", context.Request), ("_response", context.Response) })
+                typeof(Page).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(page.Object, value);
             return page.Object;
         }
 
