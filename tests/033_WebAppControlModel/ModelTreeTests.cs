@@ -13,6 +13,8 @@ using Xunit;
 
 namespace Tests.WebAppControlModel
 {
+    // A process of its own: the pages built here make Mono swap the process's configuration system.
+    [Trait("Process", "WebServiceClient")]
     public class ModelTreeTests
     {
         // A panel with a text box, a number and a date, composed into a model tree as the page does.

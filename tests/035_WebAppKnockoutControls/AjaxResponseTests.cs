@@ -8,6 +8,8 @@ using Xunit;
 
 namespace Tests.WebAppKnockoutControls
 {
+    // A process of its own: the pages built here make Mono swap the process's configuration system.
+    [Trait("Process", "WebServiceClient")]
     public class AjaxResponseTests
     {
         [Fact]
