@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.WebAppKnockoutControls
 {
-    // Builds web requests: Mono then swaps the configuration system, so a test process of its own.
+    // A process of its own: the pages built here make Mono swap the process's configuration system.
     [Trait("Process", "WebServiceClient")]
     public class AjaxResponseTests
     {
