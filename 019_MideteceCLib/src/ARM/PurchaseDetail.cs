@@ -11,7 +11,7 @@ namespace Midetec.eCLib.ARM
   /// <summary>
   /// Daten und Methoden zur Kaufverwaltung
   /// </summary>
-  public class PurchaseDetail : eCDataLib, eCert.eCInterfaces.IDataLib
+  public class PurchaseDetail : eCDataLib, ValnoVio.eCInterfaces.IDataLib
   {
     #region consts
     public const string _ARM_PurchaseDetail = "ARM_PurchaseDetail";
@@ -73,7 +73,7 @@ namespace Midetec.eCLib.ARM
     /// </summary>
     public Guid PkPurchase => (Guid)DtARM_PurchaseDetail.Rows[0]["PK_SupplierManagementPurchaseTransaction"];
 
-    void eCert.eCInterfaces.IDataLib.GetDaten(string[] param) { }
+    void ValnoVio.eCInterfaces.IDataLib.GetDaten(string[] param) { }
 
     /// <summary>
     /// Erstellt eine neue Kauftransaktion und liefert den Primärschlüssel zurück.

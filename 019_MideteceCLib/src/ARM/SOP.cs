@@ -7,10 +7,8 @@ namespace Midetec.eCLib.ARM
     using System.Xml.Serialization;
     using Midetec.Core;
     using Midetec.Core.Data;
-    using ValnoVio;
     using ValnoVio.Shared;
     using ValnoVio.eCInterfaces;
-    using ValnoVio.Shared.Managers;
     using System.Security.Cryptography;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;

@@ -10,7 +10,7 @@ namespace Midetec.eCLib.ARM
   /// <summary>
   /// Daten und Methoden zum Suchen von Verkäufen
   /// </summary>
-  public class Sale : eCDataLib, eCert.eCInterfaces.IDataLib
+  public class Sale : eCDataLib, ValnoVio.eCInterfaces.IDataLib
   {
 
     /// <summary>
@@ -65,7 +65,7 @@ namespace Midetec.eCLib.ARM
     public DataTable DtARM_SaleAllowedForPerson => DsDaten.Tables[ARM_SaleAllowedForPerson];
     public DataTable DtARM_SaleDashboard => DsDaten.Tables[ARM_SaleDashboard];
 
-    void eCert.eCInterfaces.IDataLib.GetDaten(string[] param) { }
+    void ValnoVio.eCInterfaces.IDataLib.GetDaten(string[] param) { }
 
     /// <summary>
     /// Reads the data based on search parameters.

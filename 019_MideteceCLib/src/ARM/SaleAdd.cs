@@ -8,7 +8,7 @@ namespace Midetec.eCLib.ARM
   /// <summary>
   /// Daten und Methoden zum Hinzufügen von Verkäufen
   /// </summary>
-  public class SaleAdd : eCDataLib, eCert.eCInterfaces.IDataLib
+  public class SaleAdd : eCDataLib, ValnoVio.eCInterfaces.IDataLib
   {
     #region consts
     public const string ARM_SaleAllowedForPerson = "ARM_SaleAllowedForPerson";
@@ -33,7 +33,7 @@ namespace Midetec.eCLib.ARM
     public DataTable DtARM_SaleSuppliersByPerson => DsDaten.Tables[_ARM_SaleSuppliersByPerson];
     public DataTable DtARM_SaleFromTemplate => DsDaten.Tables[_ARM_SaleFromTemplate];
 
-    void eCert.eCInterfaces.IDataLib.GetDaten(string[] param) { }
+    void ValnoVio.eCInterfaces.IDataLib.GetDaten(string[] param) { }
 
     /// <summary>
     /// Reads the data - Old Version until new Method is approved

@@ -8,7 +8,6 @@ using Midetec.eCLib.AutoFill;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase = ValnoVio.IDataAccessLayerBase.IDataAccessLayerBase;
 using System.Diagnostics;
-using eCCoreLib.Allgemein;
 
 namespace Midetec.eCLib.Allgemein
 {

@@ -1,5 +1,4 @@
 using System;
-using System;
 using Midetec.Core.Data;
 
 namespace Midetec.eCLib.Allgemein

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using eCInterfaces;
 using DataAccessLayerBase;
 using IDataAccessLayerBase;
 using BusinessLayerBase.PA;
 using ValnoVio.Shared;
 using Midetec.Core;
-using ValnoVio.Shared.Logging;
 
 namespace Midetec.eCLib.AuditProject
 {

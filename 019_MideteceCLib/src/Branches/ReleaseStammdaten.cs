@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using ValnoVio.UtilitiesBase;
 using Midetec.Core.Data;
 namespace Midetec.eCLib.Branches
 {

@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using System.Data;
 using Midetec.Core;
 using ValnoVio.eCInterfaces;
-using Midetec.ShowError;
-using Midetec.NavNet.LibTransferMemory;
 using System.Web.Http;
 
 namespace Midetec.eCLib.CertMonitor

@@ -5,8 +5,6 @@ using System.Data;
 using System.Linq;
 using Midetec.Core.Data;
 using ValnoVio.eCInterfaces;
-using Midetec.ShowError;
-using Midetec.NavNet.LibTransferMemory;
 using System.Web.Http;
 
 namespace Midetec.eCLib.CertMonitor

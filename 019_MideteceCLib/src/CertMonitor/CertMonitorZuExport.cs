@@ -4,9 +4,7 @@ using System.Data;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using System.ServiceModel;
-using ValnoVio.ServiceClients.DataService.CertMonitor;
 using Midetec.Core.Data;
-using Midetec.Core.Linq;
 using Midetec.Core;
 
 namespace Midetec.eCLib.CertMonitor

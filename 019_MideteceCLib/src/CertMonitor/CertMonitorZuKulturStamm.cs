@@ -3,9 +3,7 @@ using System.Data;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using System.ServiceModel;
-using ValnoVio.ServiceClients.DataService.CertMonitor;
 using Midetec.Core.Data;
-using Midetec.Core.Linq;
 namespace Midetec.eCLib.CertMonitor
 {
     /// <summary>

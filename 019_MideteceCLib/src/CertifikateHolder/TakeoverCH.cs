@@ -1,13 +1,11 @@
 using System;
 using System.Data;
 using System.Linq;
-using ValnoVio.SqlDataAccess;
-using BusinessLayerBase.BusinessBaseObject;
+using BusinessLayerBase;
 using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
 using Midetec.Core.Data;
 using System.IO;
-using Midetec.eCLib.Certificate;
 using Midetec.Core;
 
 

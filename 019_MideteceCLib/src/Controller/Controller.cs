@@ -7,7 +7,6 @@ using System.Reflection;
 using Midetec.eCLib;
 using Midetec.eCDal;
 using ValnoVio.eCInterfaces;
-using ValnoVio;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
 using System.Linq.Expressions;

@@ -7,7 +7,6 @@ using Midetec.Core;
 using Midetec.eCLib;
 using Midetec.eCDal;
 using ValnoVio.eCInterfaces;
-using ValnoVio;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
 

@@ -6,7 +6,6 @@ using System.Data;
 using Midetec.eCLib;
 using Midetec.eCDal;
 using ValnoVio.eCInterfaces;
-using ValnoVio;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
 

@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using Oracle.ManagedDataAccess.Client;
 
 namespace Midetec.eCLib.Dwh
 {

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using ValnoVio.eCInterfaces;
 using Midetec.eCLib.SCM;
-using Midetec.eCLib.User;
+using static Midetec.eCLib.User;
 using IDataAccessLayerBase;
 
 using BusinessLayerBase;

@@ -1,5 +1,5 @@
 using ValnoVio.eCInterfaces;
-using Midetec.eCLib.User;
+using static Midetec.eCLib.User;
 using System;
 using System.Data;
 

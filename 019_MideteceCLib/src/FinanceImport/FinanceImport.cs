@@ -1,5 +1,4 @@
 using ValnoVio.eCInterfaces;
-using ecPosition;
 using System.Data;
 
 namespace Midetec.eCLib.FinanceImport

@@ -1,5 +1,4 @@
 using ValnoVio.eCInterfaces;
-using ecPosition;
 using System.Data;
 using System.Data.SqlClient;
 using System;

@@ -1,6 +1,5 @@
 namespace Midetec.eCLib.GridEinstellungenWeb
 {
-	using Allgemein;
 	using BusinessLayerBase;
 	using Midetec.Core.Data;
 	using System;

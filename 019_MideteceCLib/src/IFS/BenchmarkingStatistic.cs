@@ -4,7 +4,6 @@ using Midetec.Core.Data;
 
 namespace Midetec.eCLib.IFS
 {
-    using Midetec.eCLib.Search;
 
     /// <summary>
     /// Loads benchmarking statistics either per store or per retailer, always scoped to the person

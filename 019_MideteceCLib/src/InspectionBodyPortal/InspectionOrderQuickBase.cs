@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Midetec.Core.Data;
-using Midetec.Core.Lib;
-using Midetec.Core.Logging;
+using Midetec.Core.Diagnostics;
 
 namespace Midetec.eCLib.InspectionBodyPortal
 {

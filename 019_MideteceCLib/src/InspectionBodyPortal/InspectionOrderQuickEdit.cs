@@ -5,8 +5,7 @@ using System.Data;
 using System.Linq;
 using Midetec.Core;
 using Midetec.Core.Data;
-using Midetec.Core.Lib;
-using Midetec.Core.Logging;
+using Midetec.Core.Diagnostics;
 using Midetec.eCLib.KontrollEinteilung;
 
 namespace Midetec.eCLib.InspectionBodyPortal

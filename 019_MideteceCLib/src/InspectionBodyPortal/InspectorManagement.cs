@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Midetec.Core.Data;
-using Midetec.Core.Lib;
-using Midetec.Core.Logging;
+using Midetec.Core.Diagnostics;
 
 namespace Midetec.eCLib.InspectionBodyPortal
 {

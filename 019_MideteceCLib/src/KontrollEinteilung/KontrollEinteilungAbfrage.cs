@@ -5,7 +5,6 @@ using System.Data;
 using DataAccessLayerBase;
 using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
-using Midetec.eCLib.eCMasterService;
 using Midetec.ActiveDirectoryAccess;
 
 namespace Midetec.eCLib.KontrollEinteilung

@@ -4,10 +4,7 @@ using System.Data;
 using System.Linq;
 using Midetec.Core;
 using Midetec.Core.Data;
-using eC.DataUtil;
 using ValnoVio.eCInterfaces;
-using EncryptionLib;
-using ecMessageLib;
 using IDataAccessLayerBase;
 
 namespace Midetec.eCLib.KontrollEinteilung

@@ -2,11 +2,9 @@ using System.Data;
 using System.Data.Common;
 
 using ValnoVio.eCInterfaces;
-using eCInterfaces;
 using DataAccessLayerBase;
 using BusinessLayerBase;
 using IDataAccessLayerBase;
-using Midetec.Core.DataAccessLayerBase;
 
 namespace Midetec.eCLib.KontrollEinteilung
 {

@@ -3,14 +3,11 @@ using System.Data;
 using System.Data.Common;
 
 using ValnoVio.eCInterfaces;
-using eCInterfaces;
 using DataAccessLayerBase;
 using BusinessLayerBase;
 using IDataAccessLayerBase;
-using Midetec.Core.DataAccessLayerBase;
 using Midetec.eCLib.Allgemein;
 using System.Linq;
-using Midetec.eCLib.Allgemein.DataUpdateStates;
 
 namespace Midetec.eCLib.KontrollEinteilung
 {

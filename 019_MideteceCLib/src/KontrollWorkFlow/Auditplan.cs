@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using BusinessLayerBase.BusinessObjects;
 using System.Web;
 using Newtonsoft.Json;
 using System.IO;

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using BusinessLayerBase.BusinessObjects;
 using Midetec.Core.Data;
 using ValnoVio.eCInterfaces;
 

@@ -5,7 +5,6 @@ using System.Data;
 using Midetec.eCLib.TypedObjects.DataRows;
 using Midetec.Core;
 using Midetec.Core.Data;
-using Midetec.eCLib.TypedObjects.Common;
 using ValnoVio.eCInterfaces;
 using ValnoVio.eCInterfaces.Checkliste;
 using BusinessLayerBase;

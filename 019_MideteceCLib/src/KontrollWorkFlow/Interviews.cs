@@ -5,7 +5,6 @@ using IDataAccessLayerBase;
 using Midetec.Core.Data;
 using ValnoVio.eCInterfaces;
 using ValnoVio.eCInterfaces.Checkliste;
-using Midetec.eCLib.TypedObjects;
 
 namespace Midetec.eCLib.KontrollWorkFlow
 {

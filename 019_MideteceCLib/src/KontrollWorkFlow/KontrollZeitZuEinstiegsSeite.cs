@@ -1,5 +1,4 @@
 using System;
-using eCDataAccessLib;
 using System.Data;
 using BusinessLayerBase;
 using ValnoVio.Shared.Kontrolle;

@@ -3,7 +3,6 @@ using System.Data;
 using System.Diagnostics;
 using System.Text;
 using Midetec.Core;
-using Midetec.eCLib.TypedObjects.Common;
 using ValnoVio.eCInterfaces;
 using BusinessLayerBase;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using DataAccessLayerBase;
 using IDataAccessLayerBase;
 using Midetec.Core;
 using Midetec.Core.Data;
-using Midetec.Core.Linq;
 using ValnoVio.eCInterfaces;
 
 namespace Midetec.eCLib.MSC

@@ -9,7 +9,6 @@ using IDataAccessLayerBase;
 
 using Midetec.DataServices;
 using Midetec.Core;
-using ecLib.BusinessLayer.DataAccessLayerCommon;
 using Midetec.Core.Data;
 
 namespace Midetec.eCLib.MSC

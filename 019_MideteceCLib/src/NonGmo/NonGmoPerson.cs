@@ -1,5 +1,4 @@
 using BusinessLayerBase;
-using ecLib.BusinessLayer.DataAccessLayerCommon;
 using Midetec.Core;
 using Midetec.Core.Data;
 using Midetec.DataServices;

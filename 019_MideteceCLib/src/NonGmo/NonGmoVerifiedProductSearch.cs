@@ -9,7 +9,6 @@ using BusinessLayerBase;
 using ValnoVio.eCInterfaces;
 using Midetec.Core;
 using Midetec.Core.Data;
-using ecLib.BusinessLayer.DataAccessLayerCommon;
 using Midetec.eCLib.Filters;
 
 namespace Midetec.eCLib.NonGmo

@@ -4,7 +4,6 @@ using System.Globalization;
 
 using DataAccessLayerBase;
 using IDataAccessLayerBase;
-using ValnoVio.eCInterfaces.eCClasses;
 using ValnoVio.eCInterfaces;
 using System.Windows.Forms;
 using Midetec.ActiveDirectoryAccess;

@@ -1,12 +1,9 @@
 using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using Midetec.eCLib.ZertTransaktion;
-using ValnoVio.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 using Midetec.eCLib.ZertAuftrag;
-using Midetec.eCLib.eZert.Import;
 using Midetec.eCLib.Allgemein;
-using Midetec.eCLib.DatenModell.Audit;
 
 namespace Midetec.eCLib.ObjektHistory
 {

@@ -5,7 +5,6 @@ using ValnoVio.eCInterfaces;
 namespace Midetec.eCLib.OptionsFormulare
 {
     using System.Linq;
-    using ValnoVio.eCLib.Misc.Menu;
 
     /// <summary>
     /// Assigns menus and submenus to modules, loading each module and menu pair once and then

@@ -1,7 +1,6 @@
 using System.Data;
 using System.Linq;
 using ValnoVio.eCInterfaces;
-using ValnoVio.eCLib.Person;
 using IDataAccessLayerBase;
 
 namespace Midetec.eCLib.OptionsFormulare

@@ -4,12 +4,11 @@ using System.Data;
 using BusinessLayerBase;
 using Midetec.Core;
 using ValnoVio.eCInterfaces;
-using Midetec.eCLib.DocumentManagerWrapper;
 using IDataAccessLayerBase;
 using DocumentManagerBase;
 using IBusinessLayerBase;
 using System.Diagnostics;
-using Midetec.eCLib.User;
+using static Midetec.eCLib.User;
 using Midetec.eCLib.SCM;
 
 namespace Midetec.eCLib.OrganicInputs

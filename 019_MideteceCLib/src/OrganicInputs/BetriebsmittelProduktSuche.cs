@@ -4,7 +4,6 @@ using System.Data;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using Midetec.Core;
-using Midetec.eCLib.Interfaces;
 
 namespace Midetec.eCLib.OrganicInputs
 {

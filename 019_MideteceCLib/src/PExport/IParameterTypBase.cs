@@ -1,5 +1,4 @@
 using System;
-using ValnoVio.Exceptions;
 
 namespace Midetec.eCLib.PExport
 {

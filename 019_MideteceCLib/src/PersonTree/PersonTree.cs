@@ -5,7 +5,6 @@ namespace Midetec.eCLib.PersonTree {
 	using IDataAccessLayerBase;
 
 	using ValnoVio.eCInterfaces;
-	using ValnoVio.eCInterfaces.CommonInterface;
 	using Midetec.Core;
 
 	/// <summary>

@@ -6,7 +6,6 @@ namespace Midetec.eCLib.PersonTree {
 	using IDataAccessLayerBase;
 
 	using ValnoVio.eCInterfaces;
-	using ValnoVio.eCInterfaces.CommonInterface;
 	using Midetec.Core;
 	using Midetec.Core.Data;
 

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
 using Midetec.eCLib.ZertAuftrag;
-using ValnoVio.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 
 namespace Midetec.eCLib.PersonenZertifizierung
 {

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using Midetec.eCLib.ZertTransaktion;
-using ValnoVio.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 using Midetec.eCLib.ZertAuftrag;
-using Midetec.eLib.Drive;
 
 namespace Midetec.eCLib.PersonenZertifizierung
 {

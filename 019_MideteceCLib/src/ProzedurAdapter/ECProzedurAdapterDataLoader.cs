@@ -8,8 +8,6 @@ using System.Data.SqlClient;
 using System.Collections.Concurrent;
 using BusinessLayerBase;
 using Midetec.Core.Data.SqlClient;
-using Midetec.ProzedurAdapter.Command;
-using eCLib.Impressum.Data.DataServices;
 
 namespace Midetec.eCLib.ProzedurAdapter
 {

@@ -6,7 +6,6 @@ using Midetec.eCLib;
 using DataAccessLayerBase;
 using Midetec.eCLib.ProzedurAdapter;
 using BusinessLayerBase.PA;
-using IBusinessLayerBase.PA;
 
 namespace Midetec.eCLib.ProzedurAdapter
 {

@@ -11,9 +11,8 @@ using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
 using Midetec.eCLib;
 using Midetec.eCLib.WebSerienDoc;
-using DocumentManager;
+using ValnoVio.DocumentManager;
 using Midetec.Core;
-using eCInterfaces;
 using DocumentManagerBase;
 
 namespace Midetec.eCLib.QMHandbuch

@@ -6,7 +6,7 @@ using Midetec.eCLib.WebSerienDoc;
 
 namespace Midetec.eCLib.QMHandbuch
 {
-    public class QMHandbuchHilfsMittel : eCDataLib, eCert.eCInterfaces.IDataLib, IWebSerienDokMaster
+    public class QMHandbuchHilfsMittel : eCDataLib, ValnoVio.eCInterfaces.IDataLib, IWebSerienDokMaster
     {
         protected QMHandbuch qm;
 
@@ -94,12 +94,12 @@ namespace Midetec.eCLib.QMHandbuch
         }
         #endregion
 
-        void eCert.eCInterfaces.IDataLib.GetDaten(params string[] param)
+        void ValnoVio.eCInterfaces.IDataLib.GetDaten(params string[] param)
         {
             // do nothing at the moment
         }
 
-        void eCert.eCInterfaces.IDataLib.Update() // Methoden für Interface IdataLib
+        void ValnoVio.eCInterfaces.IDataLib.Update() // Methoden für Interface IdataLib
         {
             // do nothing at the moment
             return;
@@ -143,7 +143,7 @@ namespace Midetec.eCLib.QMHandbuch
         /// Hilfsmittel updaten
         /// </summary>
         /// <param name="verteiler">Zu aktualisierender Verteiler</param>
-        public void updateHilfsmittel(QMHandbuch.Verteiler verteiler, IWebSerienDoc _webSerienDoc, eCert.eCInterfaces.IWordIntegrationService service)
+        public void updateHilfsmittel(QMHandbuch.Verteiler verteiler, IWebSerienDoc _webSerienDoc, ValnoVio.eCInterfaces.IWordIntegrationService service)
         {
             bool showArchiv = false;    // ist eine Archivierung erforderlich?
 
@@ -253,7 +253,7 @@ namespace Midetec.eCLib.QMHandbuch
         /// <summary>
         /// Hilfsmittel archivieren
         /// </summary>
-        public void archiviereHilfsmittel(IWebSerienDoc _webSerienDoc, eCert.eCInterfaces.IWordIntegrationService service)
+        public void archiviereHilfsmittel(IWebSerienDoc _webSerienDoc, ValnoVio.eCInterfaces.IWordIntegrationService service)
         {
             // The archived status is set on the row before the update, so the normal save path
             // stores it.
@@ -443,7 +443,7 @@ namespace Midetec.eCLib.QMHandbuch
         /// Unsperren
         /// </summary>
         /// <returns>True(unlocked)/False(locked)</returns>
-        public bool HandleUnlock(IWebSerienDoc _webSerienDoc, eCert.eCInterfaces.IWordIntegrationService service)
+        public bool HandleUnlock(IWebSerienDoc _webSerienDoc, ValnoVio.eCInterfaces.IWordIntegrationService service)
         {
             DataTable dtHil = DtQMHandbuchHilfsmittel;
 

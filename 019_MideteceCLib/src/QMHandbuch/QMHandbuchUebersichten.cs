@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using BusinessLayerBase;
-using Midetec.eCExceptions;
-using BusinessLayerBase.Exceptions;
 using IDataAccessLayerBase;
 namespace Midetec.eCLib.QMHandbuch
 {

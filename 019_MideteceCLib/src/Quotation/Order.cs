@@ -1,21 +1,12 @@
 using Midetec.Core;
 using Midetec.Core.Data;
 using ValnoVio.eCInterfaces;
-using ValnoVio.eCProcessEngineWrapper;
-using Midetec.eCLib.Address;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using eCLib.Quotation.Model;
-using eCProcessEngine.Save.DataServices.AuditProject;
-using eCLib.Quotation.Model.EventArgs;
-using ValnoVio.QuotationInterfaces;
 using System.Runtime.InteropServices;
 using System.Web.ModelBinding;
-using ValnoVio.Application;
-using eCLib.eCloseGate.Controller.Model;
-using ValnoVio.Shared.Data.Business.Rating;
 
 namespace Midetec.eCLib.Quotation
 {

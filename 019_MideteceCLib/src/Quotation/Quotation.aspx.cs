@@ -15,7 +15,6 @@ using System.Data.Common;
 using IDataAccessLayerBase;
 using System.Xml;
 using System.Xml.Linq;
-using ecQuotation;
 
 namespace Midetec.eCLib.Quotation
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IDataAccessLayerBase;
 using Midetec.Core;
-using ValnoVio.eCProcessEngineWrapper;
 using System.Data.SqlClient;
 using System.Data;
 using ValnoVio.eCInterfaces;

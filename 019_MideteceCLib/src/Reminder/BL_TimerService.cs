@@ -1,4 +1,3 @@
-using Midetec.eCLib.BusinessLayerBase;
 
 using System;
 using System.Data;

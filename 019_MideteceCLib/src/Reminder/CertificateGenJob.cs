@@ -6,8 +6,6 @@ using System.Data;
 using Midetec.ActiveDirectoryAccessClient;
 using ValnoVio.Shared;
 using System.Linq;
-using ValnoVio.Activity.Common;
-using ValnoVio.Shared.ConfigUtility;
 
 namespace Midetec.eCLib.Reminder
 {

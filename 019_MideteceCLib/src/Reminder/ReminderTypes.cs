@@ -1,5 +1,3 @@
-using ValnoVio.Const;
-using ValnoVio.DataCacheUtil;
 
 namespace Midetec.eCLib.Reminder
 {

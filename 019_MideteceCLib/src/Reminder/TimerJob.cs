@@ -1,7 +1,5 @@
 using Midetec.eCLib.Allgemein;
 using Midetec.eCLib.Allgemein.Logging;
-using Midetec.eCLib.BusinessLayerBase;
-using Midetec.eCLib.Reminder.Messages;
 using Midetec.Core.Data;
 
 using System;

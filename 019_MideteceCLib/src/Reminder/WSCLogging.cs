@@ -1,6 +1,5 @@
 using System;
 
-using Midetec.eCLib.Reminder.Messages;
 
 namespace Midetec.eCLib.Reminder
 {

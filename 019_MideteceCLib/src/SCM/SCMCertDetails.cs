@@ -7,15 +7,9 @@ using System.Data;
 using Midetec.Core;
 using Midetec.Core.Data;
 using ValnoVio.eCInterfaces;
-using ValnoVio.DataAccessLayerBase;
-using ValnoVio.BusinessLayerBase;
-using BusinessLayerBase;
 using DataAccessLayerBase;
-using BusinessLayerBase.DataAccess.Berechtigung;
-using MapInfoClasses;
-using eCInterfaces;
+using BusinessLayerBase;
 using Midetec.eCLib.ProzedurAdapter;
-using ValnoVio.SCMInterfaces;
 
 namespace Midetec.eCLib.SCM
 {

@@ -6,7 +6,6 @@ namespace Midetec.eCLib.SCM {
 	using IDataAccessLayerBase;
 
 	using ValnoVio.eCInterfaces;
-	using ValnoVio.eCInterfaces.CommonInterface;
 
 	using Midetec.Core;
 

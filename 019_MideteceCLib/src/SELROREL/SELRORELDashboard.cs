@@ -1,8 +1,7 @@
 using System.Data;
 using System.Data.SqlClient;
 using ValnoVio.eCInterfaces;
-using ValnoVio.UtilitiesBase;
-using BusinessLayerBase.BusinessBaseObject;
+using BusinessLayerBase;
 using IDataAccessLayerBase;
 namespace Midetec.eCLib.SELROREL
 {

@@ -4,7 +4,6 @@ namespace Midetec.eCLib.Samples {
 	using IDataAccessLayerBase;
 
 	using ValnoVio.eCInterfaces;
-	using ValnoVio.eCInterfaces.CommonInterface;
 	using Midetec.Core;
 
 	/// <summary>

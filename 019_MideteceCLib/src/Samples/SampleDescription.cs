@@ -7,7 +7,6 @@ namespace Midetec.eCLib.Samples {
 	using IDataAccessLayerBase;
 
 	using ValnoVio.eCInterfaces;
-	using ValnoVio.eCInterfaces.CommonInterface;
 	using Midetec.Core;
 	using Midetec.Core.Data;
 	using System.Diagnostics;

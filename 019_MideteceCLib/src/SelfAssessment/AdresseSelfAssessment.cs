@@ -1,6 +1,6 @@
-using ValnoVio.BusinessLayerBase;
+using BusinessLayerBase;
 using ValnoVio.eCInterfaces;
-using ValnoVio.DataAccessLayerBase;
+using DataAccessLayerBase;
 
 namespace Midetec.eCLib.SelfAssessment
 {

@@ -2,11 +2,10 @@ using System;
 using System.Linq;
 using DocumentManagerBase;
 using ValnoVio.eCInterfaces;
-using ValnoVio.DocumentUtil;
-using ValnoVio.DataAccessLayerBase;
-using ValnoVio.BusinessLayerBase;
+using DocUtil;
+using DataAccessLayerBase;
+using BusinessLayerBase;
 using System.Data;
-using Midetec.eCLib.SelfAssessment.HandlerInterfaces;
 
 namespace Midetec.eCLib.SelfAssessment
 {

@@ -1,9 +1,8 @@
 using System;
-using ValnoVio.BusinessLayerBase;
+using BusinessLayerBase;
 using ValnoVio.eCInterfaces;
-using ValnoVio.DataAccessLayerBase;
-using ValnoVio.IBusinssLayerBase.Authentication;
-using ValnoVio.HelperClasses;
+using DataAccessLayerBase;
+using IBusinessLayerBase.Authentication;
 using Midetec.Core;
 using System.Data;
 using ValnoVio.eCInterfaces.Wizard;

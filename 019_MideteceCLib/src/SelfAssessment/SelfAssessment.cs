@@ -1,5 +1,5 @@
 using ValnoVio.eCInterfaces;
-using ValnoVio.DataAccessLayerBase;
+using DataAccessLayerBase;
 using System;
 using System.Data;
 using ValnoVio.eCInterfaces.Wizard;
@@ -101,7 +101,7 @@ namespace Midetec.eCLib.SelfAssessment
         /// </summary>
         public bool IsKontrolleChecklisteValid(
             Guid pk_SelbstAusfkunft
-            , eCert.eCInterfaces.Checkliste.KontrollModusEnum modus)
+            , ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum modus)
         {
             DataTable dtInvalidItems = addDsTable("KontrolleChecklisteValid", new string[3]{pk_SelbstAusfkunft.ToString(),((int)modus).ToString(), null});
             if (dtInvalidItems.Rows.Count > 0)
@@ -114,14 +114,14 @@ namespace Midetec.eCLib.SelfAssessment
 
         public System.Data.DataTable GetKontrolleChecklisteValid(
             Guid pk_SelbstAusfkunft
-            , eCert.eCInterfaces.Checkliste.KontrollModusEnum modus)
+            , ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum modus)
         {
             return addDsTable("KontrolleChecklisteValid", new string[3] { pk_SelbstAusfkunft.ToString(), ((int)modus).ToString(), null });
         }
 
         public System.Data.DataTable GetSchemeSpecificDataValid(
           Guid pk_SelbstAusfkunft
-          , eCert.eCInterfaces.Checkliste.KontrollModusEnum modus)
+          , ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum modus)
         {
             return addDsTable("SchemeSpecificDataValid", new string[3] { pk_SelbstAusfkunft.ToString(), ((int)modus).ToString(), null });
         }

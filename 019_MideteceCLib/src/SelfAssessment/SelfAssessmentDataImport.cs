@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValnoVio.DataAccessLayerBase;
+using DataAccessLayerBase;
 using System.Data;
 using IDataAccessLayerBase;
 
@@ -12,7 +12,7 @@ namespace Midetec.eCLib.SelfAssessment
     /// Each table holds RowType 0 rows for current data and RowType 1 rows for imported data.
     /// </summary>
     public class SelfAssessmentDataImport : eCDataLib
-        , eCert.eCInterfaces.IDataLib
+        , ValnoVio.eCInterfaces.IDataLib
     {
         #region static variables
         private static System.Data.DataSet _dsMeta;

@@ -1,7 +1,7 @@
 using System;
 using Midetec.Core;
 using System.Data;
-using BusinessLayerBase.BusinessBaseObject;
+using BusinessLayerBase;
 using IDataAccessLayerBase;
 
 namespace Midetec.eCLib.SupplierManagement

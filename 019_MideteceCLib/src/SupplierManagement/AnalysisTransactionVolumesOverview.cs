@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using IDataAccessLayerBase;
 using Midetec.Core;
-using BusinessLayerBase.BusinessBaseObject;
+using BusinessLayerBase;
 
 namespace Midetec.eCLib.SupplierManagement
 {

@@ -1,5 +1,3 @@
-using Midetec.eCLib.Include.SupplierManagement;
-using Midetec.eCLib.Log4NetWrapper;
 using System;
 using System.Data;
 using System.Diagnostics;

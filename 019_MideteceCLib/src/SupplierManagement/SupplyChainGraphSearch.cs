@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Data;
 using Midetec.Core.Data;
-using Midetec.eCLib.Common;
 
 namespace Midetec.eCLib.SupplierManagement {
     public class SupplyChainGraphSearch : eCDataLib {

@@ -4,7 +4,6 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using Midetec.Core;
-using Midetec.Core.Collections.Generic;
 using Midetec.Core.Data;
 using Midetec.Core.Diagnostics;
 

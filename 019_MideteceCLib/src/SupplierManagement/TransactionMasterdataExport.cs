@@ -4,16 +4,12 @@ using System.Data;
 using Midetec.Core;
 using Midetec.Core.Data;
 using Midetec.eCLib.SCM;
-using Midetec.eCLib.Legacy;
 using Midetec.eCLib.ProzedurAdapter;
 using BusinessLayerBase;
-using BusinessLayerBase.DataAccess.Berechtigung;
 using DataAccessLayerBase;
-using DocumentManager;
+using ValnoVio.DocumentManager;
 using DocumentManagerBase;
 using ValnoVio.DocumentManagerBase;
-using eCInterfaces;
-using ValnoVio.SCMInterfaces;
 using ValnoVio.eCInterfaces;
 
 namespace Midetec.eCLib.SupplierManagement

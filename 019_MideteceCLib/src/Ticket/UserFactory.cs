@@ -3,8 +3,8 @@ using System.Data;
 using ValnoVio.CypherLib;
 using BusinessLayerBase.Authentication;
 using Anmelden = Midetec.eCLib.Allgemein.Anmelden;
-using ValnoVio.IBusinessLayerBase;
-using ValnoVio.IDataAccessLayerBase;
+using IBusinessLayerBase;
+using IDataAccessLayerBase;
 namespace Midetec.eCLib.Ticket
 {
     /// <summary>

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using DocumentUtil;
-using Midetec.eCLib.Util;
+using DocUtil;
 using Midetec.Core;
 
-using Midetec.eCLib.UmsatzDeklarationLizenzen.NewMidetecLizenzDataSetTableAdapters;
-using Midetec.NetUtilsProxy;
 
 namespace Midetec.eCLib.UmsatzDeklarationLizenzen
 {

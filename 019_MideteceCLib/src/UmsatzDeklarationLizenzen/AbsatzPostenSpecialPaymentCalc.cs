@@ -1,10 +1,7 @@
 using System.Data;
-using DocumentUtil;
-using Midetec.eCLib.Util;
+using DocUtil;
 using Midetec.Core;
 
-using Midetec.eCLib.UmsatzDeklarationLizenzen.NewMidetecLizenzDataSetTableAdapters;
-using Midetec.NetUtilsProxy;
 
 namespace Midetec.eCLib.UmsatzDeklarationLizenzen
 {

@@ -1,9 +1,7 @@
 namespace Midetec.eCLib.UmsatzDeklarationLizenzen
 {
     using System;
-    using Midetec.eCLib.AbsatzstatistikDeklaration;
     using System.Collections.Concurrent;
-    using ValnoVio.eCDataLayer;
     using System.Data.Common;
     using DALE = ValnoVio.eCDataLayer.DataAccessLayerBaseE;
 

@@ -3,10 +3,7 @@ namespace Midetec.eCLib.UmsatzDeklarationLizenzen
     using System;
     using System.Collections.Generic;
     using System.Data;
-    using ValnoVio.Data;
     using ValnoVio.eCInterfaces;
-    using Midetec.eCLib.AbsatzstatistikDeklaration;
-    using Midetec.Interfaces.AbsatzstatistikDeklaration;
 
     /// <summary>
     /// Data access for one kind of sales declaration calculation data; the kind chosen in the

@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using ValnoVio.BusinessLayerBase;
-using ValnoVio.DataAccessLayerBase;
-using ValnoVio.IBusinssLayerBase;
-using ValnoVio.HelperClasses;
+using BusinessLayerBase;
+using DataAccessLayerBase;
+using IBusinessLayerBase;
 using IDataAccessLayerBase;
 
 namespace Midetec.eCLib.VerarbeitungsProdukt
@@ -55,7 +54,7 @@ namespace Midetec.eCLib.VerarbeitungsProdukt
             {
 
                 SourceSafer ss = new SourceSafer();
-                eCert.DocumentManager.DocumentManager dm = new eCert.DocumentManager.DocumentManager();
+                ValnoVio.DocumentManager.DocumentManager dm = new ValnoVio.DocumentManager.DocumentManager();
 
                 // The loop runs over source keys, and the document query below uses them, so
                 // documents are read from the original ingredient.
@@ -86,8 +85,8 @@ namespace Midetec.eCLib.VerarbeitungsProdukt
                         if (dr.Field<int>("Link") != 1)
                         {
                             Guid copyId = Guid.NewGuid();
-                            eCert.DocumentManagerBase.CopyItem ci = new eCert.DocumentManagerBase.CopyItem(copyId);
-                            eCert.DocumentManagerBase.Document doc = eCert.DocumentManager.DocumentFactory.Create(refDoc, unchecked((DocumentManagerBase.FilemanagerFormKey)(-1)));
+                            ValnoVio.DocumentManagerBase.CopyItem ci = new ValnoVio.DocumentManagerBase.CopyItem(copyId);
+                            ValnoVio.DocumentManagerBase.Document doc = ValnoVio.DocumentManager.DocumentFactory.Create(refDoc, unchecked((DocumentManagerBase.FilemanagerFormKey)(-1)));
 
                             ci.CopyObjects.Add(newPrimaryKeys[pkIngridients]);
                             ci.CopyFilemanagerFormKey = 127;

@@ -1,5 +1,5 @@
 using Midetec.Core;
-using ValnoVio.BusinessLayerBase;
+using BusinessLayerBase;
 using ValnoVio.DocumentManager;
 using ValnoVio.DocumentManagerBase;
 using ValnoVio.eCInterfaces;

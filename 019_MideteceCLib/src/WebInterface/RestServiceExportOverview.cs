@@ -2,10 +2,8 @@ using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
 using System.Web;
-using ValnoVio.BusinessLayerBase;
+using BusinessLayerBase;
 using Midetec.eCLib;
-using Midetec.eCLib.DataSearch;
-using Midetec.eCLib.DataSetFunctions;
 
 namespace Midetec.eCLib.WebInterface
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using ValnoVio.BusinessLayerBase;
+using BusinessLayerBase;
 
 namespace Midetec.eCLib.WebInterface
 {

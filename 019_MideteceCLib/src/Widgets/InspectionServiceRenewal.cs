@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using ValnoVio.BusinessLayerBase;
+using BusinessLayerBase;
 using ValnoVio.eCInterfaces;
 
 namespace Midetec.eCLib.Widgets

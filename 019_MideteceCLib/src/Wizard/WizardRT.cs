@@ -7,8 +7,6 @@ using BusinessLayerBase;
 using ValnoVio.eCInterfaces.Wizard;
 using System.Data;
 using DataAccessLayerBase;
-using ValnoVio.Shared.Wizard;
-using ValnoVio.Shared.Constant;
 
 namespace Midetec.eCLib.Wizard
 {

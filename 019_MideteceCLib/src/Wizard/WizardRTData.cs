@@ -4,7 +4,6 @@ using ValnoVio.eCInterfaces;
 using System;
 using ValnoVio.eCInterfaces.Wizard;
 using System.Collections.Generic;
-using eCBc.Dal.Wizzard;
 using ValnoVio.eCInterfaces.Navigation;
 using System.Diagnostics;
 

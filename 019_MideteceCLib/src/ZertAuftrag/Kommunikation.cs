@@ -1,12 +1,9 @@
 using System;
 using System.Data;
-using Midetec.eCLib.Interfaces;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using Midetec.Core;
 using BusinessLayerBase;
-using Midetec.eCLib.Log;
-using Midetec.DataServices.Security;
 
 namespace Midetec.eCLib.ZertAuftrag
 {

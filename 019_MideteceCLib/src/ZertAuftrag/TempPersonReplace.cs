@@ -4,13 +4,11 @@ using System.Data.SqlClient;
 using ValnoVio.eCInterfaces;
 using ValnoVio.eCInterfaces.DataContracts;
 using IDataAccessLayerBase;
-using Midetec.DataServices.Security;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
 using Midetec.ActiveDirectoryAccessClient;
 using Midetec.ActiveDirectoryAccess;
 using BusinessLayerBase;
-using ecMessages;
 
 namespace Midetec.eCLib.ZertAuftrag
 {

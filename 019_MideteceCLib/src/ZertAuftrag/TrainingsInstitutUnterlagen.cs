@@ -1,15 +1,10 @@
 using System;
 using System.Data;
-using Midetec.eCLib.Interfaces;
 using ValnoVio.eCInterfaces;
 using BusinessLayerBase;
-using ecMessages;
-using Midetec.DataServices.Security;
-using Midetec.DataServices.Session;
 using IDataAccessLayerBase;
-using IBusinessLayerBase.Application;
 using IBusinessLayerBase.Authentication;
-using DocumentUtil;
+using DocUtil;
 
 namespace Midetec.eCLib.ZertAuftrag
 {

@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-using eCInterfaces;
+using ValnoVio.eCInterfaces;
 using DataAccessLayerBase;
 
-using ValnoVio.eCInterfaces;
 
 using Zertaendern = ValnoVio.eCInterfaces.eCertConstants.ZertauftragsAenderungEditFormular_Constants;
 

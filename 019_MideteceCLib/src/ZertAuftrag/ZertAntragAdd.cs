@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 
-using eCInterfaces;
+using ValnoVio.eCInterfaces;
 using DataAccessLayerBase;
 
 using IBWerkzeuge = IBusinessLayerBase.Werkzeuge.Werkzeuge;

@@ -1,13 +1,12 @@
 using System;
 using System.Data;
 
-using eCInterfaces;
+using ValnoVio.eCInterfaces;
 using DataAccessLayerBase;
 
 using IBWerkzeuge = IBusinessLayerBase.Werkzeuge.Werkzeuge;
 using System.Diagnostics;
 
-using ValnoVio.eCInterfaces;
 
 namespace Midetec.eCLib.ZertAuftrag
 {

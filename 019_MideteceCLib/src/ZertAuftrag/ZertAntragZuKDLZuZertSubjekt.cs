@@ -2,13 +2,12 @@ using System;
 using System.Data;
 using System.Linq;
 
-using eCInterfaces;
+using ValnoVio.eCInterfaces;
 using DataAccessLayerBase;
 
 
 using IBWerkzeuge = IBusinessLayerBase.Werkzeuge.Werkzeuge;
 
-using ValnoVio.eCInterfaces;
 
 using Zertauftragbaum=ValnoVio.eCInterfaces.eCertConstants.ZertauftragBaum_Constants;
 using Zertaendern=ValnoVio.eCInterfaces.eCertConstants.ZertauftragsAenderungEditFormular_Constants;

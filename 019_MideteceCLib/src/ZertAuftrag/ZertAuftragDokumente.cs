@@ -9,7 +9,7 @@ using DataAccessLayerBase;
 using Midetec.eCDal;
 using eCI = ValnoVio.eCInterfaces;
 
-using DocumentUtil;
+using DocUtil;
 
 #endregion Using Directives
 

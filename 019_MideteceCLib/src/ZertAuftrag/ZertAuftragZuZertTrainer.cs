@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using ValnoVio;
 using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
 

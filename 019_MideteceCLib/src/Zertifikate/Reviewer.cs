@@ -1,6 +1,6 @@
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
-using BusinessLayerBase.BusinessBaseObject;
+using BusinessLayerBase;
 using System;
 using System.Data;
 

@@ -13,7 +13,7 @@ namespace Midetec.eCLib.Zertifikate
     /// season, the services (KDLs) and the persons to certify, each under the table name given by
     /// the constants below.
     /// </summary>
-    public class SammelZertifikat : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class SammelZertifikat : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         public bool ZertifikatAutoKDLSelect {  get; private set; }
 
@@ -59,7 +59,7 @@ namespace Midetec.eCLib.Zertifikate
         public DataTable DtSammelZertifikatPersonen { get { return DsDaten.Tables[_SammelZertifikatPersonen]; } }
         #endregion
 
-        void eCert.eCInterfaces.IDataLib.GetDaten(string[] param)
+        void ValnoVio.eCInterfaces.IDataLib.GetDaten(string[] param)
         {
             
         }

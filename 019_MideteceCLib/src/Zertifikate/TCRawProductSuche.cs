@@ -8,7 +8,7 @@ namespace Midetec.eCLib.Zertifikate
     /// Raw product search; GetComboboxData builds the category filter from the current search
     /// result.
     /// </summary>
-    public class TCRawProductSuche : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class TCRawProductSuche : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         private static DataSet _dsMeta;
 

@@ -1,7 +1,7 @@
 using ValnoVio.eCInterfaces;
 using System;
 using IDataAccessLayerBase;
-using BusinessLayerBase.BusinessBaseObject;
+using BusinessLayerBase;
 using System.Data;
 using ValnoVio.Shared;
 using System.Linq;

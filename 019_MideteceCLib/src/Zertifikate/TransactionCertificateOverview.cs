@@ -10,7 +10,7 @@ namespace Midetec.eCLib.Zertifikate
     /// Overview of transaction certificates; marking one finished, deactivated, reactivated or
     /// deleted saves the whole overview table at once.
     /// </summary>
-    public class TransactionCertificateOverview : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class TransactionCertificateOverview : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         private static DataSet _dsMeta;
 

@@ -1,6 +1,5 @@
-using ValnoVio.ValnoVio.eCLib.Gruppen;
+using ValnoVio.eCLib.Gruppen;
 using ValnoVio.eCInterfaces;
-using ValnoVio.ValnoVio.eCLib.Base;
 
 namespace Midetec.eCLib.eCLibBuilder
 {

@@ -1,4 +1,3 @@
-using ValnoVio.ValnoVio.eCLib.Base;
 using ValnoVio.eCInterfaces;
 
 namespace Midetec.eCLib.eCLibBuilder

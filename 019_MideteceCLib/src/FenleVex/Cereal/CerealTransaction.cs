@@ -1,4 +1,4 @@
-using BusinessLayerBase.BusinessBaseObject;
+using BusinessLayerBase;
 using Midetec.Core;
 using Midetec.Core.Data;
 using IDataAccessLayerBase;

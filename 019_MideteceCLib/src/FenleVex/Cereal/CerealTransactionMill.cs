@@ -3,7 +3,7 @@ using System.Data;
 using System.Linq;
 using Midetec.Core.Data;
 using BusinessLayerBase;
-using eCInterfaces;
+using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 
 namespace Midetec.eCLib.FenleVex.Cereal

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Data;
-using ValnoVio.eCLib.CoreDataLib;
+using Midetec.eCLib;
 using ValnoVio.eCInterfaces;
 
 namespace Midetec.eCLib.Filters.Types {

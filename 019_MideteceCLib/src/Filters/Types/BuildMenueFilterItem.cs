@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValnoVio.eCLib.CoreDataLib;
+using Midetec.eCLib;
 using ValnoVio.eCInterfaces;
 using System.Data;
 using Midetec.Core;

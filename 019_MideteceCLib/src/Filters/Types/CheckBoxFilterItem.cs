@@ -1,5 +1,5 @@
 using System;
-using ValnoVio.eCLib.CoreDataLib;
+using Midetec.eCLib;
 using System.Data;
 
 namespace Midetec.eCLib.Filters.Types {

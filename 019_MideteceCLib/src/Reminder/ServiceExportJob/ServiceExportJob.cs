@@ -7,8 +7,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using System.Net;
-using ValnoVio.ReminderBase.Interfaces;
-using ValnoVio.ReminderBase;
 
 namespace Midetec.eCLib.Reminder.ServiceExportJob
 {

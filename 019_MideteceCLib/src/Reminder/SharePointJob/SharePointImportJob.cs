@@ -8,7 +8,6 @@ using System.Data.Odbc;
 using ValnoVio.DocumentManager;
 using ValnoVio.DocumentManagerBase;
 using System.IO;
-using ValnoVio.ReminderBase.Interfaces;
 
 namespace Midetec.eCLib.Reminder.SharePointJob
 {

@@ -6,7 +6,6 @@ using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using Midetec.Core;
 using Midetec.ProzedurAdapter;
-using Midetec.eCLib.Base;
 
 namespace Midetec.eCLib.Reminder.SharePointJob
 {

@@ -7,12 +7,11 @@ using System.Net;
 using Midetec.Core;
 using Midetec.Core.Data;
 
-using DocumentManager;
+using ValnoVio.DocumentManager;
 
 using Midetec.eCLib.TypedObjects.Tables;
-using Midetec.eCLib.TypedObjects.Views;
 using Midetec.eCLib.XmlImport;
-using Midetec.eCLib.XmlImport.XmlUpload;
+using static Midetec.eCLib.XmlImport.XmlUpload;
 
 namespace Midetec.eCLib.Reminder.UsdaCertificationDataImportJob
 {

@@ -1,4 +1,3 @@
-using Midetec.eCLib.Reminder.TimerJobHandler;
 
 namespace Midetec.eCLib.Reminder.UsdaCertificationDataImportJob
 {

@@ -1,6 +1,5 @@
 using System;
 using Midetec.eCLib.TypedObjects.Tables;
-using Midetec.eCLib.TypedObjects.Views;
 
 namespace Midetec.eCLib.Reminder.UsdaCertificationDataImportJob
 {

@@ -1,5 +1,5 @@
 using Midetec.Core.Data;
-using Midetec.eCLib.XmlImport.XmlUpload;
+using static Midetec.eCLib.XmlImport.XmlUpload;
 using System;
 using System.Data;
 using System.Linq;

@@ -7,9 +7,7 @@ using System.Linq;
 namespace Midetec.eCLib.TypedObjects.DataRows
 {
     // must be in the namespace
-    using Midetec.eCLib.XmlImport.XmlUpload;
-    using System;
-    using System.Data;
+    using static Midetec.eCLib.XmlImport.XmlUpload;
     using System.Web.UI;
     using System.Xml.Serialization;
     using OMU = Midetec.eCLib.XmlImport.XmlUpload;

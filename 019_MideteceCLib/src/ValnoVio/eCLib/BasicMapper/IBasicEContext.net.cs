@@ -1,6 +1,4 @@
 using System;
-using ValnoVio.eCLib.Const;
-using ValnoVio.eCLib.QueryUtil;
 
 namespace ValnoVio.eCLib.BasicMapper
 {

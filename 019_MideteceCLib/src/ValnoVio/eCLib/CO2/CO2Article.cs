@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
 using Midetec.eCDal;
-using eCITV;
 
 namespace ValnoVio.eCLib.CO2
 {

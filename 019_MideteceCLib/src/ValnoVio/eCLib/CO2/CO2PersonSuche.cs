@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using ValnoVio.eCInterfaces;
 using Midetec.eCDal;
-using eCITV;
 
 namespace ValnoVio.eCLib.CO2
 {

@@ -1,5 +1,4 @@
 using BusinessLayerBase;
-using EncryptionLib;
 using GemBox.Spreadsheet;
 using Midetec.Core;
 using Midetec.Core.Data;

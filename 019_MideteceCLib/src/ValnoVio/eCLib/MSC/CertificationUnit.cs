@@ -6,7 +6,6 @@ using ValnoVio.eCInterfaces;
 using Midetec.eCLib;
 using IDataAccessLayerBase;
 using System.Windows.Forms;
-using ValnoVio.Shared.UserManagement;
 using BusinessLayerBase;
 
 

@@ -4,7 +4,6 @@ using ValnoVio.eCInterfaces;
 using Midetec.eCLib;
 using IDataAccessLayerBase;
 using System.Windows.Forms;
-using ValnoVio.Shared.UserManagement;
 using System.Data;
 using BusinessLayerBase;
 
