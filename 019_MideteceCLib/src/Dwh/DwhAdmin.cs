@@ -112,7 +112,7 @@ namespace Midetec.eCLib.Dwh
 			DataSet dsMeta = DsMeta = new DataSet();
 		}
 
-		void IDataLib.GetDaten(params string[] param)
+		void IDataLib.GetDaten(string[] param)
 		{
 		}
 

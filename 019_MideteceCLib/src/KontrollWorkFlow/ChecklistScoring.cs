@@ -134,7 +134,7 @@ namespace Midetec.eCLib.KontrollWorkFlow
 
         #region IDataLib
 
-        void IDataLib.GetDaten(params string[] param)
+        void IDataLib.GetDaten(string[] param)
         {
 
         }

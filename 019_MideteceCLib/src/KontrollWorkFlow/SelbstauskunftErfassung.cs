@@ -93,7 +93,7 @@ namespace Midetec.eCLib.KontrollWorkFlow
         #endregion
         #region IDataLib
 
-        void IDataLib.GetDaten(params string[] param)
+        void IDataLib.GetDaten(string[] param)
         {
 
         }

@@ -60,7 +60,7 @@ namespace Midetec.eCLib.MidetecGoogleMaps
 
         #region IDataLib Members
 
-        void IDataLib.GetDaten(params string[] param)
+        void IDataLib.GetDaten(string[] param)
         {}
 
         public void GetDaten()

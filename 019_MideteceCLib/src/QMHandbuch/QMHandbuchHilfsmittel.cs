@@ -94,7 +94,7 @@ namespace Midetec.eCLib.QMHandbuch
         }
         #endregion
 
-        void ValnoVio.eCInterfaces.IDataLib.GetDaten(params string[] param)
+        void ValnoVio.eCInterfaces.IDataLib.GetDaten(string[] param)
         {
             // do nothing at the moment
         }

@@ -101,8 +101,7 @@ namespace Midetec.eCLib.Reminder
         }
 
         /// <summary>
-        /// Stops at the first row that fails, but still always returns true with an empty message.
-        /// The failure text is overwritten and lost.
+        /// Stops at the first row that fails and returns false with its failure text.
         /// </summary>
         public bool updateJob(ReminderSettingsInfo info, DataTable dt, out string message)
         {
@@ -111,7 +110,7 @@ namespace Midetec.eCLib.Reminder
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     if (!updateJobRow(dt.Rows[i], info.ExecProcedure, out message))
-                        break;
+                        return false;
                 }
             }
 
