@@ -6,7 +6,6 @@ using System.Data;
 using System.Linq;
 using Midetec.eCLib.AutoFill;
 using ValnoVio.eCInterfaces;
-using IDataAccessLayerBase = ValnoVio.IDataAccessLayerBase.IDataAccessLayerBase;
 using System.Diagnostics;
 
 namespace Midetec.eCLib.Allgemein

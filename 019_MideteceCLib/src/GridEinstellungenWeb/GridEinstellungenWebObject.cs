@@ -1,6 +1,5 @@
 namespace Midetec.eCLib.GridEinstellungenWeb
 {
-	using IBusinessLayerBase = IBusinessLayerBase.IBusinessLayerBase;
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;

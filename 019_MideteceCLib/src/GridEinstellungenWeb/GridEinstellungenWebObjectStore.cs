@@ -8,7 +8,6 @@ namespace Midetec.eCLib.GridEinstellungenWeb
 	using System.Diagnostics;
 	using System.Linq;
 
-	using IBusinessLayerBase = IBusinessLayerBase.IBusinessLayerBase;
 
 	/// <summary>
 	/// One store per login ticket; it caches settings per page context so each page hits the

@@ -1,4 +1,3 @@
-using Common = Midetec.eCLib.eCSharedDataSetTableAdapters;
 
 namespace Midetec.eCLib.MetaDatenPoolImplementaion
 {

@@ -9,6 +9,7 @@ using DocumentManagerBase;
 using BusinessLayerBase.Authentication;
 using Midetec.eCLib.WebSerienDoc;
 using Midetec.DataServices;
+using DataRow = System.Data.DataRow;
 using Midetec.Core;
 using DataAccessLayerBase;
 using ValnoVio.eCInterfaces;

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using ValnoVio.CypherLib;
 using BusinessLayerBase.Authentication;
-using Anmelden = Midetec.eCLib.Allgemein.Anmelden;
+using Anmelden = Midetec.eCLib.Anmelden;
 using IBusinessLayerBase;
 using IDataAccessLayerBase;
 namespace Midetec.eCLib.Ticket

@@ -3,7 +3,6 @@ namespace Midetec.eCLib.UmsatzDeklarationLizenzen
     using System;
     using System.Collections.Concurrent;
     using System.Data.Common;
-    using DALE = ValnoVio.eCDataLayer.DataAccessLayerBaseE;
 
     public class UmsatzCalcBase
     {

@@ -7,6 +7,7 @@ using IBusinessLayerBase.Authentication;
 using IDataAccessLayerBase;
 using Midetec.ActiveDirectoryAccessClient;
 using Midetec.DataServices;
+using DataRow = System.Data.DataRow;
 using ValnoVio.eCInterfaces;
 using ValnoVio.Shared;
 

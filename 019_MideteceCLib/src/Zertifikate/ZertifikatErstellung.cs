@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Diagnostics;
 using System.Text;
-using Common = Midetec.eCLib.eCSharedDataSetTableAdapters;
 
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
