@@ -14,7 +14,6 @@ namespace Midetec.eCLib.ARM
     using Newtonsoft.Json.Linq;
     using IDataAccessLayerBase;
 
-    using static BusinessLayerBase.AttributeManagement;
 
     #region SOP
 

@@ -8,7 +8,6 @@ using System.Globalization;
 using System.Linq;
 using Midetec.Core;
 using Midetec.Core.Data;
-using IPersonService = ValnoVio.eCInterfaces.IPersonenService;
 
 #endregion
 

@@ -72,6 +72,45 @@ namespace Midetec.eCLib.ProzedurAdapter
         }
 
         /// <summary>
+        /// Holt die Lokalisierung einer Seite/eines Objekts in der Sprache des Benutzers
+        /// </summary>
+        public DataTable GetLocObjekt(string objekt)
+        {
+            var pars = new Dictionary<string, object>();
+            pars.Add("@PageName", objekt);
+            pars.Add("@Mode", DBNull.Value);
+            pars.Add("@Sprache", Sprache);
+            pars.Add("@SpracheUI", Sprache);
+            pars.Add("@PK_User", FK_User);
+            pars.Add("@ShowOriginalTranslations", false);
+            return LoadTable("base_Security@Sel", pars);
+        }
+
+        /// <summary>
+        /// Holt alle Systemeinstellungen
+        /// </summary>
+        public DataTable GetSystemSettings()
+        {
+            return LoadTable("eCert_LoadAlleEinstellungenZuModul@Sel", new Dictionary<string, object>());
+        }
+
+        /// <summary>
+        /// Holt die geladenen Module
+        /// </summary>
+        public DataTable GetModuleSettings()
+        {
+            return LoadTable("eCert_LoadedModule@Sel", new Dictionary<string, object>());
+        }
+
+        private DataTable LoadTable(string procedure, Dictionary<string, object> pars)
+        {
+            var dt = new DataTable();
+            using (var reader = ExecuteReader(procedure, System.Data.CommandType.StoredProcedure, pars))
+                dt.Load(reader);
+            return dt;
+        }
+
+        /// <summary>
         /// Führt einen Command auf der Datenbank aus, welche keinen Wert zurückliefert.
         /// </summary>
         /// <param name="command">Führt den Komandotext  aus.</param>

@@ -7,7 +7,6 @@ using ValnoVio.eCInterfaces;
 using DataAccessLayerBase;
 
 
-using Zertaendern = ValnoVio.eCInterfaces.eCertConstants.ZertauftragsAenderungEditFormular_Constants;
 
 using IBWerkzeuge = IBusinessLayerBase.Werkzeuge.Werkzeuge;
 

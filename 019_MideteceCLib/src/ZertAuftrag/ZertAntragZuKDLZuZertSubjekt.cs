@@ -9,8 +9,6 @@ using DataAccessLayerBase;
 using IBWerkzeuge = IBusinessLayerBase.Werkzeuge.Werkzeuge;
 
 
-using Zertauftragbaum=ValnoVio.eCInterfaces.eCertConstants.ZertauftragBaum_Constants;
-using Zertaendern=ValnoVio.eCInterfaces.eCertConstants.ZertauftragsAenderungEditFormular_Constants;
 
 namespace Midetec.eCLib.ZertAuftrag
 {

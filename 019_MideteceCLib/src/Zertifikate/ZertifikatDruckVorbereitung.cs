@@ -119,16 +119,16 @@ namespace Midetec.eCLib.Zertifikate
             return dt;
         }
 
-        public void GetDaten(ZertDruckVorbereitungModus modus, Guid fk_Kunde, Guid fk_ZertAuftrag, Guid? fk_ZertAntrag, Guid fk_KonZertSaison, Guid? fk_KonZertSammelauftrag, Checkliste.KontrollModusEnum kontrollModus)
+        public void GetDaten(ZertDruckVorbereitungModus modus, Guid fk_Kunde, Guid fk_ZertAuftrag, Guid? fk_ZertAntrag, Guid fk_KonZertSaison, Guid? fk_KonZertSammelauftrag, ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum kontrollModus)
         {
             // Clarification, plausibility check and certification are loaded as if they were a
             // normal inspection.
             switch (kontrollModus)
             {
-                case Checkliste.KontrollModusEnum.AbKlaerung:
-                case Checkliste.KontrollModusEnum.Plausibilisieren:
-                case Checkliste.KontrollModusEnum.Zertifizierung:
-                    kontrollModus = Checkliste.KontrollModusEnum.Kontrolle;
+                case ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum.AbKlaerung:
+                case ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum.Plausibilisieren:
+                case ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum.Zertifizierung:
+                    kontrollModus = ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum.Kontrolle;
                     break;
                 default:
                     break;

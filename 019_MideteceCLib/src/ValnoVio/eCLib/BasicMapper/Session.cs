@@ -8,13 +8,29 @@ namespace ValnoVio.eCLib.BasicMapper
     public class Session:ISession
     {
         private PersistanceMapper persistanceMapper = new RelationalMapper();
+        private ITransaction transaction;
 
         /// <summary>
-        /// The created transaction is discarded and not tied to later Load, Save or Delete calls.
+        /// The created transaction is kept for Flush/Close; it is not tied to later Load, Save or
+        /// Delete calls.
         /// </summary>
         public void BeginTransaction()
         {
-            persistanceMapper.CreateTransaction();
+            transaction = persistanceMapper.CreateTransaction();
+        }
+
+        /// <summary>Commits the transaction begun with BeginTransaction.</summary>
+        public void Flush()
+        {
+            var t = transaction; transaction = null;
+            if (t != null) t.Commit();
+        }
+
+        /// <summary>Ends the session; a transaction not flushed is rolled back.</summary>
+        public void Close()
+        {
+            var t = transaction; transaction = null;
+            if (t != null) t.Rollback();
         }
         public object Load(ObjectIdentifier objectIdentifier, System.Type typeOfObject)
         {
