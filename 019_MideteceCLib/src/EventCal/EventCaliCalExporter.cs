@@ -144,7 +144,7 @@ namespace Midetec.eCLib.EventCal
                 Guid fkKza = drEventCal.FieldI<Guid>("FK_KonZertSammelauftrag");
                 LoadKzaInfoToEvent(fkKza, iCalEvent);
             }
-            else if (eventCalType == EventCal.EventCalType.KonZertSammelauftrag)
+            else if (eventCalType == EventCal.EventCalType.AuditplanEvent)
             {
                 Guid fkAuditplanEvent = drEventCal.FieldI<Guid>("FK_AuditplanEvent");
 				LoadAuditplanEventInfoToEvent(fkAuditplanEvent, iCalEvent);
