@@ -22,7 +22,7 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
         /// be followed by AssignVariableCallMethode on the same ILGenerator before another
         /// IfCondition replaces the label.
         /// </summary>
-        private static Label ifLabel;
+        private static System.Reflection.Emit.Label ifLabel;
 
         
         /// <summary>
