@@ -520,7 +520,7 @@ namespace Midetec.eCLib.QMHandbuch
                 dao.Update(tbl);
                 CommitTran();
 
-                IWebSerienDokument docHelper = new WebSerienDokument(); // gegen cyclisches referenzieren (EMAIL)     
+                IWebSerienDoc docHelper = new WebSerienDokument(); // gegen cyclisches referenzieren (EMAIL)     
                 docHelper.refreshDokumente((Guid)tbl.Rows[0]["PK_QMHandbuchRevision"], (DateTime)DtQMHandbuch.Rows[0]["TimeStamp"], service, this);
             }
             catch

@@ -78,7 +78,7 @@ namespace Midetec.eCLib.QMHandbuch
             try
             {
                 dao.Update(tbl.Select("Index_Eintrag = 0"));  // weil quasi-Doc-PK doppelt vorkommt
-                IWebSerienDokument docHelper = new WebSerienDokument(); // gegen cyclisches referenzieren (EMAIL)     
+                IWebSerienDoc docHelper = new WebSerienDokument(); // gegen cyclisches referenzieren (EMAIL)     
                 docHelper.refreshDokumente((Guid)tbl.Rows[0][0],timeStamp,service, this);
                 CommitTran();
             }
