@@ -14,9 +14,8 @@ namespace GemBox.Spreadsheet
         internal static void Write(ExcelFile ef, Stream stream, bool xlsx)
         {
             IWorkbook wb = xlsx ? (IWorkbook)new XSSFWorkbook() : new HSSFWorkbook();
-            var styles = new Dictionary<CellStyle, ICellStyle>();
-            var dateStyle = wb.CreateCellStyle();
-            dateStyle.DataFormat = wb.CreateDataFormat().GetFormat("yyyy-mm-dd hh:mm:ss");
+            var styles = new Dictionary<Tuple<CellStyle, string>, ICellStyle>();
+            var plain = new CellStyle();
             foreach (ExcelWorksheet ws in ef.Worksheets)
             {
                 ISheet sheet = wb.CreateSheet(ws.Name);
@@ -33,12 +32,15 @@ namespace GemBox.Spreadsheet
                     object v = cell.Value;
                     if (v == null || v is DBNull) { }
                     else if (v is bool) c.SetCellValue((bool)v);
-                    else if (v is DateTime) { c.SetCellValue((DateTime)v); c.CellStyle = dateStyle; }
+                    else if (v is DateTime) c.SetCellValue((DateTime)v);
                     else if (v is string || v is Guid || v is char || v is TimeSpan) c.SetCellValue(v.ToString());
                     else if (v is IConvertible) c.SetCellValue(Convert.ToDouble(v));
                     else c.SetCellValue(v.ToString());
                     CellStyle st = cell.HasStyle ? cell.Style : ws.Columns[cell.Column].HasStyle ? ws.Columns[cell.Column].Style : null;
-                    if (st != null) c.CellStyle = ToNpoi(wb, st, styles);
+                    // A date without a number format of its own is shown as a date.
+                    string format = st != null && !string.IsNullOrEmpty(st.NumberFormat) ? st.NumberFormat
+                        : v is DateTime ? "yyyy-mm-dd hh:mm:ss" : null;
+                    if (st != null || format != null) c.CellStyle = ToNpoi(wb, st ?? plain, format, styles);
                 }
                 foreach (ExcelRow r in ws.UsedRows)
                 {
@@ -49,15 +51,16 @@ namespace GemBox.Spreadsheet
             }
             if (ef.Worksheets.Count == 0) wb.CreateSheet("Sheet1");
             var ms = new MemoryStream();
-            wb.Write(ms, false);
-            ms.Position = 0;
-            ms.CopyTo(stream);
+            wb.Write(ms);
+            byte[] bytes = ms.ToArray();
+            stream.Write(bytes, 0, bytes.Length);
         }
 
-        private static ICellStyle ToNpoi(IWorkbook wb, CellStyle st, Dictionary<CellStyle, ICellStyle> cache)
+        private static ICellStyle ToNpoi(IWorkbook wb, CellStyle st, string format, Dictionary<Tuple<CellStyle, string>, ICellStyle> cache)
         {
             ICellStyle s;
-            if (cache.TryGetValue(st, out s)) return s;
+            var key = Tuple.Create(st, format);
+            if (cache.TryGetValue(key, out s)) return s;
             s = wb.CreateCellStyle();
             s.Alignment = st.HorizontalAlignment == HorizontalAlignmentStyle.Left ? HorizontalAlignment.Left
                 : st.HorizontalAlignment == HorizontalAlignmentStyle.Center ? HorizontalAlignment.Center
@@ -65,7 +68,7 @@ namespace GemBox.Spreadsheet
             s.VerticalAlignment = st.VerticalAlignment == VerticalAlignmentStyle.Top ? VerticalAlignment.Top
                 : st.VerticalAlignment == VerticalAlignmentStyle.Center ? VerticalAlignment.Center : VerticalAlignment.Bottom;
             s.WrapText = st.WrapText;
-            if (!string.IsNullOrEmpty(st.NumberFormat)) s.DataFormat = wb.CreateDataFormat().GetFormat(st.NumberFormat);
+            if (format != null) s.DataFormat = wb.CreateDataFormat().GetFormat(format);
             if (st.Font.Weight >= ExcelFont.BoldWeight)
             {
                 IFont f = wb.CreateFont(); f.IsBold = true; s.SetFont(f);
@@ -83,7 +86,7 @@ namespace GemBox.Spreadsheet
                 if (s is XSSFCellStyle) ((XSSFCellStyle)s).SetFillForegroundColor(new XSSFColor(new byte[] { c.R, c.G, c.B }));
                 else s.FillForegroundColor = NPOI.HSSF.Util.HSSFColor.LightTurquoise.Index;
             }
-            cache[st] = s;
+            cache[key] = s;
             return s;
         }
 
