@@ -13,6 +13,10 @@ namespace Midetec.eCLib.FelderKulturen
 {
     public class FelderKulturenLibObjects : eCDataLib, IDataLib
     {
+        // IDataLib: loads the fields and crops; saves them for the current person and season.
+        void IDataLib.GetDaten(string[] param) { GetDaten(); }
+        void IDataLib.Update() { Update(objActPerson.PK_Kunde, PK_KonZertSaison); }
+
         #region Felder und Kulturen
         public FelderKulturen objFelderKulturen;
         public FelderKulturenOptionsHelper objOptions;

@@ -7,6 +7,23 @@ namespace Midetec.eCLib.FinanceImport
 {
     public class FinanceImportData : eCDataLib, IDataLib
     {
+        // IDataLib: saves the import keys in one transaction (the data rows go in through BulkInsert).
+        void IDataLib.Update()
+        {
+            var dao = this.getDataAccessObject("FinanceImport", true);
+            try
+            {
+                this.BeginnTran();
+                dao.Update(this.DsDaten.Tables["FinanceImportKey"]);
+                this.CommitTran();
+            }
+            catch
+            {
+                this.RollBackTran();
+                throw;
+            }
+        }
+
         /// <summary>
         /// Static and separate from FinanceImport's metadata, so the two classes never overwrite
         /// each other's sets.

@@ -15,6 +15,10 @@ namespace Midetec.eCLib.MSC
 {
     public sealed class CocScope : eCDataLib, IDataLib
     {
+        // IDataLib: param[0] is the person (FK_Person); saving keeps the scope files as they are.
+        void IDataLib.GetDaten(string[] param) { GetDaten(new Guid(param[0])); }
+        void IDataLib.Update() { Update(new List<Guid>(), new List<Guid>()); }
+
         public const string TableName = "COCScope";
         public const string TableNameUmaf = "COCScopeUMAF";
         public const string TableNameCocScopeClientActivity = "COCScopeClientActivity";

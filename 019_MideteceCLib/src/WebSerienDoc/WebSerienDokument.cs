@@ -7,6 +7,9 @@ namespace Midetec.eCLib.WebSerienDoc
 {
     public partial class WebSerienDokument : eCDataLib, ValnoVio.eCInterfaces.IDataLib, IWebSerienDoc
     {
+        // IDataLib: param[0] is the document category, param[1] the filter.
+        void ValnoVio.eCInterfaces.IDataLib.GetDaten(string[] param) { getDatenSuche(param[0], param.Length > 1 ? param[1] : null); }
+
         public const string _WebSerienDokument = "WebSerienDokument";
         public const string _VorlagenSuche = "VorlagenSuche";
         public const string PK_Document = "PKDocument";

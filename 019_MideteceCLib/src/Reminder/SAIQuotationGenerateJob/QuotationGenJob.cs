@@ -21,6 +21,9 @@ namespace Midetec.eCLib.Reminder.SAIQuotationGenerateJob
     /// </summary>
     public class QuotationGenJob : eCDataLib, IDataLib
     {
+        // IDataLib: loads all quotation generation jobs.
+        void IDataLib.GetDaten(string[] param) { GetAllJobs(); }
+
 
         const string STR_QuotationGenJob = "QuotationGenJob";
         const string STR_QuotationGenJobItem = "QuotationGenJobItem";

@@ -10,6 +10,10 @@ namespace Midetec.eCLib.Reminder.ServiceExportJob
     /// </summary>
     public class ServiceExport : eCDataLib, IDataLib
     {
+        // IDataLib: loads and saves the export trigger rows.
+        void IDataLib.GetDaten(string[] param) { GetDaten(); }
+        void IDataLib.Update() { Update(DT_InterfaceExportTriggerData); }
+
         #region DataTables
         public DataTable DT_InterfaceExportTriggerData
         {

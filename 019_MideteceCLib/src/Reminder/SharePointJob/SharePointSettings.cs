@@ -15,6 +15,9 @@ namespace Midetec.eCLib.Reminder.SharePointJob
     /// </summary>
     public class SharePointSettings : eCDataLib, IDataLib
     {
+        // IDataLib: param[0] is the module, param[1] the mode.
+        void IDataLib.GetDaten(string[] param) { GetDaten(param[0], Convert.ToInt32(param[1])); }
+
         #region Configuration Tables
 
         public DataTable DtSharePointToModule

@@ -11,6 +11,9 @@ namespace ValnoVio.eCLib.Reminder {
     /// Datenbank-Klasse für die Verwaltung des Reminders
     /// </summary>
     public class Reminder : eCDataLib, IDataLib {
+        // IDataLib: param[0] is the notification event setting (PK_NotificationEventSetting).
+        void IDataLib.GetDaten(string[] param) { GetDatenReminderDetails(new Guid(param[0])); }
+
 
         public const string ReminderEvent_CertMonitorZertifizierungsStatus = "322";
         public const string ReminderEvent_CertMonitorZertifizierungsGueltigBis = "326";
