@@ -44,5 +44,46 @@ namespace ValnoVio.DocumentManagerBase
         CheckedOut_Error = WrongCheckoutStatus,
         FileIsAlreadyCheckedOut = WrongCheckoutStatus,
         Document_Already_Checkedin_Migrated_Erros = WrongCheckoutStatus,
+
+        /// <summary>Hochladen auf den Fileservice fehlgeschlagen</summary>
+        UploadError = 13,
+        /// <summary>Herunterladen vom Fileservice fehlgeschlagen</summary>
+        DownloadError = 14,
+        /// <summary>Das Dokument konnte nach der Übertragung nicht bestätigt werden</summary>
+        VerificationError = 15,
+        /// <summary>Der Fileservice hat den Auftrag nicht ausgeführt</summary>
+        Service_Error = 16,
+        /// <summary>Fehler im lokalen Dateisystem</summary>
+        FILESYSTEM = 17,
+        /// <summary>Eine Vorbedingung ist nicht erfüllt</summary>
+        PrequisittionFailed = 18,
+        /// <summary>Das Dokument hat ein falsches Format</summary>
+        FormatError = 19,
+        /// <summary>Eine Geschäftsregel des Dokumentes ist verletzt</summary>
+        DocumentBusinessRuleError = 20,
+        /// <summary>Die Rückabwicklung ist fehlgeschlagen</summary>
+        UndoError = 21,
+
+        // Further spellings of the errors above (same value).
+        Unknown = Undefiened,
+        GeneralApplicationError = Undefiened,
+        NotFoundInFileSystem = FileNotFound,
+        LocalNotFound = FileNotFound,
+        FileOrFolderNotFound = FileNotFound,
+        Delete_Error = DeleteNotPossible,
+        NotDeletedExist = DeleteNotPossible,
+        Functional_Effect = FileserviceUnreachable,
+        ChecksoomService = FileserviceUnreachable,
+        DMS_D_SERVICE_DOWN = FileserviceUnreachable,
+        ServiceDownlights = FileserviceUnreachable,
+        UploadFileServiceError = FileserviceUnreachable,
+        DOCUMENTMANAGEMENT = FileserviceUnreachable,
+        OfflineNotSupported = CommandNotSupported,
+        FUNCTION_NOT_AVAILABLE = CommandNotSupported,
+        TransferArtNotAllowed = CommandNotSupported,
+        AuthorityError = AccessDenied,
+        E_DOCUMENTMANAGERSERVICE = Service_Error,
+        ErrorServiceNotOkay = Service_Error,
+        PreCheckError = PrequisittionFailed,
     }
 }

@@ -12,6 +12,8 @@ namespace DocumentManagerBase
         /// -1 lies outside every real key, the lowest of which is 27.
         /// </summary>
         NotSet = -1,
+        UNSET = NotSet,
+        UndefinedForm = NotSet,
         /// <summary>
         /// The spelling HistoryResetCopyDocument (005) uses for NotSet.
         /// </summary>
