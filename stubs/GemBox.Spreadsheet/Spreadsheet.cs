@@ -118,6 +118,17 @@ namespace GemBox.Spreadsheet
 
         public ExcelCell this[int row, int column] { get { return Sheet.GetCell(row, column); } }
 
+        /// <summary>The cell at this position of the range (row by row).</summary>
+        public ExcelCell this[int index]
+        {
+            get
+            {
+                int width = LastColumn - FirstColumn + 1;
+                if (FirstRow == LastRow || width <= 0) return Sheet.GetCell(FirstRow, FirstColumn + index);
+                return Sheet.GetCell(FirstRow + index / width, FirstColumn + index % width);
+            }
+        }
+
         public CellRange GetSubrangeAbsolute(int firstRow, int firstColumn, int lastRow, int lastColumn)
         {
             return new CellRange(Sheet, firstRow, firstColumn, lastRow, lastColumn);

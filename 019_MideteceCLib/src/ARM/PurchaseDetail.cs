@@ -316,8 +316,8 @@ namespace Midetec.eCLib.ARM
       }
       else
       {
-        DeleteRows(DtARM_PurchaseDetail);
-        DeleteRows(DtARM_PurchaseDetailLine);
+        DeleteRows(DtARM_PurchaseDetail, string.Empty);
+        DeleteRows(DtARM_PurchaseDetailLine, string.Empty);
       }
 
       //Update

@@ -43,17 +43,17 @@ namespace Midetec.eCLib.ARM
             DataSet dsMeta = this.DsMeta = new DataSet();
 
             //Transactiontype
-            dsMeta.Tables.Add(this.GetHilfsDaten("SCM_Transaktiontype", eCierge.DataBaseComponent.eCDataLib.StDeletedRow.Show));
+            dsMeta.Tables.Add(this.GetHilfsDaten("SCM_Transaktiontype", eCDataLib.StDeletedRow.Show));
 
             IDataAccessLayerBase.IDataAccessObject Dao = this.getDataAccessObject("Waehrung");
             DsMeta.Tables.Add(Dao.GetDaten(new string[0], "hilWaehrung"));
 
-            dsMeta.Tables.Add(this.GetHilfsDaten("Uhrzeitangabe", eCierge.DataBaseComponent.eCDataLib.StDeletedRow.Show));
-            dsMeta.Tables.Add(this.InsertRowForNothingSelected(this.GetHilfsDaten("SourcingModel_ARM", eCierge.DataBaseComponent.eCDataLib.StDeletedRow.Show)));
-            dsMeta.Tables.Add(this.InsertRowForNothingSelected(this.GetHilfsDaten("PhysicalForm_ARM", eCierge.DataBaseComponent.eCDataLib.StDeletedRow.Show)));
-            dsMeta.Tables.Add(this.GetHilfsDaten("TransactionBookingStatus", eCierge.DataBaseComponent.eCDataLib.StDeletedRow.Show));
-            dsMeta.Tables.Add(this.GetHilfsDaten("FairminedStatus_ARM", eCierge.DataBaseComponent.eCDataLib.StDeletedRow.Show));
-            dsMeta.Tables.Add(this.GetHilfsDaten("TransactionLinkingStatus", eCierge.DataBaseComponent.eCDataLib.StDeletedRow.Show));      // SCMDEV-576
+            dsMeta.Tables.Add(this.GetHilfsDaten("Uhrzeitangabe", eCDataLib.StDeletedRow.Show));
+            dsMeta.Tables.Add(this.InsertRowForNothingSelected(this.GetHilfsDaten("SourcingModel_ARM", eCDataLib.StDeletedRow.Show)));
+            dsMeta.Tables.Add(this.InsertRowForNothingSelected(this.GetHilfsDaten("PhysicalForm_ARM", eCDataLib.StDeletedRow.Show)));
+            dsMeta.Tables.Add(this.GetHilfsDaten("TransactionBookingStatus", eCDataLib.StDeletedRow.Show));
+            dsMeta.Tables.Add(this.GetHilfsDaten("FairminedStatus_ARM", eCDataLib.StDeletedRow.Show));
+            dsMeta.Tables.Add(this.GetHilfsDaten("TransactionLinkingStatus", eCDataLib.StDeletedRow.Show));      // SCMDEV-576
         }
 
         public DataTable DtARM_SaleDetail
@@ -335,8 +335,8 @@ namespace Midetec.eCLib.ARM
             }
             else
             {
-                this.DeleteRows(this.DtARM_SaleDetail);
-                this.DeleteRows(this.DtARM_SaleDetailLine);
+                this.DeleteRows(this.DtARM_SaleDetail, string.Empty);
+                this.DeleteRows(this.DtARM_SaleDetailLine, string.Empty);
             }
             this.Update();
         }

@@ -38,8 +38,8 @@ namespace Midetec.eCLib.Allgemein
                 // string.
                 collection.Add("Midetec.DatabaseIntern", new System.Data.SqlClient.SqlConnectionStringBuilder(IDataAccessLayerBase.DBConnectionInfo.ConnectionString).InitialCatalog);
                 collection.Add("Midetec.Login", BusinessLayerBase.BusinessBaseObject.Ticket.User.UserName);
-                collection.Add("Midetec.MultiClient", BusinessLayerBase.User.Client);
-                collection.Add("Midetec.Product", BusinessLayerBase.User.ProduktAct);
+                collection.Add("Midetec.MultiClient", Midetec.eCLib.User.Client);
+                collection.Add("Midetec.Product", Midetec.eCLib.User.ProduktAct);
                 collection.Add("KonzertSaison", BusinessLayerBase.BusinessBaseObject.Ticket.User.AktuelleKonzertSaison);
                 collection.Add("IsSystemAdmin", BusinessLayerBase.BusinessBaseObject.Ticket.User.IsSystemAdmin.ToString());
                 collection.Add("Sprache", BusinessLayerBase.BusinessBaseObject.Ticket.User.Sprache);

@@ -1,3 +1,4 @@
+using IDataAccessLayerBase;
 using System;
 using System.Linq;
 using System.Data;

@@ -198,15 +198,15 @@ namespace Midetec.eCLib.CertifikateHolder
                     new ProzedurParameter("@PK_Person", PK_Person),
                      new ProzedurParameter("@FK_PersonKST", FK_PersonKST),
                     new ProzedurParameter("@FK_Zertifikatstyp", FK_Zertifikatstyp),
-                    new ProzedurParameter("@FK_User", User.PK_Person) },
-                    User.Sprache,
+                    new ProzedurParameter("@FK_User", Midetec.eCLib.User.PK_Person) },
+                    Midetec.eCLib.User.Sprache,
                     Trans);
 
                 //log
                 DataTable dlog = ds.Tables[0];
                 // Fallback log text when the procedure returns no log row, so a log document is
                 // written in every case.
-                string _log = "ImportLog Error. P:" + PK_Person + " KST:" + FK_PersonKST + " U:" + User.PK_Person;
+                string _log = "ImportLog Error. P:" + PK_Person + " KST:" + FK_PersonKST + " U:" + Midetec.eCLib.User.PK_Person;
                 if (dlog.Rows.Count > 0)
                 {
                     _log = dlog.Rows[0]["ImportLog"].ToString();

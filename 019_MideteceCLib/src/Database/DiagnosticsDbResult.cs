@@ -43,13 +43,13 @@ namespace Midetec.eCLib.Database
 		/// <summary>
 		/// Encapsulated DataTable containing excluded procedures
 		/// </summary>
-		public DataTable DtExcludedProcedures => GetDataTable(DataTableNameExcludedProcedures, mergeByMetaUpdate: true);
+		public DataTable DtExcludedProcedures => GetDataTable(DataTableNameExcludedProcedures, metaDaten: true);
 
 
 		/// <summary>
 		/// Encapsulated DataTable containing the diagnostics db result version "elch_2.1", this is the only supported result surrently.
 		/// </summary>
-		public DataTable DtDbResult => GetDataTable(DataTableName, mergeByMetaUpdate: false);
+		public DataTable DtDbResult => GetDataTable(DataTableName, metaDaten: false);
 
 		#endregion
 

@@ -473,7 +473,7 @@ namespace Midetec.eCLib.FelderKulturen
 
             if (!DsMetaDaten.Tables.Contains("ZBDKulturkategorie"))
             {
-                FillDaten(BusinessBaseObject.DALName.IBL.ToString(), "ZBDKulturkategorie", null);
+                FillDaten(BusinessBaseObject.DALName.IBL.ToString(), "ZBDKulturkategorie", (string[])null);
                 DataTable dt = Daten.Tables["ZBDKulturkategorie"];
                 // The empty "nothing selected" row is added once, before the category table is
                 // cached in DsMetaDaten.

@@ -145,8 +145,8 @@ namespace Midetec.eCLib.KontrollEinteilung
             row["PK_KontrollEinteilungAbfrageItem"] = Guid.NewGuid();
             row["FK_KontrollEinteilungAbfrage"] = FK_Parent;
             row["FK_Objekt"] = FK_Objekt;
-            row["FK_User"] = User.PK_Person;
-            row["FK_UserAnl"] = User.PK_Person;
+            row["FK_User"] = Midetec.eCLib.User.PK_Person;
+            row["FK_UserAnl"] = Midetec.eCLib.User.PK_Person;
             // Both timestamps come from two separate DateTime.Now calls and can differ slightly.
             row["TimeStamp"] = DateTime.Now;
             row["TimeStampAnl"] = DateTime.Now;

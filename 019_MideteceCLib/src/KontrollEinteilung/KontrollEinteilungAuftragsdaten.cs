@@ -305,7 +305,7 @@ namespace Midetec.eCLib.KontrollEinteilung
             this.ClearTables();
 
             IDataAccessObject dao = getDataAccessObject("KontrollDatenSchnellerfassungKDL");
-            this.DsDaten.Merge(dao.GetDatenSuche(string.Join("|", idKDLsKe.Keys.ToArray()), string.Join("|", idKAs)));
+            this.DsDaten.Merge(dao.GetDatenSuche(new string[] { string.Join("|", idKDLsKe.Keys.ToArray()), string.Join("|", idKAs) }));
 
             DataTable resultTable = this.DsDaten.Tables["KontrollDatenSchnellErfassungKontrollErgebnis"];
             DataTable viewTable = this.DsDaten.Tables["KontrollErgebnisView"];

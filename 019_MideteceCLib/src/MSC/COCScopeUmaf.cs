@@ -8,6 +8,7 @@ using IDataAccessLayerBase;
 
 
 using Midetec.DataServices;
+using DataRow = System.Data.DataRow;
 using Midetec.Core;
 using Midetec.Core.Data;
 

@@ -1,3 +1,4 @@
+using IDataAccessLayerBase;
 using System;
 using System.Data;
 using ValnoVio.eCInterfaces;

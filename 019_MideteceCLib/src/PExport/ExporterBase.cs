@@ -510,7 +510,7 @@ namespace Midetec.eCLib.PExport
                 if (colDocRows.Length > 0)
                 {
                     DocumentManager docmngr = new DocumentManager();
-                    Document doc;
+                    ValnoVio.DocumentManagerBase.Document doc;
                     for (int pos = 0; pos < colDocRows.Length; pos++)
                     {
                         string fileCol = (string)colDocRows[pos]["Name"];
@@ -526,7 +526,7 @@ namespace Midetec.eCLib.PExport
                                 object oDocumentID = drow[docCol];
                                 if (oDocumentID == null || oDocumentID == DBNull.Value) continue;
                                 Guid docID = (Guid)oDocumentID;
-                                doc = docmngr.Transfer<Document>(
+                                doc = docmngr.Transfer<ValnoVio.DocumentManagerBase.Document>(
                                             TransferArt.WEB_DOWNLOAD,
                                             docID,
                                             ref document,

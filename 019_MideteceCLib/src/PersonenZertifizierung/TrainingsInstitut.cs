@@ -210,7 +210,7 @@ namespace Midetec.eCLib.PersonenZertifizierung
             try
             {
                 BeginnTran();
-                inZuPers.Update(row);
+                inZuPers.Update(new[] { row });
 
                 // Only modified certification rows at level 2 are saved, in the same transaction
                 // as the status change.

@@ -150,15 +150,15 @@ namespace Midetec.eCLib.Quotation
             // order date and the ordering user.
             if (status == QuotationStatus.Active || status == QuotationStatus.ActiveOrder)
             {
-                row["FK_UserActivated"] = User.PK_Person;
-                row["UserActivated"] = User.FullName;
+                row["FK_UserActivated"] = Midetec.eCLib.User.PK_Person;
+                row["UserActivated"] = Midetec.eCLib.User.FullName;
                 row["TimeStampActivated"] = DateTime.Now;
             }
             if (status == QuotationStatus.Won)
             {
                 row["OrderDate"] = DateTime.Now.Date;
-                row["FK_UserOrder"] = User.PK_Person;
-                row["UserOrder"] = User.FullName;
+                row["FK_UserOrder"] = Midetec.eCLib.User.PK_Person;
+                row["UserOrder"] = Midetec.eCLib.User.FullName;
             }
             Update();
         }

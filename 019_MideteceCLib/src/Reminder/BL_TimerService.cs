@@ -126,7 +126,7 @@ namespace Midetec.eCLib.Reminder
                 // before it is saved. It does not change the row's values.
                 dr.BeginEdit();
                 dr.EndEdit();
-                getDataAccessObject(procedure).Update(dr);
+                getDataAccessObject(procedure).Update(new[] { dr });
                 message = String.Empty;
                 return true;
             }
@@ -149,7 +149,7 @@ namespace Midetec.eCLib.Reminder
                 BeginnTran();
                 dr.BeginEdit();
                 dr.EndEdit();
-                dao.Update(dr);
+                dao.Update(new[] { dr });
 
                 message = String.Empty;
                 return true;

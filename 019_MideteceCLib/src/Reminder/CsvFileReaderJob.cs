@@ -1,3 +1,4 @@
+using Midetec.eCLib.Allgemein.Logging;
 using System;
 using Midetec.Core.Diagnostics;
 using System.Data;

@@ -1,3 +1,4 @@
+using Midetec.eCLib.Allgemein.Logging;
 using System;
 using System.Data;
 using Midetec.Core.Diagnostics;

@@ -8,6 +8,7 @@ using ValnoVio.eCInterfaces;
 using DataAccessLayerBase;
 using BusinessLayerBase;
 using Midetec.DataServices;
+using DataRow = System.Data.DataRow;
 using System.Windows.Forms;
 using Midetec.eCLib.ProzedurAdapter;
 using Midetec.Core;
@@ -214,7 +215,7 @@ namespace Midetec.eCLib.SCM
             string byte_string = "";
             Stream document = new MemoryStream();
             ValnoVio.DocumentManager.DocumentManager dm = new ValnoVio.DocumentManager.DocumentManager();
-            Document inDoc = dm.Transfer<Document>(ValnoVio.DocumentManagerBase.TransferArt.GetDocumentToStream, new Guid(pkDocument), ref document);
+            ValnoVio.DocumentManagerBase.Document inDoc = dm.Transfer<ValnoVio.DocumentManagerBase.Document>(ValnoVio.DocumentManagerBase.TransferArt.GetDocumentToStream, new Guid(pkDocument), ref document);
             if (inDoc.TotalResult_.Result_.Ok_ && document != null && document.Length > 0)
             {
                 //Sets the pointer of the file back to the start before saving the file to a stream.

@@ -180,7 +180,7 @@ namespace Midetec.eCLib.Schnittstelle
             wholeResults = null;
             fK_KonZertSammelauftrag = Guid.Empty;
             //load kontroll data
-            using (SqlDataReader reader = base.ExecuteCommandReader($"select PK_KonZertSammelauftrag from KonZertSammelauftrag where KontFertig = 0 and InspectionNumber = '{inspectionNumber.Replace("'", "''")}' and Del = 0"))
+            using (SqlDataReader reader = base.ExecuteCommandReader($"select PK_KonZertSammelauftrag from KonZertSammelauftrag where KontFertig = 0 and InspectionNumber = '{inspectionNumber.Replace("'", "''")}' and Del = 0", CommandType.Text, null))
             {
                 if (reader.HasRows)
                 {
@@ -330,7 +330,7 @@ namespace Midetec.eCLib.Schnittstelle
             inspectionNumber = inspectionNumber.Replace("'", "");
             var allowImport = false;
             //checken ob daten ändern darf!
-            using (SqlDataReader reader = base.ExecuteCommandReader($"select PK_KonZertSammelauftrag, KontFertig from KonZertSammelauftrag where InspectionNumber = '{inspectionNumber}' and Del = 0"))
+            using (SqlDataReader reader = base.ExecuteCommandReader($"select PK_KonZertSammelauftrag, KontFertig from KonZertSammelauftrag where InspectionNumber = '{inspectionNumber}' and Del = 0", CommandType.Text, null))
             {
                 if (reader.HasRows)
                 {

@@ -85,7 +85,7 @@ namespace Midetec.eCLib.SupplierManagement
                 // user.
                 dr["TimeStampAnl"] = dr["TimeStamp"] = DateTime.Now;
                 dr["InvoiceDate"] = DateTime.Today;
-                dr["FK_UserAnl"] = dr["FK_User"] = new Guid(User.PK_Person);
+                dr["FK_UserAnl"] = dr["FK_User"] = new Guid(Midetec.eCLib.User.PK_Person);
                 dr["Del"] = 0;
                 dr["FK_TransactionStatus"] = (int)BookingStatus.Entwurf;
                 dr["FK_WeightUnit"] = (int)BBEnum.Weight.Kilogramm;
@@ -136,7 +136,7 @@ namespace Midetec.eCLib.SupplierManagement
             var data = this.getDataAccessObject(PurchaseTransactionFromSalesMappingTableName);
             // The mapping table lists, per table type, which sales column is copied into which
             // purchase column.
-            dtMapping = data.GetDaten(null, null);
+            dtMapping = data.GetDaten(new string[] { null, null });
 
             DataRow drPurchaseHeader = this.DtTransaction.Rows[0];
             DataRow drSalesHeader = dtHeaderSales.Rows[0];

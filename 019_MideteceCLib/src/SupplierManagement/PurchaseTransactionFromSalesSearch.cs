@@ -51,13 +51,11 @@ namespace Midetec.eCLib.SupplierManagement
         public DataSet GetDatenSuche(Guid pkPerson, DateTime? dateFrom, DateTime? dateTo, string fk_PersonSupplier, string invoiceNumber)
         {
             IDataAccessLayerBase.IDataAccessObject data = this.getDataAccessObject(_DataAccessObject);
-            DataTable dt = data.GetDatenSuche(
-                pkPerson.ToString(),
+            DataTable dt = data.GetDatenSuche(new string[] { pkPerson.ToString(),
                 dateFrom.ToString(),
                 dateTo.ToString(),
                 invoiceNumber,
-                fk_PersonSupplier == null ? (string) null : fk_PersonSupplier.ToString(CultureInfo.InvariantCulture)
-            );
+                fk_PersonSupplier == null ? (string) null : fk_PersonSupplier.ToString(CultureInfo.InvariantCulture) });
             // Adding again to the same DsDaten fails if a table with that name is already there,
             // so each instance takes one search.
             this.DsDaten.Tables.Add(dt);

@@ -68,7 +68,7 @@ namespace Midetec.eCLib.SupplierManagement
                 dr["PK_SupplierManagementSalesTransaction"] = pkLocalHeader;
                 dr["TimeStampAnl"] = dr["TimeStamp"] = DateTime.Now;
                 dr["InvoiceDate"] = DateTime.Today;
-                dr["FK_UserAnl"] = dr["FK_User"] = new Guid(User.PK_Person);
+                dr["FK_UserAnl"] = dr["FK_User"] = new Guid(Midetec.eCLib.User.PK_Person);
                 dr["Del"] = 0;
                 dr["FK_TransactionStatus"] = (int)BookingStatus.Entwurf;
                 dr["FK_WeightUnit"] = (int)BBEnum.Weight.Kilogramm;

@@ -83,8 +83,7 @@ namespace Midetec.eCLib.SupplierManagement
         public DataSet GetDatenSuche(DateTime? dateFrom, DateTime? dateTo, DateTime? bookingDateFrom, DateTime? bookingDateTo, string invoiceNumber, string fk_SuperiorLe, string landIsoCode, string fk_Kultur, int fk_Status, string fkSubsidiaryLe, string fkSiteLe, string pk_person_CurrentContext, int rows = -1)
         {
             IDataAccessLayerBase.IDataAccessObject data = getDataAccessObject("SupplierManagementSalesTransaction");
-            DataTable dt = data.GetDatenSuche(
-				dateFrom.ToString(),
+            DataTable dt = data.GetDatenSuche(new string[] { dateFrom.ToString(),
 				dateTo.ToString(),
 				bookingDateFrom.ToString(),
 				bookingDateTo.ToString(),
@@ -96,8 +95,7 @@ namespace Midetec.eCLib.SupplierManagement
 				fkSubsidiaryLe, 
 				fkSiteLe, 
 				pk_person_CurrentContext, 
-				rows.ToString()
-			); 
+				rows.ToString() }); 
             // Adds the result to DsDaten; a repeated search on one instance may clash with the
             // table already there.
             addDsTable(dt);

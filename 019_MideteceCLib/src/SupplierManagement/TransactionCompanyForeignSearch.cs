@@ -34,7 +34,7 @@ namespace Midetec.eCLib.SupplierManagement
             if (firstInitFlag) firstInitFlagString = "1";
             var showSitesFlagString = "0";
             if (showSitesFlag) showSitesFlagString = "1";
-            var dt = dao.GetDatenSuche(pkPersonString, firstInitFlagString, searchText, showSitesFlagString);
+            var dt = dao.GetDatenSuche(new string[] { pkPersonString, firstInitFlagString, searchText, showSitesFlagString });
             // Each call adds another table to DsDaten.
             DsDaten.Tables.Add(dt);
             return DsDaten;

@@ -22,7 +22,7 @@ namespace Midetec.eCLib.SupplierManagement
         public DataSet GetDatenSuche()
         {
             var dao = getDataAccessObject(DatenSucheTableName);
-            var dt = dao.GetDatenSuche(_pkPerson.ToString());
+            var dt = dao.GetDatenSuche(new string[] { _pkPerson.ToString() });
             // Adds the search result to DsDaten, which is also returned.
             addDsTable(dt);
             return DsDaten;

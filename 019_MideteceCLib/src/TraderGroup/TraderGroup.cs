@@ -97,7 +97,7 @@ namespace Midetec.eCLib.TraderGroup
 		        new ProzedurParameter {Name = "@FK_PersonChild", Value = fk_PersonChild },
 		        new ProzedurParameter {Name = "@TableName", Value = traderGroupInfo.Tablename },
 		        new ProzedurParameter {Name = "@PK_Origin", Value = traderGroupInfo.PK_Origin }
-	        }, User.Sprache);
+	        }, Midetec.eCLib.User.Sprache);
         }
         /// <summary>
         /// update for additional Table
@@ -112,7 +112,7 @@ namespace Midetec.eCLib.TraderGroup
 		        new ProzedurParameter {Name = "@FK_PersonChild", Value = fk_PersonChild },
 		        new ProzedurParameter {Name = "@TableName", Value = traderGroupInfo.AdditionalTablename },
 		        new ProzedurParameter {Name = "@PK_Origin", Value = traderGroupInfo.Additional_PK_Origin }
-	        }, User.Sprache);
+	        }, Midetec.eCLib.User.Sprache);
         }
 
 
@@ -125,7 +125,7 @@ namespace Midetec.eCLib.TraderGroup
 		        new ProzedurParameter {Name = "@FK_PersonMaster", Value = traderGroupInfo.PK_PersonMaster },
 		        new ProzedurParameter {Name = "@FK_PersonChild", Value = fk_PersonChild },
 		        new ProzedurParameter {Name = "@PK_Origin", Value = traderGroupInfo.PK_Origin }
-	        }, User.Sprache);
+	        }, Midetec.eCLib.User.Sprache);
         }
         public void UpdateGruppeZuProduktInfo(TraderGroupInfo traderGroupInfo, Guid fk_PersonChild)
         {
@@ -134,7 +134,7 @@ namespace Midetec.eCLib.TraderGroup
                 new ProzedurParameter {Name = "@FK_PersonMaster", Value = traderGroupInfo.PK_PersonMaster },
                 new ProzedurParameter {Name = "@FK_PersonChild", Value = fk_PersonChild },
 		        new ProzedurParameter {Name = "@PK_Origin", Value = traderGroupInfo.PK_Origin }
-            }, User.Sprache);
+            }, Midetec.eCLib.User.Sprache);
         }
         
         /// <summary>

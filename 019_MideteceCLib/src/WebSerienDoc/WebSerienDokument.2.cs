@@ -1,4 +1,5 @@
 using System;
+using static Midetec.Core.CompareEx;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;

@@ -1,5 +1,6 @@
 using Midetec.Core;
 using Midetec.DataServices;
+using DataRow = System.Data.DataRow;
 using System;
 using System.Data;
 using System.Windows.Forms;

@@ -51,7 +51,7 @@ namespace Midetec.eCLib.eCLibBuilder
         /// </summary>
         public eCLibBuilder()
         {
-            FK_Client = eCLibUser.User.FK_Client;
+            FK_Client = Midetec.eCLib.User.FK_Client;
             internBuilder = BuilderFactory.Create();
             internBuilder.DontClearDataSet = dontClearDataSet;
             internBuilder.FK_Client = FK_Client;
@@ -59,7 +59,7 @@ namespace Midetec.eCLib.eCLibBuilder
 
         public eCLibBuilder(BuilderLevelEnum builderLevelEnum)
         {
-            FK_Client = eCLibUser.User.FK_Client;
+            FK_Client = Midetec.eCLib.User.FK_Client;
             internBuilder = BuilderFactory.Create(builderLevelEnum);
             internBuilder.DontClearDataSet = dontClearDataSet;
             internBuilder.FK_Client = FK_Client;

@@ -171,7 +171,7 @@ namespace Midetec.eCLib.FenleVex.Cereal
             drTransaction["FK_Person"] = fkPerson;
             drTransaction["TimeStamp"] = drTransaction["TimeStampAnl"] = DateTime.Now;
             drTransaction["BookingDate"] = System.DateTime.Today;
-            drTransaction["FK_User"] = drTransaction["FK_UserAnl"] = new Guid(User.PK_Person);
+            drTransaction["FK_User"] = drTransaction["FK_UserAnl"] = new Guid(Midetec.eCLib.User.PK_Person);
             drTransaction["Del"] = 0;
             drTransaction["SumWeight"] = drTransaction["SumPrice"] = 0;
 

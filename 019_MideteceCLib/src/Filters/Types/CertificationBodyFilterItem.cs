@@ -84,7 +84,7 @@ namespace Midetec.eCLib.Filters.Types
 				// If no role is configured, the default editing role from
 				// RolleKontrollStelleFilterEditieren is used.
 				Guid rolleChangingDisableRecht = (RolleKontrollstelleWechselAllowed == Guid.Empty) ? new Guid(RolleKontrollStelleFilterEditieren) : RolleKontrollstelleWechselAllowed;
-				_changingKontrollstelleAllowedAdminRollen = BusinessBaseObject.Ticket.User.IsSystemAdmin || BusinessBaseObject.Ticket.User.IsInRolle(rolleChangingDisableRecht.ToString()) || BusinessBaseObject.Ticket.User.IsInRolle(BusinessLayerBase.User.RolleAdministrator);
+				_changingKontrollstelleAllowedAdminRollen = BusinessBaseObject.Ticket.User.IsSystemAdmin || BusinessBaseObject.Ticket.User.IsInRolle(rolleChangingDisableRecht.ToString()) || BusinessBaseObject.Ticket.User.IsInRolle(Midetec.eCLib.User.RolleAdministrator);
 			}
 			return _changingKontrollstelleAllowedAdminRollen.GetValueOrDefault();
 		}

@@ -1,5 +1,6 @@
 namespace Midetec.eCLib.Reminder.NonGMOExcelImportJob
 {
+    using Midetec.eCLib.Allgemein.Logging;
     using ValnoVio.DocumentManagerBase;
     using ValnoVio.DocumentManager;
     using System;

@@ -152,13 +152,13 @@ namespace Midetec.eCLib.Reminder.SharePointJob
 
                     Stream upfile = new MemoryStream(documentData);
 
-                    Document doc;
+                    ValnoVio.DocumentManagerBase.Document doc;
 
                     // An empty identifier means the item was never imported, so it is inserted and
                     // then linked. Otherwise a version is added to the linked document.
                     if (ecertIdentifier == Guid.Empty)
                     {
-                        doc = dm.Transfer<Document>(TransferArt.Neuinsert, fileName, upfile, null, null, new Guid[] { }, fileType, documentSubject, DateTime.Now, String.Empty, modifiedExternally, FilemanagerFormKey.SharePointImport);
+                        doc = dm.Transfer<ValnoVio.DocumentManagerBase.Document>(TransferArt.Neuinsert, fileName, upfile, null, null, new Guid[] { }, fileType, documentSubject, DateTime.Now, String.Empty, modifiedExternally, FilemanagerFormKey.SharePointImport);
                         //copy to ecert_documentexternalIdentifier
                         if (doc.PK != null) objSharePoint.MapAlternativeCodeToDocument(docGuid, doc.PK.Value);
                     }

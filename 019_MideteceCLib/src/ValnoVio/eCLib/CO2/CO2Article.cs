@@ -37,8 +37,8 @@ namespace ValnoVio.eCLib.CO2
             retDs.Tables.Add(DsLaender);
             IDataAccessLayerBase.IDataAccessObject einAO = getDataAccessObject("EinheitArt");
             IDataAccessLayerBase.IDataAccessObject faktAO = getDataAccessObject("EinheitFaktor");
-            retDs.Tables.Add(einAO.GetDatenSuche());
-            retDs.Tables.Add(faktAO.GetDatenSuche());
+            retDs.Tables.Add(einAO.GetDatenSuche(new string[0]));
+            retDs.Tables.Add(faktAO.GetDatenSuche(new string[0]));
             IDataAccessLayerBase.IDataAccessObject einfAO = getDataAccessObject("PersonZuGruppeCmb");
             retDs.Tables.Add(einfAO.GetDaten(new string[] { null, "75" }));
             retDs.Tables["PersonZuGruppeCmb"].DefaultView.RowFilter = "Del = 0";

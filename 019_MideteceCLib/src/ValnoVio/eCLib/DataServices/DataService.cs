@@ -4,6 +4,7 @@ using ValnoVio.eCInterfaces;
 using System.Data;
 using System.Xml;
 using Midetec.DataServices;
+using DataRow = System.Data.DataRow;
 
 namespace ValnoVio.eCLib.DataServices
 {

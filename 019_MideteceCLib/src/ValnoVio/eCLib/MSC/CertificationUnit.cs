@@ -438,7 +438,7 @@ namespace ValnoVio.eCLib.MSC
 
             // The reload replaces the table, so the default key has to be set again on the new
             // one.
-            tbl = getDataAccessObject(CertUnitFishOp).GetDatenSuche(this.PK_CertUnit.ToString());
+            tbl = getDataAccessObject(CertUnitFishOp).GetDatenSuche(new string[] { this.PK_CertUnit.ToString() });
             tbl.Columns["FK_CertificationUnit"].DefaultValue = this.PK_CertUnit;
             addDsTable(tbl);
         }
@@ -458,7 +458,7 @@ namespace ValnoVio.eCLib.MSC
 
         /// <summary>
         /// Builds a new unit for pk_Fischery: the unit row, a new fish stock and the fishery link
-        /// row. Nothing is written until Update. pk_Fischery and User.PK_Person must be Guid
+        /// row. Nothing is written until Update. pk_Fischery and Midetec.eCLib.User.PK_Person must be Guid
         /// strings.
         /// </summary>
         public void CreateNewCertificationUnitRows()
@@ -470,7 +470,7 @@ namespace ValnoVio.eCLib.MSC
             DataTable certUnitTbl = Daten.Tables[CertUnit];
             DataRow certUnitRow = certUnitTbl.NewRow();
             certUnitRow["PK_CertificationUnit"] = pk_CertUnit;
-            certUnitRow["FK_User"] = new Guid(User.PK_Person);
+            certUnitRow["FK_User"] = new Guid(Midetec.eCLib.User.PK_Person);
             certUnitRow["GearType"] = 0;
             certUnitRow["FK_FishStock"] = objFishStock.createNewFishStock();
             certUnitTbl.Rows.Add(certUnitRow);
@@ -481,7 +481,7 @@ namespace ValnoVio.eCLib.MSC
             fisheryZCURow["FK_CertificationUnit"] = pk_CertUnit;
             fisheryZCURow["FK_Fishery"] = new Guid(pk_Fischery);
             fisheryZCURow["Timestamp"] = DateTime.Now;
-            fisheryZCURow["FK_User"] = new Guid(User.PK_Person);
+            fisheryZCURow["FK_User"] = new Guid(Midetec.eCLib.User.PK_Person);
             fisheryZCUTbl.Rows.Add(fisheryZCURow);
         }
 

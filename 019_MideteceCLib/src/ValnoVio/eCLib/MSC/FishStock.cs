@@ -100,7 +100,7 @@ namespace ValnoVio.eCLib.MSC
             Guid pk_FS = createNewFishStock();
 
             DataTable fishStockTable = getDataAccessObject(FISHSTOCK).GetDaten(pk_template);
-            DataTable resFishDevtTable = getDataAccessObject(FishStockRegDev).GetDaten(null, pk_template);
+            DataTable resFishDevtTable = getDataAccessObject(FishStockRegDev).GetDaten(new string[] { null, pk_template });
             DataTable faoFishDevTable = getDataAccessObject(FishStockFAOReg).GetDaten(pk_template);
 
             DataRow row = DsDaten.Tables[FISHSTOCK].Rows[0];
