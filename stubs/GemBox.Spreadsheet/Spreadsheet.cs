@@ -151,8 +151,10 @@ namespace GemBox.Spreadsheet
     public class ExcelRow
     {
         internal readonly ExcelWorksheet Sheet;
-        internal readonly int Index;
         internal ExcelRow(ExcelWorksheet sheet, int index) { Sheet = sheet; Index = index; }
+
+        /// <summary>Row number (0-based).</summary>
+        public int Index { get; private set; }
 
         /// <summary>Height in twips (1/20 point); -1 is the default height.</summary>
         public int Height { get; set; } = -1;

@@ -77,7 +77,7 @@ namespace SurveyMonkey
                     Answers = new QuestionAnswers
                     {
                         Choices = (q["answers"]?["choices"] ?? new JArray()).Select(c => new Choice { Id = Id(c["id"]), Text = (string)c["text"], Weight = (int?)c["weight"] }).ToList(),
-                        Rows = (q["answers"]?["rows"] ?? new JArray()).Select(r => new Row { Id = Id(r["id"]), Text = (string)r["text"] }).ToList()
+                        Rows = (q["answers"]?["rows"] ?? new JArray()).Select(r => new Row { Id = Id(r["id"]), Text = (string)r["text"], Position = (int?)r["position"] }).ToList()
                     }
                 });
             foreach (JToken r in GetAll("surveys/" + surveyId + "/responses/bulk"))
@@ -151,6 +151,7 @@ namespace SurveyMonkey.Containers
     {
         public long? Id { get; set; }
         public string Text { get; set; }
+        public int? Position { get; set; }
     }
 
     public class Collector

@@ -69,9 +69,9 @@ namespace Midetec.eCLib.Allgemein
 
         private string CallShortUrlProcedure(string longUrl, DateTime? validUntil = null)
         {
-            return (string)ExecuteProcedurScalar("eCert_GenerateShortUrl@Sel",
+            return (string)ExecuteProcedurScalar("eCert_GenerateShortUrl@Sel", new[] {
                                                     new IDataAccessLayerBase.ProzedurParameter("@longUrl", longUrl),
-                                                    new IDataAccessLayerBase.ProzedurParameter("@shortUrlGueltigBis", Midetec.Core.ConvertEx.ToDBValue(validUntil)));
+                                                    new IDataAccessLayerBase.ProzedurParameter("@shortUrlGueltigBis", Midetec.Core.ConvertEx.ToDBValue(validUntil)) });
         }
 
         public string GetLongUrlFromShortUrl(string shortUrl)

@@ -36,7 +36,7 @@ namespace Midetec.eCLib.Benutzereinstellungen
         public void GetDaten(string name)
         {
             IDataAccessLayerBase.IDataAccessObject dao = getDataAccessObject("BenutzereinstellungenWinForms", true);
-            DataSet ds = dao.GetDaten(new string[] { Midetec.eCLib.User.PK_Person, name.ToString() });
+            DataTable ds = dao.GetDaten(new string[] { Midetec.eCLib.User.PK_Person, name.ToString() });
 
             DsDaten.Merge(ds);
         }
@@ -48,7 +48,7 @@ namespace Midetec.eCLib.Benutzereinstellungen
         public void GetDaten()
         {
             IDataAccessLayerBase.IDataAccessObject dao = getDataAccessObject("BenutzereinstellungenWinForms", true);
-            DataSet ds = dao.GetDaten(new string[] { Midetec.eCLib.User.PK_Person, null });
+            DataTable ds = dao.GetDaten(new string[] { Midetec.eCLib.User.PK_Person, null });
 
             DsDaten.Merge(ds);
         }

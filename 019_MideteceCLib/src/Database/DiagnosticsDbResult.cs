@@ -117,7 +117,7 @@ namespace Midetec.eCLib.Database
 		/// <param name="sqlProcedureText">SQL text to be executed.</param>
 		public void ExecuteResult(string sqlProcedureText)
 		{
-			MetaDaten md = new MetaDaten();
+			MetaDaten md = new MetaDaten(IDataAccessLayerBase.ApplicationSettings.IsWebApp);
 			// The result table is renamed so that DtDbResult finds it under the fixed table name.
 			DataTable dtResult = md.ExecuteSqlTextAndGetResult(sqlProcedureText);
 			dtResult.TableName = DataTableName;

@@ -649,7 +649,7 @@ namespace Midetec.eCLib.Dwh
                 string dwhTableName = DT_DwhTable.Rows.Find( rowRef["FK_DwhTable"] )["Tablename"].ToString();
                 if( !String.IsNullOrEmpty( join ) ) testQuery += " " + join;
                 try {
-                    ExecuteCommandNonQuery( testQuery, CommandType.Text );
+                    ExecuteCommandNonQuery( testQuery, CommandType.Text, null );
                 }
                 catch( Exception ex ) {
                     throw new Exception( String.Format( "Trigger validation failed! DwhTable {0}, RefTable {1}, error {2}", dwhTableName, tableName, ex.Message ) );

@@ -223,8 +223,8 @@ namespace Midetec.eCLib.EventCal
         public void LoadAndAddEventCal(Guid pkPerson, DateTime? loadDtFrom, DateTime? loadDtTo)
         {
             EventCal objEventCal = new EventCal();
-            objEventCal.GetDatenPa(pkPerson, EventCal.EventCalType.NotSet
-                , loadDtFrom: loadDtFrom, loadDtTo: loadDtTo);
+            objEventCal.GetDatenPa(pkPerson, EventCal.EventCalType.NotSet, false
+                , dateFrom: loadDtFrom, dateTo: loadDtTo);
             AddEventCalTable(objEventCal.DtEventCalPa);
         }
 
@@ -235,8 +235,8 @@ namespace Midetec.eCLib.EventCal
 		{
 			EventCal objEventCal= new EventCal();
             // Wir hohlen uns die daten weil pkAuditplan muss nicht gesetzt sein
-			objEventCal.GetDatenPa(Guid.Empty, EventCal.EventCalType.NotSet
-				, fkAuditPlan: pkAuditplan);
+			objEventCal.GetDatenPa(Guid.Empty, EventCal.EventCalType.NotSet, false
+				, fk_Auditplan: pkAuditplan);
 			AddEventCalTable(objEventCal.DtEventCalPa);
 		}
 		#endregion

@@ -311,7 +311,7 @@ namespace Midetec.eCLib.FelderKulturen
 
         public string[] GetArrayFromFelder()
         {
-            string PK_KonzertSaison = User.KonzertSaison.PK_KonzertSaison.ToString();
+            string PK_KonzertSaison = Midetec.eCLib.User.KonzertSaison.PK_KonzertSaison.ToString();
             return objFelderKulturen.GetAlleAktivenFelder(PK_Landwirt.ToString(), PK_KonzertSaison).Rows.Cast<System.Data.DataRow>().Select(dr => dr["PK_Feldstueck"] + "|" + dr["FeldstueckNummer"] + "|" + dr["FeldstueckBezeichnung"]).ToArray();
         }
 
@@ -1204,7 +1204,7 @@ namespace Midetec.eCLib.FelderKulturen
 
                 // laden, falls noch nicht vorhanden
                 if (!IsFelderKulturenFelderSchnellEingabe)
-                    objFelderKulturen.GetDatenFelderSchnellEingabe(PK_Landwirt.ToString(), User.FK_KonzertSaisonGuid.ToString());
+                    objFelderKulturen.GetDatenFelderSchnellEingabe(PK_Landwirt.ToString(), Midetec.eCLib.User.FK_KonzertSaisonGuid.ToString());
 
                 // Felder Schnelleingabe eingeben
                 DataRow drFFS = objFelderKulturen.DsDaten.Tables["FelderKulturenFelderSchnellEingabe"].NewRow();

@@ -49,7 +49,7 @@ namespace Midetec.eCLib.KontrollEinteilung
 
             // Loads the check definitions for the user's product into DsDaten; CheckTable reads
             // that table back by the same name.
-            addDsTable("KontrollAuftragsChecks", new string[] { User.Produkt });
+            addDsTable("KontrollAuftragsChecks", new string[] { Midetec.eCLib.User.Produkt });
             var dt = CheckTable;
 
             // "Enabled" is a column held only in memory and added after loading. Every check

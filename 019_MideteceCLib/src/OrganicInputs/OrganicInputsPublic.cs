@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
 using BusinessLayerBase;
-using DataAccessLayerBase = IDataAccessLayerBase;
 using Midetec.Core;
 using System.Windows.Forms;
 
@@ -51,7 +50,7 @@ namespace Midetec.eCLib.OrganicInputs
             DsMeta = new DataSet();
             DsMeta.Tables.Add(GetHilfsDatenLeer("YesNo", StDeletedRow.Show));
             DsMeta.Tables.Add(GetHilfsDatenLeer("ProduktDetailEinsatzBereichZS", StDeletedRow.Show));
-            DataAccessLayerBase.IDataAccessObject objDataAccess = getDataAccessObject("ProdukstammTree");
+            IDataAccessLayerBase.IDataAccessObject objDataAccess = getDataAccessObject("ProdukstammTree");
             // The product tree below the operating-supplies root is loaded once and used twice:
             // unfiltered as the subcategory table and filtered as the main category table.
             DataTable dt = objDataAccess.GetDaten(new string[] {ProduktStamm.PK_BetriebsmittelRoot.ToString() });

@@ -164,7 +164,7 @@ namespace Midetec.eCLib.Quotation
                     }
                 }
                 // The item total is the sum of Gesamt over all returned rows.
-                parameters.GesamtNetto = dt.Compute<decimal>("Sum(Gesamt)", "");
+                parameters.GesamtNetto = Convert.ToDecimal(dt.Compute("Sum(Gesamt)", ""));
             }
             else
             {

@@ -1,3 +1,4 @@
+using Midetec.eCLib.Allgemein.Logging;
 using Midetec.Core.Diagnostics;
 using System;
 using System.Text;

@@ -41,7 +41,7 @@ namespace Midetec.eCLib.SupplierManagement
             DataSet t = DsMeta = new DataSet();
 
             BusinessPartner bp = new BusinessPartner();
-            bp.GetDaten(_pkPerson.ToString());
+            bp.GetDaten(new[] { _pkPerson.ToString() });
             DataTable dtPerson = bp.DtDataAccessObject.Copy();
             DsMetaDaten.Tables.Add(dtPerson);
         }

@@ -53,7 +53,7 @@ namespace Midetec.eCLib.Syrivo
 
         public bool DataCalculationLiveNecessary()
         {
-            bool calcDataOnLoadPageLive = LoadEinstellung<bool>("CalculateDashboardLive");
+            bool calcDataOnLoadPageLive = LoadEinstellung<bool>("CalculateDashboardLive", false);
             return calcDataOnLoadPageLive;
         }
 

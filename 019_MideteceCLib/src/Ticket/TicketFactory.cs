@@ -1,3 +1,4 @@
+using User = BusinessLayerBase.Authentication.User;
 using System;
 using BusinessLayerBase.Authentication;
 

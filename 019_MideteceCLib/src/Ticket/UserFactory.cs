@@ -1,3 +1,4 @@
+using User = BusinessLayerBase.Authentication.User;
 using System;
 using System.Data;
 using ValnoVio.CypherLib;

@@ -56,7 +56,7 @@ namespace Midetec.eCLib.WebSerienDoc
                 // two ids means nothing is stored for this row.
                 if (ids != null && ids.Length > 1)
                 {
-                    ObjSourceSafer.GetDaten(ids[1].ToString());
+                    ObjSourceSafer.GetDaten(new Guid(ids[1]));
                     // The template key is written only if the file store returns the file for
                     // ids[1]; otherwise the row keeps its old keys.
                     if (objSourceSafer.DsDaten.Tables["SourceSaferFiles"].Rows.Count > 0)
@@ -103,7 +103,7 @@ namespace Midetec.eCLib.WebSerienDoc
     _Master.FK_SystemFileArtVorlage, _Master.FK_Person);
                 if (ids != null && ids.Length > 1)
                 {
-                    ObjSourceSafer.GetDaten(ids[1].ToString());
+                    ObjSourceSafer.GetDaten(new Guid(ids[1]));
                     if (objSourceSafer.DsDaten.Tables["SourceSaferFiles"].Rows.Count > 0)
                     {
                         dr["FK_Master"] = ids[0];
@@ -362,7 +362,7 @@ namespace Midetec.eCLib.WebSerienDoc
             if (IsNotNull(dr["PK_Document"]))
             {
                 Guid pk_Doc = (Guid)dr["PK_Document"];
-                ObjSourceSafer.GetDaten(pk_Doc.ToString());
+                ObjSourceSafer.GetDaten(pk_Doc);
                 DataTable dtDoc = ObjSourceSafer.Daten.Tables["SourceSaferFiles"];
                 if (dtDoc.Rows.Count > 0)
                 {

@@ -1,3 +1,4 @@
+using Midetec.Core;
 using System;
 using System.Data;
 using Newtonsoft.Json;
@@ -78,7 +79,7 @@ namespace Midetec.eCLib.WebSerienDoc
             dt.Columns["FK_FileManagerFormVorlage"].DefaultValue = (int)_Master.FileManagerFormVorlage;
             dt.Columns["FK_SystemFileArtVorlage"].DefaultValue = _Master.FK_SystemFileArtVorlage;
             RegisterAutoSetPK(dt);
-            Midetec.eCLib.WebSerienDoc.SourceSafer.addWebUploadCols(dt);
+            Midetec.eCLib.SourceSafer.addWebUploadCols(dt);
 
             // The helper columns are added only if the query did not return them, so loading twice
             // does not fail on a duplicate column.

@@ -409,7 +409,7 @@ namespace Midetec.eCLib.XmlImport
 			}
 			else
 			{
-				FillDaten("XmlImportJournalWithHistory",Guid.Empty.ToString(),PkXmlImport.ToString(),ImportSessionId.ToString(), xmlDataTableName:DataTableImportJournal );
+				FillDaten("XmlImportJournalWithHistory", new string[] { Guid.Empty.ToString(), PkXmlImport.ToString(), ImportSessionId.ToString() }, SearchMethod.Equal, DataTableImportJournal);
 			}
 		}
 

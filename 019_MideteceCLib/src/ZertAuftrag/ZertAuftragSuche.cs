@@ -163,14 +163,14 @@ namespace Midetec.eCLib.ZertAuftrag
         /// </summary>
         public ZertAntragKeys Rezertifizieren(Guid fK_ZertAuftrag) {
             var rv = new ZertAntragKeys();
-            using (var dt = ExecuteProcedur("eCert_ZertAuftrag@Rezertifizierung"
-                , new ProzedurParameter("@FK_ZertAuftrag_Old", fK_ZertAuftrag, true, SqlDbType.UniqueIdentifier)
+            using (var dt = ExecuteProcedur("eCert_ZertAuftrag@Rezertifizierung", new[] {
+                  new ProzedurParameter("@FK_ZertAuftrag_Old", fK_ZertAuftrag, true, SqlDbType.UniqueIdentifier)
                 , new ProzedurParameter("@FK_ZertAuftrag_Neu", Guid.NewGuid(), true, SqlDbType.UniqueIdentifier)
                 , new ProzedurParameter("@FK_ZertAntrag_Neu", Guid.NewGuid(), true, SqlDbType.UniqueIdentifier)
                 , new ProzedurParameter("@FK_ZertAntragType", null, true, SqlDbType.Int)
                 , new ProzedurParameter("@FK_User", new Guid(((IUserLight)BusinessBaseObject.Ticket.User).PK_User), true, SqlDbType.UniqueIdentifier)
                 , new ProzedurParameter("@isWeb", ApplicationSettings.IsWebApp, true, SqlDbType.Bit)
-                )) {
+                })) {
                     rv.ReadRow(dt.Rows[0]);
             }
             return rv;

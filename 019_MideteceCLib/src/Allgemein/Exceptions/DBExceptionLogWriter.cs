@@ -53,14 +53,14 @@ namespace Midetec.eCLib.Allgemein.Exceptions
 			// concurrently.
 			lock(this)
 			{
-				DataTable dtTrace = m_objAllgemein.ExecuteProcedur("up_Trace",
+				DataTable dtTrace = m_objAllgemein.ExecuteProcedur("up_Trace", new[] {
 					new ProzedurParameter("@r_dtTraceDateTime", DateTime.Now),
 					new ProzedurParameter("@r_vcTraceCategory", "Exception"),
 					new ProzedurParameter("@r_vcTraceDescription", description),
 					new ProzedurParameter("@r_vcStackTrace", stacktrace ?? DBNull.Value),
 					new ProzedurParameter("@r_vcDetailedErrorDescription", log.ToString()),
 					new ProzedurParameter("@Benutzer", pk_Person),
-					new ProzedurParameter("@Sprache", sprache ));
+					new ProzedurParameter("@Sprache", sprache ) });
 
 				if (dtTrace.Rows.Count > 0)
 				{

@@ -1,3 +1,4 @@
+using Midetec.Core;
 using System;
 using System.ComponentModel;
 using System.Data;

@@ -184,7 +184,7 @@ namespace Midetec.eCLib.Filters.Types {
             {
                 // Passes the person's key itself rather than the bar-joined string the other
                 // branch produces.
-                param.Add(new FilterParameter(this.User.PK_Person));
+                param.Add(new FilterParameter(Midetec.eCLib.User.PK_Person));
             }
             else {
                 return new FilterParameter[] {

@@ -52,7 +52,7 @@ namespace Midetec.eCLib.Reminder.ServiceExportJob
             // appended.
             var serviceRoute = $"{ objServiceExport.LoadEinstellung($"ServiceCall.{type}")}{requestObject.Route}";
 
-            var sendRequest = Task.Run(() =>
+            var sendRequest = System.Threading.Tasks.Task.Run(() =>
             {
                 var requestTask = ExecuteRequestAsync(requestObject, serviceRoute);
 

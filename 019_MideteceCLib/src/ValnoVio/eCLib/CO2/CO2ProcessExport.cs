@@ -172,7 +172,7 @@ namespace ValnoVio.eCLib.CO2
                 {
                     // A failing analysis query does not stop the export. The row is marked invalid
                     // and later returned through DtCalculationUpdate.
-                    dtCo2ExportOutputsCurrentRow = getDataAccessObject(CO2ProcessAnalysis.DATATABLENAMEAnalysesTable).GetDaten(new string[] { Core.ConvertEx.ToString(dataRow["FK_CO2OutputToProcess"]) });
+                    dtCo2ExportOutputsCurrentRow = getDataAccessObject(CO2ProcessAnalysis.DATATABLENAMEAnalysesTable).GetDaten(new string[] { Midetec.Core.ConvertEx.ToString(dataRow["FK_CO2OutputToProcess"]) });
                 }
                 catch
                 {
