@@ -509,7 +509,7 @@ namespace Midetec.eCLib.PExport
                 DataRow[] colDocRows = dtES.Select(string.Format("FK_Export = '{0}' and Document = 1 and FK_DocumentCol is not null", fk_Export), "Reihung");
                 if (colDocRows.Length > 0)
                 {
-                    DocumentManager docmngr = new DocumentManager();
+                    ValnoVio.DocumentManager.DocumentManager docmngr = new ValnoVio.DocumentManager.DocumentManager();
                     ValnoVio.DocumentManagerBase.Document doc;
                     for (int pos = 0; pos < colDocRows.Length; pos++)
                     {

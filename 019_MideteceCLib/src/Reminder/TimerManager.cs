@@ -65,7 +65,11 @@ namespace Midetec.eCLib.Reminder
             }
         }
 
-        /// <summary>The job object for a job type; null for the jobs that need the report engine of a host.</summary>
+        /// <summary>
+        /// The job object for a job type; null for the jobs that need the report engine of a host
+        /// (certificates, CoC transfer, quotations) and for those not built yet (file download mail,
+        /// SharePoint import).
+        /// </summary>
         protected virtual ITimerJob CreateJob(ReminderSettingsInfo info)
         {
             switch (info.JobType)
@@ -75,14 +79,10 @@ namespace Midetec.eCLib.Reminder
                     return new TimerJob(info);
                 case BL_TimerService.JobType.OrbisSyncJob:
                     return new OrbisSyncJob(info);
-                case BL_TimerService.JobType.FileDownloadMailJob:
-                    return new FileDownloadMailJob(info);
                 case BL_TimerService.JobType.WebClientJob:
                     return new WebServiceClientJob(info);
                 case BL_TimerService.JobType.ServiceExportJob:
                     return new ServiceExportJob.ServiceExportJob(info);
-                case BL_TimerService.JobType.SharePointImportJob:
-                    return new SharePointJob.SharePointImportJob(info);
                 default:
                     return null;
             }
@@ -112,10 +112,8 @@ namespace Midetec.eCLib.Reminder
             {
                 if (job is TimerJob) return ((TimerJob)job).doJob(sendMail, out msg);
                 if (job is OrbisSyncJob) return ((OrbisSyncJob)job).doJob(sendMail, out msg);
-                if (job is FileDownloadMailJob) return ((FileDownloadMailJob)job).doJob((DataRow dr, out string m) => sendMail(dr, out m), out msg);
                 if (job is WebServiceClientJob) return ((WebServiceClientJob)job).doJob((DataRow dr, out string m) => sendMail(dr, out m), out msg);
                 if (job is ServiceExportJob.ServiceExportJob) return ((ServiceExportJob.ServiceExportJob)job).doJob(out msg);
-                if (job is SharePointJob.SharePointImportJob) return ((SharePointJob.SharePointImportJob)job).doJob(out msg);
                 msg = "unknown job";
                 return false;
             }
