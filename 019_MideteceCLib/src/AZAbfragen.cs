@@ -6,7 +6,7 @@ namespace Midetec.eCLib
 	/// <summary>
 	/// businesslibrary eCert
 	/// </summary>
-    public class AZAbfragen : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class AZAbfragen : eCDataLib, ValnoVio.eCInterfaces.IDataLib
 	{
 		/// <summary>
 		/// The static backing field means every instance of this class shares one metadata set, so

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using Midetec.eCLib.Personal;
 using ValnoVio.eCInterfaces;
 using ValnoVio.eCInterfaces.Checkliste;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Midetec.eCLib.Personal;
 using ValnoVio.eCInterfaces;
 
 namespace Midetec.eCLib

@@ -3,7 +3,7 @@ using System.Linq;
 using ValnoVio.eCInterfaces;
 using System.Data;
 using Midetec.Core;
-using IDataAccessLayerBase = Midetec.eCLib.DataAccessLayerBase.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 
 namespace Midetec.eCLib
 {

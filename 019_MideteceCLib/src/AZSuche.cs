@@ -1,7 +1,7 @@
 using ValnoVio.eCInterfaces;
 using System;
 using System.Data;
-using IDataAccessLayerBase = Midetec.eCLib.DataAccessLayerBase.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 
 namespace Midetec.eCLib
 {

@@ -3,7 +3,6 @@ using System.Data;
 
 using DataAccessLayerBase;
 using ValnoVio.eCInterfaces;
-using Midetec.Core.Errors;
 
 namespace Midetec.eCLib
 {

@@ -1,5 +1,4 @@
 using ValnoVio.eCInterfaces;
-using Midetec.eCLib.Properties;
 using System;
 using System.Data;
 using System.Windows.Forms;

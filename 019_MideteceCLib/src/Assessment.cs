@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using IDataAccessLayerBase = BusinessLayerBase.DataAccessLayerBase.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
 using System.Windows.Forms;
 using BusinessLayerBase;

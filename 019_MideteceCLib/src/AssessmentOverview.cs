@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using IDataAccessLayerBase = BusinessLayerBase.DataAccessLayerBase.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
 using System.Windows.Forms;
 

@@ -17,7 +17,6 @@ using System.Xml.Linq;
 
 using Midetec.eCLib;
 using ValnoVio.eCInterfaces;
-using ValnoVio.Model;
 
 using IDataAccessLayerBase;
 using Midetec.eCDal;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using IDataAccessLayerBase = BusinessLayerBase.DataAccessLayerBase.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 using BusinessLayerBase;
 
 namespace Midetec.eCLib

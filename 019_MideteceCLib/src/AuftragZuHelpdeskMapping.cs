@@ -9,7 +9,7 @@ namespace Midetec.eCLib
     /// <summary>
     /// businesslibrary eCert
     /// </summary>
-    public class AuftragZuHelpdeskMapping : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class AuftragZuHelpdeskMapping : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// Static, so all instances share the same metadata set.

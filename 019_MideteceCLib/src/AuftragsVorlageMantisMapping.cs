@@ -7,7 +7,7 @@ namespace Midetec.eCLib
     /// <summary>
     /// businesslibrary eCert
     /// </summary>
-    public class AuftragsVorlageMantisMapping : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class AuftragsVorlageMantisMapping : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// Static, so all instances share the same metadata set.

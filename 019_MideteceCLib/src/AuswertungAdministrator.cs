@@ -4,8 +4,6 @@ using System.Data;
 using Midetec.eCLib;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
-using EncryptionLib;
-using GemBox.Spreadsheet;
 using System.Data.SqlClient;
 using System.IO.Compression;
 

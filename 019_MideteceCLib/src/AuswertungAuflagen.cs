@@ -9,7 +9,7 @@ namespace Midetec.eCLib
 	/// <summary>
 	/// businesslibrary eCert
 	/// </summary>
-    public class AuswertungAuflagen : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class AuswertungAuflagen : eCDataLib, ValnoVio.eCInterfaces.IDataLib
 	{
 		/// <summary>
 		/// Static, so all instances share the same metadata set.

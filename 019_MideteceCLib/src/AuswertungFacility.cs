@@ -8,7 +8,7 @@ namespace Midetec.eCLib
     /// <summary>
     /// businesslibrary eCert
     /// </summary>
-    public class AuswertungFacility : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class AuswertungFacility : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// Static, so all instances share the same metadata set.

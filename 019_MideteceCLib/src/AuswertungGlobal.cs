@@ -6,7 +6,7 @@ namespace Midetec.eCLib
     /// <summary>
     /// businesslibrary eCert
     /// </summary>
-    public class AuswertungGlobal : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class AuswertungGlobal : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// Static, so all instances share the same metadata set.

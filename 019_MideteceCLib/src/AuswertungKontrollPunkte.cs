@@ -3,11 +3,12 @@ using System.Data;
 using System.Collections;
 
 using ValnoVio.eCInterfaces;
-using ValnoVio.BusinessLayerBase;
-using ValnoVio.DataAccessLayerBase;
+using BusinessLayerBase;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
 using Midetec.eCLib.Auswertungen;
 
-using eCMessages;
+using Midetec.eCMessages;
 
 namespace Midetec.eCLib
 {

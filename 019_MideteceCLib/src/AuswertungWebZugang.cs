@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using eCDatas;
-using eCHelper;
 using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
 

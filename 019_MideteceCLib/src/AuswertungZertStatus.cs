@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
-using DocumentUtil.WellFormedNamesCheck;
 
 
 namespace Midetec.eCLib

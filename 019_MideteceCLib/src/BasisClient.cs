@@ -3,7 +3,6 @@ using System.Data;
 using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
 
-using MIDETEC.FW.DataLib.Base;
 
 
 namespace Midetec.eCLib

@@ -1,8 +1,7 @@
 using System;
 using System.Data;
-using GemBox.Spreadsheet;
 using ValnoVio.eCInterfaces;
-using IDataAccessLayerBase = DataAccessLayerBase.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 
 namespace Midetec.eCLib
 {

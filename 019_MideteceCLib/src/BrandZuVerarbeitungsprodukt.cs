@@ -3,7 +3,6 @@ using System.Linq;
 using ValnoVio.eCInterfaces;
 using System.Data;
 using IDataAccessLayerBase;
-using ValnoVio.eCShared;
 
 namespace Midetec.eCLib
 {

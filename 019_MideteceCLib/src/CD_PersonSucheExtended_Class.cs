@@ -2,11 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-using ValnoVio.BusinessLayerBase;
-using ValnoVio.DataAccessLayerBase;
+using BusinessLayerBase;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
 
-using IDAL = ValnoVio.DataAccessLayerBase.IDataAccessLayerBase;
+using IDAL = global::IDataAccessLayerBase;
 
 namespace Midetec.eCLib
 {

@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using BusinessLayerBase;
-using Midetec.Core.Extensions;
 
 namespace Midetec.eCLib
 {

@@ -4,10 +4,7 @@ using System.Data;
 using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
 
-using MIDETEC.FW.DataLib.Base;
 using Midetec.eCLib;
-using BusinessLayerBase.Entities;
-using BusinessLayerBase.Params;
 
 namespace Midetec.eCLib
 {

@@ -4,7 +4,6 @@ using ValnoVio.eCInterfaces;
 using DataAccessLayerBase;
 using IDataAccessLayerBase;
 using eCDAL = Midetec.eCDal;
-using DbType = IDataAccessLayerBase.DbType;
 using Midetec.eCLib.eCLibBuilder;
 using System.Data;
 

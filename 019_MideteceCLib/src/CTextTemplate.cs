@@ -7,7 +7,6 @@ using Midetec.Core.Diagnostics;
 using Midetec.Core.Data;
 using ValnoVio.eCInterfaces;
 using ValnoVio.Shared;
-using GemBox.Spreadsheet;
 using IBusinessLayerBase;
 
 namespace Midetec.eCLib

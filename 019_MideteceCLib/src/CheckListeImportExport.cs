@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.OleDb;
 using ValnoVio.eCInterfaces;
 using System.Data.SqlClient;
-using ValnoVio.EcGuidHelper;
 
 namespace Midetec.eCLib
 {

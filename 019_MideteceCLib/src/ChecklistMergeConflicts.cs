@@ -143,7 +143,7 @@ namespace Midetec.eCLib
             Guid pkMessTreeMergePoint = DtChecklistMergeConflicts.FieldWithCheck("FK_LeitfadenReihungMerge", 0, Guid.Empty);
             KonZertCheckliste konZertCheckliste = new KonZertCheckliste(_pkKonZertSammelauftrag, ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum.Kontrollanweisung, Guid.Empty, true);
             konZertCheckliste.GetDaten_KontrolleCheckliste();
-            eCert.Shared.Checkliste.KonZertChecklisteFilterData data = konZertCheckliste.InitFilterData();
+            ValnoVio.Shared.Checkliste.KonZertChecklisteFilterData data = konZertCheckliste.InitFilterData();
             // The navigation tree is forced onto the merge point's tree so that GetPK_Tree and
             // dtTree.Rows.Find resolve against the same tree the conflicts refer to.
             if (data.FK_LeitfadenReihung != pkMessTreeMergePoint)

@@ -1,8 +1,6 @@
 using System;
 
 using ValnoVio.eCInterfaces;
-using ValnoVioBO;
-using ValnoVio.eCBusinessLayer;
 using System.Data;
 using Midetec.Core;
 

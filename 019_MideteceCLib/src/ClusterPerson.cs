@@ -1,9 +1,6 @@
 using System;
 using System.Data;
-using ValnoVio.eCBusinessLayer;
 using ValnoVio.eCInterfaces;
-using ValnoVioBO;
-using MideTec.eCDataLib;
 
 namespace Midetec.eCLib
 {
@@ -19,6 +16,14 @@ namespace Midetec.eCLib
         public void GetDaten(System.Guid pkPerson)
         {
             addDsTable(STR_Cluster, STR_Cluster, true, new string[]{ pkPerson.ToString() });
+        }
+
+        /// <summary>
+        /// IDataLib form: the first parameter is the person key.
+        /// </summary>
+        void IDataLib.GetDaten(string[] param)
+        {
+            GetDaten(new System.Guid(param[0]));
         }
 
         public void GetDatenHistory(string pkCluster)

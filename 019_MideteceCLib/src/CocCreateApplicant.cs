@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using BusinessLayerBase.Params;
 using ValnoVio.eCInterfaces;
-using MIDETEC.FW.DataLib.Base;
 using Midetec.eCLib;
 using IDataAccessLayerBase;
 using Midetec.Core;

@@ -3,7 +3,7 @@ using System.Data;
 using System.Linq;
 
 
-using IDataAccessLayerBase = DataAccessLayerBase.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 using DataAccessLayerBase;
 
 using ValnoVio.eCInterfaces;

@@ -1,10 +1,7 @@
 using System;
 using System.Data;
 using IDataAccessLayerBase;
-using ValnoVio.eCBusinessLayer.ObjectModel;
 using ValnoVio.eCInterfaces;
-using ValnoVioBO;
-using ValnoVio.eCBusinessLayer;
 
 namespace Midetec.eCLib
 {

@@ -3,7 +3,6 @@ using ValnoVio.eCInterfaces;
 using DataAccessLayerBase;
 using IDataAccessLayerBase;
 using eCDAL = Midetec.eCDal;
-using DbType = IDataAccessLayerBase.DbType;
 using Midetec.eCLib.eCLibBuilder;
 
 

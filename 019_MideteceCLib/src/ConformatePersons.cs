@@ -8,7 +8,7 @@ namespace Midetec.eCLib
     /// handelt und verwendet ConformationPersons
     /// </summary>
     public class ConformatePersons
-        : eCDataLib, eCert.eCInterfaces.IDataLib
+        : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// Statisches DataSet für Metadaten der Klasse

@@ -2,9 +2,9 @@ using System;
 using System.Data;
 
 using ValnoVio.eCInterfaces;
-using ValnoVio.BusinessLayerBase;
+using BusinessLayerBase;
 
-using IDAL = ValnoVio.DataAccessLayerBase.IDataAccessLayerBase;
+using IDAL = global::IDataAccessLayerBase;
 
 namespace Midetec.eCLib
 {

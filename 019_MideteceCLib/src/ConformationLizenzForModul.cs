@@ -1,8 +1,8 @@
 using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using ValnoVio.BusinessLayerBase;
-using IDAL = ValnoVio.DataAccessLayerBase.IDataAccessLayerBase;
+using BusinessLayerBase;
+using IDAL = global::IDataAccessLayerBase;
 
 namespace Midetec.eCLib
 {

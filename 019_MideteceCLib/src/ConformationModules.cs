@@ -8,7 +8,7 @@ namespace Midetec.eCLib
     /// handelt und verwendet ConformationDetail-Tabellen
     /// </summary>
     public class ConformationModules
-        : eCDataLib, eCert.eCInterfaces.IDataLib
+        : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// Statisches DataSet für Metadaten der Klasse

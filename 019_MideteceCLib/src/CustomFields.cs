@@ -4,7 +4,6 @@ using System.Linq;
 using Midetec.Core;
 using ValnoVio.eCInterfaces;
 using ValnoVio.Shared.CustomFields;
-using ValnoVioBO.eCLib;
 
 namespace Midetec.eCLib
 {

@@ -1,7 +1,6 @@
 using ValnoVio.eCInterfaces;
 using DataAccessLayerBase;
 using eCDAL = Midetec.eCDal;
-using DbType = IDataAccessLayerBase.DbType;
 using Midetec.eCLib.eCLibBuilder;
 using System.Data;
 

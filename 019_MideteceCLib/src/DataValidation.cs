@@ -4,8 +4,6 @@ using System.Data.Common;
 using System.Linq;
 using IDataAccessLayerBase;
 using Midetec.Core;
-using eCDataLib;
-using Midetec.eCLib.Tools;
 
 namespace Midetec.eCLib
 {

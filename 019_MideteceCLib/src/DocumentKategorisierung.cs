@@ -5,7 +5,6 @@ using System.Data;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
-using eCLib;
 using Midetec.eCDal;
 using Midetec.Core;
 

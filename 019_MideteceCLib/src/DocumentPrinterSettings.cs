@@ -3,7 +3,6 @@ using System.Data;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
-using eCLib;
 
 namespace Midetec.eCLib
 {    

@@ -4,7 +4,6 @@ using System.Drawing.Printing;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
-using eCLib;
 
 namespace Midetec.eCLib
 {    

@@ -2,7 +2,6 @@ using System.Data;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
-using eCLib;
 
 namespace Midetec.eCLib
 {

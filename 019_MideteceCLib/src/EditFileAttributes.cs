@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using DocumentManagerBase;
 using BusinessLayerBase;
 using IDataAccessLayerBase;
-using Midetec.ActiveDirectoryAccessClient.ActiveDirectoryService;
 using ValnoVio.eCInterfaces;
 
 namespace Midetec.eCLib

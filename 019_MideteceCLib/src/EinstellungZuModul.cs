@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using Midetec.eCLib.Exceptions;
 
 namespace Midetec.eCLib
 {

@@ -1,6 +1,5 @@
 using System.Diagnostics;
 
-using Midetec.Core.Extensions;
 using IBusinessLayerBase;
 using IBusinessLayerBase.Authentication;
 using IDataAccessLayerBase;

@@ -579,6 +579,10 @@ namespace Midetec.eCLib  {
         }
     }
 
+    /// <summary>The columns of one export, in output order.</summary>
+    public class ExportColumns : List<ExportColumn> {
+    }
+
     public class ExportColumn {
         public ExportColumn() {
             ComboColumn = false;

@@ -1,23 +1,18 @@
-using GemBox.Spreadsheet;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Diagnostics;
-using ValnoVio.eCMessages;
+using Midetec.eCMessages;
 using ValnoVio.eCInterfaces;
 using Midetec.Core;
 using Midetec.Core.Data;
-using Midetec.DocumentGenerator;
-using Midetec.DocumentManagerBase;
-using Midetec.DocumentUtil;
-using BusinessLayerBase.BL;
-using DataAccessLayerBase.PA;
+using ValnoVio.DocumentManagerBase;
+using DocUtil;
 using BusinessLayerBase.PA;
 using IBusinessLayerBase;
 using IDataAccessLayerBase;
 using BusinessLayerBase;
-using Midetec.Core.Exceptions;
 
 namespace Midetec.eCLib{
     /// <summary>

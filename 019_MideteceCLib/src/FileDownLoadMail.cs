@@ -7,25 +7,17 @@ using System.Data;
 using System.IO;
 using ValnoVio.DocumentManager;
 using ValnoVio.DocumentManagerBase;
-using ValnoVio.EncryptionLib;
 using System.Web.Mail;
 using Midetec.ActiveDirectoryAccessClient;
 using ValnoVio.eCInterfaces;
 using Newtonsoft.Json;
-using ValnoVio.DocumentUtil;
+using DocUtil;
 using System.Net.Mail;
 using System.Windows.Forms;
 using Objekt = Midetec.eCLib.PExport.Objekt;
 using GemBox;
 using GemBox.Spreadsheet;
-using ValnoVio.DocumentManagerBase.Models;
 using Midetec.eCLib.UmsatzDeklarationLizenzen;
-using ValnoVio.Shared.Templates;
-using Midetec.DataServices.Data.Attributes;
-using Midetec.eCLib.Lizenz;
-using ValnoVio.UnitQueryTool.eCProcedure.Logic;
-using ValnoVio.UnitQueryTool.eCProcedure.Helper;
-using Midetec.Core.Models;
 using System.Linq;
 namespace Midetec.eCLib
 {

@@ -3,13 +3,10 @@ using System.Data;
 using System.Linq;
 using BusinessLayerBase;
 using Midetec.eCLib;
-using Midetec.eCLib.Data;
 using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
 using Midetec.Core.Data;
 using Midetec.Core;
-using Midetec.Core.Constants;
-using Midetec.DataServices.ProductService;
 using System.Globalization;
 namespace Midetec.eCLib
 {

@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using Midetec.Core;
 using Midetec.Core.Data;
-using Midetec.ActiveDirectoryAccess.Info;
 using BusinessLayerBase;
 using IDataAccessLayerBase;
 using IBusinessLayerBase;

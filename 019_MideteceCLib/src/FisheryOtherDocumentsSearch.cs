@@ -3,7 +3,6 @@ using BusinessLayerBase;
 using Midetec.eCLib;
 using System;
 using DocumentManagerBase;
-using Midetec.DataServices.ProductService;
 namespace Midetec.eCLib
 {
 

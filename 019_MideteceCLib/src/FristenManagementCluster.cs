@@ -9,7 +9,7 @@ namespace Midetec.eCLib
 	using DataAccessLayerBase;
 	using Midetec.Core;
 	using Midetec.Core.Data;
-	using IDataAccessLayerBase = global::IDataAccessLayerBase;
+	using IDataAccessLayerBase;
 	using ValnoVio.eCInterfaces;
 
 	/// <summary>

@@ -6,7 +6,7 @@ namespace Midetec.eCLib
 	using System.Data;
 	using ProzedurAdapter = Midetec.eCLib.ProzedurAdapter;
 	using ValnoVio.eCInterfaces;
-	using IDataAccessLayerBase = global::IDataAccessLayerBase;
+	using IDataAccessLayerBase;
 
 	/// <summary>
 	/// Loads guideline checkpoint tables and caches a copy per guideline key until ClearCache is

@@ -4,13 +4,10 @@ using System.Diagnostics;
 using Midetec.Core;
 using Midetec.Core.Data;
 using Midetec.eCLib.TypedObjects.DataRows;
-using Midetec.Lib;
-using Midetec.ServiceClient.Services.DataServices.DataServices;
 using ValnoVio.eCInterfaces;
 using BusinessLayerBase;
 
 using System.Linq;
-using ApplicationLayerBase;
 
 namespace Midetec.eCLib
 {

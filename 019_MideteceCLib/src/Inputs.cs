@@ -7,8 +7,6 @@ using IDataAccessLayerBase;
 using System.Data;
 using System.Windows.Forms;
 using Midetec.Core.Data;
-using ValnoVio.DataMigration.People;
-using Midetec.Core.Formatting;
 
 namespace Midetec.eCLib
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using System.Data;
-using eCLibBase;
 namespace Midetec.eCLib
 {
     #region eine handgeschriebene IDataLib
@@ -12,7 +11,7 @@ namespace Midetec.eCLib
     /// One assignment session per instance. Inputs and persons are bulk written under ID, and every
     /// later query reads them back by that ID.
     /// </summary>
-    public class InputsKDLMultiAssignment : eCLibBase.eCDataLib
+    public class InputsKDLMultiAssignment : eCDataLib
                                         , IDataLib
                                          
     {

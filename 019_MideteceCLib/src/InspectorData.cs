@@ -4,7 +4,6 @@ using System.Data;
 
 using ValnoVio.eCInterfaces;
 using Midetec.Core.Data;
-using eCInterfaces;
 using ValnoVio;
 
 

@@ -8,7 +8,6 @@ using Midetec.Core.Data;
 using ValnoVio.eCInterfaces;
 using ValnoVio.eCInterfaces.Checkliste;
 using IBusinessLayerBase;
-using ValnoVio.eCInterfaces.Widget;
 using IDataAccessLayerBase;
 
 namespace Midetec.eCLib

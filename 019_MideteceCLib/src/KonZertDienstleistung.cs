@@ -7,13 +7,9 @@ using DocumentManagerBase;
 using Midetec.Core.Data;
 using ValnoVio.eCInterfaces;
 using Midetec.eCLib.Allgemein;
-using Midetec.Exceptions;
-using Midetec.ExceptionsInterface;
-using Midetec.Base.MailHandling.Domain;
 using System.Linq.Expressions;
 using System.Data.SqlTypes;
 using System.Threading.Tasks;
-using Midetec.eCLib.CustomFields;
 using Newtonsoft.Json;
 using Midetec.eCLib.SCM;
 

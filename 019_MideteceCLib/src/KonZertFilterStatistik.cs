@@ -1,5 +1,4 @@
 using ValnoVio.eCInterfaces;
-using ValnoVio.eCert2CommonAttribut;
 using IDataAccessLayerBase;
 using BusinessLayerBase;
 using Midetec.Core;

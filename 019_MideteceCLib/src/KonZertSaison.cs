@@ -2,15 +2,15 @@ using System;
 using System.Data;
 
 using ValnoVio.eCInterfaces;
-using ValnoVio.BusinessLayerBase;
-using ValnoVio.DataAccessLayerBase;
+using BusinessLayerBase;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
 
 using Midetec.Core.Data;
 
 
 
-using eCMessages;
-using Midetec.Core.Data.Extensions.Primitives;
+using Midetec.eCMessages;
 
 namespace Midetec.eCLib
 {

@@ -2,10 +2,11 @@ using System;
 using System.Data;
 
 using ValnoVio.eCInterfaces;
-using ValnoVio.BusinessLayerBase;
-using ValnoVio.DataAccessLayerBase;
+using BusinessLayerBase;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
 
-using eCMessages;
+using Midetec.eCMessages;
 using ValnoVio.eCInterfaces.Checkliste;
 using Midetec.Core.Data;
 

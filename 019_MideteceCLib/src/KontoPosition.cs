@@ -4,7 +4,6 @@ namespace Midetec.eCLib
     using System.Collections.Generic;
     using IDataAccessLayerBase;
     using ValnoVio.eCInterfaces;
-    using ValnoVio.Shared.Configuration;
     using Midetec.Core;
     using System.Data;
 

@@ -4,7 +4,6 @@ namespace Midetec.eCLib
     using System.Data;
 	using IDataAccessLayerBase;
 	using ValnoVio.eCInterfaces;
-    using Midetec.Core.DbUtil;
     using Midetec.Core;
 
     /// <summary>	

@@ -11,7 +11,6 @@ using System.Web.UI.HtmlControls;
 using ValnoVio.eCInterfaces;
 using Midetec.Core;
 using System.Linq;
-using Midetec.eCLib.DataAccessLayer;
 
 /// <summary>
 /// Summary description for KontrollAuftragsVergabeAuto

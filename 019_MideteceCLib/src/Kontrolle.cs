@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
-using ecCore = ValnoVio.Core;
 using System.Diagnostics;
 using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces.Checkliste;

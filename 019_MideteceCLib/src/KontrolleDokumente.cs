@@ -3,7 +3,6 @@ using System.Data;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using System.Data.SqlClient;
-using Midetec.eCLib.DataObjects;
 using System.Linq;
 using ValnoVio.Shared;
 using System.Windows.Forms;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using ValnoVio.eCInterfaces;
 using Midetec.Core.Data;
-using eCInterfaces;
 using ValnoVio.eCInterfaces.Checkliste;
 
 namespace Midetec.eCLib

@@ -7,7 +7,7 @@ using System.Data.SqlTypes;
 using System.Linq;
 using System.Text;
 using static Midetec.eCLib.eCDataLib;
-using static IDataAccessLayerBase;
+using IDataAccessLayerBase;
 
 namespace Midetec.eCLib
 {

@@ -1,6 +1,5 @@
 using System.Data;
 using ValnoVio.eCInterfaces;
-using Midetec.DataServices;
 
 namespace Midetec.eCLib
 {

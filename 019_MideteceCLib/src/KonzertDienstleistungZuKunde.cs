@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using BusinessLayerBase;
 using BusinessLayerBase.PA;
 using DataAccessLayerBase;
-using Helper;
 using IDataAccessLayerBase;
 using IBusinessLayerBase;
 using Midetec.Core.Data;

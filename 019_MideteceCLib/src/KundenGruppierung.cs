@@ -6,7 +6,6 @@ using System.Data;
 using ValnoVio.eCInterfaces;
 using IBusinessLayerBase;
 using IDataAccessLayerBase;
-using eCLib;
 
 namespace Midetec.eCLib
 {

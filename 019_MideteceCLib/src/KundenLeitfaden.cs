@@ -7,7 +7,6 @@ using ValnoVio.eCInterfaces;
 using IBusinessLayerBase;
 using IDataAccessLayerBase;
 using System.Diagnostics;
-using eCLib;
 using Midetec.Core;
 using ValnoVio.Shared.Checkliste.Erfuellungsgrad;
 
@@ -107,7 +106,7 @@ namespace Midetec.eCLib
         /// <summary>
         /// Primärschlüssel des Kontrollmodus zur Kundenkontrolle.
         /// </summary>
-        public Checkliste.KontrollModusEnum KontrollModus
+        public ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum KontrollModus
         {
             // The stored value is the FK_KontrollModus enum cast to int; getter and setter convert
             // between it and Checkliste.KontrollModusEnum.
@@ -306,7 +305,7 @@ namespace Midetec.eCLib
             //hinzufügen weitere Infofelder
             dtInfo.AddColumn("FK_KontrollArt", Guid.Empty);
             dtInfo.AddColumn("KontrollArt", "---");
-            dtInfo.AddColumn("FK_KontrollModus", (int)Kontrolle.Get_FK_KontrollModusEnum(Checkliste.KontrollModusEnum.None));
+            dtInfo.AddColumn("FK_KontrollModus", (int)Kontrolle.Get_FK_KontrollModusEnum(ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum.None));
             dtInfo.AddColumn("KontrollModus", "---");
             dtInfo.AddColumn("FK_KonZertSaison", pk_KonZertSaison);
             dtInfo.AddColumn("FK_KonZertDienstleistung", Guid.Empty);
@@ -338,7 +337,7 @@ namespace Midetec.eCLib
         /// alleKDLs is passed as "1"/"0"; the first returned service becomes the current
         /// FK_KonZertDienstleistung, or Guid.Empty if none match.
         /// </summary>
-        public Guid Get_KundenLeitfadenDienstleistungen(Guid pk_Kunde, Guid pk_KonZertSaison, Checkliste.KontrollModusEnum modus, bool alleKDLs)
+        public Guid Get_KundenLeitfadenDienstleistungen(Guid pk_Kunde, Guid pk_KonZertSaison, ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum modus, bool alleKDLs)
         {
             string[] param = new string[]
             {
@@ -366,7 +365,7 @@ namespace Midetec.eCLib
         /// <returns></returns>
         public Guid CheckKundenLeitfadenKDLExists(Guid pk_KonZertSammelauftrag, Guid pk_KonZertDienstleistung)
         {
-            Checkliste.KontrollModusEnum modus;
+            ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum modus;
             Guid FK_KontrollArt;
             Guid FK_Leitfaden;
 
@@ -415,7 +414,7 @@ namespace Midetec.eCLib
                 this.KontrollArt = string.Empty;
                 this.FK_Leitfaden = FK_Leitfaden = Guid.Empty;
                 // -1 is passed on as the mode parameter below when the service is not found.
-                this.KontrollModus = modus = (Checkliste.KontrollModusEnum)(-1);
+                this.KontrollModus = modus = (ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum)(-1);
                 this.KontrollModusStr = string.Empty;
                 this.FK_ChecklistenBerechungsart = ChecklisteBerechnungsArt.None;
                 this.FK_Document = Guid.Empty;

@@ -9,7 +9,7 @@ namespace Midetec.eCLib
     /// tables, so only the loaded data and an empty metadata set are merged.
     /// </summary>
     public class KundenPortalMeinStatus
-        : eCDataLib, eCert.eCInterfaces.IDataLib
+        : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// Statisches DataSet für Metadaten der Klasse

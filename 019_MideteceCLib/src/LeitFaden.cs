@@ -15,7 +15,7 @@ namespace Midetec.eCLib
 {
     // CLib-Leitfaden
 
-    public class LeitFaden : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class LeitFaden : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// The metadata DataSet is static, so every LeitFaden instance shares it and each

@@ -7,7 +7,7 @@ namespace Midetec.eCLib
 {
     // CLib-Leitfaden
 
-    public class LeitFadenImportExport : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class LeitFadenImportExport : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// The metadata DataSet is static and shared by all import/export instances; each

@@ -7,7 +7,7 @@ namespace Midetec.eCLib
 {
     // CLib-Leitfaden
 
-    public class LeitFadenNewLanguage : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class LeitFadenNewLanguage : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         private static DataSet _dsMeta;
         protected override DataSet _DsMeta

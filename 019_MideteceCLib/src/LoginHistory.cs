@@ -1,6 +1,6 @@
 namespace Midetec.eCLib
 {
-    using eCert.eCInterfaces;
+    using ValnoVio.eCInterfaces;
     using System;
     using System.Data;
 

@@ -1,9 +1,7 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using BusinessLayerBase.BL;
 using BusinessLayerBase.PA;
-using DataAccessLayerBase.DAL;
 
 namespace Midetec.eCLib
 {

@@ -8,7 +8,7 @@ namespace Midetec.eCLib
     /// handelt und verwendet Mailings
     /// </summary>
     public class Mailing :
-        eCDataLib, eCert.eCInterfaces.IDataLib
+        eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// Statisches DataSet für Metadaten der Klasse
@@ -101,7 +101,7 @@ namespace Midetec.eCLib
         /// The interface's string-array overload is explicitly implemented and always throws.
         /// Callers must use the Guid overload below.
         /// </summary>
-        void eCert.eCInterfaces.IDataLib.GetDaten(string[] param)
+        void ValnoVio.eCInterfaces.IDataLib.GetDaten(string[] param)
         {
             throw new NotSupportedException();
         }

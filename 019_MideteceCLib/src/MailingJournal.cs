@@ -8,7 +8,7 @@ namespace Midetec.eCLib
     /// (Mailing.cs generiert immer die vollen Datensätze und bleibt zur Anzeige der Mails im Mailclient)
     /// </summary>
     public class MailingJournal :
-        eCDataLib, eCert.eCInterfaces.IDataLib
+        eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// Statisches DataSet für Metadaten der Klasse

@@ -2,8 +2,8 @@ using System;
 using System.Data;
 using System.Linq;
 using ValnoVio.eCInterfaces;
-using IBAL = ValnoVio.BusinessLayerBase.IBusinessLayerBase;
-using IDAL = ValnoVio.DataAccessLayerBase.IDataAccessLayerBase;
+using IBAL = IBusinessLayerBase;
+using IDAL = global::IDataAccessLayerBase;
 
 namespace Midetec.eCLib
 {

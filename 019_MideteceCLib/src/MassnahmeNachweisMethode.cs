@@ -41,7 +41,7 @@ namespace Midetec.eCLib
         /// The mode is passed as its integer value in text form, so an enum value of 2 is sent as
         /// "2".
         /// </summary>
-        public System.Data.DataSet GetDaten(string fk_KontrolleCheckListeZuAbweichungMassnahme, string fk_CheckListeZuAbweichungMassnahme, eCert.eCInterfaces.Checkliste.KontrollModusEnum modus)
+        public System.Data.DataSet GetDaten(string fk_KontrolleCheckListeZuAbweichungMassnahme, string fk_CheckListeZuAbweichungMassnahme, ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum modus)
         {
             addDsTable(NachweisMethode, fk_KontrolleCheckListeZuAbweichungMassnahme, fk_CheckListeZuAbweichungMassnahme, ((int)modus).ToString());
             mergeMetadatenToDsDaten();

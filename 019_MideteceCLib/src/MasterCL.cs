@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using IDataAccessLayerBase = DataAccessLayerBase.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 using DataAccessLayerBase;
 
 namespace Midetec.eCLib

@@ -1,6 +1,6 @@
 using System.Data;
 using ValnoVio.eCInterfaces;
-using IDataAccessLayerBase = DataAccessLayerBase.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 
 namespace Midetec.eCLib
 {

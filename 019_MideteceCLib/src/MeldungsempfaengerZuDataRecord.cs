@@ -7,8 +7,7 @@ namespace Midetec.eCLib
 	using Midetec.Core;
 	using Midetec.Core.Data;
 	using ValnoVio.eCInterfaces;
-	using IDataAccessLayerBase = global::IDataAccessLayerBase;
-	using GemBox.Spreadsheet;
+	using IDataAccessLayerBase;
 
 
 	/// <summary>

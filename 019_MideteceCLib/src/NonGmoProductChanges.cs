@@ -8,7 +8,7 @@ namespace Midetec.eCLib
     /// <summary>
     /// businesslibrary eCert
     /// </summary>
-    public class NonGmoProductChanges : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class NonGmoProductChanges : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// Static, so all instances share the same metadata set.

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using ValnoVio.eCInterfaces;
 using DocumentManagerBase;
 using IDataAccessLayerBase;
-using DocumentUtil;
+using DocUtil;
 using System.Linq;
 
 namespace Midetec.eCLib

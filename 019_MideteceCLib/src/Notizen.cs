@@ -3,9 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using static ValnoVio.Domain.Notes.NotizenWorkflow;
 
-using static ValnoVio.Enum.Notizen;
 
 
 

@@ -4,11 +4,9 @@ using System.Data;
 using Midetec.Core;
 using System.Xml.Serialization;
 
-using ValnoVio.eCExtensions;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 
-using Oracle.ManagedDataAccess.Client;
 
 namespace Midetec.eCLib
 {

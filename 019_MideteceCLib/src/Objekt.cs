@@ -4,7 +4,6 @@ using System.Data;
 using Midetec.Core;
 using System.Xml.Serialization;
 
-using ValnoVio.eCExtensions;
 using ValnoVio.eCInterfaces;
 using Midetec.eCDal;
 using IDataAccessLayerBase;

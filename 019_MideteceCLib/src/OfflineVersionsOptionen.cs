@@ -2,8 +2,6 @@
 
 using System;
 using System.Data;
-using BusinessLayerBase.BL;
-using Midetec.Core.Library.Dal;
 
 #endregion
 

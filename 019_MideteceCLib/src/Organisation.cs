@@ -3,7 +3,6 @@ using System.Data;
 using Midetec.Core;
 using System.Xml.Serialization;
 
-using ValnoVio.eCExtensions;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 

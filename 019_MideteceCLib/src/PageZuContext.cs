@@ -7,8 +7,7 @@ using BusinessLayerBase;
 using Midetec.Core;
 using Midetec.Core.Data;
 using Midetec.eCDal;
-using MassenmailingViews;
-using DocumentUtil;
+using DocUtil;
 
 namespace Midetec.eCLib
 {

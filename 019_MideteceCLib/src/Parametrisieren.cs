@@ -6,7 +6,6 @@ using Midetec.eCDal;
 using System.Data;
 using System.Data.SqlClient;
 using Midetec.Core;
-using Midetec.eCDal;
 
 namespace Midetec.eCLib
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-using ValnoVio.eCBusinessLayer;
-using MideTec.eCDataLib;
 
 namespace Midetec.eCLib
 {

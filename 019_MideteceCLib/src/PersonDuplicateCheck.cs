@@ -3,9 +3,10 @@ using System.Data;
 using System.Linq;
 
 using ValnoVio.eCInterfaces;
-using ValnoVio.DataAccessLayerBase;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
 
-using IDAL = ValnoVio.DataAccessLayerBase.IDataAccessLayerBase;
+using IDAL = global::IDataAccessLayerBase;
 
 namespace Midetec.eCLib
 {

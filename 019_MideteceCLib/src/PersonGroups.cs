@@ -6,8 +6,6 @@ using System.Runtime.Serialization.Formatters.Soap;
 using System.Xml.Serialization;
 using BusinessLayerBase;
 using Midetec.Core.Data;
-using Midetec.ServiceClient;
-using Midetec.ServiceClient.Services.DataServices.DataServices;
 
 
 

@@ -6,7 +6,6 @@ namespace Midetec.eCLib
 
 
     using ValnoVio.eCInterfaces;
-    using ValnoVio.eCDataLib;
 
     /// <summary>
     /// Holds a person's services in the data set and writes them back through the data access

@@ -1,8 +1,9 @@
 using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using ValnoVio.DataAccessLayerBase;
-using IDAL = ValnoVio.DataAccessLayerBase.IDataAccessLayerBase;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
+using IDAL = global::IDataAccessLayerBase;
 
 namespace Midetec.eCLib
 {

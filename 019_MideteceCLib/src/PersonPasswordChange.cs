@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using IDAL = ValnoVio.DataAccessLayerBase.IDataAccessLayerBase;
+using IDAL = global::IDataAccessLayerBase;
 
 namespace Midetec.eCLib
 {

@@ -6,7 +6,6 @@ using IBusinessLayerBase;
 using IDataAccessLayerBase;
 using System.Data;
 using eCInterfaces = ValnoVio.eCInterfaces;
-using eCLib;
 
 namespace Midetec.eCLib
 {

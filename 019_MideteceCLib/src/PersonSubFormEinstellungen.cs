@@ -9,7 +9,7 @@ namespace Midetec.eCLib
     /// handelt und verwendet PersonSubForms
     /// </summary>
     public class PersonSubFormEinstellungen :
-        eCDataLib, eCert.eCInterfaces.IDataLib
+        eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// Statisches DataSet für Metadaten der Klasse

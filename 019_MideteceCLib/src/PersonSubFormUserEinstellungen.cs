@@ -9,7 +9,7 @@ namespace Midetec.eCLib
     /// den User
     /// </summary>
     public class PersonSubFormUserEinstellungen :
-        eCDataLib, eCert.eCInterfaces.IDataLib
+        eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
 
         /// <summary>

@@ -5,7 +5,6 @@ using IDataAccessLayerBase;
 using Midetec.Core;
 using Midetec.Core.Data;
 using ValnoVio.eCInterfaces;
-using Midetec.eCLib.PExport.ExporterBase;
 using Midetec.eCLib.ProzedurAdapter;
 
 namespace Midetec.eCLib

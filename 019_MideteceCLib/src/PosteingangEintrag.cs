@@ -6,9 +6,7 @@ using DataAccessLayerBase;
 using IDataAccessLayerBase;
 using Midetec.Core;
 using System.Collections;
-using eCInterfaces;
 using Midetec.eCDal;
-using Midetec.DataServices;
 
 namespace Midetec.eCLib
 {

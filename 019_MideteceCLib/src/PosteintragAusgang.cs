@@ -7,7 +7,6 @@ using IDataAccessLayerBase;
 using Midetec.Core;
 using Midetec.eCDal;
 using System.Collections;
-using eCInterfaces;
 
 namespace Midetec.eCLib
 {

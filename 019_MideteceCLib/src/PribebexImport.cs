@@ -1,5 +1,4 @@
 using Midetec.ActiveDirectoryAccessClient;
-using ValnoVio.Shared.CertDetails;
 using Oracle.ManagedDataAccess.Client;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ namespace Midetec.eCLib
 	/// <summary>
 	/// businesslibrary eCert
 	/// </summary>
-    public class ProductVerificationExport : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class ProductVerificationExport : eCDataLib, ValnoVio.eCInterfaces.IDataLib
 	{
 		/// <summary>
 		/// Static, so all instances share the same metadata set.

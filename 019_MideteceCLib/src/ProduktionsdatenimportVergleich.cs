@@ -8,7 +8,7 @@ namespace Midetec.eCLib
     /// handelt und verwendet den Vergleich des Produktionsdatenimports
     /// </summary>
     public class ProduktionsdatenimportVergleich :
-        eCDataLib, eCert.eCInterfaces.IDataLib
+        eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// Statisches DataSet für Metadaten der Klasse

@@ -1,11 +1,10 @@
 using System;
 using System.Data;
-using ecROAcl;
 
-using Oracle.ManagedDataAccess.Client;
 
-using ValnoVio.DataAccessLayerBase;
-using ValnoVio.BusinessLayerBase;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
+using BusinessLayerBase;
 
 namespace Midetec.eCLib
 {

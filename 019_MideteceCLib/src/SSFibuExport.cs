@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Web.Script.Serialization;
-using ecROAcl;
 
-using ValnoVio.DataAccessLayerBase;
-using ValnoVio.BusinessLayerBase;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
+using BusinessLayerBase;
 
 namespace Midetec.eCLib
 {

@@ -2,8 +2,9 @@ using System;
 using System.Data;
 using System.Linq;
 
-using ValnoVio.DataAccessLayerBase;
-using ValnoVio.BusinessLayerBase;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
+using BusinessLayerBase;
 
 namespace Midetec.eCLib
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Data;
-using ecROAcl;
 
-using ValnoVio.DataAccessLayerBase;
-using ValnoVio.BusinessLayerBase;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
+using BusinessLayerBase;
 
 namespace Midetec.eCLib
 {

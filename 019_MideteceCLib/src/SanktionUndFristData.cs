@@ -1,7 +1,6 @@
 using System;
 using ValnoVio.eCInterfaces;
 using ValnoVio.eCInterfaces.Checkliste;
-using ValnoVio.eCInterfaces.Compliance;
 
 namespace Midetec.eCLib
 {

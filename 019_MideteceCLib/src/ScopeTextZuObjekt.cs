@@ -2,7 +2,6 @@ using System;
 using IDataAccessLayerBase;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using eCLibBase;
 
 namespace Midetec.eCLib
 {
@@ -12,7 +11,7 @@ namespace Midetec.eCLib
     /// Versioned scope texts attached to an object. TableNameObjekt names the owning table and is
     /// written into every new version row.
     /// </summary>
-    public class ScopeTextZuObjekt : eCLibBase.eCDataLib, IDataLib
+    public class ScopeTextZuObjekt : eCDataLib, IDataLib
     {
         #region class specifics
         public readonly string TableNameObjekt;

@@ -1,6 +1,5 @@
 using System;
 using Midetec.Core;
-using MidetecSecurity;
 using System.Data;
 using System.Security;
 

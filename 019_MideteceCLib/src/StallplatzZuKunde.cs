@@ -1,10 +1,10 @@
 using System;
 using System.Data;
 using System.Linq;
-using ecROAcl;
 
-using ValnoVio.DataAccessLayerBase;
-using ValnoVio.BusinessLayerBase;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
+using BusinessLayerBase;
 
 namespace Midetec.eCLib
 {

@@ -1,12 +1,11 @@
 using System;
 using System.Data;
 using System.Linq;
-using ecROAcl;
 
-using Oracle.ManagedDataAccess.Client;
 
-using ValnoVio.DataAccessLayerBase;
-using ValnoVio.BusinessLayerBase;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
+using BusinessLayerBase;
 
 namespace Midetec.eCLib
 {

@@ -11,7 +11,7 @@ namespace Midetec.eCLib
     /// Standard templates. tablename selects the data access object used to load and save, and
     /// defaults to StandardVorlagen.
     /// </summary>
-    public class StandardVorlagen : eCLibBase.eCDataLib, IDataLib
+    public class StandardVorlagen : eCDataLib, IDataLib
     {
         #region class specifics
 

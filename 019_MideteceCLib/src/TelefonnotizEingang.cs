@@ -9,7 +9,7 @@ using ValnoVio.eCInterfaces;
 
 using DocUtil;
 using Midetec.eCDal;
-using DocumentManager;
+using ValnoVio.DocumentManager;
 
 namespace Midetec.eCLib
 {

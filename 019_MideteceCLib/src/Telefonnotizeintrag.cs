@@ -7,7 +7,6 @@ using DataAccessLayerBase;
 using IDataAccessLayerBase;
 using Midetec.eCDal;
 
-using PostZuPerson;
 
 namespace Midetec.eCLib
 {
@@ -137,7 +136,7 @@ namespace Midetec.eCLib
 			return Post;
 		}
 		
-		public void AddObjekt(Guid PK_Telefonnotiz, PosteintragObjekt FK_Objekt)
+		public void AddObjekt(Guid PK_Telefonnotiz, PostZuPerson.PosteintragObjekt FK_Objekt)
 		{
 			if (FK_Objekt != null)
 			{

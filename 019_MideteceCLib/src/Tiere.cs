@@ -4,11 +4,8 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using IDataAccessLayerBase;
-using ValnoVio.eCDataAccess;
 using Midetec.Core;
 using Midetec.Core.Data;
-using eCDataLib;
-using Midetec.Core.Info;
 using Midetec.eCLib.SCM;
 
 namespace Midetec.eCLib

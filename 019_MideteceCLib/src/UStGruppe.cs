@@ -7,7 +7,7 @@ namespace Midetec.eCLib
     /// Loads and saves VAT group rows for one client; the metadata DataSet is static and shared by
     /// all instances.
     /// </summary>
-    public class UStGruppe : Midetec.eCLib.eCDataLib, eCert.eCInterfaces.IDataLib
+    public class UStGruppe : Midetec.eCLib.eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         private static System.Data.DataSet _dsMeta = null;
         protected override DataSet _DsMeta { get { return _dsMeta; } set { _dsMeta = value; } }
@@ -52,7 +52,7 @@ namespace Midetec.eCLib
             dt.Columns["Eingangsrechnung"].DefaultValue = eingangsrechnung;
         }
 
-        void eCert.eCInterfaces.IDataLib.GetDaten(string[] param)
+        void ValnoVio.eCInterfaces.IDataLib.GetDaten(string[] param)
         {
 
         }

@@ -5,8 +5,6 @@ using System.Linq;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
 using ValnoVio.eCInterfaces;
-using ValnoVio.eCShared;
-using eCMTO;
 
 
 namespace Midetec.eCLib

@@ -4,7 +4,6 @@ namespace Midetec.eCLib
     using System.Data;
 
     using ValnoVio.eCInterfaces;
-    using ValnoVio.eCDataLib;
 
     /// <summary>
     /// Gives an overview of a person's sales declarations per season, with a season lookup in the

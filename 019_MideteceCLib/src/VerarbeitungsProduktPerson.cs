@@ -4,7 +4,6 @@ namespace Midetec.eCLib
     using System.Data;
 
     using ValnoVio.eCInterfaces;
-    using ValnoVio.eCDataLib;
 
     /// <summary>
     /// Links contract processors, brand owners and processing products to a person and keeps the

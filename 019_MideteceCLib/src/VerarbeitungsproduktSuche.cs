@@ -8,7 +8,7 @@ using Midetec.eCLib.ProzedurAdapter;
 
 namespace Midetec.eCLib
 {
-    public class VerarbeitungsproduktSuche : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class VerarbeitungsproduktSuche : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         public const String _VerarbeitungsproduktSuche = "VerarbeitungsproduktSuche";
         public const String _VerarbeitungsproduktCopyOptions = "VerarbeitungsproduktCopyOptions";
@@ -123,17 +123,17 @@ namespace Midetec.eCLib
         }
 
 
-        #region eCert.eCInterfaces.IDataLib Members
+        #region ValnoVio.eCInterfaces.IDataLib Members
 
         /// <summary>
         /// The interface method is deliberately empty; searching goes through the public GetDaten
         /// overload with parameters.
         /// </summary>
-        void eCert.eCInterfaces.IDataLib.GetDaten(string[] param)
+        void ValnoVio.eCInterfaces.IDataLib.GetDaten(string[] param)
         {
         }
 
-        #endregion eCert.eCInterfaces.IDataLib Members
+        #endregion ValnoVio.eCInterfaces.IDataLib Members
 
         public void GetDatenVerarbeitungsProduktZuVerarbeiterAllProducts(String FK_Verarbeiter)
         {

@@ -3,8 +3,6 @@ using System.Data;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
 using ValnoVio.eCInterfaces;
-using ValnoVio.eCShared;
-using eCMTO;
 
 
 namespace Midetec.eCLib

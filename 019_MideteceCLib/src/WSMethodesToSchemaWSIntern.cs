@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using eCDataLib;
 using Midetec.Core;
 
 namespace Midetec.eCLib

@@ -2,7 +2,6 @@ using System;
 using IDataAccessLayerBase;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using eCLibBase;
 
 
 
@@ -15,7 +14,7 @@ namespace Midetec.eCLib
     /// the WebAccessTemplate table.
     /// </summary>
     public class WebAccessTemplate :
-        eCLibBase.eCDataLib, IDataLib
+        eCDataLib, IDataLib
     {
         #region class specifics
 

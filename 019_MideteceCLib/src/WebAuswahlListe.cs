@@ -5,8 +5,6 @@ using System.Text;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
 using ValnoVio.eCInterfaces;
-using ValnoVio.eCShared;
-using eCMTO;
 using System.Web;
 
 

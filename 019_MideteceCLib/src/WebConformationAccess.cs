@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
-using ValnoVio.eCShared;
 using ValnoVio.eCInterfaces;
 
 

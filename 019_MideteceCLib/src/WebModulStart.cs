@@ -1,7 +1,6 @@
 using System.Data;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
-using ValnoVio.eCShared;
 using ValnoVio.eCInterfaces;
 
 

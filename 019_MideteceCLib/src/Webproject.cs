@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using MgmtDblib;
 using System.Data;
 using ValnoVio.eCInterfaces;
 using BusinessLayerBase;

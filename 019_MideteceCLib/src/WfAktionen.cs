@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using IDataAccessLayerBase = BusinessLayerBase.DataAccessLayerBase.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 using BusinessLayerBase;
 using System.Diagnostics;
 

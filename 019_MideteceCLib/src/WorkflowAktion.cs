@@ -2,17 +2,15 @@ using System.Diagnostics.CodeAnalysis;
 using ValnoVio.eCInterfaces;
 using System.Data;
 using Midetec.ActiveDirectoryAccess;
-using Midetec.eCLib.STPruefung;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
 using BusinessLayerBase.Authentication;
 using Midetec.Core;
 using BusinessLayerBase.PA;
 using BusinessLayerBase;
-using EncryptionLib;
 using ValnoVio.Shared;
 using IBusinessLayerBase;
-using eCMessages;
+using Midetec.eCMessages;
 
 namespace Midetec.eCLib
 {

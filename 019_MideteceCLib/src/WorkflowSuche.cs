@@ -4,7 +4,6 @@ using System.Data;
 using BusinessLayerBase;
 using IDataAccessLayerBase;
 using Midetec.ActiveDirectoryAccess;
-using Midetec.eCLib.STPruefung;
 
 namespace Midetec.eCLib
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using IDataAccessLayerBase = BusinessLayerBase.DataAccessLayerBase.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 using BusinessLayerBase;
 
 namespace Midetec.eCLib

@@ -2,7 +2,6 @@ using System;
 using ValnoVio.eCInterfaces;
 using System.Data;
 using Midetec.ActiveDirectoryAccess;
-using Midetec.eCLib.STPruefung;
 using IDataAccessLayerBase;
 using BusinessLayerBase;
 

@@ -2,11 +2,12 @@ using System;
 using System.Data;
 
 using ValnoVio.eCInterfaces;
-using ValnoVio.BusinessLayerBase;
-using ValnoVio.DataAccessLayerBase;
+using BusinessLayerBase;
+using DataAccessLayerBase;
+using IDataAccessLayerBase;
 
 
-using eCMessages;
+using Midetec.eCMessages;
 
 namespace Midetec.eCLib
 {

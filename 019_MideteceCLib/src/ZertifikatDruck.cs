@@ -8,7 +8,6 @@ namespace Midetec.eCLib
 {
   using ValnoVio.eCInterfaces;
   using IDataAccessLayerBase;
-  using eCert;
   using Midetec.Core;
   using Midetec.Core.Data;
 

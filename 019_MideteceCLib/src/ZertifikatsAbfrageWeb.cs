@@ -2,7 +2,6 @@ using System;
 using IDataAccessLayerBase;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using eCLibBase.Authentication;
 
 namespace Midetec.eCLib
 {
@@ -12,7 +11,7 @@ namespace Midetec.eCLib
     /// Read-only certificate query for the web. Rows are loaded by plain or search query, and the
     /// meta tables are merged in after them.
     /// </summary>
-    public class ZertifikatsAbfrageWeb : eCLibBase.eCDataLib, IDataLib
+    public class ZertifikatsAbfrageWeb : eCDataLib, IDataLib
     {
         #region class specifics
 

@@ -12,7 +12,7 @@ namespace Midetec.eCLib
     /// Public web view of certificates. It holds the navigation tables as meta data and two detail
     /// tables per query.
     /// </summary>
-    public class ZertifikatsAbfrageWebBIPublic : eCLibBase.eCDataLib, IDataLib
+    public class ZertifikatsAbfrageWebBIPublic : eCDataLib, IDataLib
     {
         #region class specifics
 

@@ -3,7 +3,6 @@ using System.Linq;
 using Midetec.ActiveDirectoryAccess;
 using ValnoVio.eCInterfaces;
 using System.Data;
-using Midetec.eCLib.STPruefung;
 using Midetec.eCLib.ProzedurAdapter;
 using BusinessLayerBase.PA;
 

@@ -13,7 +13,7 @@ using System.ComponentModel;
 using BLBase = BusinessLayerBase.BusinessBaseObject;
 using eCert = ValnoVio.eCInterfaces;
 using ValnoVio.eCLib;
-using eCInterfaces;
+using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using EnumObjektFilter = Midetec.eCLib.ArbeitsListe.EnumObjektFilter;
 using static Midetec.eCLib.Translation.Translation;

@@ -4,19 +4,11 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using Midetec.eCLib;
-using ValnoVio.DataInterface;
-using ValnoVio.BusinessInterface;
 using ValnoVio.eCInterfaces;
-using ValnoVio.eCLite.BuziLogic;
 using IDataAccessLayerBase;
 using BusinessLayerBase;
-using eCLib.ZwischenLager;
-using eCLib.CourseWare;
-using eCLib.Checkliste;
-using eCLib.Zertifizierung;
 using ValnoVio.eCInterfaces.Checkliste;
 using System.Windows.Forms;
-using ValnoVio.Checkliste.BuziLogic;
 
 namespace Midetec.eCLib
 {

@@ -14,7 +14,7 @@ namespace Midetec.eCLib
     /// Data object for the ZertifizierungNeu table. Its meta data set is held in a static field, so
     /// all instances share it.
     /// </summary>
-    public class ZertifizierungNeu : eCLibBase.eCDataLib, IDataLib
+    public class ZertifizierungNeu : eCDataLib, IDataLib
     {
         #region class specifics
 

@@ -11,7 +11,7 @@ namespace Midetec.eCLib
     /// Notes with two lookup tables, KategorisierungNotizen and NotizStatus. The lookups include
     /// deleted rows.
     /// </summary>
-    public class _CopyThat : eCLibBase.eCDataLib, IDataLib
+    public class _CopyThat : eCDataLib, IDataLib
     {
         #region class specifics
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using eCDatas;
-using eCHelper;
 using IDataAccessLayerBase;
 
 namespace Midetec.eCLib

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 
-using eCDatas;
 using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
 
