@@ -64,8 +64,8 @@ namespace Midetec.eCLib
                 // the time they were added.
                 dt.Columns["TimeStamp"].DefaultValue = DateTime.Now;
                 // User.PK_Person must be a valid GUID string, or the load throws.
-                dt.Columns["FK_User"].DefaultValue = new Guid(User.PK_Person);
-                dt.Columns["Erfasser"].DefaultValue = Convert.ToString(User.Nachname + " " + User.Vorname).TrimEnd();
+                dt.Columns["FK_User"].DefaultValue = new Guid(Midetec.eCLib.User.PK_Person);
+                dt.Columns["Erfasser"].DefaultValue = Convert.ToString(Midetec.eCLib.User.Nachname + " " + Midetec.eCLib.User.Vorname).TrimEnd();
                 dt.Columns["Erfassungsdatum"].DefaultValue = DateTime.Now;
                 dt.Columns["Datum"].AllowDBNull = false;
                 dt.Columns["PK_Auftrag"].AllowDBNull = false;

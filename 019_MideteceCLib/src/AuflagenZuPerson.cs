@@ -111,7 +111,7 @@ namespace Midetec.eCLib
             pPCol.Add("FK_VerarbeitungsproduktZuVerarbeiter", FK_VerarbeitungsproduktZuVerarbeiter);
             pPCol.Add("Del", 0);
             pPCol.Add("TimeStamp", DateTime.Now);
-            pPCol.Add("FK_User", User.PK_Person);
+            pPCol.Add("FK_User", Midetec.eCLib.User.PK_Person);
 
             ExecuteProcedurNonQuery("eCert_AuflagenZuPersonZuProdukt@Ins", pPCol);
         }

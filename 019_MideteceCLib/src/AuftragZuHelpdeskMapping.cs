@@ -131,7 +131,7 @@ namespace Midetec.eCLib
             var PK_ID = Guid.NewGuid();
             var pc = new IDataAccessLayerBase.ProzedurParameterCollection();
             pc.Add("PK_ID", PK_ID);
-            pc.Add("FK_User", User.PK_Person);
+            pc.Add("FK_User", Midetec.eCLib.User.PK_Person);
             pc.Add("Simulate", simulate);
             this.ExecuteProcedurNonQuery("eCert_MantisSyncTFS@Refresh", pc);
             return PK_ID;

@@ -151,9 +151,9 @@ namespace Midetec.eCLib
         {
             //PARM/
             if (!SQL.Contains("@Sprache"))
-                SQL.Add("@Sprache", User.Sprache);
+                SQL.Add("@Sprache", Midetec.eCLib.User.Sprache);
             // @FK_User is added unconditionally, so the collection must not already contain it.
-            SQL.Add("@FK_User", User.PK_Person);
+            SQL.Add("@FK_User", Midetec.eCLib.User.PK_Person);
 
             //SEL/
             string dtName = ApplicationTables.KONTROLLEN_SUCHE;

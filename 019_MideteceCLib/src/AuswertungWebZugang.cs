@@ -113,9 +113,9 @@ namespace Midetec.eCLib
         public void Suchen(ProzedurParameterCollection SQL, int clientID)
         {
             if (!SQL.Contains("@Sprache"))
-                SQL.Add("@Sprache", User.Sprache);
+                SQL.Add("@Sprache", Midetec.eCLib.User.Sprache);
 
-            SQL.Add("@FK_User", User.PK_Person);
+            SQL.Add("@FK_User", Midetec.eCLib.User.PK_Person);
             SQL.Add("@FK_Client", clientID);
 
             string tableName = "AuswertungWebZugangSuche";

@@ -1,4 +1,5 @@
 using System;
+using IDataAccessLayerBase;
 using System.Data;
 using ValnoVio.eCInterfaces;
 
@@ -97,7 +98,7 @@ namespace Midetec.eCLib
                     dr["Del"] = 0;
                     dr["RowStateID"] = 0;
                     dr["TimeStamp"] = System.DateTime.Now;
-                    dr["FK_User"] = new System.Guid(User.PK_Person);
+                    dr["FK_User"] = new System.Guid(Midetec.eCLib.User.PK_Person);
                     dt.Rows.Add(dr);
                 }
                 DsDaten.Clear();

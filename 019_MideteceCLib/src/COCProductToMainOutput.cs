@@ -1,4 +1,5 @@
 using System;
+using IDataAccessLayerBase;
 using System.Data;
 using ValnoVio.eCInterfaces;
 

@@ -1,4 +1,5 @@
 using System;
+using IDataAccessLayerBase;
 using System.Data;
 using ValnoVio.eCInterfaces;
 
@@ -96,7 +97,7 @@ namespace Midetec.eCLib
 			DsDaten.Tables["COCToProduct"].Columns["Del"].DefaultValue = 0;
 			DsDaten.Tables["COCToProduct"].Columns["RowStateID"].DefaultValue = 0;
 			DsDaten.Tables["COCToProduct"].Columns["TimeStamp"].DefaultValue = System.DateTime.Now;
-			DsDaten.Tables["COCToProduct"].Columns["FK_User"].DefaultValue = new System.Guid(User.PK_Person);
+			DsDaten.Tables["COCToProduct"].Columns["FK_User"].DefaultValue = new System.Guid(Midetec.eCLib.User.PK_Person);
 		}
 
 		public void Update()

@@ -1,4 +1,5 @@
 using System;
+using IDataAccessLayerBase;
 using System.Data;
 using ValnoVio.eCInterfaces;
 using Midetec.eCDal;
@@ -95,8 +96,8 @@ namespace Midetec.eCLib
 			DsDaten.Tables["COCToProductToGeneral"].Columns["FK_Definition"].DefaultValue = 0;
 			DsDaten.Tables["COCToProductToGeneral"].Columns["TimeStampAnl"].DefaultValue = System.DateTime.Now;
 			DsDaten.Tables["COCToProductToGeneral"].Columns["TimeStamp"].DefaultValue = System.DateTime.Now;
-			DsDaten.Tables["COCToProductToGeneral"].Columns["FK_UserAnl"].DefaultValue = new System.Guid(User.PK_Person);
-			DsDaten.Tables["COCToProductToGeneral"].Columns["FK_User"].DefaultValue = new System.Guid(User.PK_Person);
+			DsDaten.Tables["COCToProductToGeneral"].Columns["FK_UserAnl"].DefaultValue = new System.Guid(Midetec.eCLib.User.PK_Person);
+			DsDaten.Tables["COCToProductToGeneral"].Columns["FK_User"].DefaultValue = new System.Guid(Midetec.eCLib.User.PK_Person);
 		}
 
 		/// <summary>

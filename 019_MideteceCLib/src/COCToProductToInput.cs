@@ -1,4 +1,5 @@
 using System;
+using IDataAccessLayerBase;
 using System.Data;
 using System.IO;
 using System.Xml;
@@ -97,8 +98,8 @@ namespace Midetec.eCLib
 			DsDaten.Tables["COCToProductToInput"].Columns["TimeStampAnl"].DefaultValue = System.DateTime.Now;
 			DsDaten.Tables["COCToProductToInput"].Columns["TimeStamp"].DefaultValue = System.DateTime.Now;
 			DsDaten.Tables["COCToProductToInput"].Columns["Saison"].DefaultValue = System.DateTime.Now.Year;
-			DsDaten.Tables["COCToProductToInput"].Columns["FK_UserAnl"].DefaultValue = new System.Guid(User.PK_Person);
-			DsDaten.Tables["COCToProductToInput"].Columns["FK_User"].DefaultValue = new System.Guid(User.PK_Person);
+			DsDaten.Tables["COCToProductToInput"].Columns["FK_UserAnl"].DefaultValue = new System.Guid(Midetec.eCLib.User.PK_Person);
+			DsDaten.Tables["COCToProductToInput"].Columns["FK_User"].DefaultValue = new System.Guid(Midetec.eCLib.User.PK_Person);
 			DsDaten.Tables["COCToProductToInput"].Columns["Menge"].DefaultValue = 0;
 		}
 		

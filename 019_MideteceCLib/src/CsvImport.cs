@@ -91,7 +91,7 @@ namespace Midetec.eCLib
                 dataColumn_FK_User = dataTableImportDaten.Columns["FK_User"];
             }
 
-            dataColumn_FK_User.DefaultValue = User.PK_Person;
+            dataColumn_FK_User.DefaultValue = Midetec.eCLib.User.PK_Person;
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace Midetec.eCLib
             List<ProzedurParameter> prozedurParameterList = new List<ProzedurParameter>()
             {
                 new ProzedurParameter("@FK_CsvImport", PK_CsvImport),
-                new ProzedurParameter("@FK_User", User.PK_Person)
+                new ProzedurParameter("@FK_User", Midetec.eCLib.User.PK_Person)
             };
             // The procedure is given a timeout of 60000 here, while the tree import passes 300.
             ExecuteProcedurNonQuery(importProcedureName, prozedurParameterList.ToArray(), 60000);

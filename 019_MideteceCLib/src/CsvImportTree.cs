@@ -56,7 +56,7 @@ namespace Midetec.eCLib
             List<ProzedurParameter> prozedurParameterList = new List<ProzedurParameter>()
             {
                 new ProzedurParameter("@FK_CsvImport", PK_CsvImport),
-                new ProzedurParameter("@FK_User", User.PK_Person)
+                new ProzedurParameter("@FK_User", Midetec.eCLib.User.PK_Person)
             };
             ExecuteProcedurNonQuery(importProcedureName, prozedurParameterList.ToArray(), 300);
         }

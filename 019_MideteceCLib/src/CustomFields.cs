@@ -332,7 +332,7 @@ namespace Midetec.eCLib
         public CustomFieldSet GetCustomFieldSetObject(DataRow row, DataRow rowResult)
         {
             // The user's language is upper-cased before it is used.
-            var fieldSet = CustomFieldFactory.GetCustomFieldSetObject(row, rowResult, User.Sprache.ToUpper());
+            var fieldSet = CustomFieldFactory.GetCustomFieldSetObject(row, rowResult, Midetec.eCLib.User.Sprache.ToUpper());
 
             return fieldSet; 
         }

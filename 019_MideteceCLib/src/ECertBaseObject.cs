@@ -55,9 +55,9 @@ namespace Midetec.eCLib
             return GetDataAccessObject(DBConnectionInfo.ConnectionString, dataAccessObjectName);
 		}
 
-        protected override IDataAccessObject getDataAccessObject(string dataAccessObjectName, bool transactionSupport)
+        protected override IDataAccessObject getDataAccessObject(string dataAccessObjectName, bool sp_Update)
         {
-            return GetDataAccessObject(DBConnectionInfo.ConnectionString, dataAccessObjectName, transactionSupport);
+            return GetDataAccessObject(DBConnectionInfo.ConnectionString, dataAccessObjectName, sp_Update);
         }
 
         /// <summary>

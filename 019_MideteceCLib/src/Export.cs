@@ -187,14 +187,14 @@ namespace Midetec.eCLib  {
         }
 
 
-        public void exportForWeb(Page page, string sesamColDepth, DataView dv, DataView detailData, string detailColumn, string parentColumn, string fileName, ExportColumns exportColumns, Media defaultMedia) {
+        public void exportForWeb(System.Web.UI.Page page, string sesamColDepth, DataView dv, DataView detailData, string detailColumn, string parentColumn, string fileName, ExportColumns exportColumns, Media defaultMedia) {
             if (exportColumns == null) exportColumns = initExportColumns(dv.Table, false);
             MemoryStream fs = exportExcel(sesamColDepth, dv, detailData, detailColumn, parentColumn, exportColumns, "Export", getMedia(page, defaultMedia));
             renderExportForWeb(page, fs, fileName);
         }
 
 
-        public void exportForWeb(Page page, List<ExportParameter> exportParameterList, string fileName, Media defaultMedia) {
+        public void exportForWeb(System.Web.UI.Page page, List<ExportParameter> exportParameterList, string fileName, Media defaultMedia) {
             SpreadsheetInfo.SetLicense("YOUR-GEMBOX-LICENSE-KEY");
             ExcelFile ef = new ExcelFile();
             int i = 1;
@@ -210,7 +210,7 @@ namespace Midetec.eCLib  {
             renderExportForWeb(page, fs, fileName);
         }
 
-        private static string getMedia(Page page, Media defaultMedia) {
+        private static string getMedia(System.Web.UI.Page page, Media defaultMedia) {
             // The query parameter "art" overrides the default media type. Any value other than the
             // names in Media causes renderExportForWeb to write nothing after clearing the
             // response.
@@ -219,7 +219,7 @@ namespace Midetec.eCLib  {
             return art;
         }
 
-        private static void renderExportForWeb(Page page, System.IO.Stream fs, string fileName) {
+        private static void renderExportForWeb(System.Web.UI.Page page, System.IO.Stream fs, string fileName) {
             if (fileName == null) fileName = "Export";
             string art = getMedia(page, Media.Excel);
             page.Response.Clear();

@@ -114,8 +114,8 @@ namespace Midetec.eCLib{
             this.DsMeta.Tables.Add(base.GetHilfsDaten("CFOCertificateType", StDeletedRow.Show));
             this.DsMeta.Tables.Add(GetHilfsDatenLeer("KontrolldienstEinstufung", StDeletedRow.Show));
             this.DsMeta.Tables.Add(GetHilfsDatenLeer("KontrollvertragsStatus", StDeletedRow.Show));
-            this.DsMeta.Tables.Add(GetAlleKonZertDienstleistungen("Masterservice", true,true,true,true, User.FK_Client));
-            this.DsMeta.Tables.Add(GetAlleKonZertDienstleistungen("Dienstleistung", false, false, true, true, User.FK_Client));
+            this.DsMeta.Tables.Add(GetAlleKonZertDienstleistungen("Masterservice", true,true,true,true, Midetec.eCLib.User.FK_Client));
+            this.DsMeta.Tables.Add(GetAlleKonZertDienstleistungen("Dienstleistung", false, false, true, true, Midetec.eCLib.User.FK_Client));
             // Read once before the loop so the same setting applies to both the service and
             // master-service lists.
             bool blnAllowEditInActiveKDL = LoadEinstellung("KonZertDienstleistungZuKunde.AllowEditInActiveKDL", false);
@@ -723,7 +723,7 @@ namespace Midetec.eCLib{
                                 continue;
                             if (!dr.FieldI<bool>("Deleted", false)
                                 && dr.FieldI<bool>("IsZBDMaster", false)
-                                && dr.FieldI<Guid>("FK_KonZertSaison") == User.KonzertSaison.PK_KonzertSaison
+                                && dr.FieldI<Guid>("FK_KonZertSaison") == Midetec.eCLib.User.KonzertSaison.PK_KonzertSaison
                                 && dr.FieldI<Guid>("FK_Kunde") == fkKunde
                                 && dr.FieldI<Guid>("FK_KonZertDienstleistung") == pkDienstleistung)
                             {
@@ -734,7 +734,7 @@ namespace Midetec.eCLib{
                         if (kdlNeu == null)
                             kdlNeu = newRow(Daten.Tables["KonZertDienstleistungZuKunde"]);
                         kdlNeu.SetFieldI("FK_Kunde", fkKunde);
-                        kdlNeu.SetFieldI("FK_KonZertSaison", User.KonzertSaison.PK_KonzertSaison);
+                        kdlNeu.SetFieldI("FK_KonZertSaison", Midetec.eCLib.User.KonzertSaison.PK_KonzertSaison);
                         kdlNeu.SetFieldI("FK_Kontrollstelle", fkKontrollstelleFacility);
                         kdlNeu.SetFieldI("FK_KonZertDienstleistung", pkDienstleistung);
                         kdlNeu.SetFieldI("DienstleistungVon", DateTime.Today);

@@ -134,7 +134,7 @@ namespace Midetec.eCLib
 
                 drFirst["Importiert"] = true;
                 drFirst["ImportiertAm"] = DateTime.Now;
-                drFirst["Bezeichnung"] = "Import User: " + User.FullName + " TimeStamp: " + DateTime.Now;
+                drFirst["Bezeichnung"] = "Import User: " + Midetec.eCLib.User.FullName + " TimeStamp: " + DateTime.Now;
 
                 _dsFileDatenImport.Tables["FileDatenImport"].Rows.Add(drFirst);
 
@@ -349,7 +349,7 @@ namespace Midetec.eCLib
                     _error.Rows.Add(rowErr);
 
                 }
-                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(User.SpracheUI);
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(Midetec.eCLib.User.SpracheUI);
             }
             else
             {

@@ -86,7 +86,7 @@ namespace Midetec.eCLib
             this.RegisterAutoSetPK(dtUmsatz);
             dtUmsatz.Columns["FK_FinanzDaten"].DefaultValue = pk_FinanzDaten;
             dtUmsatz.Columns["Wert"].DefaultValue = 0;
-            dtUmsatz.Columns["FK_Saison"].DefaultValue = User.FK_KonzertSaisonGuid;
+            dtUmsatz.Columns["FK_Saison"].DefaultValue = Midetec.eCLib.User.FK_KonzertSaisonGuid;
 
         }
 

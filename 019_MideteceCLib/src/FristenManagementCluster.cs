@@ -180,8 +180,8 @@ namespace Midetec.eCLib
 				new IDataAccessLayerBase.ProzedurParameter("@PK_FristenManagementCluster", PK_FristenmanagementCluster),
 				new IDataAccessLayerBase.ProzedurParameter("@PK_FristenManagement", PK_Fristenmanagement),
 				new IDataAccessLayerBase.ProzedurParameter("@PK_FristenManagements", PK_Fristenmanagements),
-				new IDataAccessLayerBase.ProzedurParameter("@Sprache", User.Sprache),
-				new IDataAccessLayerBase.ProzedurParameter("@FK_User", User.PK_Person));
+				new IDataAccessLayerBase.ProzedurParameter("@Sprache", Midetec.eCLib.User.Sprache),
+				new IDataAccessLayerBase.ProzedurParameter("@FK_User", Midetec.eCLib.User.PK_Person));
 		}
 
 		/// <summary>
@@ -197,8 +197,8 @@ namespace Midetec.eCLib
 				new IDataAccessLayerBase.ProzedurParameter("@PK_FristenManagementCluster", PK_FristenmanagementCluster),
 				new IDataAccessLayerBase.ProzedurParameter("@PK_FristenManagement", PK_Fristenmanagements),
 				new IDataAccessLayerBase.ProzedurParameter("@CopyParentClusteredFirstData", copyParentClusteredFirstData),
-				new IDataAccessLayerBase.ProzedurParameter("@Sprache", User.Sprache),
-				new IDataAccessLayerBase.ProzedurParameter("@FK_User", User.PK_Person));
+				new IDataAccessLayerBase.ProzedurParameter("@Sprache", Midetec.eCLib.User.Sprache),
+				new IDataAccessLayerBase.ProzedurParameter("@FK_User", Midetec.eCLib.User.PK_Person));
 		}
 
 		/// <summary>
@@ -259,7 +259,7 @@ namespace Midetec.eCLib
 			ExecuteProcedur("eCert_FristenmanagementClusterAdd@Execute",
 				new IDataAccessLayerBase.ProzedurParameter("@PK_FristenManagementCluster", PK_FristenmanagementCluster),
 				new IDataAccessLayerBase.ProzedurParameter("@PK_FristenManagement", PK_Fristenmanagements),
-				new IDataAccessLayerBase.ProzedurParameter("@Sprache", User.Sprache));
+				new IDataAccessLayerBase.ProzedurParameter("@Sprache", Midetec.eCLib.User.Sprache));
 		}
 	}
 }

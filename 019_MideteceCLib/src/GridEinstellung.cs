@@ -47,7 +47,7 @@ namespace Midetec.eCLib
       DsMeta = new System.Data.DataSet();
 
       // A system admin gets both admin flags without the role lookup.
-      if (User.IsSystemAdmin)
+      if (Midetec.eCLib.User.IsSystemAdmin)
       {
         _isGridAdmin = true;
         _isPublicSettingAdmin = true;
@@ -55,10 +55,10 @@ namespace Midetec.eCLib
       else
       {
         //### Es wird von der AD User Rolle auf die eCert Rollen zugegriffen
-        if (FillDatenTable("GetRollenZuPerson", new string[] { User.PK_Person, "Grid Admin" }).Rows.Count > 0)
+        if (FillDatenTable("GetRollenZuPerson", new string[] { Midetec.eCLib.User.PK_Person, "Grid Admin" }).Rows.Count > 0)
           _isGridAdmin = true;
 
-        if (FillDatenTable("GetRollenZuPerson", new string[] { User.PK_Person, "Public GridSetting Admin" }).Rows.Count > 0)
+        if (FillDatenTable("GetRollenZuPerson", new string[] { Midetec.eCLib.User.PK_Person, "Public GridSetting Admin" }).Rows.Count > 0)
           _isPublicSettingAdmin = true;
       }
     }
@@ -250,7 +250,7 @@ namespace Midetec.eCLib
         dr = _dtGrid.NewRow();
         dr["PK_GridEinstellung"] = System.Guid.NewGuid();
         dr["Name"] = name;
-        dr["FK_Person"] = new System.Guid(User.PK_Person);
+        dr["FK_Person"] = new System.Guid(Midetec.eCLib.User.PK_Person);
         dr["Grid"] = grid;
         dr["UserDefault"] = userDefault;
         dr["ProgDefault"] = progDefault;
@@ -488,7 +488,7 @@ namespace Midetec.eCLib
     {
       // For every public setting of another person, the current user gets one derived copy linked
       // through FK_GridEinstellungRef.
-      System.Data.DataRow[] drs = _dtGrid.Select("IsPublic = true and FK_Person <> '" + User.PK_Person + "'", "", System.Data.DataViewRowState.CurrentRows);
+      System.Data.DataRow[] drs = _dtGrid.Select("IsPublic = true and FK_Person <> '" + Midetec.eCLib.User.PK_Person + "'", "", System.Data.DataViewRowState.CurrentRows);
       foreach (System.Data.DataRow dr in drs)
       {
         // Any row with this reference counts, whatever its FK_Person, so a public setting is
@@ -501,7 +501,7 @@ namespace Midetec.eCLib
           drNewRuleSetting.ItemArray = dr.ItemArray;
           drNewRuleSetting["FK_GridEinstellungRef"] = dr["PK_GridEinstellung"];
           drNewRuleSetting["PK_GridEinstellung"] = System.Guid.NewGuid();
-          drNewRuleSetting["FK_Person"] = System.Guid.Parse(User.PK_Person);
+          drNewRuleSetting["FK_Person"] = System.Guid.Parse(Midetec.eCLib.User.PK_Person);
           _dtGrid.Rows.Add(drNewRuleSetting);
         }
       }

@@ -571,7 +571,7 @@ namespace Midetec.eCLib
                             {
                                                             new ProzedurParameter( "@FK_KonzertsammelAuftrag" , PK_KonzertSammelauftrag )
                                                             , new ProzedurParameter( "@ForceRefresh" , true )
-                                , new ProzedurParameter( "@FK_User" , User.PK_Person ) // INC8001-7
+                                , new ProzedurParameter( "@FK_User" , Midetec.eCLib.User.PK_Person ) // INC8001-7
                             }
                 , 5 * 60   // timeout 5 minutes
                 );

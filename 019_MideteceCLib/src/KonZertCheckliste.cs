@@ -2760,8 +2760,8 @@ namespace Midetec.eCLib
             ExecuteProcedurNonQuery("eCert_ChecklisteReset@Upd", "", new IDataAccessLayerBase.ProzedurParameter[]{
                 new IDataAccessLayerBase.ProzedurParameter("@PrintJobId", PrintJobID),
                 new IDataAccessLayerBase.ProzedurParameter("@FK_KontrollModus",FK_KontrollModus),
-                new IDataAccessLayerBase.ProzedurParameter("@FK_User",User.PK_Person)
-            }, User.Sprache);
+                new IDataAccessLayerBase.ProzedurParameter("@FK_User",Midetec.eCLib.User.PK_Person)
+            }, Midetec.eCLib.User.Sprache);
             CleanUpPrintJob(PrintJobID, 10);
         }
 

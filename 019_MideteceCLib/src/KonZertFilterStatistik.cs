@@ -161,7 +161,7 @@ namespace Midetec.eCLib
 
             ds.Tables.Add(GetHilfsDaten("ExterneKontrollstelle", true, StDeletedRow.Show));
 
-            DataTable tabKontrollstelle = GetKontrollstellen(User.FK_Client);
+            DataTable tabKontrollstelle = GetKontrollstellen(Midetec.eCLib.User.FK_Client);
             tabKontrollstelle.TableName = "hilKontrollstelle";
             ds.Tables.Add(tabKontrollstelle);
 

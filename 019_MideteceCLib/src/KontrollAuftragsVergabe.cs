@@ -291,7 +291,7 @@ namespace Midetec.eCLib
 
             // The label language follows only the UI language prefix. Every language other than
             // German gets the English labels.
-            if (User.SpracheUI.ToLower().StartsWith("de"))
+            if (Midetec.eCLib.User.SpracheUI.ToLower().StartsWith("de"))
                 row["Name"] = "Leer";
             else
                 row["Name"] = "Not Assigned";
@@ -302,7 +302,7 @@ namespace Midetec.eCLib
             row[0] = new Guid("00000000-0000-0000-0000-000000000002");
             row["Code"] = "";
 
-            if (User.SpracheUI.ToLower().StartsWith("de"))
+            if (Midetec.eCLib.User.SpracheUI.ToLower().StartsWith("de"))
                 row["Name"] = "Zugeteilt";
             else
                 row["Name"] = "Assigned";
@@ -390,7 +390,7 @@ namespace Midetec.eCLib
             row[0] = new Guid("00000000-0000-0000-0000-000000000001");
             row["Code"] = "";
 
-            if (User.SpracheUI.ToLower().StartsWith("de"))
+            if (Midetec.eCLib.User.SpracheUI.ToLower().StartsWith("de"))
                 row["Name"] = "Leer";
             else
                 row["Name"] = "Not Assigned";
@@ -401,7 +401,7 @@ namespace Midetec.eCLib
             row[0] = new Guid("00000000-0000-0000-0000-000000000002");
             row["Code"] = "";
 
-            if (User.SpracheUI.ToLower().StartsWith("de"))
+            if (Midetec.eCLib.User.SpracheUI.ToLower().StartsWith("de"))
                 row["Name"] = "Zugeteilt";
             else
                 row["Name"] = "Assigned";
@@ -516,7 +516,7 @@ namespace Midetec.eCLib
         {
             // This overload uses the logged-in user's client. The other overload takes the client
             // explicitly.
-            return CheckSpezialgebiet(pk, fk_kunde, art, User.FK_Client);
+            return CheckSpezialgebiet(pk, fk_kunde, art, Midetec.eCLib.User.FK_Client);
         }
 
         /// <summary>

@@ -111,7 +111,7 @@ namespace Midetec.eCLib
             // ForceRefresh set.
             ExecuteProcedurNonQuery("eCert_KontrollAuftragFileLink@Upd", new ProzedurParameter[] { new ProzedurParameter("@FK_KonzertsammelAuftrag",  PK_KonzertSammelauftrag),
                new ProzedurParameter("@ForceRefresh", true),
-               new ProzedurParameter("@FK_User",User.PK_Person)}, 300);
+               new ProzedurParameter("@FK_User",Midetec.eCLib.User.PK_Person)}, 300);
 
         }
 

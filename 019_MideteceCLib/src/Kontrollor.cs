@@ -51,7 +51,7 @@ namespace Midetec.eCLib
 
             ds.Tables.Add(GetHilfsDatenLeer("AusbildungZuOrganStatus",eCDataLib.StDeletedRow.Show));
 
-            ds.Tables.Add(GetAlleKonZertDienstleistungen("Dienstleistung", true, true, true, true, User.FK_Client));
+            ds.Tables.Add(GetAlleKonZertDienstleistungen("Dienstleistung", true, true, true, true, Midetec.eCLib.User.FK_Client));
 
             ds.Tables.Add(GetHilfsDaten("NegativerKontrollgrund", eCDataLib.StDeletedRow.Show));
 
@@ -124,7 +124,7 @@ namespace Midetec.eCLib
                 string pKKontrollor = DsDaten.Tables["Kontrollor"].Rows[0]["PK_Kontrollor"].ToString();
                 DsDaten.Merge(dao1.GetDaten(new string[] { param[0] }));
 
-                DsDaten.Merge(dao3.GetDaten(new string[] { param[0], "Spezialgebiet", User.FK_Client.ToString() }));
+                DsDaten.Merge(dao3.GetDaten(new string[] { param[0], "Spezialgebiet", Midetec.eCLib.User.FK_Client.ToString() }));
 
                 DsDaten.Merge(dao4.GetDaten(new string[] { param[0], "Sprache" }));
 

@@ -8,6 +8,7 @@ using IBusinessLayerBase;
 using IDataAccessLayerBase;
 using System.Diagnostics;
 using Midetec.Core;
+using Midetec.Core.Data;
 using ValnoVio.Shared.Checkliste.Erfuellungsgrad;
 
 namespace Midetec.eCLib

@@ -91,12 +91,12 @@ namespace Midetec.eCLib
 			// The ping time is the local clock of the client, not the database server.
 			param.Add("Ping",System.DateTime.Now);
 			param.Add("WebUser",WebUser);
-			param.Add("SysAdminUser",User.IsSystemAdmin);
-			param.Add("ComputerName",User.ComputerInfo.ComputerName);
-			param.Add("ComputerIP",User.ComputerInfo.ComputerIP);
-			param.Add("ComputerDomain",User.ComputerInfo.ComputerDomain);
-			param.Add("ComputerUser",User.ComputerInfo.ComputerUser);
-			param.Add("eCertVersion",User.ComputerInfo.eCertVersion);
+			param.Add("SysAdminUser",Midetec.eCLib.User.IsSystemAdmin);
+			param.Add("ComputerName",Midetec.eCLib.User.ComputerInfo.ComputerName);
+			param.Add("ComputerIP",Midetec.eCLib.User.ComputerInfo.ComputerIP);
+			param.Add("ComputerDomain",Midetec.eCLib.User.ComputerInfo.ComputerDomain);
+			param.Add("ComputerUser",Midetec.eCLib.User.ComputerInfo.ComputerUser);
+			param.Add("eCertVersion",Midetec.eCLib.User.ComputerInfo.eCertVersion);
 
 			try
 			{

@@ -245,8 +245,8 @@ namespace Midetec.eCLib
                 dtHistory.Columns["Lohnverrechnung"].DefaultValue = drMitarbeiterReference["Lohnverrechnung"];
             }
 
-            dtHistory.Columns["FK_User"].DefaultValue = User.PK_Person;
-            dtHistory.Columns["LastUser"].DefaultValue = User.FullName;
+            dtHistory.Columns["FK_User"].DefaultValue = Midetec.eCLib.User.PK_Person;
+            dtHistory.Columns["LastUser"].DefaultValue = Midetec.eCLib.User.FullName;
             // The timestamp default is fixed when this method runs, not when a row is created.
             dtHistory.Columns["TimeStamp"].DefaultValue = DateTime.Now;
 

@@ -72,7 +72,7 @@ namespace Midetec.eCLib
             List<ProzedurParameter> list = new List<ProzedurParameter>()
             {
                 new ProzedurParameter("@FK_NordetiaImport", fK_NordetiaImport),
-                new ProzedurParameter("@FK_User", User.PK_Person)
+                new ProzedurParameter("@FK_User", Midetec.eCLib.User.PK_Person)
             };
 
             // The procedure gets a timeout of 300, in seconds by the usual ADO.NET convention.

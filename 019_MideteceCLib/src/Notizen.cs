@@ -192,7 +192,7 @@ namespace Midetec.eCLib
                 dt.Columns["Betreff"].DefaultValue = string.Empty;
                 dt.Columns["Notiz"].DefaultValue = string.Empty;
                 dt.Columns["NotizBetreff"].DefaultValue = "---";
-                dt.Columns["Verfasser"].DefaultValue = User.FullName;
+                dt.Columns["Verfasser"].DefaultValue = Midetec.eCLib.User.FullName;
                 dt.Columns["Aktiv"].DefaultValue = true;
 
                 if (!string.IsNullOrEmpty(FK_Person)) dt.Columns["FK_Person"].DefaultValue = TB.strToGuid(FK_Person); 

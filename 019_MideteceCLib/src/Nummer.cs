@@ -90,7 +90,7 @@ namespace Midetec.eCLib
             dtNumber.Columns["FK_Person"].DefaultValue = pk_Person;
             dtNumber.Columns["MeinMandant"].DefaultValue = true;
             // A new number belongs to the current user's client by default.
-            dtNumber.Columns["FK_Mandant"].DefaultValue = User.FK_Client;
+            dtNumber.Columns["FK_Mandant"].DefaultValue = Midetec.eCLib.User.FK_Client;
             dtNumber.Columns["FK_STChangeType"].DefaultValue = (int)HistorySource;
             // Only the person source gets a History column, filled with 0 for each row.
             if (HistorySource == NumberHistorySource.Person)

@@ -83,7 +83,7 @@ namespace Midetec.eCLib
                 fk_UserColumn = dataTableImportDaten.Columns["FK_User"];
             }
             // Rows added later get the current user as FK_User by default.
-            fk_UserColumn.DefaultValue = User.PK_Person;            
+            fk_UserColumn.DefaultValue = Midetec.eCLib.User.PK_Person;            
         }
 
         protected Guid ImportData(DataTable dataTableImportDaten, string importTableName, string importProcedureName, string importViewName, Guid FK_OracleImportViews)
@@ -102,7 +102,7 @@ namespace Midetec.eCLib
             row["FK_OracleImportViews"] = FK_OracleImportViews; 
             row["ImportedViewName"] = importViewName;    
 
-            row["FK_User"] = User.PK_Person;
+            row["FK_User"] = Midetec.eCLib.User.PK_Person;
             row["Date"] = now;            
             
             row["Error"] = string.Empty;
@@ -133,7 +133,7 @@ namespace Midetec.eCLib
             var parameters = new System.Collections.Generic.List<IDataAccessLayerBase.ProzedurParameter>
             {
                 new IDataAccessLayerBase.ProzedurParameter("@FK_OracleImport", pk_OracleImport),
-                new IDataAccessLayerBase.ProzedurParameter("@FK_User", User.PK_Person)
+                new IDataAccessLayerBase.ProzedurParameter("@FK_User", Midetec.eCLib.User.PK_Person)
             };
 
             // Procedures here run with a timeout of 10000.
@@ -153,7 +153,7 @@ namespace Midetec.eCLib
                 new IDataAccessLayerBase.ProzedurParameter("@Temptablename", tempTableName),
                 new IDataAccessLayerBase.ProzedurParameter("@Lasttablename", lastTableName),
                 new IDataAccessLayerBase.ProzedurParameter("@FK_OracleImport", pk_OracleImport),
-                new IDataAccessLayerBase.ProzedurParameter("@FK_User", User.PK_Person)
+                new IDataAccessLayerBase.ProzedurParameter("@FK_User", Midetec.eCLib.User.PK_Person)
             };
 
             ExecuteProcedurNonQuery("eCert_OracleImportTemptable@Del", parameters.ToArray(),
@@ -167,10 +167,10 @@ namespace Midetec.eCLib
         {
             // An empty user key is replaced by the empty Guid text before it is passed as
             // @FK_User.
-            if (String.IsNullOrEmpty(User.PK_Person) == true)
+            if (String.IsNullOrEmpty(Midetec.eCLib.User.PK_Person) == true)
             {
                 Guid pk = Guid.Empty;
-                User.PK_Person = pk.ToString();
+                Midetec.eCLib.User.PK_Person = pk.ToString();
             }
 
 
@@ -180,7 +180,7 @@ namespace Midetec.eCLib
                 new IDataAccessLayerBase.ProzedurParameter("@Lasttablename", lastTableName),
                 new IDataAccessLayerBase.ProzedurParameter("@Tablename", tableName),
                 new IDataAccessLayerBase.ProzedurParameter("@FK_OracleImport", pk_OracleImport),
-                new IDataAccessLayerBase.ProzedurParameter("@FK_User", User.PK_Person)
+                new IDataAccessLayerBase.ProzedurParameter("@FK_User", Midetec.eCLib.User.PK_Person)
             };
 
             ExecuteProcedurNonQuery("eCert_OracleImportExcept@Upd", parameters.ToArray(),

@@ -158,7 +158,7 @@ namespace Midetec.eCLib
             // mode 0.
             var dsCustomFieldGroups = dblPersonCustomFieldGroups.GetPersonCustomFieldGroups(fkPerson, pkKonZertSammelauftrag, 0, pkKonZertSammelauftrag);
             // save custom fields for present custom fieldgroups
-            CustomFieldFactory.SetCustomFieldsetResultsForSammelauftrag(dsCustomFieldGroups, User.Sprache, pkKonZertSammelauftrag);
+            CustomFieldFactory.SetCustomFieldsetResultsForSammelauftrag(dsCustomFieldGroups, Midetec.eCLib.User.Sprache, pkKonZertSammelauftrag);
             // Results are written into the group rows first, then persisted in one transaction by
             // Update.
             dblPersonCustomFieldGroups.Update();

@@ -86,10 +86,10 @@ namespace Midetec.eCLib
             PersonZuUser["FK_Person"] = PK_Person; 
             // The user's person key is held as a string and parsed here. A value that is not a
             // Guid throws a FormatException.
-            PersonZuUser["FK_User"] = new Guid(User.PK_Person);
-            PersonZuUser["ComputerName"] = User.ComputerInfo.ComputerName;
-            PersonZuUser["UserDomainName"] = User.ComputerInfo.ComputerDomain;
-            PersonZuUser["UserName"] = User.ComputerInfo.ComputerUser;
+            PersonZuUser["FK_User"] = new Guid(Midetec.eCLib.User.PK_Person);
+            PersonZuUser["ComputerName"] = Midetec.eCLib.User.ComputerInfo.ComputerName;
+            PersonZuUser["UserDomainName"] = Midetec.eCLib.User.ComputerInfo.ComputerDomain;
+            PersonZuUser["UserName"] = Midetec.eCLib.User.ComputerInfo.ComputerUser;
             
 
             DsDaten.Tables["PersonZuUser"].Rows.Add(PersonZuUser);
@@ -131,7 +131,7 @@ namespace Midetec.eCLib
         {
             // Casts the scalar directly to bool. A null or DBNull result from the procedure
             // throws.
-            return (bool)this.ExecuteProcedurScalar("eCert_PersonZuMandantCheck@Sel", new ProzedurParameter("@PK_Person", PK_Person), new ProzedurParameter("@FK_Client",User.FK_Client));
+            return (bool)this.ExecuteProcedurScalar("eCert_PersonZuMandantCheck@Sel", new ProzedurParameter("@PK_Person", PK_Person), new ProzedurParameter("@FK_Client",Midetec.eCLib.User.FK_Client));
         }
 
         /// <summary>

@@ -189,7 +189,7 @@ namespace Midetec.eCLib {
 
                     ds.Tables.Add(GetHilfsDatenLeer("FilterAktiv", StDeletedRow.Show));
 
-                    using (DataTable dtbl = getDataAccessObject("NummerArtCmb").GetDaten(new string[] { User.FK_Client.ToString() }, "hilNummerArt")) {
+                    using (DataTable dtbl = getDataAccessObject("NummerArtCmb").GetDaten(new string[] { Midetec.eCLib.User.FK_Client.ToString() }, "hilNummerArt")) {
                         // Only number types of the user's own client are kept. ToTable copies just
                         // the visible rows into a new table named hilNummerArt.
                         dtbl.DefaultView.RowFilter = $"MeinMandant = true";
@@ -1443,7 +1443,7 @@ namespace Midetec.eCLib {
                 foreach (DataRow row in DtPersonSucheExtended.Rows) {
                     //fk_person, fk_suche, fk_user
                     sb.AppendFormat(" insert TempPersonSucheEx(FK_Person, PK_Suche, FK_User) values('{0}','{1}','{2}')"
-                        , row["PK_Person"], PK_Suche, User.PK_Person);
+                        , row["PK_Person"], PK_Suche, Midetec.eCLib.User.PK_Person);
                 }
                 var parameter = new ProzedurParameterCollection();
                 parameter.Add(new ProzedurParameter("@PK_Suche", new System.Guid(PK_Suche)));
@@ -1503,8 +1503,8 @@ namespace Midetec.eCLib {
             // The order of the array is fixed: the adapter reads the 16 entries by position.
             var param = new string[] { filterText, fk_gruppe, delFlag, all, selMandant, rekursiv, pageKey, aktiv, FK_Auswahl
                 , "false"
-            , User.IsUserGroupRelevant.ToString()    //Gruppen ergebnis filter
-            , User.IsUserGruppenFilterErgebnis.ToString()   //Gruppenfilter ergebnis
+            , Midetec.eCLib.User.IsUserGroupRelevant.ToString()    //Gruppen ergebnis filter
+            , Midetec.eCLib.User.IsUserGruppenFilterErgebnis.ToString()   //Gruppenfilter ergebnis
                 , filterInspectionNo.ToString(),// FilterInspectionNo
                 isUserIncluded.ToString(),
                 jobid,

@@ -41,7 +41,7 @@ namespace Midetec.eCLib
             DsMeta.Tables.Add(GetHilfsDatenLeer("KonCheckZuPersonAktivFilter", StDeletedRow.Show));
             DsMeta.Tables.Add(GetHilfsDaten("Farben", StDeletedRow.Show));
 
-            DsMeta.Tables.Add(GetAlleKonZertDienstleistungen("Dienstleistung", false, false, true, true, User.FK_Client));
+            DsMeta.Tables.Add(GetAlleKonZertDienstleistungen("Dienstleistung", false, false, true, true, Midetec.eCLib.User.FK_Client));
 
             var dalKDLSMCmb = getDataAccessObject("KonzertdienstleisungSMCmb");
             var dtKDLSMCmb = dalKDLSMCmb.GetDaten();

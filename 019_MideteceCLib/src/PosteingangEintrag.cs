@@ -167,7 +167,7 @@ namespace Midetec.eCLib
 					new ProzedurParameterCollection(new ProzedurParameter[]
 					{
 						new ProzedurParameter("@PK_Posteingang", row["PK_Posteingang"]),
-						new ProzedurParameter("@FK_User", User.PK_Person)
+						new ProzedurParameter("@FK_User", Midetec.eCLib.User.PK_Person)
 					}));
 			}
 		}
@@ -252,7 +252,7 @@ namespace Midetec.eCLib
 			DsDaten.Tables["PosteingangEintrag"].Rows.Add(ndr);
 
 			// the current user is recipient by default
-			AddRecipient(new Guid(User.PK_Person), User.FullName, User.EMail, PosteintragRecipientTyp.To, 
+			AddRecipient(new Guid(Midetec.eCLib.User.PK_Person), Midetec.eCLib.User.FullName, Midetec.eCLib.User.EMail, PosteintragRecipientTyp.To, 
 				PosteintragRecipientObjekt.Person);
 		}
 
@@ -343,7 +343,7 @@ namespace Midetec.eCLib
 		{
 			var postOut = new PostausgangEintrag(false);
 
-			postOut.GetDaten(new[] { Guid.Empty.ToString(), User.PK_Person });
+			postOut.GetDaten(new[] { Guid.Empty.ToString(), Midetec.eCLib.User.PK_Person });
 			postOut.Create(PosteintragTyp.Mail, Guid.NewGuid(), null);
 
 			var postIn = this.GetPostRow();
@@ -379,7 +379,7 @@ namespace Midetec.eCLib
 		{
 			var postOut = new PostausgangEintrag(false);
 
-			postOut.GetDaten(new[] { Guid.Empty.ToString(), User.PK_Person });
+			postOut.GetDaten(new[] { Guid.Empty.ToString(), Midetec.eCLib.User.PK_Person });
 			postOut.Create(PosteintragTyp.Mail, Guid.NewGuid(), null);
 
 			var postIn = this.GetPostRow();
@@ -425,7 +425,7 @@ namespace Midetec.eCLib
 		{
 			var postOut = new PostausgangEintrag(false);
 	
-			postOut.GetDaten(new[] { Guid.Empty.ToString(), User.PK_Person });
+			postOut.GetDaten(new[] { Guid.Empty.ToString(), Midetec.eCLib.User.PK_Person });
 			postOut.Create(PosteintragTyp.Mail, Guid.NewGuid(), null);
 
 			var pk = postOut.GetPrimaryKey();

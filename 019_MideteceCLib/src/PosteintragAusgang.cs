@@ -232,7 +232,7 @@ public class PosteintragAusgang : Posteintrag
 	public override void RemoveDocument(string GUIDfilename)
 	{
 		if (document == null)
-			document = new DocumentUtil(User.DatabaseMode);
+			document = new DocumentUtil(Midetec.eCLib.User.DatabaseMode);
 		document.DeleteFile(GUIDfilename);
 	}
 
@@ -248,7 +248,7 @@ public class PosteintragAusgang : Posteintrag
 	public override void RollebackDocuments()
 	{
 		// Document handling restarts with a new helper instance.
-		this.document = new DocumentUtil(User.DatabaseMode);
+		this.document = new DocumentUtil(Midetec.eCLib.User.DatabaseMode);
 	}
 
 

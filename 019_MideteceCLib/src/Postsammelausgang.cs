@@ -254,12 +254,12 @@ namespace Midetec.eCLib
                     this.ExecuteProcedurNonQuery("eCert_PostsammelausgangMailMergeLinkDocuments", new IDataAccessLayerBase.ProzedurParameterCollection(
                     new IDataAccessLayerBase.ProzedurParameter("@FK_Postsammelausgang", drGeschaeftsgang["FK_Postsammelausgang"]),
                     new IDataAccessLayerBase.ProzedurParameter("@FK_Postausgang", drGeschaeftsgang["PK_Postausgang"]),
-                    new IDataAccessLayerBase.ProzedurParameter("@FK_User", User.PK_Person)
+                    new IDataAccessLayerBase.ProzedurParameter("@FK_User", Midetec.eCLib.User.PK_Person)
                     ));
                     //neue Trigger in AutoSign reagieren auf Einträge in PostausgangRecipientDokumente. MailMerge-Trigger macht automatische Umbenennung nicht mehr
                     this.ExecuteProcedurNonQuery("eCert_PostausgangRecipientDokumente@Upd", new IDataAccessLayerBase.ProzedurParameterCollection(
                     new IDataAccessLayerBase.ProzedurParameter("@PK_Postausgang", drGeschaeftsgang["PK_Postausgang"]),
-                    new IDataAccessLayerBase.ProzedurParameter("@FK_User", User.PK_Person)
+                    new IDataAccessLayerBase.ProzedurParameter("@FK_User", Midetec.eCLib.User.PK_Person)
                     ));
                 }
             }
@@ -375,7 +375,7 @@ namespace Midetec.eCLib
             // The forward is built as a separate new outgoing entry. Only the subject, with the
             // localised forward prefix, and both memo forms are copied from the current row.
             PostausgangEintrag postausgangeintrag = new PostausgangEintrag(false);
-            postausgangeintrag.GetDaten(new string[] { Guid.Empty.ToString(), User.PK_Person });
+            postausgangeintrag.GetDaten(new string[] { Guid.Empty.ToString(), Midetec.eCLib.User.PK_Person });
             postausgangeintrag.Create(PosteintragTyp.Mail, Guid.NewGuid());
             DataRow drFrom = GetPostRow();
             DataRow drTo = postausgangeintrag.GetPostRow();

@@ -29,7 +29,7 @@ namespace Midetec.eCLib
         /// </summary>
         public PrintReportDocumente(string sprache)
         {
-            if (sprache == null) PreSelectedSprache = User.Sprache;
+            if (sprache == null) PreSelectedSprache = Midetec.eCLib.User.Sprache;
             else PreSelectedSprache = sprache;
         }
 

@@ -246,7 +246,7 @@ namespace Midetec.eCLib
         {
             // Defaults: the user's season and person, no collective order, info portal grid, all
             // time states.
-            SF_Data = new SanktionUndFristData(User.FK_KonzertSaisonGuid.ToString(), User.PK_Person, null, KontrollModusEnum.NotSet, FMMasterCLMode, User.FK_Client, 0, GridArtEnum.Infoportal, TimeStatus.Alle, fristKat);
+            SF_Data = new SanktionUndFristData(Midetec.eCLib.User.FK_KonzertSaisonGuid.ToString(), Midetec.eCLib.User.PK_Person, null, KontrollModusEnum.NotSet, FMMasterCLMode, Midetec.eCLib.User.FK_Client, 0, GridArtEnum.Infoportal, TimeStatus.Alle, fristKat);
             _FristenKategorie = fristKat;
         }
 
@@ -259,7 +259,7 @@ namespace Midetec.eCLib
         public SanktionUndFristenManagement(string fk_KonZertSaison, string pk_Person, string pk_KonZertSammelauftrag, KontrollModusEnum kontrollModus,
                                             FristenKategorie fristKat = FristenKategorie.Abweichung, int fkMenue = 0, GridArtEnum gridArt = GridArtEnum.Infoportal, TimeStatus timestatus = TimeStatus.Alle)
         {
-            SF_Data = new SanktionUndFristData(fk_KonZertSaison, pk_Person, pk_KonZertSammelauftrag, kontrollModus, FMMasterCLMode, User.FK_Client, fkMenue, gridArt, timestatus, fristKat);
+            SF_Data = new SanktionUndFristData(fk_KonZertSaison, pk_Person, pk_KonZertSammelauftrag, kontrollModus, FMMasterCLMode, Midetec.eCLib.User.FK_Client, fkMenue, gridArt, timestatus, fristKat);
             _FristenKategorie = fristKat;
         }
         #endregion
@@ -2099,10 +2099,10 @@ namespace Midetec.eCLib
             dr["PK_FristenManagementZuUser"] = currentPK;
             dr["FK_Fristenmanagement"] = FK_Fristenmanagement;
             // User.PK_Person must hold GUID text, or new Guid throws.
-            dr["FK_User"] = new Guid(User.PK_Person);
-            dr["ComputerName"] = User.ComputerInfo.ComputerName;
-            dr["UserDomainName"] = User.ComputerInfo.ComputerDomain;
-            dr["UserName"] = User.ComputerInfo.ComputerUser;
+            dr["FK_User"] = new Guid(Midetec.eCLib.User.PK_Person);
+            dr["ComputerName"] = Midetec.eCLib.User.ComputerInfo.ComputerName;
+            dr["UserDomainName"] = Midetec.eCLib.User.ComputerInfo.ComputerDomain;
+            dr["UserName"] = Midetec.eCLib.User.ComputerInfo.ComputerUser;
             dr["Local"] = true;     // wegen dem Laden der Locks erforderlich
 
             DtFristenManagementZuUser.Rows.Add(dr);

@@ -1380,7 +1380,7 @@ namespace Midetec.eCLib
                 // DsDaten show the new state.
                 var dt = getDataAccessObject("CheckDokumentFK_Objekt").GetDaten(new[] { fk_Dokument.ToString(), fk_Objekt.ToString(), inWorkflow ? "1" : "0", asLink ? "1" : "0" });
                 dt.Dispose();
-                Refresh(DsDaten, fk_Dokument.ToString(), User.ComputerInfo.ComputerName);
+                Refresh(DsDaten, fk_Dokument.ToString(), Midetec.eCLib.User.ComputerInfo.ComputerName);
             }
         }
 

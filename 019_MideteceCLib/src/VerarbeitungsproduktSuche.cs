@@ -1,4 +1,5 @@
 using System;
+using IDataAccessLayerBase;
 using System.Linq;
 using System.Data;
 using BusinessLayerBase;

@@ -369,9 +369,9 @@ namespace Midetec.eCLib
             // When param holds a processor, service assignments are filtered by that processor as
             // well. Otherwise they are filtered only by product and season.
             if (param.Length > 1)
-                mergeDsTable("VerarbeitungsproduktZuKonzertDienstleistung", false, param[0], User.KonzertSaison.PK_KonzertSaison.ToString(), param[1]);
+                mergeDsTable("VerarbeitungsproduktZuKonzertDienstleistung", false, param[0], Midetec.eCLib.User.KonzertSaison.PK_KonzertSaison.ToString(), param[1]);
             else
-                mergeDsTable("VerarbeitungsproduktZuKonzertDienstleistung", false, param[0], User.KonzertSaison.PK_KonzertSaison.ToString());
+                mergeDsTable("VerarbeitungsproduktZuKonzertDienstleistung", false, param[0], Midetec.eCLib.User.KonzertSaison.PK_KonzertSaison.ToString());
 
             mergeDsTable(_Etiketten, false, param[0]);
 
@@ -384,7 +384,7 @@ namespace Midetec.eCLib
             if (param.Length > 2)
                 DsDaten.Merge(dalPersonCOCToProduct.GetDaten(param[2]));
 
-            DataTable tblDaten = mergeDsTable(_VerarbeitungsproduktZuVerarbeiter, false, param[0], User.KonzertSaison.PK_KonzertSaison.ToString());
+            DataTable tblDaten = mergeDsTable(_VerarbeitungsproduktZuVerarbeiter, false, param[0], Midetec.eCLib.User.KonzertSaison.PK_KonzertSaison.ToString());
 
             if (tblDaten.Rows.Count > 0)
                 this.FK_Person = ConvertEx.GuidFromValue(tblDaten.Rows[0]["FK_PersonVerarbeiter"]);
@@ -460,7 +460,7 @@ namespace Midetec.eCLib
             colls["FK_Verarbeiter"].DefaultValue = new Guid(param[1]);
             // The season default is taken from the user's current concert season at the moment
             // this method is called, not at the moment a row is added.
-            colls["FK_Saison"].DefaultValue = new Guid(User.KonzertSaison.PK_KonzertSaison.ToString());
+            colls["FK_Saison"].DefaultValue = new Guid(Midetec.eCLib.User.KonzertSaison.PK_KonzertSaison.ToString());
             colls["WMEinheit"].DefaultValue = 0;
             colls["PMEinheit"].DefaultValue = 0;
             colls["WirklicheMenge"].DefaultValue = 0;
@@ -866,7 +866,7 @@ namespace Midetec.eCLib
                 CommitTran();
 
                 mergeDsTable("VerarbeitungsproduktZuKonzertDienstleistung", false,
-                    pk_verarbeitungsprodukt.ToString(), User.KonzertSaison.PK_KonzertSaison.ToString(), fk_verarbeiter.ToString());
+                    pk_verarbeitungsprodukt.ToString(), Midetec.eCLib.User.KonzertSaison.PK_KonzertSaison.ToString(), fk_verarbeiter.ToString());
 
                 // The certification monitor is reorganised only after a successful commit.
                 // Guid.Empty is passed as the first key, and only the product key is given.
@@ -891,7 +891,7 @@ namespace Midetec.eCLib
         }
         private Guid getPK_KonzertSaison()
         {
-            return new Guid(User.AktuelleKonzertSaison);
+            return new Guid(Midetec.eCLib.User.AktuelleKonzertSaison);
         }
 
         #region Procedure Kaskadiertes Löschen
@@ -905,7 +905,7 @@ namespace Midetec.eCLib
             Parameters.Add("@PK_VerarbeitungsproduktZuVerarbeiter", PK_VerarbeitungsproduktZuVerarbeiter);
             Parameters.Add("@FK_KonzertSaison", FK_KonzertSaison);
             Parameters.Add("@TimeStamp", DateTime.Now);
-            Parameters.Add("@FK_User", new Guid(User.PK_Person));
+            Parameters.Add("@FK_User", new Guid(Midetec.eCLib.User.PK_Person));
 
             ExecuteProcedurNonQuery("eCert_VerarbeitungsproduktZuVerarbeiterDeleteAll@Del", Parameters);
             // The subcontractor table is reloaded from the database after the procedure has run,
@@ -938,7 +938,7 @@ namespace Midetec.eCLib
             if (updZert && Convert.ToBoolean(LoadEinstellung("AutoUpdateZertProdukte", "true")))
             {
                 Zertifizierung objZert = new Zertifizierung();
-                this.DateTimeZert = objZert.UpdateZertifizierungProdukte(fk_Person, null, null, User.KonzertSaison.PK_KonzertSaison, this.DateTimeZert,
+                this.DateTimeZert = objZert.UpdateZertifizierungProdukte(fk_Person, null, null, Midetec.eCLib.User.KonzertSaison.PK_KonzertSaison, this.DateTimeZert,
                     art == "L" ? Zertifizierung.ZertObjektTypeKat.VerProduktLand : Zertifizierung.ZertObjektTypeKat.VerProdukt, null, null, fk_Produkt, true);
 
                 if (fk_LV != null)
@@ -949,7 +949,7 @@ namespace Midetec.eCLib
                         if (fk_personLV != Guid.Empty)
                         {
                             this.DateTimeZert = objZert.UpdateZertifizierungProdukte(fk_personLV,
-                                null, null, User.KonzertSaison.PK_KonzertSaison, this.DateTimeZert,
+                                null, null, Midetec.eCLib.User.KonzertSaison.PK_KonzertSaison, this.DateTimeZert,
                                 Zertifizierung.ZertObjektTypeKat.LVProdukte, null, null, fk_Produkt, true);
                         }
                     }
@@ -966,7 +966,7 @@ namespace Midetec.eCLib
             Parameters.Add("@PK_VerarbeitungsproduktZuVerarbeiter", PK_VerarbeitungsproduktZuVerarbeiter);
             Parameters.Add("@FK_KonzertSaison", FK_KonzertSaison);
             Parameters.Add("@TimeStamp", DateTime.Now);
-            Parameters.Add("@FK_User", new Guid(User.PK_Person));
+            Parameters.Add("@FK_User", new Guid(Midetec.eCLib.User.PK_Person));
 
             ExecuteProcedurNonQuery("eCert_VerarbeitungsproduktZuVerarbeiterDeaktivate@Del", Parameters);
             DataTable hilPKlv = addDsTable(_LohnVerarbeiterZuVerProdukt, _LohnVerarbeiterZuVerProdukt, true, false, PK_VerarbeitungsproduktZuVerarbeiter.ToString());
@@ -994,7 +994,7 @@ namespace Midetec.eCLib
         {
             IDataAccessLayerBase.ProzedurParameterCollection Parameters = new ProzedurParameterCollection();
             Parameters.Add("@PK_VerarbeitungsproduktZuVerarbeiter", PK_VerarbeitungsproduktZuVerarbeiter);
-            Parameters.Add("@FK_User", new Guid(User.PK_Person));
+            Parameters.Add("@FK_User", new Guid(Midetec.eCLib.User.PK_Person));
 
             ExecuteProcedurNonQuery("eCert_VerarbeitungsproduktZuVerarbeiterLohnVerarbeiterZuVerProdukt@Upd", Parameters);
         }

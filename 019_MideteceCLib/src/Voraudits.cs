@@ -426,7 +426,7 @@ namespace Midetec.eCLib
                     new ProzedurParameter("@ContactPerson", dr["ContactPerson"]),
                     new ProzedurParameter("@FK_KontrollModus", dr["FK_KontrollModus"]),
                     new ProzedurParameter("@PrintJobId", dr["PrintJobId"]),
-                    new ProzedurParameter("@FK_User", User.PK_Person) }, User.Sprache);
+                    new ProzedurParameter("@FK_User", Midetec.eCLib.User.PK_Person) }, Midetec.eCLib.User.Sprache);
                 spResult.Merge(dataSet);
             }
 

@@ -146,7 +146,7 @@ namespace Midetec.eCLib
             {
                 // The procedure is named "eCert_<businessObjectName>@Sel" and is called without
                 // parameters.
-                dsReturn = ExecuteProcedurDS(string.Format("eCert_{0}@Sel", businessObjectName), new ProzedurParameter[] { }, User.Sprache);
+                dsReturn = ExecuteProcedurDS(string.Format("eCert_{0}@Sel", businessObjectName), new ProzedurParameter[] { }, Midetec.eCLib.User.Sprache);
 
                 if (dsReturn.Tables.Count == 0)
                     throw new Exception("No tables returned!");

@@ -80,7 +80,7 @@ namespace Midetec.eCLib
             DsMeta = new DataSet();
             WSRelatedMethod dao = new WSRelatedMethod();
             // The third parameter is the user's person key; the other filters are left null.
-            dao.GetDaten(new string[] { null, null, User.PK_Person.ToString(), null });
+            dao.GetDaten(new string[] { null, null, Midetec.eCLib.User.PK_Person.ToString(), null });
             DataTable dtWSMethods = dao.DsDaten.Tables["WSRelatedMethod"];
             // The placeholder row has to be inserted before the rename and the merge, so it
             // appears in the lookup table too.

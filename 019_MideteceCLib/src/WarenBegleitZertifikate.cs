@@ -243,7 +243,7 @@ namespace Midetec.eCLib
                 ProzedurParameterCollection para = new ProzedurParameterCollection();
                 
                 para.Add(new ProzedurParameter("PK_WarenBegleitZertifikat", PK_WarenBegleitZertifikat));
-                para.Add(new ProzedurParameter("FK_User", User.PK_Person));
+                para.Add(new ProzedurParameter("FK_User", Midetec.eCLib.User.PK_Person));
 
                 ExecuteProcedurNonQuery("eCert_StorniereZertifikat@Upd", para);
             }

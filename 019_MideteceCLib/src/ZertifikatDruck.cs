@@ -801,7 +801,7 @@ namespace Midetec.eCLib
       drZertifizierungDruck["GueltigBis"] = DateTime.Now;
       drZertifizierungDruck["Anzahl"] = 1;
       drZertifizierungDruck["Bestaetigt"] = 0;
-      drZertifizierungDruck["FK_PersonAussteller"] = new Guid(User.PK_Person);
+      drZertifizierungDruck["FK_PersonAussteller"] = new Guid(Midetec.eCLib.User.PK_Person);
       drZertifizierungDruck["FK_KonZertSammelAuftrag"] = fK_KonzertSammelauftrag;
       drZertifizierungDruck["FK_ZertifizierungDruckVersionRef"] = FK_ZertifizierungDruckVersionRef;			
       drZertifizierungDruck["VonNr"] = 0;

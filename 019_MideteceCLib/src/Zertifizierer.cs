@@ -44,7 +44,7 @@ namespace Midetec.eCLib
             meta.Tables.Add(GetHilfsDatenLeer("AusbildungZuOrganStatus", StDeletedRow.Show));
 
             // The services are filtered by the current user's client.
-            meta.Tables.Add(GetAlleKonZertDienstleistungen("Dienstleistung", true, true, true, true, User.FK_Client));
+            meta.Tables.Add(GetAlleKonZertDienstleistungen("Dienstleistung", true, true, true, true, Midetec.eCLib.User.FK_Client));
         }
 
 
@@ -116,7 +116,7 @@ namespace Midetec.eCLib
             // any table is loaded. The value read is not used again in this method.
             FK_Organ = dsTemp.Tables["Zertifizierer"].Rows[0]["PK_Zertifizierer"].ToString();
             dsTemp.Tables.Add(daoTerritorialeAusbildungZuOrgan.GetDaten(new string[]{param[0]}));
-            dsTemp.Tables.Add(daoSpezialgebietZuOrgan.GetDaten(new string[] { param[0], "Spezialgebiet", User.FK_Client.ToString() }));
+            dsTemp.Tables.Add(daoSpezialgebietZuOrgan.GetDaten(new string[] { param[0], "Spezialgebiet", Midetec.eCLib.User.FK_Client.ToString() }));
             dsTemp.Tables.Add(daoSpracheZuOrgan.GetDaten(new string[] { param[0], "Sprache" }));
             dsTemp.Tables.Add(daoWarenGruppeZuOrgan.GetDaten(new string[]{param[0]}));
             // Unlike the other link tables, this one is merged into dsTemp rather than added to

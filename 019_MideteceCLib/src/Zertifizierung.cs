@@ -15,8 +15,6 @@ using eCert = ValnoVio.eCInterfaces;
 using ValnoVio.eCLib;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
-using EnumObjektFilter = Midetec.eCLib.ArbeitsListe.EnumObjektFilter;
-using static Midetec.eCLib.Translation.Translation;
 using Midetec.eCLib.Validation;
 using ValnoVio.eCInterfaces.Validation;
 using Midetec.eCLib.Zertifikate;
@@ -30,7 +28,6 @@ using System.Linq;
 
 namespace Midetec.eCLib {
     using Zert = Zertifizierung;
-    using static ValidationQueries;
     public class Zertifizierung : eCDataLib, eCert.IDataLib {
         #region Rollen
 

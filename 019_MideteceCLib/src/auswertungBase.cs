@@ -115,9 +115,9 @@ namespace Midetec.eCLib
         public void Suchen(ProzedurParameterCollection SQL)
         {
             if (!SQL.Contains("@Sprache"))
-                SQL.Add("@Sprache", User.Sprache);
+                SQL.Add("@Sprache", Midetec.eCLib.User.Sprache);
 
-            SQL.Add("@FK_User", User.PK_Person);
+            SQL.Add("@FK_User", Midetec.eCLib.User.PK_Person);
             // The procedure name is "eCert_" + table name + "@Sel", for example "eCert_X@Sel" for
             // table X; the timeout is 300 seconds.
             DataTable dt = ExecuteProcedur("eCert_" + SuchergebnisTablename + "@Sel", SuchergebnisTablename, SQL, null, 300);

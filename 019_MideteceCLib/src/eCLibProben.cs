@@ -1,4 +1,3 @@
-using Midetec.DataServices;
 using ValnoVio.eCInterfaces;
 using System;
 using System.Data;
