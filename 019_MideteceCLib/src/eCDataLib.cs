@@ -3372,7 +3372,7 @@ namespace Midetec.eCLib {
             col.ReadOnly = Readonly;
         }
 
-        protected void AddColumnWithValuesToDataTable(DataTable Table, String ColCaption, Type dataType, object Value, Boolean Readonly)
+        protected void AddColumnWithValuesToDataTable(DataTable Table, String ColCaption, Type dataType, object Value = null, Boolean Readonly = false)
         {
             //Gibt die Spalte schon in der Tabelle schon vorhanden oder ist die Tabelle Null, raus...
             if (Table.Columns.Contains(ColCaption))
