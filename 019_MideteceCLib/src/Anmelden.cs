@@ -128,7 +128,7 @@ namespace Midetec.eCLib
         /// </summary>
         private static DataRow AuthenticateInActiveDirectoryIntern(string login, string password, DataTable anmeldenDataTable)
         {
-            var user = new User { Name = login, Password = password, Domain = anmeldenDataTable.AsEnumerable().First().Field<string>("Domain") };
+            var user = new ValnoVio.eCInterfaces.DataContracts.User { Name = login, Password = password, Domain = anmeldenDataTable.AsEnumerable().First().Field<string>("Domain") };
             var accessActiveDirectoy = new Midetec.ActiveDirectoryAccessClient.AccessActiveDirectoy();
 
             if (accessActiveDirectoy.CheckAnmeldungActiveDirectory(user))

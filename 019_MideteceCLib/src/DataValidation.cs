@@ -64,8 +64,8 @@ namespace Midetec.eCLib
             IDataAccessLayerBase.IDataAccessObject doaValidation = getDataAccessObject("DataValidation");
             IDataAccessLayerBase.IDataAccessObject doaParameter = getDataAccessObject("DataValidationZuParameters");
 
-            DsDaten.Merge(doaValidation.GetDatenSuche());
-            DsDaten.Merge(doaParameter.GetDatenSuche());
+            DsDaten.Merge(doaValidation.GetDatenSuche(new string[0]));
+            DsDaten.Merge(doaParameter.GetDatenSuche(new string[0]));
 
             // Adding this relation throws if it already exists, so each call assumes DsDaten has
             // no relations yet.

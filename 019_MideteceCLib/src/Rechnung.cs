@@ -685,7 +685,7 @@ namespace Midetec.eCLib
             SetSaison(dr);
 
             // hole Adresse falls eine Vorhanden ist
-            DataTable dt2 = objAdresse.getAdresse(pkPerson.ToString());
+            DataTable dt2 = objAdresse.getAdresse(pkPerson);
             if (dt2.Rows.Count > 0)
             {
                 DataRow draAdr = dt2.Rows[0];

@@ -1430,7 +1430,7 @@ namespace Midetec.eCLib {
             return ExecuteProcedurScalar(Name, ObjectName, new ProzedurParameter[] { param });
         }
 
-        public object ExecuteProcedurScalar(string Name, ProzedurParameter[] param)
+        public object ExecuteProcedurScalar(string Name, params ProzedurParameter[] param)
         {
             return md.ExecuteProcedurScalar(Name, param);
         }
