@@ -118,6 +118,17 @@ namespace GemBox.Spreadsheet
 
         public ExcelCell this[int row, int column] { get { return Sheet.GetCell(row, column); } }
 
+        /// <summary>The cell at this position of the range (row by row).</summary>
+        public ExcelCell this[int index]
+        {
+            get
+            {
+                int width = LastColumn - FirstColumn + 1;
+                if (FirstRow == LastRow || width <= 0) return Sheet.GetCell(FirstRow, FirstColumn + index);
+                return Sheet.GetCell(FirstRow + index / width, FirstColumn + index % width);
+            }
+        }
+
         public CellRange GetSubrangeAbsolute(int firstRow, int firstColumn, int lastRow, int lastColumn)
         {
             return new CellRange(Sheet, firstRow, firstColumn, lastRow, lastColumn);
@@ -140,8 +151,10 @@ namespace GemBox.Spreadsheet
     public class ExcelRow
     {
         internal readonly ExcelWorksheet Sheet;
-        internal readonly int Index;
         internal ExcelRow(ExcelWorksheet sheet, int index) { Sheet = sheet; Index = index; }
+
+        /// <summary>Row number (0-based).</summary>
+        public int Index { get; private set; }
 
         /// <summary>Height in twips (1/20 point); -1 is the default height.</summary>
         public int Height { get; set; } = -1;

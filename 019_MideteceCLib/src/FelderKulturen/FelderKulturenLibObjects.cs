@@ -13,6 +13,10 @@ namespace Midetec.eCLib.FelderKulturen
 {
     public class FelderKulturenLibObjects : eCDataLib, IDataLib
     {
+        // IDataLib: loads the fields and crops; saves them for the current person and season.
+        void IDataLib.GetDaten(string[] param) { GetDaten(); }
+        void IDataLib.Update() { Update(objActPerson.PK_Kunde, PK_KonZertSaison); }
+
         #region Felder und Kulturen
         public FelderKulturen objFelderKulturen;
         public FelderKulturenOptionsHelper objOptions;
@@ -307,7 +311,7 @@ namespace Midetec.eCLib.FelderKulturen
 
         public string[] GetArrayFromFelder()
         {
-            string PK_KonzertSaison = User.KonzertSaison.PK_KonzertSaison.ToString();
+            string PK_KonzertSaison = Midetec.eCLib.User.KonzertSaison.PK_KonzertSaison.ToString();
             return objFelderKulturen.GetAlleAktivenFelder(PK_Landwirt.ToString(), PK_KonzertSaison).Rows.Cast<System.Data.DataRow>().Select(dr => dr["PK_Feldstueck"] + "|" + dr["FeldstueckNummer"] + "|" + dr["FeldstueckBezeichnung"]).ToArray();
         }
 
@@ -1200,7 +1204,7 @@ namespace Midetec.eCLib.FelderKulturen
 
                 // laden, falls noch nicht vorhanden
                 if (!IsFelderKulturenFelderSchnellEingabe)
-                    objFelderKulturen.GetDatenFelderSchnellEingabe(PK_Landwirt.ToString(), User.FK_KonzertSaisonGuid.ToString());
+                    objFelderKulturen.GetDatenFelderSchnellEingabe(PK_Landwirt.ToString(), Midetec.eCLib.User.FK_KonzertSaisonGuid.ToString());
 
                 // Felder Schnelleingabe eingeben
                 DataRow drFFS = objFelderKulturen.DsDaten.Tables["FelderKulturenFelderSchnellEingabe"].NewRow();
