@@ -9,7 +9,7 @@ namespace Midetec.eCLib
     /// <summary>
     /// businesslibrary eCert
     /// </summary>
-    public class AuftragZuHelpdeskMapping : eCDataLib, eCert.eCInterfaces.IDataLib
+    public class AuftragZuHelpdeskMapping : eCDataLib, ValnoVio.eCInterfaces.IDataLib
     {
         /// <summary>
         /// Static, so all instances share the same metadata set.
@@ -131,7 +131,7 @@ namespace Midetec.eCLib
             var PK_ID = Guid.NewGuid();
             var pc = new IDataAccessLayerBase.ProzedurParameterCollection();
             pc.Add("PK_ID", PK_ID);
-            pc.Add("FK_User", User.PK_Person);
+            pc.Add("FK_User", Midetec.eCLib.User.PK_Person);
             pc.Add("Simulate", simulate);
             this.ExecuteProcedurNonQuery("eCert_MantisSyncTFS@Refresh", pc);
             return PK_ID;

@@ -3,7 +3,6 @@ using System.Data;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using System.Data.SqlClient;
-using Midetec.eCLib.DataObjects;
 using System.Linq;
 using ValnoVio.Shared;
 using System.Windows.Forms;
@@ -112,7 +111,7 @@ namespace Midetec.eCLib
             // ForceRefresh set.
             ExecuteProcedurNonQuery("eCert_KontrollAuftragFileLink@Upd", new ProzedurParameter[] { new ProzedurParameter("@FK_KonzertsammelAuftrag",  PK_KonzertSammelauftrag),
                new ProzedurParameter("@ForceRefresh", true),
-               new ProzedurParameter("@FK_User",User.PK_Person)}, 300);
+               new ProzedurParameter("@FK_User",Midetec.eCLib.User.PK_Person)}, 300);
 
         }
 

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using Midetec.eCDal;
-using eCInterfaces;
-using Midetec.Core.Data;
 using ValnoVio.eCInterfaces;
+using Midetec.Core.Data;
 using Midetec.eCLib.WebSerienDoc;
 using Midetec.ProzedurAdapter;
 using IDataAccessLayerBase;
@@ -246,8 +245,8 @@ namespace Midetec.eCLib
                 dtHistory.Columns["Lohnverrechnung"].DefaultValue = drMitarbeiterReference["Lohnverrechnung"];
             }
 
-            dtHistory.Columns["FK_User"].DefaultValue = User.PK_Person;
-            dtHistory.Columns["LastUser"].DefaultValue = User.FullName;
+            dtHistory.Columns["FK_User"].DefaultValue = Midetec.eCLib.User.PK_Person;
+            dtHistory.Columns["LastUser"].DefaultValue = Midetec.eCLib.User.FullName;
             // The timestamp default is fixed when this method runs, not when a row is created.
             dtHistory.Columns["TimeStamp"].DefaultValue = DateTime.Now;
 

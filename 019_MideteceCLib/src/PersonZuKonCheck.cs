@@ -5,7 +5,6 @@ using IDataAccessLayerBase;
 using Midetec.Core;
 using Midetec.Core.Data;
 using ValnoVio.eCInterfaces;
-using Midetec.eCLib.PExport.ExporterBase;
 using Midetec.eCLib.ProzedurAdapter;
 
 namespace Midetec.eCLib
@@ -42,7 +41,7 @@ namespace Midetec.eCLib
             DsMeta.Tables.Add(GetHilfsDatenLeer("KonCheckZuPersonAktivFilter", StDeletedRow.Show));
             DsMeta.Tables.Add(GetHilfsDaten("Farben", StDeletedRow.Show));
 
-            DsMeta.Tables.Add(GetAlleKonZertDienstleistungen("Dienstleistung", false, false, true, true, User.FK_Client));
+            DsMeta.Tables.Add(GetAlleKonZertDienstleistungen("Dienstleistung", false, false, true, true, Midetec.eCLib.User.FK_Client));
 
             var dalKDLSMCmb = getDataAccessObject("KonzertdienstleisungSMCmb");
             var dtKDLSMCmb = dalKDLSMCmb.GetDaten();
