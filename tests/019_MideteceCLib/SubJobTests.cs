@@ -88,7 +88,7 @@ namespace Tests.ECLibSub
             var pars = new FilterFactory().GetParameters(instance, true).ToDictionary(p => p.Name, p => p.Value);
 
             Assert.Equal(new[] { "@Name", "@Menge", "@Init" }, pars.Keys.ToArray());
-            Assert.Null(pars["@Name"]);
+            Assert.Equal(DBNull.Value, pars["@Name"]);
             Assert.Equal(5, pars["@Menge"]);
             Assert.Equal(true, pars["@Init"]);
         }
