@@ -648,7 +648,7 @@ namespace DataAccessLayerBase
 			throw new System.Exception(methodNotImplemented);
 		}
 
-		public virtual System.Data.DataTable GetDatenSuche(string[] param)
+		public virtual System.Data.DataTable GetDatenSuche(params string[] param)
 		{
 			throw new System.Exception(methodNotImplemented);
 		}

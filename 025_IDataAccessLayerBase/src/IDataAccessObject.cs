@@ -184,7 +184,7 @@ namespace IDataAccessLayerBase
         bool IsClientApp { get; set; }
         bool IsServiceApp { get; set; }
 
-        DataTable GetDatenSuche(string[] param);
+        DataTable GetDatenSuche(params string[] param);
         DataTable GetDatenSuche(string[] param, bool loc);
         DataTable GetDaten();
         /// <summary>

@@ -10,7 +10,7 @@ namespace DataAccessLayerBase.BaseModule
         /// Searches pages by title; param[0] is required, param[1] (module) is optional and
         /// defaults to "0" when fewer than two values are given.
         /// </summary>
-        public override DataTable GetDatenSuche(string[] param)
+        public override DataTable GetDatenSuche(params string[] param)
         {
             DataTable tab = new DataTable();
             try
