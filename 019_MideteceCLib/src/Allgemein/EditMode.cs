@@ -6,9 +6,7 @@ using System.Data;
 using System.Linq;
 using Midetec.eCLib.AutoFill;
 using ValnoVio.eCInterfaces;
-using IDataAccessLayerBase = ValnoVio.IDataAccessLayerBase.IDataAccessLayerBase;
 using System.Diagnostics;
-using eCCoreLib.Allgemein;
 
 namespace Midetec.eCLib.Allgemein
 {

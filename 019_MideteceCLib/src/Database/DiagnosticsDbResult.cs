@@ -43,13 +43,13 @@ namespace Midetec.eCLib.Database
 		/// <summary>
 		/// Encapsulated DataTable containing excluded procedures
 		/// </summary>
-		public DataTable DtExcludedProcedures => GetDataTable(DataTableNameExcludedProcedures, mergeByMetaUpdate: true);
+		public DataTable DtExcludedProcedures => GetDataTable(DataTableNameExcludedProcedures, metaDaten: true);
 
 
 		/// <summary>
 		/// Encapsulated DataTable containing the diagnostics db result version "elch_2.1", this is the only supported result surrently.
 		/// </summary>
-		public DataTable DtDbResult => GetDataTable(DataTableName, mergeByMetaUpdate: false);
+		public DataTable DtDbResult => GetDataTable(DataTableName, metaDaten: false);
 
 		#endregion
 
@@ -117,7 +117,7 @@ namespace Midetec.eCLib.Database
 		/// <param name="sqlProcedureText">SQL text to be executed.</param>
 		public void ExecuteResult(string sqlProcedureText)
 		{
-			MetaDaten md = new MetaDaten();
+			MetaDaten md = new MetaDaten(IDataAccessLayerBase.ApplicationSettings.IsWebApp);
 			// The result table is renamed so that DtDbResult finds it under the fixed table name.
 			DataTable dtResult = md.ExecuteSqlTextAndGetResult(sqlProcedureText);
 			dtResult.TableName = DataTableName;

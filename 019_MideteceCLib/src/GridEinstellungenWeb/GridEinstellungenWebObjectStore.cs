@@ -1,6 +1,5 @@
 namespace Midetec.eCLib.GridEinstellungenWeb
 {
-	using Allgemein;
 	using BusinessLayerBase;
 	using Midetec.Core.Data;
 	using System;
@@ -9,7 +8,6 @@ namespace Midetec.eCLib.GridEinstellungenWeb
 	using System.Diagnostics;
 	using System.Linq;
 
-	using IBusinessLayerBase = IBusinessLayerBase.IBusinessLayerBase;
 
 	/// <summary>
 	/// One store per login ticket; it caches settings per page context so each page hits the

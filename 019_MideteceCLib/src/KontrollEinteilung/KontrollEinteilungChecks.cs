@@ -4,10 +4,7 @@ using System.Data;
 using System.Linq;
 using Midetec.Core;
 using Midetec.Core.Data;
-using eC.DataUtil;
 using ValnoVio.eCInterfaces;
-using EncryptionLib;
-using ecMessageLib;
 using IDataAccessLayerBase;
 
 namespace Midetec.eCLib.KontrollEinteilung
@@ -52,7 +49,7 @@ namespace Midetec.eCLib.KontrollEinteilung
 
             // Loads the check definitions for the user's product into DsDaten; CheckTable reads
             // that table back by the same name.
-            addDsTable("KontrollAuftragsChecks", new string[] { User.Produkt });
+            addDsTable("KontrollAuftragsChecks", new string[] { Midetec.eCLib.User.Produkt });
             var dt = CheckTable;
 
             // "Enabled" is a column held only in memory and added after loading. Every check

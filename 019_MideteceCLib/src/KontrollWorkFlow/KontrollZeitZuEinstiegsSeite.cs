@@ -1,5 +1,4 @@
 using System;
-using eCDataAccessLib;
 using System.Data;
 using BusinessLayerBase;
 using ValnoVio.Shared.Kontrolle;
@@ -73,7 +72,7 @@ namespace Midetec.eCLib.KontrollWorkFlow
 
         #region IDataLib
 
-        void IDataLib.GetDaten(params string[] param)
+        void IDataLib.GetDaten(string[] param)
         {
 
         }

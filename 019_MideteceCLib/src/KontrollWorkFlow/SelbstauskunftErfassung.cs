@@ -3,7 +3,6 @@ using System.Data;
 using System.Diagnostics;
 using System.Text;
 using Midetec.Core;
-using Midetec.eCLib.TypedObjects.Common;
 using ValnoVio.eCInterfaces;
 using BusinessLayerBase;
 using System.Collections.Generic;
@@ -94,7 +93,7 @@ namespace Midetec.eCLib.KontrollWorkFlow
         #endregion
         #region IDataLib
 
-        void IDataLib.GetDaten(params string[] param)
+        void IDataLib.GetDaten(string[] param)
         {
 
         }

@@ -8,8 +8,8 @@ using IDataAccessLayerBase;
 
 
 using Midetec.DataServices;
+using DataRow = System.Data.DataRow;
 using Midetec.Core;
-using ecLib.BusinessLayer.DataAccessLayerCommon;
 using Midetec.Core.Data;
 
 namespace Midetec.eCLib.MSC

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using ValnoVio.eCInterfaces;
-using Midetec.eCLib.ZertTransaktion;
-using ValnoVio.IDataAccessLayerBase;
+using IDataAccessLayerBase;
 using Midetec.eCLib.ZertAuftrag;
-using Midetec.eLib.Drive;
 
 namespace Midetec.eCLib.PersonenZertifizierung
 {
@@ -212,7 +210,7 @@ namespace Midetec.eCLib.PersonenZertifizierung
             try
             {
                 BeginnTran();
-                inZuPers.Update(row);
+                inZuPers.Update(new[] { row });
 
                 // Only modified certification rows at level 2 are saved, in the same transaction
                 // as the status change.

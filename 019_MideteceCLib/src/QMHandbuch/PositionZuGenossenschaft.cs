@@ -11,9 +11,8 @@ using IDataAccessLayerBase;
 using ValnoVio.eCInterfaces;
 using Midetec.eCLib;
 using Midetec.eCLib.WebSerienDoc;
-using DocumentManager;
+using ValnoVio.DocumentManager;
 using Midetec.Core;
-using eCInterfaces;
 using DocumentManagerBase;
 
 namespace Midetec.eCLib.QMHandbuch
@@ -521,7 +520,7 @@ namespace Midetec.eCLib.QMHandbuch
                 dao.Update(tbl);
                 CommitTran();
 
-                IWebSerienDokument docHelper = new WebSerienDokument(); // gegen cyclisches referenzieren (EMAIL)     
+                IWebSerienDoc docHelper = new WebSerienDokument(); // gegen cyclisches referenzieren (EMAIL)     
                 docHelper.refreshDokumente((Guid)tbl.Rows[0]["PK_QMHandbuchRevision"], (DateTime)DtQMHandbuch.Rows[0]["TimeStamp"], service, this);
             }
             catch

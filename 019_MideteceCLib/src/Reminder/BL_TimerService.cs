@@ -1,4 +1,3 @@
-using Midetec.eCLib.BusinessLayerBase;
 
 using System;
 using System.Data;
@@ -102,8 +101,7 @@ namespace Midetec.eCLib.Reminder
         }
 
         /// <summary>
-        /// Stops at the first row that fails, but still always returns true with an empty message.
-        /// The failure text is overwritten and lost.
+        /// Stops at the first row that fails and returns false with its failure text.
         /// </summary>
         public bool updateJob(ReminderSettingsInfo info, DataTable dt, out string message)
         {
@@ -112,7 +110,7 @@ namespace Midetec.eCLib.Reminder
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     if (!updateJobRow(dt.Rows[i], info.ExecProcedure, out message))
-                        break;
+                        return false;
                 }
             }
 
@@ -128,7 +126,7 @@ namespace Midetec.eCLib.Reminder
                 // before it is saved. It does not change the row's values.
                 dr.BeginEdit();
                 dr.EndEdit();
-                getDataAccessObject(procedure).Update(dr);
+                getDataAccessObject(procedure).Update(new[] { dr });
                 message = String.Empty;
                 return true;
             }
@@ -151,7 +149,7 @@ namespace Midetec.eCLib.Reminder
                 BeginnTran();
                 dr.BeginEdit();
                 dr.EndEdit();
-                dao.Update(dr);
+                dao.Update(new[] { dr });
 
                 message = String.Empty;
                 return true;

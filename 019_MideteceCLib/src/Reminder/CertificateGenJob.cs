@@ -1,3 +1,4 @@
+using Midetec.eCLib.Allgemein.Logging;
 using Midetec.Core.Diagnostics;
 using System;
 using System.Text;
@@ -6,8 +7,6 @@ using System.Data;
 using Midetec.ActiveDirectoryAccessClient;
 using ValnoVio.Shared;
 using System.Linq;
-using ValnoVio.Activity.Common;
-using ValnoVio.Shared.ConfigUtility;
 
 namespace Midetec.eCLib.Reminder
 {

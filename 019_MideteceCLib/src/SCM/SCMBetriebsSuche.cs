@@ -5,17 +5,12 @@ using System.Text;
 using System.Data;
 using System.IO;
 using ValnoVio.eCInterfaces;
-using ValnoVio.DataAccessLayerBase;
-using ValnoVio.BusinessLayerBase;
-using BusinessLayerBase;
-using ecBaseClasses.Admintool;
 using DataAccessLayerBase;
-using BusinessLayerBase.DataAccess.Berechtigung;
+using BusinessLayerBase;
 using Midetec.DataServices;
+using DataRow = System.Data.DataRow;
 using System.Windows.Forms;
-using MapInfoClasses;
 using Midetec.eCLib.ProzedurAdapter;
-using eCInterfaces;
 using Midetec.Core;
 using Midetec.Core.Data;
 using ValnoVio.DocumentManager;
@@ -220,7 +215,7 @@ namespace Midetec.eCLib.SCM
             string byte_string = "";
             Stream document = new MemoryStream();
             ValnoVio.DocumentManager.DocumentManager dm = new ValnoVio.DocumentManager.DocumentManager();
-            Document inDoc = dm.Transfer<Document>(ValnoVio.DocumentManagerBase.TransferArt.GetDocumentToStream, new Guid(pkDocument), ref document);
+            ValnoVio.DocumentManagerBase.Document inDoc = dm.Transfer<ValnoVio.DocumentManagerBase.Document>(ValnoVio.DocumentManagerBase.TransferArt.GetDocumentToStream, new Guid(pkDocument), ref document);
             if (inDoc.TotalResult_.Result_.Ok_ && document != null && document.Length > 0)
             {
                 //Sets the pointer of the file back to the start before saving the file to a stream.

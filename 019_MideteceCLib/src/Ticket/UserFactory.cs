@@ -1,10 +1,11 @@
+using User = BusinessLayerBase.Authentication.User;
 using System;
 using System.Data;
 using ValnoVio.CypherLib;
 using BusinessLayerBase.Authentication;
-using Anmelden = Midetec.eCLib.Allgemein.Anmelden;
-using ValnoVio.IBusinessLayerBase;
-using ValnoVio.IDataAccessLayerBase;
+using Anmelden = Midetec.eCLib.Anmelden;
+using IBusinessLayerBase;
+using IDataAccessLayerBase;
 namespace Midetec.eCLib.Ticket
 {
     /// <summary>

@@ -1,11 +1,8 @@
 namespace Midetec.eCLib.UmsatzDeklarationLizenzen
 {
     using System;
-    using Midetec.eCLib.AbsatzstatistikDeklaration;
     using System.Collections.Concurrent;
-    using ValnoVio.eCDataLayer;
     using System.Data.Common;
-    using DALE = ValnoVio.eCDataLayer.DataAccessLayerBaseE;
 
     public class UmsatzCalcBase
     {

@@ -1,3 +1,4 @@
+using Midetec.Core;
 using System;
 using System.Data;
 using Newtonsoft.Json;
@@ -7,6 +8,9 @@ namespace Midetec.eCLib.WebSerienDoc
 {
     public partial class WebSerienDokument : eCDataLib, ValnoVio.eCInterfaces.IDataLib, IWebSerienDoc
     {
+        // IDataLib: param[0] is the document category, param[1] the filter.
+        void ValnoVio.eCInterfaces.IDataLib.GetDaten(string[] param) { getDatenSuche(param[0], param.Length > 1 ? param[1] : null); }
+
         public const string _WebSerienDokument = "WebSerienDokument";
         public const string _VorlagenSuche = "VorlagenSuche";
         public const string PK_Document = "PKDocument";
@@ -75,7 +79,7 @@ namespace Midetec.eCLib.WebSerienDoc
             dt.Columns["FK_FileManagerFormVorlage"].DefaultValue = (int)_Master.FileManagerFormVorlage;
             dt.Columns["FK_SystemFileArtVorlage"].DefaultValue = _Master.FK_SystemFileArtVorlage;
             RegisterAutoSetPK(dt);
-            Midetec.eCLib.WebSerienDoc.SourceSafer.addWebUploadCols(dt);
+            Midetec.eCLib.SourceSafer.addWebUploadCols(dt);
 
             // The helper columns are added only if the query did not return them, so loading twice
             // does not fail on a duplicate column.

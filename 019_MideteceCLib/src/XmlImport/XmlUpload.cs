@@ -8,10 +8,9 @@ using System.Xml;
 using System.Xml.Schema;
 using Midetec.Core;
 using Midetec.Core.Data;
-using Midetec.Core.Log;
+using Midetec.Core.Diagnostics;
 using ValnoVio.eCInterfaces;
 using Midetec.eCLib;
-using Midetec.ProzedurAdapter.ProzedurAdapter;
 using IBusinessLayerBase;
 using BusinessLayerBase;
 using IDataAccessLayerBase;
@@ -410,7 +409,7 @@ namespace Midetec.eCLib.XmlImport
 			}
 			else
 			{
-				FillDaten("XmlImportJournalWithHistory",Guid.Empty.ToString(),PkXmlImport.ToString(),ImportSessionId.ToString(), xmlDataTableName:DataTableImportJournal );
+				FillDaten("XmlImportJournalWithHistory", new string[] { Guid.Empty.ToString(), PkXmlImport.ToString(), ImportSessionId.ToString() }, SearchMethod.Equal, DataTableImportJournal);
 			}
 		}
 

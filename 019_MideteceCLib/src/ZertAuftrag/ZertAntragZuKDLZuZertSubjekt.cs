@@ -2,16 +2,13 @@ using System;
 using System.Data;
 using System.Linq;
 
-using eCInterfaces;
+using ValnoVio.eCInterfaces;
 using DataAccessLayerBase;
 
 
 using IBWerkzeuge = IBusinessLayerBase.Werkzeuge.Werkzeuge;
 
-using ValnoVio.eCInterfaces;
 
-using Zertauftragbaum=ValnoVio.eCInterfaces.eCertConstants.ZertauftragBaum_Constants;
-using Zertaendern=ValnoVio.eCInterfaces.eCertConstants.ZertauftragsAenderungEditFormular_Constants;
 
 namespace Midetec.eCLib.ZertAuftrag
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValnoVio.eCLib.CoreDataLib;
+using Midetec.eCLib;
 using ValnoVio.eCInterfaces;
 using System.Data;
 
@@ -184,7 +184,7 @@ namespace Midetec.eCLib.Filters.Types {
             {
                 // Passes the person's key itself rather than the bar-joined string the other
                 // branch produces.
-                param.Add(new FilterParameter(this.User.PK_Person));
+                param.Add(new FilterParameter(Midetec.eCLib.User.PK_Person));
             }
             else {
                 return new FilterParameter[] {

@@ -7,8 +7,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using System.Net;
-using ValnoVio.ReminderBase.Interfaces;
-using ValnoVio.ReminderBase;
 
 namespace Midetec.eCLib.Reminder.ServiceExportJob
 {
@@ -54,7 +52,7 @@ namespace Midetec.eCLib.Reminder.ServiceExportJob
             // appended.
             var serviceRoute = $"{ objServiceExport.LoadEinstellung($"ServiceCall.{type}")}{requestObject.Route}";
 
-            var sendRequest = Task.Run(() =>
+            var sendRequest = System.Threading.Tasks.Task.Run(() =>
             {
                 var requestTask = ExecuteRequestAsync(requestObject, serviceRoute);
 
