@@ -78,6 +78,10 @@ namespace ValnoVio.DocumentManagerBase
         UndoCheckoutFromDatabase = UndoCheckout,
         /// <summary>Nachführen des Undo Checkout in der Datenbank (Halter und Status zurücksetzen)</summary>
         UndoCheckoutUpdateOnline = PostUndoCheckout,
+        /// <summary>Kopie des Dokumentes an weitere Objekte (CopyItem.CopyObjects)</summary>
+        CopyDocumentToObjects = Copy,
+        /// <summary>Dokument vom Objekt entfernen (Markierung in Datenbank auf gelöscht)</summary>
+        DeleteDocumentFromObject = Delete,
 
         // Commands of their own: each is tested beside one of the commands above (in the same
         // switch or as a further flag), so each takes a bit still free.

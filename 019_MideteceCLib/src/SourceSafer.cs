@@ -162,13 +162,13 @@ namespace Midetec.eCLib
                     params1.CopySystemfileart = (int)systemfileart;
                 // A missing or null FK_FileManagerForm is passed on as -1.
                 params1.CopyFilemanagerFormKey = row.FieldI("FK_FileManagerForm", -1);
-                new ValnoVio.DocumentManager.DocumentManager().Transfer(TransferArt.CopyDocumentToObjects, pkDocument, params1, null, null); 
+                new ValnoVio.DocumentManager.DocumentManager().Transfer(ValnoVio.DocumentManagerBase.TransferArt.CopyDocumentToObjects, pkDocument, params1, null, null); 
             }
         }
 
         public void RemoveDocument(Guid pk_Document)
         {
-            documentManager.Transfer(TransferArt.DeleteDocumentFromObject, pk_Document);
+            documentManager.Transfer(ValnoVio.DocumentManagerBase.TransferArt.DeleteDocumentFromObject, pk_Document);
         }
 
         public bool SoureSaferCheckFileToCheckOut(string PK_Document)
@@ -419,7 +419,7 @@ namespace Midetec.eCLib
             param.CopySystemfileart = Systemfileart;
             param.CopyFilemanagerFormKey = (int) formkey;
             param.CopyObjects.AddRange(fk_ObjektArr);
-            var doc = documentManager.Transfer<Document>(TransferArt.CopyDocumentToObjects, pk_document, param, fk_person, fk_person2);
+            var doc = documentManager.Transfer<ValnoVio.DocumentManagerBase.Document>(ValnoVio.DocumentManagerBase.TransferArt.CopyDocumentToObjects, pk_document, param, fk_person, fk_person2);
         }
 
         /// <summary>

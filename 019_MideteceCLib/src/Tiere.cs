@@ -603,10 +603,10 @@ namespace Midetec.eCLib
                     if (dtTiergruppen.ExtendedProperties["dateTimeZert"]!=null)
                         dtTriggerTimeStamp = (DateTime?)dtTiergruppen.ExtendedProperties["dateTimeZert"];
 
-                    dtTriggerTimeStamp = zert.UpdateZertifizierungProdukte(FkLandwirt:(Guid?)null, FkKunde:pk_Kunde, FkAnschrift:(Guid?)null,
-                                            FkKonZertSaison:fk_KonZertSaison, SessionTimestamp: dtTriggerTimeStamp, 
-                                            ZertObjektTypeKat:Zertifizierung.ZertObjektTypeKat.Tiere, pkTierhaltung:(Guid?)null, pkOberflaeche:(Guid?)null, pkOberflaecheZuTierhaltung:(Guid?)null,
-                                            writeZert:true);
+                    dtTriggerTimeStamp = zert.UpdateZertifizierungProdukte(fk_Person:null, fk_Kunde:pk_Kunde, fk_ZertAuftrag:null,
+                                            fk_KonzertSaison:fk_KonZertSaison, timestampZert: dtTriggerTimeStamp, 
+                                            fk_ZertObjektTypeKat:Zertifizierung.ZertObjektTypeKat.Tiere, fk_Kdl:null, fk_KZA:null, fk_ProduktFilter:null,
+                                            nurAktive:true);
                     dtTiergruppen.ExtendedProperties["dateTimeZert"]=dtTriggerTimeStamp;
 
                     // The monitor reorganisation needs a customer key; it is skipped for an empty

@@ -596,7 +596,7 @@ namespace Midetec.eCLib {
         /// <param name="fkZertauftrag">PK Zertifizierungsauftrag</param>
         /// <param name="fkKunde">PK Kunde</param>
         /// <param name="kontrollModus">Finaler oder nichtfinaler Kontrollmodus</param>
-        public DataTable GetDaten(Guid? fkZertauftrag, Guid? fkZertAntrag, string fkKunde, string fkSaison, string fkKza, string fkKdl, string fkProduktFilter, ZertObjektTypeKat zertObjektTypeKat, ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum kontrollModus) {
+        public DataTable GetDaten(Guid? fkZertauftrag, Guid? fkZertAntrag, string fkKunde, string fkSaison, string fkKza, string fkKdl, string fkProduktFilter, ZertObjektTypeKat zertObjektTypeKat = ZertObjektTypeKat.All, ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum kontrollModus = ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum.nichtfinal) {
             string kontrollModusString = GetKontrollModusString(kontrollModus);
             DataTable dt = addDsTable("ZertifizierungAuftrag", _Zertifizierung, true, new string[] {
                 !fkZertauftrag.HasValue ? null : fkZertauftrag.ToString(), !fkZertAntrag.HasValue ? null : fkZertAntrag.ToString(), fkKza, fkKdl, fkProduktFilter, ((int)zertObjektTypeKat).ToString(), kontrollModusString
@@ -1457,7 +1457,7 @@ namespace Midetec.eCLib {
         /// Fegt die MasterProdukte in das Archiv und fügt die Produkte des gezogenen Produktestamm an.
         /// </summary>      
         /// /// STP "eArbeitsliste.ZertifizierungsListe.dll" => ZertifizierungsUebersicht.DataForZertifizierung.UpdateZertifizierung()
-        public DateTime? UpdateZertifizierungProdukte(Guid? fk_Person, Guid? fk_Kunde, Guid? fk_ZertAuftrag, Guid? fk_KonzertSaison, DateTime? timestampZert, ZertObjektTypeKat fk_ZertObjektTypeKat, Guid? fk_Kdl, Guid? fk_KZA, Guid? fk_ProduktFilter, bool nurAktive = true) {
+        public DateTime? UpdateZertifizierungProdukte(Guid? fk_Person, Guid? fk_Kunde, Guid? fk_ZertAuftrag, Guid? fk_KonzertSaison, DateTime? timestampZert, ZertObjektTypeKat fk_ZertObjektTypeKat, Guid? fk_Kdl = null, Guid? fk_KZA = null, Guid? fk_ProduktFilter = null, bool nurAktive = true) {
             var da = getDataAccessObject("ZertifizierungProdukt", true);
             using (DataTable dt = new DataTable()) {
                 dt.Columns.Add("FK_Person", typeof(Guid));

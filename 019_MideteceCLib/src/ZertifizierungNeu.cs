@@ -4,6 +4,7 @@ using System.Data;
 using ValnoVio.eCInterfaces;
 using IDataAccessLayerBase;
 using System.Linq;
+using Midetec.ActiveDirectoryAccess.LinqExtentions;
 
 namespace Midetec.eCLib
 {
@@ -140,20 +141,20 @@ namespace Midetec.eCLib
 
     /// <summary>
     /// Extension overloads that turn any sequence into a DataTable through
-    /// ObjectShredder&lt;T&gt;.Shred. The short form passes no target table and no load option.
+    /// ObjectConverter&lt;T&gt;.Convert (026). The short form passes no target table and no load option.
     /// </summary>
     public static class CustomLINQtoDataSetMethods
     {
         public static DataTable CopyToDataTable<T>(this IEnumerable<T> source)
         {
-            return new ObjectShredder<T>().Shred(source, null, null);
+            return new ObjectConverter<T>().Convert(source, null, null);
         }
 
         public static DataTable CopyToDataTable<T>(this IEnumerable<T> source,
                                                     DataTable table,
-                                                    LoadOption? options)
+                                                    LoadOption? options = null)
         {
-            return new ObjectShredder<T>().Shred(source, table, options);
+            return new ObjectConverter<T>().Convert(source, table, options);
         }
 
     }

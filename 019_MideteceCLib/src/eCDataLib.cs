@@ -1254,7 +1254,7 @@ namespace Midetec.eCLib {
         /// <param name="Name">Name der ausgeführten Procedur</param>
         /// <param name="param">Eigenschaften der Procedur</param>
         /// <returns>Gibt eine DataTable mit ausgeführter Procedur zurück.</returns>
-        public DataTable ExecuteProcedur(string Name, ProzedurParameter[] param)
+        public DataTable ExecuteProcedur(string Name, params ProzedurParameter[] param)
         {
             // This overload always uses the current user's language and a 30-second timeout.
             return md.ExecuteProcedur(Name, (string)null, param, Midetec.eCLib.User.Sprache, 30, Midetec.eCLib.User.PK_Person);
