@@ -655,9 +655,9 @@ namespace Midetec.eCLib
         public void GetDaten(string pk_Document, string fileName, string fk_SystemFileArt,
                              string datVon, string datBis, string computerName, string kategorien,
                              string contentType, string fileSize, string fk_objekt,
-                             string fk_PersonFilter, string init, bool loadLocal,
-                             string fk_CheckedOutUser, string checkedOutStatus, string Gruppe, string MandantSel, 
-                             string deleted, FilemanagerFormKey formKey, bool useAsFilter = false, bool formIsFilter = false, FilemanagerFormKey? formKeyFilter = null, FilemanagerFormKey[] formKeyArr = null, FilemanagerFormKey[] formKeyFilterArr = null, 
+                             string fk_PersonFilter = null, string init = null, bool loadLocal = false,
+                             string fk_CheckedOutUser = null, string checkedOutStatus = null, string Gruppe = null, string MandantSel = null, 
+                             string deleted = null, FilemanagerFormKey formKey = FilemanagerFormKey.NotSet, bool useAsFilter = false, bool formIsFilter = false, FilemanagerFormKey? formKeyFilter = null, FilemanagerFormKey[] formKeyArr = null, FilemanagerFormKey[] formKeyFilterArr = null, 
                              int filetypeGrouping = 0, int documentGruppeSource = -1, int[] systemFileArtArr = null, int[] fk_DocumentWebStatus = null, bool? dontShowOnSiteAddedByPerson = null, bool? editDuringWorkflow = null)
         {
             GetDaten(GetDatenProzedurAdapter(pk_Document, fileName, fk_SystemFileArt, datVon, datBis, computerName, 
