@@ -162,13 +162,13 @@ namespace Midetec.eCLib
                     params1.CopySystemfileart = (int)systemfileart;
                 // A missing or null FK_FileManagerForm is passed on as -1.
                 params1.CopyFilemanagerFormKey = row.FieldI("FK_FileManagerForm", -1);
-                new ValnoVio.DocumentManager.DocumentManager().Transfer(TransferArt.CopyDocumentToObjects, pkDocument, params1, null, null); 
+                new ValnoVio.DocumentManager.DocumentManager().Transfer(ValnoVio.DocumentManagerBase.TransferArt.CopyDocumentToObjects, pkDocument, params1, null, null); 
             }
         }
 
         public void RemoveDocument(Guid pk_Document)
         {
-            documentManager.Transfer(TransferArt.DeleteDocumentFromObject, pk_Document);
+            documentManager.Transfer(ValnoVio.DocumentManagerBase.TransferArt.DeleteDocumentFromObject, pk_Document);
         }
 
         public bool SoureSaferCheckFileToCheckOut(string PK_Document)
@@ -419,7 +419,7 @@ namespace Midetec.eCLib
             param.CopySystemfileart = Systemfileart;
             param.CopyFilemanagerFormKey = (int) formkey;
             param.CopyObjects.AddRange(fk_ObjektArr);
-            var doc = documentManager.Transfer<Document>(TransferArt.CopyDocumentToObjects, pk_document, param, fk_person, fk_person2);
+            var doc = documentManager.Transfer<ValnoVio.DocumentManagerBase.Document>(ValnoVio.DocumentManagerBase.TransferArt.CopyDocumentToObjects, pk_document, param, fk_person, fk_person2);
         }
 
         /// <summary>
@@ -655,9 +655,9 @@ namespace Midetec.eCLib
         public void GetDaten(string pk_Document, string fileName, string fk_SystemFileArt,
                              string datVon, string datBis, string computerName, string kategorien,
                              string contentType, string fileSize, string fk_objekt,
-                             string fk_PersonFilter, string init, bool loadLocal,
-                             string fk_CheckedOutUser, string checkedOutStatus, string Gruppe, string MandantSel, 
-                             string deleted, FilemanagerFormKey formKey, bool useAsFilter = false, bool formIsFilter = false, FilemanagerFormKey? formKeyFilter = null, FilemanagerFormKey[] formKeyArr = null, FilemanagerFormKey[] formKeyFilterArr = null, 
+                             string fk_PersonFilter = null, string init = null, bool loadLocal = false,
+                             string fk_CheckedOutUser = null, string checkedOutStatus = null, string Gruppe = null, string MandantSel = null, 
+                             string deleted = null, FilemanagerFormKey formKey = FilemanagerFormKey.NotSet, bool useAsFilter = false, bool formIsFilter = false, FilemanagerFormKey? formKeyFilter = null, FilemanagerFormKey[] formKeyArr = null, FilemanagerFormKey[] formKeyFilterArr = null, 
                              int filetypeGrouping = 0, int documentGruppeSource = -1, int[] systemFileArtArr = null, int[] fk_DocumentWebStatus = null, bool? dontShowOnSiteAddedByPerson = null, bool? editDuringWorkflow = null)
         {
             GetDaten(GetDatenProzedurAdapter(pk_Document, fileName, fk_SystemFileArt, datVon, datBis, computerName, 
