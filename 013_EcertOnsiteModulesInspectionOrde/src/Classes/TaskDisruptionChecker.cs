@@ -299,7 +299,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Classes
                                                     // document before the comparison.
                                                     if (document.HashCode == null)
                                                     {
-                                                        LocalDocumentInspector di2 = new LocalDocumentInspector();
+                                                        Ecert.Onsite.Core.Data.Classes.LocalDocumentInspector di2 = new Ecert.Onsite.Core.Data.Classes.LocalDocumentInspector();
                                                         document.HashCode = di2.GenerateHashCode(document);
                                                     }
                                                     if (!serviceState.Loader.GetDocumentInformation(document.Id, "DE-DE").HashCode.SequenceEqual(document.HashCode))
@@ -377,7 +377,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Classes
                                                             UploadDownloadCounter.RemoveDownload(orderItem.ID);
                                                         });
 
-                                                        DocumentTaskBase dt = DocumentTaskFactory.CreateTask(DocumentTaskType.Download, orderItem, new StatusUpdaterProxy(this.documentManagerFormObject), QueuePriority.Queue512, inspectionOrder);
+                                                        DocumentTask dt = DocumentTaskFactory.CreateTask(DocumentTaskType.Download, orderItem, new StatusUpdaterProxy(this.documentManagerFormObject), QueuePriority.Queue512, inspectionOrder);
                                                         dt.Execute();
                                                     }
                                                 }
@@ -394,7 +394,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Classes
                                                                 StatusUpdater.Download(inspectionOrder, null);
                                                                 UploadDownloadCounter.RemoveDownload(orderItem.ID);
                                                             });
-                                                            DocumentTaskBase dt = DocumentTaskFactory.CreateTask(DocumentTaskType.Download, orderItem, new StatusUpdaterProxy(this.documentManagerFormObject), QueuePriority.Queue512, inspectionOrder);
+                                                            DocumentTask dt = DocumentTaskFactory.CreateTask(DocumentTaskType.Download, orderItem, new StatusUpdaterProxy(this.documentManagerFormObject), QueuePriority.Queue512, inspectionOrder);
                                                             dt.Execute();
                                                         }
                                                     }
@@ -420,7 +420,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Classes
                                                             StatusUpdater.Upload(InspectionOrderStorage.Instance.Load(orderItem.ID), null);
                                                             UploadDownloadCounter.RemoveUpload(orderItem.ID);
                                                         });
-                                                        DocumentTaskBase dt = DocumentTaskFactory.CreateTask(DocumentTaskType.Upload, orderItem, new StatusUpdaterProxy(this.documentManagerFormObject), QueuePriority.Queue512, inspectionOrder);
+                                                        DocumentTask dt = DocumentTaskFactory.CreateTask(DocumentTaskType.Upload, orderItem, new StatusUpdaterProxy(this.documentManagerFormObject), QueuePriority.Queue512, inspectionOrder);
                                                         dt.Execute();
                                                     }
                                                 }
@@ -437,7 +437,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Classes
                                                                 StatusUpdater.Upload(InspectionOrderStorage.Instance.Load(orderItem.ID), null);
                                                                 UploadDownloadCounter.RemoveUpload(orderItem.ID);
                                                             });
-                                                            DocumentTaskBase dt = DocumentTaskFactory.CreateTask(DocumentTaskType.Download, orderItem, new StatusUpdaterProxy(this.documentManagerFormObject), QueuePriority.Queue512, inspectionOrder);
+                                                            DocumentTask dt = DocumentTaskFactory.CreateTask(DocumentTaskType.Download, orderItem, new StatusUpdaterProxy(this.documentManagerFormObject), QueuePriority.Queue512, inspectionOrder);
                                                             dt.Execute();
                                                         }
                                                     }

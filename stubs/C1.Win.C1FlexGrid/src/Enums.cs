@@ -43,7 +43,8 @@ namespace C1.Win.C1FlexGrid
         Below,
         Both,
         Flat,
-        UserClick
+        UserClick,
+        FixedCol
     }
 
     public enum DrawModeEnum
