@@ -53,6 +53,14 @@ namespace InspectionOrderServiceStub
 
         private static void Serve(HttpListenerContext context)
         {
+            // The root answers plainly: the Onsite program checks its connection there
+            // (InternetCheckUrl) before it logs in.
+            if (context.Request.Url.AbsolutePath == "/")
+            {
+                context.Response.StatusCode = 200;
+                context.Response.Close();
+                return;
+            }
             try
             {
                 HttpRuntime.ProcessRequest(new ListenerWorkerRequest(context));

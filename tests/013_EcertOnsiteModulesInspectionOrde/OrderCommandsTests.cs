@@ -1,0 +1,254 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Ecert.Onsite.Core.Commands;
+using Ecert.Onsite.Core.Services;
+using Ecert.Onsite.DocumentBase;
+using Ecert.Onsite.Modules.InspectionOrder;
+using Ecert.Onsite.Modules.InspectionOrder.Classes;
+using Ecert.Onsite.Modules.InspectionOrder.Commands;
+using Ecert.Onsite.UI;
+using Tests.InspectionOrderService;
+using Microsoft.CSharp;
+using ValnoVio.Shared;
+using Xunit;
+using Timer = System.Windows.Forms.Timer;
+
+namespace Tests.EcertOnsiteModulesInspectionOrder
+{
+    /// <summary>
+    /// The inspection-order commands as the Onsite program runs them: Ecert.Onsite.exe's Main in
+    /// a process of its own (as in the 012 start tests), its profile pointed at the
+    /// InspectionOrderService stand-in; once the window is idle a probe runs a command through the
+    /// command service and answers the dialogs (login, selection) as a user would. Under Xvfb.
+    /// </summary>
+    // The program creates web-service clients, so these run in the web-service test process.
+    [Trait("Process", "WebServiceClient")]
+    public class OrderCommandsTests
+    {
+        /// <summary>
+        /// Runs Main in a process of its own (a small exe beside the program, so that its config
+        /// file is the one the program reads again once it has made a web-service client), the
+        /// profile pointed at the stand-in; the probe's answer comes back on its output.
+        /// </summary>
+        private static string RunProgram(OnsiteServer server, string job)
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            string profile = "TestOrderCommands" + Guid.NewGuid().ToString("N");
+            string exe = Path.Combine(dir, profile + ".exe");
+            var options = new CompilerParameters(new[] { typeof(OrderCommandsTests).Assembly.Location }, exe) { GenerateExecutable = true };
+            string source = "public static class P { [System.STAThread] public static void Main(string[] a) { Tests.EcertOnsiteModulesInspectionOrder.OrderCommandsTests.ProbeMain(a); } }";
+            Assert.Empty(new CSharpCodeProvider().CompileAssemblyFromSource(options, source).Errors);
+            File.WriteAllText(exe + ".config", File.ReadAllText(Path.Combine(dir, "Ecert.Onsite.exe.config"))
+                .Replace("Name=\"Local\"", "Name=\"" + profile + "\"")
+                .Replace("OnStartup\" value=\"true\"", "OnStartup\" value=\"false\"")
+                .Replace("http://127.0.0.1:5380/", server.Url.Replace("InspectionOrderService.asmx", "")));
+            try
+            {
+                using (Process process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + job) { UseShellExecute = false, RedirectStandardOutput = true }))
+                {
+                    string answer = process.StandardOutput.ReadToEnd().Trim();
+                    process.WaitForExit();
+                    return answer;
+                }
+            }
+            finally
+            {
+                File.Delete(exe);
+                File.Delete(exe + ".config");
+                var data = new DirectoryInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Example Vendor", "Ecert.Onsite", "Profiles." + profile));
+                if (data.Exists)
+                    data.Delete(true);
+            }
+        }
+
+        public static void ProbeMain(string[] args)
+        {
+            AppDomain.CurrentDomain.SetData("job", args[0]);
+            Probe.Install();
+            Ecert.Onsite.Program.Main();
+            Console.WriteLine(AppDomain.CurrentDomain.GetData("answer"));
+        }
+
+        /// <summary>
+        /// Runs inside the program.
+        /// </summary>
+        private static class Probe
+        {
+            private static readonly List<string> s_messages = new List<string>();
+
+            public static void Install()
+            {
+                Application.Idle += Idle;
+            }
+
+            private static void Idle(object sender, EventArgs e)
+            {
+                Application.Idle -= Idle;
+                HostForm host = (HostForm)ServiceManager.Current.GetService<IRuntimeService>();
+                var dialogs = new Timer { Interval = 200 };
+                dialogs.Tick += delegate { AnswerDialogs(); };
+                dialogs.Start();
+                string answer;
+                try
+                {
+                    RegisterCommands();
+                    switch ((string)AppDomain.CurrentDomain.GetData("job"))
+                    {
+                        case "upload":
+                            answer = Upload();
+                            break;
+                        default:
+                            answer = ShowDocumentManager(host);
+                            break;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    answer = ex.ToString();
+                }
+                dialogs.Stop();
+                AppDomain.CurrentDomain.SetData("answer", string.Join("|", new[] { answer }.Concat(s_messages)));
+                host.Close();
+            }
+
+            /// <summary>
+            /// The commands the inspection-order module registers when it attaches.
+            /// </summary>
+            private static void RegisterCommands()
+            {
+                ICommandProviderService commands = ServiceManager.Current.GetService<ICommandProviderService>();
+                foreach (Command command in new Command[] { new UploadOrderCommand(), new ShowDocumentManagerCommand() })
+                {
+                    try
+                    {
+                        commands.Add(command);
+                    }
+                    catch (ArgumentException)
+                    {
+                        // registered by the module
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Logs in when the login form asks; message boxes are noted (they become part of the
+            /// answer) and closed.
+            /// </summary>
+            private static void AnswerDialogs()
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    if (form is LoginForm && form.Visible)
+                    {
+                        form.Controls.Find("txtUsername", true)[0].Text = "inspector";
+                        form.Controls.Find("txtPassword", true)[0].Text = "onsite";
+                        ((Button)form.Controls.Find("btnOk", true)[0]).PerformClick();
+                    }
+                    else if (form.GetType().Name == "MessageBoxForm")
+                    {
+                        FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                        lock (s_messages)
+                            s_messages.Add((text != null ? text.GetValue(form) : null) + " (" + form.Text + ")");
+                        form.BeginInvoke(new Action(form.Close));
+                    }
+                }
+            }
+
+            private static void WaitFor(Func<bool> done)
+            {
+                DateTime end = DateTime.Now.AddSeconds(60);
+                while (!done() && DateTime.Now < end)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+            }
+
+            private static string ShowDocumentManager(HostForm host)
+            {
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("ShowDocumentManager", null);
+                Form manager = host.MdiChildren.Single(f => f.Name == "DocumentManager");
+
+                // A transfer reports its document to the manager.
+                var document = new Document { Id = Guid.NewGuid(), OrderId = Guid.NewGuid(), Name = "Stall.jpg" };
+                new Ecert.Onsite.Document.StatusUpdaterProxy(DocumentManagerFormObject.CreateInstance()).AddDocument(document);
+                document.Ready = true;
+                DataGridView grid = (DataGridView)manager.Controls.Find("grdDocuments", true)[0];
+                WaitFor(() => grid.Rows.Count == 1 && Equals(grid.Rows[0].Cells["Ready"].Value, true));
+                return string.Join(";", manager.Visible, grid.Rows[0].Cells["Name"].Value, grid.Rows[0].Cells["Ready"].Value);
+            }
+
+            /// <summary>
+            /// The order is downloaded into the local store, a note is edited and a document added
+            /// (as the documents page adds one); the overview's upload button then hands the order
+            /// to the "UploadOrder" command.
+            /// </summary>
+            private static string Upload()
+            {
+                IRuntimeService runtime = ServiceManager.Current.GetService<IRuntimeService>();
+                runtime.RequestLogin(false);
+                Guid id = OnsiteServer.Order;
+                using (DataSet data = runtime.Loader.DownloadOrder_MKII(id, "en-GB"))
+                using (var stream = new MemoryStream())
+                {
+                    DataSetWriter.WriteXml(data, stream, XmlWriteMode.WriteSchema);
+                    stream.Position = 0;
+                    runtime.Loader.DownloadOrderEnd(id);
+                    InspectionOrderStorage.Instance.Import(id + ".xml", stream);
+                }
+
+                InspectionOrderStorage.Instance.Load(id).Save();
+                var order = InspectionOrderStorage.Instance.Load(id);
+                order.Storage.Data.Tables["Notizen"].Rows[0]["Betreff"] = "Hof und Lager";
+                order.Save();
+
+                // As the overview's upload button builds the order item.
+                InspectionOrderStorageItem item = InspectionOrderStorage.Instance.Items.Single(i => i.ID == id);
+                var inspectionOrder = item.Load();
+                var orderItem = new OrderItem
+                {
+                    ID = item.ID,
+                    OrderNo = item.InspectionNo,
+                    Address = item.Address,
+                    CustomerName = item.CustomerName,
+                    FK_KontrollorPerson = (Guid)inspectionOrder.m_DataStorage.Dt_HeaderData.Rows[0]["FK_KontrollorPerson"],
+                    Status = Status.Locked,
+                    Type = WorkerType.Undefined
+                };
+                new DocumentUploadPreparer().PrepareDocuments(item, orderItem, inspectionOrder);
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("UploadOrder", new UploadOrderCommandArgument(new[] { orderItem }, new[] { item }));
+                WaitFor(() => !UploadDownloadCounter.HasUpload(id) && !Application.OpenForms.OfType<ProgressForm>().Any());
+                InspectionOrderStorage.Instance.Refresh();
+                return InspectionOrderStorage.Instance.Items.Single(i => i.ID == id).Status.ToString();
+            }
+        }
+
+        [Fact]
+        public void TheDocumentManagerOpensAndListsTheDocumentsTransfersReport()
+        {
+            using (var server = new OnsiteServer())
+                Assert.Equal("True;Stall.jpg;True", RunProgram(server, "documentmanager"));
+        }
+
+        [Fact]
+        public void AnEditedOrderIsUploadedCompleteByTheUploadCommand()
+        {
+            using (var server = new OnsiteServer())
+            {
+                Assert.Equal("Uploaded", RunProgram(server, "upload"));
+
+                Assert.Equal("Hof und Lager", server.Stored("Orders/" + OnsiteServer.Order + ".xml").Tables["Notizen"].Rows[0]["Betreff"]);
+                DataRow order = server.Stored("Orders.xml").Tables["Orders"].Rows[0];
+                Assert.Equal(new object[] { "Complete", false }, new[] { order["Status"], order["Ausgechecked"] });
+            }
+        }
+    }
+}
