@@ -54,9 +54,11 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             {
                 using (Process process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + job) { UseShellExecute = false, RedirectStandardOutput = true }))
                 {
-                    string answer = process.StandardOutput.ReadToEnd().Trim();
-                    process.WaitForExit();
-                    return answer;
+                    // A program stuck in a dialog is ended; its answer is then empty.
+                    var answer = process.StandardOutput.ReadToEndAsync();
+                    if (!process.WaitForExit(120000))
+                        process.Kill();
+                    return answer.Result.Trim();
                 }
             }
             finally
@@ -75,6 +77,9 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             Probe.Install();
             Ecert.Onsite.Program.Main();
             Console.WriteLine(AppDomain.CurrentDomain.GetData("answer"));
+            // Mono aborts the program's worker threads at its end; the upload synchronizer shows
+            // a message box for that abort and would keep the process from ending.
+            Environment.Exit(0);
         }
 
         /// <summary>
@@ -114,7 +119,6 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 {
                     answer = ex.ToString();
                 }
-                dialogs.Stop();
                 AppDomain.CurrentDomain.SetData("answer", string.Join("|", new[] { answer }.Concat(s_messages)));
                 host.Close();
             }
@@ -208,7 +212,17 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 InspectionOrderStorage.Instance.Load(id).Save();
                 var order = InspectionOrderStorage.Instance.Load(id);
                 order.Storage.Data.Tables["Notizen"].Rows[0]["Betreff"] = "Hof und Lager";
+                // As the documents page adds a file.
+                string photo = Path.Combine(Path.GetTempPath(), "Stall.jpg");
+                File.WriteAllBytes(photo, Enumerable.Range(0, 40000).Select(i => (byte)i).ToArray());
+                var newDocument = order.AddObjectToRows<Ecert.Onsite.Core.Data.Classes.Document>(order.m_DataStorage.Dt_Documents, "PK_Document", Guid.NewGuid());
+                newDocument.Name = "Stall.jpg";
+                newDocument.ContentType = "jpg";
+                newDocument.LocalPath = photo;
+                newDocument.Subject = "Stall";
+                new AddDocumentCommand(order, newDocument, id, Guid.Empty, 1).Execute();
                 order.Save();
+                File.Delete(photo);
 
                 // As the overview's upload button builds the order item.
                 InspectionOrderStorageItem item = InspectionOrderStorage.Instance.Items.Single(i => i.ID == id);
@@ -239,15 +253,19 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         }
 
         [Fact]
-        public void AnEditedOrderIsUploadedCompleteByTheUploadCommand()
+        public void AnEditedOrderWithANewDocumentIsUploadedCompleteByTheUploadCommand()
         {
             using (var server = new OnsiteServer())
             {
                 Assert.Equal("Uploaded", RunProgram(server, "upload"));
 
-                Assert.Equal("Hof und Lager", server.Stored("Orders/" + OnsiteServer.Order + ".xml").Tables["Notizen"].Rows[0]["Betreff"]);
+                DataSet stored = server.Stored("Orders/" + OnsiteServer.Order + ".xml");
+                Assert.Equal("Hof und Lager", stored.Tables["Notizen"].Rows[0]["Betreff"]);
                 DataRow order = server.Stored("Orders.xml").Tables["Orders"].Rows[0];
                 Assert.Equal(new object[] { "Complete", false }, new[] { order["Status"], order["Ausgechecked"] });
+                string document = stored.Tables["Dokumente"].Select("Filename = 'Stall.jpg'")
+                    .Select(r => Path.Combine(server.DataDirectory, "Documents", r["PK_Document"].ToString())).Single(File.Exists);
+                Assert.Equal(Enumerable.Range(0, 40000).Select(i => (byte)i), File.ReadAllBytes(document));
             }
         }
     }

@@ -474,6 +474,14 @@ namespace InspectionOrderServiceStub
                         row["FK_KonZertSammelauftrag"] = orderID;
                 s.UploadedDocuments.Clear();
                 Store.Write(documents, "Documents.xml");
+                // An order uploaded before its documents is complete once they are online.
+                DataSet orders = Store.Read("Orders.xml");
+                DataRow order = OrderRow(orders, orderID);
+                if ((order["Status"] as string) == "Incomplete")
+                {
+                    order["Status"] = "Complete";
+                    Store.Write(orders, "Orders.xml");
+                }
                 return new UploadServiceResult();
             });
         }

@@ -61,6 +61,17 @@ namespace Ecert.Onsite.Document
             document.Status = Status.TemporaryNotSuccessfull;
             document.Ready = true;
             taskSerializer_.Serialize(orderItem);
+
+            // The order is ready once all its documents are up: the upload synchronizer, which
+            // only listens to the order when the job was registered before the task set its type,
+            // then ends the job.
+            lock (orderItem)
+            {
+                if (orderItem.Documents.All(d => d.Status == Status.TemporaryNotSuccessfull))
+                {
+                    orderItem.Ready = true;
+                }
+            }
         }
     }
 }
