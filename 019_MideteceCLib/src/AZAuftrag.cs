@@ -59,9 +59,9 @@ namespace Midetec.eCLib
             DsMeta = new DataSet();
             DataTable hilWaehrung = this.getDataAccessObject("Waehrung").GetDaten(new string[0], "hilWaehrung");
             DsMeta.Tables.Add(hilWaehrung);
-            var checkMod = FillDatenTable("CheckModulZugeordnet",
+            var checkMod = FillDatenTable("CheckModulZugeordnet", new string[] {
                 "034CEB44-F4DA-480F-8694-B22B89E58783",
-                null);
+                null });
             // The flag is set only when exactly one row comes back; zero or several rows leave it
             // false.
             if (checkMod.Rows.Count == 1)

@@ -386,7 +386,7 @@ namespace Midetec.eCLib
                     // Only the first row of the loaded sheet is closed or reopened; the table must
                     // already hold at least one row.
                     DsDaten.Tables["ArbeitszeiterfassungStd"].Rows[0]["AbgeschlossenAm"] = DateTime.Now;
-                    DsDaten.Tables["ArbeitszeiterfassungStd"].Rows[0]["FK_PersonAbgeschlossen"] = this.BusinessLayerBase.BusinessBaseObject.Ticket.User.PK_Person;
+                    DsDaten.Tables["ArbeitszeiterfassungStd"].Rows[0]["FK_PersonAbgeschlossen"] = BusinessLayerBase.BusinessBaseObject.Ticket.User.PK_Person;
                 }
                 else
                 {

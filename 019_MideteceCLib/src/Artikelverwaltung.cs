@@ -192,7 +192,7 @@ namespace Midetec.eCLib
         public DataTable GetDiscountModelDaten()
         {
             IDataAccessLayerBase.IDataAccessObject dataAccessObject = getDataAccessObject("DiscountModel");
-            DataTable myDataTable = dataAccessObject.GetDaten(null, "1");
+            DataTable myDataTable = dataAccessObject.GetDaten((string)null, "1");
             // A "---" entry with an empty Guid stands for no discount model.
             DataRow newRow = myDataTable.NewRow();
             newRow["Bezeichnung"] = "---";

@@ -33,7 +33,7 @@ namespace Midetec.eCLib
         {
             // Clearing first makes the merges rebuild the data from scratch.
             DsDaten.Clear();
-            DsDaten.Merge(base.FillDatenTable("AuftragSucheVorlage", "AuftragVorlage", null));
+            DsDaten.Merge(base.FillDatenTable("AuftragSucheVorlage", "AuftragVorlage", (string[])null));
 
             // Guid.Empty loads the mapping for all templates.
             GetDatenMantisToAuftragVorlage(Guid.Empty);

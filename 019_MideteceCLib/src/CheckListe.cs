@@ -129,7 +129,7 @@ namespace Midetec.eCLib
             ds.Tables.Add(GetHilfsDatenLeer("ChecklistenBerechungsart", StDeletedRow.Show));
             ds.Tables.Add(GetHilfsDatenLeer("Datentyp", StDeletedRow.Show));
             IDataAccessLayerBase.IDataAccessObject daoCF = getDataAccessObject("CustomFieldSetSearch");
-            DataTable dt = daoCF.GetDaten(null, "3144005");
+            DataTable dt = daoCF.GetDaten((string)null, "3144005");
             dt.TableName = "CustomFieldSet";
             InsertRowForNothingSelected(dt);
             ds.Tables.Add(dt);

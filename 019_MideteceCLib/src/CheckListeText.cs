@@ -77,8 +77,8 @@ namespace Midetec.eCLib
 		/// <summary>
 		/// Daten eines CheckListeText laden
 		/// </summary>
-		/// <param name="param">0: Guid des CheckListeText</param>
-		public void GetDaten( string[] param)
+		/// <param name="param">0: Guid des CheckListeText, 1 (optional): Sprache</param>
+		public void GetDaten(params string[] param)
 		{
 			System.Data.DataSet lDs = new DataSet();
 			

@@ -284,7 +284,7 @@ namespace Midetec.eCLib
             row["Name"] = getRessourceString("FieldSetDesigner", "STRING.DefaultName", "<New FieldSet>");
             DT_CustomFieldSet.Rows.Add(row);
 
-            var fieldSet = CustomFieldFactory.CreateFieldSet(PK_FieldSet, defaultLanguage);
+            var fieldSet = CustomFieldFactory.CreateFieldSet(PK_FieldSet, defaultLanguage, Guid.Empty);
             fieldSet.Name = row["Name"].ToString();
             // Serialize right away so that Definition and Hash are filled before saving.
             UpdateCustomFieldSetRow(row, fieldSet);

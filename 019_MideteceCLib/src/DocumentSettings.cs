@@ -120,7 +120,7 @@ namespace Midetec.eCLib
             // The keys are positions starting at 1 in the installed printer order. They can change
             // when printers are added or removed.
             Int32 i = 0;
-            foreach (Object printer in PrinterSettings.InstalledPrinters)
+            foreach (Object printer in System.Drawing.Printing.PrinterSettings.InstalledPrinters)
             {
                 i++;
                 DataRow newRow = hilPrinters.NewRow();

@@ -369,7 +369,7 @@ namespace Midetec.eCLib{
 
         public Guid GetKontrollstelleZuPerson(Guid pkPerson)
         {
-            DataTable dtProdStaette = this.FillDaten("KontrollStellenPerson", pkPerson, PersonenBaseObject.SearchMethod.By_PK);
+            DataTable dtProdStaette = this.FillDaten("KontrollStellenPerson", pkPerson, SearchMethod.By_PK);
             return dtProdStaette.FieldWithCheck<Guid>("FK_Kontrollstelle", 0, Guid.Empty);
         }
 

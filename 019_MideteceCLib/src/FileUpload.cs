@@ -91,13 +91,13 @@ namespace Midetec.eCLib
         /// </summary>
         public Guid insertStream(Stream stream,string streamTyp,string fileName, Guid PK_Person, Guid[] FKObjekt, int fk_SystemFileArt, FilemanagerFormKey FormKey)
         {
-            DocumentManager documentManager = new DocumentManager();
-            TransferArt transferArt = TransferArt.Stream;
+            ValnoVio.DocumentManager.DocumentManager documentManager = new ValnoVio.DocumentManager.DocumentManager();
+            ValnoVio.DocumentManagerBase.TransferArt transferArt = ValnoVio.DocumentManagerBase.TransferArt.Stream;
 
             string filePath = fileName;
             Stream dataStream = stream;
 
-            Document doc = documentManager.Transfer<Document>(transferArt, filePath, dataStream, PK_Person, null, FKObjekt, fk_SystemFileArt, fileName, DateTime.Now, string.Empty, FormKey);
+            var doc = documentManager.Transfer<ValnoVio.DocumentManagerBase.Document>(transferArt, filePath, dataStream, PK_Person, null, FKObjekt, fk_SystemFileArt, fileName, DateTime.Now, string.Empty, null, null, FormKey);
             // Parses the PK from its string form, so the result has to be a valid Guid text or a
             // FormatException is thrown.
             return Guid.Parse(doc.PK.ToString());

@@ -256,7 +256,7 @@ namespace Midetec.eCLib
                 // The denormalising procedure runs after the commit with a timeout of 30, outside
                 // the transaction. If it fails, the rollback comes after a commit that has already
                 // happened.
-                this.ExecuteProcedur("eCert_FileManagerDenorm@Reorg", null, null, null, 30);
+                this.ExecuteProcedur("eCert_FileManagerDenorm@Reorg", null, (ProzedurParameter[])null, null, 30);
             }
             catch (Exception ex)
             {

@@ -95,7 +95,7 @@ namespace Midetec.eCLib
             DsMeta = new DataSet();
             #region Vorgang
             IDataAccessObject _do = getDataAccessObject(TABLE_NAME_TYPES);
-            DsMeta.Tables.Add(_do.GetDaten(null, "1"));
+            DsMeta.Tables.Add(_do.GetDaten((string)null, "1"));
             #endregion
 
             DsMeta.Tables.Add(GetHilfsDatenLeer("AssessmentJournalActions", StDeletedRow.Show));

@@ -209,7 +209,19 @@ namespace Midetec.eCLib
             InProgress = 3041659,
             Finished = 3041660,
             ProgrssOnHold = 3047241,
-            Stopped = 3080840
+            Stopped = 3080840,
+            /// <summary>Key not shown in the code (FisheryOtherDocuments drops it from the status list).</summary>
+            legacy = 3080841
+        }
+
+        /// <summary>
+        /// FK_AssessmentLinking: MainAssessment as FisheryAssessmentSearch filters it;
+        /// PartOfAssessment's key is not shown in the code.
+        /// </summary>
+        public enum FisheryAssessmentLinking
+        {
+            MainAssessment = 3131747,
+            PartOfAssessment = 3131748
         }
 
         public FisheryAssessmentStatus Status

@@ -22,7 +22,9 @@ namespace Midetec.eCLib
             Revised = 3080338,
             Accepted = 3080339,
             Declined = 3080340,
-            Superseded = 3152046
+            Superseded = 3152046,
+            /// <summary>Key not shown in the code (FisheryOtherDocuments sets it on approving a set).</summary>
+            Check = 3152047
         }
      
     
@@ -320,10 +322,8 @@ namespace Midetec.eCLib
                 {
                     //Copy Documents...
                     SourceSafer group = new SourceSafer();
-                    group.GetDaten(parentClass: DocumentManagerBase.FilemanagerFormKey.FisheryAssessmentDocumentSet, 
-                        parentKey: pkDocSetOld.ToString(),
-                        includeDocsinFilemanagerTable:false, 
-                        retrieveSourceFile: false);
+                    group.GetDaten(null, null, null, null, null, null, null, null, null, pkDocSetOld.ToString(),
+                        formKey: DocumentManagerBase.FilemanagerFormKey.FisheryAssessmentDocumentSet);
                     // Files are copied from the old set to the new one, using the old key read
                     // before the reload.
                     group.CopyDocuments(pkDocSetOld, pk);

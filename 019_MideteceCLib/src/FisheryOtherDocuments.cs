@@ -121,7 +121,7 @@ namespace Midetec.eCLib
             // Status lookup loaded with deleted rows shown; the legacy status is then removed
             // locally so it cannot be offered as a choice.
             daten = GetHilfsDatenLeer("FisheryAssessmentStatus", eCDataLib.StDeletedRow.Show);
-            System.Int32 LEGACY = (System.Int32)AssessmentStatus.legacy;
+            System.Int32 LEGACY = (System.Int32)FisheryAssessment2017.FisheryAssessmentStatus.legacy;
             // Find needs a primary key on the table; a missing legacy row is skipped by the null
             // check.
             daten.Rows.Find(LEGACY)?.Delete();

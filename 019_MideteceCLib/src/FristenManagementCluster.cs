@@ -5,7 +5,6 @@ namespace Midetec.eCLib
 	using System.Linq;
 	using System.Data;
 	using BusinessLayerBase.PA;
-	using ProzedurAdapter = Midetec.eCLib.ProzedurAdapter;
 	using DataAccessLayerBase;
 	using Midetec.Core;
 	using Midetec.Core.Data;

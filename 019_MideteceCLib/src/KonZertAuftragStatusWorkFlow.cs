@@ -123,7 +123,7 @@ namespace Midetec.eCLib
             // and throws.
             if (clone == null && klon != null) clone = klon;
             copyMembers(clone, this);
-            Kontrolle.CopyDataSet(clone.DsDaten, this.DsDaten);
+            Kontrolle.CopyDataSet(clone.DsDaten, this.DsDaten, true);
             klon = clone;
             // Returns this instance, while the argument becomes the stored clone that
             // cloneBackAgain restores from.

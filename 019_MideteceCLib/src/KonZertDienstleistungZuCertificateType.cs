@@ -1,4 +1,5 @@
 using DataAccessLayerBase;
+using IDataAccessLayerBase;
 using System.Data;
 using ValnoVio.eCInterfaces;
 

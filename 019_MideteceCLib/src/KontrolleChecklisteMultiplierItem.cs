@@ -86,7 +86,7 @@ namespace Midetec.eCLib
             objMehrsprachigkeit.GetDaten(FK_Checkliste, Mehrsprachigkeit.LocalisierungsartEnum.MultiplierTextTemplate, null);
             // A multilingual text wins; only when it is null or empty is the checklist's own
             // template read, and only if exactly one checklist row is found.
-            string s = objMehrsprachigkeit.GetText(language);
+            string s = objMehrsprachigkeit.GetText(language, null);
             if (string.IsNullOrEmpty(s))
             {
                 FillDaten("CheckListe", FK_Checkliste, BusinessBaseObject.SearchMethod.GET);

@@ -7,5 +7,5 @@ namespace ValnoVio.CypherLib
     /// </summary>
     public enum HashingModeEnum { Standard, ToLower, Original, REHASH }
     public enum SymethricAlgorithmEnum { TripleDES, RC2, Rijndael }
-    public enum HashingAlgorithmEnum { MD5, SHA1, SHA256, SHA384, SHA512 }
+    public enum HashingAlgorithmEnum { MD5, SHA1, SHA256, SHA384, SHA512, SHA512Managed = SHA512 }
 }

@@ -19,6 +19,12 @@ namespace DocumentManagerBase
         /// </summary>
         nichtSetzen = NotSet,
         /// <summary>
+        /// As the second form of SourceSafer.FilterSystemFileArtenForWebGrid: no further form
+        /// narrows the file types (FisheryOtherDocuments, FisheryOtherDocumentsSearch).
+        /// </summary>
+        ALLE_SYSTEMDATEIEARTEN = NotSet,
+        NoIsisKey = NotSet,
+        /// <summary>
         /// Stored as 0: documents filed as another invoice.
         /// </summary>
         RechnungAnderes = 0,
@@ -101,7 +107,9 @@ namespace DocumentManagerBase
 
         FisheryAssessment = 91,                             //Name FAME-Archiv
         FisheryAssessmentDocuments = 92,                    //Name Documents- FAME-Archiv
+        FisheryAssessmentDocumentSet = FisheryAssessmentDocuments,
         FisheryAssessmentOtherDocument = 93,                //Name OtherDocuments - FAME-Archiv
+        OtherDocumentsKey = FisheryAssessmentOtherDocument,
 
         ZertifikateBlank = 94,
         TrainerDokumente = 95,
@@ -184,6 +192,16 @@ namespace DocumentManagerBase
         NutriEi = 171,
         GenericFiles = 172,
         NutriSchlag = 173,
+        /// <summary>
+        /// 174 to 179: keys the eCLib callers name (FisheryAssessmentDocument, FisheryOtherDocumentsSearch,
+        /// KonZertDienstleistung) without showing their numbers; check against the database.
+        /// </summary>
+        PreviousMidetec = 174,
+        NationaleSenatsvorlage = 175,
+        FormKDL = 176,
+        FormKDLMonitor = 177,
+        FormKontrolle = 178,
+        KonzertdienstleistungAuditPlanReport = 179,
         /// <summary>
         /// The numbering jumps here to a separate range, and 3151497 to 3151499 are unused.
         /// </summary>

@@ -99,6 +99,7 @@ namespace ValnoVio.eCInterfaces.Checkliste
         Kontrollanweisung,
         Zeiterfassung,
         Auditdurchfuehrung,
+        KontrolleKontrolleur,
 
         // eCLib's deadline management sends this number to the database ("+ 10 Korrespondenz").
         Korrespondenz = 10,
