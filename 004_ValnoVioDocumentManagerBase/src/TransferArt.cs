@@ -82,6 +82,10 @@ namespace ValnoVio.DocumentManagerBase
         CopyDocumentToObjects = Copy,
         /// <summary>Dokument vom Objekt entfernen (Markierung in Datenbank auf gelöscht)</summary>
         DeleteDocumentFromObject = Delete,
+        /// <summary>Kopie eines Dokumentes (über seinen PK) an weitere Objekte (LeitFaden)</summary>
+        Copy_PK = Copy,
+        /// <summary>Kopie eines Vorlagendokumentes an weitere Objekte (VerarbeitungsproduktRezepturen)</summary>
+        LinkFromTemplate = Copy,
 
         // Commands of their own: each is tested beside one of the commands above (in the same
         // switch or as a further flag), so each takes a bit still free.

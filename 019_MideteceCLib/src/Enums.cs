@@ -144,9 +144,29 @@ namespace Midetec.eCLib
     public enum PosteintragRecipientTyp : byte
     {
         An = 0,
+        /// <summary>The English name callers use for An.</summary>
+        To = An,
         Cc = 1,
         Bcc = 2,
         Link = 3
+    }
+
+    /// <summary>
+    /// Object type of a recipient of a turnover-declaration rule (UmsatzDeklarationAutomation
+    /// stores it in ObjektTyp). The code sets only Kategorie and shows no number for it.
+    /// </summary>
+    public enum VerantwortlichkeitObjektTyp
+    {
+        Kategorie = 0
+    }
+
+    /// <summary>
+    /// Row action of the web selection list (WebAuswahlListe compares the "Action" column with
+    /// it). The code uses only New and shows no number for it.
+    /// </summary>
+    public enum CertMonitorDALMode
+    {
+        New = 1
     }
 
     public enum PosteintragTyp

@@ -348,7 +348,7 @@ namespace Midetec.eCLib
 
         public void InsertDocument(string PK_LeitfadenNew, string PK_Leitfaden, string ID_Leitfaden, DataTable dtDocumentLeitfaden, DataTable dtDocumentCheckliste, DataTable dtDocumentCheckListeZuAbweichungZuMassnahme)
         {
-            DocumentManager dmAcom = new DocumentManager();
+            ValnoVio.DocumentManager.DocumentManager dmAcom = new ValnoVio.DocumentManager.DocumentManager();
 
 
             // Each document of the old guideline is copied and attached to the new guideline key.
@@ -359,7 +359,7 @@ namespace Midetec.eCLib
                 newCopy.CopyFilemanagerFormKey = Convert.ToInt32(row["FK_FilemanagerForm"]);
                 newCopy.CopySystemfileart = int.Parse(row["Systemfileart"].ToString());
 
-                dmAcom.Transfer(TransferArt.Copy_PK, new Guid?(new Guid(row["PK_Document"].ToString())), newCopy, null, null, DocumentManagerBase.FilemanagerFormKey.Leitfaden);
+                dmAcom.Transfer(ValnoVio.DocumentManagerBase.TransferArt.Copy_PK, new Guid?(new Guid(row["PK_Document"].ToString())), newCopy, null, null, DocumentManagerBase.FilemanagerFormKey.Leitfaden);
             }
 
 
@@ -377,7 +377,7 @@ namespace Midetec.eCLib
                     newCopy.CopyFilemanagerFormKey = Convert.ToInt32(row["FK_FilemanagerForm"]);
                     newCopy.CopySystemfileart = int.Parse(row["Systemfileart"].ToString());
 
-                    dmAcom.Transfer(TransferArt.Copy_PK, new Guid?(new Guid(row["PK_Document"].ToString())), newCopy, null, null, DocumentManagerBase.FilemanagerFormKey.Checklist);
+                    dmAcom.Transfer(ValnoVio.DocumentManagerBase.TransferArt.Copy_PK, new Guid?(new Guid(row["PK_Document"].ToString())), newCopy, null, null, DocumentManagerBase.FilemanagerFormKey.Checklist);
                 }
             }
 
@@ -392,7 +392,7 @@ namespace Midetec.eCLib
                     newCopy.CopyFilemanagerFormKey = Convert.ToInt32(row["FK_FilemanagerForm"]);
                     newCopy.CopySystemfileart = int.Parse(row["Systemfileart"].ToString());
 
-                    dmAcom.Transfer(TransferArt.Copy_PK, new Guid?(new Guid(row["PK_Document"].ToString())), newCopy, null, null, DocumentManagerBase.FilemanagerFormKey.ChecklistCorrectiveAction);
+                    dmAcom.Transfer(ValnoVio.DocumentManagerBase.TransferArt.Copy_PK, new Guid?(new Guid(row["PK_Document"].ToString())), newCopy, null, null, DocumentManagerBase.FilemanagerFormKey.ChecklistCorrectiveAction);
                 }
             }
         }

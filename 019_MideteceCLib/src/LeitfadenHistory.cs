@@ -23,5 +23,24 @@ namespace Midetec.eCLib
 
             this.addDsTable(STR_LeitfadenHistory, param);
         }
+
+        /// <summary>
+        /// Writes the loaded history table back through its data-access object.
+        /// </summary>
+        public void Update()
+        {
+            var dao = getDataAccessObject(STR_LeitfadenHistory, true);
+            try
+            {
+                BeginnTran();
+                dao.Update(this.DsDaten.Tables[STR_LeitfadenHistory]);
+                CommitTran();
+            }
+            catch (System.Exception)
+            {
+                RollBackTran();
+                throw;
+            }
+        }
     }
 }

@@ -175,7 +175,7 @@ namespace Midetec.eCLib
 
         public void umsatDeklarationsListeerstelllen(Guid fk_Saison, int fk_Periode, bool produktUmsatz)
         {
-            eCInterfaces.IDataAccessLayerBase.ProzedurParameterCollection parameters = new eCInterfaces.IDataAccessLayerBase.ProzedurParameterCollection();
+            IDataAccessLayerBase.ProzedurParameterCollection parameters = new IDataAccessLayerBase.ProzedurParameterCollection();
             parameters.Add("@FK_Saison", fk_Saison);
             parameters.Add("pk_Person", null);
             parameters.Add("@FK_Periode", fk_Periode);

@@ -176,7 +176,7 @@ namespace Midetec.eCLib
         /// </summary>
         public void VersionFreigeben()
         {
-            DataAccessLayerBase.IDataAccessLayerBase.IDataAccessObject objDtTable;
+            IDataAccessLayerBase.IDataAccessObject objDtTable;
 
             try
             {

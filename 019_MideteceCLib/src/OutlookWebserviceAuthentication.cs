@@ -34,5 +34,24 @@ namespace Midetec.eCLib
                 throw ex;
             }
         }
+
+        /// <summary>
+        /// Writes the table loaded by GetDaten back through its data-access object.
+        /// </summary>
+        public void Update()
+        {
+            IDataAccessLayerBase.IDataAccessObject dao = getDataAccessObject("OutlookWebserviceAuthentication", true);
+            try
+            {
+                BeginnTran();
+                dao.Update(DsDaten.Tables[0]);
+                CommitTran();
+            }
+            catch (Exception ex)
+            {
+                RollBackTran();
+                throw ex;
+            }
+        }
     }
 }

@@ -88,9 +88,9 @@ namespace Midetec.eCLib
             {
                 dtCustomFieldResultHistoryItems = addDsTable(STR_CustomFieldResultHistoryItems
                     , STR_CustomFieldResultHistoryItems
-                    , merge: true
-                    , removeNotMatching: true
-                    , param: new string[] { Guid.Empty.ToSelParamStr()
+                    , keepObject: true
+                    , keepData: true
+                    , parmeter: new string[] { Guid.Empty.ToSelParamStr()
                                             , Guid.Empty.ToSelParamStr()
                                             , 0.ToString() } );
             }
@@ -106,9 +106,9 @@ namespace Midetec.eCLib
                     // cleared beforehand so items from an earlier load do not remain.
                     dtCustomFieldResultHistoryItems = addDsTable(STR_CustomFieldResultHistoryItems
                         , STR_CustomFieldResultHistoryItems
-                        , merge: true
-                        , removeNotMatching: true
-                        , param: new string[] { ID_CustomFieldSet.ToSelParamStr()
+                        , keepObject: true
+                        , keepData: true
+                        , parmeter: new string[] { ID_CustomFieldSet.ToSelParamStr()
                                                 , ID_Object.ToSelParamStr()
                                                 , FK_ObjektModus.ToString() } );
                 }

@@ -360,7 +360,7 @@ namespace Midetec.eCLib
             drNewRow["Betreff"] = HTMLheader;
             drNewRow["MemoHtml"] = HTMLtemplate;
             drNewRow["TimeStamp"] = DateTime.Now;
-            drNewRow["AccessMode"] = (int)AccessMode.Einfuegen;
+            drNewRow["AccessMode"] = (int)PostAccessMode.Owner;
             drNewRow["MailMerge"] = true;
             drNewRow["FK_Vorlage"] = FK_Vorlagen;   //Vorlage
             DsDaten.Tables["PostSammelausgang"].Rows.Add(drNewRow);
@@ -376,7 +376,7 @@ namespace Midetec.eCLib
             // localised forward prefix, and both memo forms are copied from the current row.
             PostausgangEintrag postausgangeintrag = new PostausgangEintrag(false);
             postausgangeintrag.GetDaten(new string[] { Guid.Empty.ToString(), Midetec.eCLib.User.PK_Person });
-            postausgangeintrag.Create(PosteintragTyp.Mail, Guid.NewGuid());
+            postausgangeintrag.Create(PosteintragTyp.Mail, Guid.NewGuid(), null);
             DataRow drFrom = GetPostRow();
             DataRow drTo = postausgangeintrag.GetPostRow();
             drTo["Betreff"] = LocObjectStore["Postbuch"].Get("TextWeiterleiten").Text + " " + drFrom["Betreff"];

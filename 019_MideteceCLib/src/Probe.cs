@@ -88,7 +88,7 @@ namespace Midetec.eCLib
             dsMeta.Tables.Add(GetHilfsDaten("ProbenBehaelterStandort"));
             dsMeta.Tables.Add(GetHilfsDaten("ProbeProjekt"));
             dsMeta.Tables.Add(GetHilfsDaten("ProbeStandort"));
-            var dtNrKreis = this.GetAlleNrKreisArt();
+            var dtNrKreis = this.GetAlleNrKreisArt(3043325);
             // Renamed so forms find the number-range types under "hilNummernKreis".
             dtNrKreis.TableName = "hilNummernKreis";
             dsMeta.Tables.Add(dtNrKreis);

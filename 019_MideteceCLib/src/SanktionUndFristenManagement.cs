@@ -2667,6 +2667,7 @@ namespace Midetec.eCLib
 
         public enum GridArtEnum
         {
+            None = -1,
             HistFrist = 0,
             Workflow = 1,
             Infoportal = 2,

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using static IDataAccessLayerBase.DataAccessLayerBaseHelper;
 using IDataAccessLayerBase;
 using DataAccessLayerBase;
 using Midetec.eCDal;

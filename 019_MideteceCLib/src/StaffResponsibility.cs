@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Text;
 using ValnoVio.eCInterfaces;
 
@@ -163,7 +164,7 @@ namespace Midetec.eCLib
 
     public Guid GetVerknuepfungsartZuPerson()
     {
-      return TB.strToGuid(StringFromColumn(DsMetaDaten.Tables[TABLENAME_VERKNUEPFUNGSART].Select("CBStaffMember=1"), "PK_VerknuepfungsartZuPerson"));
+      return TB.strToGuid(StringFromColumn(DsMetaDaten.Tables[TABLENAME_VERKNUEPFUNGSART].Select("CBStaffMember=1").FirstOrDefault(), "PK_VerknuepfungsartZuPerson"));
     }
 
     #endregion

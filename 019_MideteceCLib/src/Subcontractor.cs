@@ -5,6 +5,7 @@ using System.Text;
 using ValnoVio.eCInterfaces;
 using System.Data;
 using IDataAccessLayerBase;
+using BusinessLayerBase;
 
 using Midetec.Core.Data;
 using Midetec.Core;
@@ -123,7 +124,7 @@ namespace Midetec.eCLib
         /// <param name="searchFilter">Die Suchkriterien</param>
         public void GetDatenSuche(Guid fkPersonContractor, string[] searchFilter)
         {
-            this.FillDaten(TABLE_NAME, new string[] { fkPersonContractor.ToString() }.Concat<string>(searchFilter), BusinessBaseObject.SearchMethod.LIKESEARCH);
+            this.FillDaten(TABLE_NAME, new string[] { fkPersonContractor.ToString() }.Concat<string>(searchFilter).ToArray(), BusinessBaseObject.SearchMethod.LIKESEARCH);
             // Any old history table is dropped so it doesn't merge with the new search.
             if (DsDaten.Tables.Contains(TABLE_NAME_HISTORY)) DsDaten.Tables.Remove(TABLE_NAME_HISTORY);
             this.mergeMetadatenToDsDaten();
@@ -302,7 +303,7 @@ namespace Midetec.eCLib
         /// <param name="fkPersonContractor">Der Person-ID zur Ermittlung</param>
         public DataTable GetDatenHistory(Guid fkPersonContractor, string[] searchFilter)
         {
-            var locResult = this.FillDaten(TABLE_NAME_HISTORY, new string[] { fkPersonContractor.ToString() }.Concat<string>(searchFilter));
+            var locResult = this.FillDaten(TABLE_NAME_HISTORY, new string[] { fkPersonContractor.ToString() }.Concat<string>(searchFilter).ToArray());
 
             foreach (DataRow dr in locResult.Rows)
                 dr["HistoryUI"] = ((DateTime)dr["History"]).ToString();
@@ -320,7 +321,7 @@ namespace Midetec.eCLib
         {
             // The historic view is loaded into the main "Subcontractor" table, with the timestamp
             // added as the last filter value.
-            FillDaten(TABLE_NAME_HISTORY, new string[] { fkPersonContractor.ToString() }.Concat<string>(searchFilter).Concat<string>(new string[] { historyTS.ToString() }), BusinessBaseObject.SearchMethod.LIKESEARCH, TABLE_NAME);
+            FillDaten(TABLE_NAME_HISTORY, new string[] { fkPersonContractor.ToString() }.Concat<string>(searchFilter).Concat<string>(new string[] { historyTS.ToString() }).ToArray(), BusinessBaseObject.SearchMethod.LIKESEARCH, TABLE_NAME);
         }
         #endregion
         #endregion

@@ -109,7 +109,7 @@ namespace Midetec.eCLib
 		{
 			PostausgangEintrag Post = new PostausgangEintrag(false);
 			// Loads an empty outgoing mail for the current user, which Create then fills.
-			Post.GetDaten(Guid.Empty.ToString(), Midetec.eCLib.User.PK_Person);
+			Post.GetDaten(new string[] { Guid.Empty.ToString(), Midetec.eCLib.User.PK_Person });
 			Post.Create(PosteintragTyp.Mail, Guid.NewGuid(), null, SubCategory.Default);
 			// Copies subject, body and sender from the first note row only.
 			DataRow telRow = this.DsDaten.Tables["TelefonnotizEintrag"].Rows[0];
@@ -131,7 +131,7 @@ namespace Midetec.eCLib
 
 			//Verknüpfungen hinzufügen
 			foreach (DataRow r in this.DsDaten.Tables["TelefonnotizZuKey"].Select("", "", DataViewRowState.CurrentRows))
-				Post.AddObjekt((Guid)postRow["PK_Postausgang"], new PosteintragObjekt((PosteintragObjektTyp)r["ObjektTyp"],(Guid)r["FK_Objekt"]));
+				Post.AddObjekt((Guid)postRow["PK_Postausgang"], new PostZuPerson.PosteintragObjekt((PostZuPerson.PosteintragObjektTyp)r["ObjektTyp"],(Guid)r["FK_Objekt"]));
 
 			return Post;
 		}

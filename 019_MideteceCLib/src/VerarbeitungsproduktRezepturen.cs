@@ -50,7 +50,7 @@ namespace Midetec.eCLib
             if (copyDocuments)
             {
                 SourceSafer ss = new SourceSafer();
-                DocumentManager documentManager = new DocumentManager();
+                ValnoVio.DocumentManager.DocumentManager documentManager = new ValnoVio.DocumentManager.DocumentManager();
                 // Each document is looked up under the source recipe key and attached to the
                 // mapped copy key.
                 foreach (Guid pk in newPrimaryKeys.Keys)
@@ -66,7 +66,7 @@ namespace Midetec.eCLib
                         if (dr.Field<int>("Link") != 1)
                         {
                             Guid PK_CopyItem = Guid.NewGuid();
-                            Document document = DocumentFactory.Create(dr.Field<Guid>("PK_Document"));
+                            ValnoVio.DocumentManagerBase.Document document = DocumentFactory.Create(dr.Field<Guid>("PK_Document"));
                             CopyItem copyItem = new CopyItem(PK_CopyItem);
                             copyItem.CopyObjects.Add(newPrimaryKeys[pk]);
                             // This is the same form key 46 that the DocumentGruppe comments refer
@@ -74,7 +74,7 @@ namespace Midetec.eCLib
                             copyItem.CopyFilemanagerFormKey = 46;
                             if (FK_Person != null)
                                 copyItem.CopyPerson = FK_Person.Value;
-                            documentManager.Transfer(TransferArt.LinkFromTemplate, dr.Field<Guid>("PK_Document"), copyItem, null, null,
+                            documentManager.Transfer(ValnoVio.DocumentManagerBase.TransferArt.LinkFromTemplate, dr.Field<Guid>("PK_Document"), copyItem, null, null,
                                 FilemanagerFormKey.VerarbeitungsproduktRezepturen);
                         }
                         else

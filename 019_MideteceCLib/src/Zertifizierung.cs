@@ -80,6 +80,10 @@ namespace Midetec.eCLib {
             All = 0,
             HofProdukte = 3060865,
             VerarbeitungsProdukte = 3060874,
+            /// <summary>Processed products of a processor (Art "V", VerarbeitungsproduktZuVerarbeiter).</summary>
+            VerProdukt = VerarbeitungsProdukte,
+            /// <summary>Processed products of a farm (Art "L", VerarbeitungsproduktZuVerarbeiter).</summary>
+            VerProduktLand = HofProdukte,
             LVProdukte = 3060871,
             LohnProdukteVA = 3060870,
             Tiere = 3060872,

@@ -566,7 +566,7 @@ namespace Midetec.eCLib {
             }
         }
 
-        public DataTable GetZertAuftragZuKunde(Guid fk_Kunde, bool isnertEmptyRow, bool setExistOnlyFilter, bool includeDeaktivated)
+        public DataTable GetZertAuftragZuKunde(Guid fk_Kunde, bool isnertEmptyRow, bool setExistOnlyFilter = false, bool includeDeaktivated = false)
         {
             return GetZertAuftragZuKunde(fk_Kunde, isnertEmptyRow, setExistOnlyFilter, includeDeaktivated, null);
         }

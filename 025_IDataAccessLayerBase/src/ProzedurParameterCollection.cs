@@ -18,7 +18,7 @@ namespace IDataAccessLayerBase
         public ProzedurParameterCollection(SortedList value) { this.AddRange(value); }
 
         /// <summary>Initializes a new instance of the <see cref="ProzedurParameterCollection"/> class.</summary>
-        public ProzedurParameterCollection(ProzedurParameter[] value) { this.AddRange(value); }
+        public ProzedurParameterCollection(params ProzedurParameter[] value) { this.AddRange(value); }
 
         /// <summary>Initializes a new instance of the <see cref="ProzedurParameterCollection"/> class.</summary>
         public ProzedurParameterCollection(ProzedurParameterCollection value) { this.AddRange(value); }

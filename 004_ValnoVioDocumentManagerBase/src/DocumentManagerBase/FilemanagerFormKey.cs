@@ -185,6 +185,21 @@ namespace DocumentManagerBase
         GenericFiles = 172,
         NutriSchlag = 173,
         /// <summary>
+        /// Names the guideline copy (LeitFaden) and the recipe copy (VerarbeitungsproduktRezepturen,
+        /// which sets the key 46 beside it) use for the keys above.
+        /// </summary>
+        Checklist = Checkliste,
+        ChecklistCorrectiveAction = ChecklisteAbweichungMassnahme,
+        VerarbeitungsproduktRezepturen = Rezepte,
+        /// <summary>
+        /// The code shows no number for these keys (PersonSuche, VorlagenFile); they take the next
+        /// free ones.
+        /// </summary>
+        KonzertTabMittellung = 174,
+        PersonWizard = 175,
+        SDPruefungsaufträge = 176,
+        Fristen = 177,
+        /// <summary>
         /// The numbering jumps here to a separate range, and 3151497 to 3151499 are unused.
         /// </summary>
         AbweichungenMaßnahmenMaßnahme = 3151496,
