@@ -108,7 +108,7 @@ namespace Midetec.eCLib
         /// Datentabelle holen
         /// </summary>
         /// <param name="param">Suchparameter</param>
-        public void GetDaten(string[] param)
+        public void GetDaten(params string[] param)
         {
             // Both tables get the same param array. Callers must therefore pass parameters that
             // both data access objects accept.
