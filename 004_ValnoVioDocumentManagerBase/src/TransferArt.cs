@@ -82,6 +82,8 @@ namespace ValnoVio.DocumentManagerBase
         CopyDocumentToObjects = Copy,
         /// <summary>Dokument vom Objekt entfernen (Markierung in Datenbank auf gelöscht)</summary>
         DeleteDocumentFromObject = Delete,
+        /// <summary>Letzte Version eines Dokumentes über seine Kennung in einen Stream holen (Download im Web und im Export)</summary>
+        WEB_DOWNLOAD = GetLatestVersion,
 
         // Commands of their own: each is tested beside one of the commands above (in the same
         // switch or as a further flag), so each takes a bit still free.

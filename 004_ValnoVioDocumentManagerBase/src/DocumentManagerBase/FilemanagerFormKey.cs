@@ -24,6 +24,10 @@ namespace DocumentManagerBase
         RechnungAnderes = 0,
         Landwirt = 27,
         Default = 28,
+        /// <summary>
+        /// The spelling the export (PExport) uses for documents fetched without a form of their own.
+        /// </summary>
+        ecert = Default,
         Auftrag = 29,
         AZAbfragen = 30,
         Document = 31,

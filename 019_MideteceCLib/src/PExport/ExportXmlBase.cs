@@ -44,7 +44,7 @@ namespace Midetec.eCLib.PExport {
         /// Standard-Konstruktor
         /// </summary>
         public ExportXmlBase()
-            : base(eExportDatatyp_Base.XML, "XML", "XML (*.xml)|*.xml", "xml") {
+            : base((int)ExporterBase.ExportMode.Xml, "XML", "XML (*.xml)|*.xml", "xml") {
             ResetOptions();
         }
 

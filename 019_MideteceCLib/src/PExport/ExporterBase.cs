@@ -527,10 +527,10 @@ namespace Midetec.eCLib.PExport
                                 if (oDocumentID == null || oDocumentID == DBNull.Value) continue;
                                 Guid docID = (Guid)oDocumentID;
                                 doc = docmngr.Transfer<ValnoVio.DocumentManagerBase.Document>(
-                                            TransferArt.WEB_DOWNLOAD,
+                                            ValnoVio.DocumentManagerBase.TransferArt.WEB_DOWNLOAD,
                                             docID,
                                             ref document,
-                                            FilemanagerFormKey.ecert);
+                                            DocumentManagerBase.FilemanagerFormKey.ecert);
                                 string result = string.Empty;
 
                                 if (doc.TotalResult_.Result_.Ok_)
