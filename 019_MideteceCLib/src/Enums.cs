@@ -335,6 +335,10 @@ namespace Midetec.eCLib
     public enum UmsatzdeklarationEdit
     {
         AllowEdit = 0,
+        /// <summary>
+        /// The spelling the licence-fee calculation uses for AllowEdit: every field may change.
+        /// </summary>
+        AllFields = AllowEdit,
         ReadOnly = 1,
         OnlySelectedFields = 2
     }
