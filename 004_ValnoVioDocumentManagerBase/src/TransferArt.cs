@@ -88,6 +88,8 @@ namespace ValnoVio.DocumentManagerBase
         Copy_PK = Copy,
         /// <summary>Kopie eines Vorlagendokumentes an weitere Objekte (VerarbeitungsproduktRezepturen)</summary>
         LinkFromTemplate = Copy,
+        /// <summary>Letzte Version eines Dokumentes über seine Kennung in einen Stream holen (Download im Web und im Export)</summary>
+        WEB_DOWNLOAD = GetLatestVersion,
 
         // Commands of their own: each is tested beside one of the commands above (in the same
         // switch or as a further flag), so each takes a bit still free.
