@@ -82,6 +82,10 @@ namespace ValnoVio.DocumentManagerBase
         CopyDocumentToObjects = Copy,
         /// <summary>Dokument vom Objekt entfernen (Markierung in Datenbank auf gelöscht)</summary>
         DeleteDocumentFromObject = Delete,
+        /// <summary>Datei als neues Dokument übertragen (eCLib: Übernahme Zertifikatsinhaber)</summary>
+        Filetransfer = AddNew,
+        /// <summary>Kopie des Dokumentes an weitere Objekte (eCLib: Verarbeitungsprodukt-Etiketten)</summary>
+        CopyDocument = Copy,
 
         // Commands of their own: each is tested beside one of the commands above (in the same
         // switch or as a further flag), so each takes a bit still free.

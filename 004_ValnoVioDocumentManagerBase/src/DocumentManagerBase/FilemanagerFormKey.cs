@@ -191,6 +191,21 @@ namespace DocumentManagerBase
 
         AbweichungenMaßnahmenMaßnahmeBeschreibung = 3151500,
 
-        Auditplan = 3151501
+        Auditplan = 3151501,
+
+        // Spellings the eCLib callers use for keys above (same value).
+        NOTSET = NotSet,
+        Unknown = NotSet,
+        TakeoverCertifiacteHolder = CertificateHolder,
+        filemanagerFormKeyVerarbeitungsprodukteZuLabels = Etiketten,
+        /// <summary>
+        /// Document forms of the certification objects (ZertObjektInfo.GetSysFileArt): trainer,
+        /// courseware, management system, exam supervision, infrastructure.
+        /// </summary>
+        CORE_TrainerUnterlagen = TrainerDokumente,
+        CORE_TrainingsMaterialien = Courseware,
+        CORE_ErsatzunterlagenMS = Managementsystem,
+        CORE_PruefungAufsicht = Pruefungsaufsicht,
+        CORE_Infrastruktur = Infrastruktur
     }
 }

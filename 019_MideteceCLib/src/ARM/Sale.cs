@@ -22,6 +22,19 @@ namespace Midetec.eCLib.ARM
       Neu = 3095056,
       Gebucht = 3095057,
       Storniert = 3095058,
+      /// <summary>Spellings SaleDetail uses: a sale in entry is new, a submitted one is booked
+      /// (PurchaseDetail.Submit books in the same place).</summary>
+      InErfassung = Neu,
+      Eingereicht = Gebucht,
+    }
+
+    /// <summary>
+    /// Keys of the creation type of a transaction (SupplierManagement.Transaction.TransactionCreationType).
+    /// </summary>
+    public enum TransactionCreationType
+    {
+      /// <summary>Entered by hand (the value PurchaseDetail.CreateNewData writes).</summary>
+      New = 3097275,
     }
 
     /// <summary>

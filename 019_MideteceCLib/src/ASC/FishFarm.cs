@@ -90,7 +90,7 @@ namespace Midetec.eCLib.ASC
         {
             // The access object is fetched outside the transaction, so only the update itself is
             // rolled back on failure.
-            IDataAccessObject dao = getDataAccessObject(CommonDataAccess.Save, DATATABLENAMESPECIES, true);
+            IDataAccessObject dao = getDataAccessObject(DATATABLENAMESPECIES, true);
             try
             {
                 BeginnTran();

@@ -139,7 +139,7 @@ namespace Midetec.eCLib.CertifikateHolder
                 // stands in when none is found, so the value is never Empty and matches no real
                 // control body.
                 fkKST = Guid.NewGuid();
-                User.IsUserInGruppeConformation((int)User.HVStellenbezeichnung.Kontrollstelle, out fkKST);
+                Ticket.User.IsUserInGruppeConformation((int)SystemGruppenEnum.Kontrollstelle, out fkKST);
                 if (fkKST == Guid.Empty)
                     fkKST = Guid.NewGuid();
                 return fkKST;

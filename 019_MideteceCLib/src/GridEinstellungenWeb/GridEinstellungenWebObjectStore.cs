@@ -115,7 +115,7 @@ namespace Midetec.eCLib.GridEinstellungenWeb
 						// throw; the first one wins.
 						if (obj.Columns.ContainsKey(gridColumn.Name))
 						{
-							new Traces().WriteExceptionToTraces("WebGridSettings",
+							new Allgemein.Traces().WriteExceptionToTraces("WebGridSettings",
 								$"PageZuContext: {fkPageZuContext} grid: {gridid} Duplikate Column: {gridColumn.Name}",
 								new Exception("Dummy"));
 						}

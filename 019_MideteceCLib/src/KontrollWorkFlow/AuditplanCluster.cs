@@ -70,7 +70,7 @@ namespace Midetec.eCLib.KontrollWorkFlow
             dtDistinctCluser.PrimaryKey = new DataColumn[] { dtDistinctCluser.Columns["PK_Cluster"] };
             // The first registration is skipped in web apps. The table is always registered again
             // at the end, after it has been filled.
-            this.addDsTable(dtDistinctCluser, !IDataAccessLayerBase.ApplicationSettings.IsWebApp);
+            this.addDsTable(dtDistinctCluser, !IDataAccessLayerBase.ApplicationSettings.IsWebApp, false);
             foreach (DataRow row in this.DtAuditplanEventChecklisteCluster.Rows)
             {
                 // The Guid is quoted for the filter expression. The lookup goes by ID_Cluster, so

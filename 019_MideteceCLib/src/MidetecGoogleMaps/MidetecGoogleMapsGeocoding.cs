@@ -25,7 +25,7 @@ namespace Midetec.eCLib.MidetecGoogleMaps
             get
             {
                 // An empty or missing setting falls back to a placeholder key.
-                var sysKey = Allgemein.Stammdaten.EinstellungenProModul.SysEinstellungen["GoogleMapsKey"];
+                var sysKey = EinstellungenProModul.SysEinstellungen["GoogleMapsKey"];
                 if(string.IsNullOrEmpty(sysKey))
                     return "YOUR_GOOGLE_MAPS_API_KEY";
                 return sysKey;

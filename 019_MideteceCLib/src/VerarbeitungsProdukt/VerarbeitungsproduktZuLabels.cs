@@ -70,14 +70,14 @@ namespace Midetec.eCLib.VerarbeitungsProdukt
                         {
                             Guid checkoutGuid = Guid.NewGuid();
                             CopyItem cheque = new CopyItem(checkoutGuid);
-                            Document gold = DocumentFactory.Create(newDocumentPK);
+                            ValnoVio.DocumentManagerBase.Document gold = DocumentFactory.Create(newDocumentPK);
                             cheque.CopyObjects.Add(this.newPrimaryKeys[originial]);
                             cheque.CopyFilemanagerFormKey = (int)FilemanagerFormKey.filemanagerFormKeyVerarbeitungsprodukteZuLabels;
                             if (FK_Person.HasValue)
                             {
                                 cheque.CopyPerson = FK_Person.Value;
                             }
-                            dapper.Transfer(TransferArt.CopyDocument, document.Field<Guid>("PK_Document"), cheque, null, null, FilemanagerFormKey.filemanagerFormKeyVerarbeitungsprodukteZuLabels);
+                            dapper.Transfer(ValnoVio.DocumentManagerBase.TransferArt.CopyDocument, document.Field<Guid>("PK_Document"), cheque, null, null, FilemanagerFormKey.filemanagerFormKeyVerarbeitungsprodukteZuLabels);
                         }
                         else
                         {
