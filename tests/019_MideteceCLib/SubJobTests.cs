@@ -14,6 +14,72 @@ namespace Tests.ECLibSub
 {
     public class SubJobTests
     {
+        /// <summary>
+        /// Creates an object with the program's shared lookup cache (ST types and entries) filled
+        /// as after its first load, and empties the cache again afterwards.
+        /// </summary>
+        static T WithLookupCache<T>(Func<T> create)
+        {
+            IDataAccessLayerBase.ApplicationSettings.IsDesignMode = false;   // as the running program: metadata is loaded
+            var cache = new Midetec.eCLib.ZertAuftrag.Zertauftrag();
+            var arten = new DataTable("BaseSTArtAll");
+            arten.Columns.Add("PK_START", typeof(int)); arten.Columns.Add("Name", typeof(string));
+            arten.Columns.Add("AlphaReihung", typeof(bool));
+            var eintraege = new DataTable("BaseSTAll");
+            eintraege.Columns.Add("PK_ST", typeof(int)); eintraege.Columns.Add("Bezeichnung", typeof(string));
+            eintraege.Columns.Add("FK_STArt", typeof(int)); eintraege.Columns.Add("Reihung", typeof(int));
+            eintraege.Columns.Add("Del", typeof(bool));
+            cache.DtSTartAll = arten;
+            cache.DtSTAll = eintraege;
+            try { return create(); }
+            finally { cache.DtSTAll = null; cache.DtSTartAll = null; }
+        }
+
+        [Fact]
+        public void ICal_export_renders_an_all_day_event_with_exclusive_end()
+        {
+            var dt = new DataTable();
+            dt.Columns.Add("AllDay", typeof(bool)); dt.Columns.Add("Title", typeof(string));
+            dt.Columns.Add("Description", typeof(string)); dt.Columns.Add("PK_EventCal", typeof(Guid));
+            dt.Columns.Add("DtStart", typeof(DateTime)); dt.Columns.Add("DtEnd", typeof(DateTime));
+            dt.Columns.Add("TimeStamp", typeof(DateTime)); dt.Columns.Add("TimeStampAnl", typeof(DateTime));
+            dt.Columns.Add("Location", typeof(string)); dt.Columns.Add("FK_EventCalType", typeof(int));
+            Guid pk = Guid.NewGuid();
+            dt.Rows.Add(true, "Audit", "Zeile 1\r\nZeile 2", pk, new DateTime(2026, 3, 4), new DateTime(2026, 3, 5),
+                DateTime.Now, DateTime.Now, "Hof", (int)EventCal.EventCalType.Unavailability);
+
+            // The exporter's EventCal takes its lookups from the shared lookup cache, as after the
+            // program's first load; without it they would come from SQL Server.
+            EventCaliCalExporter exp = WithLookupCache(
+                () => new EventCaliCalExporter(EventCaliCalExporter.EventCaliCalExporterMode.AsCalendar, "abc"));
+            exp.AddEventCalTable(dt);
+            string[] lines = exp.ExportAsString().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+
+            Assert.Contains("X-WR-RELCALID:eCert-abc", lines);
+            Assert.Contains("SUMMARY:Audit", lines);
+            Assert.Contains("DESCRIPTION:Zeile 1\\n Zeile 2", lines);
+            Assert.Contains("DTEND:20260306T000000", lines);
+            Assert.Contains("UID:" + pk, lines);
+        }
+
+        [Fact]
+        public void Filter_items_become_procedure_parameters()
+        {
+            var template = new FilterTemplate();
+            template.AddItem(new FilterTemplateItem { FilterDefinitionID = new Guid("4A0FEBBA-3A7B-4E36-9D2C-894E792A045F"), Key = "Name" });
+            template.AddItem(new FilterTemplateItem { FilterDefinitionID = new Guid("F46FCF11-B475-4C39-A638-C9010E560481"), Key = "Menge" });
+            var instance = new FilterInstance(template);
+            ((TextFilterItem)instance.Items[0]).Value = "";
+            ((NumericFilterItem)instance.Items[1]).Value = 5;
+
+            var pars = new FilterFactory().GetParameters(instance, true).ToDictionary(p => p.Name, p => p.Value);
+
+            Assert.Equal(new[] { "@Name", "@Menge", "@Init" }, pars.Keys.ToArray());
+            Assert.Equal(DBNull.Value, pars["@Name"]);   // an empty text is no criterion
+            Assert.Equal(5, pars["@Menge"]);
+            Assert.Equal(true, pars["@Init"]);
+        }
+
         [Fact]
         public void Builder_parser_reads_a_data_object_with_table_name_and_a_key()
         {
