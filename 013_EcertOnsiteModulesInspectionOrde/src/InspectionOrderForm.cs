@@ -378,7 +378,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder
                 if (groupKey.ToLower() == "vorbereitung")
                 {
                     bool MenuOk = false;
-                    DataRow[] dr = m_inspectionOrder.WorkflowMenuEbene("vorbereitung", 1);
+                    DataRow[] dr = m_inspectionOrder.WorkflowMenuEbene("vorbereitung", 1).ToArray();
                     foreach (DataRow r in dr)
                     {
                         string Key = r["ItemName"].ToString();
@@ -419,7 +419,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder
                 else if (groupKey.ToLower() == "customfields")
                 {
                     bool MenuOk = false;
-                    DataRow[] dr = m_inspectionOrder.WorkflowMenuEbene("customfields", 1);
+                    DataRow[] dr = m_inspectionOrder.WorkflowMenuEbene("customfields", 1).ToArray();
                     foreach (DataRow r in dr)
                     {
                         string Key = r["ItemName"].ToString();
@@ -830,7 +830,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder
                     }
                     else
                     {
-                        cp.RefreshCheckliste(forceNewTree: true, focusAktive: true);
+                        cp.RefreshCheckliste(saveSelection: true, forceResetData: true);
                     }
                     break;
 

@@ -112,9 +112,9 @@ namespace Ecert.Onsite.Modules.InspectionOrder
 			Refresh();
 		}
 
-		public void Export(InspectionOrderStorageItem item, string folder)
+		public void Export(InspectionOrderStorageItem item, DirectoryInfo folder)
 		{
-			GetFile(item).CopyTo(Path.Combine(folder, item.Filename), true);
+			GetFile(item).CopyTo(Path.Combine(folder.FullName, item.Filename), true);
 		}
 
 		private void EnsureDirectory()

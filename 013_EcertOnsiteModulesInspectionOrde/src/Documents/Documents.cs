@@ -21,6 +21,8 @@ using Infragistics.Win.UltraWinGrid;
 using iTextSharp.text.pdf;
 using eCert.Resources;
 using ValnoVio.DocumentManagerBase.ExtendedFile;
+using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
+using LocalDocumentInspector = Ecert.Onsite.Core.Data.Classes.LocalDocumentInspector;
 
 #endregion
 

@@ -118,7 +118,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
 
 				cmbSystemfileart_Bezeichnung.DataSource
 					= inspectionOrder.GetHilfsDatenSystemFileKategorien("STSystemfileart",Convert.ToInt32(document.FilemangerFormKey))
-					.Where(s => s.PK_ST == activeFiletypeId || s.UploadFileType)
+					.Where(s => Convert.ToInt32(s.PK_ST) == activeFiletypeId || s.UploadFileType)
 					.ToArray();
 
 				// Single mode binds controls directly to the document, so edits change it at once;
@@ -175,7 +175,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
 				{
 					cmbSystemfileart_Bezeichnung.DataSource
 						= inspectionOrder.GetHilfsDatenSystemFileKategorien("STSystemfileart",Convert.ToInt32(firstDocument.FilemangerFormKey))
-						.Where(s => s.PK_ST == preSelectedFilterType || s.UploadFileType)
+						.Where(s => Convert.ToInt32(s.PK_ST) == preSelectedFilterType || s.UploadFileType)
 						.ToArray();
 
 					return;

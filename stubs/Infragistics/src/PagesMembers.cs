@@ -58,7 +58,7 @@ namespace Infragistics.Win
         }
     }
 
-    public class ValueListItem
+    public partial class ValueListItem
     {
         public ValueListItem(object dataValue, string displayText)
         {
@@ -71,7 +71,7 @@ namespace Infragistics.Win
         public string DisplayText { get; set; }
     }
 
-    public class ValueListItemsCollection : List<ValueListItem>
+    public partial class ValueListItemsCollection : List<ValueListItem>
     {
         public ValueListItem Add(object dataValue, string displayText)
         {

@@ -54,7 +54,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
     {
     }
 
-    public class ExplorerBarGroupSettings
+    public partial class ExplorerBarGroupSettings
     {
         public GroupStyle Style { get; set; }
         public DefaultableBoolean ShowCaption { get; set; }

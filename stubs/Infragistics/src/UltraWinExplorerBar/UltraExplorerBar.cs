@@ -215,7 +215,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
         }
     }
 
-    public class GroupSettings
+    public partial class GroupSettings
     {
         public GroupAppearances AppearancesSmall { get; } = new GroupAppearances();
     }
@@ -229,7 +229,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
         public Appearance NavigationPaneHeaderAppearance { get; set; } = new Appearance();
     }
 
-    public class ItemSettings
+    public partial class ItemSettings
     {
         public ItemAppearances AppearancesSmall { get; } = new ItemAppearances();
         public DefaultableBoolean ShowToolTips { get; set; }

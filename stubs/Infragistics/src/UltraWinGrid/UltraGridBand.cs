@@ -136,13 +136,13 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         /// <summary>
-        /// Throws KeyNotFoundException for an unknown key.
+        /// Throws KeyNotFoundException for an unknown key; keys match whatever their case, as in Infragistics.
         /// </summary>
         public UltraGridColumn this[string key]
         {
             get
             {
-                UltraGridColumn column = m_columns.Find(c => c.Key == key);
+                UltraGridColumn column = m_columns.Find(c => string.Equals(c.Key, key, StringComparison.OrdinalIgnoreCase));
                 if (column == null)
                     throw new KeyNotFoundException("No column with the key '" + key + "'.");
                 return column;

@@ -34,7 +34,7 @@ namespace Infragistics.Win.UltraWinTabControl
         public DefaultableBoolean UseOsThemes { get; set; }
         public DefaultableBoolean UseHotTracking { get; set; }
         public UltraTabControlStyle Style { get; set; }
-        public Appearance Appearance { get; } = new Appearance();
+        public Appearance Appearance { get; set; } = new Appearance();
         public Appearance ActiveTabAppearance { get; } = new Appearance();
         public Appearance SelectedTabAppearance { get; } = new Appearance();
         public Appearance ClientAreaAppearance { get; } = new Appearance();
@@ -56,7 +56,7 @@ namespace Infragistics.Win.UltraWinTabControl
         /// </summary>
         internal void ShowTabs()
         {
-            TabPage selected = this.SelectedTab;
+            TabPage selected = base.SelectedTab;
             List<TabPage> pages = new List<TabPage>();
             foreach (UltraTab tab in this.Tabs)
             {
@@ -74,11 +74,11 @@ namespace Infragistics.Win.UltraWinTabControl
                     this.TabPages.Insert(i, pages[i]);
             }
             if (selected != null && this.TabPages.Contains(selected))
-                this.SelectedTab = selected;
+                base.SelectedTab = selected;
         }
     }
 
-    public class UltraTabsCollection : IEnumerable<UltraTab>
+    public partial class UltraTabsCollection : IEnumerable<UltraTab>
     {
         readonly UltraTabControl m_control;
         readonly List<UltraTab> m_tabs = new List<UltraTab>();
@@ -124,7 +124,7 @@ namespace Infragistics.Win.UltraWinTabControl
         }
     }
 
-    public class UltraTab
+    public partial class UltraTab
     {
         string m_text;
         bool m_visible = true;

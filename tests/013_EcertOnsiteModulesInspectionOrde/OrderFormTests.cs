@@ -1,0 +1,205 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Ecert.Onsite.Core.Data.Classes;
+using Ecert.Onsite.Core.Services;
+using Ecert.Onsite.Modules.InspectionOrder;
+using Ecert.Onsite.UI;
+using ValnoVio.Shared;
+using Xunit;
+
+namespace Tests.EcertOnsiteModulesInspectionOrder
+{
+    /// <summary>
+    /// The order list and the order form in the Onsite program: Main runs in its own application
+    /// domain (as in the reporting tests) and a probe works the forms once the window is idle.
+    /// Needs a display: run under Xvfb.
+    /// </summary>
+    public class OrderFormTests
+    {
+        private const string ProfileName = "TestOrderForm";
+
+        private static string RunProgram(string probe)
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            string config = Path.Combine(Path.GetTempPath(), ProfileName + ".config");
+            File.WriteAllText(config, File.ReadAllText(Path.Combine(dir, "Ecert.Onsite.exe.config"))
+                .Replace("Name=\"Local\"", "Name=\"" + ProfileName + "\"")
+                .Replace("OnStartup\" value=\"true\"", "OnStartup\" value=\"false\""));
+            AppDomain domain = AppDomain.CreateDomain(ProfileName, null, new AppDomainSetup { ApplicationBase = dir, ConfigurationFile = config });
+            try
+            {
+                domain.SetData("probe", probe);
+                domain.DoCallBack(Probe.Install);
+                domain.ExecuteAssembly(Path.Combine(dir, "Ecert.Onsite.exe"));
+                return (string)domain.GetData("answer");
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                File.Delete(config);
+                var data = new DirectoryInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Example Vendor", "Ecert.Onsite", "Profiles." + ProfileName));
+                if (data.Exists)
+                    data.Delete(true);
+            }
+        }
+
+        private static class Probe
+        {
+            public static void Install()
+            {
+                Application.Idle += Idle;
+            }
+
+            /// <summary>Message boxes the forms show while the probe works: their texts, and closed.</summary>
+            private static readonly System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
+
+            private static void CloseMessageBoxes(object sender, EventArgs e)
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToArray())
+                {
+                    Messages.Add(string.Join(" ", box.Controls.Cast<Control>().Select(c => c.Text)).Trim() + box.Text);
+                    box.Close();
+                }
+            }
+
+            private static void Idle(object sender, EventArgs e)
+            {
+                Application.Idle -= Idle;
+                var watch = new Timer { Interval = 300 };
+                watch.Tick += CloseMessageBoxes;
+                watch.Start();
+                HostForm host = (HostForm)ServiceManager.Current.GetService<IRuntimeService>();
+                try
+                {
+                    string probe = (string)AppDomain.CurrentDomain.GetData("probe");
+                    typeof(Probe).GetMethod(probe, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { host });
+                }
+                catch (Exception ex)
+                {
+                    AppDomain.CurrentDomain.SetData("answer", ex.ToString());
+                }
+                host.Close();
+            }
+
+            private static void Answer(params object[] values)
+            {
+                AppDomain.CurrentDomain.SetData("answer", string.Join(";", values));
+            }
+
+            private static T Field<T>(object form, string name)
+            {
+                return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            }
+
+            private static DataTable Table(DataSet ds, string name, params object[] columns)
+            {
+                DataTable table = ds.Tables.Add(name);
+                for (int i = 0; i < columns.Length; i += 2)
+                    table.Columns.Add((string)columns[i], (Type)columns[i + 1]);
+                return table;
+            }
+
+            /// <summary>
+            /// An order as the download stores it: header and entrance data, one inspection with
+            /// a checklist module and one point, and the tables the pages read.
+            /// </summary>
+            private static Guid WriteOrder()
+            {
+                Guid orderId = Guid.NewGuid(), kontrolle = Guid.NewGuid(), kdl = Guid.NewGuid(), leitfaden = Guid.NewGuid(), module = Guid.NewGuid();
+                Guid point1 = Guid.NewGuid(), point2 = Guid.NewGuid(), full1 = Guid.NewGuid(), none1 = Guid.NewGuid(), full2 = Guid.NewGuid(), none2 = Guid.NewGuid();
+                var storage = new InspectionDataSetStorage();
+                DataSet ds = storage.Data;
+                Table(ds, "HeaderData", "PK_KonZertSammelauftrag", typeof(Guid), "Version", typeof(int), "PK_Person", typeof(Guid), "HasLocalChanges", typeof(bool),
+                    "InspectionRiskRating", typeof(string), "InspectionRiskRatingCalculated", typeof(int))
+                    .Rows.Add(orderId, 3, Guid.NewGuid(), false, "", 0);
+                Table(ds, "Einstiegsseite", "FK_Kunde", typeof(Guid), "KontrolliertePerson", typeof(string), "InspectionNumber", typeof(string))
+                    .Rows.Add(Guid.NewGuid(), "Hof Muster", "K-17");
+                Table(ds, "Kontrolle", "PK_Kontrolle", typeof(Guid), "Bezeichnung", typeof(string), "NichtKontrolliert", typeof(bool), "PK_KonzertDienstleistung", typeof(Guid),
+                    "FK_KonZertDienstleistung", typeof(Guid), "FK_Leitfaden", typeof(Guid), "KontrollorFertig", typeof(bool), "FK_ChecklistenBerechungsart", typeof(int),
+                    "IsMasterCL", typeof(bool), "ErfGrad", typeof(decimal), "ErfGradZE", typeof(decimal), "FK_InspectionRiskRating", typeof(int))
+                    .Rows.Add(kontrolle, "Bio", false, kdl, kdl, leitfaden, false, 3108866, false, DBNull.Value, DBNull.Value, 2);
+                DataTable points = Table(ds, "KontrolleCheckListe", "PK_KontrolleCheckliste", typeof(Guid), "FK_Kontrolle", typeof(Guid), "FK_Checkliste", typeof(Guid),
+                    "FK_Vorgaenger", typeof(Guid), "Art", typeof(int), "AktivKo", typeof(bool), "KOFK_StKontrollErgebnis", typeof(int), "KOFK_KontrollErgebnis", typeof(Guid),
+                    "ZertFK_KontrollErgebnis", typeof(Guid), "FK_KonzertPrioritaeten", typeof(int), "FK_Leitfaden", typeof(Guid), "EintragIndex", typeof(int),
+                    "ZertErfGrad", typeof(decimal), "ZertErfGradKorrektur", typeof(decimal), "ZertVollstaendigErfuellt", typeof(bool), "ZertnichtRel", typeof(bool));
+                points.Rows.Add(Guid.NewGuid(), kontrolle, module, leitfaden, 1, true, 1, DBNull.Value, DBNull.Value, DBNull.Value, leitfaden, 1);
+                points.Rows.Add(Guid.NewGuid(), kontrolle, point1, module, 2, true, 1, full1, full1, DBNull.Value, leitfaden, 2);
+                points.Rows.Add(Guid.NewGuid(), kontrolle, point2, module, 2, true,
+                    DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, leitfaden, 3);
+                Table(ds, "KontrolleCheckListeLeitfaden", "PK_KontrolleCheckListeLeitfaden", typeof(Guid), "FK_Kontrolle", typeof(Guid), "FK_Checkliste", typeof(Guid), "Code", typeof(string), "Checkliste_Text", typeof(string),
+                    "CheckListe_Bezeichnung", typeof(string), "CheckListe_Beschreibung", typeof(string), "Kriterienart", typeof(int), "Level", typeof(int), "Prioritaet", typeof(int), "Referenz", typeof(string))
+                    .Rows.Add(Guid.NewGuid(), kontrolle, point2, "1.2", "Lager sauber");
+                ds.Tables["KontrolleCheckListeLeitfaden"].Rows.Add(Guid.NewGuid(), kontrolle, module, "1", "Lager");
+                ds.Tables["KontrolleCheckListeLeitfaden"].Rows.Add(Guid.NewGuid(), kontrolle, point1, "1.1", "Lager trocken");
+                DataTable answers = Table(ds, "ChecklisteZuKontrollErgebnis", "PK_CheckListeZuKontrollErgebnis", typeof(Guid), "FK_Checkliste", typeof(Guid),
+                    "FK_KontrollErgebnis", typeof(int), "Value", typeof(decimal));
+                answers.PrimaryKey = new[] { answers.Columns[0] };
+                answers.Rows.Add(full1, point1, 1, 10m);
+                answers.Rows.Add(none1, point1, 2, 0m);
+                answers.Rows.Add(full2, point2, 1, 10m);
+                answers.Rows.Add(none2, point2, 2, 0m);
+                DataTable results = Table(ds, "STKontrollergebnisse", "PK_Kontrollergebnis", typeof(int), "Bezeichnung", typeof(string));
+                results.Rows.Add(1, "fulfilled");
+                results.Rows.Add(2, "not fulfilled");
+                Table(ds, "KontrolleChecklisteUeberpruefungsMethode", "PK_Kontrolle", typeof(Guid), "FK_KontrolleCheckliste", typeof(Guid));
+                Table(ds, "CheckListeZuUeberpruefungsMethode", "FK_Checkliste", typeof(Guid));
+                Table(ds, "KonZertPrioritaeten", "FK_ST", typeof(int), "von", typeof(decimal), "bis", typeof(decimal), "abzug", typeof(decimal));
+                Table(ds, "KontrollErgebnisZuKontrolle", "FK_Kontrolle", typeof(Guid), "ErfGradVon", typeof(decimal), "ErfGradBis", typeof(decimal), "ZE", typeof(bool), "KO", typeof(bool), "FK_KontrollErgebnis", typeof(Guid));
+                DataTable ratings = Table(ds, "STInspectionRiskRating", "PK_ST", typeof(int), "Bezeichnung", typeof(string), "Reihung", typeof(int));
+                ratings.Rows.Add(1, "low", 1);
+                ratings.Rows.Add(2, "high", 3);
+                Table(ds, "WorkflowValidators", "PK_KonZertWorkFlowValidation", typeof(Guid), "ValidierungsText", typeof(string), "Verbindlich", typeof(bool))
+                    .Rows.Add(new Guid("8a5c51a4-3474-49a7-9ecc-4d445b3d699d"), "Not answered: {0}", true);
+                Table(ds, "KDLWorkflowValidators", "PK_KonZertWorkFlowValidation", typeof(Guid), "FK_KonZertDienstleistung", typeof(Guid), "Verbindlich", typeof(bool));
+                Table(ds, "KontrollbegleitungZuEinstiegsseite", "BegleitungName", typeof(string), "FunktionsName", typeof(string), "FK_Kontrollbegleitung", typeof(int));
+                Table(ds, "AuditbegleitungZuEinstiegsseite", "BegleitungName", typeof(string), "FunktionsName", typeof(string), "FK_Auditbegleitung", typeof(int));
+                Table(ds, "KontrollZeitZuEinstiegsSeite", "PK_KontrollZeitZuEinstiegsSeite", typeof(Guid));
+                Table(ds, "KontrolleCheckListeZuAbweichungMassnahme", "PK_KontrolleCheckListeZuAbweichungMassnahme", typeof(Guid), "FK_KontrolleCheckliste", typeof(Guid), "FK_Kontrolle", typeof(Guid), "ID_CheckListeZuAbweichungZuMassnahme", typeof(Guid));
+                Table(ds, "STMemoSubject", "PK_ST", typeof(int), "FK_STParent", typeof(int));
+                Table(ds, "Notizen", "PK_Notizen", typeof(Guid), "FK_Person", typeof(Guid), "Betreff", typeof(string));
+                using (var stream = new MemoryStream())
+                {
+                    storage.Save(stream);
+                    stream.Position = 0;
+                    InspectionOrderStorage.Instance.Import(orderId + ".xml", stream);
+                }
+                return orderId;
+            }
+
+            /// <summary>The order list shows the order; its Open button opens it in the order form.</summary>
+            private static InspectionOrderForm OpenFromList(HostForm host, Guid orderId)
+            {
+                var list = new InspectionOrderWelcomeForm();
+                host.ShowAsMdiChild(list);
+                InspectionOrderStorage.Instance.Refresh();
+                var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(list, "grdInspectionOrders");
+                grid.ActiveRow = grid.Rows.Single(r => ((InspectionOrderStorageItem)r.ListObject).ID == orderId);
+                Field<ToolStripItem>(list, "tsbOpen").PerformClick();
+                Application.DoEvents();
+                return host.MdiChildren.OfType<InspectionOrderForm>().Single(f => f.OrderID == orderId);
+            }
+
+            private static void Open(HostForm host)
+            {
+                Guid orderId = WriteOrder();
+                InspectionOrderForm form = OpenFromList(host, orderId);
+                var bar = Field<Infragistics.Win.UltraWinExplorerBar.UltraExplorerBar>(form, "NavigationBar");
+                var pages = Field<Control>(form, "PageContainer");
+                Answer(string.Join(",", bar.Groups.Select(g => g.Key)), string.Join(",", pages.Controls.Cast<Control>().Select(c => c.GetType().Name)));
+            }
+        }
+
+        [Fact]
+        public void TheListShowsTheLocalOrdersAndOpensOneWithItsPages()
+        {
+            // The order's navigation groups; the entrance page is shown first.
+            Assert.Equal("Einstiegsseite,Vorbereitung,CustomFields,Notizen,Preferred times,Checkliste,Sanktions u. Fristenmanagement,AZKontrolle,"
+                + "Dokumente,Split Documents,ChecklistScoring,IFS_Rating,GRASP Erfüllungsgrad,Validierung,Status / Journal;EntrancePageWithMemoNotification",
+                RunProgram("Open"));
+        }
+    }
+}
