@@ -1160,7 +1160,7 @@ namespace Midetec.eCLib
             var cqs = new ValnoVio.Shared.Checkliste.KontrolleChecklisteChangeQuestions(GetKontrolleCheckListeZuAbweichungMassnahme, GetKontrolleCheckListeZuAbweichungMassnahmeReihung, KontFertig());
             if (node.DataManager.hasMassnahmen)
             {
-                DataRow[] rows = node.GetMassnahmen(cqs);
+                DataRow[] rows = node.GetMassnahmen(cqs).ToArray();
                 foreach (DataRow dr in rows)
                 {
                     // The cast assumes every deviation row has an answer key.

@@ -206,7 +206,19 @@ namespace ValnoVio.eCInterfaces.Checkliste
         Item = Checkpunkt,
         MergedItem = MergeGruppe,
         WFKlasse = 131,
-        Eingabe = 132
+        Eingabe = 132,
+
+        // Names eCLib's KonZertCheckliste uses for the guideline tree. Root, category, sub-category
+        // and chapter are the nodes above; master, sub-chapter, dependent and template nodes are
+        // told apart in its switches, and their stored numbers are not in the code.
+        rootKnoten = Root,
+        kategorieKnoten = Ordner,
+        subKategorieKnoten = Unterkategorie,
+        kapitelKnoten = Kapitel,
+        masterKnoten = 133,
+        unterKapitelKnoten = 134,
+        abhaengigeKnoten = 135,
+        vorlageKnoten = 136
     }
 
     /// <summary>
@@ -251,7 +263,15 @@ namespace ValnoVio.eCInterfaces.Checkliste
         BeideErforderlich = SetAndDel,
         ForceBoth = SetAndDel,
         AbwTextEdit = EditAbw,
-        MassnTextEdit = EditMassn
+        MassnTextEdit = EditMassn,
+        // Reasons eCLib's KonZertCheckliste words (KCAmGrund texts DelOn, SetOne, EditAbw, EditMassn).
+        // A merge group dissolved because its node became a child is a reason of its own beside
+        // keineMergeGruppeMerged; its number is not in the code (next free flag).
+        checkListeAntwortGeaendert = Del,
+        keineMergeGruppeMerged = Set,
+        keineMergeGruppeNodeIsChild = 16,
+        AbweichungTextChanged = EditAbw,
+        massnahmeTextChanged = EditMassn
     }
 }
 

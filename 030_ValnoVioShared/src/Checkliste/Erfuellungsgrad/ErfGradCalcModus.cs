@@ -8,6 +8,10 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
         /// <summary>Teil der Zertifizierungsseite: Berechnungen beziehen sich auf die Ko-Zertifizierung, das schreiben von Kontrollergebnissen ist deaktiviert.</summary>
         Zertifizierung,
         /// <summary>Erfassung des Coop-Kontrollberichts (KOE 01): Berechnungen beziehen sich auf die Kontrolle.</summary>
-        Koe01erfassung
+        Koe01erfassung,
+        // Names eCLib's KonZertCheckliste uses: the inspection modes calculate on the inspection,
+        // the others on the (frozen) audit of the certification page.
+        Inspection = Kontrolle,
+        AuditFreezed = Zertifizierung
     }
 }
