@@ -84,6 +84,16 @@ namespace ValnoVio.DocumentManagerBase
         DeleteDocumentFromObject = Delete,
         /// <summary>Neues Dokument aus einem Stream (FileUpload.insertStream)</summary>
         Stream = AddNew,
+        /// <summary>Kopie eines Dokumentes (über seinen PK) an weitere Objekte (LeitFaden)</summary>
+        Copy_PK = Copy,
+        /// <summary>Kopie eines Vorlagendokumentes an weitere Objekte (VerarbeitungsproduktRezepturen)</summary>
+        LinkFromTemplate = Copy,
+        /// <summary>Letzte Version eines Dokumentes über seine Kennung in einen Stream holen (Download im Web und im Export)</summary>
+        WEB_DOWNLOAD = GetLatestVersion,
+        /// <summary>Datei als neues Dokument übertragen (eCLib: Übernahme Zertifikatsinhaber)</summary>
+        Filetransfer = AddNew,
+        /// <summary>Kopie des Dokumentes an weitere Objekte (eCLib: Verarbeitungsprodukt-Etiketten)</summary>
+        CopyDocument = Copy,
 
         // Commands of their own: each is tested beside one of the commands above (in the same
         // switch or as a further flag), so each takes a bit still free.

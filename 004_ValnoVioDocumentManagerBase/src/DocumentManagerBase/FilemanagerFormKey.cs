@@ -30,6 +30,10 @@ namespace DocumentManagerBase
         RechnungAnderes = 0,
         Landwirt = 27,
         Default = 28,
+        /// <summary>
+        /// The spelling the export (PExport) uses for documents fetched without a form of their own.
+        /// </summary>
+        ecert = Default,
         Auftrag = 29,
         AZAbfragen = 30,
         Document = 31,
@@ -203,12 +207,42 @@ namespace DocumentManagerBase
         FormKontrolle = 178,
         KonzertdienstleistungAuditPlanReport = 179,
         /// <summary>
+        /// Names the guideline copy (LeitFaden) and the recipe copy (VerarbeitungsproduktRezepturen,
+        /// which sets the key 46 beside it) use for the keys above.
+        /// </summary>
+        Checklist = Checkliste,
+        ChecklistCorrectiveAction = ChecklisteAbweichungMassnahme,
+        VerarbeitungsproduktRezepturen = Rezepte,
+        /// <summary>
+        /// The code shows no number for these keys (PersonSuche, VorlagenFile); they take the next
+        /// free ones.
+        /// </summary>
+        KonzertTabMittellung = 180,
+        PersonWizard = 181,
+        SDPruefungsaufträge = 182,
+        Fristen = 183,
+        /// <summary>
         /// The numbering jumps here to a separate range, and 3151497 to 3151499 are unused.
         /// </summary>
         AbweichungenMaßnahmenMaßnahme = 3151496,
 
         AbweichungenMaßnahmenMaßnahmeBeschreibung = 3151500,
 
-        Auditplan = 3151501
+        Auditplan = 3151501,
+
+        // Spellings the eCLib callers use for keys above (same value).
+        NOTSET = NotSet,
+        Unknown = NotSet,
+        TakeoverCertifiacteHolder = CertificateHolder,
+        filemanagerFormKeyVerarbeitungsprodukteZuLabels = Etiketten,
+        /// <summary>
+        /// Document forms of the certification objects (ZertObjektInfo.GetSysFileArt): trainer,
+        /// courseware, management system, exam supervision, infrastructure.
+        /// </summary>
+        CORE_TrainerUnterlagen = TrainerDokumente,
+        CORE_TrainingsMaterialien = Courseware,
+        CORE_ErsatzunterlagenMS = Managementsystem,
+        CORE_PruefungAufsicht = Pruefungsaufsicht,
+        CORE_Infrastruktur = Infrastruktur
     }
 }
