@@ -161,6 +161,26 @@ namespace Midetec.eCLib
     }
 
     /// <summary>
+    /// Index of each choice in the flag array of Voraudits.letzteKontrolleDnieWasAusgewaehltSindUebernehmen,
+    /// in the order setVorauditFlags takes them.
+    /// </summary>
+    public enum VorauditCheckBox
+    {
+        KontrollErgebnis = 0,
+        AnmerkungKontrollPunkt = 1,
+        AnmerkungKontrollPunkt2 = 2,
+        Massnahmen = 3,
+        AbweichungText = 4,
+        MassnahmenText = 5,
+        AnmerkungZuMassnahme = 6,
+        SanktionUndFrist = 7,
+        Betraege = 8,
+        MultiplierItems = 9,
+        ResponsiblePerson = 10,
+        ContactPerson = 11
+    }
+
+    /// <summary>
     /// Row action of the web selection list (WebAuswahlListe compares the "Action" column with
     /// it). The code uses only New and shows no number for it.
     /// </summary>

@@ -7,6 +7,7 @@ using System.Data;
 using System.Runtime.Remoting.Contexts;
 using BusinessLayerBase.Authentication;
 using DataAccessLayerBase;
+using IDataAccessLayerBase;
 
 namespace Midetec.eCLib
 {
