@@ -84,6 +84,18 @@ namespace ValnoVio.DocumentManagerBase
         DeleteDocumentFromObject = Delete,
         /// <summary>Letzte Version eines Dokumentes über seine Kennung in einen Stream holen (Download im Web und im Export)</summary>
         WEB_DOWNLOAD = GetLatestVersion,
+        /// <summary>Letzte Version eines Dokumentes über seine Kennung in einen Stream holen (Base64-Anzeige der Betriebssuche)</summary>
+        GetDocumentToStream = GetLatestVersion,
+        /// <summary>Letzte Version eines Dokumentes holen und mit der Folgeaktion (z.B. SaveAs) ablegen (Angebotsjob)</summary>
+        DocumentManager = GetLatestVersion,
+        /// <summary>Neues Dokument zu einer Person anlegen (Importjobs)</summary>
+        Document = AddNew,
+        /// <summary>Neues Dokument aus einem Import anlegen (SharePoint-Import)</summary>
+        Neuinsert = AddNew,
+        /// <summary>Neue Version eines bereits importierten Dokumentes (SharePoint-Import)</summary>
+        VersionsUpdate = AddNewHistory,
+        /// <summary>Ein Dokument mit seinem CopyItem kopieren (Angebotsdateien)</summary>
+        CopyDocument = Copy,
 
         // Commands of their own: each is tested beside one of the commands above (in the same
         // switch or as a further flag), so each takes a bit still free.

@@ -19,6 +19,10 @@ namespace DocumentManagerBase
         /// </summary>
         nichtSetzen = NotSet,
         /// <summary>
+        /// The spelling of the quotation job for a transfer filed under no form (its comment: "== -1").
+        /// </summary>
+        NoExport = NotSet,
+        /// <summary>
         /// Stored as 0: documents filed as another invoice.
         /// </summary>
         RechnungAnderes = 0,
@@ -34,6 +38,10 @@ namespace DocumentManagerBase
         Gesuch = 32,
         KonzertSammelAuftrag = 33,
         Person = 34,
+        /// <summary>
+        /// Key 34, as the NonGMO Excel import job files the imported invoice numbers ("Key für Eintrag NonGMOImport = 34").
+        /// </summary>
+        NonGMO = Person,
 
         KontrolldienstleistungLogo = 37,
 
@@ -133,10 +141,24 @@ namespace DocumentManagerBase
 
         QMHandbuchVorlage = 114,
         QMHandbuchDokument = 115,
+        /// <summary>
+        /// The spellings of the QM handbook classes (QMHandbuch, Stellenbeschreibung): documents of
+        /// the handbook and its quality documents are filed as QMHandbuchDokument, the templates of
+        /// all of them (system file art QualitätsdokumentVorlage) as QMHandbuchVorlage.
+        /// </summary>
+        QMHandbuch = QMHandbuchDokument,
+        QMHandbuchQDoc = QMHandbuchDokument,
+        QMHandbuchQDocVorlage = QMHandbuchVorlage,
+        StellenbeschreibungVorlage = QMHandbuchVorlage,
+        QM_HandbuchEdit = QMHandbuchVorlage,
         Kontrolleinteilung = 116,
         BetriebsmittelReport = 117,
         Betriebssuche = 118,
         QMHandbuchHilfsmittel = 119,
+        /// <summary>
+        /// The spelling of QMHandbuchHilfsmittel for the label documents of an aid.
+        /// </summary>
+        QM_HandbuchHMEtikett = QMHandbuchHilfsmittel,
         MSCDeviationValidation = 120,
         PersonLogo = 121,
         CoCAudits = 122,
@@ -187,6 +209,10 @@ namespace DocumentManagerBase
         AbweichungenMaßnahmenImplementationCheck = 170,
         NutriEi = 171,
         GenericFiles = 172,
+        /// <summary>
+        /// The spelling of the SharePoint import job for the documents it copies in: files of no form of their own.
+        /// </summary>
+        SharePointImport = GenericFiles,
         NutriSchlag = 173,
         /// <summary>
         /// The numbering jumps here to a separate range, and 3151497 to 3151499 are unused.

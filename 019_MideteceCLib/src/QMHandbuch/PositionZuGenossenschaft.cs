@@ -630,12 +630,12 @@ namespace Midetec.eCLib.QMHandbuch
 
         int WebSerienDoc.IWebSerienDokMaster.FK_SystemFileArtDokument
         {
-            get { return (int)SystemFileArt.QMHandbuchQDoc; }
+            get { return (int)SystemFileArtEnum.Qualitätsdokument; }
         }
 
         int WebSerienDoc.IWebSerienDokMaster.FK_SystemFileArtVorlage
         {
-            get { return (int)SystemFileArt.QmHbDokVorlage; }
+            get { return (int)SystemFileArtEnum.QualitätsdokumentVorlage; }
         }
 
         FilemanagerFormKey WebSerienDoc.IWebSerienDokMaster.FileManagerFormDocument

@@ -129,14 +129,14 @@ namespace Midetec.eCLib.QMHandbuch
 
         int WebSerienDoc.IWebSerienDokMaster.FK_SystemFileArtDokument
         {
-            get { return (int)SystemFileArt.QMHandbuchQDoc; }
+            get { return (int)SystemFileArtEnum.Qualitätsdokument; }
         }
 
         int WebSerienDoc.IWebSerienDokMaster.FK_SystemFileArtVorlage
         {
             get
             {
-                return (int)SystemFileArt.QmHbDokVorlage;
+                return (int)SystemFileArtEnum.QualitätsdokumentVorlage;
             }
         }
 

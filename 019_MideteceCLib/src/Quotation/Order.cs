@@ -74,6 +74,15 @@ namespace Midetec.eCLib.Quotation
         private IDataAccessLayerBase.IDataAccessObject objCalc;
 		private IDataAccessLayerBase.IDataAccessObject objCalcSum;
 
+		/// <summary>
+		/// Calculation kinds of a billing item (FK_Berechnungsart): 12 and 21 are the two discount kinds.
+		/// </summary>
+		public enum BerechnungsArt
+		{
+			DISKONT = 12,
+			DISKONT_TIERED_FIXED_PRICE = 21
+		}
+
 		public QuotationCalc(IDataAccessLayerBase.IDataAccessObject objCalc, IDataAccessLayerBase.IDataAccessObject objCalcSum)
 		{
 			this.objCalc = objCalc;

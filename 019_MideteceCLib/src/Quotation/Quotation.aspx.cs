@@ -473,7 +473,7 @@ namespace Midetec.eCLib.Quotation
         /// <param name="ID_Quotation">The guid identifying the target quotation.</param>
         public void CloneQuotationFiles(Guid? FK_Person, Guid ID_Quotation)
         {
-            var dm = new DocumentManager();
+            var dm = new ValnoVio.DocumentManager.DocumentManager();
             foreach (DataRow row in DT_QuotationFile.Rows)
             {
                 if ((bool)row["Del"] == true) continue;
@@ -486,7 +486,7 @@ namespace Midetec.eCLib.Quotation
                 ci.CopyFilemanagerFormKey = 144;
                 if (GetQuotationType() == QuotationType.Order) ci.CopyFilemanagerFormKey = 147;
 
-                dm.Transfer(TransferArt.CopyDocument, sourceDocGuid, ci, FK_Person, null, DocumentManagerBase.FilemanagerFormKey.Quotation);
+                dm.Transfer(ValnoVio.DocumentManagerBase.TransferArt.CopyDocument, sourceDocGuid, ci, FK_Person, null, DocumentManagerBase.FilemanagerFormKey.Quotation);
 
                 row["FK_Document"] = newDocumentGuid;
                 row["Version"] = 1;
@@ -986,7 +986,7 @@ namespace Midetec.eCLib.Quotation
             }
 
             
-            REPo.GetDaten(pkRechnung.ToString());   // Daten neu laden
+            REPo.GetDaten(new[] { pkRechnung.ToString() });   // Daten neu laden
             return pkRechnung;
         }
 
@@ -2058,7 +2058,7 @@ namespace Midetec.eCLib.Quotation
         {
             string sprache = quotationRow["SpracheQuot"].ToString();
             Mehrsprachigkeit mehrsprachigkeit = new Mehrsprachigkeit();
-            mehrsprachigkeit.GetDaten(new string[] { artikelRow["PK_Artikel"].ToString(), ((int)Tabellenpflege.Artikel).ToString() });
+            mehrsprachigkeit.GetDaten(new string[] { artikelRow["PK_Artikel"].ToString(), ((int)Mehrsprachigkeit.LocalisierungsartEnum.ArtikelBezeichnung).ToString() });
 
             row["FK_Artikel"] = artikelRow["PK_Artikel"];
             row["ItemName"] = mehrsprachigkeit.GetText(sprache, artikelRow["Artikel"].ToString());
@@ -2515,7 +2515,7 @@ namespace Midetec.eCLib.Quotation
         private void GetReportVorlagen(int FK_Mandant)
         {
             addDsTable(STR_DocumentVorlagen, 
-                ((int)DocumentTemplateType.Quotation).ToString(), 
+                ((int)SystemFileArtEnum.QuotationReportTemplate).ToString(), 
                 FK_Mandant.ToString());
 
             InsertRowForNothingSelected(DsDaten.Tables[STR_DocumentVorlagen]);

@@ -61,7 +61,29 @@ namespace Midetec.eCLib.Quotation
         /// <summary>
         /// Fulfilled
         /// </summary>
-        Fulfilled = 3121267
+        Fulfilled = 3121267,
+
+        // The spellings of the quotation search. Its status filters list the same four quotation
+        // and four order keys as the finance evaluation (AuswertungFinanzen) does.
+        /// <summary>
+        /// Kopiert (in einen Auftrag übernommen)
+        /// </summary>
+        Copied = Won,
+
+        /// <summary>
+        /// Abgelaufen
+        /// </summary>
+        Expired = Closed,
+
+        /// <summary>
+        /// Auftrag (Entwurf)
+        /// </summary>
+        Order = DraftOrder,
+
+        /// <summary>
+        /// Verloren
+        /// </summary>
+        Lose = Cancelled
     }
 
     /// <summary>

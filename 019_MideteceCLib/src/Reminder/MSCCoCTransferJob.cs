@@ -50,7 +50,7 @@ namespace Midetec.eCLib.Reminder
             PrintDocumente dokumenteDaten = new PrintDocumente();
             // Loads print document 153; only its first row serves as the template for every
             // transfer.
-            dokumenteDaten.GetDaten(153.ToString());
+            dokumenteDaten.GetDaten(new[] { 153.ToString() });
 
 
             using (dokumenteDaten.DtPrint)

@@ -23,6 +23,10 @@ namespace Midetec.eCLib.SelfAssessment
         /// OriginalData is 0, so an unset row type reads as original.
         /// </summary>
         OriginalData = 0,
+        /// <summary>
+        /// The spelling of the data import for the row as it stands in eCert (it queries RowType = 0).
+        /// </summary>
+        CurrentData = OriginalData,
         ModifiedData = 1
     }
 }

@@ -68,7 +68,7 @@ namespace Midetec.eCLib.SupplierManagement
             // Column defaults apply only to rows created after this point, so they must be set
             // before the new header row below is made.
             this.DtTransaction.Columns["SavedInDatabase"].DefaultValue = false;
-            this.DtTransaction.Columns["FK_CreationType"].DefaultValue = (int)CreationTypeEC.Manually;
+            this.DtTransaction.Columns["FK_CreationType"].DefaultValue = (int)TransactionCreationType.ManualBooking;
 
             // Lines and batch infos are loaded by the header key in the second and third filter
             // positions.
@@ -87,7 +87,7 @@ namespace Midetec.eCLib.SupplierManagement
                 dr["InvoiceDate"] = DateTime.Today;
                 dr["FK_UserAnl"] = dr["FK_User"] = new Guid(Midetec.eCLib.User.PK_Person);
                 dr["Del"] = 0;
-                dr["FK_TransactionStatus"] = (int)BookingStatus.Entwurf;
+                dr["FK_TransactionStatus"] = (int)TransactionStatus.Neu;
                 dr["FK_WeightUnit"] = (int)BBEnum.Weight.Kilogramm;
                 dr["InvoiceNumber"] = string.Empty;
                 this.DtTransaction.Rows.Add(dr);
@@ -145,7 +145,7 @@ namespace Midetec.eCLib.SupplierManagement
             drPurchaseHeader["FK_SupplierManagementSalesTransactionLink"] = drSalesHeader["PK_SupplierManagementSalesTransaction"];
 
             //Header
-            string sTableType = ((int)MappingTableType.Header).ToString(CultureInfo.InvariantCulture);
+            string sTableType = ((int)TransactionTableType.Transaction).ToString(CultureInfo.InvariantCulture);
             // The table type goes into the filter expression as an invariant-culture number.
             foreach (DataRow row in dtMapping.Select("TableType = " + sTableType))
             {
@@ -171,7 +171,7 @@ namespace Midetec.eCLib.SupplierManagement
             // Currentcheck damit die Transaction-Line auch angelegt wird, 
             // in generell die Zuordnung von Linien auf Header definiert ist
 
-            sTableType = ((int)MappingTableType.Position).ToString(CultureInfo.InvariantCulture);
+            sTableType = ((int)TransactionTableType.TransactionLine).ToString(CultureInfo.InvariantCulture);
             // Lines are created only if at least one position mapping exists; otherwise the sale's
             // lines are not carried over.
             bool bDtLinesMapping = dtMapping.Select("TableType = " + sTableType).Any();
@@ -205,7 +205,7 @@ namespace Midetec.eCLib.SupplierManagement
 
                     // Generated lines are marked as linked without difference to their sales
                     // lines.
-                    int intLinkingStatus = (int)TransactionLineLinkingStatus.LinkingWithoutDiff;
+                    int intLinkingStatus = (int)TransactionLinkingStatus.Vollständig;
                     drPurchaseTransactionLine.SetField("FK_LinkingStatus", intLinkingStatus);
 
                     this.DtTransactionLine.Rows.Add(drPurchaseTransactionLine);
@@ -214,7 +214,7 @@ namespace Midetec.eCLib.SupplierManagement
 
             //Chargen - Infos
 
-            sTableType = ((int)MappingTableType.Batch).ToString(CultureInfo.InvariantCulture);
+            sTableType = ((int)TransactionTableType.TransactionLineBatchInfo).ToString(CultureInfo.InvariantCulture);
             bool bDtLineBatchInfos = dtMapping.Select("TableType = " + sTableType).Any();
             // Batch infos depend on the line dictionary; with batch mapping but no position
             // mapping the dictionary is empty and the lookup below throws.

@@ -55,7 +55,7 @@ namespace Midetec.eCLib.SupplierManagement
             this.DtTransaction = this.addDsTable(SalesTransactionTableName, pkLocalHeader.ToString());
             // Defaults must be set before the new header row is created to affect it.
             this.DtTransaction.Columns["SavedInDatabase"].DefaultValue = false;
-            this.DtTransaction.Columns["FK_CreationType"].DefaultValue = (int)CreationTypeEC.Manually;
+            this.DtTransaction.Columns["FK_CreationType"].DefaultValue = (int)TransactionCreationType.ManualBooking;
          
             this.DtTransactionLine = this.addDsTable(SalesTransactionLineTableName, null, pkLocalHeader.ToString());
             this.DtTransactionLineBatchInfo = this.addDsTable(SalesTransactionLineBatchInfoTableName, null, null, pkLocalHeader.ToString());
@@ -70,7 +70,7 @@ namespace Midetec.eCLib.SupplierManagement
                 dr["InvoiceDate"] = DateTime.Today;
                 dr["FK_UserAnl"] = dr["FK_User"] = new Guid(Midetec.eCLib.User.PK_Person);
                 dr["Del"] = 0;
-                dr["FK_TransactionStatus"] = (int)BookingStatus.Entwurf;
+                dr["FK_TransactionStatus"] = (int)TransactionStatus.Neu;
                 dr["FK_WeightUnit"] = (int)BBEnum.Weight.Kilogramm;
                 dr["InvoiceNumber"] = string.Empty;
                 this.DtTransaction.Rows.Add(dr);

@@ -1,9 +1,10 @@
-using User = BusinessLayerBase.Authentication.User;
 using System;
 using BusinessLayerBase.Authentication;
 
 namespace Midetec.eCLib.Ticket
 {
+    // Inside the namespace, so that it wins over the class Midetec.eCLib.User.
+    using User = BusinessLayerBase.Authentication.User;
     /// <summary>
     /// Turns valid credentials into a login ticket. A failed login is always thrown as an exception
     /// and is never returned as null.

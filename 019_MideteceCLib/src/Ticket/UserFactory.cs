@@ -1,4 +1,3 @@
-using User = BusinessLayerBase.Authentication.User;
 using System;
 using System.Data;
 using ValnoVio.CypherLib;
@@ -8,6 +7,8 @@ using IBusinessLayerBase;
 using IDataAccessLayerBase;
 namespace Midetec.eCLib.Ticket
 {
+    // Inside the namespace, so that it wins over the class Midetec.eCLib.User.
+    using User = BusinessLayerBase.Authentication.User;
     /// <summary>
     /// Authenticates a user and, when the configured hashing algorithm is not SHA512, moves the
     /// stored hash over to that algorithm on a successful login.

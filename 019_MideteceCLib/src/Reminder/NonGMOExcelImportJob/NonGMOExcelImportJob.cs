@@ -134,8 +134,8 @@ namespace Midetec.eCLib.Reminder.NonGMOExcelImportJob
                 var dm = new DocumentManager();
                 // The form key 368 and FilemanagerFormKey.NonGMO decide where the file is filed
                 // for the person.
-                dm.Transfer(TransferArt.Document, fileInfo, pk_person, null, null, 368,
-                        "automatic import", DateTime.Today, "automatic import of invoice numbers from an excel file", FilemanagerFormKey.NonGMO);
+                dm.Transfer(ValnoVio.DocumentManagerBase.TransferArt.Document, fileInfo, pk_person, null, null, 368,
+                        "automatic import", DateTime.Today, "automatic import of invoice numbers from an excel file", DocumentManagerBase.FilemanagerFormKey.NonGMO);
                 // -> Tabelle: t_intactk_filemanager; Wert Form,  	      Key für Eintrag Kunde (Kunde;)   = 368
                 // -> Tabelle: t_intactk_filemanager; Wert Form,  	      Key für Eintrag NonGMOImport     = 34
             }

@@ -52,7 +52,7 @@ namespace Midetec.eCLib.Reminder.SAIQuotationGenerateJob
         {
             var iJobMgr = new QuotationGenJob();
             var list = iJobMgr.GetPendingJobs();
-            DocumentManager _DocumentManager = new DocumentManager();
+            ValnoVio.DocumentManager.DocumentManager _DocumentManager = new ValnoVio.DocumentManager.DocumentManager();
 
             var exportRootFolder = System.Configuration.ConfigurationManager.AppSettings["ReportFolder"];
             // Both checks are made once per run; when either fails, every item of every pending
@@ -218,7 +218,7 @@ namespace Midetec.eCLib.Reminder.SAIQuotationGenerateJob
                                 var saveTarget = Path.Combine(exportFolder, fk_Document.ToString() + ".pdf");
                                 // NoExport is passed as the form key; the file check that follows
                                 // is what decides whether the copy counts as done.
-                                _DocumentManager.Transfer(TransferArt.DocumentManager, fk_Document,
+                                _DocumentManager.Transfer(ValnoVio.DocumentManagerBase.TransferArt.DocumentManager, fk_Document,
                                     new SaveAs(saveTarget), DocumentManagerBase.FilemanagerFormKey.NoExport); //FilemanagerFormKey.NoExport == -1
                                 if( !File.Exists(saveTarget) )
                                 {

@@ -158,13 +158,13 @@ namespace Midetec.eCLib.Reminder.SharePointJob
                     // then linked. Otherwise a version is added to the linked document.
                     if (ecertIdentifier == Guid.Empty)
                     {
-                        doc = dm.Transfer<ValnoVio.DocumentManagerBase.Document>(TransferArt.Neuinsert, fileName, upfile, null, null, new Guid[] { }, fileType, documentSubject, DateTime.Now, String.Empty, modifiedExternally, FilemanagerFormKey.SharePointImport);
+                        doc = dm.Transfer<ValnoVio.DocumentManagerBase.Document>(ValnoVio.DocumentManagerBase.TransferArt.Neuinsert, fileName, upfile, null, null, new Guid[] { }, fileType, documentSubject, DateTime.Now, String.Empty, modifiedExternally, DocumentManagerBase.FilemanagerFormKey.SharePointImport);
                         //copy to ecert_documentexternalIdentifier
                         if (doc.PK != null) objSharePoint.MapAlternativeCodeToDocument(docGuid, doc.PK.Value);
                     }
                     else
                     {
-                        dm.Transfer(TransferArt.VersionsUpdate, ecertIdentifier, ref upfile, null, null, new Guid[] { }, fileType, documentSubject, DateTime.Now, String.Empty, modifiedExternally, FilemanagerFormKey.SharePointImport);
+                        dm.Transfer(ValnoVio.DocumentManagerBase.TransferArt.VersionsUpdate, ecertIdentifier, ref upfile, null, null, new Guid[] { }, fileType, documentSubject, DateTime.Now, String.Empty, modifiedExternally, DocumentManagerBase.FilemanagerFormKey.SharePointImport);
                     }
                 }
             }
