@@ -5,6 +5,7 @@ using IDataAccessLayerBase;
 using Midetec.Core;
 using Midetec.Core.Data;
 using ValnoVio.eCInterfaces;
+using static Midetec.eCLib.PExport.ExporterBase;
 using Midetec.eCLib.ProzedurAdapter;
 
 namespace Midetec.eCLib
