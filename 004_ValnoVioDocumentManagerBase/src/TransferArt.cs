@@ -86,6 +86,8 @@ namespace ValnoVio.DocumentManagerBase
         Filetransfer = AddNew,
         /// <summary>Kopie des Dokumentes an weitere Objekte (eCLib: Verarbeitungsprodukt-Etiketten)</summary>
         CopyDocument = Copy,
+        /// <summary>Neues Dokument aus einem Stream (FileUpload.insertStream)</summary>
+        Stream = AddNew,
 
         // Commands of their own: each is tested beside one of the commands above (in the same
         // switch or as a further flag), so each takes a bit still free.
