@@ -94,8 +94,12 @@ namespace ValnoVio.DocumentManagerBase
         Neuinsert = AddNew,
         /// <summary>Neue Version eines bereits importierten Dokumentes (SharePoint-Import)</summary>
         VersionsUpdate = AddNewHistory,
-        /// <summary>Ein Dokument mit seinem CopyItem kopieren (Angebotsdateien)</summary>
+        /// <summary>Ein Dokument mit seinem CopyItem kopieren (Angebotsdateien, Verarbeitungsprodukt-Etiketten)</summary>
         CopyDocument = Copy,
+        /// <summary>Datei als neues Dokument übertragen (eCLib: Übernahme Zertifikatsinhaber)</summary>
+        Filetransfer = AddNew,
+        /// <summary>Neues Dokument aus einem Stream (FileUpload.insertStream)</summary>
+        Stream = AddNew,
 
         // Commands of their own: each is tested beside one of the commands above (in the same
         // switch or as a further flag), so each takes a bit still free.

@@ -22,6 +22,11 @@ namespace DocumentManagerBase
         /// The spelling of the quotation job for a transfer filed under no form (its comment: "== -1").
         /// </summary>
         NoExport = NotSet,
+        /// As the second form of SourceSafer.FilterSystemFileArtenForWebGrid: no further form
+        /// narrows the file types (FisheryOtherDocuments, FisheryOtherDocumentsSearch).
+        /// </summary>
+        ALLE_SYSTEMDATEIEARTEN = NotSet,
+        NoIsisKey = NotSet,
         /// <summary>
         /// Stored as 0: documents filed as another invoice.
         /// </summary>
@@ -113,7 +118,9 @@ namespace DocumentManagerBase
 
         FisheryAssessment = 91,                             //Name FAME-Archiv
         FisheryAssessmentDocuments = 92,                    //Name Documents- FAME-Archiv
+        FisheryAssessmentDocumentSet = FisheryAssessmentDocuments,
         FisheryAssessmentOtherDocument = 93,                //Name OtherDocuments - FAME-Archiv
+        OtherDocumentsKey = FisheryAssessmentOtherDocument,
 
         ZertifikateBlank = 94,
         TrainerDokumente = 95,
@@ -215,12 +222,37 @@ namespace DocumentManagerBase
         SharePointImport = GenericFiles,
         NutriSchlag = 173,
         /// <summary>
+        /// 174 to 179: keys the eCLib callers name (FisheryAssessmentDocument, FisheryOtherDocumentsSearch,
+        /// KonZertDienstleistung) without showing their numbers; check against the database.
+        /// </summary>
+        PreviousMidetec = 174,
+        NationaleSenatsvorlage = 175,
+        FormKDL = 176,
+        FormKDLMonitor = 177,
+        FormKontrolle = 178,
+        KonzertdienstleistungAuditPlanReport = 179,
+        /// <summary>
         /// The numbering jumps here to a separate range, and 3151497 to 3151499 are unused.
         /// </summary>
         AbweichungenMaßnahmenMaßnahme = 3151496,
 
         AbweichungenMaßnahmenMaßnahmeBeschreibung = 3151500,
 
-        Auditplan = 3151501
+        Auditplan = 3151501,
+
+        // Spellings the eCLib callers use for keys above (same value).
+        NOTSET = NotSet,
+        Unknown = NotSet,
+        TakeoverCertifiacteHolder = CertificateHolder,
+        filemanagerFormKeyVerarbeitungsprodukteZuLabels = Etiketten,
+        /// <summary>
+        /// Document forms of the certification objects (ZertObjektInfo.GetSysFileArt): trainer,
+        /// courseware, management system, exam supervision, infrastructure.
+        /// </summary>
+        CORE_TrainerUnterlagen = TrainerDokumente,
+        CORE_TrainingsMaterialien = Courseware,
+        CORE_ErsatzunterlagenMS = Managementsystem,
+        CORE_PruefungAufsicht = Pruefungsaufsicht,
+        CORE_Infrastruktur = Infrastruktur
     }
 }
