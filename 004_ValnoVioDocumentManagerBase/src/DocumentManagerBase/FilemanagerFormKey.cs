@@ -19,15 +19,14 @@ namespace DocumentManagerBase
         /// </summary>
         nichtSetzen = NotSet,
         /// <summary>
+        /// The spelling of the quotation job for a transfer filed under no form (its comment: "== -1").
+        /// </summary>
+        NoExport = NotSet,
         /// As the second form of SourceSafer.FilterSystemFileArtenForWebGrid: no further form
         /// narrows the file types (FisheryOtherDocuments, FisheryOtherDocumentsSearch).
         /// </summary>
         ALLE_SYSTEMDATEIEARTEN = NotSet,
         NoIsisKey = NotSet,
-        /// <summary>
-        /// The spelling of the quotation job for a transfer filed under no form (its comment: "== -1").
-        /// </summary>
-        NoExport = NotSet,
         /// <summary>
         /// Stored as 0: documents filed as another invoice.
         /// </summary>
