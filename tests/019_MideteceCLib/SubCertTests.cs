@@ -24,6 +24,7 @@ namespace Tests.ECLibSub
             ApplicationSettings.IsDesignMode = false;
             BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
             DBConnectionInfo.SetConnection(DBConnectionInfo.DefaultDBConnection); // 127.0.0.1 in App.config
+            DbCallTrace before = RuntimeTracing.GetDbCalls().LastOrDefault();
             RuntimeTracing.IsEnabled = true;
             try
             {
@@ -34,6 +35,7 @@ namespace Tests.ECLibSub
                 RuntimeTracing.IsEnabled = false;
             }
             DbCallTrace call = RuntimeTracing.GetDbCalls().Last();
+            Assert.NotSame(before, call);
             Assert.Contains("SqlException", call.Log);
             return call.SqlCall;
         }
