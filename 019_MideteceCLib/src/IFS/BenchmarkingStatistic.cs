@@ -49,14 +49,14 @@ namespace Midetec.eCLib.IFS
             DataSet ds = DsMeta = new DataSet();
 
             ds.Tables.Add(GetLaender("StLaender"));
-            ds.Tables.Add(getDataAccessObject("RegionenCmb").GetDaten("hilRegion"));
-            ds.Tables.Add(getDataAccessObject("IFS_BenchmarkingGroups").GetDaten("hilGroup"));
+            ds.Tables.Add(getDataAccessObject("RegionenCmb").GetDaten(new string[0], "hilRegion"));
+            ds.Tables.Add(getDataAccessObject("IFS_BenchmarkingGroups").GetDaten(new string[0], "hilGroup"));
             ds.Tables.Add(GetHilfsDaten("ScoringStatisticInspectionType",
                 eCDataLib.StDeletedRow.Show));
             ds.Tables.Add(GetHilfsDaten("BenchmarkingGroupsIFS",
                 eCDataLib.StDeletedRow.Show));
             ds.Tables.Add(getDataAccessObject("IFS_BenchmarkingCategory")
-                .GetDaten("hilChecklisteKategorie"));
+                .GetDaten(new string[0], "hilChecklisteKategorie"));
             ds.Tables.Add(GetHilfsDaten("ErgebnisBegruendung",
                 eCDataLib.StDeletedRow.Show));
         }

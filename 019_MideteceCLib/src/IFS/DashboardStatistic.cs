@@ -51,7 +51,7 @@ namespace Midetec.eCLib.IFS
         {
             DataSet ds = DsMeta = new DataSet();
             ds.Tables.Add(getDataAccessObject("IFS_DashboardFilterGroups")
-                .GetDaten("hilGroup"));
+                .GetDaten(new string[0], "hilGroup"));
         }
 
         public bool IsPersonRetailer { get; private set; }

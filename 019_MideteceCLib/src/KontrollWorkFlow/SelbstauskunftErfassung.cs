@@ -48,7 +48,7 @@ namespace Midetec.eCLib.KontrollWorkFlow
             dt = GetHilfsDaten("KontrollAuftragPrioritaet", StDeletedRow.Show); // Prioritaet
             dt.TableName = "hilPrioritaet";
             ds.Tables.Add(dt);
-            ds.Tables.Add(getDataAccessObject("WizardsMitKDLs").GetDaten("hilWizard"));
+            ds.Tables.Add(getDataAccessObject("WizardsMitKDLs").GetDaten(new string[0], "hilWizard"));
         }
 
         /// <summary>

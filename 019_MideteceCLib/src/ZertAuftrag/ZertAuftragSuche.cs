@@ -44,7 +44,7 @@ namespace Midetec.eCLib.ZertAuftrag
         public override void GetMetaDaten() {
             var dsMeta = DsMeta = new DataSet();
             dsMeta.Tables.Add(GetHilfsDaten("NotizStatus", StDeletedRow.Show));
-            dsMeta.Tables.Add(InsertRowForNothingSelected(getDataAccessObject("ZertAuftragTypeCmb").GetDaten("hilZertAuftragType")));
+            dsMeta.Tables.Add(InsertRowForNothingSelected(getDataAccessObject("ZertAuftragTypeCmb").GetDaten(new string[0], "hilZertAuftragType")));
         }
         #endregion Meta-Daten
         #region Data Layer

@@ -27,7 +27,7 @@ namespace Midetec.eCLib.ZertAuftrag
     {
       DataSet ds = DsMeta = new DataSet();
       // The -1 "nothing selected" row lets the form list show an empty choice.
-      ds.Tables.Add(InsertRowForNothingSelected(getDataAccessObject("FilemanagerForm").GetDaten("hilFilemanagerForm"), -1));
+      ds.Tables.Add(InsertRowForNothingSelected(getDataAccessObject("FilemanagerForm").GetDaten(new string[0], "hilFilemanagerForm"), -1));
       DataTable dt = getDataAccessObject("ZertObjektType").GetDaten("AllZertObjektType");
       ds.Tables.Add(dt);
     }
