@@ -19,17 +19,35 @@ namespace DocumentManagerBase
         /// </summary>
         nichtSetzen = NotSet,
         /// <summary>
+        /// The spelling of the quotation job for a transfer filed under no form (its comment: "== -1").
+        /// </summary>
+        NoExport = NotSet,
+        /// <summary>
+        /// As the second form of SourceSafer.FilterSystemFileArtenForWebGrid: no further form
+        /// narrows the file types (FisheryOtherDocuments, FisheryOtherDocumentsSearch).
+        /// </summary>
+        ALLE_SYSTEMDATEIEARTEN = NotSet,
+        NoIsisKey = NotSet,
+        /// <summary>
         /// Stored as 0: documents filed as another invoice.
         /// </summary>
         RechnungAnderes = 0,
         Landwirt = 27,
         Default = 28,
+        /// <summary>
+        /// The spelling the export (PExport) uses for documents fetched without a form of their own.
+        /// </summary>
+        ecert = Default,
         Auftrag = 29,
         AZAbfragen = 30,
         Document = 31,
         Gesuch = 32,
         KonzertSammelAuftrag = 33,
         Person = 34,
+        /// <summary>
+        /// Key 34, as the NonGMO Excel import job files the imported invoice numbers ("Key für Eintrag NonGMOImport = 34").
+        /// </summary>
+        NonGMO = Person,
 
         KontrolldienstleistungLogo = 37,
 
@@ -101,7 +119,9 @@ namespace DocumentManagerBase
 
         FisheryAssessment = 91,                             //Name FAME-Archiv
         FisheryAssessmentDocuments = 92,                    //Name Documents- FAME-Archiv
+        FisheryAssessmentDocumentSet = FisheryAssessmentDocuments,
         FisheryAssessmentOtherDocument = 93,                //Name OtherDocuments - FAME-Archiv
+        OtherDocumentsKey = FisheryAssessmentOtherDocument,
 
         ZertifikateBlank = 94,
         TrainerDokumente = 95,
@@ -129,10 +149,24 @@ namespace DocumentManagerBase
 
         QMHandbuchVorlage = 114,
         QMHandbuchDokument = 115,
+        /// <summary>
+        /// The spellings of the QM handbook classes (QMHandbuch, Stellenbeschreibung): documents of
+        /// the handbook and its quality documents are filed as QMHandbuchDokument, the templates of
+        /// all of them (system file art QualitätsdokumentVorlage) as QMHandbuchVorlage.
+        /// </summary>
+        QMHandbuch = QMHandbuchDokument,
+        QMHandbuchQDoc = QMHandbuchDokument,
+        QMHandbuchQDocVorlage = QMHandbuchVorlage,
+        StellenbeschreibungVorlage = QMHandbuchVorlage,
+        QM_HandbuchEdit = QMHandbuchVorlage,
         Kontrolleinteilung = 116,
         BetriebsmittelReport = 117,
         Betriebssuche = 118,
         QMHandbuchHilfsmittel = 119,
+        /// <summary>
+        /// The spelling of QMHandbuchHilfsmittel for the label documents of an aid.
+        /// </summary>
+        QM_HandbuchHMEtikett = QMHandbuchHilfsmittel,
         MSCDeviationValidation = 120,
         PersonLogo = 121,
         CoCAudits = 122,
@@ -183,7 +217,36 @@ namespace DocumentManagerBase
         AbweichungenMaßnahmenImplementationCheck = 170,
         NutriEi = 171,
         GenericFiles = 172,
+        /// <summary>
+        /// The spelling of the SharePoint import job for the documents it copies in: files of no form of their own.
+        /// </summary>
+        SharePointImport = GenericFiles,
         NutriSchlag = 173,
+        /// <summary>
+        /// 174 to 179: keys the eCLib callers name (FisheryAssessmentDocument, FisheryOtherDocumentsSearch,
+        /// KonZertDienstleistung) without showing their numbers; check against the database.
+        /// </summary>
+        PreviousMidetec = 174,
+        NationaleSenatsvorlage = 175,
+        FormKDL = 176,
+        FormKDLMonitor = 177,
+        FormKontrolle = 178,
+        KonzertdienstleistungAuditPlanReport = 179,
+        /// <summary>
+        /// Names the guideline copy (LeitFaden) and the recipe copy (VerarbeitungsproduktRezepturen,
+        /// which sets the key 46 beside it) use for the keys above.
+        /// </summary>
+        Checklist = Checkliste,
+        ChecklistCorrectiveAction = ChecklisteAbweichungMassnahme,
+        VerarbeitungsproduktRezepturen = Rezepte,
+        /// <summary>
+        /// The code shows no number for these keys (PersonSuche, VorlagenFile); they take the next
+        /// free ones after 174-179.
+        /// </summary>
+        KonzertTabMittellung = 180,
+        PersonWizard = 181,
+        SDPruefungsaufträge = 182,
+        Fristen = 183,
         /// <summary>
         /// The numbering jumps here to a separate range, and 3151497 to 3151499 are unused.
         /// </summary>
@@ -191,6 +254,21 @@ namespace DocumentManagerBase
 
         AbweichungenMaßnahmenMaßnahmeBeschreibung = 3151500,
 
-        Auditplan = 3151501
+        Auditplan = 3151501,
+
+        // Spellings the eCLib callers use for keys above (same value).
+        NOTSET = NotSet,
+        Unknown = NotSet,
+        TakeoverCertifiacteHolder = CertificateHolder,
+        filemanagerFormKeyVerarbeitungsprodukteZuLabels = Etiketten,
+        /// <summary>
+        /// Document forms of the certification objects (ZertObjektInfo.GetSysFileArt): trainer,
+        /// courseware, management system, exam supervision, infrastructure.
+        /// </summary>
+        CORE_TrainerUnterlagen = TrainerDokumente,
+        CORE_TrainingsMaterialien = Courseware,
+        CORE_ErsatzunterlagenMS = Managementsystem,
+        CORE_PruefungAufsicht = Pruefungsaufsicht,
+        CORE_Infrastruktur = Infrastruktur
     }
 }
