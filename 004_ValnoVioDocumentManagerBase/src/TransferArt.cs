@@ -94,6 +94,10 @@ namespace ValnoVio.DocumentManagerBase
         Filetransfer = AddNew,
         /// <summary>Kopie des Dokumentes an weitere Objekte (eCLib: Verarbeitungsprodukt-Etiketten)</summary>
         CopyDocument = Copy,
+        /// <summary>Excel-Vorlage (letzte Version über ihre Kennung) herunterladen (eCLib FileDownLoadMail)</summary>
+        DownloadExcelVorlage = GetLatestVersion,
+        /// <summary>Exportdatei als neues Dokument ablegen (eCLib FileDownLoadMail)</summary>
+        NoticeItem = AddNew,
 
         // Commands of their own: each is tested beside one of the commands above (in the same
         // switch or as a further flag), so each takes a bit still free.

@@ -14,7 +14,7 @@ using Newtonsoft.Json;
 using DocUtil;
 using System.Net.Mail;
 using System.Windows.Forms;
-using Objekt = Midetec.eCLib.PExport.Objekt;
+using Objekt = Midetec.eCLib.Objekt;
 using GemBox;
 using GemBox.Spreadsheet;
 using Midetec.eCLib.UmsatzDeklarationLizenzen;
@@ -320,7 +320,7 @@ namespace Midetec.eCLib
             ValnoVio.DocumentManager.DocumentManager dm = new ValnoVio.DocumentManager.DocumentManager();
 
             ValnoVio.DocumentManagerBase.RenameItem ri = new ValnoVio.DocumentManagerBase.RenameItem(filename);
-            Document doc = dm.Transfer<Document>(ValnoVio.DocumentManagerBase.TransferArt.DownloadExcelVorlage,
+            var doc = dm.Transfer<ValnoVio.DocumentManagerBase.Document>(ValnoVio.DocumentManagerBase.TransferArt.DownloadExcelVorlage,
                FK_DocumentVorlage,
                DocumentManagerBase.FilemanagerFormKey.None
                );
@@ -398,7 +398,7 @@ namespace Midetec.eCLib
 
                 // Files the export against the person and the declaration key; the document row's
                 // date is today.
-                Document doc = dm.Transfer<Document>(ValnoVio.DocumentManagerBase.TransferArt.NoticeItem,
+                var doc = dm.Transfer<ValnoVio.DocumentManagerBase.Document>(ValnoVio.DocumentManagerBase.TransferArt.NoticeItem,
                        outFileInfo.Name,
                        outFileInfo.FullName,
                        fk_Person,
@@ -482,7 +482,7 @@ namespace Midetec.eCLib
                         if (fk_ExportTemplateDocument == Guid.Empty)
                             throw new Exception("Template was not set in database!");
 
-                        objSS.GetDaten(fk_ExportTemplateDocument.ToString());
+                        objSS.GetDaten(fk_ExportTemplateDocument);
 
                         if (objSS.DsDaten.Tables["SourceSaferFiles"].Rows.Count > 0)
                         {
@@ -712,7 +712,7 @@ namespace Midetec.eCLib
                 return retVal;
         }
 
-        private static void documentManager_OnErrorTransfer(TransferArt transferArt, TransferItem transferItem)
+        private static void documentManager_OnErrorTransfer(ValnoVio.DocumentManagerBase.TransferArt transferArt, TransferItem transferItem)
         {
             // Shows a dialog for any transfer error, so this path needs an interactive Windows
             // session.

@@ -625,6 +625,8 @@ namespace Midetec.eCMessages
         DocumentHasNoExtension,
         ZipFehler_Zeimende_Exceeded,
         ZipFehler_Zeimende_Groeße,
+        InternalError,
+        Error,
     }
 
 

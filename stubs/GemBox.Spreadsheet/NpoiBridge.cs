@@ -68,6 +68,7 @@ namespace GemBox.Spreadsheet
             s.VerticalAlignment = st.VerticalAlignment == VerticalAlignmentStyle.Top ? VerticalAlignment.Top
                 : st.VerticalAlignment == VerticalAlignmentStyle.Center ? VerticalAlignment.Center : VerticalAlignment.Bottom;
             s.WrapText = st.WrapText;
+            s.IsLocked = st.Locked;
             if (format != null) s.DataFormat = wb.CreateDataFormat().GetFormat(format);
             if (st.Font.Weight >= ExcelFont.BoldWeight)
             {

@@ -67,6 +67,8 @@ namespace GemBox.Spreadsheet
         public CellFillPattern FillPattern { get; set; } = new CellFillPattern();
         public string NumberFormat { get; set; }
         public bool WrapText { get; set; }
+        /// <summary>Locked cells cannot be edited once the sheet is protected; cells are locked by default.</summary>
+        public bool Locked { get; set; } = true;
 
         internal CellStyle Clone()
         {

@@ -7,6 +7,7 @@ using BusinessLayerBase.Authentication;
 using IDataAccessLayerBase;
 using Midetec.Core.Diagnostics;
 using Midetec.eCLib;
+using Midetec.eCLib.UmsatzDeklarationLizenzen;
 using ValnoVio.eCInterfaces.Checkliste;
 using Xunit;
 
@@ -21,13 +22,17 @@ namespace Tests.ECLibTop
         /// <summary>Logs in and creates the object with its lookups marked as loaded (the broker's own flag).</summary>
         static T Bo<T>() where T : new()
         {
+            Login(typeof(T));
+            return new T();
+        }
+
+        static void Login(Type bo)
+        {
             ApplicationSettings.IsDesignMode = false;
             DBConnectionInfo.SetConnection(DBConnectionInfo.DefaultDBConnection);
             BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
-            string key = typeof(T).FullName;
-            if (!MetadatenBroker._ht.ContainsKey(key))
-                MetadatenBroker.AddMetadaten(key);
-            return new T();
+            if (!MetadatenBroker._ht.ContainsKey(bo.FullName))
+                MetadatenBroker.AddMetadaten(bo.FullName);
         }
 
         /// <summary>
@@ -105,6 +110,17 @@ namespace Tests.ECLibTop
             var calls = Calls(() => val.validataKonZertSammelAuftragSingleMenu("ADRESSE", Guid.NewGuid(), KontrollModusEnum.Kontrolle,
                 Guid.NewGuid(), Guid.NewGuid(), null));
             Assert.Equal("exec eCert_KZAValidatinos@Sel", calls.Single());
+        }
+
+        [Fact]
+        public void Turnover_declaration_mail_recipients_load_through_their_procedure()
+        {
+            Login(typeof(FileDownLoadMail));
+            var keys = new System.Collections.Generic.List<Guid> { Guid.NewGuid() };
+            var mail = new FileDownLoadMail(keys, UmsatzDeklarationLizenzGebuehrenBearbeitungsStatus.Unbearbeitet);
+            var calls = Calls(() => mail.GetDaten(keys, true, Guid.NewGuid(), Guid.NewGuid(),
+                UmsatzDeklarationLizenzGebuehrenBearbeitungsStatus.Unbearbeitet, false, Guid.Empty, Guid.Empty));
+            Assert.Equal("exec eCert_UmsatzDeklaraionFileDownLoadMail@Sel", calls.Single());
         }
 
         static DataTable Results(bool withVerbindlich, params object[][] rows)

@@ -222,6 +222,10 @@ namespace DocumentManagerBase
         SDPruefungsaufträge = 182,
         Fristen = 183,
         /// <summary>
+        /// The automated turnover-declaration export (FileDownLoadMail); no number in the code either.
+        /// </summary>
+        FileDownLoadMail = 184,
+        /// <summary>
         /// The numbering jumps here to a separate range, and 3151497 to 3151499 are unused.
         /// </summary>
         AbweichungenMaßnahmenMaßnahme = 3151496,
@@ -232,6 +236,7 @@ namespace DocumentManagerBase
 
         // Spellings the eCLib callers use for keys above (same value).
         NOTSET = NotSet,
+        None = NotSet,
         Unknown = NotSet,
         TakeoverCertifiacteHolder = CertificateHolder,
         filemanagerFormKeyVerarbeitungsprodukteZuLabels = Etiketten,

@@ -77,6 +77,10 @@ namespace Midetec.eCLib.UmsatzDeklarationLizenzen
         /// </summary>
         Erstellt = 3025760,
         /// <summary>
+        /// Der Name, unter dem FileDownLoadMail die noch nicht bearbeiteten Deklarationen sucht
+        /// </summary>
+        Unbearbeitet = Erstellt,
+        /// <summary>
         /// Deklarationsgesuch mit Zahlungsaviso verschickt
         /// </summary>
         Deklerationsgesuch = 3025761,
@@ -286,7 +290,11 @@ namespace Midetec.eCLib.UmsatzDeklarationLizenzen
         /// <summary>
         /// BezugsDeklaration
         /// </summary>
-        Bezugsdeklaration = 3065018
+        Bezugsdeklaration = 3065018,
+        /// <summary>
+        /// Produkt-Umsatzdeklaration (FileDownLoadMail); der Schlüssel steht nicht im Code, der nächste ist angenommen
+        /// </summary>
+        Product = 3065019
 
     }
 }
