@@ -92,6 +92,16 @@ namespace ValnoVio.DocumentManagerBase
         WEB_DOWNLOAD = GetLatestVersion,
         /// <summary>Datei als neues Dokument übertragen (eCLib: Übernahme Zertifikatsinhaber)</summary>
         Filetransfer = AddNew,
+        /// <summary>Letzte Version eines Dokumentes über seine Kennung in einen Stream holen (Base64-Anzeige der Betriebssuche)</summary>
+        GetDocumentToStream = GetLatestVersion,
+        /// <summary>Letzte Version eines Dokumentes holen und mit der Folgeaktion (z.B. SaveAs) ablegen (Angebotsjob)</summary>
+        DocumentManager = GetLatestVersion,
+        /// <summary>Neues Dokument zu einer Person anlegen (Importjobs)</summary>
+        Document = AddNew,
+        /// <summary>Neues Dokument aus einem Import anlegen (SharePoint-Import)</summary>
+        Neuinsert = AddNew,
+        /// <summary>Neue Version eines bereits importierten Dokumentes (SharePoint-Import)</summary>
+        VersionsUpdate = AddNewHistory,
         /// <summary>Kopie des Dokumentes an weitere Objekte (eCLib: Verarbeitungsprodukt-Etiketten)</summary>
         CopyDocument = Copy,
         /// <summary>Excel-Vorlage (letzte Version über ihre Kennung) herunterladen (eCLib FileDownLoadMail)</summary>

@@ -19,6 +19,10 @@ namespace DocumentManagerBase
         /// </summary>
         nichtSetzen = NotSet,
         /// <summary>
+        /// The spelling of the quotation job for a transfer filed under no form (its comment: "== -1").
+        /// </summary>
+        NoExport = NotSet,
+        /// <summary>
         /// As the second form of SourceSafer.FilterSystemFileArtenForWebGrid: no further form
         /// narrows the file types (FisheryOtherDocuments, FisheryOtherDocumentsSearch).
         /// </summary>
@@ -40,6 +44,10 @@ namespace DocumentManagerBase
         Gesuch = 32,
         KonzertSammelAuftrag = 33,
         Person = 34,
+        /// <summary>
+        /// Key 34, as the NonGMO Excel import job files the imported invoice numbers ("Key für Eintrag NonGMOImport = 34").
+        /// </summary>
+        NonGMO = Person,
 
         KontrolldienstleistungLogo = 37,
 
@@ -141,10 +149,24 @@ namespace DocumentManagerBase
 
         QMHandbuchVorlage = 114,
         QMHandbuchDokument = 115,
+        /// <summary>
+        /// The spellings of the QM handbook classes (QMHandbuch, Stellenbeschreibung): documents of
+        /// the handbook and its quality documents are filed as QMHandbuchDokument, the templates of
+        /// all of them (system file art QualitätsdokumentVorlage) as QMHandbuchVorlage.
+        /// </summary>
+        QMHandbuch = QMHandbuchDokument,
+        QMHandbuchQDoc = QMHandbuchDokument,
+        QMHandbuchQDocVorlage = QMHandbuchVorlage,
+        StellenbeschreibungVorlage = QMHandbuchVorlage,
+        QM_HandbuchEdit = QMHandbuchVorlage,
         Kontrolleinteilung = 116,
         BetriebsmittelReport = 117,
         Betriebssuche = 118,
         QMHandbuchHilfsmittel = 119,
+        /// <summary>
+        /// The spelling of QMHandbuchHilfsmittel for the label documents of an aid.
+        /// </summary>
+        QM_HandbuchHMEtikett = QMHandbuchHilfsmittel,
         MSCDeviationValidation = 120,
         PersonLogo = 121,
         CoCAudits = 122,
@@ -195,6 +217,10 @@ namespace DocumentManagerBase
         AbweichungenMaßnahmenImplementationCheck = 170,
         NutriEi = 171,
         GenericFiles = 172,
+        /// <summary>
+        /// The spelling of the SharePoint import job for the documents it copies in: files of no form of their own.
+        /// </summary>
+        SharePointImport = GenericFiles,
         NutriSchlag = 173,
         /// <summary>
         /// 174 to 179: keys the eCLib callers name (FisheryAssessmentDocument, FisheryOtherDocumentsSearch,
@@ -215,7 +241,7 @@ namespace DocumentManagerBase
         VerarbeitungsproduktRezepturen = Rezepte,
         /// <summary>
         /// The code shows no number for these keys (PersonSuche, VorlagenFile); they take the next
-        /// free ones.
+        /// free ones after 174-179.
         /// </summary>
         KonzertTabMittellung = 180,
         PersonWizard = 181,
