@@ -123,6 +123,50 @@ namespace Tests.ECLibTop
             Assert.Equal("exec eCert_UmsatzDeklaraionFileDownLoadMail@Sel", calls.Single());
         }
 
+        [Fact]
+        public void Inspection_number_of_an_order_loads_through_its_procedure()
+        {
+            var kontrolle = Bo<Kontrolle>();
+            var calls = Calls(() => kontrolle.GetInspectionNumber(Guid.NewGuid()));
+            Assert.Equal("exec eCert_KonZertSammelauftragInspectionNumber@Sel", calls.Single());
+        }
+
+        static DataSet Set(string table, params string[] values)
+        {
+            var ds = new DataSet();
+            var dt = ds.Tables.Add(table);
+            dt.Columns.Add("PK", typeof(string));
+            dt.PrimaryKey = new[] { dt.Columns[0] };
+            foreach (var v in values)
+                dt.Rows.Add(v);
+            return ds;
+        }
+
+        static string[] Keys(DataSet ds, string table)
+        {
+            return ds.Tables[table].Rows.Cast<DataRow>().Select(r => (string)r[0]).OrderBy(k => k).ToArray();
+        }
+
+        [Fact]
+        public void Copying_an_inspections_data_clears_only_the_named_tables_when_asked()
+        {
+            var dest = Set("Kontrolle", "alt");
+            dest.Merge(Set("Andere", "bleibt"));
+
+            Kontrolle.CopyDataSet(Set("Kontrolle", "neu"), dest, true, "Kontrolle", "FehltInQuelle");
+            Assert.Equal(new[] { "neu" }, Keys(dest, "Kontrolle"));
+            Assert.Equal(new[] { "bleibt" }, Keys(dest, "Andere"));
+
+            // Copying back (doClear false) merges: the clone's rows join the ones there.
+            Kontrolle.CopyDataSet(Set("Kontrolle", "zurueck"), dest, false, "Kontrolle");
+            Assert.Equal(new[] { "neu", "zurueck" }, Keys(dest, "Kontrolle"));
+
+            // Without table names the whole set is cleared and merged.
+            Kontrolle.CopyDataSet(Set("Kontrolle", "ganz"), dest, true);
+            Assert.Equal(new[] { "ganz" }, Keys(dest, "Kontrolle"));
+            Assert.Empty(Keys(dest, "Andere"));
+        }
+
         static DataTable Results(bool withVerbindlich, params object[][] rows)
         {
             var dt = new DataTable();
