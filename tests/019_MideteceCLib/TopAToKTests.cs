@@ -131,6 +131,23 @@ namespace Tests.ECLibTop
             Assert.Equal("exec eCert_KonZertSammelauftragInspectionNumber@Sel", calls.Single());
         }
 
+        [Fact]
+        public void Password_hashing_falls_back_to_SHA1_when_its_setting_cannot_be_read()
+        {
+            Login(typeof(EinstellungZuModul));
+            var hashing = Bo<HashingAlgorithm>();
+            Assert.Equal(ValnoVio.CypherLib.HashingAlgorithmEnum.SHA1, hashing.GetHashingAlgorithm());
+        }
+
+        [Fact]
+        public void Bundling_deadlines_goes_through_the_named_procedure_call()
+        {
+            var cluster = Bo<FristenManagementCluster>();
+            SqlException failure;
+            Assert.Empty(Calls(() => cluster.CreateCluster(Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() + "|" + Guid.NewGuid()), out failure));
+            Assert.Contains("Midetec.eCDal.MetaDaten.ExecuteProcedur", failure.StackTrace);
+        }
+
         static DataSet Set(string table, params string[] values)
         {
             var ds = new DataSet();
