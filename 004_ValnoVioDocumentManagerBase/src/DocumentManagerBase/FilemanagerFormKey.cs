@@ -240,13 +240,15 @@ namespace DocumentManagerBase
         ChecklistCorrectiveAction = ChecklisteAbweichungMassnahme,
         VerarbeitungsproduktRezepturen = Rezepte,
         /// <summary>
-        /// The code shows no number for these keys (PersonSuche, VorlagenFile); they take the next
-        /// free ones after 174-179.
+        /// The code shows no number for these keys (PersonSuche, VorlagenFile, Mitarbeiter); they
+        /// take the next free ones after 174-179.
         /// </summary>
         KonzertTabMittellung = 180,
         PersonWizard = 181,
         SDPruefungsaufträge = 182,
         Fristen = 183,
+        MitarbeiterUebersicht = 184,
+        WebSerienDokVorlagenListe = 185,
         /// <summary>
         /// The numbering jumps here to a separate range, and 3151497 to 3151499 are unused.
         /// </summary>
