@@ -19,15 +19,15 @@ namespace DocumentManagerBase
         /// </summary>
         nichtSetzen = NotSet,
         /// <summary>
+        /// The spelling of the quotation job for a transfer filed under no form (its comment: "== -1").
+        /// </summary>
+        NoExport = NotSet,
+        /// <summary>
         /// As the second form of SourceSafer.FilterSystemFileArtenForWebGrid: no further form
         /// narrows the file types (FisheryOtherDocuments, FisheryOtherDocumentsSearch).
         /// </summary>
         ALLE_SYSTEMDATEIEARTEN = NotSet,
         NoIsisKey = NotSet,
-        /// <summary>
-        /// The spelling of the quotation job for a transfer filed under no form (its comment: "== -1").
-        /// </summary>
-        NoExport = NotSet,
         /// <summary>
         /// Stored as 0: documents filed as another invoice.
         /// </summary>
@@ -256,6 +256,21 @@ namespace DocumentManagerBase
 
         AbweichungenMaßnahmenMaßnahmeBeschreibung = 3151500,
 
-        Auditplan = 3151501
+        Auditplan = 3151501,
+
+        // Spellings the eCLib callers use for keys above (same value).
+        NOTSET = NotSet,
+        Unknown = NotSet,
+        TakeoverCertifiacteHolder = CertificateHolder,
+        filemanagerFormKeyVerarbeitungsprodukteZuLabels = Etiketten,
+        /// <summary>
+        /// Document forms of the certification objects (ZertObjektInfo.GetSysFileArt): trainer,
+        /// courseware, management system, exam supervision, infrastructure.
+        /// </summary>
+        CORE_TrainerUnterlagen = TrainerDokumente,
+        CORE_TrainingsMaterialien = Courseware,
+        CORE_ErsatzunterlagenMS = Managementsystem,
+        CORE_PruefungAufsicht = Pruefungsaufsicht,
+        CORE_Infrastruktur = Infrastruktur
     }
 }
