@@ -82,6 +82,12 @@ namespace ValnoVio.DocumentManagerBase
         CopyDocumentToObjects = Copy,
         /// <summary>Dokument vom Objekt entfernen (Markierung in Datenbank auf gelöscht)</summary>
         DeleteDocumentFromObject = Delete,
+        /// <summary>Kopie eines Dokumentes (über seinen PK) an weitere Objekte (LeitFaden)</summary>
+        Copy_PK = Copy,
+        /// <summary>Kopie eines Vorlagendokumentes an weitere Objekte (VerarbeitungsproduktRezepturen)</summary>
+        LinkFromTemplate = Copy,
+        /// <summary>Neues Dokument aus einem Stream (FileUpload.insertStream)</summary>
+        Stream = AddNew,
         /// <summary>Letzte Version eines Dokumentes über seine Kennung in einen Stream holen (Download im Web und im Export)</summary>
         WEB_DOWNLOAD = GetLatestVersion,
         /// <summary>Letzte Version eines Dokumentes über seine Kennung in einen Stream holen (Base64-Anzeige der Betriebssuche)</summary>
@@ -98,8 +104,6 @@ namespace ValnoVio.DocumentManagerBase
         CopyDocument = Copy,
         /// <summary>Datei als neues Dokument übertragen (eCLib: Übernahme Zertifikatsinhaber)</summary>
         Filetransfer = AddNew,
-        /// <summary>Neues Dokument aus einem Stream (FileUpload.insertStream)</summary>
-        Stream = AddNew,
 
         // Commands of their own: each is tested beside one of the commands above (in the same
         // switch or as a further flag), so each takes a bit still free.

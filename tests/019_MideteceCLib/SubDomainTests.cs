@@ -87,6 +87,12 @@ namespace Tests.ECLibSub
         }
 
         [Fact]
+        public void Login_starts_with_the_configured_hashing_algorithm()
+        {
+            Assert.Equal("exec eCert_LoadEinstellungModul@Sel", LastCall(() => Midetec.eCLib.Ticket.TicketFactory.CreateInstance("anna", "geheim", "127.0.0.1")));
+        }
+
+        [Fact]
         public void Data_service_is_loaded_from_its_stored_configuration()
         {
             Assert.Equal("exec eCert_DataServices@Sel", LastCall(() => ValnoVio.eCLib.DataServices.DataService.LoadService(Guid.NewGuid())));

@@ -232,6 +232,21 @@ namespace DocumentManagerBase
         FormKontrolle = 178,
         KonzertdienstleistungAuditPlanReport = 179,
         /// <summary>
+        /// Names the guideline copy (LeitFaden) and the recipe copy (VerarbeitungsproduktRezepturen,
+        /// which sets the key 46 beside it) use for the keys above.
+        /// </summary>
+        Checklist = Checkliste,
+        ChecklistCorrectiveAction = ChecklisteAbweichungMassnahme,
+        VerarbeitungsproduktRezepturen = Rezepte,
+        /// <summary>
+        /// The code shows no number for these keys (PersonSuche, VorlagenFile); they take the next
+        /// free ones after 174-179.
+        /// </summary>
+        KonzertTabMittellung = 180,
+        PersonWizard = 181,
+        SDPruefungsaufträge = 182,
+        Fristen = 183,
+        /// <summary>
         /// The numbering jumps here to a separate range, and 3151497 to 3151499 are unused.
         /// </summary>
         AbweichungenMaßnahmenMaßnahme = 3151496,
