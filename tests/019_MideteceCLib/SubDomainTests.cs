@@ -93,6 +93,13 @@ namespace Tests.ECLibSub
         }
 
         [Fact]
+        public void Export_starts_by_loading_the_tables_of_the_users_export_definition()
+        {
+            var exporter = new Midetec.eCLib.PExport.ExporterBase(new Midetec.eCLib.PExport.ExportPropertiesBase { PK_ExportUser = Guid.NewGuid() });
+            Assert.Equal("exec eCert_ExportExportTabellen@Sel", LastCall(() => exporter.StartExport()));
+        }
+
+        [Fact]
         public void Data_service_is_loaded_from_its_stored_configuration()
         {
             Assert.Equal("exec eCert_DataServices@Sel", LastCall(() => ValnoVio.eCLib.DataServices.DataService.LoadService(Guid.NewGuid())));
