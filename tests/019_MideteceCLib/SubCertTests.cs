@@ -7,15 +7,16 @@ using BusinessLayerBase.Authentication;
 using DocumentManagerBase;
 using IDataAccessLayerBase;
 using Midetec.Core.Diagnostics;
+using Midetec.eCLib.ARM;
 using Midetec.eCLib.ZertAuftrag;
 using Xunit;
 
 namespace Tests.ECLibSub
 {
     /// <summary>
-    /// Certification orders: the business object builds its data-access object and procedure call;
-    /// SQL Server is not here, so the call ends in the connection error, which the run-time trace
-    /// keeps together with the call.
+    /// Certification orders and the supply-chain analysis: the business object builds its
+    /// data-access object and procedure call; SQL Server is not here, so the call ends in the
+    /// connection error, which the run-time trace keeps together with the call.
     /// </summary>
     public class SubCertTests
     {
@@ -45,6 +46,14 @@ namespace Tests.ECLibSub
         {
             var auftrag = new Zertauftrag();
             Assert.Equal("exec eCert_ZertAuftrag@Sel", LastCall(() => auftrag.GetDatenZertAuftrag(Guid.NewGuid())));
+        }
+
+        [Fact]
+        public void Supply_chain_analysis_searches_through_the_SelSuche_procedure()
+        {
+            Analysis analysis = SubJobTests.WithLookupCache(() => new Analysis());
+            Assert.Equal("exec eCert_ARM_AnalysisFoGStatus@SelSuche",
+                LastCall(() => analysis.GetDatenFoG(null, null, Guid.NewGuid(), 25)));
         }
 
         [Fact]

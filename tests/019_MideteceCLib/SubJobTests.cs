@@ -18,7 +18,7 @@ namespace Tests.ECLibSub
         /// Creates an object with the program's shared lookup cache (ST types and entries) filled
         /// as after its first load, and empties the cache again afterwards.
         /// </summary>
-        static T WithLookupCache<T>(Func<T> create)
+        internal static T WithLookupCache<T>(Func<T> create)
         {
             IDataAccessLayerBase.ApplicationSettings.IsDesignMode = false;   // as the running program: metadata is loaded
             var cache = new Midetec.eCLib.ZertAuftrag.Zertauftrag();
