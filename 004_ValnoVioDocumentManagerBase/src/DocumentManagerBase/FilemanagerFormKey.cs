@@ -241,7 +241,7 @@ namespace DocumentManagerBase
         VerarbeitungsproduktRezepturen = Rezepte,
         /// <summary>
         /// The code shows no number for these keys (PersonSuche, VorlagenFile, Mitarbeiter); they
-        /// take the next free ones after 174-179.
+        /// take the next free ones after 174-179 (180-186).
         /// </summary>
         KonzertTabMittellung = 180,
         PersonWizard = 181,
@@ -252,7 +252,7 @@ namespace DocumentManagerBase
         /// <summary>
         /// The automated turnover-declaration export (FileDownLoadMail); no number in the code either.
         /// </summary>
-        FileDownLoadMail = 184,
+        FileDownLoadMail = 186,
         /// <summary>
         /// The numbering jumps here to a separate range, and 3151497 to 3151499 are unused.
         /// </summary>
