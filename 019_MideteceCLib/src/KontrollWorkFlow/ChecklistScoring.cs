@@ -482,9 +482,9 @@ namespace Midetec.eCLib.KontrollWorkFlow
                         drCheckList.SetFieldI("ZertFK_KontrollErgebnis", pkKontrollErgebnis, true);
                     }
                 }
-                // writeBackToScoring is false so that saving the checklist does not write back
-                // into the scoring again.
-                konZertCheckliste.Update(changeMode: true, writeBackToScoring: false);
+                // Saved as a change (the checklist is marked edited); the checklist's Update
+                // writes nothing back into the scoring.
+                konZertCheckliste.Update(null, setChecklistEdited: true);
             }
         }
 
