@@ -4,9 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Ecert.Onsite.Core.Commands.Reporting;
 using Ecert.Onsite.Core.Data.Classes;
+using Ecert.Onsite.Core.Host;
+using Ecert.Onsite.Core.Services.Reporting;
 using Ecert.Onsite.Core.Services;
 using Ecert.Onsite.Modules.InspectionOrder;
+using Ecert.Onsite.Modules.InspectionOrder.InspectionPages;
 using Ecert.Onsite.UI;
 using ValnoVio.Shared;
 using Xunit;
@@ -54,24 +58,9 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 Application.Idle += Idle;
             }
 
-            /// <summary>Message boxes the forms show while the probe works: their texts, and closed.</summary>
-            private static readonly System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
-
-            private static void CloseMessageBoxes(object sender, EventArgs e)
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToArray())
-                {
-                    Messages.Add(string.Join(" ", box.Controls.Cast<Control>().Select(c => c.Text)).Trim() + box.Text);
-                    box.Close();
-                }
-            }
-
             private static void Idle(object sender, EventArgs e)
             {
                 Application.Idle -= Idle;
-                var watch = new Timer { Interval = 300 };
-                watch.Tick += CloseMessageBoxes;
-                watch.Start();
                 HostForm host = (HostForm)ServiceManager.Current.GetService<IRuntimeService>();
                 try
                 {
@@ -82,6 +71,9 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 {
                     AppDomain.CurrentDomain.SetData("answer", ex.ToString());
                 }
+                // The order forms are dropped as they are: closing would ask to save what a probe left.
+                foreach (Form child in host.MdiChildren)
+                    child.Dispose();
                 host.Close();
             }
 
@@ -114,10 +106,11 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 var storage = new InspectionDataSetStorage();
                 DataSet ds = storage.Data;
                 Table(ds, "HeaderData", "PK_KonZertSammelauftrag", typeof(Guid), "Version", typeof(int), "PK_Person", typeof(Guid), "HasLocalChanges", typeof(bool),
-                    "InspectionRiskRating", typeof(string), "InspectionRiskRatingCalculated", typeof(int))
-                    .Rows.Add(orderId, 3, Guid.NewGuid(), false, "", 0);
-                Table(ds, "Einstiegsseite", "FK_Kunde", typeof(Guid), "KontrolliertePerson", typeof(string), "InspectionNumber", typeof(string))
-                    .Rows.Add(Guid.NewGuid(), "Hof Muster", "K-17");
+                    "InspectionRiskRating", typeof(string), "InspectionRiskRatingCalculated", typeof(int), "InspectionNumber", typeof(string),
+                    "FK_KontrollorPerson", typeof(Guid), "NameKunde", typeof(string), "KontrollorPerson", typeof(string))
+                    .Rows.Add(orderId, 3, Guid.NewGuid(), false, "", 0, "K-17", Guid.NewGuid(), "Hof Muster", "I. Nspektor");
+                Table(ds, "Einstiegsseite", "FK_Kunde", typeof(Guid), "KontrolliertePerson", typeof(string), "InspectionNumber", typeof(string), "Anmerkungen", typeof(string))
+                    .Rows.Add(Guid.NewGuid(), "Hof Muster", "K-17", "");
                 Table(ds, "Kontrolle", "PK_Kontrolle", typeof(Guid), "Bezeichnung", typeof(string), "NichtKontrolliert", typeof(bool), "PK_KonzertDienstleistung", typeof(Guid),
                     "FK_KonZertDienstleistung", typeof(Guid), "FK_Leitfaden", typeof(Guid), "KontrollorFertig", typeof(bool), "FK_ChecklistenBerechungsart", typeof(int),
                     "IsMasterCL", typeof(bool), "ErfGrad", typeof(decimal), "ErfGradZE", typeof(decimal), "FK_InspectionRiskRating", typeof(int))
@@ -161,6 +154,9 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 Table(ds, "KontrolleCheckListeZuAbweichungMassnahme", "PK_KontrolleCheckListeZuAbweichungMassnahme", typeof(Guid), "FK_KontrolleCheckliste", typeof(Guid), "FK_Kontrolle", typeof(Guid), "ID_CheckListeZuAbweichungZuMassnahme", typeof(Guid));
                 Table(ds, "STMemoSubject", "PK_ST", typeof(int), "FK_STParent", typeof(int));
                 Table(ds, "Notizen", "PK_Notizen", typeof(Guid), "FK_Person", typeof(Guid), "Betreff", typeof(string));
+                Table(ds, "Dokumente", "PK_Document", typeof(Guid), "FK_Objekt", typeof(Guid), "Filename", typeof(string), "Betreff", typeof(string), "Length", typeof(long));
+                Table(ds, "DocumentGruppe", "PK_DocumentGruppe", typeof(Guid), "FK_Document", typeof(Guid), "FK_ObjektKey", typeof(Guid));
+                Table(ds, "STFilemanagerForm", "PK_ST", typeof(int), "Bezeichnung", typeof(string)).Rows.Add(33, "Inspection");
                 using (var stream = new MemoryStream())
                 {
                     storage.Save(stream);
@@ -183,6 +179,56 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 return host.MdiChildren.OfType<InspectionOrderForm>().Single(f => f.OrderID == orderId);
             }
 
+            /// <summary>
+            /// The inspection report of the open order, previewed as "PrintInspectionReport" opens it
+            /// (the order's id is the report's item), saved with the preview's save button.
+            /// </summary>
+            private static void SaveReport(HostForm host)
+            {
+                Guid orderId = WriteOrder();
+                OpenFromList(host, orderId);
+                IReportingService reporting = ServiceManager.Current.GetService<IReportingService>();
+                File.WriteAllText(Path.Combine(reporting.Directory.FullName, "InspectionReport.rpt"), "<Report Title=\"Inspection report\" />");
+                using (ProgressForm progress = new ProgressForm())
+                {
+                    var args = new OpenReportCommandArgument { ProgressForm = progress, CurrentItem = orderId, CurrentItemText = "Hof Muster" };
+                    args.ReportStartInfo.Reportname = "InspectionReport";
+                    args.ReportStartInfo.FilemanagerFormKey = 33;
+                    args.ReportStartInfo.Datasource = new DataSetReportDatasource(new DataSet());
+                    ServiceManager.Current.GetService<ICommandProviderService>().Execute("OpenReport", args);
+                }
+                var preview = (IHaveMyOwnToolStripItems)host.MdiChildren.Single(f => f.Name == "PreviewForm");
+                preview.FormToolStripItems.Single(i => i.Name == "tsbSaveReport").PerformClick();
+
+                Document document = InspectionOrderStorage.Instance.Load(orderId).Documents.Single();
+                string file = new LocalDocumentInspector().ConvertDocumentToFileName(document);
+                Answer(document.Name, document.ObjektId == orderId, File.ReadAllText(file).StartsWith("%PDF-"));
+            }
+
+            private static TextBox EntranceComment(InspectionOrderForm form)
+            {
+                var page = Field<Control>(form, "PageContainer").Controls.OfType<EntrancePageWithMemoNotification>().Single();
+                return Field<TextBox>(Field<EntrancePage>(page, "entrancePage1"), "txtEinstiegsseite_Anmerkungen");
+            }
+
+            /// <summary>
+            /// A comment typed on the entrance page, the order saved and closed, opened again from
+            /// the list.
+            /// </summary>
+            private static void Edit(HostForm host)
+            {
+                Guid orderId = WriteOrder();
+                InspectionOrderForm form = OpenFromList(host, orderId);
+                EntranceComment(form).Text = "Stall gereinigt";
+                bool saved = form.Save();
+                form.Close();
+                Application.DoEvents();
+                bool closed = form.IsDisposed;
+
+                form = OpenFromList(host, orderId);
+                Answer(saved, closed, EntranceComment(form).Text);
+            }
+
             private static void Open(HostForm host)
             {
                 Guid orderId = WriteOrder();
@@ -191,6 +237,18 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 var pages = Field<Control>(form, "PageContainer");
                 Answer(string.Join(",", bar.Groups.Select(g => g.Key)), string.Join(",", pages.Controls.Cast<Control>().Select(c => c.GetType().Name)));
             }
+        }
+
+        [Fact]
+        public void TheReportOfTheOpenOrderIsSavedAsAPdfDocumentOfTheOrder()
+        {
+            Assert.Equal("InspectionReport.pdf;True;True", RunProgram("SaveReport"));
+        }
+
+        [Fact]
+        public void AnEditedOrderIsSavedClosedAndOpensWithTheEdits()
+        {
+            Assert.Equal("True;True;Stall gereinigt", RunProgram("Edit"));
         }
 
         [Fact]

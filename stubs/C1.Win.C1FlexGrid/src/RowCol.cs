@@ -33,9 +33,12 @@ namespace C1.Win.C1FlexGrid
             set { if (m_column != null) m_column.Name = value; }
         }
 
+        /// <summary>
+        /// The header text; "" for the fixed column (never null, as in C1).
+        /// </summary>
         public string Caption
         {
-            get { return m_column == null ? null : m_column.HeaderText; }
+            get { return m_column == null ? "" : m_column.HeaderText; }
             set { if (m_column != null) m_column.HeaderText = value; }
         }
 

@@ -142,10 +142,16 @@ namespace Infragistics.Win.UltraWinDock
 namespace Infragistics.Win.UltraWinDock
 {
     /// <summary>
-    /// The control an unpinned pane slides out in; Owner is its dock manager.
+    /// The control an unpinned pane slides out in; Owner is its dock manager. The stand-in keeps
+    /// panes docked, so nothing slides out and the control stays hidden.
     /// </summary>
     public class AutoHideControl : Panel
     {
+        public AutoHideControl()
+        {
+            this.Visible = false;
+        }
+
         public UltraDockManager Owner { get; set; }
     }
 }

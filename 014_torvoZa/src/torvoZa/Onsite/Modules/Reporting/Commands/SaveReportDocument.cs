@@ -324,7 +324,7 @@ namespace Ecert.Onsite.Modules.Reporting.Commands
         {            
             // Takes the part before the last dot, then its last path segment;
             // "C:\r\booking_place.rpt" gives "booking_place".
-            string parsed = reportFilename.Split('.').PreviosLast().Split('\\').Last();                                    
+            string parsed = reportFilename.Split('.').PreviosLast().Split('\\', '/').Last();                                    
             string documentFile = string.Format("{0}_{1}.{2}", parsed, documentId, this.EXTENSION);
 
             string currentPath = new LocalPathBuilderBase(ServiceManager.Current.GetService<IRuntimeService>().ActiveProfile.Name).
@@ -343,7 +343,7 @@ namespace Ecert.Onsite.Modules.Reporting.Commands
 
         private string ConvertDocumentToFileName(string reportFilename)
         {
-            string parsed = reportFilename.Split('.').PreviosLast().Split('\\').Last(); 
+            string parsed = reportFilename.Split('.').PreviosLast().Split('\\', '/').Last(); 
             return string.Format("{0}.{1}", parsed, this.EXTENSION);            
         }
 
