@@ -166,12 +166,13 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 return orderId;
             }
 
-            /// <summary>The order list shows the order; its Open button opens it in the order form.</summary>
+            /// <summary>
+            /// The order list the module opens when it attaches shows the order; its Open button
+            /// opens it in the order form.
+            /// </summary>
             private static InspectionOrderForm OpenFromList(HostForm host, Guid orderId)
             {
-                var list = new InspectionOrderWelcomeForm();
-                host.ShowAsMdiChild(list);
-                InspectionOrderStorage.Instance.Refresh();
+                var list = host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single();
                 var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(list, "grdInspectionOrders");
                 grid.ActiveRow = grid.Rows.Single(r => ((InspectionOrderStorageItem)r.ListObject).ID == orderId);
                 Field<ToolStripItem>(list, "tsbOpen").PerformClick();
