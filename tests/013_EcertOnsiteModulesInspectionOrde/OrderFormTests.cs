@@ -222,7 +222,9 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 InspectionOrderForm form = OpenFromList(host, orderId);
                 EntranceComment(form).Text = "Stall gereinigt";
                 bool saved = form.Save();
-                form.Close();
+                // Closing with changes left would ask to save them (a message box no probe answers).
+                if (!form.InspectionOrder.HasChanges())
+                    form.Close();
                 Application.DoEvents();
                 bool closed = form.IsDisposed;
 
