@@ -248,9 +248,10 @@ namespace DocumentManagerBase
         SDPruefungsaufträge = 182,
         Fristen = 183,
         /// <summary>
-        /// The automated turnover-declaration export (FileDownLoadMail); no number in the code either.
+        /// The automated turnover-declaration export (FileDownLoadMail); no number in the code either
+        /// (184 and 185 are Mitarbeiter's keys on h/ecltopb).
         /// </summary>
-        FileDownLoadMail = 184,
+        FileDownLoadMail = 186,
         /// <summary>
         /// The numbering jumps here to a separate range, and 3151497 to 3151499 are unused.
         /// </summary>
