@@ -68,5 +68,24 @@ namespace Midetec.eCLib
                 throw ex;
             }
         }
+
+        /// <summary>
+        /// IDataLib: writes the loaded table back through the same "GetColumnType" object.
+        /// </summary>
+        public void Update()
+        {
+            IDataAccessObject myObject = getDataAccessObject("GetColumnType", true);
+            try
+            {
+                BeginnTran();
+                myObject.Update(DsDaten.Tables["GetColumnType"]);
+                CommitTran();
+            }
+            catch
+            {
+                RollBackTran();
+                throw;
+            }
+        }
     }
 }
