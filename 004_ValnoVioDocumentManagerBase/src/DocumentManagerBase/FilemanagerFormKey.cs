@@ -250,7 +250,8 @@ namespace DocumentManagerBase
         MitarbeiterUebersicht = 184,
         WebSerienDokVorlagenListe = 185,
         /// <summary>
-        /// The automated turnover-declaration export (FileDownLoadMail); no number in the code either.
+        /// The automated turnover-declaration export (FileDownLoadMail); no number in the code either
+        /// (184 and 185 are Mitarbeiter's keys on h/ecltopb).
         /// </summary>
         FileDownLoadMail = 186,
         /// <summary>
