@@ -7,6 +7,7 @@ using BusinessLayerBase.Authentication;
 using IDataAccessLayerBase;
 using Midetec.Core.Diagnostics;
 using Midetec.eCLib;
+using Midetec.eCLib.UmsatzDeklarationLizenzen;
 using ValnoVio.eCInterfaces.Checkliste;
 using Xunit;
 
@@ -21,13 +22,17 @@ namespace Tests.ECLibTop
         /// <summary>Logs in and creates the object with its lookups marked as loaded (the broker's own flag).</summary>
         static T Bo<T>() where T : new()
         {
+            Login(typeof(T));
+            return new T();
+        }
+
+        static void Login(Type bo)
+        {
             ApplicationSettings.IsDesignMode = false;
             DBConnectionInfo.SetConnection(DBConnectionInfo.DefaultDBConnection);
             BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
-            string key = typeof(T).FullName;
-            if (!MetadatenBroker._ht.ContainsKey(key))
-                MetadatenBroker.AddMetadaten(key);
-            return new T();
+            if (!MetadatenBroker._ht.ContainsKey(bo.FullName))
+                MetadatenBroker.AddMetadaten(bo.FullName);
         }
 
         /// <summary>
@@ -105,6 +110,78 @@ namespace Tests.ECLibTop
             var calls = Calls(() => val.validataKonZertSammelAuftragSingleMenu("ADRESSE", Guid.NewGuid(), KontrollModusEnum.Kontrolle,
                 Guid.NewGuid(), Guid.NewGuid(), null));
             Assert.Equal("exec eCert_KZAValidatinos@Sel", calls.Single());
+        }
+
+        [Fact]
+        public void Turnover_declaration_mail_recipients_load_through_their_procedure()
+        {
+            Login(typeof(FileDownLoadMail));
+            var keys = new System.Collections.Generic.List<Guid> { Guid.NewGuid() };
+            var mail = new FileDownLoadMail(keys, UmsatzDeklarationLizenzGebuehrenBearbeitungsStatus.Unbearbeitet);
+            var calls = Calls(() => mail.GetDaten(keys, true, Guid.NewGuid(), Guid.NewGuid(),
+                UmsatzDeklarationLizenzGebuehrenBearbeitungsStatus.Unbearbeitet, false, Guid.Empty, Guid.Empty));
+            Assert.Equal("exec eCert_UmsatzDeklaraionFileDownLoadMail@Sel", calls.Single());
+        }
+
+        [Fact]
+        public void Inspection_number_of_an_order_loads_through_its_procedure()
+        {
+            var kontrolle = Bo<Kontrolle>();
+            var calls = Calls(() => kontrolle.GetInspectionNumber(Guid.NewGuid()));
+            Assert.Equal("exec eCert_KonZertSammelauftragInspectionNumber@Sel", calls.Single());
+        }
+
+        [Fact]
+        public void Password_hashing_falls_back_to_SHA1_when_its_setting_cannot_be_read()
+        {
+            Login(typeof(EinstellungZuModul));
+            var hashing = Bo<HashingAlgorithm>();
+            Assert.Equal(ValnoVio.CypherLib.HashingAlgorithmEnum.SHA1, hashing.GetHashingAlgorithm());
+        }
+
+        [Fact]
+        public void Bundling_deadlines_goes_through_the_named_procedure_call()
+        {
+            var cluster = Bo<FristenManagementCluster>();
+            SqlException failure;
+            Assert.Empty(Calls(() => cluster.CreateCluster(Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() + "|" + Guid.NewGuid()), out failure));
+            Assert.Contains("Midetec.eCDal.MetaDaten.ExecuteProcedur", failure.StackTrace);
+        }
+
+        static DataSet Set(string table, params string[] values)
+        {
+            var ds = new DataSet();
+            var dt = ds.Tables.Add(table);
+            dt.Columns.Add("PK", typeof(string));
+            dt.PrimaryKey = new[] { dt.Columns[0] };
+            foreach (var v in values)
+                dt.Rows.Add(v);
+            return ds;
+        }
+
+        static string[] Keys(DataSet ds, string table)
+        {
+            return ds.Tables[table].Rows.Cast<DataRow>().Select(r => (string)r[0]).OrderBy(k => k).ToArray();
+        }
+
+        [Fact]
+        public void Copying_an_inspections_data_clears_only_the_named_tables_when_asked()
+        {
+            var dest = Set("Kontrolle", "alt");
+            dest.Merge(Set("Andere", "bleibt"));
+
+            Kontrolle.CopyDataSet(Set("Kontrolle", "neu"), dest, true, "Kontrolle", "FehltInQuelle");
+            Assert.Equal(new[] { "neu" }, Keys(dest, "Kontrolle"));
+            Assert.Equal(new[] { "bleibt" }, Keys(dest, "Andere"));
+
+            // Copying back (doClear false) merges: the clone's rows join the ones there.
+            Kontrolle.CopyDataSet(Set("Kontrolle", "zurueck"), dest, false, "Kontrolle");
+            Assert.Equal(new[] { "neu", "zurueck" }, Keys(dest, "Kontrolle"));
+
+            // Without table names the whole set is cleared and merged.
+            Kontrolle.CopyDataSet(Set("Kontrolle", "ganz"), dest, true);
+            Assert.Equal(new[] { "ganz" }, Keys(dest, "Kontrolle"));
+            Assert.Empty(Keys(dest, "Andere"));
         }
 
         static DataTable Results(bool withVerbindlich, params object[][] rows)

@@ -250,6 +250,11 @@ namespace DocumentManagerBase
         MitarbeiterUebersicht = 184,
         WebSerienDokVorlagenListe = 185,
         /// <summary>
+        /// The automated turnover-declaration export (FileDownLoadMail); no number in the code either
+        /// (184 and 185 are Mitarbeiter's keys on h/ecltopb).
+        /// </summary>
+        FileDownLoadMail = 186,
+        /// <summary>
         /// The numbering jumps here to a separate range, and 3151497 to 3151499 are unused.
         /// </summary>
         AbweichungenMaßnahmenMaßnahme = 3151496,
@@ -260,6 +265,7 @@ namespace DocumentManagerBase
 
         // Spellings the eCLib callers use for keys above (same value).
         NOTSET = NotSet,
+        None = NotSet,
         Unknown = NotSet,
         TakeoverCertifiacteHolder = CertificateHolder,
         filemanagerFormKeyVerarbeitungsprodukteZuLabels = Etiketten,
