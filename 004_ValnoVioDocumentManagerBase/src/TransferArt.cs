@@ -82,14 +82,16 @@ namespace ValnoVio.DocumentManagerBase
         CopyDocumentToObjects = Copy,
         /// <summary>Dokument vom Objekt entfernen (Markierung in Datenbank auf gelöscht)</summary>
         DeleteDocumentFromObject = Delete,
+        /// <summary>Neues Dokument aus einem Stream (FileUpload.insertStream)</summary>
+        Stream = AddNew,
         /// <summary>Kopie eines Dokumentes (über seinen PK) an weitere Objekte (LeitFaden)</summary>
         Copy_PK = Copy,
         /// <summary>Kopie eines Vorlagendokumentes an weitere Objekte (VerarbeitungsproduktRezepturen)</summary>
         LinkFromTemplate = Copy,
-        /// <summary>Neues Dokument aus einem Stream (FileUpload.insertStream)</summary>
-        Stream = AddNew,
         /// <summary>Letzte Version eines Dokumentes über seine Kennung in einen Stream holen (Download im Web und im Export)</summary>
         WEB_DOWNLOAD = GetLatestVersion,
+        /// <summary>Datei als neues Dokument übertragen (eCLib: Übernahme Zertifikatsinhaber)</summary>
+        Filetransfer = AddNew,
         /// <summary>Letzte Version eines Dokumentes über seine Kennung in einen Stream holen (Base64-Anzeige der Betriebssuche)</summary>
         GetDocumentToStream = GetLatestVersion,
         /// <summary>Letzte Version eines Dokumentes holen und mit der Folgeaktion (z.B. SaveAs) ablegen (Angebotsjob)</summary>
@@ -100,10 +102,8 @@ namespace ValnoVio.DocumentManagerBase
         Neuinsert = AddNew,
         /// <summary>Neue Version eines bereits importierten Dokumentes (SharePoint-Import)</summary>
         VersionsUpdate = AddNewHistory,
-        /// <summary>Ein Dokument mit seinem CopyItem kopieren (Angebotsdateien, Verarbeitungsprodukt-Etiketten)</summary>
+        /// <summary>Kopie des Dokumentes an weitere Objekte (eCLib: Verarbeitungsprodukt-Etiketten)</summary>
         CopyDocument = Copy,
-        /// <summary>Datei als neues Dokument übertragen (eCLib: Übernahme Zertifikatsinhaber)</summary>
-        Filetransfer = AddNew,
 
         // Commands of their own: each is tested beside one of the commands above (in the same
         // switch or as a further flag), so each takes a bit still free.

@@ -22,6 +22,7 @@ namespace DocumentManagerBase
         /// The spelling of the quotation job for a transfer filed under no form (its comment: "== -1").
         /// </summary>
         NoExport = NotSet,
+        /// <summary>
         /// As the second form of SourceSafer.FilterSystemFileArtenForWebGrid: no further form
         /// narrows the file types (FisheryOtherDocuments, FisheryOtherDocumentsSearch).
         /// </summary>
