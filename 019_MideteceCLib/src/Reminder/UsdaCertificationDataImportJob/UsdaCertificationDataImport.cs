@@ -316,11 +316,11 @@ namespace Midetec.eCLib.Reminder.UsdaCertificationDataImportJob
                 // A fresh GUID as parameter makes the fill return an empty table with the right
                 // schema to add rows into.
                 opsTable = FillDatenTable("UsdaImportOperation", "UsdaImportOperation", new string[] { Guid.NewGuid().ToString() });
-                opsTable = ObjectShredderConverter.CopyToDataTableFromObject(objComparison.OperationImportChangeList, opsTable, LoadOption.OverwriteChanges);
+                opsTable = Midetec.ActiveDirectoryAccess.LinqExtentions.LinqExtentions.CopyToDataTable(objComparison.OperationImportChangeList, opsTable, LoadOption.OverwriteChanges);
                 SetAdd(opsTable);
 
                 opsItemsTable = FillDatenTable("UsdaImportOperationItem", "UsdaImportOperationItem", new string[] { Guid.NewGuid().ToString() });
-                opsItemsTable = ObjectShredderConverter.CopyToDataTableFromObject(objComparison.ItemImportChangeList, opsItemsTable, LoadOption.OverwriteChanges);
+                opsItemsTable = Midetec.ActiveDirectoryAccess.LinqExtentions.LinqExtentions.CopyToDataTable(objComparison.ItemImportChangeList, opsItemsTable, LoadOption.OverwriteChanges);
                 SetAdd(opsItemsTable);
 
                 if (objComparison.DeletedOperations.Count > 0)
@@ -328,7 +328,7 @@ namespace Midetec.eCLib.Reminder.UsdaCertificationDataImportJob
                     // Same schema as operations; rows are marked deleted so the update below runs
                     // the delete command.
                     tblDeleteBackup = opsTable.Clone();
-                    tblDeleteBackup = ObjectShredderConverter.CopyToDataTableFromObject(objComparison.DeletedOperations, tblDeleteBackup, LoadOption.OverwriteChanges);
+                    tblDeleteBackup = Midetec.ActiveDirectoryAccess.LinqExtentions.LinqExtentions.CopyToDataTable(objComparison.DeletedOperations, tblDeleteBackup, LoadOption.OverwriteChanges);
                     setDel(tblDeleteBackup);
                 }
             }
