@@ -22,7 +22,7 @@ namespace Midetec.eCLib
             // The category lookup is loaded on every metadata refresh and stored under the name
             // hilUmsatzDeklarationProduktKategorieCmb.
             DataSet ds = DsMeta = new DataSet();
-            DataTable tbl = getDataAccessObject("UmsatzDeklarationProduktKategorieCmb").GetDaten("hilUmsatzDeklarationProduktKategorieCmb");
+            DataTable tbl = getDataAccessObject("UmsatzDeklarationProduktKategorieCmb").GetDaten(new string[0], "hilUmsatzDeklarationProduktKategorieCmb");
             ds.Tables.Add(
                 GetHilfsDatenLeer("UmsatzdeklarationTyp", StDeletedRow.Hide )
             );

@@ -50,7 +50,7 @@ namespace Midetec.eCLib
             IDataAccessLayerBase.IDataAccessObject dao = getDataAccessObject("ActiveComponents");
             // The result is merged in, so its table name comes from the data access object, and
             // later code depends on the name hilActiveComponents.
-            DsMeta.Merge(dao.GetDaten("hilActiveComponents"));
+            DsMeta.Merge(dao.GetDaten(new string[0], "hilActiveComponents"));
             DsMeta.Tables.Add(GetAlleWaehrungen());
             
         }
