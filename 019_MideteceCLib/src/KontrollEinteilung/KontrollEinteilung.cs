@@ -108,6 +108,16 @@ namespace Midetec.eCLib.KontrollEinteilung
             // Loaded with the empty key for the schema only, as KontrollAuftragsVergabe does.
             DataTable dtAuftrag = daoAuftrag.GetDaten(LeerGuid);
             dtAuftrag.Clear();
+            // Insert columns the select may not return are added, as KontrollAuftragsVergabe does.
+            var insertColumns = new Dictionary<string, Type>
+            {
+                { "CheckStatus", typeof(bool) }, { "FK_AuditProjekt", typeof(Guid) }, { "KOUnannounced", typeof(bool) },
+                { "FK_KonZertSaisonKDL", typeof(Guid) }, { "Selbstauskunft", typeof(bool) }, { "ErrorOnAssign", typeof(string) },
+                { "ErrorOA", typeof(int) }, { "KontrolleinteilungUpdate", typeof(bool) }
+            };
+            foreach (KeyValuePair<string, Type> col in insertColumns)
+                if (!dtAuftrag.Columns.Contains(col.Key))
+                    dtAuftrag.Columns.Add(col.Key, col.Value);
 
             Guid pkKonZertAuftrag = Guid.NewGuid();
             DataRow dr = dtAuftrag.NewRow();
