@@ -110,6 +110,9 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                         case "upload":
                             answer = Upload();
                             break;
+                        case "download":
+                            answer = Download();
+                            break;
                         default:
                             answer = ShowDocumentManager(host);
                             break;
@@ -129,7 +132,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             private static void RegisterCommands()
             {
                 ICommandProviderService commands = ServiceManager.Current.GetService<ICommandProviderService>();
-                foreach (Command command in new Command[] { new UploadOrderCommand(), new ShowDocumentManagerCommand() })
+                foreach (Command command in new Command[] { new PrintInspectionReportCommand(), new PrintOnlineInspectionReport(), new DownloadOrderCommand(), new UploadOrderCommand(), new ShowDocumentManagerCommand() })
                 {
                     try
                     {
@@ -188,6 +191,38 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 DataGridView grid = (DataGridView)manager.Controls.Find("grdDocuments", true)[0];
                 WaitFor(() => grid.Rows.Count == 1 && Equals(grid.Rows[0].Cells["Ready"].Value, true));
                 return string.Join(";", manager.Visible, grid.Rows[0].Cells["Name"].Value, grid.Rows[0].Cells["Ready"].Value);
+            }
+
+            /// <summary>
+            /// The order and its document as the order and document selection hand them to the
+            /// "DownloadOrder" command; it downloads the order into the local store and the
+            /// document into the order's folder.
+            /// </summary>
+            private static string Download()
+            {
+                Guid id = OnsiteServer.Order;
+                IRuntimeService runtime = ServiceManager.Current.GetService<IRuntimeService>();
+                runtime.RequestLogin(false);
+                var orderItem = new OrderItem(true, id) { CustomerName = "Hof Beispiel", OrderNo = "2026-001", Language = "en-GB" };
+                foreach (DataRow row in runtime.Loader.GetDocuments(id, "en-GB").Tables["OrderDocuments"].Rows)
+                {
+                    orderItem.Documents.Add(new Document
+                    {
+                        Id = (Guid)row["PK_Document"],
+                        OrderId = id,
+                        Name = (string)row["Filename"],
+                        Status = Status.Accepted,
+                        HashCode = Convert.FromBase64String((string)row["HashCode"]),
+                        Length = (int)row["FileSize"],
+                        ContentType = (string)row["ContentType"],
+                        AccessMode = (AccessMode)row["AccessMode"]
+                    });
+                }
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("DownloadOrder", new DownloadOrderCommandArgument(new[] { orderItem }));
+                WaitFor(() => InspectionOrderStorage.Instance.Items.Any(i => i.ID == id) && UploadDownloadCounter.DownloadCounter == 0
+                    && !Application.OpenForms.OfType<ProgressForm>().Any());
+                string document = Directory.GetFiles(new Ecert.Onsite.Document.LocalPathBuilder().BuildLocalPath(id), "*Betriebsbeschreibung*").Single();
+                return InspectionOrderStorage.Instance.Load(id).Storage.Dt_HeaderData.Rows[0]["AuftragNr"] + ";" + File.ReadAllText(document).Length;
             }
 
             /// <summary>
@@ -250,6 +285,16 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         {
             using (var server = new OnsiteServer())
                 Assert.Equal("True;Stall.jpg;True", RunProgram(server, "documentmanager"));
+        }
+
+        [Fact]
+        public void AnOrderIsDownloadedWithItsDocumentByTheDownloadCommand()
+        {
+            using (var server = new OnsiteServer())
+            {
+                Assert.Equal("2026-001;58", RunProgram(server, "download"));
+                Assert.Equal(true, server.Stored("Orders.xml").Tables["Orders"].Rows[0]["Ausgechecked"]);
+            }
         }
 
         [Fact]
