@@ -113,6 +113,9 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                         case "download":
                             answer = Download();
                             break;
+                        case "print-online":
+                            answer = PrintOnline(host);
+                            break;
                         default:
                             answer = ShowDocumentManager(host);
                             break;
@@ -158,6 +161,16 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                         form.Controls.Find("txtUsername", true)[0].Text = "inspector";
                         form.Controls.Find("txtPassword", true)[0].Text = "onsite";
                         ((Button)form.Controls.Find("btnOk", true)[0]).PerformClick();
+                    }
+                    else if (form is ReportSelectionForm && form.Visible)
+                    {
+                        // The first report offered is chosen.
+                        var grid = (DataGridView)form.Controls.Find("grdReports", true)[0];
+                        if (grid.Rows.Count > 0)
+                        {
+                            grid.CurrentCell = grid.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                            ((Button)form.Controls.Find("btnOK", true)[0]).PerformClick();
+                        }
                     }
                     else if (form.GetType().Name == "MessageBoxForm")
                     {
@@ -226,11 +239,10 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
-            /// The order is downloaded into the local store, a note is edited and a document added
-            /// (as the documents page adds one); the overview's upload button then hands the order
-            /// to the "UploadOrder" command.
+            /// Logs in and puts the order into the local store as the download stores it, opened
+            /// once (its own upgrade adds the local tables).
             /// </summary>
-            private static string Upload()
+            private static void StoreOrder()
             {
                 IRuntimeService runtime = ServiceManager.Current.GetService<IRuntimeService>();
                 runtime.RequestLogin(false);
@@ -243,8 +255,33 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                     runtime.Loader.DownloadOrderEnd(id);
                     InspectionOrderStorage.Instance.Import(id + ".xml", stream);
                 }
-
                 InspectionOrderStorage.Instance.Load(id).Save();
+            }
+
+            /// <summary>
+            /// The order list's "print online" button on an edited order: the order goes up as an
+            /// intermediate check-in and the server's report opens in the preview.
+            /// </summary>
+            private static string PrintOnline(HostForm host)
+            {
+                StoreOrder();
+                var order = InspectionOrderStorage.Instance.Load(OnsiteServer.Order);
+                order.Storage.Data.Tables["Notizen"].Rows[0]["Betreff"] = "Hof und Lager";
+                order.Save();
+                InspectionOrderStorageItem item = InspectionOrderStorage.Instance.Items.Single(i => i.ID == OnsiteServer.Order);
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("PrintOnlineInspectionReport", new PrintInspectionReportCommandArgument(new[] { item }));
+                return host.MdiChildren.Single(f => f.Name == "PreviewForm").Text;
+            }
+
+            /// <summary>
+            /// The order is downloaded into the local store, a note is edited and a document added
+            /// (as the documents page adds one); the overview's upload button then hands the order
+            /// to the "UploadOrder" command.
+            /// </summary>
+            private static string Upload()
+            {
+                Guid id = OnsiteServer.Order;
+                StoreOrder();
                 var order = InspectionOrderStorage.Instance.Load(id);
                 order.Storage.Data.Tables["Notizen"].Rows[0]["Betreff"] = "Hof und Lager";
                 // As the documents page adds a file.
@@ -294,6 +331,16 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             {
                 Assert.Equal("2026-001;58", RunProgram(server, "download"));
                 Assert.Equal(true, server.Stored("Orders.xml").Tables["Orders"].Rows[0]["Ausgechecked"]);
+            }
+        }
+
+        [Fact]
+        public void TheOnlineReportIsMadeByTheServerAfterAnIntermediateCheckIn()
+        {
+            using (var server = new OnsiteServer())
+            {
+                Assert.Contains("Inspektionsbericht", RunProgram(server, "print-online"));
+                Assert.Equal("Hof und Lager", server.Stored("Orders/" + OnsiteServer.Order + ".xml").Tables["Notizen"].Rows[0]["Betreff"]);
             }
         }
 

@@ -431,6 +431,10 @@ namespace InspectionOrderServiceStub
                 DataSet stored = Store.Read("Orders", orderID + ".xml");
                 Store.MergeOrder(stored, Store.UnzipDataSet(data));
                 s.PendingOrders[orderID] = stored;
+                // An intermediate check-in is taken at once: the online report is made from it
+                // without an UploadOrderEnd.
+                if (isIntermediateCheckin)
+                    Store.Write(stored, "Orders", orderID + ".xml");
                 return new UploadServiceResult();
             });
         }
