@@ -10,10 +10,12 @@ using System.Threading;
 using System.Windows.Forms;
 using Ecert.Onsite.Core.Commands;
 using Ecert.Onsite.Core.Services;
+using Ecert.Onsite.Core.Services.Reporting;
 using Ecert.Onsite.DocumentBase;
 using Ecert.Onsite.Modules.InspectionOrder;
 using Ecert.Onsite.Modules.InspectionOrder.Classes;
 using Ecert.Onsite.Modules.InspectionOrder.Commands;
+using Ecert.Onsite.Modules.InspectionOrder.ReportDatasources;
 using Ecert.Onsite.UI;
 using Tests.InspectionOrderService;
 using Microsoft.CSharp;
@@ -115,6 +117,9 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                             break;
                         case "print-online":
                             answer = PrintOnline(host);
+                            break;
+                        case "print":
+                            answer = Print(host);
                             break;
                         default:
                             answer = ShowDocumentManager(host);
@@ -259,6 +264,32 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
+            /// The order list's print button: the report chosen from the imported report files
+            /// gets its data from the local order (the configured loader) and opens in the preview.
+            /// </summary>
+            private static string Print(HostForm host)
+            {
+                StoreOrder();
+                IReportingService reporting = ServiceManager.Current.GetService<IReportingService>();
+                reporting.ImportFile(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(
+                    "<ReportConfigurations><ReportConfiguration><Name>Inspection report</Name><Filename>InspectionReport</Filename>" +
+                    "<LoaderType>" + typeof(DefaultReportDatasourceLoader).AssemblyQualifiedName + "</LoaderType><FilemanagerFormKey>1</FilemanagerFormKey>" +
+                    "<Parameters><Parameter Name=\"@Sprache\" Type=\"System.String\" /></Parameters></ReportConfiguration></ReportConfigurations>")), "ReportConfiguration.xml");
+                reporting.ImportFile(new MemoryStream(System.Text.Encoding.UTF8.GetBytes("<Report Title=\"Inspection report\"><Parameter Name=\"@Sprache\" /></Report>")), "InspectionReport.rpt");
+                reporting.ImportFilesFinished();
+                reporting.Refresh();
+                InspectionOrderStorageItem item = InspectionOrderStorage.Instance.Items.Single(i => i.ID == OnsiteServer.Order);
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("PrintInspectionReport", new PrintInspectionReportCommandArgument(new[] { item }));
+                Form preview = host.MdiChildren.Single(f => f.Name == "PreviewForm");
+                var report = (CrystalDecisions.CrystalReports.Engine.ReportDocument)preview.Controls.OfType<CrystalDecisions.Windows.Forms.CrystalReportViewer>().Single().ReportSource;
+                string pdf = Path.GetTempFileName();
+                report.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, pdf);
+                string text = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(File.ReadAllBytes(pdf));
+                File.Delete(pdf);
+                return preview.Text + ";" + text.Contains("(@Sprache: EN-GB)");
+            }
+
+            /// <summary>
             /// The order list's "print online" button on an edited order: the order goes up as an
             /// intermediate check-in and the server's report opens in the preview.
             /// </summary>
@@ -332,6 +363,13 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 Assert.Equal("2026-001;58", RunProgram(server, "download"));
                 Assert.Equal(true, server.Stored("Orders.xml").Tables["Orders"].Rows[0]["Ausgechecked"]);
             }
+        }
+
+        [Fact]
+        public void TheInspectionReportIsPrintedFromTheLocalOrder()
+        {
+            using (var server = new OnsiteServer())
+                Assert.Equal("InspectionReport - ;True", RunProgram(server, "print"));
         }
 
         [Fact]
