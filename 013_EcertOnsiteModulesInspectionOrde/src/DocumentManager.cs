@@ -86,7 +86,14 @@ namespace Ecert.Onsite.Modules.InspectionOrder
             this.timerRequested = true;
             if (this.IsHandleCreated && !this.IsDisposed)
             {
-                this.BeginInvoke(new Action(this.StartTimer));
+                try
+                {
+                    this.BeginInvoke(new Action(this.StartTimer));
+                }
+                catch (InvalidOperationException)
+                {
+                    // The window was closed meanwhile; a new one starts its timer when shown.
+                }
             }
         }
 
