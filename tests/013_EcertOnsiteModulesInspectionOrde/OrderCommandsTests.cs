@@ -10,10 +10,12 @@ using System.Threading;
 using System.Windows.Forms;
 using Ecert.Onsite.Core.Commands;
 using Ecert.Onsite.Core.Services;
+using Ecert.Onsite.Core.Services.Reporting;
 using Ecert.Onsite.DocumentBase;
 using Ecert.Onsite.Modules.InspectionOrder;
 using Ecert.Onsite.Modules.InspectionOrder.Classes;
 using Ecert.Onsite.Modules.InspectionOrder.Commands;
+using Ecert.Onsite.Modules.InspectionOrder.ReportDatasources;
 using Ecert.Onsite.UI;
 using Tests.InspectionOrderService;
 using Microsoft.CSharp;
@@ -110,6 +112,15 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                         case "upload":
                             answer = Upload();
                             break;
+                        case "download":
+                            answer = Download();
+                            break;
+                        case "print-online":
+                            answer = PrintOnline(host);
+                            break;
+                        case "print":
+                            answer = Print(host);
+                            break;
                         default:
                             answer = ShowDocumentManager(host);
                             break;
@@ -129,7 +140,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             private static void RegisterCommands()
             {
                 ICommandProviderService commands = ServiceManager.Current.GetService<ICommandProviderService>();
-                foreach (Command command in new Command[] { new UploadOrderCommand(), new ShowDocumentManagerCommand() })
+                foreach (Command command in new Command[] { new PrintInspectionReportCommand(), new PrintOnlineInspectionReport(), new DownloadOrderCommand(), new UploadOrderCommand(), new ShowDocumentManagerCommand() })
                 {
                     try
                     {
@@ -155,6 +166,16 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                         form.Controls.Find("txtUsername", true)[0].Text = "inspector";
                         form.Controls.Find("txtPassword", true)[0].Text = "onsite";
                         ((Button)form.Controls.Find("btnOk", true)[0]).PerformClick();
+                    }
+                    else if (form is ReportSelectionForm && form.Visible)
+                    {
+                        // The first report offered is chosen.
+                        var grid = (DataGridView)form.Controls.Find("grdReports", true)[0];
+                        if (grid.Rows.Count > 0)
+                        {
+                            grid.CurrentCell = grid.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                            ((Button)form.Controls.Find("btnOK", true)[0]).PerformClick();
+                        }
                     }
                     else if (form.GetType().Name == "MessageBoxForm")
                     {
@@ -191,11 +212,42 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
-            /// The order is downloaded into the local store, a note is edited and a document added
-            /// (as the documents page adds one); the overview's upload button then hands the order
-            /// to the "UploadOrder" command.
+            /// The order and its document as the order and document selection hand them to the
+            /// "DownloadOrder" command; it downloads the order into the local store and the
+            /// document into the order's folder.
             /// </summary>
-            private static string Upload()
+            private static string Download()
+            {
+                Guid id = OnsiteServer.Order;
+                IRuntimeService runtime = ServiceManager.Current.GetService<IRuntimeService>();
+                runtime.RequestLogin(false);
+                var orderItem = new OrderItem(true, id) { CustomerName = "Hof Beispiel", OrderNo = "2026-001", Language = "en-GB" };
+                foreach (DataRow row in runtime.Loader.GetDocuments(id, "en-GB").Tables["OrderDocuments"].Rows)
+                {
+                    orderItem.Documents.Add(new Document
+                    {
+                        Id = (Guid)row["PK_Document"],
+                        OrderId = id,
+                        Name = (string)row["Filename"],
+                        Status = Status.Accepted,
+                        HashCode = Convert.FromBase64String((string)row["HashCode"]),
+                        Length = (int)row["FileSize"],
+                        ContentType = (string)row["ContentType"],
+                        AccessMode = (AccessMode)row["AccessMode"]
+                    });
+                }
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("DownloadOrder", new DownloadOrderCommandArgument(new[] { orderItem }));
+                WaitFor(() => InspectionOrderStorage.Instance.Items.Any(i => i.ID == id) && UploadDownloadCounter.DownloadCounter == 0
+                    && !Application.OpenForms.OfType<ProgressForm>().Any());
+                string document = Directory.GetFiles(new Ecert.Onsite.Document.LocalPathBuilder().BuildLocalPath(id), "*Betriebsbeschreibung*").Single();
+                return InspectionOrderStorage.Instance.Load(id).Storage.Dt_HeaderData.Rows[0]["AuftragNr"] + ";" + File.ReadAllText(document).Length;
+            }
+
+            /// <summary>
+            /// Logs in and puts the order into the local store as the download stores it, opened
+            /// once (its own upgrade adds the local tables).
+            /// </summary>
+            private static void StoreOrder()
             {
                 IRuntimeService runtime = ServiceManager.Current.GetService<IRuntimeService>();
                 runtime.RequestLogin(false);
@@ -208,8 +260,59 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                     runtime.Loader.DownloadOrderEnd(id);
                     InspectionOrderStorage.Instance.Import(id + ".xml", stream);
                 }
-
                 InspectionOrderStorage.Instance.Load(id).Save();
+            }
+
+            /// <summary>
+            /// The order list's print button: the report chosen from the imported report files
+            /// gets its data from the local order (the configured loader) and opens in the preview.
+            /// </summary>
+            private static string Print(HostForm host)
+            {
+                StoreOrder();
+                IReportingService reporting = ServiceManager.Current.GetService<IReportingService>();
+                reporting.ImportFile(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(
+                    "<ReportConfigurations><ReportConfiguration><Name>Inspection report</Name><Filename>InspectionReport</Filename>" +
+                    "<LoaderType>" + typeof(DefaultReportDatasourceLoader).AssemblyQualifiedName + "</LoaderType><FilemanagerFormKey>1</FilemanagerFormKey>" +
+                    "<Parameters><Parameter Name=\"@Sprache\" Type=\"System.String\" /></Parameters></ReportConfiguration></ReportConfigurations>")), "ReportConfiguration.xml");
+                reporting.ImportFile(new MemoryStream(System.Text.Encoding.UTF8.GetBytes("<Report Title=\"Inspection report\"><Parameter Name=\"@Sprache\" /></Report>")), "InspectionReport.rpt");
+                reporting.ImportFilesFinished();
+                reporting.Refresh();
+                InspectionOrderStorageItem item = InspectionOrderStorage.Instance.Items.Single(i => i.ID == OnsiteServer.Order);
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("PrintInspectionReport", new PrintInspectionReportCommandArgument(new[] { item }));
+                Form preview = host.MdiChildren.Single(f => f.Name == "PreviewForm");
+                var report = (CrystalDecisions.CrystalReports.Engine.ReportDocument)preview.Controls.OfType<CrystalDecisions.Windows.Forms.CrystalReportViewer>().Single().ReportSource;
+                string pdf = Path.GetTempFileName();
+                report.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, pdf);
+                string text = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(File.ReadAllBytes(pdf));
+                File.Delete(pdf);
+                return preview.Text + ";" + text.Contains("(@Sprache: EN-GB)");
+            }
+
+            /// <summary>
+            /// The order list's "print online" button on an edited order: the order goes up as an
+            /// intermediate check-in and the server's report opens in the preview.
+            /// </summary>
+            private static string PrintOnline(HostForm host)
+            {
+                StoreOrder();
+                var order = InspectionOrderStorage.Instance.Load(OnsiteServer.Order);
+                order.Storage.Data.Tables["Notizen"].Rows[0]["Betreff"] = "Hof und Lager";
+                order.Save();
+                InspectionOrderStorageItem item = InspectionOrderStorage.Instance.Items.Single(i => i.ID == OnsiteServer.Order);
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("PrintOnlineInspectionReport", new PrintInspectionReportCommandArgument(new[] { item }));
+                return host.MdiChildren.Single(f => f.Name == "PreviewForm").Text;
+            }
+
+            /// <summary>
+            /// The order is downloaded into the local store, a note is edited and a document added
+            /// (as the documents page adds one); the overview's upload button then hands the order
+            /// to the "UploadOrder" command.
+            /// </summary>
+            private static string Upload()
+            {
+                Guid id = OnsiteServer.Order;
+                StoreOrder();
                 var order = InspectionOrderStorage.Instance.Load(id);
                 order.Storage.Data.Tables["Notizen"].Rows[0]["Betreff"] = "Hof und Lager";
                 // As the documents page adds a file.
@@ -250,6 +353,33 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         {
             using (var server = new OnsiteServer())
                 Assert.Equal("True;Stall.jpg;True", RunProgram(server, "documentmanager"));
+        }
+
+        [Fact]
+        public void AnOrderIsDownloadedWithItsDocumentByTheDownloadCommand()
+        {
+            using (var server = new OnsiteServer())
+            {
+                Assert.Equal("2026-001;58", RunProgram(server, "download"));
+                Assert.Equal(true, server.Stored("Orders.xml").Tables["Orders"].Rows[0]["Ausgechecked"]);
+            }
+        }
+
+        [Fact]
+        public void TheInspectionReportIsPrintedFromTheLocalOrder()
+        {
+            using (var server = new OnsiteServer())
+                Assert.Equal("InspectionReport - ;True", RunProgram(server, "print"));
+        }
+
+        [Fact]
+        public void TheOnlineReportIsMadeByTheServerAfterAnIntermediateCheckIn()
+        {
+            using (var server = new OnsiteServer())
+            {
+                Assert.Contains("Inspektionsbericht", RunProgram(server, "print-online"));
+                Assert.Equal("Hof und Lager", server.Stored("Orders/" + OnsiteServer.Order + ".xml").Tables["Notizen"].Rows[0]["Betreff"]);
+            }
         }
 
         [Fact]
