@@ -104,9 +104,14 @@ namespace Ecert.Onsite.UI
                 EndGridEdits(child);
         }
 
+        /// <summary>
+        /// The form binds its data when it loads; nothing else calls DataBind (the order
+        /// selection, for one, fetches its inspectors there).
+        /// </summary>
         protected override void OnLoad(EventArgs e)
         {
             StyleManager.ApplyStyle(this, true);
+            this.DataBind();
             base.OnLoad(e);
         }
     }
