@@ -82,6 +82,10 @@ namespace WebApp.KnockoutControls.KnockoutSerializer
                 case ControlViewType.ContainerControl:
                 case ControlViewType.ContainerGroup:
                 case ControlViewType.ContainerTPL:
+                // Panels and tabs write themselves as containers (CreateSerializableData) and are read back as such.
+                case ControlViewType.PanelView:
+                case ControlViewType.KoTabControl:
+                case ControlViewType.KoTabPage:
                     return KoJsonSerializableContainer.CreateContainer(info);
                 case ControlViewType.DateTimePicker:
                     {
