@@ -87,16 +87,23 @@ namespace WebApp.WebPageFramework.BaseObjects
 			base.OnPreInit(e);
 		}
 
-		protected override void OnLoadComplete(EventArgs e)
+		/// <summary>
+		/// The model tree is built once the controls exist, so that the page can bind its data on Load.
+		/// </summary>
+		protected override void OnInitComplete(EventArgs e)
 		{
-			base.OnLoadComplete(e);
+			base.OnInitComplete(e);
 			Model = new ModelContainer();
 			Model.FetchControlModels(Form ?? (Control)this);
 			// The top-level controls are root models (no parent node), as the AJAX response expects them.
 			RootNodes = Model.Where(n => n.ParentModelNode == Model).ToList();
 			foreach (var node in RootNodes)
 				node.ParentModelNode = null;
+		}
 
+		protected override void OnLoadComplete(EventArgs e)
+		{
+			base.OnLoadComplete(e);
 			if (Request.IsAjaxRequest() && Request.HttpMethod == "POST")
 			{
 				AjaxRequest = readAjaxRequest();
