@@ -1,0 +1,17 @@
+<%@ Page Language="C#" Inherits="WebApp.Example.ExamplePage" %>
+<%@ Register TagPrefix="ko" Namespace="WebApp.KnockoutControls" Assembly="WebApp.KnockoutControls" %>
+<!DOCTYPE html>
+<html>
+<head><title>eCert WebApp example</title></head>
+<body>
+  <form id="form1" runat="server">
+    <ko:KoPanel ID="pnlInspection" runat="server">
+      <ko:KoTextBox ID="txtName" DataMember="Inspection.Name" runat="server" />
+      <ko:KoNumeric ID="numPoints" DataMember="Inspection.Points" runat="server" />
+      <ko:KoCheckBox ID="chkDone" DataMember="Inspection.Done" runat="server" />
+      <ko:KoLabel ID="lblName" DataMember="Inspection.Name" runat="server" />
+    </ko:KoPanel>
+    <ko:NigGrid ID="grdMeasures" DataMember="Measure" UseUserSettings="false" runat="server" />
+  </form>
+</body>
+</html>

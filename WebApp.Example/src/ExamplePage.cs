@@ -1,0 +1,79 @@
+// The example page: one inspection with its measures, edited in Ko controls on KoBasePage.
+using System;
+using System.Data;
+using System.Web.UI;
+using IBusinessLayerBase;
+using WebApp.Interfaces;
+using WebApp.Interfaces.LookUpParam;
+using WebApp.KnockoutControls;
+using WebApp.WebPageFramework.BaseObjects;
+
+namespace WebApp.Example
+{
+    public class ExamplePage : KoBasePage
+    {
+        protected override void OnPreInit(EventArgs e)
+        {
+            // A guest's ticket kept in memory: its localisation store holds no texts, so the controls keep their own.
+            Ticket = new ExampleTicket("de-DE");
+            base.OnPreInit(e);
+        }
+
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            var grid = (NigGrid)FindControl("grdMeasures");
+            grid.Columns.Add(new NigColumn("Measure", "Name"));
+            grid.Columns.Add(new NigColumn("Points", "Points", alignment: NigColumn.ColumnAlignment.Right));
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            // The page's data, as the business layer would hand it over.
+            var ds = new DataSet();
+            var insp = ds.Tables.Add("Inspection");
+            insp.Columns.Add("PK_Inspection", typeof(Guid));
+            insp.Columns.Add("Name", typeof(string));
+            insp.Columns.Add("Points", typeof(decimal));
+            insp.Columns.Add("Done", typeof(bool));
+            insp.Rows.Add(Guid.NewGuid(), "Dairy farm, spring audit", 87m, false);
+            var measures = ds.Tables.Add("Measure");
+            measures.Columns.Add("PK_Measure", typeof(Guid));
+            measures.Columns.Add("Name", typeof(string));
+            measures.Columns.Add("Points", typeof(decimal));
+            measures.PrimaryKey = new[] { measures.Columns["PK_Measure"] };
+            measures.Rows.Add(Guid.NewGuid(), "Clean the milking parlour", 5m);
+            measures.Rows.Add(Guid.NewGuid(), "Label the feed store", 3m);
+            Model.DataBind(ds, null);
+        }
+
+        // The example has one page, no navigation and no stored user settings.
+        const string OnePage = "The example has a single page.";
+        public override string BuildUrl(Guid path, bool checkDataStorage, bool checkPersonContext, LayoutMode layout) { throw new NotSupportedException(OnePage); }
+        public override string BuildUrl(Guid path, IPageDataStorage pds, LayoutMode layout, bool checkPersonContext = false) { throw new NotSupportedException(OnePage); }
+        public override string BuildLookupUrl(ILookUpParameter param, bool checkPersonContext, string additionalQuery, IPageDataStorage pds, LayoutMode layout, bool forceNoPopUp = false, bool saveToQueryParam = true) { throw new NotSupportedException(OnePage); }
+        public override ILookUpParameter GetLookupParameter() { return null; }
+        public override string Redirect(Guid path, bool isAjaxKoResponse = false) { throw new NotSupportedException(OnePage); }
+        public override void ForwardToPage(string currentPageName, string forwardPageName, bool noRequest) { throw new NotSupportedException(OnePage); }
+        public override string ForwardToPage(string currentPageName, string forwardPageName, bool noRequest, bool isAjaxKoRequest) { throw new NotSupportedException(OnePage); }
+        public override void ForwardToPage(string currentPageName, string forwardPageName) { throw new NotSupportedException(OnePage); }
+        public override void BackToLastPage() { throw new NotSupportedException(OnePage); }
+        public override Guid GetPreviousPageKey(Guid? notThisOne, bool doPop) { return Guid.Empty; }
+        public override string getLastPageName(Guid currenPathKey) { return null; }
+        public override Guid? GetPageKey(string pageNameFull) { return null; }
+        public override Guid? GetPageKeyCustom(string pageNameShort) { return null; }
+        public override Guid? GetPageKeyNearest(string pageNameFull) { return null; }
+        public override void dynRespondControl(Control control, string locSecObjectName, bool writeStartUpScripts, params string[] additional) { throw new NotSupportedException(OnePage); }
+        public override Control loadPageControl(string pageName) { throw new NotSupportedException(OnePage); }
+        public override string getPageParamQuery() { return string.Empty; }
+        public override string getControlUserData(string controlID) { return null; }
+        public override void setControlUserData(string controlID, string data) { }
+        public override void saveControlUserData(string controlID) { }
+        public override IBenutzereinstellungenWeb UserData { get { return null; } }
+        public override bool getSettingsPageKey(string settingPage, out Guid pathKey) { pathKey = Guid.Empty; return false; }
+        public override Guid currentPageKey() { return Guid.Empty; }
+        public override Guid currentPathKey() { return Guid.Empty; }
+        public override IGridEinstellungenWebObjectStore GetGridEinstellungenWeb() { return null; }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests.WebAppKnockoutControls
+{
+    // The example program (WebApp.Example) as it is started: its own process serving on 127.0.0.1.
+    [Trait("Process", "WebServiceClient")]
+    public class WebAppExampleTests
+    {
+        [Fact]
+        public void ExamplePageAnswersGetAndAjaxPost()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "WebApp.Example", "bin", "Release", "net48", "WebApp.Example.exe"));
+            var host = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port) { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(exe) });
+            try
+            {
+                string url = "http://127.0.0.1:" + port + "/Example.aspx", html = null;
+                for (int i = 0; html == null; i++)
+                {
+                    try { html = new WebClient().DownloadString(url); }
+                    catch (WebException) when (i < 60 && !host.HasExited) { Thread.Sleep(500); }
+                }
+                Assert.Contains("textInput : pnlInspection.txtName.val", html);
+                Assert.Contains("checked : pnlInspection.chkDone.val", html);
+                Assert.Contains("<table id=\"grdMeasures\"", html);
+                Assert.Contains("Label the feed store", html);
+
+                // The client posts the panel's model back with the name changed; the answer carries the model read in.
+                string model = html.Split(new[] { "id=\"vmpnlInspection\">" }, StringSplitOptions.None)[1].Split(new[] { "</script>" }, StringSplitOptions.None)[0];
+                var client = new WebClient();
+                client.Headers["X-Requested-With"] = "XMLHttpRequest";
+                client.Headers["Content-Type"] = "application/json";
+                var answer = JObject.Parse(client.UploadString(url, "{\"transferKey\":\"t1\",\"data\":" + model.Replace("Dairy farm, spring audit", "Pig farm") + "}"));
+                Assert.Equal("OK", (string)answer["status"]);
+                Assert.Equal("Pig farm", (string)answer["actions"].First(a => (string)a["koData"]["info"]["id"] == "pnlInspection")["koData"]["children"]["txtName"]["val"]);
+            }
+            finally
+            {
+                host.Kill();
+            }
+        }
+    }
+}
