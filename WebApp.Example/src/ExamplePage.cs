@@ -37,7 +37,14 @@ namespace WebApp.Example
             insp.Columns.Add("Name", typeof(string));
             insp.Columns.Add("Points", typeof(decimal));
             insp.Columns.Add("Done", typeof(bool));
-            insp.Rows.Add(Guid.NewGuid(), "Dairy farm, spring audit", 87m, false);
+            insp.Columns.Add("Due", typeof(DateTime));
+            insp.Columns.Add("FK_Farm", typeof(int));
+            insp.Rows.Add(Guid.NewGuid(), "Dairy farm, spring audit", 87m, false, new DateTime(2026, 4, 1), 2);
+            var farms = ds.Tables.Add("Farm");
+            farms.Columns.Add("PK_Farm", typeof(int));
+            farms.Columns.Add("Name", typeof(string));
+            farms.Rows.Add(1, "Hill farm");
+            farms.Rows.Add(2, "River farm");
             var measures = ds.Tables.Add("Measure");
             measures.Columns.Add("PK_Measure", typeof(Guid));
             measures.Columns.Add("Name", typeof(string));

@@ -33,6 +33,8 @@ namespace Tests.WebAppKnockoutControls
                 }
                 Assert.Contains("textInput : pnlInspection.txtName.val", html);
                 Assert.Contains("checked : pnlInspection.chkDone.val", html);
+                Assert.Contains("datepicker : pnlInspection.dtpDue.val", html);
+                Assert.Contains("{\"k\":2,\"v\":\"River farm\"}", html);
                 Assert.Contains("<table id=\"grdMeasures\"", html);
                 Assert.Contains("Label the feed store", html);
 
