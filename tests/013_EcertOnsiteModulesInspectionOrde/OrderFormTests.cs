@@ -151,9 +151,38 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 Table(ds, "KontrollbegleitungZuEinstiegsseite", "BegleitungName", typeof(string), "FunktionsName", typeof(string), "FK_Kontrollbegleitung", typeof(int));
                 Table(ds, "AuditbegleitungZuEinstiegsseite", "BegleitungName", typeof(string), "FunktionsName", typeof(string), "FK_Auditbegleitung", typeof(int));
                 Table(ds, "KontrollZeitZuEinstiegsSeite", "PK_KontrollZeitZuEinstiegsSeite", typeof(Guid));
-                Table(ds, "KontrolleCheckListeZuAbweichungMassnahme", "PK_KontrolleCheckListeZuAbweichungMassnahme", typeof(Guid), "FK_KontrolleCheckliste", typeof(Guid), "FK_Kontrolle", typeof(Guid), "ID_CheckListeZuAbweichungZuMassnahme", typeof(Guid));
+                Table(ds, "KontrolleCheckListeZuAbweichungMassnahme", "PK_KontrolleCheckListeZuAbweichungMassnahme", typeof(Guid), "FK_KontrolleCheckliste", typeof(Guid), "FK_Kontrolle", typeof(Guid), "ID_CheckListeZuAbweichungZuMassnahme", typeof(Guid),
+                    "JaNein", typeof(int), "Sort", typeof(int), "FK_ChecklisteZuAbweichung", typeof(Guid));
                 Table(ds, "STMemoSubject", "PK_ST", typeof(int), "FK_STParent", typeof(int));
-                Table(ds, "Notizen", "PK_Notizen", typeof(Guid), "FK_Person", typeof(Guid), "Betreff", typeof(string));
+                Table(ds, "Notizen", "PK_Notizen", typeof(Guid), "FK_Person", typeof(Guid), "Betreff", typeof(string), "Notizbetreff", typeof(string), "Notiz", typeof(string),
+                    "GueltigVon", typeof(DateTime), "GueltigBis", typeof(DateTime), "ReminderAm", typeof(DateTime), "ErstelltAm", typeof(DateTime));
+                Table(ds, "NotizenKategorien", "PK_NotizenKategorie", typeof(Guid), "FK_Notizen", typeof(Guid), "FK_Kategorie", typeof(int), "Del", typeof(bool));
+                Table(ds, "IsInEditMemoRolle", "IsInEditMemoRolle", typeof(bool)).Rows.Add(true);
+                Table(ds, "NotizenKategoienDatenrollen", "ReadOnly", typeof(bool), "Editable", typeof(bool), "Delete", typeof(bool));
+                foreach (string st in new[] { "STKategorien", "STStatus", "STNotizenWFStatus", "STNotizenWFStatus2" })
+                    Table(ds, st, "PK_ST", typeof(int), "Bezeichnung", typeof(string)).Rows.Add(0, "Alle");
+                ds.Tables["STStatus"].Rows.Add(3019059, "Aktiv");
+                // Working time and expenses of the inspector (the header's FK_KontrollorPerson).
+                Guid inspector = (Guid)ds.Tables["HeaderData"].Rows[0]["FK_KontrollorPerson"];
+                Table(ds, "AZKontrolle", "PK_Auftrag", typeof(Guid), "AuftragNr", typeof(string), "ZeitGesamt", typeof(decimal), "SpesenGesamt", typeof(decimal),
+                    "SpesenAufAuftrag", typeof(bool)).Rows.Add(orderId, "A-17", 0m, 0m, true);
+                Table(ds, "AZKontrolleDatum", "PK_Unique", typeof(Guid), "Datum", typeof(DateTime), "FK_PersonMa", typeof(Guid), "ZeitTag", typeof(decimal), "SpesenTag", typeof(decimal), "IsKoDatum", typeof(bool));
+                Table(ds, "AZKontrolleAZ", "PK_AZ", typeof(Guid), "FK_PersonMa", typeof(Guid), "Datum", typeof(DateTime), "ZeitVon", typeof(DateTime), "ZeitBis", typeof(DateTime),
+                    "Arbeitspaket", typeof(string), "AllowEdit", typeof(bool), "TaetAbgeschlossen", typeof(bool), "SpesenKO", typeof(decimal), "SpesenZE", typeof(decimal));
+                Table(ds, "AZKontrolleAZTemplate", "Arbeitspaket", typeof(string));
+                object[] expense = { "FK_Spesenart", typeof(Guid), "FK_Person", typeof(Guid), "Bezeichnung", typeof(string), "Einheiten", typeof(decimal), "EinheitenVer", typeof(decimal),
+                    "PreisProEinheit", typeof(decimal), "PreisProEinheitVer", typeof(decimal), "Gesamt", typeof(decimal), "GesamtVer", typeof(decimal), "FK_PaymentMethod", typeof(int),
+                    "Anmerkung", typeof(string), "Sort", typeof(int), "PriceEditable", typeof(bool) };
+                Table(ds, "AZKontrolleSpesenTemplate", expense).Rows.Add(Guid.NewGuid(), inspector, "Kilometer", DBNull.Value, DBNull.Value, 0.5m, 0.5m, 0m, 0m, 0, "", 1, false);
+                DataTable expenses = Table(ds, "AZKontrolleSpesen", expense);
+                foreach (string column in new[] { "PK_AZZuSpesenart", "FK_AZ", "FK_Auftrag" })
+                    expenses.Columns.Add(column, typeof(Guid));
+                expenses.PrimaryKey = new[] { expenses.Columns["PK_AZZuSpesenart"] };
+                Table(ds, "STPaymentMethod", "PK_ST", typeof(int), "Bezeichnung", typeof(string));
+                Table(ds, "AZSperren", "SperreInWorkflow", typeof(bool));
+                DataTable people = Table(ds, "AZPersonen", "PK_Person", typeof(Guid), "NamePerson", typeof(string));
+                people.PrimaryKey = new[] { people.Columns[0] };
+                people.Rows.Add(inspector, "I. Nspektor");
                 Table(ds, "Dokumente", "PK_Document", typeof(Guid), "FK_Objekt", typeof(Guid), "Filename", typeof(string), "Betreff", typeof(string), "Length", typeof(long));
                 Table(ds, "DocumentGruppe", "PK_DocumentGruppe", typeof(Guid), "FK_Document", typeof(Guid), "FK_ObjektKey", typeof(Guid));
                 Table(ds, "STFilemanagerForm", "PK_ST", typeof(int), "Bezeichnung", typeof(string)).Rows.Add(33, "Inspection");
@@ -213,14 +242,32 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
-            /// A comment typed on the entrance page, the order saved and closed, opened again from
-            /// the list.
+            /// The expense grid of the working-time page (expenses kept on the order), opened from
+            /// the navigation bar as a click on its group does.
+            /// </summary>
+            private static C1.Win.C1FlexGrid.C1FlexGrid Expenses(InspectionOrderForm form)
+            {
+                typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "AZKontrolle" });
+                var page = Field<Control>(form, "PageContainer").Controls.OfType<AZPage>().Single();
+                return Field<C1.Win.C1FlexGrid.C1FlexGrid>(Field<ExpenseForm>(page, "expenseForm"), "grdAZKontrolleSpesen");
+            }
+
+            /// <summary>
+            /// A comment typed on the entrance page and the units of an expense typed into its
+            /// grid cell, the order saved and closed, opened again from the list.
             /// </summary>
             private static void Edit(HostForm host)
             {
                 Guid orderId = WriteOrder();
                 InspectionOrderForm form = OpenFromList(host, orderId);
                 EntranceComment(form).Text = "Stall gereinigt";
+                // Leaving a page with changes asks to save them: saved first, as the answer "Yes" does.
+                form.Save();
+                var grid = Expenses(form);
+                grid.CurrentCell = ((DataGridView)grid)[grid.Columns["Einheiten"].Index, 0];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "42";
+                grid.EndEdit();
                 bool saved = form.Save();
                 // Closing with changes left would ask to save them (a message box no probe answers).
                 if (!form.InspectionOrder.HasChanges())
@@ -229,7 +276,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 bool closed = form.IsDisposed;
 
                 form = OpenFromList(host, orderId);
-                Answer(saved, closed, EntranceComment(form).Text);
+                Answer(saved, closed, EntranceComment(form).Text, Expenses(form)[grid.Rows.Fixed, "Einheiten"]);
             }
 
             private static void Open(HostForm host)
@@ -251,7 +298,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         [Fact]
         public void AnEditedOrderIsSavedClosedAndOpensWithTheEdits()
         {
-            Assert.Equal("True;True;Stall gereinigt", RunProgram("Edit"));
+            Assert.Equal("True;True;Stall gereinigt;42", RunProgram("Edit"));
         }
 
         [Fact]
