@@ -127,16 +127,50 @@ namespace InspectionOrderServiceStub
             return Call(sessionId, s => Data(Store.Read("Inspectors.xml")));
         }
 
-        /// <summary>The orders of the inspector FK_User.</summary>
+        // The columns of the client's order selection (SelectOrderForm) beside those of Orders.xml.
+        private static readonly string[] OrderListTexts = { "InspectionNumber", "Name", "Msg", "PrioritaetText", "Nr", "Nr2",
+            "Kontrolldienstleistung", "KontrollartLoc", "Saison", "ProbenNahme", "Telefon", "Mobil", "Strasse", "PLZ", "Ort",
+            "LandBezeichnung", "AnmerkungKontrollor", "AnmerkungKontrollor2", "Kontrolldauer", "Kontrollstelle", "Sprache",
+            "InspectionRiskRating", "InspectionRiskRatingCalculated", "AnmerkungZertifizierer", "Facilities", "MainPersonNamesForFacility" };
+        private static readonly string[] OrderListDates = { "PlanDatum", "PlanDatumTime", "SollVonDatum", "SollBisDatum", "Erhalten", "LetzteKontrolle", "TimeStamp", "TimeStampAnl" };
+        private static readonly string[] OrderListFlags = { "DokumenteExists", "FreieFristen", "Ueberfaellig", "IsCoAuditor" };
+
+        /// <summary>
+        /// The orders of the inspector FK_User, with the columns the order selection shows, taken
+        /// from the stored order and the document list; what the store does not keep stays empty.
+        /// </summary>
         [WebMethod]
         public DataServiceResult GetOrders(Guid sessionId, Guid FK_User, string language)
         {
             return Call(sessionId, s =>
             {
                 DataTable orders = Store.Read("Orders.xml").Tables["Orders"];
+                DataTable documents = Store.Read("Documents.xml").Tables["OrderDocuments"];
                 DataTable result = orders.Clone();
+                foreach (string name in OrderListTexts)
+                    result.Columns.Add(name);
+                foreach (string name in OrderListDates)
+                    result.Columns.Add(name, typeof(DateTime));
+                foreach (string name in OrderListFlags)
+                    result.Columns.Add(name, typeof(bool)).DefaultValue = false;
+                result.Columns.Add("Kontakt", typeof(int));
+                result.Columns.Add("Anm2", typeof(int));
                 foreach (DataRow row in orders.Select("FK_User = '" + FK_User + "'"))
-                    result.ImportRow(row);
+                {
+                    DataRow answer = result.Rows.Add(row.ItemArray);
+                    DataSet order = Store.Read("Orders", row["PK_KonZertSammelauftrag"] + ".xml");
+                    DataRow header = order.Tables["HeaderData"].Rows[0];
+                    DataRow contact = order.Tables["KontaktInfo"].Rows.Cast<DataRow>().FirstOrDefault();
+                    answer["InspectionNumber"] = row["AuftragNr"];
+                    answer["Name"] = row["Kunde"];
+                    answer["Sprache"] = header["Language"];
+                    answer["IsCoAuditor"] = !FK_User.Equals(header["FK_KontrollorPerson"]);
+                    answer["Kontrolldienstleistung"] = order.Tables["Kontrolle"].Rows[0]["Bezeichnung"];
+                    answer["PlanDatum"] = order.Tables["Einstiegsseite"].Rows[0]["KontrolldatumVon"];
+                    answer["Kontakt"] = contact == null ? 0 : 1;
+                    answer["Telefon"] = contact == null ? DBNull.Value : contact["Telefon"];
+                    answer["DokumenteExists"] = documents.Select("FK_KonZertSammelauftrag = '" + row["PK_KonZertSammelauftrag"] + "'").Length > 0;
+                }
                 return Data(Tables("Orders", result));
             });
         }
@@ -153,7 +187,10 @@ namespace InspectionOrderServiceStub
             });
         }
 
-        /// <summary>The order's documents (OrderDocuments) and the document states (STDocumentWebStatus).</summary>
+        /// <summary>
+        /// The order's documents (OrderDocuments, with the size in KB and as Disabled those without
+        /// access, for the document selection) and the document states (STDocumentWebStatus).
+        /// </summary>
         [WebMethod]
         public DataServiceResult GetDocuments(Guid sessionId, Guid orderId, string language)
         {
@@ -161,8 +198,16 @@ namespace InspectionOrderServiceStub
             {
                 DataSet documents = Store.Read("Documents.xml");
                 DataTable orderDocuments = documents.Tables["OrderDocuments"].Clone();
+                orderDocuments.Columns.Add("KB", typeof(int));
+                orderDocuments.Columns.Add("Icon", typeof(byte[]));
+                orderDocuments.Columns.Add("DocumentWebStatus", typeof(int));
+                orderDocuments.Columns.Add("Disabled", typeof(bool));
                 foreach (DataRow row in documents.Tables["OrderDocuments"].Select("FK_KonZertSammelauftrag = '" + orderId + "'"))
-                    orderDocuments.ImportRow(row);
+                {
+                    DataRow answer = orderDocuments.Rows.Add(row.ItemArray);
+                    answer["KB"] = (int)row["FileSize"] / 1024;
+                    answer["Disabled"] = (int)row["AccessMode"] == 0;
+                }
                 return Data(Tables("Documents", orderDocuments, documents.Tables["STDocumentWebStatus"]));
             });
         }
