@@ -57,6 +57,8 @@ namespace Ecert.Onsite.Modules.InspectionOrder
             Action<InspectionOrderLoader, Guid, string> load = LoadDocuments;
             SetLoading(true, true);
                 IRuntimeService runtimeSvc = ServiceManager.Current.GetService<IRuntimeService>();
+                // The load's Invoke needs the window handle, which the dialog would only make when shown.
+                CreateHandle();
                 if (runtimeSvc.Loader != null)
                     load.BeginInvoke((InspectionOrderLoader)runtimeSvc.Loader, orderId, language, null, null);
 		}

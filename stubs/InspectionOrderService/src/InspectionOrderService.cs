@@ -199,7 +199,7 @@ namespace InspectionOrderServiceStub
                 DataSet documents = Store.Read("Documents.xml");
                 DataTable orderDocuments = documents.Tables["OrderDocuments"].Clone();
                 orderDocuments.Columns.Add("KB", typeof(int));
-                orderDocuments.Columns.Add("Icon", typeof(byte[]));
+                orderDocuments.Columns.Add("Icon");
                 orderDocuments.Columns.Add("DocumentWebStatus", typeof(int));
                 orderDocuments.Columns.Add("Disabled", typeof(bool));
                 foreach (DataRow row in documents.Tables["OrderDocuments"].Select("FK_KonZertSammelauftrag = '" + orderId + "'"))
