@@ -28,27 +28,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
 
         private static string RunProgram(string probe)
         {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            string config = Path.Combine(Path.GetTempPath(), ProfileName + ".config");
-            File.WriteAllText(config, File.ReadAllText(Path.Combine(dir, "Ecert.Onsite.exe.config"))
-                .Replace("Name=\"Local\"", "Name=\"" + ProfileName + "\"")
-                .Replace("OnStartup\" value=\"true\"", "OnStartup\" value=\"false\""));
-            AppDomain domain = AppDomain.CreateDomain(ProfileName, null, new AppDomainSetup { ApplicationBase = dir, ConfigurationFile = config });
-            try
-            {
-                domain.SetData("probe", probe);
-                domain.DoCallBack(Probe.Install);
-                domain.ExecuteAssembly(Path.Combine(dir, "Ecert.Onsite.exe"));
-                return (string)domain.GetData("answer");
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-                File.Delete(config);
-                var data = new DirectoryInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Example Vendor", "Ecert.Onsite", "Profiles." + ProfileName));
-                if (data.Exists)
-                    data.Delete(true);
-            }
+            return OnsiteProgramDomain.Run(ProfileName, probe, Probe.Install);
         }
 
         private static class Probe
