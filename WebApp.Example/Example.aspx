@@ -5,6 +5,7 @@
 <head><title>eCert WebApp example</title></head>
 <body>
   <form id="form1" runat="server">
+    <ko:KoMultiToolbar ID="T" runat="server" />
     <ko:KoPanel ID="pnlInspection" runat="server">
       <ko:KoTextBox ID="txtName" DataMember="Inspection.Name" runat="server" />
       <ko:KoNumeric ID="numPoints" DataMember="Inspection.Points" runat="server" />

@@ -1,11 +1,15 @@
 // The example page: one inspection with its measures, edited in Ko controls on KoBasePage.
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Web.UI;
 using IBusinessLayerBase;
 using WebApp.Interfaces;
 using WebApp.Interfaces.LookUpParam;
+using ValnoVio.eCInterfaces.Validation;
 using WebApp.KnockoutControls;
+using WebApp.KnockoutControls.Protokoll;
 using WebApp.WebPageFramework.BaseObjects;
 
 namespace WebApp.Example
@@ -25,6 +29,17 @@ namespace WebApp.Example
             var grid = (NigGrid)FindControl("grdMeasures");
             grid.Columns.Add(new NigColumn("Measure", "Name"));
             grid.Columns.Add(new NigColumn("Points", "Points", alignment: NigColumn.ColumnAlignment.Right));
+            ((KoMultiToolbar)Toolbar).SetToolbarPageButtons(PageButtonsEnum.Speichern, "Example", null);
+        }
+
+        /// <summary>
+        /// The toolbar's save button posts the page's models with its page button; the answer confirms it.
+        /// </summary>
+        protected override void OnAjaxRequest(AjaxRequest request, AjaxResponse response, IList<IValidationResults> validationResults)
+        {
+            if (request.PageButtonEnum == PageButtonsEnum.Speichern && validationResults.All(r => r.IsValid))
+                response.ShowInfo("Saved: " + ((KoTextBox)FindControl("txtName")).Text, "Example", false);
+            base.OnAjaxRequest(request, response, validationResults);
         }
 
         protected override void OnLoad(EventArgs e)

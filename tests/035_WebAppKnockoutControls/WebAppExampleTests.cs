@@ -37,15 +37,19 @@ namespace Tests.WebAppKnockoutControls
                 Assert.Contains("{\"k\":2,\"v\":\"River farm\"}", html);
                 Assert.Contains("<table id=\"grdMeasures\"", html);
                 Assert.Contains("Label the feed store", html);
+                // The toolbar, and its button script, registered while it rendered.
+                Assert.Contains("<div id=\"T\" class=\"multitoolbar\">", html);
+                Assert.Contains("new Midetec.Toolbar('T').init(T_Buttons);", html);
 
-                // The client posts the panel's model back with the name changed; the answer carries the model read in.
+                // The toolbar's save button posts the panel's model back with the name changed; the answer carries the model read in.
                 string model = html.Split(new[] { "id=\"vmpnlInspection\">" }, StringSplitOptions.None)[1].Split(new[] { "</script>" }, StringSplitOptions.None)[0];
                 var client = new WebClient();
                 client.Headers["X-Requested-With"] = "XMLHttpRequest";
                 client.Headers["Content-Type"] = "application/json";
-                var answer = JObject.Parse(client.UploadString(url, "{\"transferKey\":\"t1\",\"data\":" + model.Replace("Dairy farm, spring audit", "Pig farm") + "}"));
+                var answer = JObject.Parse(client.UploadString(url, "{\"transferKey\":\"t1\",\"pageButton\":32,\"data\":" + model.Replace("Dairy farm, spring audit", "Pig farm") + "}"));
                 Assert.Equal("OK", (string)answer["status"]);
-                Assert.Equal("Pig farm", (string)answer["actions"].First(a => (string)a["koData"]["info"]["id"] == "pnlInspection")["koData"]["children"]["txtName"]["val"]);
+                Assert.Equal("Pig farm", (string)answer["actions"].First(a => (string)a.SelectToken("koData.info.id") == "pnlInspection")["koData"]["children"]["txtName"]["val"]);
+                Assert.Equal("Saved: Pig farm", (string)answer["actions"].First(a => (string)a["name"] == "showInfo")["infoText"]);
             }
             finally
             {

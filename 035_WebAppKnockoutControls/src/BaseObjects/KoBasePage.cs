@@ -161,12 +161,21 @@ namespace WebApp.WebPageFramework.BaseObjects
 		/// <summary>
 		/// Writes, at the end of the form, the initial model JSON of each top-level control
 		/// (a JSON script element "vm" + ClientID) and the scripts and styles registered for this request.
+		/// Controls register scripts while they render (toolbar, grid), so this is written by the form's
+		/// last control, after the others have rendered.
 		/// </summary>
 		protected override void OnPreRenderComplete(EventArgs e)
 		{
 			base.OnPreRenderComplete(e);
 			if (AjaxRequest != null)
 				return;
+			var scripts = new Control();
+			scripts.SetRenderMethodDelegate((writer, c) => writer.Write(pageScripts()));
+			(Form ?? (Control)this).Controls.Add(scripts);
+		}
+
+		string pageScripts()
+		{
 			var sb = new StringBuilder();
 			foreach (var url in PageScriptStorage.getFormStyles())
 				sb.AppendFormat("<link rel=\"stylesheet\" href=\"{0}\" />", HttpUtility.HtmlAttributeEncode(url)).AppendLine();
@@ -180,8 +189,8 @@ namespace WebApp.WebPageFramework.BaseObjects
 				string json = JsonConvert.SerializeObject(data, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeHtml, Converters = { KoDataJsonConverter.Instance } });
 				sb.AppendFormat("<script type=\"application/json\" id=\"vm{0}\">{1}</script>", node.WebControl.ClientID, json).AppendLine();
 			}
-			sb.Append("<script>").Append(string.Join(Environment.NewLine, getStartupScripts().Cast<string>())).AppendLine("</script>");
-			(Form ?? (Control)this).Controls.Add(new LiteralControl(sb.ToString()));
+			sb.Append("<script>").Append(string.Join(Environment.NewLine, getAllClientScripts().Cast<string>())).AppendLine("</script>");
+			return sb.ToString();
 		}
 
 		/// <summary>
