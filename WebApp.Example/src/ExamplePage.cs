@@ -70,7 +70,7 @@ namespace WebApp.Example
             Model.DataBind(ds, null);
         }
 
-        // The example has one page, no navigation and no stored user settings.
+        // The example has one page: no URLs to build, no forwarding or history.
         const string OnePage = "The example has a single page.";
         public override string BuildUrl(Guid path, bool checkDataStorage, bool checkPersonContext, LayoutMode layout) { throw new NotSupportedException(OnePage); }
         public override string BuildUrl(Guid path, IPageDataStorage pds, LayoutMode layout, bool checkPersonContext = false) { throw new NotSupportedException(OnePage); }
@@ -83,19 +83,8 @@ namespace WebApp.Example
         public override void BackToLastPage() { throw new NotSupportedException(OnePage); }
         public override Guid GetPreviousPageKey(Guid? notThisOne, bool doPop) { return Guid.Empty; }
         public override string getLastPageName(Guid currenPathKey) { return null; }
-        public override Guid? GetPageKey(string pageNameFull) { return null; }
-        public override Guid? GetPageKeyCustom(string pageNameShort) { return null; }
-        public override Guid? GetPageKeyNearest(string pageNameFull) { return null; }
         public override void dynRespondControl(Control control, string locSecObjectName, bool writeStartUpScripts, params string[] additional) { throw new NotSupportedException(OnePage); }
         public override Control loadPageControl(string pageName) { throw new NotSupportedException(OnePage); }
         public override string getPageParamQuery() { return string.Empty; }
-        public override string getControlUserData(string controlID) { return null; }
-        public override void setControlUserData(string controlID, string data) { }
-        public override void saveControlUserData(string controlID) { }
-        public override IBenutzereinstellungenWeb UserData { get { return null; } }
-        public override bool getSettingsPageKey(string settingPage, out Guid pathKey) { pathKey = Guid.Empty; return false; }
-        public override Guid currentPageKey() { return Guid.Empty; }
-        public override Guid currentPathKey() { return Guid.Empty; }
-        public override IGridEinstellungenWebObjectStore GetGridEinstellungenWeb() { return null; }
     }
 }

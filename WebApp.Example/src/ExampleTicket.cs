@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Security.Principal;
 using IBusinessLayerBase;
@@ -18,7 +19,30 @@ namespace WebApp.Example
         readonly Dictionary<string, object> m_store = new Dictionary<string, object>();
         readonly ExampleLocStore m_loc = new ExampleLocStore();
 
-        public ExampleTicket(string language) { Sprache = TicketLanguage = language; TicketID = Guid.NewGuid().ToString(); }
+        public ExampleTicket(string language)
+        {
+            Sprache = TicketLanguage = language;
+            TicketID = Guid.NewGuid().ToString();
+            this["PageZuContextDataTable"] = Navigation();
+        }
+
+        /// <summary>
+        /// The navigation table (tblPageZuContext rows) as the business layer leaves it in the ticket: the example's one page.
+        /// </summary>
+        static DataTable Navigation()
+        {
+            var t = new DataTable("PageZuContext");
+            foreach (var c in "PK_PageZuContext FK_PageZuContextParent FK_PageZuContextRedirect FK_Page HelpDocumentObject".Split(' ')) t.Columns.Add(c, typeof(Guid));
+            foreach (var c in "Index_Eintrag NoLayout CountGruppe FK_FilemanagerForm FaktorReihung".Split(' ')) t.Columns.Add(c, typeof(int));
+            foreach (var c in "IsMenu IsPopup IsAssistant existHelp restricted Visible Enabled SysGruppe CheckGruppe Nutriweb CheckHasData HasFeedbackData CreateAuthToken".Split(' ')) t.Columns.Add(c, typeof(bool));
+            foreach (var c in "PageName MenuName Infotext MenuNameLocOriginal PageKey ExternalLink ExternalLinkIconClass".Split(' ')) t.Columns.Add(c, typeof(string));
+            var r = t.NewRow();
+            foreach (DataColumn c in t.Columns) if (c.DataType == typeof(bool)) r[c] = false; else if (c.DataType == typeof(int)) r[c] = 0;
+            r["PK_PageZuContext"] = new Guid("6f1d2c3a-0b4e-4a7d-9c61-2e5f8a9b0c11"); r["FK_Page"] = new Guid("0c9e8d7b-6a5f-4e3d-8c2b-1a0f9e8d7c62");
+            r["PageName"] = "Example.aspx"; r["MenuName"] = "Example"; r["IsMenu"] = r["Visible"] = r["Enabled"] = true;
+            t.Rows.Add(r);
+            return t;
+        }
 
         public object this[string key]
         {

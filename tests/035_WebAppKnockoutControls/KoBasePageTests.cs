@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Web;
+using IBusinessLayerBase.Authentication;
 using Moq;
 using Newtonsoft.Json.Linq;
 using WebApp.Interfaces.WebExtentions;
@@ -52,9 +53,10 @@ namespace Tests.WebAppKnockoutControls
         }
 
         // The base page holding a panel and a text box, run through the page life cycle.
-        static (string output, KoTextBox txt) Run(Request wr)
+        static (string output, KoTextBox txt) Run(Request wr, ITicket ticket = null)
         {
             var page = new Mock<KoBasePage> { CallBase = true }.Object;
+            page.Ticket = ticket;
             page.ClientIDMode = System.Web.UI.ClientIDMode.AutoID; // as web.config's <pages clientIDMode> sets it
             // As the runtime does: the request's context is the current one, the page its handler
             // (made current once the page has read its configuration and theme, which needs a hosted application).
@@ -101,6 +103,25 @@ namespace Tests.WebAppKnockoutControls
             Assert.Equal("t1", (string)answer["transferKey"]);
             Assert.Equal("OK", (string)answer["status"]);
             Assert.Contains("updateModel", answer["actions"].Select(a => (string)a["name"]));
+        }
+    
+        [Fact]
+        public void RequestResolvesInTheTicketsNavigationAndKeysThePageAndItsSettings()
+        {
+            Guid start = Guid.NewGuid(), liste = Guid.NewGuid(), detail = Guid.NewGuid();
+            var navigation = Tests.WebPageFrameworkTests.NavigationTests.NavTable(start, liste, detail);
+            // The ticket as the business layer leaves it: a store by name holding the navigation table.
+            var store = new System.Collections.Generic.Dictionary<string, object> { ["PageZuContextDataTable"] = navigation };
+            var ticket = new Mock<ITicket>();
+            ticket.Setup(t => t[It.IsAny<string>()]).Returns((string k) => store.TryGetValue(k, out var v) ? v : null);
+            ticket.SetupSet(t => t[It.IsAny<string>()] = It.IsAny<object>()).Callback((string k, object v) => store[k] = v);
+
+            var page = (KoBasePage)Run(new Request("GET", "path=" + detail), ticket.Object).txt.Page;
+            Assert.Equal(detail, page.currentPathKey());
+            Assert.Equal(navigation.Select("PK_PageZuContext='" + detail + "'")[0]["FK_Page"], page.currentPageKey());
+            // From Detail, the page name finds its ancestor.
+            Assert.Equal(start, page.GetPageKey("Start.aspx"));
+            Assert.Null(page.GetPageKey("Missing.aspx"));
         }
     }
 }

@@ -66,7 +66,7 @@ namespace Tests.WebPageFrameworkTests
         }
 
         // tblPageZuContext rows: Start.aspx > Liste.aspx > Detail.aspx, and a second root Info.aspx.
-        private static DataTable NavTable(Guid start, Guid liste, Guid detail)
+        internal static DataTable NavTable(Guid start, Guid liste, Guid detail)
         {
             var t = new DataTable("PageZuContext");
             foreach (var c in "PK_PageZuContext FK_PageZuContextParent FK_PageZuContextRedirect FK_Page HelpDocumentObject".Split(' ')) t.Columns.Add(c, typeof(Guid));

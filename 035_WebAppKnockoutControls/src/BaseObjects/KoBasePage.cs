@@ -1,14 +1,17 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Web;
 using System.Web.UI;
+using BusinessLayerBase;
 using IBusinessLayerBase;
 using IBusinessLayerBase.Authentication;
+using Midetec.eCLib.GridEinstellungenWeb;
 using Newtonsoft.Json;
 using ValnoVio.eCInterfaces.Validation;
 using WebApp.ControlModel;
@@ -26,8 +29,9 @@ namespace WebApp.WebPageFramework.BaseObjects
 	/// <summary>
 	/// Base page of the Knockout controls: builds the model tree of its controls, writes the initial
 	/// model JSON and the registered scripts, reads an AJAX request and dispatches it, and hands out
-	/// the ticket and the localisation store. Navigation and user settings belong to the application
-	/// and are left to the page deriving from it.
+	/// the ticket and the localisation store; resolves the request in the navigation and keeps the
+	/// user's settings. URLs, forwarding and history belong to the application and are left to the
+	/// page deriving from it.
 	/// </summary>
 	public abstract class KoBasePage : Page, IVController_All, ILocObjectStoreProviderInternal
 	{
@@ -227,7 +231,104 @@ namespace WebApp.WebPageFramework.BaseObjects
 			return Guid.TryParse(Request.QueryString["path"], out key) ? key : (Guid?)null;
 		}
 
-		#region left to the application (navigation, user settings)
+		#region navigation (036's PageFramework over the navigation table) and user settings (001, 019)
+
+		/// <summary>
+		/// The user's page navigation, kept in the ticket (as the grid settings store keeps itself there),
+		/// built from the navigation table the ticket holds (PageZuContext.FillContext leaves it there) or
+		/// loads it. Menus read it by reflection. Without a ticket there is none.
+		/// </summary>
+		public PageFramework Framework
+		{
+			get
+			{
+				if (Ticket == null)
+					return null;
+				var framework = Ticket[typeof(PageFramework).Name] as PageFramework;
+				if (framework == null)
+				{
+					var navigation = Ticket["PageZuContextDataTable"] as DataTable ?? new PageZuContext("PageZuContext").FillContext(Ticket.Sprache);
+					Ticket[typeof(PageFramework).Name] = framework = new PageFramework(new Navigator(navigation), Ticket.Sprache);
+				}
+				return framework;
+			}
+		}
+
+		/// <summary>
+		/// Resolves the request (?path= / ?Page=) to its place in the navigation and hands the page the
+		/// parameters the previous page left for it (OnPageInit).
+		/// </summary>
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+			if (Framework != null)
+				new PageInitializer(Framework.OnRequest(this)).Initialize(this);
+		}
+
+		PathLocation currentLocation()
+		{
+			var request = Framework == null ? null : Framework.CurrentPageRequest;
+			return request == null ? null : request.Location;
+		}
+
+		public Guid currentPathKey()
+		{
+			var location = currentLocation();
+			return location == null ? Guid.Empty : location.Key;
+		}
+
+		public Guid currentPageKey()
+		{
+			var location = currentLocation();
+			return location == null ? Guid.Empty : location.FK_Page;
+		}
+
+		public Guid? GetPageKey(string pageNameFull) { return keyOf(Framework.GetNext(pageNameFull)); }
+		public Guid? GetPageKeyCustom(string pageNameShort) { return keyOf(Framework.GetNextCustom(pageNameShort)); }
+		public Guid? GetPageKeyNearest(string pageNameFull) { return keyOf(Framework.getNearest(pageNameFull)); }
+
+		static Guid? keyOf(PathLocation location)
+		{
+			return location == null ? (Guid?)null : location.Key;
+		}
+
+		/// <summary>
+		/// The settings page (a short page name) is looked up as the custom pages are.
+		/// </summary>
+		public bool getSettingsPageKey(string settingPage, out Guid pathKey)
+		{
+			var key = GetPageKeyCustom(settingPage);
+			pathKey = key ?? Guid.Empty;
+			return key.HasValue;
+		}
+
+		/// <summary>
+		/// The user's stored control data, per control and page context (path key); kept in the ticket,
+		/// as the grid settings store is, so data set in one request can be saved in a later one.
+		/// </summary>
+		public IBenutzereinstellungenWeb UserData
+		{
+			get
+			{
+				string key = typeof(BenutzereinstellungenWeb).Name;
+				if (Ticket[key] == null)
+					Ticket[key] = new BenutzereinstellungenWeb();
+				return (IBenutzereinstellungenWeb)Ticket[key];
+			}
+		}
+
+		public string getControlUserData(string controlID) { return UserData[controlID, currentPathKey()]; }
+		public void setControlUserData(string controlID, string data) { UserData[controlID, currentPathKey()] = data; }
+		public void saveControlUserData(string controlID) { UserData.Save(controlID, currentPathKey()); }
+
+		public IGridEinstellungenWebObjectStore GetGridEinstellungenWeb()
+		{
+			return GridEinstellungenWebObjectStore.GetInstance();
+		}
+
+		#endregion
+
+		#region left to the application (URLs, forwarding, history, lookups, page controls)
 
 		public abstract string BuildUrl(Guid path, bool checkDataStorage, bool checkPersonContext, LayoutMode layout);
 		public abstract string BuildUrl(Guid path, IPageDataStorage pds, LayoutMode layout, bool checkPersonContext = false);
@@ -240,21 +341,9 @@ namespace WebApp.WebPageFramework.BaseObjects
 		public abstract void BackToLastPage();
 		public abstract Guid GetPreviousPageKey(Guid? notThisOne, bool doPop);
 		public abstract string getLastPageName(Guid currenPathKey);
-		public abstract Guid? GetPageKey(string pageNameFull);
-		public abstract Guid? GetPageKeyCustom(string pageNameShort);
-		public abstract Guid? GetPageKeyNearest(string pageNameFull);
 		public abstract void dynRespondControl(Control control, string locSecObjectName, bool writeStartUpScripts, params string[] additional);
 		public abstract Control loadPageControl(string pageName);
 		public abstract string getPageParamQuery();
-
-		public abstract string getControlUserData(string controlID);
-		public abstract void setControlUserData(string controlID, string data);
-		public abstract void saveControlUserData(string controlID);
-		public abstract IBenutzereinstellungenWeb UserData { get; }
-		public abstract bool getSettingsPageKey(string settingPage, out Guid pathKey);
-		public abstract Guid currentPageKey();
-		public abstract Guid currentPathKey();
-		public abstract IGridEinstellungenWebObjectStore GetGridEinstellungenWeb();
 
 		#endregion
 	}
