@@ -161,7 +161,6 @@ namespace WebApp.Interfaces
         [EnumMember]
         MaskAllButtons = -1,
         //alte Namen, die die Controls verwenden
-        None = Null,
         Custom = CustomButton,
         TBBCUSTOM = CustomButton,
         Lookup = LookupButton,

@@ -44,7 +44,7 @@ namespace WebApp.KnockoutControls
 
         [Bindable(true),
         Category("KoControls"),
-        DefaultValue(PageButtonsEnum.None)]
+        DefaultValue(PageButtonsEnum.Null)]
         public PageButtonsEnum PageButtonType { get; set; }
 
         [Bindable(true),
@@ -120,7 +120,7 @@ namespace WebApp.KnockoutControls
                 output.WriteAttribute("title", String.IsNullOrEmpty(Text) ? HttpUtility.HtmlEncode(Tooltip) : HttpUtility.HtmlEncode(Text));
             }
 
-            if (PageButtonType != PageButtonsEnum.None)
+            if (PageButtonType != PageButtonsEnum.Null)
             {
                 // The numeric enum value is written with the invariant culture so the client gets
                 // a stable key.

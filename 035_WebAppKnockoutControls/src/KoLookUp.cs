@@ -154,7 +154,7 @@ namespace WebApp.KnockoutControls
         #region LinkButton
         [Bindable(true)]
         [Category("KoControls")]
-        [DefaultValue(PageButtonsEnum.None)]
+        [DefaultValue(PageButtonsEnum.Null)]
         public PageButtonsEnum PageButtonType
         {
             get;
@@ -328,7 +328,7 @@ namespace WebApp.KnockoutControls
                 {
                     output.WriteAttribute("disabled", "disabled");
                 }
-                if (PageButtonType != PageButtonsEnum.None)
+                if (PageButtonType != PageButtonsEnum.Null)
                 {
                     // The numeric enum value is formatted with the invariant culture so that the
                     // client receives a plain integer.

@@ -51,7 +51,7 @@ namespace WebApp.KnockoutControls
                 string commandValue = null,
                 bool notLocalizable = false,
                 string cssClass = null,
-                PageButtonsEnum commandKey = PageButtonsEnum.None,
+                PageButtonsEnum commandKey = PageButtonsEnum.Null,
                 bool allowUiSetVisible = false,
                 bool? checkPageValid = null,
                 bool? checkTrackDirty = null
@@ -249,7 +249,7 @@ namespace WebApp.KnockoutControls
                string commandValue = null,
                bool notLocalizable = false,
                string cssClass = null,
-               PageButtonsEnum commandKey = PageButtonsEnum.None,
+               PageButtonsEnum commandKey = PageButtonsEnum.Null,
                bool asContextMenu = false,
                bool allowUiSetVisible = false,
                bool? checkPageValid = null,
