@@ -487,8 +487,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
         }
 
         /// <summary>
-        /// Names not present among the columns are skipped. Bands 1 and 2 must exist, or the
-        /// indexer throws.
+        /// Names not present among the columns are skipped.
         /// </summary>
         private void HideColumns()
         {
@@ -503,8 +502,10 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
                 "TransferPositionInDocument", "ParentId", "TimeStamp", "Disabled", "PhysicalCoordinationStatus_",
                 "PhysicalAvailable", "IsOperatorSummary", "FK_DocumentHistory"
             };
-            grdDocuments.DisplayLayout.Bands[1].Hidden = true;
-            grdDocuments.DisplayLayout.Bands[2].Hidden = true;
+            // Every child band is hidden: the documents have one child list (DocumentGruppe_), so
+            // there is no band 2 to name.
+            for (int band = 1; band < grdDocuments.DisplayLayout.Bands.Count; band++)
+                grdDocuments.DisplayLayout.Bands[band].Hidden = true;
 
             foreach (string hideColumn in columnsToHide)
             {

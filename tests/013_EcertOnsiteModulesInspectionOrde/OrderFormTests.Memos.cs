@@ -1,0 +1,110 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Ecert.Onsite.Core.Services;
+using Ecert.Onsite.Modules.InspectionOrder;
+using Ecert.Onsite.Modules.InspectionOrder.InspectionPages;
+using Ecert.Onsite.UI;
+using Xunit;
+
+namespace Tests.EcertOnsiteModulesInspectionOrder
+{
+    public partial class OrderFormTests
+    {
+        private static partial class Probe
+        {
+            /// <summary>
+            /// The memo columns and lists the notes page and its dialog read beyond the note itself;
+            /// then those of the documents page.
+            /// </summary>
+            private static void AddMemoAndDocumentTables(DataSet ds)
+            {
+                DataTable memos = ds.Tables["Notizen"];
+                memos.Columns.Add("FK_NotizenWFStatus", typeof(int));
+                memos.Columns.Add("FK_NotizenWFStatus2", typeof(int));
+                ds.Tables["STMemoSubject"].Columns.Add("Bezeichnung", typeof(string));
+                ds.Tables["STMemoSubject"].Columns.Add("Reihung", typeof(int));
+                ds.Tables["STKategorien"].Rows.Add(3019010, "Allgemein");
+                ds.Tables["STNotizenWFStatus"].Rows.Add(3125926, "Offen");
+                // The entrance page looks up the workflow's notes menu once the order has notes.
+                if (!ds.Tables.Contains("KonZertWorkFlowMenu"))
+                    Table(ds, "KonZertWorkFlowMenu", "ItemName", typeof(string));
+                AddDocumentTables(ds);
+            }
+
+            /// <summary>
+            /// The texts and rights the server's localization gives the notes page, imported as the
+            /// program imports the downloaded localization, and loaded again.
+            /// </summary>
+            private static void ImportMemoTexts()
+            {
+                var data = new DataSet("Localization");
+                Table(data, "Objects", "Name", typeof(string)).Rows.Add("Notizen");
+                DataTable attributes = Table(data, "Attributes", "Object", typeof(string), "Bezeichnung", typeof(string), "Text", typeof(string), "Tooltip", typeof(string),
+                    "Enabled", typeof(bool), "Visible", typeof(bool));
+                data.Relations.Add("Objects_Attributes", data.Tables["Objects"].Columns["Name"], attributes.Columns["Object"]);
+                attributes.Rows.Add("Notizen", "tbbNotizen_New", "New", "", true, true);
+                attributes.Rows.Add("Notizen", "tbbNotizen_Delete", "Delete", "", true, true);
+                ILocalizationService localization = ServiceManager.Current.GetService<ILocalizationService>();
+                using (var stream = new MemoryStream())
+                {
+                    data.WriteXml(stream, XmlWriteMode.WriteSchema);
+                    stream.Position = 0;
+                    localization.ImportFile(stream, localization.CurrentCultureUI.TwoLetterISOLanguageName);
+                }
+                localization.Refresh();
+            }
+
+            /// <summary>
+            /// The notes page, opened from the navigation bar as a click on its group does.
+            /// </summary>
+            private static MemosPage Memos(InspectionOrderForm form)
+            {
+                typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "Notizen" });
+                return Field<Control>(form, "PageContainer").Controls.OfType<MemosPage>().Single();
+            }
+
+            /// <summary>
+            /// A note added with the page's add button (its dialog filled in and confirmed), the
+            /// order saved and closed, opened again from the list.
+            /// </summary>
+            private static void Memo(HostForm host)
+            {
+                ImportMemoTexts();
+                Guid orderId = WriteOrder();
+                InspectionOrderForm form = OpenFromList(host, orderId);
+                var timer = new Timer { Interval = 50 };
+                timer.Tick += delegate
+                {
+                    var dialog = Application.OpenForms.OfType<frmEditMemos>().SingleOrDefault();
+                    if (dialog == null || !dialog.Visible)
+                        return;
+                    timer.Stop();
+                    Field<TextBox>(dialog, "txtBetreff").Text = "Stall";
+                    Field<TextBox>(dialog, "txtNotizAnzeige").Text = "Boden nass";
+                    dialog.ValidateChildren();
+                    Field<Button>(dialog, "btnNotizenKategorien_OK").PerformClick();
+                };
+                timer.Start();
+                typeof(MemosPage).GetMethod("AddNew_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Memos(form), new object[] { null, EventArgs.Empty });
+                bool saved = form.Save();
+                if (!form.InspectionOrder.HasChanges())
+                    form.Close();
+                Application.DoEvents();
+                bool closed = form.IsDisposed;
+
+                var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(Memos(OpenFromList(host, orderId)), "grdNotizen");
+                Answer(saved, closed, string.Join(",", grid.Rows.Select(r => r.Cells["Betreff"].Value + ":" + r.Cells["Memo"].Value)));
+            }
+        }
+
+        [Fact]
+        public void AMemoAddedOnTheNotesPageIsSavedAndListedWhenTheOrderOpensAgain()
+        {
+            Assert.Equal("True;True;Stall:Boden nass", RunProgram("Memo"));
+        }
+    }
+}
