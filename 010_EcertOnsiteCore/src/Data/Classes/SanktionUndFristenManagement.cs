@@ -16,6 +16,8 @@ namespace Ecert.Onsite.Core.Data.Classes
     {
         private readonly InspectionOrder m_inspectionOrder;
         private readonly AbweichungMassnahme m_abweichung;
+        private List<FMKontrollArten> m_kontrollArten;
+        private DataView m_stufen;
 
         public SanktionUndFristenManagement(InspectionOrder inspectionOrder, DataRow row, bool isHist, AbweichungMassnahme abweichung)
             : base(row)
@@ -123,6 +125,12 @@ namespace Ecert.Onsite.Core.Data.Classes
         public object Status { get { return Get("Status"); } set { Set("Status", value); } }
         public object StatusIcon { get { return Get("StatusIcon"); } set { Set("StatusIcon", value); } }
         public object AktText { get { return Get("AktText"); } set { Set("AktText", value); } }
+        public object FK_MassnahmenStatus { get { return Get("FK_MassnahmenStatus"); } set { Set("FK_MassnahmenStatus", value); } }
+        public object FK_ErfuellungsnachweisStatus { get { return Get("FK_ErfuellungsnachweisStatus"); } set { Set("FK_ErfuellungsnachweisStatus", value); } }
+        public object MassnahmeResponsible { get { return Get("MassnahmeResponsible"); } set { Set("MassnahmeResponsible", value); } }
+        public object ExtendedAnalysisResponsible { get { return Get("ExtendedAnalysisResponsible"); } set { Set("ExtendedAnalysisResponsible", value); } }
+        public object ExtendedAnalysisDeadline { get { return Get("ExtendedAnalysisDeadline"); } set { Set("ExtendedAnalysisDeadline", value); } }
+        public object ImplementationCheckDeadline { get { return Get("ImplementationCheckDeadline"); } set { Set("ImplementationCheckDeadline", value); } }
         #endregion
 
         #region order and people
@@ -140,6 +148,10 @@ namespace Ecert.Onsite.Core.Data.Classes
         public object PersonVerantwortlich { get { return Get("PersonVerantwortlich"); } set { Set("PersonVerantwortlich", value); } }
         public object Verantwortlich { get { return Get("Verantwortlich"); } set { Set("Verantwortlich", value); } }
         public object FristVerantwortlich { get { return Get("FristVerantwortlich"); } set { Set("FristVerantwortlich", value); } }
+        public object AnsprechPersonKunde { get { return Get("AnsprechPersonKunde"); } set { Set("AnsprechPersonKunde", value); } }
+        public object AnsprechPersonKundeNr { get { return Get("AnsprechPersonKundeNr"); } set { Set("AnsprechPersonKundeNr", value); } }
+        public object InspectionNumberCheckedOut { get { return Get("InspectionNumberCheckedOut"); } set { Set("InspectionNumberCheckedOut", value); } }
+        public object PersonCheckedOut { get { return Get("PersonCheckedOut"); } set { Set("PersonCheckedOut", value); } }
         #endregion
 
         #region deviation, measure and checklist texts
@@ -230,6 +242,96 @@ namespace Ecert.Onsite.Core.Data.Classes
         {
             get { return m_inspectionOrder.GetHilfsDaten("STFristart"); }
         }
+
+        public List<STEintrag> STFristStatus
+        {
+            get { return m_inspectionOrder.GetHilfsDaten("STFristStatus"); }
+        }
+
+        // The optional lists start with an empty choice ("---", stored as null).
+        public List<STEintrag> STZeiteinheiten
+        {
+            get { return m_inspectionOrder.GetHilfsDatenLeer("STZeiteinheiten"); }
+        }
+
+        public List<STEintrag> STAbweichungKategorie
+        {
+            get { return m_inspectionOrder.GetHilfsDatenLeer("STAbweichungKategorie"); }
+        }
+
+        public List<STEintrag> STMassnahmenstatus
+        {
+            get { return m_inspectionOrder.GetHilfsDatenLeer("STMassnahmenstatus"); }
+        }
+
+        public List<STEintrag> STErfuellungsnachweisStatus
+        {
+            get { return m_inspectionOrder.GetHilfsDatenLeer("STErfuellungsnachweisStatus"); }
+        }
+
+        public List<STEintrag> STFMInfo1
+        {
+            get { return m_inspectionOrder.GetHilfsDatenLeer("STFMInfo1"); }
+        }
+
+        public List<STEintrag> STFMInfo2
+        {
+            get { return m_inspectionOrder.GetHilfsDatenLeer("STFMInfo2"); }
+        }
+
+        public List<STEintrag> STFMInfo3
+        {
+            get { return m_inspectionOrder.GetHilfsDatenLeer("STFMInfo3"); }
+        }
+
+        public List<FristBezugsZeitpunkt> FristBezugZeitpunktCmb
+        {
+            get { return m_inspectionOrder.GetFristBezugsZeitpunkt(); }
+        }
+
+        /// <summary>
+        /// The inspection types of the entry's service (all of them while no service is chosen);
+        /// the same list object is refilled on each read.
+        /// </summary>
+        public List<FMKontrollArten> FMKontrollArten
+        {
+            get { return m_kontrollArten = m_inspectionOrder.GetFMKontrollArten(FK_KonZertDienstleistung, FK_KontrollArt, m_kontrollArten); }
+        }
+
+        // The model and level lists are copies: saving the order accepts the changes of its
+        // tables, which would reset a list bound to them while the entry is open.
+        public DataView FMSanktionsstufenModell
+        {
+            get
+            {
+                DataTable modelle = m_inspectionOrder.Storage.Dt_FMSanktionsstufenModell;
+                return modelle == null ? null : new DataView(modelle.Copy(), "", "Modell", DataViewRowState.CurrentRows);
+            }
+        }
+
+        /// <summary>
+        /// The sanction levels of the entry's model (all while it has none); the view follows a
+        /// model change.
+        /// </summary>
+        public DataView FMSanktionsStufe
+        {
+            get
+            {
+                DataTable stufen = m_inspectionOrder.Storage.Dt_FMSanktionsStufe;
+                if (m_stufen == null && stufen != null)
+                {
+                    m_stufen = stufen.Copy().DefaultView;
+                    FilterStufen();
+                }
+                return m_stufen;
+            }
+        }
+
+        private void FilterStufen()
+        {
+            if (m_stufen != null)
+                m_stufen.RowFilter = FK_SanktionsstufenModell is Guid ? string.Format("FK_SanktionsStufenModell = '{0}'", FK_SanktionsstufenModell) : "";
+        }
         #endregion
 
         #region methods
@@ -240,11 +342,14 @@ namespace Ecert.Onsite.Core.Data.Classes
         public void SanktionsStufeModellChange(Guid fk_SanktionsstufenModell)
         {
             FK_SanktionsstufenModell = fk_SanktionsstufenModell == Guid.Empty ? null : (object)fk_SanktionsstufenModell;
+            FilterStufen();
 
             if (fk_SanktionsstufenModell != Guid.Empty && FK_Sanktionsstufe is Guid)
             {
                 Guid stufe = (Guid)FK_Sanktionsstufe;
-                if (!m_inspectionOrder.GetSanktionsStufen(fk_SanktionsstufenModell).Any(s => s.ID == stufe || s.IDSanktionsstufe == stufe))
+                bool offered = m_stufen != null ? m_stufen.Cast<DataRowView>().Any(s => stufe.Equals(s["PK_SanktionsStufe"]))
+                    : m_inspectionOrder.GetSanktionsStufen(fk_SanktionsstufenModell).Any(s => s.ID == stufe || s.IDSanktionsstufe == stufe);
+                if (!offered)
                     FK_Sanktionsstufe = null;
             }
         }

@@ -18,7 +18,12 @@ namespace Infragistics.Win.Misc
             this.ResumeLayout();
         }
 
-        readonly List<UltraTile> m_tiles = new List<UltraTile>();
+        readonly TileCollection m_tiles;
+
+        public UltraTilePanel()
+        {
+            m_tiles = new TileCollection(this);
+        }
 
         public event TileStateChangingEventHandler TileStateChanging;
 
@@ -31,9 +36,10 @@ namespace Infragistics.Win.Misc
         {
             base.OnControlAdded(e);
             UltraTile tile = e.Control as UltraTile;
-            if (tile != null && !m_tiles.Contains(tile))
+            if (tile != null)
             {
-                m_tiles.Add(tile);
+                if (!m_tiles.Contains(tile))
+                    m_tiles.Add(tile);
                 tile.Enter += delegate
                 {
                     if (this.TileStateChanging != null)
@@ -46,6 +52,26 @@ namespace Infragistics.Win.Misc
         {
             base.OnControlRemoved(e);
             m_tiles.Remove(e.Control as UltraTile);
+        }
+    }
+
+    /// <summary>
+    /// The tiles of a panel: a tile added to the list is shown in the panel.
+    /// </summary>
+    public class TileCollection : System.Collections.ObjectModel.Collection<UltraTile>
+    {
+        private readonly UltraTilePanel m_panel;
+
+        internal TileCollection(UltraTilePanel panel)
+        {
+            m_panel = panel;
+        }
+
+        protected override void InsertItem(int index, UltraTile tile)
+        {
+            base.InsertItem(index, tile);
+            if (tile.Parent != m_panel)
+                m_panel.Controls.Add(tile);
         }
     }
 

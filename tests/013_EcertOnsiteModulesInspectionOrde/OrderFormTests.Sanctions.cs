@@ -1,0 +1,129 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Ecert.Onsite.Core.Data.Classes;
+using Ecert.Onsite.Modules.InspectionOrder;
+using Ecert.Onsite.Modules.InspectionOrder.SanctionDeadline;
+using Ecert.Onsite.UI;
+using Xunit;
+
+namespace Tests.EcertOnsiteModulesInspectionOrder
+{
+    public partial class OrderFormTests
+    {
+        private static partial class Probe
+        {
+            private static readonly Guid SanctionModel = new Guid("5a2c3d4e-0000-4000-8000-000000000001"), SanctionLevel = new Guid("5a2c3d4e-0000-4000-8000-000000000002");
+
+            /// <summary>
+            /// The deadline entries of the order and the lookup lists the new-entry dialog offers.
+            /// </summary>
+            private static void AddSanctionTables(DataSet ds)
+            {
+                Table(ds, "SanktionUndFristenManagement", "PK_FristenManagement", typeof(Guid), "FK_ID", typeof(Guid), "Erledigt", typeof(bool), "Frist", typeof(int),
+                    "Zeiteinheit", typeof(string), "FristVonDatum", typeof(DateTime), "FaelligAm", typeof(DateTime), "MaxDatum", typeof(DateTime), "FK_FristStatus", typeof(int),
+                    "FK_SanktionsstufenModell", typeof(Guid), "FK_Sanktionsstufe", typeof(Guid), "FK_KonZertDienstleistung", typeof(Guid), "RelevantFolgeAudit", typeof(bool), "Anmerkung", typeof(string));
+                DataTable units = Table(ds, "STZeiteinheiten", "PK_ST", typeof(string), "Bezeichnung", typeof(string));
+                units.Rows.Add("T", "Tage");
+                units.Rows.Add("W", "Wochen");
+                DataTable status = Table(ds, "STFristStatus", "PK_ST", typeof(int), "Bezeichnung", typeof(string));
+                status.Rows.Add(1026299, "offen");
+                status.Rows.Add(1026303, "erledigt");
+                Table(ds, "FMSanktionsstufenModell", "PK_SanktionsstufenModell", typeof(Guid), "Modell", typeof(string)).Rows.Add(SanctionModel, "Bio");
+                DataTable levels = Table(ds, "FMSanktionsStufe", "PK_SanktionsStufe", typeof(Guid), "Stufe", typeof(string), "FK_SanktionsStufenModell", typeof(Guid));
+                levels.Rows.Add(Guid.NewGuid(), "Hinweis", SanctionModel);
+                levels.Rows.Add(SanctionLevel, "Abmahnung", SanctionModel);
+                Table(ds, "FristBezugZeitpunktCmb", "FK_WfSchritt", typeof(Guid), "Bezeichnung", typeof(string), "Code", typeof(string), "Reihung", typeof(int));
+                Table(ds, "Verantwortlichkeit", "PK_Verantwortlichkeit", typeof(Guid), "Verantwortlichkeit", typeof(string), "FK_PersonVerantwortlich", typeof(Guid), "Name", typeof(string));
+                DataRow kontrolle = ds.Tables["Kontrolle"].Rows[0];
+                Table(ds, "KDLZuFristenManagement", "PK_KDL", typeof(Guid), "Bezeichnung", typeof(string), "FK_KontrollArt", typeof(Guid), "FK_Kontrolle", typeof(Guid), "FK_SanktionsStufenModell", typeof(Guid))
+                    .Rows.Add(kontrolle["FK_KonZertDienstleistung"], "Bio", DBNull.Value, kontrolle["PK_Kontrolle"], SanctionModel);
+            }
+
+            /// <summary>
+            /// The sanctions and deadlines page, opened from the navigation bar as a click on its group does.
+            /// </summary>
+            private static SanctionDeadlinePage Sanctions(InspectionOrderForm form)
+            {
+                typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "Sanktions u. Fristenmanagement" });
+                return Field<Control>(form, "PageContainer").Controls.OfType<SanctionDeadlinePage>().Single();
+            }
+
+            /// <summary>
+            /// A choice in a list of the dialog, committed as a user's pick does.
+            /// </summary>
+            private static void Choose(Form dialog, string combo, object value)
+            {
+                var box = Field<ComboBox>(dialog, combo);
+                box.Focus();
+                box.SelectedValue = value;
+                typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+            }
+
+            /// <summary>
+            /// A new entry made with the page's "New" button: period, time unit, sanction level and
+            /// a note set in its dialog and taken with OK; the order saved and closed, opened again
+            /// from the list.
+            /// </summary>
+            private static void Sanction(HostForm host)
+            {
+                Guid orderId = WriteOrder();
+                InspectionOrderForm form = OpenFromList(host, orderId);
+                SanctionDeadlinePage page = Sanctions(form);
+                string error = null;
+                var timer = new Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.OfType<SanctionDeadlineDetailPage>().FirstOrDefault();
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    try
+                    {
+                        Field<TextBox>(dialog, "txtSanktionUndFristenManagement_Frist").Text = "2";
+                        Choose(dialog, "cmbZeitEinheit_Bezeichnung", "W");
+                        Choose(dialog, "cmbSanktionsstufe_Stufe", SanctionLevel);
+                        var note = Field<TextBox>(dialog, "txtSanktionUndFristenManagement_Anmerkung");
+                        note.Focus();
+                        note.Text = "Etiketten nachdrucken";
+                        // Clicking OK moves the focus onto it; its handler is called directly, since a
+                        // click would swallow its exception.
+                        Field<Button>(dialog, "btnSanktionUndFristenManagement_OK").Focus();
+                        typeof(SanctionDeadlineDetailPage).GetMethod("btnSanktionUndFristenManagement_OK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex.ToString();
+                        dialog.DialogResult = DialogResult.OK; // closes without the save prompt
+                    }
+                };
+                timer.Start();
+                // A click on a tool bar button reaches the page through its tool bar's ItemClicked.
+                var item = Field<ToolStripItem>(page, "tbbSanktionUndFristenManagement_New");
+                typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item.Owner, new object[] { new ToolStripItemClickedEventArgs(item) });
+                if (error != null)
+                    throw new Exception(error);
+                bool saved = form.Save();
+                if (!form.InspectionOrder.HasChanges())
+                    form.Close();
+                Application.DoEvents();
+                bool closed = form.IsDisposed;
+
+                form = OpenFromList(host, orderId);
+                var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(Sanctions(form), "grdSanktionen");
+                var entry = (SanktionUndFristenManagement)grid.Rows.Single().ListObject;
+                Answer(saved, closed, entry.Frist, entry.Zeiteinheit, ((DateTime)entry.FaelligAm - (DateTime)entry.FristVonDatum).Days,
+                    SanctionLevel.Equals(entry.FK_Sanktionsstufe), entry.Anmerkung);
+            }
+        }
+
+        [Fact]
+        public void ANewSanctionDeadlineEntryIsSavedAndOpensWithTheOrder()
+        {
+            // The due date is two weeks from the start date the dialog filled in.
+            Assert.Equal("True;True;2;W;14;True;Etiketten nachdrucken", RunProgram("Sanction"));
+        }
+    }
+}
