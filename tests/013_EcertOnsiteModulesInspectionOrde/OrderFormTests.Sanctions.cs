@@ -15,7 +15,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
     {
         private static partial class Probe
         {
-            private static readonly Guid SanctionModel = new Guid("5a2c3d4e-0000-4000-8000-000000000001"), SanctionLevel = new Guid("5a2c3d4e-0000-4000-8000-000000000002");
+            private static readonly Guid SanctionModel = new Guid("5a2c3d4e-0000-4000-8000-000000000001"), SanctionLevel = new Guid("5a2c3d4e-0000-4000-8000-000000000002"),
+                Responsibility = new Guid("5a2c3d4e-0000-4000-8000-000000000003");
 
             /// <summary>
             /// The deadline entries of the order and the lookup lists the new-entry dialog offers.
@@ -24,7 +25,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             {
                 Table(ds, "SanktionUndFristenManagement", "PK_FristenManagement", typeof(Guid), "FK_ID", typeof(Guid), "Erledigt", typeof(bool), "Frist", typeof(int),
                     "Zeiteinheit", typeof(string), "FristVonDatum", typeof(DateTime), "FaelligAm", typeof(DateTime), "MaxDatum", typeof(DateTime), "FK_FristStatus", typeof(int),
-                    "FK_SanktionsstufenModell", typeof(Guid), "FK_Sanktionsstufe", typeof(Guid), "FK_KonZertDienstleistung", typeof(Guid), "RelevantFolgeAudit", typeof(bool), "Anmerkung", typeof(string));
+                    "FK_SanktionsstufenModell", typeof(Guid), "FK_Sanktionsstufe", typeof(Guid), "FK_KonZertDienstleistung", typeof(Guid), "RelevantFolgeAudit", typeof(bool), "Anmerkung", typeof(string),
+                    "FK_Verantwortlichkeit", typeof(Guid), "PersonVerantwortlich", typeof(string));
                 DataTable units = Table(ds, "STZeiteinheiten", "PK_ST", typeof(string), "Bezeichnung", typeof(string));
                 units.Rows.Add("T", "Tage");
                 units.Rows.Add("W", "Wochen");
@@ -36,7 +38,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 levels.Rows.Add(Guid.NewGuid(), "Hinweis", SanctionModel);
                 levels.Rows.Add(SanctionLevel, "Abmahnung", SanctionModel);
                 Table(ds, "FristBezugZeitpunktCmb", "FK_WfSchritt", typeof(Guid), "Bezeichnung", typeof(string), "Code", typeof(string), "Reihung", typeof(int));
-                Table(ds, "Verantwortlichkeit", "PK_Verantwortlichkeit", typeof(Guid), "Verantwortlichkeit", typeof(string), "FK_PersonVerantwortlich", typeof(Guid), "Name", typeof(string));
+                Table(ds, "Verantwortlichkeit", "PK_Verantwortlichkeit", typeof(Guid), "Verantwortlichkeit", typeof(string), "FK_PersonVerantwortlich", typeof(Guid), "Name", typeof(string))
+                    .Rows.Add(Responsibility, "Betriebsleitung", Guid.NewGuid(), "B. Leiter");
                 DataRow kontrolle = ds.Tables["Kontrolle"].Rows[0];
                 Table(ds, "KDLZuFristenManagement", "PK_KDL", typeof(Guid), "Bezeichnung", typeof(string), "FK_KontrollArt", typeof(Guid), "FK_Kontrolle", typeof(Guid), "FK_SanktionsStufenModell", typeof(Guid))
                     .Rows.Add(kontrolle["FK_KonZertDienstleistung"], "Bio", DBNull.Value, kontrolle["PK_Kontrolle"], SanctionModel);
@@ -63,8 +66,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
-            /// A new entry made with the page's "New" button: period, time unit, sanction level and
-            /// a note set in its dialog and taken with OK; the order saved and closed, opened again
+            /// A new entry made with the page's "New" button: period, time unit, sanction level, the
+            /// responsible party and a note set in its dialog and taken with OK; the order saved and closed, opened again
             /// from the list.
             /// </summary>
             private static void Sanction(HostForm host)
@@ -85,6 +88,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                         Field<TextBox>(dialog, "txtSanktionUndFristenManagement_Frist").Text = "2";
                         Choose(dialog, "cmbZeitEinheit_Bezeichnung", "W");
                         Choose(dialog, "cmbSanktionsstufe_Stufe", SanctionLevel);
+                        Choose(dialog, "cmbVerantwortlichkeit_Verantwortlichkeit", Responsibility);
                         var note = Field<TextBox>(dialog, "txtSanktionUndFristenManagement_Anmerkung");
                         note.Focus();
                         note.Text = "Etiketten nachdrucken";
@@ -115,7 +119,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(Sanctions(form), "grdSanktionen");
                 var entry = (SanktionUndFristenManagement)grid.Rows.Single().ListObject;
                 Answer(saved, closed, entry.Frist, entry.Zeiteinheit, ((DateTime)entry.FaelligAm - (DateTime)entry.FristVonDatum).Days,
-                    SanctionLevel.Equals(entry.FK_Sanktionsstufe), entry.Anmerkung);
+                    SanctionLevel.Equals(entry.FK_Sanktionsstufe), entry.PersonVerantwortlich, entry.Anmerkung);
             }
         }
 
@@ -123,7 +127,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         public void ANewSanctionDeadlineEntryIsSavedAndOpensWithTheOrder()
         {
             // The due date is two weeks from the start date the dialog filled in.
-            Assert.Equal("True;True;2;W;14;True;Etiketten nachdrucken", RunProgram("Sanction"));
+            Assert.Equal("True;True;2;W;14;True;B. Leiter;Etiketten nachdrucken", RunProgram("Sanction"));
         }
     }
 }

@@ -558,12 +558,12 @@ namespace Ecert.Onsite.Modules.InspectionOrder.SanctionDeadline
 
         /// <summary>
         /// Copies the person and role of the chosen responsibility from the order onto the record
-        /// at the current list position. An empty choice, or one not found among the order's
-        /// responsibilities, clears all three fields.
+        /// the dialog shows (a new one is in no list yet). An empty choice, or one not found among
+        /// the order's responsibilities, clears all three fields.
         /// </summary>
         private void cmbVerantwortlichkeit_Verantwortlichkeit_SelectionChangeCommitted(object sender, EventArgs e)
         {
-            var selectedRow = filteredFristenList[_NavAktIndex];
+            var selectedRow = frist;
 
             if (selectedRow != null)
             {
