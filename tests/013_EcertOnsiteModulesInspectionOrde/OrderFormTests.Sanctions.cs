@@ -66,15 +66,10 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
-            /// A new entry made with the page's "New" button: period, time unit, sanction level, the
-            /// responsible party and a note set in its dialog and taken with OK; the order saved and closed, opened again
-            /// from the list.
+            /// The page's "New" button clicked and its dialog worked by <paramref name="fill"/> once it shows.
             /// </summary>
-            private static void Sanction(HostForm host)
+            private static void NewEntry(SanctionDeadlinePage page, Action<SanctionDeadlineDetailPage> fill)
             {
-                Guid orderId = WriteOrder();
-                InspectionOrderForm form = OpenFromList(host, orderId);
-                SanctionDeadlinePage page = Sanctions(form);
                 string error = null;
                 var timer = new Timer { Interval = 100 };
                 timer.Tick += (s, e) =>
@@ -85,17 +80,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                     timer.Stop();
                     try
                     {
-                        Field<TextBox>(dialog, "txtSanktionUndFristenManagement_Frist").Text = "2";
-                        Choose(dialog, "cmbZeitEinheit_Bezeichnung", "W");
-                        Choose(dialog, "cmbSanktionsstufe_Stufe", SanctionLevel);
-                        Choose(dialog, "cmbVerantwortlichkeit_Verantwortlichkeit", Responsibility);
-                        var note = Field<TextBox>(dialog, "txtSanktionUndFristenManagement_Anmerkung");
-                        note.Focus();
-                        note.Text = "Etiketten nachdrucken";
-                        // Clicking OK moves the focus onto it; its handler is called directly, since a
-                        // click would swallow its exception.
-                        Field<Button>(dialog, "btnSanktionUndFristenManagement_OK").Focus();
-                        typeof(SanctionDeadlineDetailPage).GetMethod("btnSanktionUndFristenManagement_OK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                        fill(dialog);
                     }
                     catch (Exception ex)
                     {
@@ -109,6 +94,31 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item.Owner, new object[] { new ToolStripItemClickedEventArgs(item) });
                 if (error != null)
                     throw new Exception(error);
+            }
+
+            /// <summary>
+            /// A new entry made with the page's "New" button: period, time unit, sanction level, the
+            /// responsible party and a note set in its dialog and taken with OK; the order saved and
+            /// closed, opened again from the list.
+            /// </summary>
+            private static void Sanction(HostForm host)
+            {
+                Guid orderId = WriteOrder();
+                InspectionOrderForm form = OpenFromList(host, orderId);
+                NewEntry(Sanctions(form), dialog =>
+                {
+                    Field<TextBox>(dialog, "txtSanktionUndFristenManagement_Frist").Text = "2";
+                    Choose(dialog, "cmbZeitEinheit_Bezeichnung", "W");
+                    Choose(dialog, "cmbSanktionsstufe_Stufe", SanctionLevel);
+                    Choose(dialog, "cmbVerantwortlichkeit_Verantwortlichkeit", Responsibility);
+                    var note = Field<TextBox>(dialog, "txtSanktionUndFristenManagement_Anmerkung");
+                    note.Focus();
+                    note.Text = "Etiketten nachdrucken";
+                    // Clicking OK moves the focus onto it; its handler is called directly, since a
+                    // click would swallow its exception.
+                    Field<Button>(dialog, "btnSanktionUndFristenManagement_OK").Focus();
+                    typeof(SanctionDeadlineDetailPage).GetMethod("btnSanktionUndFristenManagement_OK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                });
                 bool saved = form.Save();
                 if (!form.InspectionOrder.HasChanges())
                     form.Close();
@@ -121,6 +131,25 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 Answer(saved, closed, entry.Frist, entry.Zeiteinheit, ((DateTime)entry.FaelligAm - (DateTime)entry.FristVonDatum).Days,
                     SanctionLevel.Equals(entry.FK_Sanktionsstufe), entry.PersonVerantwortlich, entry.Anmerkung);
             }
+
+            /// <summary>
+            /// A period typed and set back to 0 in the new-entry dialog: the due date and its start
+            /// as the dialog leaves them.
+            /// </summary>
+            private static void SanctionNoPeriod(HostForm host)
+            {
+                InspectionOrderForm form = OpenFromList(host, WriteOrder());
+                NewEntry(Sanctions(form), dialog =>
+                {
+                    var frist = Field<TextBox>(dialog, "txtSanktionUndFristenManagement_Frist");
+                    frist.Text = "2";
+                    Choose(dialog, "cmbZeitEinheit_Bezeichnung", "W");
+                    frist.Text = "0";
+                    var entry = Field<SanktionUndFristenManagement>(dialog, "frist");
+                    Answer(entry.Frist, entry.FaelligAm is DateTime, entry.FristVonDatum is DateTime);
+                    dialog.DialogResult = DialogResult.OK;
+                });
+            }
         }
 
         [Fact]
@@ -128,6 +157,12 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         {
             // The due date is two weeks from the start date the dialog filled in.
             Assert.Equal("True;True;2;W;14;True;B. Leiter;Etiketten nachdrucken", RunProgram("Sanction"));
+        }
+
+        [Fact]
+        public void APeriodOfNoneLeavesTheNewEntryWithoutADueDate()
+        {
+            Assert.Equal("0;False;False", RunProgram("SanctionNoPeriod"));
         }
     }
 }
