@@ -697,7 +697,8 @@ namespace Ecert.Onsite.Modules.InspectionOrder.SanctionDeadline
                 {
                     if (!isloading)
                     {
-                        // Unhooked first: the due-date handler would count the period from a new start again.
+                        // Unhooked first: the due-date handler would count the period from a new
+                        // start again.
                         frist.Row.Table.ColumnChanged -= Table_ColumnChanged;
                         frist.FaelligAm = null;
                         frist.FristVonDatum = null;
