@@ -167,6 +167,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 Table(ds, "DocumentGruppe", "PK_DocumentGruppe", typeof(Guid), "FK_Document", typeof(Guid), "FK_ObjektKey", typeof(Guid));
                 Table(ds, "STFilemanagerForm", "PK_ST", typeof(int), "Bezeichnung", typeof(string)).Rows.Add(33, "Inspection");
                 AddMemoAndDocumentTables(ds);
+                AddSanctionTables(ds);
                 using (var stream = new MemoryStream())
                 {
                     storage.Save(stream);
