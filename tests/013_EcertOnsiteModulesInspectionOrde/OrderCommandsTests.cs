@@ -17,6 +17,7 @@ using Ecert.Onsite.Modules.InspectionOrder.Classes;
 using Ecert.Onsite.Modules.InspectionOrder.Commands;
 using Ecert.Onsite.Modules.InspectionOrder.ReportDatasources;
 using Ecert.Onsite.UI;
+using Infragistics.Win.UltraWinGrid;
 using Tests.InspectionOrderService;
 using Microsoft.CSharp;
 using ValnoVio.Shared;
@@ -90,6 +91,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         private static class Probe
         {
             private static readonly List<string> s_messages = new List<string>();
+            private static readonly HashSet<Form> s_answered = new HashSet<Form>();
 
             public static void Install()
             {
@@ -177,6 +179,22 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                             ((Button)form.Controls.Find("btnOK", true)[0]).PerformClick();
                         }
                     }
+                    else if ((form is SelectOrderForm || form is SelectDocumentForm) && form.Visible && !s_answered.Contains(form))
+                    {
+                        // The inspector "Muster Anna", then the first order (or document) listed is
+                        // ticked and OK pressed; the click is posted, as it opens the next dialog.
+                        var grid = (UltraGrid)form.Controls.Find(form is SelectOrderForm ? "grdInspectionOrders" : "grdDocumentsOrder", true)[0];
+                        var ok = (Button)form.Controls.Find("btnOK", true)[0];
+                        var inspectors = (ComboBox)form.Controls.Find("cbxInspectors", true).SingleOrDefault();
+                        if (inspectors != null && inspectors.Enabled && inspectors.SelectedIndex != inspectors.FindStringExact("Muster Anna"))
+                            inspectors.SelectedIndex = inspectors.FindStringExact("Muster Anna");
+                        else if (grid.Rows.Count > 0 && ok.Enabled && (inspectors == null || inspectors.Enabled))
+                        {
+                            s_answered.Add(form);
+                            grid.Rows[0].Cells["Selected"].Value = true;
+                            form.BeginInvoke(new Action(ok.PerformClick));
+                        }
+                    }
                     else if (form.GetType().Name == "MessageBoxForm")
                     {
                         FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -212,31 +230,14 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
-            /// The order and its document as the order and document selection hand them to the
-            /// "DownloadOrder" command; it downloads the order into the local store and the
-            /// document into the order's folder.
+            /// The "DownloadOrder" command as the welcome page's download button runs it: the order
+            /// and its document are chosen in the selection dialogs (AnswerDialogs); the order goes
+            /// into the local store and the document into the order's folder.
             /// </summary>
             private static string Download()
             {
                 Guid id = OnsiteServer.Order;
-                IRuntimeService runtime = ServiceManager.Current.GetService<IRuntimeService>();
-                runtime.RequestLogin(false);
-                var orderItem = new OrderItem(true, id) { CustomerName = "Hof Beispiel", OrderNo = "2026-001", Language = "en-GB" };
-                foreach (DataRow row in runtime.Loader.GetDocuments(id, "en-GB").Tables["OrderDocuments"].Rows)
-                {
-                    orderItem.Documents.Add(new Document
-                    {
-                        Id = (Guid)row["PK_Document"],
-                        OrderId = id,
-                        Name = (string)row["Filename"],
-                        Status = Status.Accepted,
-                        HashCode = Convert.FromBase64String((string)row["HashCode"]),
-                        Length = (int)row["FileSize"],
-                        ContentType = (string)row["ContentType"],
-                        AccessMode = (AccessMode)row["AccessMode"]
-                    });
-                }
-                ServiceManager.Current.GetService<ICommandProviderService>().Execute("DownloadOrder", new DownloadOrderCommandArgument(new[] { orderItem }));
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("DownloadOrder", new DownloadOrderCommandArgument());
                 WaitFor(() => InspectionOrderStorage.Instance.Items.Any(i => i.ID == id) && UploadDownloadCounter.DownloadCounter == 0
                     && !Application.OpenForms.OfType<ProgressForm>().Any());
                 string document = Directory.GetFiles(new Ecert.Onsite.Document.LocalPathBuilder().BuildLocalPath(id), "*Betriebsbeschreibung*").Single();

@@ -56,9 +56,13 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 			return true;
 		}
 
+		/// <summary>
+		/// As ExtendedFileInfo.Open: a read handle shares reading, a write handle shares writing
+		/// (so an order read by one thread can be listed by another meanwhile).
+		/// </summary>
 		public FileStream Open(FileMode fileMode, FileAccess fileAccess)
 		{
-			return fileInfo.Open(fileMode, fileAccess);
+			return fileInfo.Open(fileMode, fileAccess, fileAccess == FileAccess.Read ? FileShare.Read : FileShare.Write);
 		}
 
 		public IFileInfo CopyTo(string destFileName)
