@@ -57,11 +57,12 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             {
                 using (Process process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + job) { UseShellExecute = false, RedirectStandardOutput = true }))
                 {
-                    // A program stuck in a dialog is ended; its answer is then empty.
+                    // A program stuck in a dialog, or at its end, is ended and says so.
                     var answer = process.StandardOutput.ReadToEndAsync();
-                    if (!process.WaitForExit(120000))
+                    bool ended = process.WaitForExit(120000);
+                    if (!ended)
                         process.Kill();
-                    return answer.Result.Trim();
+                    return answer.Result.Trim() + (ended ? "" : " (did not end)");
                 }
             }
             finally
@@ -80,9 +81,6 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             Probe.Install();
             Ecert.Onsite.Program.Main();
             Console.WriteLine(AppDomain.CurrentDomain.GetData("answer"));
-            // Mono aborts the program's worker threads at its end; the upload synchronizer shows
-            // a message box for that abort and would keep the process from ending.
-            Environment.Exit(0);
         }
 
         /// <summary>

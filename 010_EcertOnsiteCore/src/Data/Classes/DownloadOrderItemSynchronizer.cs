@@ -35,9 +35,24 @@ namespace Ecert.Onsite.Core.Data.Classes
             {
                 downloadOrderItemSynchronizer = new DownloadOrderItemSynchronizer();
                 // The background loop starts only when the single instance is first created.
-                Task.Factory.StartNew(downloadOrderItemSynchronizer.Synchronize);
+                downloadOrderItemSynchronizer.loop = Task.Factory.StartNew(downloadOrderItemSynchronizer.Synchronize);
             }
             return downloadOrderItemSynchronizer;
+        }
+
+        private Task loop;
+
+        /// <summary>
+        /// Ends the loop as the program ends (see UploadOrderItemSynchronizer.Quit).
+        /// </summary>
+        public static void Quit()
+        {
+            if (downloadOrderItemSynchronizer != null)
+            {
+                downloadOrderItemSynchronizer.quit = true;
+                autoResetEvent.Set();
+                downloadOrderItemSynchronizer.loop.Wait(1000);
+            }
         }
 
         /// <summary>

@@ -40,10 +40,28 @@ namespace Ecert.Onsite.Core.Data.Classes
             {
                 uploadOrderItemSynchronizer = new UploadOrderItemSynchronizer();
                 // The loop runs on a pool thread for as long as quit stays false.
-                Task.Factory.StartNew(uploadOrderItemSynchronizer.Synchronize);
+                uploadOrderItemSynchronizer.loop = Task.Factory.StartNew(uploadOrderItemSynchronizer.Synchronize);
             }
 
             return uploadOrderItemSynchronizer;
+        }
+
+        private Task loop;
+
+        /// <summary>
+        /// Ends the loop of the instance, if one was started, as the program ends: quit is set and
+        /// the loop woken for its last pass, which is awaited briefly. Left running, the loop's
+        /// thread is aborted at the end and its catch-all shows a message box that keeps the
+        /// program from ending.
+        /// </summary>
+        public static void Quit()
+        {
+            if (uploadOrderItemSynchronizer != null)
+            {
+                uploadOrderItemSynchronizer.quit = true;
+                autoResetEvent.Set();
+                uploadOrderItemSynchronizer.loop.Wait(1000);
+            }
         }
 
         public override void Synchonice(OrderItem orderItem, Action<OrderItem> action)

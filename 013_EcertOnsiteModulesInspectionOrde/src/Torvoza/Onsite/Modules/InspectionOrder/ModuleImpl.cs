@@ -124,7 +124,8 @@ namespace Ecert.Onsite.Modules.InspectionOrder
 
         #region IDisposable Members
         /// <summary>
-        /// Only closes the resource form that holds the toolbar images. The handlers stay attached
+        /// Closes the resource form that holds the toolbar images and ends the loops of the
+        /// document synchronizers the module's commands started. The handlers stay attached
         /// to the host's tools.
         /// </summary>
         public void Dispose()
@@ -133,6 +134,8 @@ namespace Ecert.Onsite.Modules.InspectionOrder
             {
                 m_resources.Close();
             }
+            Ecert.Onsite.Core.Data.Classes.UploadOrderItemSynchronizer.Quit();
+            Ecert.Onsite.Core.Data.Classes.DownloadOrderItemSynchronizer.Quit();
         }
         #endregion
 
