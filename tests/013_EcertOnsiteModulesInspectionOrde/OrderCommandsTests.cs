@@ -121,6 +121,9 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                         case "print":
                             answer = Print(host);
                             break;
+                        case "import":
+                            answer = Import();
+                            break;
                         default:
                             answer = ShowDocumentManager(host);
                             break;
@@ -240,6 +243,20 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                     && !Application.OpenForms.OfType<ProgressForm>().Any());
                 string document = Directory.GetFiles(new Ecert.Onsite.Document.LocalPathBuilder().BuildLocalPath(id), "*Betriebsbeschreibung*").Single();
                 return InspectionOrderStorage.Instance.Load(id).Storage.Dt_HeaderData.Rows[0]["AuftragNr"] + ";" + File.ReadAllText(document).Length;
+            }
+
+            /// <summary>
+            /// The Extras menu's "Update all": localization, settings and reports come from the
+            /// server into the program's services, which then answer with them.
+            /// </summary>
+            private static string Import()
+            {
+                var settings = ServiceManager.Current.GetService<ISystemSettingsService>();
+                bool before = settings.GetSetting("checkoutallowedbyseveralusers", true);
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("ImportSystemFiles", new ImportSystemFilesCommandArgument(true, true, true));
+                WaitFor(() => !Application.OpenForms.OfType<ProgressForm>().Any());
+                return string.Join(";", ServiceManager.Current.GetService<ILocalizationService>().GetObject("OfflineLight.Common").GetText("UpdateError", "-"),
+                    before, settings.GetSetting("checkoutallowedbyseveralusers", true), ServiceManager.Current.GetService<IReportingService>().HasReport("Standard/Kontrollbericht"));
             }
 
             /// <summary>
@@ -369,6 +386,13 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         {
             using (var server = new OnsiteServer())
                 Assert.Equal("InspectionReport - ;True", RunProgram(server, "print"));
+        }
+
+        [Fact]
+        public void SystemFilesImportedFromTheServerAreUsedByTheProgram()
+        {
+            using (var server = new OnsiteServer())
+                Assert.Equal("Error during update;True;False;True", RunProgram(server, "import"));
         }
 
         [Fact]
