@@ -38,15 +38,6 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
-            /// The order's documents page, opened from the navigation bar as a click on its group does.
-            /// </summary>
-            private static Documents DocumentsPage(InspectionOrderForm form)
-            {
-                typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "Dokumente" });
-                return Field<Control>(form, "PageContainer").Controls.OfType<Documents>().Single();
-            }
-
-            /// <summary>
             /// A file on disk added with the documents page's add button (its dialog given the file,
             /// as the file dialog's OK gives it, and confirmed), the order saved and closed, opened again.
             /// </summary>
@@ -56,26 +47,17 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 string file = Path.Combine(Path.GetTempPath(), "Stallplan.txt");
                 File.WriteAllText(file, "Stall 1: Kühe");
                 InspectionOrderForm form = OpenFromList(host, orderId);
-                var timer = new Timer { Interval = 50 };
-                timer.Tick += delegate
+                WhenShown<frmSourceSafeAddFile>(dialog =>
                 {
-                    var dialog = Application.OpenForms.OfType<frmSourceSafeAddFile>().SingleOrDefault();
-                    if (dialog == null || !dialog.Visible)
-                        return;
-                    timer.Stop();
                     dialog.SetAddFiles(new[] { file });
                     Field<Button>(dialog, "btnSourceSafeAddFile_OK").PerformClick();
-                };
-                timer.Start();
-                typeof(Documents).GetMethod("AddNewWithOption_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(DocumentsPage(form), new object[] { null, EventArgs.Empty });
+                });
+                typeof(Documents).GetMethod("AddNewWithOption_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Page<Documents>(form, "Dokumente"), new object[] { null, EventArgs.Empty });
                 File.Delete(file);
-                bool saved = form.Save();
-                if (!form.InspectionOrder.HasChanges())
-                    form.Close();
-                Application.DoEvents();
-                bool closed = form.IsDisposed;
+                bool closed;
+                bool saved = SaveAndClose(form, out closed);
 
-                var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(DocumentsPage(OpenFromList(host, orderId)), "grdDocuments");
+                var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(Page<Documents>(OpenFromList(host, orderId), "Dokumente"), "grdDocuments");
                 var document = (Document)grid.Rows.Single().ListObject;
                 Answer(saved, closed, document.Name, File.ReadAllText(new LocalDocumentInspector().ConvertDocumentToFileName(document)));
             }

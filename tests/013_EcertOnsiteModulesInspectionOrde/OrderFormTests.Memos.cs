@@ -59,15 +59,6 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
-            /// The notes page, opened from the navigation bar as a click on its group does.
-            /// </summary>
-            private static MemosPage Memos(InspectionOrderForm form)
-            {
-                typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "Notizen" });
-                return Field<Control>(form, "PageContainer").Controls.OfType<MemosPage>().Single();
-            }
-
-            /// <summary>
             /// A note added with the page's add button (its dialog filled in and confirmed), the
             /// order saved and closed, opened again from the list.
             /// </summary>
@@ -76,27 +67,18 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 ImportMemoTexts();
                 Guid orderId = WriteOrder();
                 InspectionOrderForm form = OpenFromList(host, orderId);
-                var timer = new Timer { Interval = 50 };
-                timer.Tick += delegate
+                WhenShown<frmEditMemos>(dialog =>
                 {
-                    var dialog = Application.OpenForms.OfType<frmEditMemos>().SingleOrDefault();
-                    if (dialog == null || !dialog.Visible)
-                        return;
-                    timer.Stop();
                     Field<TextBox>(dialog, "txtBetreff").Text = "Stall";
                     Field<TextBox>(dialog, "txtNotizAnzeige").Text = "Boden nass";
                     dialog.ValidateChildren();
                     Field<Button>(dialog, "btnNotizenKategorien_OK").PerformClick();
-                };
-                timer.Start();
-                typeof(MemosPage).GetMethod("AddNew_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Memos(form), new object[] { null, EventArgs.Empty });
-                bool saved = form.Save();
-                if (!form.InspectionOrder.HasChanges())
-                    form.Close();
-                Application.DoEvents();
-                bool closed = form.IsDisposed;
+                });
+                typeof(MemosPage).GetMethod("AddNew_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Page<MemosPage>(form, "Notizen"), new object[] { null, EventArgs.Empty });
+                bool closed;
+                bool saved = SaveAndClose(form, out closed);
 
-                var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(Memos(OpenFromList(host, orderId)), "grdNotizen");
+                var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(Page<MemosPage>(OpenFromList(host, orderId), "Notizen"), "grdNotizen");
                 Answer(saved, closed, string.Join(",", grid.Rows.Select(r => r.Cells["Betreff"].Value + ":" + r.Cells["Memo"].Value)));
             }
         }

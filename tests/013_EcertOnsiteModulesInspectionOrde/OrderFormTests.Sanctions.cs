@@ -46,15 +46,6 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
-            /// The sanctions and deadlines page, opened from the navigation bar as a click on its group does.
-            /// </summary>
-            private static SanctionDeadlinePage Sanctions(InspectionOrderForm form)
-            {
-                typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "Sanktions u. Fristenmanagement" });
-                return Field<Control>(form, "PageContainer").Controls.OfType<SanctionDeadlinePage>().Single();
-            }
-
-            /// <summary>
             /// A choice in a list of the dialog, committed as a user's pick does.
             /// </summary>
             private static void Choose(Form dialog, string combo, object value)
@@ -71,13 +62,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             private static void NewEntry(SanctionDeadlinePage page, Action<SanctionDeadlineDetailPage> fill)
             {
                 string error = null;
-                var timer = new Timer { Interval = 100 };
-                timer.Tick += (s, e) =>
+                WhenShown<SanctionDeadlineDetailPage>(dialog =>
                 {
-                    var dialog = Application.OpenForms.OfType<SanctionDeadlineDetailPage>().FirstOrDefault();
-                    if (dialog == null)
-                        return;
-                    timer.Stop();
                     try
                     {
                         fill(dialog);
@@ -87,8 +73,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                         error = ex.ToString();
                         dialog.DialogResult = DialogResult.OK; // closes without the save prompt
                     }
-                };
-                timer.Start();
+                });
                 // A click on a tool bar button reaches the page through its tool bar's ItemClicked.
                 var item = Field<ToolStripItem>(page, "tbbSanktionUndFristenManagement_New");
                 typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item.Owner, new object[] { new ToolStripItemClickedEventArgs(item) });
@@ -105,7 +90,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             {
                 Guid orderId = WriteOrder();
                 InspectionOrderForm form = OpenFromList(host, orderId);
-                NewEntry(Sanctions(form), dialog =>
+                NewEntry(Page<SanctionDeadlinePage>(form, "Sanktions u. Fristenmanagement"), dialog =>
                 {
                     Field<TextBox>(dialog, "txtSanktionUndFristenManagement_Frist").Text = "2";
                     Choose(dialog, "cmbZeitEinheit_Bezeichnung", "W");
@@ -119,14 +104,11 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                     Field<Button>(dialog, "btnSanktionUndFristenManagement_OK").Focus();
                     typeof(SanctionDeadlineDetailPage).GetMethod("btnSanktionUndFristenManagement_OK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
                 });
-                bool saved = form.Save();
-                if (!form.InspectionOrder.HasChanges())
-                    form.Close();
-                Application.DoEvents();
-                bool closed = form.IsDisposed;
+                bool closed;
+                bool saved = SaveAndClose(form, out closed);
 
                 form = OpenFromList(host, orderId);
-                var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(Sanctions(form), "grdSanktionen");
+                var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(Page<SanctionDeadlinePage>(form, "Sanktions u. Fristenmanagement"), "grdSanktionen");
                 var entry = (SanktionUndFristenManagement)grid.Rows.Single().ListObject;
                 Answer(saved, closed, entry.Frist, entry.Zeiteinheit, ((DateTime)entry.FaelligAm - (DateTime)entry.FristVonDatum).Days,
                     SanctionLevel.Equals(entry.FK_Sanktionsstufe), entry.PersonVerantwortlich, entry.Anmerkung);
@@ -139,7 +121,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             private static void SanctionNoPeriod(HostForm host)
             {
                 InspectionOrderForm form = OpenFromList(host, WriteOrder());
-                NewEntry(Sanctions(form), dialog =>
+                NewEntry(Page<SanctionDeadlinePage>(form, "Sanktions u. Fristenmanagement"), dialog =>
                 {
                     var frist = Field<TextBox>(dialog, "txtSanktionUndFristenManagement_Frist");
                     frist.Text = "2";

@@ -229,9 +229,48 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// </summary>
             private static C1.Win.C1FlexGrid.C1FlexGrid Expenses(InspectionOrderForm form)
             {
-                typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "AZKontrolle" });
-                var page = Field<Control>(form, "PageContainer").Controls.OfType<AZPage>().Single();
-                return Field<C1.Win.C1FlexGrid.C1FlexGrid>(Field<ExpenseForm>(page, "expenseForm"), "grdAZKontrolleSpesen");
+                return Field<C1.Win.C1FlexGrid.C1FlexGrid>(Field<ExpenseForm>(Page<AZPage>(form, "AZKontrolle"), "expenseForm"), "grdAZKontrolleSpesen");
+            }
+
+            /// <summary>
+            /// The order's page of a navigation group, opened as a click on the group does.
+            /// </summary>
+            private static T Page<T>(InspectionOrderForm form, string group) where T : Control
+            {
+                typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { group });
+                return Field<Control>(form, "PageContainer").Controls.OfType<T>().Single();
+            }
+
+            /// <summary>
+            /// A dialog worked by <paramref name="work"/> once it shows (it is modal: a timer of the
+            /// window's thread finds it).
+            /// </summary>
+            private static void WhenShown<T>(Action<T> work) where T : Form
+            {
+                var timer = new Timer { Interval = 50 };
+                timer.Tick += delegate
+                {
+                    var dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
+                    if (dialog == null || !dialog.Visible)
+                        return;
+                    timer.Stop();
+                    work(dialog);
+                };
+                timer.Start();
+            }
+
+            /// <summary>
+            /// The order saved and closed; closing with changes left would ask to save them (a
+            /// message box no probe answers), so it is closed only when none are left.
+            /// </summary>
+            private static bool SaveAndClose(InspectionOrderForm form, out bool closed)
+            {
+                bool saved = form.Save();
+                if (!form.InspectionOrder.HasChanges())
+                    form.Close();
+                Application.DoEvents();
+                closed = form.IsDisposed;
+                return saved;
             }
 
             /// <summary>
@@ -250,12 +289,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 grid.BeginEdit(true);
                 grid.EditingControl.Text = "42";
                 grid.EndEdit();
-                bool saved = form.Save();
-                // Closing with changes left would ask to save them (a message box no probe answers).
-                if (!form.InspectionOrder.HasChanges())
-                    form.Close();
-                Application.DoEvents();
-                bool closed = form.IsDisposed;
+                bool closed;
+                bool saved = SaveAndClose(form, out closed);
 
                 form = OpenFromList(host, orderId);
                 Answer(saved, closed, EntranceComment(form).Text, Expenses(form)[grid.Rows.Fixed, "Einheiten"]);
