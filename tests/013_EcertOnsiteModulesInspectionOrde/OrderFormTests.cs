@@ -22,7 +22,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
     /// domain (as in the reporting tests) and a probe works the forms once the window is idle.
     /// Needs a display: run under Xvfb.
     /// </summary>
-    public class OrderFormTests
+    public partial class OrderFormTests
     {
         private const string ProfileName = "TestOrderForm";
 
@@ -31,7 +31,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             return OnsiteProgramDomain.Run(ProfileName, probe, Probe.Install);
         }
 
-        private static class Probe
+        private static partial class Probe
         {
             public static void Install()
             {
@@ -166,6 +166,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 Table(ds, "Dokumente", "PK_Document", typeof(Guid), "FK_Objekt", typeof(Guid), "Filename", typeof(string), "Betreff", typeof(string), "Length", typeof(long));
                 Table(ds, "DocumentGruppe", "PK_DocumentGruppe", typeof(Guid), "FK_Document", typeof(Guid), "FK_ObjektKey", typeof(Guid));
                 Table(ds, "STFilemanagerForm", "PK_ST", typeof(int), "Bezeichnung", typeof(string)).Rows.Add(33, "Inspection");
+                AddChecklistTables(ds);
                 using (var stream = new MemoryStream())
                 {
                     storage.Save(stream);

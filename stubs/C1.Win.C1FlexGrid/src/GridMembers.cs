@@ -155,11 +155,11 @@ namespace C1.Win.C1FlexGrid
         CellStyle m_style;
 
         /// <summary>
-        /// The style of the column's cells.
+        /// The style of the column's cells (made when first asked for, as in C1).
         /// </summary>
         public CellStyle Style
         {
-            get { return m_style; }
+            get { return m_style ?? (m_style = new CellStyle(m_grid, this.Name, null)); }
             set
             {
                 m_style = value;

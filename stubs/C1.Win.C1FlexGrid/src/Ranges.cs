@@ -405,7 +405,7 @@ namespace C1.Win.C1FlexGrid
         public void Remove(string name)
         {
             if (Contains(name))
-                m_grid.Columns.Remove(name);
+                m_grid.Columns.Remove(Find(name));
         }
 
         /// <summary>

@@ -149,21 +149,34 @@ namespace C1.Win.C1FlexGrid
         }
 
         /// <summary>
-        /// Throws ArgumentException for an unknown name.
+        /// Throws ArgumentException for an unknown name. Names are matched without regard to case.
         /// </summary>
         public Column this[string name]
         {
             get
             {
-                if (!m_grid.Columns.Contains(name))
+                DataGridViewColumn column = Find(name);
+                if (column == null)
                     throw new ArgumentException("No column named '" + name + "'.", "name");
-                return m_grid.GetColumn(m_grid.Columns[name]);
+                return m_grid.GetColumn(column);
             }
         }
 
         public bool Contains(string name)
         {
-            return !string.IsNullOrEmpty(name) && m_grid.Columns.Contains(name);
+            return Find(name) != null;
+        }
+
+        internal DataGridViewColumn Find(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                return null;
+            foreach (DataGridViewColumn column in m_grid.Columns)
+            {
+                if (string.Equals(column.Name, name, StringComparison.OrdinalIgnoreCase))
+                    return column;
+            }
+            return null;
         }
 
         public bool Contains(Column column)
