@@ -46,10 +46,19 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                     row["ZEFK_STKontrollErgebnis"] = row["KOFK_StKontrollErgebnis"];
                     row["AktivZert"] = row["AktivKo"];
                 }
+                // Point 1.3 is shown once point 1.2 has its first result (a point depending on another).
+                DataRow module = kcl.Rows[0], open = kcl.Rows[2];
+                Guid dependent = Guid.NewGuid();
+                kcl.Rows.Add(Guid.NewGuid(), module["FK_Kontrolle"], dependent, module["FK_Checkliste"], 2, false,
+                    DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, module["FK_Leitfaden"], 4, DBNull.Value, DBNull.Value, false, false, DBNull.Value, false);
+                ds.Tables["KontrolleCheckListeLeitfaden"].Rows.Add(Guid.NewGuid(), module["FK_Kontrolle"], dependent, "1.3", "Lager belüftet");
+                Ensure(ds, "KontrolleChecklisteAbhaengigVon", "FK_Checkliste", typeof(Guid), "FK_StKontrollErgebnis", typeof(int), "AktiviertFrage", typeof(bool), "FK_StKontrollErgebnisSet", typeof(int))
+                    .Rows.Add(dependent, 1, true, DBNull.Value);
                 // The guideline tree: each row hangs under its FK_Vorgaenger, the guideline under the order.
                 DataRow point = ds.Tables["KontrolleCheckListe"].Rows[0];
                 DataTable tree = Ensure(ds, "KontrolleCheckListeLeitfaden", "PK_Tree", typeof(Guid), "FK_Vorgaenger", typeof(Guid), "Art", typeof(int), "FilterMatch", typeof(int), "isMasterCL", typeof(bool),
-                    "EintragIndex", typeof(int), "BetragsCheckpunkt", typeof(bool), "Dokumente", typeof(int), "Multiplier", typeof(bool), "HistFrist", typeof(int), "InaktiveAnzeigen", typeof(bool), "Leitfaden", typeof(string));
+                    "EintragIndex", typeof(int), "BetragsCheckpunkt", typeof(bool), "Dokumente", typeof(int), "Multiplier", typeof(bool), "HistFrist", typeof(int), "InaktiveAnzeigen", typeof(bool), "Leitfaden", typeof(string),
+                    "isAbhaengig", typeof(bool), "FK_AbhaengigVon", typeof(Guid), "hasAbhaengige", typeof(bool));
                 tree.Columns["isMasterCL"].DefaultValue = false;
                 tree.Rows.Add(Guid.NewGuid(), point["FK_Kontrolle"], point["FK_Leitfaden"], "", "Bio-Leitfaden");
                 foreach (DataRow row in tree.Rows)
@@ -60,6 +69,9 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                     row["Art"] = own.Length == 0 ? 0 : own[0]["Art"];
                     row["FilterMatch"] = 0;
                     row["EintragIndex"] = tree.Rows.IndexOf(row);
+                    row["isAbhaengig"] = row["FK_Checkliste"].Equals(dependent);
+                    row["FK_AbhaengigVon"] = row["FK_Checkliste"].Equals(dependent) ? open["FK_Checkliste"] : DBNull.Value;
+                    row["hasAbhaengige"] = row["FK_Checkliste"].Equals(open["FK_Checkliste"]);
                 }
                 // The deviations and measures offered for the points' results.
                 Ensure(ds, "KontrolleCheckListeZuAbweichungMassnahme", "Code", typeof(string), "CodeAbweichung", typeof(string), "ImageIndex", typeof(int), "Abweichung_Text", typeof(string),
@@ -70,7 +82,6 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                     "FK_Funktion", typeof(int), "FK_Sanktionsstufe", typeof(Guid), "FK_SanktionsstufenModell", typeof(Guid), "Frist", typeof(int), "Zeiteinheit", typeof(int),
                     "MaxDatum", typeof(DateTime), "Punkte", typeof(decimal), "PunkteVon", typeof(decimal), "PunkteBis", typeof(decimal), "Wiederholung", typeof(bool),
                     "SanctionmodelEditableInKoChecklist", typeof(bool));
-                DataRow open = ds.Tables["KontrolleCheckListe"].Rows[2];
                 ds.Tables["KontrolleCheckListeZuAbweichungMassnahme"].Rows.Add(Guid.NewGuid(), open["PK_KontrolleCheckliste"], open["FK_Kontrolle"], Guid.NewGuid(), 0, 1, Guid.NewGuid(),
                     "1.2", "A1", 0, "Lager verschmutzt", "", "Lager verschmutzt", Guid.NewGuid(), DBNull.Value, "M1", "Lager reinigen", 0, false, false, 1, false, false, DBNull.Value, "Lager reinigen", "", "", "", DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value,
                     DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, false, false);
@@ -143,8 +154,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
-            /// Point 1.2 answered with the first result and its measure chosen in the measure grid,
-            /// the order saved, closed and opened again from the list.
+            /// Point 1.2 answered with the first result (point 1.3, depending on it, is shown) and its
+            /// measure chosen in the measure grid, the order saved, closed and opened again from the list.
             /// </summary>
             private static void ChecklistEdit(HostForm host)
             {
@@ -152,7 +163,9 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 Guid orderId = WriteOrder();
                 InspectionOrderForm form = OpenFromList(host, orderId);
                 var grid = Field<C1FlexGrid>(Checklist(form), "grdKontrolleCheckliste");
+                bool dependentShown = grid.Rows[PointRow(grid, "1.3")].Visible;
                 Click(grid, PointRow(grid, "1.2"), "Erg1");
+                bool dependentShownOnAnswer = grid.Rows[PointRow(grid, "1.3")].Visible;
                 var measures = Field<C1FlexGrid>(Checklist(form), "grdAbweichungMassnahme");
                 Click(measures, measures.Rows.Fixed, "JaNein");
                 bool saved = form.Save();
@@ -167,15 +180,17 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 measures = Field<C1FlexGrid>(Checklist(form), "grdAbweichungMassnahme");
                 answering.Stop();
                 Answer(saved, closed, grid[PointRow(grid, "1.2"), "Erg1"], measures.Rows.Count - measures.Rows.Fixed,
-                    measures[measures.Rows.Fixed, "Massnahme_Text"], measures[measures.Rows.Fixed, "JaNein"]);
+                    measures[measures.Rows.Fixed, "Massnahme_Text"], measures[measures.Rows.Fixed, "JaNein"],
+                    dependentShown, dependentShownOnAnswer, grid.Rows[PointRow(grid, "1.3")].Visible);
             }
         }
 
         [Fact]
-        public void AChecklistAnswerAndMeasureAreSavedAndKeptWhenTheOrderIsOpenedAgain()
+        public void AChecklistAnswerItsMeasureAndTheDependentPointItShowsAreKeptWhenTheOrderIsOpenedAgain()
         {
-            // Saved, closed; the point's first result ticked; its one measure, chosen.
-            Assert.Equal("True;True;1;1;Lager reinigen;1", RunProgram("ChecklistEdit"));
+            // Saved, closed; the point's first result ticked; its one measure, chosen; the point
+            // depending on it hidden until it is answered, shown after, and still after reopening.
+            Assert.Equal("True;True;1;1;Lager reinigen;1;False;True;True", RunProgram("ChecklistEdit"));
         }
     }
 }

@@ -186,7 +186,9 @@ namespace ValnoVio.eCInterfaces.Checkliste
         Unabhängig = 116,
         FuerMassnahme = 117,
         Frage = 118,
-        Punkt = 119,
+        // A checkpoint: the point whose measures and result the dependency checker (030) resets
+        // and sets, and whose deviations the report loaders (013) list.
+        Punkt = Checkpunkt,
         Line = 120,
         Hinweis = 121,
         LeitfadenAbbruch = 122,
