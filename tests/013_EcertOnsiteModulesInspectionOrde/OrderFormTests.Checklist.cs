@@ -55,12 +55,11 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 Ensure(ds, "KontrolleChecklisteAbhaengigVon", "FK_Checkliste", typeof(Guid), "FK_StKontrollErgebnis", typeof(int), "AktiviertFrage", typeof(bool), "FK_StKontrollErgebnisSet", typeof(int))
                     .Rows.Add(dependent, 1, true, DBNull.Value);
                 // The guideline tree: each row hangs under its FK_Vorgaenger, the guideline under the order.
-                DataRow point = ds.Tables["KontrolleCheckListe"].Rows[0];
                 DataTable tree = Ensure(ds, "KontrolleCheckListeLeitfaden", "PK_Tree", typeof(Guid), "FK_Vorgaenger", typeof(Guid), "Art", typeof(int), "FilterMatch", typeof(int), "isMasterCL", typeof(bool),
                     "EintragIndex", typeof(int), "BetragsCheckpunkt", typeof(bool), "Dokumente", typeof(int), "Multiplier", typeof(bool), "HistFrist", typeof(int), "InaktiveAnzeigen", typeof(bool), "Leitfaden", typeof(string),
                     "isAbhaengig", typeof(bool), "FK_AbhaengigVon", typeof(Guid), "hasAbhaengige", typeof(bool));
                 tree.Columns["isMasterCL"].DefaultValue = false;
-                tree.Rows.Add(Guid.NewGuid(), point["FK_Kontrolle"], point["FK_Leitfaden"], "", "Bio-Leitfaden");
+                tree.Rows.Add(Guid.NewGuid(), module["FK_Kontrolle"], module["FK_Leitfaden"], "", "Bio-Leitfaden");
                 foreach (DataRow row in tree.Rows)
                 {
                     row["PK_Tree"] = row["FK_Checkliste"];
@@ -83,7 +82,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                     "MaxDatum", typeof(DateTime), "Punkte", typeof(decimal), "PunkteVon", typeof(decimal), "PunkteBis", typeof(decimal), "Wiederholung", typeof(bool),
                     "SanctionmodelEditableInKoChecklist", typeof(bool));
                 ds.Tables["KontrolleCheckListeZuAbweichungMassnahme"].Rows.Add(Guid.NewGuid(), open["PK_KontrolleCheckliste"], open["FK_Kontrolle"], Guid.NewGuid(), 0, 1, Guid.NewGuid(),
-                    "1.2", "A1", 0, "Lager verschmutzt", "", "Lager verschmutzt", Guid.NewGuid(), DBNull.Value, "M1", "Lager reinigen", 0, false, false, 1, false, false, DBNull.Value, "Lager reinigen", "", "", "", DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value,
+                    "1.2", "A1", 0, "Lager verschmutzt", "", "Lager verschmutzt", Guid.NewGuid(), DBNull.Value, "M1", "Lager reinigen", 0, false, false, 1, false, false, DBNull.Value, "Lager reinigen", DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value,
                     DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, false, false);
                 foreach (string mode in new[] { "Kont", "Zert" })
                     foreach (string rule in new[] { "MassnSet", "MassnDel", "MassnEdit", "AbwEdit" })
@@ -137,17 +136,16 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
-            /// Answers each message box with Yes (closing the form asks to save the checklist again).
+            /// Cancels each message box, which no probe answers (the test then fails on what was
+            /// left undone instead of waiting for ever).
             /// </summary>
-            private static Timer AnswerYes()
+            private static Timer CancelMessageBoxes()
             {
                 var timer = new Timer { Interval = 100 };
                 timer.Tick += (sender, e) =>
                 {
                     foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
-                    {
-                        box.DialogResult = box.Controls.OfType<Button>().Any(b => b.Text == "Yes") ? DialogResult.Yes : DialogResult.OK;
-                    }
+                        box.DialogResult = DialogResult.Cancel;
                 };
                 timer.Start();
                 return timer;
@@ -159,7 +157,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// </summary>
             private static void ChecklistEdit(HostForm host)
             {
-                Timer answering = AnswerYes();
+                Timer cancelling = CancelMessageBoxes();
                 Guid orderId = WriteOrder();
                 InspectionOrderForm form = OpenFromList(host, orderId);
                 var grid = Field<C1FlexGrid>(Checklist(form), "grdKontrolleCheckliste");
@@ -178,7 +176,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 grid = Field<C1FlexGrid>(Checklist(form), "grdKontrolleCheckliste");
                 grid.Row = PointRow(grid, "1.2");
                 measures = Field<C1FlexGrid>(Checklist(form), "grdAbweichungMassnahme");
-                answering.Stop();
+                cancelling.Stop();
                 Answer(saved, closed, grid[PointRow(grid, "1.2"), "Erg1"], measures.Rows.Count - measures.Rows.Fixed,
                     measures[measures.Rows.Fixed, "Massnahme_Text"], measures[measures.Rows.Fixed, "JaNein"],
                     dependentShown, dependentShownOnAnswer, grid.Rows[PointRow(grid, "1.3")].Visible);
