@@ -168,6 +168,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 Table(ds, "STFilemanagerForm", "PK_ST", typeof(int), "Bezeichnung", typeof(string)).Rows.Add(33, "Inspection");
                 AddMemoAndDocumentTables(ds);
                 AddSanctionTables(ds);
+                AddChecklistTables(ds);
                 using (var stream = new MemoryStream())
                 {
                     storage.Save(stream);
