@@ -108,12 +108,6 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 return table;
             }
 
-            private static KonZertChecklistPage Checklist(InspectionOrderForm form)
-            {
-                typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "Checkliste" });
-                return Field<Control>(form, "PageContainer").Controls.OfType<KonZertChecklistPage>().Single();
-            }
-
             /// <summary>
             /// The grid row of the point with the code.
             /// </summary>
@@ -160,22 +154,19 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 Timer cancelling = CancelMessageBoxes();
                 Guid orderId = WriteOrder();
                 InspectionOrderForm form = OpenFromList(host, orderId);
-                var grid = Field<C1FlexGrid>(Checklist(form), "grdKontrolleCheckliste");
+                var grid = Field<C1FlexGrid>(Page<KonZertChecklistPage>(form, "Checkliste"), "grdKontrolleCheckliste");
                 bool dependentShown = grid.Rows[PointRow(grid, "1.3")].Visible;
                 Click(grid, PointRow(grid, "1.2"), "Erg1");
                 bool dependentShownOnAnswer = grid.Rows[PointRow(grid, "1.3")].Visible;
-                var measures = Field<C1FlexGrid>(Checklist(form), "grdAbweichungMassnahme");
+                var measures = Field<C1FlexGrid>(Page<KonZertChecklistPage>(form, "Checkliste"), "grdAbweichungMassnahme");
                 Click(measures, measures.Rows.Fixed, "JaNein");
-                bool saved = form.Save();
-                if (!form.InspectionOrder.HasChanges())
-                    form.Close();
-                Application.DoEvents();
-                bool closed = form.IsDisposed;
+                bool closed;
+                bool saved = SaveAndClose(form, out closed);
 
                 form = OpenFromList(host, orderId);
-                grid = Field<C1FlexGrid>(Checklist(form), "grdKontrolleCheckliste");
+                grid = Field<C1FlexGrid>(Page<KonZertChecklistPage>(form, "Checkliste"), "grdKontrolleCheckliste");
                 grid.Row = PointRow(grid, "1.2");
-                measures = Field<C1FlexGrid>(Checklist(form), "grdAbweichungMassnahme");
+                measures = Field<C1FlexGrid>(Page<KonZertChecklistPage>(form, "Checkliste"), "grdAbweichungMassnahme");
                 cancelling.Stop();
                 Answer(saved, closed, grid[PointRow(grid, "1.2"), "Erg1"], measures.Rows.Count - measures.Rows.Fixed,
                     measures[measures.Rows.Fixed, "Massnahme_Text"], measures[measures.Rows.Fixed, "JaNein"],

@@ -116,6 +116,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 answers.Rows.Add(full2, point2, 1, 10m);
                 answers.Rows.Add(none2, point2, 2, 0m);
                 DataTable results = Table(ds, "STKontrollergebnisse", "PK_Kontrollergebnis", typeof(int), "Bezeichnung", typeof(string));
+                results.PrimaryKey = new[] { results.Columns[0] };
                 results.Rows.Add(1, "fulfilled");
                 results.Rows.Add(2, "not fulfilled");
                 Table(ds, "KontrolleChecklisteUeberpruefungsMethode", "PK_Kontrolle", typeof(Guid), "FK_KontrolleCheckliste", typeof(Guid));
