@@ -40,19 +40,13 @@ namespace Ecert.Onsite.Core.Data.Classes
             return downloadOrderItemSynchronizer;
         }
 
-        private Task loop;
-
         /// <summary>
-        /// Ends the loop as the program ends (see UploadOrderItemSynchronizer.Quit).
+        /// Ends the loop of the instance, if one was started, as the program ends.
         /// </summary>
         public static void Quit()
         {
             if (downloadOrderItemSynchronizer != null)
-            {
-                downloadOrderItemSynchronizer.quit = true;
-                autoResetEvent.Set();
-                downloadOrderItemSynchronizer.loop.Wait(1000);
-            }
+                downloadOrderItemSynchronizer.Stop(autoResetEvent);
         }
 
         /// <summary>

@@ -21,6 +21,23 @@ namespace Ecert.Onsite.Core.Data.Classes
         protected bool quit;
 
         /// <summary>
+        /// The background loop (Synchronize) of the instance.
+        /// </summary>
+        protected System.Threading.Tasks.Task loop;
+
+        /// <summary>
+        /// Ends the loop as the program ends: quit is set and the loop woken for its last pass,
+        /// which is awaited briefly. Left running, the loop's thread is aborted at the end and its
+        /// catch-all shows a message box that keeps the program from ending.
+        /// </summary>
+        protected void Stop(AutoResetEvent wake)
+        {
+            quit = true;
+            wake.Set();
+            loop.Wait(1000);
+        }
+
+        /// <summary>
         /// Synchronisieren den übergebenen Kundenauftrag und
         /// ruft die Action auf.
         /// </summary>

@@ -46,22 +46,13 @@ namespace Ecert.Onsite.Core.Data.Classes
             return uploadOrderItemSynchronizer;
         }
 
-        private Task loop;
-
         /// <summary>
-        /// Ends the loop of the instance, if one was started, as the program ends: quit is set and
-        /// the loop woken for its last pass, which is awaited briefly. Left running, the loop's
-        /// thread is aborted at the end and its catch-all shows a message box that keeps the
-        /// program from ending.
+        /// Ends the loop of the instance, if one was started, as the program ends.
         /// </summary>
         public static void Quit()
         {
             if (uploadOrderItemSynchronizer != null)
-            {
-                uploadOrderItemSynchronizer.quit = true;
-                autoResetEvent.Set();
-                uploadOrderItemSynchronizer.loop.Wait(1000);
-            }
+                uploadOrderItemSynchronizer.Stop(autoResetEvent);
         }
 
         public override void Synchonice(OrderItem orderItem, Action<OrderItem> action)
