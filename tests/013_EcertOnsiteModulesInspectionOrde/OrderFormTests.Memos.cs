@@ -30,8 +30,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 ds.Tables["STKategorien"].Rows.Add(3019010, "Allgemein");
                 ds.Tables["STNotizenWFStatus"].Rows.Add(3125926, "Offen");
                 // The entrance page looks up the workflow's notes menu once the order has notes.
-                if (!ds.Tables.Contains("KonZertWorkFlowMenu"))
-                    Table(ds, "KonZertWorkFlowMenu", "ItemName", typeof(string));
+                Ensure(ds, "KonZertWorkFlowMenu", "ItemName", typeof(string));
                 AddDocumentTables(ds);
             }
 
