@@ -15,7 +15,7 @@
       <ko:KoLabel ID="lblName" DataMember="Inspection.Name" runat="server" />
       <ko:KoButton ID="btnSave" Text="Save" runat="server" />
     </ko:KoPanel>
-    <ko:NigGrid ID="grdMeasures" DataMember="Measure" UseUserSettings="false" runat="server" />
+    <ko:NigGrid ID="grdMeasures" DataMember="Measure" UseUserSettings="false" Paging="true" PagingRemote="true" PagingPageSize="3" runat="server" />
   </form>
 </body>
 </html>

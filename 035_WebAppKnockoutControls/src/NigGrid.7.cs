@@ -506,19 +506,19 @@ namespace WebApp.KnockoutControls
                 totalRowsCount = dvModel.ToTable().AsEnumerable().Select(r => r[CellMergeGroupingColumn]).Distinct().Count();
             }
            
+            // A skip at or past the filtered total would return an empty page, so the grid goes
+            // back to the first page, on the render as on a remote paging request. Example: skip
+            // 40 with 35 rows gives skip 0 and page index 0.
+            if (remoteRowSkip >= totalRowsCount)
+            {
+                remoteRowSkip = 0;
+            }
             //copy to resulting table - use remote PagingPageSize or just try to show all rows 
             //in case remote paging - remember to add InitPageSize and currentIndex
             if (onInitRender && rpo != null && rpo != GetDataSourceOptions.Default)
             {
                 PagingPageSize = remoteTopRows;
 
-                // A skip at or past the filtered total would return an empty page, so the grid
-                // goes back to the first page. Example: skip 40 with 35 rows gives skip 0 and page
-                // index 0.
-                if (remoteRowSkip >= totalRowsCount)
-                {
-                    remoteRowSkip = 0;
-                }
                 // Integer division gives the page index. Example: skip 50 with page size 25 gives
                 // page 2.
                 PagingCurrentPageIndex = remoteRowSkip / PagingPageSize;

@@ -67,6 +67,11 @@ namespace WebApp.Example
             measures.PrimaryKey = new[] { measures.Columns["PK_Measure"] };
             measures.Rows.Add(Guid.NewGuid(), "Clean the milking parlour", 5m);
             measures.Rows.Add(Guid.NewGuid(), "Label the feed store", 3m);
+            measures.Rows.Add(Guid.NewGuid(), "Repair the pasture fence", 8m);
+            measures.Rows.Add(Guid.NewGuid(), "Record the herd's vaccinations", 6m);
+            measures.Rows.Add(Guid.NewGuid(), "Cover the silage clamp", 2m);
+            measures.Rows.Add(Guid.NewGuid(), "Test the drinking water", 7m);
+            measures.Rows.Add(Guid.NewGuid(), "Sign the cleaning plan", 1m);
             Model.DataBind(ds, null);
         }
 

@@ -14,8 +14,8 @@ namespace Tests.WebAppKnockoutControls
     [Trait("Process", "WebServiceClient")]
     public class WebAppExampleTests
     {
-        [Fact]
-        public void ExamplePageAnswersGetAndAjaxPost()
+        // Starts the example on a free port and waits for its page; html is the page's first answer.
+        static Process StartExample(out string url, out string html)
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -23,14 +23,22 @@ namespace Tests.WebAppKnockoutControls
             free.Stop();
             string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "WebApp.Example", "bin", "Release", "net48", "WebApp.Example.exe"));
             var host = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port) { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(exe) });
+            url = "http://127.0.0.1:" + port + "/Example.aspx";
+            html = null;
+            for (int i = 0; html == null; i++)
+            {
+                try { html = new WebClient().DownloadString(url); }
+                catch (WebException) when (i < 60 && !host.HasExited) { Thread.Sleep(500); }
+            }
+            return host;
+        }
+
+        [Fact]
+        public void ExamplePageAnswersGetAndAjaxPost()
+        {
+            var host = StartExample(out string url, out string html);
             try
             {
-                string url = "http://127.0.0.1:" + port + "/Example.aspx", html = null;
-                for (int i = 0; html == null; i++)
-                {
-                    try { html = new WebClient().DownloadString(url); }
-                    catch (WebException) when (i < 60 && !host.HasExited) { Thread.Sleep(500); }
-                }
                 Assert.Contains("textInput : pnlInspection.txtName.val", html);
                 Assert.Contains("checked : pnlInspection.chkDone.val", html);
                 Assert.Contains("datepicker : pnlInspection.dtpDue.val", html);
@@ -50,6 +58,31 @@ namespace Tests.WebAppKnockoutControls
                 Assert.Equal("OK", (string)answer["status"]);
                 Assert.Equal("Pig farm", (string)answer["actions"].First(a => (string)a.SelectToken("koData.info.id") == "pnlInspection")["koData"]["children"]["txtName"]["val"]);
                 Assert.Equal("Saved: Pig farm", (string)answer["actions"].First(a => (string)a["name"] == "showInfo")["infoText"]);
+            }
+            finally
+            {
+                host.Kill();
+            }
+        }
+
+        [Fact]
+        public void ExampleGridAnswersItsRemotePagingRequest()
+        {
+            var host = StartExample(out string url, out string html);
+            try
+            {
+                // As igGrid asks for a page: a POST to the page's URL with the grid's ID, the page, its size and the sort.
+                var client = new WebClient();
+                client.Headers["X-Requested-With"] = "XMLHttpRequest";
+                var page = JObject.Parse(client.UploadString(url + "?iggrid=grdMeasures&Page=1&PageSize=3&$orderby=Points%20desc", ""));
+                Assert.StartsWith("application/json", client.ResponseHeaders["Content-Type"]);
+                Assert.Equal(new[] { 5m, 3m, 2m }, page["Records"].Select(r => (decimal)r["Points"]));
+                Assert.Equal(7, (int)page["TotalRecordsCount"]);
+
+                // Past the last page the first page comes back.
+                client.Headers["X-Requested-With"] = "XMLHttpRequest";
+                page = JObject.Parse(client.UploadString(url + "?iggrid=grdMeasures&Page=3&PageSize=3", ""));
+                Assert.Equal(new[] { "Clean the milking parlour", "Label the feed store", "Repair the pasture fence" }, page["Records"].Select(r => (string)r["Name"]));
             }
             finally
             {

@@ -21,6 +21,7 @@ using WebApp.Interfaces;
 using WebApp.Interfaces.LookUpParam;
 using WebApp.Interfaces.Toolbar;
 using WebApp.Interfaces.WebExtentions;
+using WebApp.KnockoutControls;
 using WebApp.KnockoutControls.KnockoutSerializer;
 using WebApp.KnockoutControls.Protokoll;
 
@@ -110,6 +111,11 @@ namespace WebApp.WebPageFramework.BaseObjects
 			base.OnLoadComplete(e);
 			if (Request.IsAjaxRequest() && Request.HttpMethod == "POST")
 			{
+				if (Request.QueryString["iggrid"] != null)
+				{
+					answerGridPage(Model.All.Select(n => n.WebControl).OfType<NigGrid>().First(g => g.ID == Request.QueryString["iggrid"]));
+					return;
+				}
 				AjaxRequest = readAjaxRequest();
 				var response = new AjaxResponse(Response, AjaxRequest);
 				var results = new List<IValidationResults>();
@@ -130,6 +136,22 @@ namespace WebApp.WebPageFramework.BaseObjects
 		/// The top-level Ko controls' models.
 		/// </summary>
 		protected IList<IWebAppControlModelNode> RootNodes { get; private set; }
+
+		/// <summary>
+		/// A NigGrid with remote paging asks the page's URL plus "iggrid=" its ID for one page of rows:
+		/// page index and size under the paging feature's url keys, sort and filter as OData's
+		/// "$orderby" and "$filter". The grid's JSON of that page is the whole answer.
+		/// </summary>
+		void answerGridPage(NigGrid grid)
+		{
+			int pageSize = Request["PageSize"] == null ? grid.PagingPageSize : int.Parse(Request["PageSize"]);
+			Dictionary<string, NigFeatureFiltering.NigFilteringTypeWithExpression> filteringExpression = null;
+			string filter = string.IsNullOrEmpty(Request["$filter"]) ? "" : NigGrid.GetRemotePagingDataViewFilter(Request["$filter"], out filteringExpression, grid);
+			var options = new NigGrid.GetDataSourceOptions(true, Convert.ToInt32(Request["Page"]) * pageSize, pageSize, Request["$orderby"] ?? "", filter, filteringExpression: filteringExpression);
+			Response.ContentType = "application/json";
+			Response.Write(grid.getDataSourceJSON(options));
+			Response.End();
+		}
 
 		AjaxRequest readAjaxRequest()
 		{
