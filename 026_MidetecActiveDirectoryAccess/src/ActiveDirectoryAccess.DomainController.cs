@@ -302,6 +302,7 @@ namespace Midetec.ActiveDirectoryAccess
         private System.DirectoryServices.DirectoryEntry CreateUser(User user, System.DirectoryServices.DirectoryEntry userDirectoryEntry, System.DirectoryServices.DirectoryEntry newUser)
         {
             newUser = userDirectoryEntry.Children.Add(CNPRAEFIX + user.Name, USER); //Add user to Userfolder in Ldap
+            newUser.Properties["objectClass"].Value = USER; // Mono's Children.Add drops the class name
             newUser.CommitChanges(); //commit
             return newUser;
         }

@@ -156,6 +156,19 @@ namespace Tests.ActiveDirectoryAccessTests
         }
 
         [Fact]
+        public void CreateUserAccount_CreatesTheAccount()
+        {
+            IActiveDirectoryAccess access = Access();
+            Assert.False(access.CheckDomainForUser("anew", false));
+
+            // Mono's DirectoryEntry has no Invoke("SetPassword"), so the creation ends after the
+            // account is there.
+            access.CreateUserAccount(new User { Name = "anew", FirstName = "Anna", LastName = "Neu", Password = "Neu-Pass123" });
+
+            Assert.True(access.CheckDomainForUser("anew", false));
+        }
+
+        [Fact]
         public void SetPassword_ChecksUserAndConventionBeforeTheDirectory()
         {
             IActiveDirectoryAccess access = Access();
