@@ -2,7 +2,9 @@ using System;
 using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
 using DataAccessLayerBase;
+using Midetec.Core.Diagnostics;
 using Midetec.eCDal;
 using Midetec.eCMessages;
 using Xunit;
@@ -73,6 +75,25 @@ namespace Tests.ECDalTests
             Assert.Equal("AppName", found);
             Assert.Equal("Error: StatusText 'NoRecordFound' not found!", StatusTexte.StatusText(StatusMessages.NoRecordFound));
             Assert.Equal("Keine Daten", StatusTexte.StatusText(StatusMessages.NoRecordFound, "Keine Daten"));
+        }
+
+        [Fact]
+        public void StatusTextsLoadThroughTheBaseLocalizationProcedureAndFailOnTheConnection()
+        {
+            IDataAccessLayerBase.ApplicationSettings.IsDesignMode = false;
+            IDataAccessLayerBase.DBConnectionInfo.SetConnection(IDataAccessLayerBase.DBConnectionInfo.DefaultDBConnection); // 127.0.0.1
+            RuntimeTracing.IsEnabled = true;
+            try
+            {
+                Assert.Throws<SqlException>(() => StatusTexte.Refresh("fr", Guid.NewGuid().ToString()));
+            }
+            finally
+            {
+                RuntimeTracing.IsEnabled = false;
+            }
+            var call = RuntimeTracing.GetDbCalls().Last();
+            Assert.Equal("exec Base_Lokalisierung@Sel @Objekt='StatusTexte', @Mode=NULL, @Sprache='fr', @PK_User=NULL", call.SqlCall);
+            Assert.Contains("SqlException", call.Log);
         }
     }
 }
