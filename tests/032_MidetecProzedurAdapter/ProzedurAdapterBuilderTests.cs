@@ -98,8 +98,7 @@ namespace Tests.ProzedurAdapterTests
             Assert.Contains("select z.PK_Zertifikat, z.Name from Zertifikat z", sql);
             Assert.Contains(" and z.Status = @Status", sql);
             Assert.DoesNotContain("z.Bio", sql);
-            Assert.Contains("Name = @fv_Name", sql);
-            Assert.Contains("order by Name desc", sql);
+            Assert.Contains("Name = @fv_Name order by Name desc", sql);
         }
 
         // MitStatus matches (a status is given), Bio does not (setting Mandant.Bio is 0).

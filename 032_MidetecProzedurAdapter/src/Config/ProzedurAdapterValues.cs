@@ -42,7 +42,7 @@ namespace Midetec.ProzedurAdapter.Config
             // leaves Sort unchanged, so free text never reaches the order by clause.
             if (!String.IsNullOrEmpty(oDataSort) && sortPattern.IsMatch(oDataSort))
             {
-                Sort = "order by " + oDataSort; 
+                Sort = " order by " + oDataSort; 
             }
 
             // The raw filter is kept even when it is empty, so _ODataFilter always holds the text
