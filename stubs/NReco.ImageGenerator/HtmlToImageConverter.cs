@@ -20,9 +20,10 @@ namespace NReco.ImageGenerator
             {
                 var input = Path.Combine(dir, "in.html");
                 var output = Path.Combine(dir, "out." + imageFormat);
+                // WriteAllText writes UTF-8; wkhtmltoimage does not assume it, so --encoding names it.
                 File.WriteAllText(input, htmlContent ?? "");
                 var psi = new ProcessStartInfo(WkHtmlToImageExeName,
-                    string.Format("-q --format {0} \"{1}\" \"{2}\"", imageFormat, input, output))
+                    string.Format("-q --encoding utf-8 --format {0} \"{1}\" \"{2}\"", imageFormat, input, output))
                 {
                     UseShellExecute = false,
                     CreateNoWindow = true,
