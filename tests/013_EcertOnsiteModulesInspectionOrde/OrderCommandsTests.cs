@@ -113,7 +113,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                             answer = Upload();
                             break;
                         case "download":
-                            answer = Download();
+                            answer = Download(host);
                             break;
                         case "print-online":
                             answer = PrintOnline(host);
@@ -233,16 +233,19 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// <summary>
             /// The "DownloadOrder" command as the welcome page's download button runs it: the order
             /// and its document are chosen in the selection dialogs (AnswerDialogs); the order goes
-            /// into the local store and the document into the order's folder.
+            /// into the local store, and its row into the order list, and the document into the
+            /// order's folder.
             /// </summary>
-            private static string Download()
+            private static string Download(HostForm host)
             {
                 Guid id = OnsiteServer.Order;
                 ServiceManager.Current.GetService<ICommandProviderService>().Execute("DownloadOrder", new DownloadOrderCommandArgument());
+                var list = (UltraGrid)host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single().Controls.Find("grdInspectionOrders", true)[0];
                 WaitFor(() => InspectionOrderStorage.Instance.Items.Any(i => i.ID == id) && UploadDownloadCounter.DownloadCounter == 0
-                    && !Application.OpenForms.OfType<ProgressForm>().Any());
+                    && !Application.OpenForms.OfType<ProgressForm>().Any() && list.Rows.Count == 1);
                 string document = Directory.GetFiles(new Ecert.Onsite.Document.LocalPathBuilder().BuildLocalPath(id), "*Betriebsbeschreibung*").Single();
-                return InspectionOrderStorage.Instance.Load(id).Storage.Dt_HeaderData.Rows[0]["AuftragNr"] + ";" + File.ReadAllText(document).Length;
+                return InspectionOrderStorage.Instance.Load(id).Storage.Dt_HeaderData.Rows[0]["AuftragNr"] + ";" + File.ReadAllText(document).Length + ";"
+                    + string.Join(",", new[] { "InspectionNo", "CustomerName", "Inspector" }.Select(c => list.Rows[0].Cells[c].Value));
             }
 
             /// <summary>
@@ -376,7 +379,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         {
             using (var server = new OnsiteServer())
             {
-                Assert.Equal("2026-001;58", RunProgram(server, "download"));
+                Assert.Equal("2026-001;58;2026-001,Hof Beispiel,Muster Anna", RunProgram(server, "download"));
                 Assert.Equal(true, server.Stored("Orders.xml").Tables["Orders"].Rows[0]["Ausgechecked"]);
             }
         }
@@ -385,7 +388,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         public void TheInspectionReportIsPrintedFromTheLocalOrder()
         {
             using (var server = new OnsiteServer())
-                Assert.Equal("InspectionReport - ;True", RunProgram(server, "print"));
+                Assert.Equal("InspectionReport - Hof Beispiel;True", RunProgram(server, "print"));
         }
 
         [Fact]
