@@ -15,7 +15,6 @@ using Ecert.Onsite.DocumentBase;
 using Ecert.Onsite.Modules.InspectionOrder;
 using Ecert.Onsite.Modules.InspectionOrder.Classes;
 using Ecert.Onsite.Modules.InspectionOrder.Commands;
-using Ecert.Onsite.Modules.InspectionOrder.ReportDatasources;
 using Ecert.Onsite.UI;
 using Infragistics.Win.UltraWinGrid;
 using Tests.InspectionOrderService;
@@ -283,29 +282,26 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
-            /// The order list's print button: the report chosen from the imported report files
+            /// The order list's "Import reports" (the report files and their configuration come
+            /// from the server), then its print button on the selected order: the report chosen
             /// gets its data from the local order (the configured loader) and opens in the preview.
             /// </summary>
             private static string Print(HostForm host)
             {
                 StoreOrder();
-                IReportingService reporting = ServiceManager.Current.GetService<IReportingService>();
-                reporting.ImportFile(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(
-                    "<ReportConfigurations><ReportConfiguration><Name>Inspection report</Name><Filename>InspectionReport</Filename>" +
-                    "<LoaderType>" + typeof(DefaultReportDatasourceLoader).AssemblyQualifiedName + "</LoaderType><FilemanagerFormKey>1</FilemanagerFormKey>" +
-                    "<Parameters><Parameter Name=\"@Sprache\" Type=\"System.String\" /></Parameters></ReportConfiguration></ReportConfigurations>")), "ReportConfiguration.xml");
-                reporting.ImportFile(new MemoryStream(System.Text.Encoding.UTF8.GetBytes("<Report Title=\"Inspection report\"><Parameter Name=\"@Sprache\" /></Report>")), "InspectionReport.rpt");
-                reporting.ImportFilesFinished();
-                reporting.Refresh();
-                InspectionOrderStorageItem item = InspectionOrderStorage.Instance.Items.Single(i => i.ID == OnsiteServer.Order);
-                ServiceManager.Current.GetService<ICommandProviderService>().Execute("PrintInspectionReport", new PrintInspectionReportCommandArgument(new[] { item }));
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("ImportSystemFiles", new ImportSystemFilesCommandArgument(false, false, true));
+                WaitFor(() => !Application.OpenForms.OfType<ProgressForm>().Any());
+                var list = host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single();
+                var grid = (UltraGrid)list.Controls.Find("grdInspectionOrders", true)[0];
+                grid.ActiveRow = grid.Rows.Single(r => ((InspectionOrderStorageItem)r.ListObject).ID == OnsiteServer.Order);
+                ((ToolStripItem)list.GetType().GetField("tsbPrint", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list)).PerformClick();
                 Form preview = host.MdiChildren.Single(f => f.Name == "PreviewForm");
                 var report = (CrystalDecisions.CrystalReports.Engine.ReportDocument)preview.Controls.OfType<CrystalDecisions.Windows.Forms.CrystalReportViewer>().Single().ReportSource;
                 string pdf = Path.GetTempFileName();
                 report.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, pdf);
                 string text = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(File.ReadAllBytes(pdf));
                 File.Delete(pdf);
-                return preview.Text + ";" + text.Contains("(@Sprache: EN-GB)");
+                return preview.Text + ";" + text.Contains("(@Sprache: EN-GB)") + ";" + (text.Contains(" | Hof Beispiel | ") && text.Contains(" | 2026-001 | Muster Anna | "));
             }
 
             /// <summary>
@@ -388,7 +384,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         public void TheInspectionReportIsPrintedFromTheLocalOrder()
         {
             using (var server = new OnsiteServer())
-                Assert.Equal("InspectionReport - Hof Beispiel;True", RunProgram(server, "print"));
+                Assert.Equal("Standard/Kontrollbericht - Hof Beispiel;True;True", RunProgram(server, "print"));
         }
 
         [Fact]

@@ -211,8 +211,7 @@ namespace Tests.InspectionOrderService
                 Assert.Contains("inspector", System.Text.Encoding.UTF8.GetString(loader.DownloadSpellCheckDictionary("en-GB")));
                 Assert.Equal("1", loader.DownloadSystemSettings().Tables["Settings"].Select("Name = 'hashingalgorithm'")[0]["Value"]);
 
-                FolderContent folder = loader.GetFolderContent("Reports", "*.*", true, true).Contents.Single();
-                Assert.True(folder.IsDirectory);
+                FolderContent folder = loader.GetFolderContent("Reports", "*.*", true, true).Contents.Single(c => c.IsDirectory);
                 FolderContent report = folder.Items.Single();
                 using (var zip = new ZipInputStream(new MemoryStream(report.Data)))
                 {
