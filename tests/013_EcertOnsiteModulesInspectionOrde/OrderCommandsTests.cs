@@ -15,7 +15,6 @@ using Ecert.Onsite.DocumentBase;
 using Ecert.Onsite.Modules.InspectionOrder;
 using Ecert.Onsite.Modules.InspectionOrder.Classes;
 using Ecert.Onsite.Modules.InspectionOrder.Commands;
-using Ecert.Onsite.Modules.InspectionOrder.ReportDatasources;
 using Ecert.Onsite.UI;
 using Infragistics.Win.UltraWinGrid;
 using Tests.InspectionOrderService;
@@ -113,7 +112,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                             answer = Upload();
                             break;
                         case "download":
-                            answer = Download();
+                            answer = Download(host);
                             break;
                         case "print-online":
                             answer = PrintOnline(host);
@@ -233,16 +232,19 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// <summary>
             /// The "DownloadOrder" command as the welcome page's download button runs it: the order
             /// and its document are chosen in the selection dialogs (AnswerDialogs); the order goes
-            /// into the local store and the document into the order's folder.
+            /// into the local store, and its row into the order list, and the document into the
+            /// order's folder.
             /// </summary>
-            private static string Download()
+            private static string Download(HostForm host)
             {
                 Guid id = OnsiteServer.Order;
                 ServiceManager.Current.GetService<ICommandProviderService>().Execute("DownloadOrder", new DownloadOrderCommandArgument());
+                var list = (UltraGrid)host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single().Controls.Find("grdInspectionOrders", true)[0];
                 WaitFor(() => InspectionOrderStorage.Instance.Items.Any(i => i.ID == id) && UploadDownloadCounter.DownloadCounter == 0
-                    && !Application.OpenForms.OfType<ProgressForm>().Any());
+                    && !Application.OpenForms.OfType<ProgressForm>().Any() && list.Rows.Count == 1);
                 string document = Directory.GetFiles(new Ecert.Onsite.Document.LocalPathBuilder().BuildLocalPath(id), "*Betriebsbeschreibung*").Single();
-                return InspectionOrderStorage.Instance.Load(id).Storage.Dt_HeaderData.Rows[0]["AuftragNr"] + ";" + File.ReadAllText(document).Length;
+                return InspectionOrderStorage.Instance.Load(id).Storage.Dt_HeaderData.Rows[0]["AuftragNr"] + ";" + File.ReadAllText(document).Length + ";"
+                    + string.Join(",", new[] { "InspectionNo", "CustomerName", "Inspector" }.Select(c => list.Rows[0].Cells[c].Value));
             }
 
             /// <summary>
@@ -280,29 +282,26 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
-            /// The order list's print button: the report chosen from the imported report files
+            /// The order list's "Import reports" (the report files and their configuration come
+            /// from the server), then its print button on the selected order: the report chosen
             /// gets its data from the local order (the configured loader) and opens in the preview.
             /// </summary>
             private static string Print(HostForm host)
             {
                 StoreOrder();
-                IReportingService reporting = ServiceManager.Current.GetService<IReportingService>();
-                reporting.ImportFile(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(
-                    "<ReportConfigurations><ReportConfiguration><Name>Inspection report</Name><Filename>InspectionReport</Filename>" +
-                    "<LoaderType>" + typeof(DefaultReportDatasourceLoader).AssemblyQualifiedName + "</LoaderType><FilemanagerFormKey>1</FilemanagerFormKey>" +
-                    "<Parameters><Parameter Name=\"@Sprache\" Type=\"System.String\" /></Parameters></ReportConfiguration></ReportConfigurations>")), "ReportConfiguration.xml");
-                reporting.ImportFile(new MemoryStream(System.Text.Encoding.UTF8.GetBytes("<Report Title=\"Inspection report\"><Parameter Name=\"@Sprache\" /></Report>")), "InspectionReport.rpt");
-                reporting.ImportFilesFinished();
-                reporting.Refresh();
-                InspectionOrderStorageItem item = InspectionOrderStorage.Instance.Items.Single(i => i.ID == OnsiteServer.Order);
-                ServiceManager.Current.GetService<ICommandProviderService>().Execute("PrintInspectionReport", new PrintInspectionReportCommandArgument(new[] { item }));
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("ImportSystemFiles", new ImportSystemFilesCommandArgument(false, false, true));
+                WaitFor(() => !Application.OpenForms.OfType<ProgressForm>().Any());
+                var list = host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single();
+                var grid = (UltraGrid)list.Controls.Find("grdInspectionOrders", true)[0];
+                grid.ActiveRow = grid.Rows.Single(r => ((InspectionOrderStorageItem)r.ListObject).ID == OnsiteServer.Order);
+                ((ToolStripItem)list.GetType().GetField("tsbPrint", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list)).PerformClick();
                 Form preview = host.MdiChildren.Single(f => f.Name == "PreviewForm");
                 var report = (CrystalDecisions.CrystalReports.Engine.ReportDocument)preview.Controls.OfType<CrystalDecisions.Windows.Forms.CrystalReportViewer>().Single().ReportSource;
                 string pdf = Path.GetTempFileName();
                 report.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, pdf);
                 string text = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(File.ReadAllBytes(pdf));
                 File.Delete(pdf);
-                return preview.Text + ";" + text.Contains("(@Sprache: EN-GB)");
+                return preview.Text + ";" + text.Contains("(@Sprache: EN-GB)") + ";" + (text.Contains(" | Hof Beispiel | ") && text.Contains(" | 2026-001 | Muster Anna | "));
             }
 
             /// <summary>
@@ -376,7 +375,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         {
             using (var server = new OnsiteServer())
             {
-                Assert.Equal("2026-001;58", RunProgram(server, "download"));
+                Assert.Equal("2026-001;58;2026-001,Hof Beispiel,Muster Anna", RunProgram(server, "download"));
                 Assert.Equal(true, server.Stored("Orders.xml").Tables["Orders"].Rows[0]["Ausgechecked"]);
             }
         }
@@ -385,7 +384,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         public void TheInspectionReportIsPrintedFromTheLocalOrder()
         {
             using (var server = new OnsiteServer())
-                Assert.Equal("InspectionReport - ;True", RunProgram(server, "print"));
+                Assert.Equal("Standard/Kontrollbericht - Hof Beispiel;True;True", RunProgram(server, "print"));
         }
 
         [Fact]
