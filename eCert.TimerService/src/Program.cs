@@ -1,8 +1,7 @@
 using System;
 using System.Configuration;
-using System.Data;
-using System.Net.Mail;
 using System.Threading;
+using IDataAccessLayerBase;
 using Midetec.eCLib.Reminder;
 
 namespace eCert.TimerService
@@ -15,7 +14,12 @@ namespace eCert.TimerService
     {
         private static int Main(string[] args)
         {
-            var manager = new TimerManager(SendMail);
+            // A service of this code: the connection DefaultDBConnection is read from the config
+            // file (design mode would leave it empty).
+            ApplicationSettings.AppMode = ApplicationMode.Service;
+            ApplicationSettings.IsDesignMode = false;
+
+            var manager = new TimerManager();
             manager.TimeoutSeconds = int.Parse(ConfigurationManager.AppSettings["TimerSeconds"] ?? "30");
             manager.Logged += (s, text) => Console.WriteLine("{0:u} {1}", DateTime.Now, text);
 
@@ -33,35 +37,6 @@ namespace eCert.TimerService
             stop.WaitOne();
             manager.Stop();
             return 0;
-        }
-
-        /// <summary>Sends one reminder row as a mail (columns EMail/Empfaenger, Betreff/Subject, Text/Body).</summary>
-        private static bool SendMail(DataRow dr, out string msg)
-        {
-            try
-            {
-                string to = Column(dr, "EMail", "Empfaenger", "To");
-                if (string.IsNullOrEmpty(to)) { msg = "no recipient"; return false; }
-                using (var client = new SmtpClient(ConfigurationManager.AppSettings["SmtpServer"] ?? "127.0.0.1",
-                    int.Parse(ConfigurationManager.AppSettings["SmtpPort"] ?? "25")))
-                using (var mail = new MailMessage(ConfigurationManager.AppSettings["MailFrom"] ?? "timerservice@localhost", to,
-                    Column(dr, "Betreff", "Subject"), Column(dr, "Text", "Body")) { IsBodyHtml = true })
-                    client.Send(mail);
-                msg = string.Empty;
-                return true;
-            }
-            catch (Exception ex)
-            {
-                msg = ex.Message;
-                return false;
-            }
-        }
-
-        private static string Column(DataRow dr, params string[] names)
-        {
-            foreach (string n in names)
-                if (dr.Table.Columns.Contains(n) && !dr.IsNull(n)) return dr[n].ToString();
-            return null;
         }
     }
 }

@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using Midetec.eCLib;
 using Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler;
 using Midetec.eCLib.EventCal;
@@ -144,11 +148,124 @@ namespace Tests.ECLibSub
             var mgr = new TimerManager((DataRow dr, out string msg) => { msg = ""; return true; });
             mgr.LoadJobs(Settings(), Times());
 
-            ITimerJob job = mgr.GetJobs().Single();
-            Assert.IsType<TimerJob>(job);
-            Assert.Equal(1, job.PK);
-            Assert.Same(mgr, job.Owner);
-            Assert.Equal(new[] { new TimeSpan(8, 0, 0) }, job.Data.TimeChecker.ActivationTimes);
+            ITimerJob[] jobs = mgr.GetJobs();
+            Assert.Equal(new[] { 1, 3 }, jobs.Select(j => j.PK));
+            Assert.IsType<TimerJob>(jobs[0]);
+            Assert.IsType<CertificateGenJob>(jobs[1]);
+            Assert.Same(mgr, jobs[0].Owner);
+            Assert.Equal(new[] { new TimeSpan(8, 0, 0) }, jobs[0].Data.TimeChecker.ActivationTimes);
+        }
+
+        static DataTable OneJob(object jobType, string properties)
+        {
+            var dt = Settings();
+            dt.Columns.Add("Properties", typeof(string));
+            dt.Rows.Clear();
+            dt.Rows.Add(7, "Import", true, jobType, "CsvProc", false, properties);
+            return dt;
+        }
+
+        [Fact]
+        public void Timer_service_logs_the_job_types_it_has_no_class_for_and_creates_none()
+        {
+            var log = new List<string>();
+            var mgr = new TimerManager();
+            mgr.Logged += (s, text) => log.Add(text);
+            DataTable dt = OneJob((int)BL_TimerService.JobType.ClientDataJob, null);
+            dt.Rows.Add(8, "Offerten", true, (int)BL_TimerService.JobType.SAIQuotationGenerateJob, "Q", false, null);
+            dt.Rows.Add(9, "Neu", true, 99, "X", false, null);
+
+            mgr.LoadJobs(dt, null);
+
+            Assert.Empty(mgr.GetJobs());
+            Assert.Equal(new[]
+            {
+                "Job 7 'Import': job type ClientDataJob has no job class; the job is not run.",
+                "Job 8 'Offerten': the class of job type SAIQuotationGenerateJob is left out of the build; the job is not run.",
+                "Job 9 'Neu': job type 99 has no job class; the job is not run.",
+            }, log);
+        }
+
+        [Fact]
+        public void Timer_service_hands_a_csv_import_job_the_rows_of_the_file_its_settings_name()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "timer-import-" + Guid.NewGuid() + ".csv");
+            File.WriteAllText(file, "Artikel;Menge\r\n\"Weizen; Bio\";12\r\nHafer;3\r\n");
+            var mgr = new TimerManager();
+            mgr.LoadJobs(OneJob((int)BL_TimerService.JobType.CsvFileReaderJob, Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, string>
+            {
+                { "importFilename", file }, { "importTableName", "CsvImportArtikel" },
+                { "importProcedureName", "eCert_CsvImportArtikel@Import" }, { "FK_CsvImportFiles", Guid.NewGuid().ToString() }
+            })), null);
+            string msg;
+            try
+            {
+                // No SQL Server here: the import's first write fails after the file was read.
+                Assert.False(mgr.Run(mgr.GetJobs().Single(), out msg));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+            Assert.Equal("2 rows of " + file + " read; the import failed (see the log)", msg);
+        }
+
+        /// <summary>A mail server on 127.0.0.1 that takes one mail and returns the dialogue it saw.</summary>
+        static string ReceiveOneMail(TcpListener smtp)
+        {
+            using (TcpClient client = smtp.AcceptTcpClient())
+            using (NetworkStream stream = client.GetStream())
+            {
+                var reader = new StreamReader(stream);
+                var writer = new StreamWriter(stream) { AutoFlush = true, NewLine = "\r\n" };
+                var seen = new StringBuilder();
+                bool data = false;
+                writer.WriteLine("220 test");
+                for (string line; (line = reader.ReadLine()) != null;)
+                {
+                    seen.AppendLine(line);
+                    if (data)
+                    {
+                        if (line == ".") { data = false; writer.WriteLine("250 queued"); }
+                        continue;
+                    }
+                    string command = line.Length < 4 ? line : line.Substring(0, 4).ToUpperInvariant();
+                    if (command == "DATA") { data = true; writer.WriteLine("354 go on"); }
+                    else if (command == "QUIT") { writer.WriteLine("221 bye"); break; }
+                    else writer.WriteLine("250 ok");
+                }
+                return seen.ToString();
+            }
+        }
+
+        [Fact]
+        public void Timer_service_mails_a_reminder_row_to_the_recipient_in_An()
+        {
+            var smtp = new TcpListener(IPAddress.Loopback, 0);
+            smtp.Start();
+            try
+            {
+                System.Threading.Tasks.Task<string> received = System.Threading.Tasks.Task.Run(() => ReceiveOneMail(smtp));
+                var mgr = new TimerManager { SmtpPort = ((IPEndPoint)smtp.LocalEndpoint).Port };
+                var dt = new DataTable();
+                dt.Columns.Add("PK_Mail", typeof(Guid)); dt.Columns.Add("An"); dt.Columns.Add("Betreff"); dt.Columns.Add("Text");
+                DataRow row = dt.Rows.Add(Guid.NewGuid(), "pruefer@example.org", "Frist 2026", "<p>Bitte melden</p>");
+
+                string msg;
+                Assert.True(mgr.SendMail(row, out msg), msg);
+                Assert.True(received.Wait(10000));
+                Assert.Contains("RCPT TO:<pruefer@example.org>", received.Result);
+                Assert.Contains("Subject: Frist 2026", received.Result);
+                Assert.Contains("<p>Bitte melden</p>", received.Result);
+
+                row["An"] = DBNull.Value;
+                Assert.False(mgr.SendMail(row, out msg));
+                Assert.Equal("no recipient", msg);
+            }
+            finally
+            {
+                smtp.Stop();
+            }
         }
 
         [Fact]
@@ -161,6 +278,30 @@ namespace Tests.ECLibSub
             Assert.Equal(1, mgr.RunDueJobs(DateTime.Today.AddHours(8).AddSeconds(20)));
             // No SQL Server here: the job's data access fails and its message is kept.
             Assert.False(string.IsNullOrEmpty(mgr.LastMessages[1]));
+        }
+
+        [Fact]
+        public void Timer_service_report_function_fetches_the_template_of_its_args_from_the_document_manager()
+        {
+            IDataAccessLayerBase.ApplicationSettings.IsDesignMode = false;
+            IDataAccessLayerBase.DBConnectionInfo.SetConnection(IDataAccessLayerBase.DBConnectionInfo.DefaultDBConnection);
+            BusinessLayerBase.BusinessBaseObject.Ticket = new BusinessLayerBase.Authentication.TicketExt(Guid.NewGuid(), "de-DE");
+            var args = new CocTransfer.GeneratePDFArgs
+            {
+                fk_Documentvorlage = Guid.NewGuid().ToString(), filename = "CoC.pdf", betreff = "CoC transfer",
+                CoCTransferKeys = new CocTransfer.CoCTransferPdf { PK_CoCTransfer = Guid.NewGuid(), FK_PersonCertificateHolder = Guid.NewGuid() }
+            };
+            Midetec.Core.Diagnostics.RuntimeTracing.IsEnabled = true;
+            try
+            {
+                // No SQL Server here: the document manager's check of the template is where it stops.
+                Assert.Throws<System.Data.SqlClient.SqlException>(() => new TimerManager().CreateCocTransferPdf(args));
+            }
+            finally
+            {
+                Midetec.Core.Diagnostics.RuntimeTracing.IsEnabled = false;
+            }
+            Assert.Equal("exec eCert_CheckDocument@Sel", Midetec.Core.Diagnostics.RuntimeTracing.GetDbCalls().Last().SqlCall);
         }
     }
 }
