@@ -40,7 +40,7 @@ namespace Ecert.Onsite.UI.Controls
 
         private readonly HashSet<string> m_filteredColumns = new HashSet<string>();
         private readonly Dictionary<string, Dictionary<string, Image>> m_valueImages = new Dictionary<string, Dictionary<string, Image>>();
-        private readonly List<string> m_keyColumns = new List<string>();
+        private readonly HashSet<string> m_keyColumns = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private string m_checkBoxColumn;
         private string m_checkBoxDisabledColumn;
 
@@ -132,12 +132,13 @@ namespace Ecert.Onsite.UI.Controls
         }
 
         /// <summary>
-        /// Marks the columns identifying a row; they are hidden.
+        /// Marks the columns identifying a row; they are hidden. Keys match without regard to case,
+        /// as the grid's and the DataTable's own column lookups do.
         /// </summary>
         public void SetKeyColumns(params string[] columns)
         {
             m_keyColumns.Clear();
-            m_keyColumns.AddRange(columns);
+            m_keyColumns.UnionWith(columns);
             foreach (UltraGridColumn column in this.DisplayLayout.Bands[0].Columns)
             {
                 if (m_keyColumns.Contains(column.Key))
