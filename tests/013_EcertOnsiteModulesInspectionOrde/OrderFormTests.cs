@@ -170,6 +170,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 AddMemoAndDocumentTables(ds);
                 AddSanctionTables(ds);
                 AddChecklistTables(ds);
+                AddFinishTables(ds);
                 using (var stream = new MemoryStream())
                 {
                     storage.Save(stream);

@@ -39,6 +39,30 @@ namespace C1.Win.C1FlexGrid
 
         public C1FlexGridRenderer Renderer { get; set; }
 
+        /// <summary>
+        /// Binding generates a column per field; unbinding (null) drops the rows and keeps those
+        /// columns, unbound, with their names, types and settings (a later binding to the same
+        /// fields fills them again).
+        /// </summary>
+        public new object DataSource
+        {
+            get { return base.DataSource; }
+            set
+            {
+                if (value != null || base.DataSource == null)
+                {
+                    base.DataSource = value;
+                    return;
+                }
+                DataGridViewColumn[] kept = new DataGridViewColumn[base.Columns.Count];
+                foreach (DataGridViewColumn column in base.Columns)
+                    kept[column.Index] = (DataGridViewColumn)column.Clone();
+                base.DataSource = null;
+                base.Columns.Clear();
+                base.Columns.AddRange(kept);
+            }
+        }
+
         public bool AllowEditing
         {
             get { return !this.ReadOnly; }

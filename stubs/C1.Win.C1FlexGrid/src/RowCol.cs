@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace C1.Win.C1FlexGrid
@@ -88,13 +89,20 @@ namespace C1.Win.C1FlexGrid
         public object UserData { get; set; }
 
         /// <summary>
-        /// Shows the column at this position among the scrollable columns.
+        /// Shows the column at this position among the scrollable columns. Mono's DataGridView
+        /// sorts its columns by DisplayIndex and numbers them again, a column set to an index
+        /// already taken falling behind or before the holder by chance; so the columns go to the
+        /// end one after the other in their new order, past the last index.
         /// </summary>
         public void Move(int position)
         {
             if (m_column == null)
                 return;
-            m_column.DisplayIndex = Math.Max(0, Math.Min(position - m_grid.Cols.Fixed, m_grid.Columns.Count - 1));
+            List<DataGridViewColumn> order = m_grid.Columns.Cast<DataGridViewColumn>().OrderBy(c => c.DisplayIndex).ToList();
+            order.Remove(m_column);
+            order.Insert(Math.Max(0, Math.Min(position - m_grid.Cols.Fixed, order.Count)), m_column);
+            foreach (DataGridViewColumn column in order)
+                column.DisplayIndex = order.Count;
         }
     }
 
