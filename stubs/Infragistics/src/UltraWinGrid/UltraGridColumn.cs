@@ -1,5 +1,7 @@
 // Stand-in for Infragistics' UltraGridColumn (Infragistics is not available here): reads and writes
 // the DataGridView column it wraps; a column of a layout loaded from XML keeps its values itself.
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinGrid
@@ -125,7 +127,10 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         /// <summary>
-        /// The column's place among the shown columns.
+        /// The column's place among the shown columns. Mono's DataGridView sorts its columns by
+        /// DisplayIndex and numbers them again, a column set to an index already taken falling
+        /// behind or before the holder by chance; so the columns go to the end one after the
+        /// other in their new order, past the last index.
         /// </summary>
         public int VisiblePosition
         {
@@ -135,7 +140,13 @@ namespace Infragistics.Win.UltraWinGrid
                 if (m_column == null)
                     m_visiblePosition = value;
                 else if (m_column.DataGridView != null)
-                    m_column.DisplayIndex = System.Math.Max(0, System.Math.Min(value, m_column.DataGridView.Columns.Count - 1));
+                {
+                    List<DataGridViewColumn> order = m_column.DataGridView.Columns.Cast<DataGridViewColumn>().OrderBy(c => c.DisplayIndex).ToList();
+                    order.Remove(m_column);
+                    order.Insert(System.Math.Max(0, System.Math.Min(value, order.Count)), m_column);
+                    foreach (DataGridViewColumn column in order)
+                        column.DisplayIndex = order.Count;
+                }
             }
         }
 
