@@ -345,14 +345,18 @@ namespace C1.Win.C1FlexGrid
             }
         }
 
+        /// <summary>
+        /// The height of the rows; at least the font's height and 5 pixels, as Mono's text cells
+        /// draw no line that the cell's height (less border and margins) cuts.
+        /// </summary>
         public int DefaultSize
         {
             get { return m_grid.RowTemplate.Height; }
             set
             {
-                m_grid.RowTemplate.Height = value;
+                m_grid.RowTemplate.Height = Math.Max(value, m_grid.Font.Height + 5);
                 foreach (DataGridViewRow row in m_grid.GridRows)
-                    row.Height = value;
+                    row.Height = m_grid.RowTemplate.Height;
             }
         }
 
