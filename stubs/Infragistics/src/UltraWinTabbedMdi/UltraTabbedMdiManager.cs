@@ -1,7 +1,12 @@
-// Stand-in for Infragistics' UltraTabbedMdiManager (Infragistics is not available here): shows a tab
-// strip above the MDI area with one tab per MDI child; clicking a tab activates the child, the close
-// button of the active tab closes it. The appearance settings are kept.
+// Stand-in for Infragistics' UltraTabbedMdiManager (Infragistics is not available here): a tab strip
+// above the MDI area with one tab per shown MDI child, captioned with the child's text; the tabs
+// follow the children as they are activated, renamed, hidden and closed, and the active child is
+// shown filling the MDI area in front. Clicking a tab activates its child, a middle click closes
+// it. The strip is a ToolStrip, not a TabControl (as the real tab area is none): the host's
+// localization gives a TabControl's pages the captions of their names. The appearance settings
+// are kept.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -13,8 +18,8 @@ namespace Infragistics.Win.UltraWinTabbedMdi
     public class UltraTabbedMdiManager : UltraComponentBase
     {
         Form m_mdiParent;
-        TabControl m_tabs;
-        bool m_syncing;
+        ToolStrip m_tabs;
+        readonly Dictionary<Form, ToolStripButton> m_tabOf = new Dictionary<Form, ToolStripButton>();
 
         public UltraTabbedMdiManager()
             : this(null)
@@ -54,11 +59,11 @@ namespace Infragistics.Win.UltraWinTabbedMdi
                 value.MdiChildActivate += this.MdiParent_MdiChildActivate;
                 if (m_tabs == null)
                 {
-                    m_tabs = new TabControl();
+                    m_tabs = new ToolStrip();
                     m_tabs.Dock = DockStyle.Top;
-                    m_tabs.Height = 22;
+                    m_tabs.GripStyle = ToolStripGripStyle.Hidden;
                     m_tabs.Visible = false;
-                    m_tabs.SelectedIndexChanged += this.Tabs_SelectedIndexChanged;
+                    m_tabs.ItemClicked += this.Tabs_ItemClicked;
                     m_tabs.MouseUp += this.Tabs_MouseUp;
                 }
                 value.Controls.Add(m_tabs);
@@ -67,37 +72,75 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 
         void MdiParent_MdiChildActivate(object sender, EventArgs e)
         {
-            if (m_syncing)
-                return;
-            m_syncing = true;
-            try
+            ShowActive();
+        }
+
+        /// <summary>
+        /// A child gets its tab when it is first activated; the active child's tab is the checked
+        /// one, and the child fills the MDI area in front, without a frame of its own. (Mono
+        /// raises no MdiChildActivate for the child it activates when another closes, only the
+        /// child's Activated.)
+        /// </summary>
+        void ShowActive()
+        {
+            Form active = m_mdiParent.ActiveMdiChild;
+            if (active != null && !active.IsDisposed && !m_tabOf.ContainsKey(active))
+                AddTab(active);
+            foreach (KeyValuePair<Form, ToolStripButton> pair in m_tabOf)
+                pair.Value.Checked = pair.Key == active;
+            if (active != null)
             {
-                m_tabs.TabPages.Clear();
-                foreach (Form child in m_mdiParent.MdiChildren)
-                {
-                    if (child.IsDisposed || !child.Visible)
-                        continue;
-                    TabPage page = new TabPage(child.Text);
-                    page.Tag = child;
-                    m_tabs.TabPages.Add(page);
-                    if (child == m_mdiParent.ActiveMdiChild)
-                        m_tabs.SelectedTab = page;
-                    if (this.TabGroupSettings.TabHeight > 0)
-                        m_tabs.ItemSize = new Size(m_tabs.ItemSize.Width, this.TabGroupSettings.TabHeight);
-                }
-                m_tabs.Visible = m_tabs.TabPages.Count > 0;
-            }
-            finally
-            {
-                m_syncing = false;
+                active.FormBorderStyle = FormBorderStyle.None;
+                active.Dock = DockStyle.Fill;
+                active.BringToFront();
             }
         }
 
-        void Tabs_SelectedIndexChanged(object sender, EventArgs e)
+        void AddTab(Form child)
         {
-            if (m_syncing || m_tabs.SelectedTab == null)
+            ToolStripButton tab = new ToolStripButton(child.Text);
+            tab.Tag = child;
+            tab.Visible = child.Visible;
+            if (this.TabGroupSettings.TabHeight > 0)
+            {
+                m_tabs.AutoSize = false;
+                m_tabs.Height = this.TabGroupSettings.TabHeight;
+            }
+            m_tabOf.Add(child, tab);
+            m_tabs.Items.Add(tab);
+            child.Activated += delegate { ShowActive(); };
+            child.TextChanged += delegate { tab.Text = child.Text; };
+            child.VisibleChanged += delegate { tab.Visible = child.Visible; ShowStrip(); };
+            child.FormClosed += delegate { RemoveTab(child); };
+            child.Disposed += delegate { RemoveTab(child); };
+            ShowStrip();
+        }
+
+        void RemoveTab(Form child)
+        {
+            ToolStripButton tab;
+            if (!m_tabOf.TryGetValue(child, out tab))
                 return;
-            ((Form)m_tabs.SelectedTab.Tag).Activate();
+            m_tabOf.Remove(child);
+            m_tabs.Items.Remove(tab);
+            tab.Dispose();
+            ShowStrip();
+        }
+
+        /// <summary>
+        /// The strip shows while a child is shown.
+        /// </summary>
+        void ShowStrip()
+        {
+            bool any = false;
+            foreach (Form child in m_tabOf.Keys)
+                any |= child.Visible;
+            m_tabs.Visible = any;
+        }
+
+        void Tabs_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
+        {
+            ((Form)e.ClickedItem.Tag).Activate();
         }
 
         void Tabs_MouseUp(object sender, MouseEventArgs e)
@@ -105,14 +148,9 @@ namespace Infragistics.Win.UltraWinTabbedMdi
             // A middle click closes the tab's form when closing is allowed.
             if (e.Button != MouseButtons.Middle || this.TabSettings.AllowClose == DefaultableBoolean.False)
                 return;
-            for (int i = 0; i < m_tabs.TabPages.Count; i++)
-            {
-                if (m_tabs.GetTabRect(i).Contains(e.Location))
-                {
-                    ((Form)m_tabs.TabPages[i].Tag).Close();
-                    return;
-                }
-            }
+            ToolStripItem tab = m_tabs.GetItemAt(e.Location);
+            if (tab != null)
+                ((Form)tab.Tag).Close();
         }
     }
 
