@@ -15,6 +15,7 @@ using Ecert.Onsite.DocumentBase;
 using Ecert.Onsite.Modules.InspectionOrder;
 using Ecert.Onsite.Modules.InspectionOrder.Classes;
 using Ecert.Onsite.Modules.InspectionOrder.Commands;
+using Ecert.Onsite.Modules.InspectionOrder.InspectionPages;
 using Ecert.Onsite.UI;
 using Infragistics.Win.UltraWinGrid;
 using Tests.InspectionOrderService;
@@ -233,7 +234,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// The "DownloadOrder" command as the welcome page's download button runs it: the order
             /// and its document are chosen in the selection dialogs (AnswerDialogs); the order goes
             /// into the local store, and its row into the order list, and the document into the
-            /// order's folder.
+            /// order's folder; the order then opens from the list.
             /// </summary>
             private static string Download(HostForm host)
             {
@@ -243,8 +244,20 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 WaitFor(() => InspectionOrderStorage.Instance.Items.Any(i => i.ID == id) && UploadDownloadCounter.DownloadCounter == 0
                     && !Application.OpenForms.OfType<ProgressForm>().Any() && list.Rows.Count == 1);
                 string document = Directory.GetFiles(new Ecert.Onsite.Document.LocalPathBuilder().BuildLocalPath(id), "*Betriebsbeschreibung*").Single();
-                return InspectionOrderStorage.Instance.Load(id).Storage.Dt_HeaderData.Rows[0]["AuftragNr"] + ";" + File.ReadAllText(document).Length + ";"
-                    + string.Join(",", new[] { "InspectionNo", "CustomerName", "Inspector" }.Select(c => list.Rows[0].Cells[c].Value));
+                string row = string.Join(",", new[] { "InspectionNo", "CustomerName", "Inspector" }.Select(c => list.Rows[0].Cells[c].Value));
+                // Its finish page lists the inspection with its finish state.
+                list.ActiveRow = list.Rows[0];
+                ((ToolStripItem)Field(host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single(), "tsbOpen")).PerformClick();
+                var form = host.MdiChildren.OfType<InspectionOrderForm>().Single();
+                typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "Status / Journal" });
+                var finish = (C1.Win.C1FlexGrid.C1FlexGrid)Field(((Control)Field(form, "PageContainer")).Controls.OfType<FinishPage>().Single(), "grdFinish");
+                return InspectionOrderStorage.Instance.Load(id).Storage.Dt_HeaderData.Rows[0]["AuftragNr"] + ";" + File.ReadAllText(document).Length + ";" + row + ";"
+                    + finish.Rows[2]["Fullname"] + "," + finish.Rows[2]["KontrollorFertig"];
+            }
+
+            private static object Field(object owner, string name)
+            {
+                return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
             }
 
             /// <summary>
@@ -375,7 +388,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         {
             using (var server = new OnsiteServer())
             {
-                Assert.Equal("2026-001;58;2026-001,Hof Beispiel,Muster Anna", RunProgram(server, "download"));
+                Assert.Equal("2026-001;58;2026-001,Hof Beispiel,Muster Anna;Jahreskontrolle,False", RunProgram(server, "download"));
                 Assert.Equal(true, server.Stored("Orders.xml").Tables["Orders"].Rows[0]["Ausgechecked"]);
             }
         }
