@@ -90,6 +90,8 @@ namespace Infragistics.Win.UltraWinTabbedMdi
                 pair.Value.Checked = pair.Key == active;
             if (active != null)
             {
+                // A maximized child docked Fill resizes without end under Mono (a maximized report preview never showed).
+                active.WindowState = FormWindowState.Normal;
                 active.FormBorderStyle = FormBorderStyle.None;
                 active.Dock = DockStyle.Fill;
                 active.BringToFront();
