@@ -240,14 +240,15 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             {
                 Guid id = OnsiteServer.Order;
                 ServiceManager.Current.GetService<ICommandProviderService>().Execute("DownloadOrder", new DownloadOrderCommandArgument());
-                var list = (UltraGrid)host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single().Controls.Find("grdInspectionOrders", true)[0];
+                var welcome = host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single();
+                var list = (UltraGrid)welcome.Controls.Find("grdInspectionOrders", true)[0];
                 WaitFor(() => InspectionOrderStorage.Instance.Items.Any(i => i.ID == id) && UploadDownloadCounter.DownloadCounter == 0
                     && !Application.OpenForms.OfType<ProgressForm>().Any() && list.Rows.Count == 1);
                 string document = Directory.GetFiles(new Ecert.Onsite.Document.LocalPathBuilder().BuildLocalPath(id), "*Betriebsbeschreibung*").Single();
                 string row = string.Join(",", new[] { "InspectionNo", "CustomerName", "Inspector" }.Select(c => list.Rows[0].Cells[c].Value));
                 // Its finish page lists the inspection with its finish state.
                 list.ActiveRow = list.Rows[0];
-                ((ToolStripItem)Field(host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single(), "tsbOpen")).PerformClick();
+                ((ToolStripItem)Field(welcome, "tsbOpen")).PerformClick();
                 var form = host.MdiChildren.OfType<InspectionOrderForm>().Single();
                 typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "Status / Journal" });
                 var finish = (C1.Win.C1FlexGrid.C1FlexGrid)Field(((Control)Field(form, "PageContainer")).Controls.OfType<FinishPage>().Single(), "grdFinish");
@@ -307,7 +308,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 var list = host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single();
                 var grid = (UltraGrid)list.Controls.Find("grdInspectionOrders", true)[0];
                 grid.ActiveRow = grid.Rows.Single(r => ((InspectionOrderStorageItem)r.ListObject).ID == OnsiteServer.Order);
-                ((ToolStripItem)list.GetType().GetField("tsbPrint", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list)).PerformClick();
+                ((ToolStripItem)Field(list, "tsbPrint")).PerformClick();
                 Form preview = host.MdiChildren.Single(f => f.Name == "PreviewForm");
                 var report = (CrystalDecisions.CrystalReports.Engine.ReportDocument)preview.Controls.OfType<CrystalDecisions.Windows.Forms.CrystalReportViewer>().Single().ReportSource;
                 string pdf = Path.GetTempFileName();
