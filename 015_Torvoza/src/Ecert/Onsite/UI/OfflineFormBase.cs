@@ -105,13 +105,15 @@ namespace Ecert.Onsite.UI
         }
 
         /// <summary>
-        /// The form binds its data when it loads; nothing else calls DataBind (the order
-        /// selection, for one, fetches its inspectors there).
+        /// The form binds its data and is localized when it loads, before its Load handlers run;
+        /// nothing else calls DataBind (the order selection, for one, fetches its inspectors there)
+        /// or Localize (the order form builds its navigation from its workflow there).
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
             StyleManager.ApplyStyle(this, true);
             this.DataBind();
+            this.Localize();
             base.OnLoad(e);
         }
     }
