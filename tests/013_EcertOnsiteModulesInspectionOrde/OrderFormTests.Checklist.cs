@@ -24,7 +24,6 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             private static void AddChecklistTables(DataSet ds)
             {
                 Ensure(ds, "Waehrungen", "PK_Waehrung", typeof(int), "Bezeichnung_ISO", typeof(string)).Rows.Add(1, "EUR");
-                Ensure(ds, "KonZertWorkFlowMenu", "PK_MenueEintrag", typeof(Guid));
                 foreach (string st in new[] { "STKontrollbegleitungen", "STZeiteinheiten" })
                     Ensure(ds, st, "PK_ST", typeof(int), "Bezeichnung", typeof(string));
                 Ensure(ds, "SanktionsstufenModell", "PK_Sanktionsstufenmodell", typeof(Guid), "Sanktionsstufenmodell", typeof(string));

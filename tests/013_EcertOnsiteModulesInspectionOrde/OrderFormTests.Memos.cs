@@ -29,8 +29,6 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 ds.Tables["STMemoSubject"].Columns.Add("Reihung", typeof(int));
                 ds.Tables["STKategorien"].Rows.Add(3019010, "Allgemein");
                 ds.Tables["STNotizenWFStatus"].Rows.Add(3125926, "Offen");
-                // The entrance page looks up the workflow's notes menu once the order has notes.
-                Ensure(ds, "KonZertWorkFlowMenu", "ItemName", typeof(string));
                 AddDocumentTables(ds);
             }
 
@@ -73,11 +71,11 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                     dialog.ValidateChildren();
                     Field<Button>(dialog, "btnNotizenKategorien_OK").PerformClick();
                 });
-                typeof(MemosPage).GetMethod("AddNew_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Page<MemosPage>(form, "Notizen"), new object[] { null, EventArgs.Empty });
+                typeof(MemosPage).GetMethod("AddNew_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Page<MemosPage>(form, "Vorbereitung"), new object[] { null, EventArgs.Empty });
                 bool closed;
                 bool saved = SaveAndClose(form, out closed);
 
-                var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(Page<MemosPage>(OpenFromList(host, orderId), "Notizen"), "grdNotizen");
+                var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(Page<MemosPage>(OpenFromList(host, orderId), "Vorbereitung"), "grdNotizen");
                 Answer(saved, closed, string.Join(",", grid.Rows.Select(r => r.Cells["Betreff"].Value + ":" + r.Cells["Memo"].Value)));
             }
         }

@@ -167,6 +167,10 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 Table(ds, "Dokumente", "PK_Document", typeof(Guid), "FK_Objekt", typeof(Guid), "Filename", typeof(string), "Betreff", typeof(string), "Length", typeof(long));
                 Table(ds, "DocumentGruppe", "PK_DocumentGruppe", typeof(Guid), "FK_Document", typeof(Guid), "FK_ObjektKey", typeof(Guid));
                 Table(ds, "STFilemanagerForm", "PK_ST", typeof(int), "Bezeichnung", typeof(string)).Rows.Add(33, "Inspection");
+                // The pages the order's workflow names (the form's navigation), as the server sends them.
+                DataTable menu = Table(ds, "KonZertWorkFlowMenu", "PK_MenueEintrag", typeof(Guid), "ItemName", typeof(string), "Ebene", typeof(int));
+                foreach (string item in new[] { "Einstiegsseite", "Vorbereitung", "Notizen", "Checkliste", "Sanktions u. Fristenmanagement", "AZKontrolle", "Dokumente", "Validierung", "Status / Journal" })
+                    menu.Rows.Add(Guid.NewGuid(), item, item == "Notizen" ? 1 : 0);
                 AddMemoAndDocumentTables(ds);
                 AddSanctionTables(ds);
                 AddChecklistTables(ds);
@@ -324,9 +328,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         [Fact]
         public void TheListShowsTheLocalOrdersAndOpensOneWithItsPages()
         {
-            // The order's navigation groups; the entrance page is shown first.
-            Assert.Equal("Einstiegsseite,Vorbereitung,CustomFields,Notizen,Preferred times,Checkliste,Sanktions u. Fristenmanagement,AZKontrolle,"
-                + "Dokumente,Split Documents,ChecklistScoring,IFS_Rating,GRASP Erfüllungsgrad,Validierung,Status / Journal;EntrancePageWithMemoNotification",
+            // The navigation groups the order's workflow names; the entrance page is shown first.
+            Assert.Equal("Einstiegsseite,Vorbereitung,Checkliste,Sanktions u. Fristenmanagement,AZKontrolle,Dokumente,Validierung,Status / Journal;EntrancePageWithMemoNotification",
                 RunProgram("Open"));
         }
     }
