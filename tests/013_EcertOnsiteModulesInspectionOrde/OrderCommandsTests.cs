@@ -252,8 +252,11 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 var form = host.MdiChildren.OfType<InspectionOrderForm>().Single();
                 typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "Status / Journal" });
                 var finish = (C1.Win.C1FlexGrid.C1FlexGrid)Field(((Control)Field(form, "PageContainer")).Controls.OfType<FinishPage>().Single(), "grdFinish");
+                // Its navigation is what its workflow names (no custom fields), its caption ends with the customer.
+                var bar = (Infragistics.Win.UltraWinExplorerBar.UltraExplorerBar)Field(form, "NavigationBar");
+                string opened = bar.Groups.Exists("CustomFields") + "," + bar.Groups["Vorbereitung"].Items[0].Key + "," + form.Text.EndsWith(" Hof Beispiel");
                 return InspectionOrderStorage.Instance.Load(id).Storage.Dt_HeaderData.Rows[0]["AuftragNr"] + ";" + File.ReadAllText(document).Length + ";" + row + ";"
-                    + finish.Rows[2]["Fullname"] + "," + finish.Rows[2]["KontrollorFertig"];
+                    + finish.Rows[2]["Fullname"] + "," + finish.Rows[2]["KontrollorFertig"] + ";" + opened;
             }
 
             private static object Field(object owner, string name)
@@ -389,7 +392,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         {
             using (var server = new OnsiteServer())
             {
-                Assert.Equal("2026-001;58;2026-001,Hof Beispiel,Muster Anna;Jahreskontrolle,False", RunProgram(server, "download"));
+                Assert.Equal("2026-001;58;2026-001,Hof Beispiel,Muster Anna;Jahreskontrolle,False;False,Notizen,True", RunProgram(server, "download"));
                 Assert.Equal(true, server.Stored("Orders.xml").Tables["Orders"].Rows[0]["Ausgechecked"]);
             }
         }
