@@ -132,6 +132,9 @@ namespace Infragistics.Win.UltraWinExplorerBar
                 if (changing.Cancel)
                     return;
                 m_activeGroup = value;
+                // The active item belongs to the active group: another group's item is let go.
+                if (m_activeItem != null && m_activeItem.Group != value)
+                    m_activeItem = null;
                 if (this.ActiveGroupChanged != null)
                     this.ActiveGroupChanged(this, new GroupEventArgs(value));
             }
@@ -173,8 +176,8 @@ namespace Infragistics.Win.UltraWinExplorerBar
         }
 
         /// <summary>
-        /// A click on a group's node selects and reports the group, on an item's node activates
-        /// and reports the item.
+        /// A click on a group's node selects, activates and reports the group (unless the selection
+        /// is cancelled), on an item's node activates and reports the item.
         /// </summary>
         protected override void OnControlAdded(ControlEventArgs e)
         {
@@ -197,6 +200,9 @@ namespace Infragistics.Win.UltraWinExplorerBar
                 if (group == null)
                     return;
                 SelectGroup(group);
+                if (m_selectedGroup != group)
+                    return;
+                this.ActiveGroup = group;
                 if (this.GroupClick != null)
                     this.GroupClick(this, new GroupEventArgs(group));
             };
