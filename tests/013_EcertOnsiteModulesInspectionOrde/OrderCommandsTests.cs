@@ -90,6 +90,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         {
             private static readonly List<string> s_messages = new List<string>();
             private static readonly HashSet<Form> s_answered = new HashSet<Form>();
+            private static string s_reportColumns;
 
             public static void Install()
             {
@@ -176,6 +177,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                         var grid = (DataGridView)form.Controls.Find("grdReports", true)[0];
                         if (grid.Rows.Count > 0)
                         {
+                            s_reportColumns = string.Join(",", grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.Name));
                             grid.CurrentCell = grid.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
                             ((Button)form.Controls.Find("btnOK", true)[0]).PerformClick();
                         }
@@ -299,6 +301,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// The order list's "Import reports" (the report files and their configuration come
             /// from the server), then its print button on the selected order: the report chosen
             /// gets its data from the local order (the configured loader) and opens in the preview.
+            /// The chooser shows the report names only.
             /// </summary>
             private static string Print(HostForm host)
             {
@@ -315,7 +318,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 report.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, pdf);
                 string text = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(File.ReadAllBytes(pdf));
                 File.Delete(pdf);
-                return preview.Text + ";" + text.Contains("(@Sprache: EN-GB)") + ";" + (text.Contains(" | Hof Beispiel | ") && text.Contains(" | 2026-001 | Muster Anna | "));
+                return preview.Text + ";" + text.Contains("(@Sprache: EN-GB)") + ";" + (text.Contains(" | Hof Beispiel | ") && text.Contains(" | 2026-001 | Muster Anna | ")) + ";" + s_reportColumns;
             }
 
             /// <summary>
@@ -398,7 +401,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         public void TheInspectionReportIsPrintedFromTheLocalOrder()
         {
             using (var server = new OnsiteServer())
-                Assert.Equal("Standard/Kontrollbericht - Hof Beispiel;True;True", RunProgram(server, "print"));
+                Assert.Equal("Standard/Kontrollbericht - Hof Beispiel;True;True;Reportname", RunProgram(server, "print"));
         }
 
         [Fact]
