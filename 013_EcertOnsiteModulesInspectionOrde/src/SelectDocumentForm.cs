@@ -318,7 +318,10 @@ namespace Ecert.Onsite.Modules.InspectionOrder
 
 			LocalizationHelper.Localize(this, localizedForm);
 
-			Text = Text + " " +  No1 + " " + Name;
+			// Localized when it loads and again once its documents are listed: number and name are
+			// appended once.
+			if (!Text.EndsWith(" " + No1 + " " + Name))
+				Text = Text + " " +  No1 + " " + Name;
 		}
 
 		public override void DataBind()

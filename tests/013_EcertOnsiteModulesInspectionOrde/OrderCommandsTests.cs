@@ -90,6 +90,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         {
             private static readonly List<string> s_messages = new List<string>();
             private static readonly HashSet<Form> s_answered = new HashSet<Form>();
+            private static string s_documentsCaption;
 
             public static void Install()
             {
@@ -192,6 +193,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                         else if (grid.Rows.Count > 0 && ok.Enabled && (inspectors == null || inspectors.Enabled))
                         {
                             s_answered.Add(form);
+                            if (form is SelectDocumentForm)
+                                s_documentsCaption = form.Text;
                             grid.Rows[0].Cells["Selected"].Value = true;
                             form.BeginInvoke(new Action(ok.PerformClick));
                         }
@@ -234,7 +237,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// The "DownloadOrder" command as the welcome page's download button runs it: the order
             /// and its document are chosen in the selection dialogs (AnswerDialogs); the order goes
             /// into the local store, and its row into the order list, and the document into the
-            /// order's folder; the order then opens from the list.
+            /// order's folder; the order then opens from the list. The document dialog's caption
+            /// names the order once, though the dialog is localized twice.
             /// </summary>
             private static string Download(HostForm host)
             {
@@ -253,7 +257,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "Status / Journal" });
                 var finish = (C1.Win.C1FlexGrid.C1FlexGrid)Field(((Control)Field(form, "PageContainer")).Controls.OfType<FinishPage>().Single(), "grdFinish");
                 return InspectionOrderStorage.Instance.Load(id).Storage.Dt_HeaderData.Rows[0]["AuftragNr"] + ";" + File.ReadAllText(document).Length + ";" + row + ";"
-                    + finish.Rows[2]["Fullname"] + "," + finish.Rows[2]["KontrollorFertig"];
+                    + finish.Rows[2]["Fullname"] + "," + finish.Rows[2]["KontrollorFertig"] + ";" + s_documentsCaption;
             }
 
             private static object Field(object owner, string name)
@@ -389,7 +393,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         {
             using (var server = new OnsiteServer())
             {
-                Assert.Equal("2026-001;58;2026-001,Hof Beispiel,Muster Anna;Jahreskontrolle,False", RunProgram(server, "download"));
+                Assert.Equal("2026-001;58;2026-001,Hof Beispiel,Muster Anna;Jahreskontrolle,False;SelectDocumentForm  Hof Beispiel ( No. 2026-001 )", RunProgram(server, "download"));
                 Assert.Equal(true, server.Stored("Orders.xml").Tables["Orders"].Rows[0]["Ausgechecked"]);
             }
         }
