@@ -140,9 +140,15 @@ namespace Infragistics.Win.UltraWinTabbedMdi
             m_tabs.Visible = any;
         }
 
+        /// <summary>
+        /// A tab activates its child; the strip's overflow button, shown once the tabs no longer
+        /// fit, has no child.
+        /// </summary>
         void Tabs_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
-            ((Form)e.ClickedItem.Tag).Activate();
+            Form child = e.ClickedItem.Tag as Form;
+            if (child != null)
+                child.Activate();
         }
 
         void Tabs_MouseUp(object sender, MouseEventArgs e)
