@@ -91,6 +91,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             private static readonly List<string> s_messages = new List<string>();
             private static readonly HashSet<Form> s_answered = new HashSet<Form>();
             private static string s_reportColumns;
+            private static string s_documentsCaption;
 
             public static void Install()
             {
@@ -194,6 +195,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                         else if (grid.Rows.Count > 0 && ok.Enabled && (inspectors == null || inspectors.Enabled))
                         {
                             s_answered.Add(form);
+                            if (form is SelectDocumentForm)
+                                s_documentsCaption = form.Text;
                             grid.Rows[0].Cells["Selected"].Value = true;
                             form.BeginInvoke(new Action(ok.PerformClick));
                         }
@@ -236,7 +239,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// The "DownloadOrder" command as the welcome page's download button runs it: the order
             /// and its document are chosen in the selection dialogs (AnswerDialogs); the order goes
             /// into the local store, and its row into the order list, and the document into the
-            /// order's folder; the order then opens from the list.
+            /// order's folder; the order then opens from the list. The document dialog's caption
+            /// names the order once, though the dialog is localized twice.
             /// </summary>
             private static string Download(HostForm host)
             {
@@ -258,7 +262,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 var bar = (Infragistics.Win.UltraWinExplorerBar.UltraExplorerBar)Field(form, "NavigationBar");
                 string opened = bar.Groups.Exists("CustomFields") + "," + bar.Groups["Vorbereitung"].Items[0].Key + "," + form.Text.EndsWith(" Hof Beispiel");
                 return InspectionOrderStorage.Instance.Load(id).Storage.Dt_HeaderData.Rows[0]["AuftragNr"] + ";" + File.ReadAllText(document).Length + ";" + row + ";"
-                    + finish.Rows[2]["Fullname"] + "," + finish.Rows[2]["KontrollorFertig"] + ";" + opened;
+                    + finish.Rows[2]["Fullname"] + "," + finish.Rows[2]["KontrollorFertig"] + ";" + opened + ";" + s_documentsCaption;
             }
 
             private static object Field(object owner, string name)
@@ -395,7 +399,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         {
             using (var server = new OnsiteServer())
             {
-                Assert.Equal("2026-001;58;2026-001,Hof Beispiel,Muster Anna;Jahreskontrolle,False;False,Notizen,True", RunProgram(server, "download"));
+                Assert.Equal("2026-001;58;2026-001,Hof Beispiel,Muster Anna;Jahreskontrolle,False;False,Notizen,True;Documents  Hof Beispiel ( No. 2026-001 )", RunProgram(server, "download"));
                 Assert.Equal(true, server.Stored("Orders.xml").Tables["Orders"].Rows[0]["Ausgechecked"]);
             }
         }
