@@ -239,12 +239,15 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// The "DownloadOrder" command as the welcome page's download button runs it: the order
             /// and its document are chosen in the selection dialogs (AnswerDialogs); the order goes
             /// into the local store, and its row into the order list, and the document into the
-            /// order's folder; the order then opens from the list. The document dialog's caption
-            /// names the order once, though the dialog is localized twice.
+            /// order's folder; the order then opens from the list. With the server's localization
+            /// (the start's update) the document dialog's caption names the order once, though the
+            /// dialog is localized twice.
             /// </summary>
             private static string Download(HostForm host)
             {
                 Guid id = OnsiteServer.Order;
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("ImportSystemFiles", new ImportSystemFilesCommandArgument(true, false, false));
+                WaitFor(() => !Application.OpenForms.OfType<ProgressForm>().Any());
                 ServiceManager.Current.GetService<ICommandProviderService>().Execute("DownloadOrder", new DownloadOrderCommandArgument());
                 var welcome = host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single();
                 var list = (UltraGrid)welcome.Controls.Find("grdInspectionOrders", true)[0];
