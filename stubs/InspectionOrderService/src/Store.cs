@@ -145,11 +145,14 @@ namespace InspectionOrderServiceStub
                             target.Rows.Remove(existing);
                         continue;
                     }
-                    if (existing == null)
-                        existing = target.Rows.Add();
+                    // A new row is filled before it is added, so a primary key column that
+                    // allows no nulls has its value then.
+                    DataRow filled = existing ?? target.NewRow();
                     foreach (DataColumn column in source.Columns)
                         if (target.Columns.Contains(column.ColumnName))
-                            existing[column.ColumnName] = row[column];
+                            filled[column.ColumnName] = row[column];
+                    if (existing == null)
+                        target.Rows.Add(filled);
                 }
             }
             foreach (DataTable table in stored.Tables)
