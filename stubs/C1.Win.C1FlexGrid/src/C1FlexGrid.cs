@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace C1.Win.C1FlexGrid
@@ -60,6 +61,39 @@ namespace C1.Win.C1FlexGrid
                 base.DataSource = null;
                 base.Columns.Clear();
                 base.Columns.AddRange(kept);
+            }
+        }
+
+        /// <summary>
+        /// Mono's DataGridView binds again and generates its bound columns anew once its handle is
+        /// created, e.g. when a form bound in its constructor is shown; the settings made on the
+        /// columns before (shown, width, order, caption, editing, data map) stay, as in C1.
+        /// </summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            Dictionary<string, DataGridViewColumn> before = new Dictionary<string, DataGridViewColumn>();
+            foreach (DataGridViewColumn column in base.Columns)
+                before[column.Name] = column;
+            base.OnHandleCreated(e);
+            DataGridViewColumn old;
+            foreach (DataGridViewColumn column in base.Columns.Cast<DataGridViewColumn>().OrderBy(c => before.TryGetValue(c.Name, out old) ? old.DisplayIndex : int.MaxValue).ToList())
+            {
+                if (!before.TryGetValue(column.Name, out old) || old == column)
+                    continue;
+                column.Visible = old.Visible;
+                column.Width = old.Width;
+                column.HeaderText = old.HeaderText;
+                column.ReadOnly = old.ReadOnly;
+                column.DisplayIndex = base.Columns.Count;
+                Column wrapper;
+                if (m_cols.TryGetValue(old, out wrapper))
+                {
+                    Column moved = GetColumn(column);
+                    moved.DataMap = wrapper.DataMap;
+                    moved.ComboList = wrapper.ComboList;
+                    moved.UserData = wrapper.UserData;
+                    m_cols.Remove(old);
+                }
             }
         }
 
