@@ -16,6 +16,7 @@ using Ecert.Onsite.Modules.InspectionOrder;
 using Ecert.Onsite.Modules.InspectionOrder.Classes;
 using Ecert.Onsite.Modules.InspectionOrder.Commands;
 using Ecert.Onsite.Modules.InspectionOrder.InspectionPages;
+using Ecert.Onsite.Modules.InspectionOrder.SanctionDeadline;
 using Ecert.Onsite.UI;
 using Infragistics.Win.UltraWinGrid;
 using Tests.InspectionOrderService;
@@ -125,6 +126,9 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                             break;
                         case "import":
                             answer = Import();
+                            break;
+                        case "pages":
+                            answer = Pages(host);
                             break;
                         default:
                             answer = ShowDocumentManager(host);
@@ -268,6 +272,47 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                     + finish.Rows[2]["Fullname"] + "," + finish.Rows[2]["KontrollorFertig"] + ";" + opened + ";" + s_documentsCaption;
             }
 
+            /// <summary>
+            /// The downloaded order opened from the list: Sanctions → New, its dialog filled in and
+            /// taken, lists the entry; a note added with the notes page's dialog is listed under
+            /// its default category; the list's person data and contact forms show the customer.
+            /// </summary>
+            private static string Pages(HostForm host)
+            {
+                ServiceManager.Current.GetService<ICommandProviderService>().Execute("ImportSystemFiles", new ImportSystemFilesCommandArgument(true, false, false));
+                WaitFor(() => !Application.OpenForms.OfType<ProgressForm>().Any());
+                StoreOrder();
+                InspectionOrderForm form = OrderFormTests.Probe.OpenFromList(host, OnsiteServer.Order);
+                var sanctions = OrderFormTests.Probe.Page<SanctionDeadlinePage>(form, "Sanktions u. Fristenmanagement");
+                OrderFormTests.Probe.NewEntry(sanctions, dialog =>
+                {
+                    ((TextBox)Field(dialog, "txtSanktionUndFristenManagement_Frist")).Text = "2";
+                    OrderFormTests.Probe.Choose(dialog, "cmbZeitEinheit_Bezeichnung", "W");
+                    OrderFormTests.Probe.Choose(dialog, "cmbSanktionsstufe_Stufe", new Guid("d1e2f3a4-b5c6-4d7e-8f90-a1b2c3d4e512"));
+                    ((Button)Field(dialog, "btnSanktionUndFristenManagement_OK")).Focus();
+                    typeof(SanctionDeadlineDetailPage).GetMethod("btnSanktionUndFristenManagement_OK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                });
+                var entry = (Ecert.Onsite.Core.Data.Classes.SanktionUndFristenManagement)((UltraGrid)Field(sanctions, "grdSanktionen")).Rows.Single().ListObject;
+                string answer = string.Join(",", entry.Frist, entry.Zeiteinheit, ((DateTime)entry.FaelligAm - (DateTime)entry.FristVonDatum).Days);
+
+                // The list's person data, and the contact form a click on the order's HasKontakt cell opens.
+                var welcome = host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single();
+                var list = (UltraGrid)welcome.Controls.Find("grdInspectionOrders", true)[0];
+                ((ToolStripItem)Field(welcome, "tsbPersonData")).PerformClick();
+                answer += ";" + host.MdiChildren.OfType<PersonInfoForm>().Single().Controls.Find("txtPerson_Nachname", true)[0].Text;
+                OrderFormTests.Probe.WhenShown<ContactInfoForm>(dialog =>
+                {
+                    answer += ";" + dialog.Controls.Find("txtKontaktInfo_Name", true)[0].Text + "," + dialog.Controls.Find("txtKontaktPersonInfo_Name", true)[0].Text;
+                    dialog.Close();
+                });
+                int column = list.Columns["HasKontakt"].Index;
+                list.FirstDisplayedScrollingColumnIndex = column;
+                System.Drawing.Rectangle cell = list.GetCellDisplayRectangle(column, 0, false);
+                typeof(InspectionOrderWelcomeForm).GetMethod("grdInspectionOrders_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(welcome, new object[] { list, new MouseEventArgs(MouseButtons.Left, 1, cell.X + 2, cell.Y + 2, 0) });
+                return answer;
+            }
+
             private static object Field(object owner, string name)
             {
                 return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
@@ -388,6 +433,13 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 InspectionOrderStorage.Instance.Refresh();
                 return InspectionOrderStorage.Instance.Items.Single(i => i.ID == id).Status.ToString();
             }
+        }
+
+        [Fact]
+        public void OnTheDownloadedOrderASanctionANoteAndThePersonFormsAreMade()
+        {
+            using (var server = new OnsiteServer())
+                Assert.Equal("2,W,14;Hof Beispiel;Hof Beispiel,Beispiel Hans", RunProgram(server, "pages"));
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
 {
     public partial class OrderFormTests
     {
-        private static partial class Probe
+        internal static partial class Probe
         {
             /// <summary>
             /// What the checklist page reads beyond the points (as its loader, ChecklistenDaten,

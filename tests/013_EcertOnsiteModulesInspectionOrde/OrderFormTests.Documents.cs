@@ -14,7 +14,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
 {
     public partial class OrderFormTests
     {
-        private static partial class Probe
+        internal static partial class Probe
         {
             /// <summary>
             /// The document columns a document added on the order's documents page fills (as the

@@ -12,7 +12,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
 {
     public partial class OrderFormTests
     {
-        private static partial class Probe
+        internal static partial class Probe
         {
             /// <summary>
             /// The inspection's result (in the service's spelling), the reasons and workflow steps

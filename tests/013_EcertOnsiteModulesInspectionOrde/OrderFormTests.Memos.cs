@@ -14,7 +14,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
 {
     public partial class OrderFormTests
     {
-        private static partial class Probe
+        internal static partial class Probe
         {
             /// <summary>
             /// The memo columns and lists the notes page and its dialog read beyond the note itself;

@@ -13,7 +13,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
 {
     public partial class OrderFormTests
     {
-        private static partial class Probe
+        internal static partial class Probe
         {
             private static readonly Guid SanctionModel = new Guid("5a2c3d4e-0000-4000-8000-000000000001"), SanctionLevel = new Guid("5a2c3d4e-0000-4000-8000-000000000002"),
                 Responsibility = new Guid("5a2c3d4e-0000-4000-8000-000000000003");
@@ -48,7 +48,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// <summary>
             /// A choice in a list of the dialog, committed as a user's pick does.
             /// </summary>
-            private static void Choose(Form dialog, string combo, object value)
+            internal static void Choose(Form dialog, string combo, object value)
             {
                 var box = Field<ComboBox>(dialog, combo);
                 box.Focus();
@@ -59,7 +59,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// <summary>
             /// The page's "New" button clicked and its dialog worked by <paramref name="fill"/> once it shows.
             /// </summary>
-            private static void NewEntry(SanctionDeadlinePage page, Action<SanctionDeadlineDetailPage> fill)
+            internal static void NewEntry(SanctionDeadlinePage page, Action<SanctionDeadlineDetailPage> fill)
             {
                 string error = null;
                 WhenShown<SanctionDeadlineDetailPage>(dialog =>

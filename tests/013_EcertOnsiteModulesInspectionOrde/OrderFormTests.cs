@@ -31,7 +31,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             return OnsiteProgramDomain.Run(ProfileName, probe, Probe.Install);
         }
 
-        private static partial class Probe
+        internal static partial class Probe
         {
             public static void Install()
             {
@@ -62,7 +62,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 AppDomain.CurrentDomain.SetData("answer", string.Join(";", values));
             }
 
-            private static T Field<T>(object form, string name)
+            internal static T Field<T>(object form, string name)
             {
                 return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
             }
@@ -188,7 +188,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// The order list the module opens when it attaches shows the order; its Open button
             /// opens it in the order form.
             /// </summary>
-            private static InspectionOrderForm OpenFromList(HostForm host, Guid orderId)
+            internal static InspectionOrderForm OpenFromList(HostForm host, Guid orderId)
             {
                 var list = host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single();
                 var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(list, "grdInspectionOrders");
@@ -242,7 +242,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// <summary>
             /// The order's page of a navigation group, opened as a click on the group does.
             /// </summary>
-            private static T Page<T>(InspectionOrderForm form, string group) where T : Control
+            internal static T Page<T>(InspectionOrderForm form, string group) where T : Control
             {
                 typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { group });
                 return Field<Control>(form, "PageContainer").Controls.OfType<T>().Single();
@@ -252,7 +252,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             /// A dialog worked by <paramref name="work"/> once it shows (it is modal: a timer of the
             /// window's thread finds it).
             /// </summary>
-            private static void WhenShown<T>(Action<T> work) where T : Form
+            internal static void WhenShown<T>(Action<T> work) where T : Form
             {
                 var timer = new Timer { Interval = 50 };
                 timer.Tick += delegate
