@@ -294,6 +294,13 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 });
                 var entry = (Ecert.Onsite.Core.Data.Classes.SanktionUndFristenManagement)((UltraGrid)Field(sanctions, "grdSanktionen")).Rows.Single().ListObject;
                 string answer = string.Join(",", entry.Frist, entry.Zeiteinheit, ((DateTime)entry.FaelligAm - (DateTime)entry.FristVonDatum).Days);
+                // Leaving a page with changes asks to save them: saved first, as the answer "Yes" does.
+                form.Save();
+                var memos = OrderFormTests.Probe.Page<MemosPage>(form, "Vorbereitung");
+                OrderFormTests.Probe.AddMemo(memos, "Stall", "Boden nass");
+                // Saved, so that the program's end asks nothing.
+                form.Save();
+                answer += ";" + string.Join(",", ((UltraGrid)Field(memos, "grdNotizen")).Rows.Select(r => r.Cells["Betreff"].Value));
 
                 // The list's person data, and the contact form a click on the order's HasKontakt cell opens.
                 var welcome = host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single();
@@ -439,7 +446,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         public void OnTheDownloadedOrderASanctionANoteAndThePersonFormsAreMade()
         {
             using (var server = new OnsiteServer())
-                Assert.Equal("2,W,14;Hof Beispiel;Hof Beispiel,Beispiel Hans", RunProgram(server, "pages"));
+                Assert.Equal("2,W,14;Hof,Stall;Hof Beispiel;Hof Beispiel,Beispiel Hans", RunProgram(server, "pages"));
         }
 
         [Fact]

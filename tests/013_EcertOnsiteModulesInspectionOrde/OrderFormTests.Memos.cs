@@ -56,6 +56,21 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
+            /// A note added with the page's add button, its dialog filled in and confirmed.
+            /// </summary>
+            internal static void AddMemo(MemosPage page, string subject, string text)
+            {
+                WhenShown<frmEditMemos>(dialog =>
+                {
+                    Field<TextBox>(dialog, "txtBetreff").Text = subject;
+                    Field<TextBox>(dialog, "txtNotizAnzeige").Text = text;
+                    dialog.ValidateChildren();
+                    Field<Button>(dialog, "btnNotizenKategorien_OK").PerformClick();
+                });
+                typeof(MemosPage).GetMethod("AddNew_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty });
+            }
+
+            /// <summary>
             /// A note added with the page's add button (its dialog filled in and confirmed), the
             /// order saved and closed, opened again from the list.
             /// </summary>
@@ -64,14 +79,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 ImportMemoTexts();
                 Guid orderId = WriteOrder();
                 InspectionOrderForm form = OpenFromList(host, orderId);
-                WhenShown<frmEditMemos>(dialog =>
-                {
-                    Field<TextBox>(dialog, "txtBetreff").Text = "Stall";
-                    Field<TextBox>(dialog, "txtNotizAnzeige").Text = "Boden nass";
-                    dialog.ValidateChildren();
-                    Field<Button>(dialog, "btnNotizenKategorien_OK").PerformClick();
-                });
-                typeof(MemosPage).GetMethod("AddNew_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Page<MemosPage>(form, "Vorbereitung"), new object[] { null, EventArgs.Empty });
+                AddMemo(Page<MemosPage>(form, "Vorbereitung"), "Stall", "Boden nass");
                 bool closed;
                 bool saved = SaveAndClose(form, out closed);
 
