@@ -1,5 +1,6 @@
 // Stand-in for Infragistics.Win.Misc's UltraGroupBox (Infragistics is not available here): a GroupBox
-// whose header appearance gives the caption colour.
+// whose header appearance gives the caption's colours; the children keep their own.
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace Infragistics.Win.Misc
@@ -19,11 +20,25 @@ namespace Infragistics.Win.Misc
         public UltraGroupBox()
         {
             this.HeaderAppearance = new Appearance();
-            this.HeaderAppearance.Changed += delegate
-            {
-                if (!this.HeaderAppearance.ForeColor.IsEmpty)
-                    this.ForeColor = this.HeaderAppearance.ForeColor;
-            };
+            this.HeaderAppearance.Changed += delegate { this.Invalidate(); };
+        }
+
+        /// <summary>
+        /// The frame, and the caption on it in the header's colours (where set).
+        /// </summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            int top = this.Font.Height / 2;
+            using (Pen pen = new Pen(SystemColors.ControlDark))
+                e.Graphics.DrawRectangle(pen, 0, top, this.Width - 1, this.Height - top - 1);
+            if (string.IsNullOrEmpty(this.Text))
+                return;
+            Size size = TextRenderer.MeasureText(e.Graphics, this.Text, this.Font);
+            Rectangle caption = new Rectangle(6, 0, System.Math.Min(size.Width, this.Width - 12), this.Font.Height);
+            using (SolidBrush brush = new SolidBrush(this.HeaderAppearance.BackColor.IsEmpty ? this.BackColor : this.HeaderAppearance.BackColor))
+                e.Graphics.FillRectangle(brush, caption);
+            TextRenderer.DrawText(e.Graphics, this.Text, this.Font, caption,
+                this.HeaderAppearance.ForeColor.IsEmpty ? this.ForeColor : this.HeaderAppearance.ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
         }
 
         public Appearance HeaderAppearance { get; private set; }
