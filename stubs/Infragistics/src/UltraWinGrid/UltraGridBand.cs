@@ -149,9 +149,12 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
+        /// <summary>
+        /// Whether a column has the key, whatever its case (as the indexer finds it).
+        /// </summary>
         public bool Exists(string key)
         {
-            return m_columns.Exists(c => c.Key == key);
+            return m_columns.Exists(c => string.Equals(c.Key, key, StringComparison.OrdinalIgnoreCase));
         }
 
         public IEnumerator<UltraGridColumn> GetEnumerator()
