@@ -39,7 +39,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
 
             /// <summary>
             /// A file on disk added with the documents page's add button (its dialog given the file,
-            /// as the file dialog's OK gives it, and confirmed), the order saved and closed, opened again.
+            /// as the file dialog's OK gives it, and confirmed), the order saved and closed, opened again;
+            /// the page hides the document's object and person keys (named ObjektID, PersonID there).
             /// </summary>
             private static void AddDocument(HostForm host)
             {
@@ -59,14 +60,15 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
 
                 var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(Page<Documents>(OpenFromList(host, orderId), "Dokumente"), "grdDocuments");
                 var document = (Document)grid.Rows.Single().ListObject;
-                Answer(saved, closed, document.Name, File.ReadAllText(new LocalDocumentInspector().ConvertDocumentToFileName(document)));
+                Answer(saved, closed, document.Name, File.ReadAllText(new LocalDocumentInspector().ConvertDocumentToFileName(document)),
+                    string.Join(",", new[] { "ObjektId", "PersonId" }.Where(k => grid.DisplayLayout.Bands[0].Columns[k].Hidden)));
             }
         }
 
         [Fact]
         public void AFileAddedOnTheDocumentsPageIsSavedWithTheOrderAndListedWhenItOpensAgain()
         {
-            Assert.Equal("True;True;Stallplan.txt;Stall 1: Kühe", RunProgram("AddDocument"));
+            Assert.Equal("True;True;Stallplan.txt;Stall 1: Kühe;ObjektId,PersonId", RunProgram("AddDocument"));
         }
     }
 }

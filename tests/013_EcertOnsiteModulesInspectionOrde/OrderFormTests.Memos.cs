@@ -57,7 +57,8 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
 
             /// <summary>
             /// A note added with the page's add button (its dialog filled in and confirmed), the
-            /// order saved and closed, opened again from the list.
+            /// order saved and closed, opened again from the list; the columns the page hides stay
+            /// hidden once its category filter has bound the notes again.
             /// </summary>
             private static void Memo(HostForm host)
             {
@@ -76,14 +77,15 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 bool saved = SaveAndClose(form, out closed);
 
                 var grid = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(Page<MemosPage>(OpenFromList(host, orderId), "Vorbereitung"), "grdNotizen");
-                Answer(saved, closed, string.Join(",", grid.Rows.Select(r => r.Cells["Betreff"].Value + ":" + r.Cells["Memo"].Value)));
+                Answer(saved, closed, string.Join(",", grid.Rows.Select(r => r.Cells["Betreff"].Value + ":" + r.Cells["Memo"].Value)),
+                    string.Join(",", new[] { "ID", "PersonId", "SubjectText", "IsDeleted" }.Where(k => grid.DisplayLayout.Bands[0].Columns[k].Hidden)));
             }
         }
 
         [Fact]
         public void AMemoAddedOnTheNotesPageIsSavedAndListedWhenTheOrderOpensAgain()
         {
-            Assert.Equal("True;True;Stall:Boden nass", RunProgram("Memo"));
+            Assert.Equal("True;True;Stall:Boden nass;ID,PersonId,SubjectText,IsDeleted", RunProgram("Memo"));
         }
     }
 }

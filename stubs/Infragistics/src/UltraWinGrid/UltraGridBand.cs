@@ -1,10 +1,12 @@
 // Stand-in for Infragistics' UltraGridBand (Infragistics is not available here): its columns are the
 // DataGridView columns of the grid, each wrapped once (or, for a layout loaded from XML, the columns
-// read); its filters hide the rows that fail them, its sorted columns sort the grid.
+// read); its filters hide the rows that fail them, its sorted columns sort the grid. Columns the
+// grid makes anew for the same keys keep their settings.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinGrid
@@ -52,6 +54,60 @@ namespace Infragistics.Win.UltraWinGrid
 
                 return new ColumnsCollection(columns);
             }
+        }
+
+        /// <summary>
+        /// The columns the grid made anew keep the settings of those before of the same key (shown,
+        /// width, caption, tip, read-only, sorting, place, fixed) and their UltraGridColumns, as the
+        /// UltraGrid keeps its layout while the bound schema is unchanged.
+        /// </summary>
+        internal void KeepColumnSettings(List<DataGridViewColumn> before)
+        {
+            List<DataGridViewColumn> order = new List<DataGridViewColumn>();
+            List<DataGridViewColumn> fixedColumns = new List<DataGridViewColumn>();
+            foreach (DataGridViewColumn old in before)
+            {
+                if (m_grid.Columns.Contains(old))
+                {
+                    order.Add(old);
+                    continue;
+                }
+                if (!m_grid.Columns.Contains(old.Name))
+                    continue;
+                DataGridViewColumn column = m_grid.Columns[old.Name];
+                column.Visible = old.Visible;
+                if (old.AutoSizeMode != DataGridViewAutoSizeColumnMode.Fill)
+                    column.Width = old.Width;
+                column.HeaderText = old.HeaderText;
+                column.ToolTipText = old.ToolTipText;
+                column.ReadOnly = old.ReadOnly;
+                column.SortMode = old.SortMode;
+                if (old.HeaderCell.HasStyle)
+                    column.HeaderCell.Style = old.HeaderCell.Style;
+                if (old.Frozen)
+                    fixedColumns.Add(column);
+                UltraGridColumn wrapper;
+                if (m_columns.TryGetValue(old, out wrapper))
+                {
+                    m_columns.Remove(old);
+                    wrapper.Attach(column);
+                    m_columns[column] = wrapper;
+                }
+                order.Add(column);
+            }
+            List<DataGridViewColumn> shown = new List<DataGridViewColumn>();
+            foreach (DataGridViewColumn column in m_grid.Columns)
+                shown.Add(column);
+            shown.Sort((a, b) => a.DisplayIndex.CompareTo(b.DisplayIndex));
+            order.AddRange(shown.FindAll(c => !order.Contains(c)));
+            // To the end one after the other, as VisiblePosition places a column.
+            if (order.Count == shown.Count && !order.SequenceEqual(shown))
+            {
+                foreach (DataGridViewColumn column in order)
+                    column.DisplayIndex = order.Count;
+            }
+            foreach (DataGridViewColumn column in fixedColumns)
+                column.Frozen = true;
         }
 
         internal void AddDetachedColumn(UltraGridColumn column)

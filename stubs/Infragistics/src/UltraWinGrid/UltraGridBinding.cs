@@ -1,7 +1,8 @@
 // Stand-in for Infragistics' UltraGrid (Infragistics is not available here): its binding. The
 // DataMember stays when the DataSource is set after it (Mono's DataGridView clears it then), and a
 // DataSet bound with a member naming none of its tables shows its first table, as the UltraGrid
-// shows a DataSet's first table as its root band.
+// shows a DataSet's first table as its root band. Columns of the same key keep their settings when
+// the source is set again.
 using System.Data;
 using System.Windows.Forms;
 
@@ -16,8 +17,10 @@ namespace Infragistics.Win.UltraWinGrid
             get { return base.DataSource; }
             set
             {
+                RememberColumns();
                 base.DataSource = value;
                 Bind();
+                m_columnsBefore = null;
             }
         }
 
@@ -26,8 +29,10 @@ namespace Infragistics.Win.UltraWinGrid
             get { return base.DataMember; }
             set
             {
+                RememberColumns();
                 m_dataMember = value ?? "";
                 Bind();
+                m_columnsBefore = null;
             }
         }
 

@@ -8,7 +8,7 @@ namespace Infragistics.Win.UltraWinGrid
 {
     public partial class UltraGridColumn
     {
-        readonly DataGridViewColumn m_column;
+        DataGridViewColumn m_column;
         readonly string m_key;
         int m_width = 100;
         bool m_hidden;
@@ -28,6 +28,15 @@ namespace Infragistics.Win.UltraWinGrid
         internal DataGridViewColumn GridColumn
         {
             get { return m_column; }
+        }
+
+        /// <summary>
+        /// The grid made the column anew: this column now reads and writes the new one.
+        /// </summary>
+        internal void Attach(DataGridViewColumn column)
+        {
+            m_column = column;
+            this.Header.Attach(column);
         }
 
         public string Key
@@ -91,13 +100,18 @@ namespace Infragistics.Win.UltraWinGrid
 
     public partial class ColumnHeader
     {
-        readonly DataGridViewColumn m_column;
+        DataGridViewColumn m_column;
         string m_caption;
         string m_toolTipText;
         int m_visiblePosition;
         bool m_fixed;
 
         internal ColumnHeader(DataGridViewColumn column)
+        {
+            m_column = column;
+        }
+
+        internal void Attach(DataGridViewColumn column)
         {
             m_column = column;
         }
