@@ -95,10 +95,7 @@ namespace Infragistics.Win.UltraWinGrid
                 }
                 order.Add(column);
             }
-            List<DataGridViewColumn> shown = new List<DataGridViewColumn>();
-            foreach (DataGridViewColumn column in m_grid.Columns)
-                shown.Add(column);
-            shown.Sort((a, b) => a.DisplayIndex.CompareTo(b.DisplayIndex));
+            List<DataGridViewColumn> shown = m_grid.Columns.Cast<DataGridViewColumn>().OrderBy(c => c.DisplayIndex).ToList();
             order.AddRange(shown.FindAll(c => !order.Contains(c)));
             // To the end one after the other, as VisiblePosition places a column.
             if (order.Count == shown.Count && !order.SequenceEqual(shown))
