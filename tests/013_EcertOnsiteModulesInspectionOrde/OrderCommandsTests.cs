@@ -253,18 +253,14 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 ServiceManager.Current.GetService<ICommandProviderService>().Execute("ImportSystemFiles", new ImportSystemFilesCommandArgument(true, false, false));
                 WaitFor(() => !Application.OpenForms.OfType<ProgressForm>().Any());
                 ServiceManager.Current.GetService<ICommandProviderService>().Execute("DownloadOrder", new DownloadOrderCommandArgument());
-                var welcome = host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single();
-                var list = (UltraGrid)welcome.Controls.Find("grdInspectionOrders", true)[0];
+                var list = (UltraGrid)host.MdiChildren.OfType<InspectionOrderWelcomeForm>().Single().Controls.Find("grdInspectionOrders", true)[0];
                 WaitFor(() => InspectionOrderStorage.Instance.Items.Any(i => i.ID == id) && UploadDownloadCounter.DownloadCounter == 0
                     && !Application.OpenForms.OfType<ProgressForm>().Any() && list.Rows.Count == 1);
                 string document = Directory.GetFiles(new Ecert.Onsite.Document.LocalPathBuilder().BuildLocalPath(id), "*Betriebsbeschreibung*").Single();
                 string row = string.Join(",", new[] { "InspectionNo", "CustomerName", "Inspector" }.Select(c => list.Rows[0].Cells[c].Value));
                 // Its finish page lists the inspection with its finish state.
-                list.ActiveRow = list.Rows[0];
-                ((ToolStripItem)Field(welcome, "tsbOpen")).PerformClick();
-                var form = host.MdiChildren.OfType<InspectionOrderForm>().Single();
-                typeof(InspectionOrderForm).GetMethod("SelectGroup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "Status / Journal" });
-                var finish = (C1.Win.C1FlexGrid.C1FlexGrid)Field(((Control)Field(form, "PageContainer")).Controls.OfType<FinishPage>().Single(), "grdFinish");
+                InspectionOrderForm form = OrderFormTests.Probe.OpenFromList(host, id);
+                var finish = (C1.Win.C1FlexGrid.C1FlexGrid)Field(OrderFormTests.Probe.Page<FinishPage>(form, "Status / Journal"), "grdFinish");
                 // Its navigation is what its workflow names (no custom fields), its caption ends with the customer.
                 var bar = (Infragistics.Win.UltraWinExplorerBar.UltraExplorerBar)Field(form, "NavigationBar");
                 string opened = bar.Groups.Exists("CustomFields") + "," + bar.Groups["Vorbereitung"].Items[0].Key + "," + form.Text.EndsWith(" Hof Beispiel");
