@@ -283,13 +283,16 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                 OrderFormTests.Probe.NewEntry(sanctions, dialog =>
                 {
                     ((TextBox)Field(dialog, "txtSanktionUndFristenManagement_Frist")).Text = "2";
+                    var deviation = (TextBox)Field(dialog, "txtSanktionUndFristenManagement_AbweichungText");
+                    deviation.Focus();
+                    deviation.Text = "Zaun defekt";
                     OrderFormTests.Probe.Choose(dialog, "cmbZeitEinheit_Bezeichnung", "W");
                     OrderFormTests.Probe.Choose(dialog, "cmbSanktionsstufe_Stufe", new Guid("d1e2f3a4-b5c6-4d7e-8f90-a1b2c3d4e512"));
                     ((Button)Field(dialog, "btnSanktionUndFristenManagement_OK")).Focus();
                     typeof(SanctionDeadlineDetailPage).GetMethod("btnSanktionUndFristenManagement_OK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
                 });
                 var entry = (Ecert.Onsite.Core.Data.Classes.SanktionUndFristenManagement)((UltraGrid)Field(sanctions, "grdSanktionen")).Rows.Single().ListObject;
-                string answer = string.Join(",", entry.Frist, entry.Zeiteinheit, ((DateTime)entry.FaelligAm - (DateTime)entry.FristVonDatum).Days);
+                string answer = string.Join(",", entry.Frist, entry.Zeiteinheit, ((DateTime)entry.FaelligAm - (DateTime)entry.FristVonDatum).Days, entry.AbweichungText);
                 // Leaving a page with changes asks to save them: saved first, as the answer "Yes" does.
                 form.Save();
                 var memos = OrderFormTests.Probe.Page<MemosPage>(form, "Vorbereitung");
@@ -442,7 +445,7 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         public void OnTheDownloadedOrderASanctionANoteAndThePersonFormsAreMade()
         {
             using (var server = new OnsiteServer())
-                Assert.Equal("2,W,14;Hof,Stall;Hof Beispiel;Hof Beispiel,Beispiel Hans", RunProgram(server, "pages"));
+                Assert.Equal("2,W,14,Zaun defekt;Hof,Stall;Hof Beispiel;Hof Beispiel,Beispiel Hans", RunProgram(server, "pages"));
         }
 
         [Fact]
