@@ -77,10 +77,19 @@ namespace Infragistics.Win.Misc
 
     public partial class UltraTile : GroupBox
     {
+        private string m_caption;
+
+        /// <summary>
+        /// The caption as set, which may be formatted text; the tile shows its text without the markup.
+        /// </summary>
         public string Caption
         {
-            get { return this.Text; }
-            set { this.Text = value; }
+            get { return m_caption; }
+            set
+            {
+                m_caption = value;
+                this.Text = System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(value ?? string.Empty, "<[^>]*>", string.Empty));
+            }
         }
     }
 
