@@ -88,7 +88,7 @@ namespace BusinessLayerBase
                 // Public callers get a snapshot copy, so their changes do not reach the stored
                 // context.
                 if (returnCopy)
-                    return contextObjects.ToDictionary(entry => entry.Key, entry => entry.Value);
+                    lock (contextObjects) return contextObjects.ToDictionary(entry => entry.Key, entry => entry.Value);
                 else
                     return contextObjects;
             }
