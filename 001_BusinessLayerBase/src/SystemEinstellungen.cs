@@ -168,8 +168,9 @@ namespace BusinessLayerBase
         {
             lock (lockMonitor)
             {
-                // This reads only dict and does not trigger loading, so it can miss values before
-                // the first load.
+                // This reads only dict, after making sure the settings are loaded.
+                if (!isLoaded)
+                    loadAll();
                 return dict.TryGetValue(key, out value);
             }
         }

@@ -84,6 +84,7 @@ namespace Tests.BusinessLayerBaseTests
             {
                 var settings = new SystemEinstellungen();
                 Assert.Throws<SqlException>(() => settings.isModulSet("zertifizierung"));
+                Assert.Throws<SqlException>(() => settings.TryGetValue("HashingMode", out _));
             }
             finally
             {
