@@ -34,8 +34,7 @@ namespace DataAccessLayerBase.Authentication
             return (tabVisitZuTicket);
         }
         /// <summary>
-        /// Insert writes new visit rows; update and delete only set procedure names and add no
-        /// parameters.
+        /// Insert writes new visit rows; update and delete bind the row values and key they need.
         /// </summary>
         protected override void InitUpdateCommands()
         {
@@ -50,15 +49,20 @@ namespace DataAccessLayerBase.Authentication
             // into the row's TimeStamp column.
             DataAdapter.InsertCommand.Parameters.Add("@TimeStamp", SqlDbType.DateTime, 0, "TimeStamp").Direction = ParameterDirection.InputOutput;
 
-            // No parameters are bound here, so modified rows reach the procedure without row
-            // values.
+            // Modified rows reach the procedure with their row values bound.
             DataAdapter.UpdateCommand.Parameters.Clear();
             DataAdapter.UpdateCommand.CommandText = "Base_Upd_VisitZuTicket";
             DataAdapter.UpdateCommand.CommandType = CommandType.StoredProcedure;
+            DataAdapter.UpdateCommand.Parameters.Add("@PK_VisitZuTicket", SqlDbType.UniqueIdentifier, 0, "PK_VisitZuTicket");
+            DataAdapter.UpdateCommand.Parameters.Add("@TicketID", SqlDbType.UniqueIdentifier, 0, "TicketID");
+            DataAdapter.UpdateCommand.Parameters.Add("@scope", SqlDbType.NVarChar, 0, "scope");
+            DataAdapter.UpdateCommand.Parameters.Add("@VisitTime", SqlDbType.DateTime, 0, "VisitTime");
+            DataAdapter.UpdateCommand.Parameters.Add("@TimeStamp", SqlDbType.DateTime, 0, "TimeStamp").Direction = ParameterDirection.InputOutput;
 
             DataAdapter.DeleteCommand.Parameters.Clear();
             DataAdapter.DeleteCommand.CommandText = "Base_Del_VisitZuTicket";
             DataAdapter.DeleteCommand.CommandType = CommandType.StoredProcedure;
+            DataAdapter.DeleteCommand.Parameters.Add("@PK_VisitZuTicket", SqlDbType.UniqueIdentifier, 0, "PK_VisitZuTicket").SourceVersion = DataRowVersion.Original;
         }
         #endregion
     }
