@@ -143,10 +143,10 @@ namespace DataAccessLayerBase
 
         private void UpdateConnectionString()
         {
-            sqlConnectionStringBuilder.DataSource = Server;
-            sqlConnectionStringBuilder.InitialCatalog = Database;
-            sqlConnectionStringBuilder.UserID = Username;
-            sqlConnectionStringBuilder.Password = Password;
+            sqlConnectionStringBuilder.DataSource = Server ?? string.Empty;
+            sqlConnectionStringBuilder.InitialCatalog = Database ?? string.Empty;
+            sqlConnectionStringBuilder.UserID = Username ?? string.Empty;
+            sqlConnectionStringBuilder.Password = Password ?? string.Empty;
             sqlConnectionStringBuilder.IntegratedSecurity = UseIntegretedSecurity;
         }
     }
