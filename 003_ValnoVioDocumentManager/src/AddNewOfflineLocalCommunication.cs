@@ -38,6 +38,7 @@ namespace ValnoVio.DocumentManager
                 {
                     MemoryStream memStream = new MemoryStream();
                     memStream.Write(transferItemComposite.TransferItem_.Document_.DocumentContent_.Data, 0, transferItemComposite.TransferItem_.Document_.DocumentContent_.Data.Length);
+                    memStream.Position = 0;
                     transferItemComposite.TransferItem_.Document_.Stream_ = memStream;
                 }
             }
