@@ -38,9 +38,10 @@ namespace ValnoVio.DocumentManager
                 else if (transferItemComposite.TransferItem_.Document_.ContentType_ == ContentType.Stream)
                 {
                     // The stream is handed to the document and not disposed here. Its position is
-                    // left at the end of the written data.
+                    // reset to the start of the written data.
                     var stream = new MemoryStream();
                     stream.Write(transferItemComposite.TransferItem_.Document_.DocumentContent_.Data, 0, transferItemComposite.TransferItem_.Document_.DocumentContent_.Data.Length);
+                    stream.Position = 0;
 
                     transferItemComposite.TransferItem_.Document_.Stream_ = stream;
                 }

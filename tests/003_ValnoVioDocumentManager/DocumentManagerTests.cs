@@ -177,6 +177,16 @@ namespace Tests.DocumentManagerTests
         }
 
         [Fact]
+        public void CheckedOutStreamContentIsReadFromItsStart()
+        {
+            Dm.Login();
+            var document = Dm.Doc("protokoll.txt", new byte[] { 79, 75 });
+            var composite = new TransferItemComposite<KeyItem>(new TransferItem(document, TransferArt.Checkout), new KeyItem(Guid.NewGuid())) { HashcodeChanged = true };
+            new LocalCommunicationFactory<KeyItem>().CreateTransaction(TransferArt.Checkout).Perform(composite);
+            Assert.Equal("OK", new StreamReader(document.Stream_).ReadToEnd());
+        }
+
+        [Fact]
         public void LinkedDocumentAndSaveAsWriteWhereTheyPoint()
         {
             Dm.Login();
