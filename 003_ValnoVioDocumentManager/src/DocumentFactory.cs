@@ -389,7 +389,7 @@ namespace ValnoVio.DocumentManager
             bool addElectronicSignature = false)
             => new Document(filename, stream, pk_Person, pk_Person2, fk_Objects, systemFileArt,
                 subject, subjectDate, comment, documentWebStatus, GetCheckedOutInformation(),
-                filemanagerFormKey, false,
+                filemanagerFormKey, ApplicationSettings.IsWebApp,
                 addElectronicSignature);
 
         /// <summary>
@@ -561,7 +561,7 @@ namespace ValnoVio.DocumentManager
                 Load<DateTime>(document, "Aenderungsdatum"),
                 Load<Guid?>(document, "FK_Person"),
                 Load<Guid?>(document, "FK_Person2"),
-                LoadObject<Guid>(document, "FK_Object"),
+                LoadObject<Guid>(document, "FK_Objekt"),
                 Load<int>(document, "Systemfileart"),
                 Load<string>(document, "Betreff"),
                 Load<DateTime>(document, "BetreffDatum"),
