@@ -26,10 +26,12 @@ namespace ValnoVio.DocumentManager
         }
         else if (transferItemComposite.TransferItem_.Document_.ContentType_ == ContentType.Stream)
         {
-          // The stream is overwritten from the start but is not truncated, so a longer earlier
-          // content leaves trailing bytes.
+          // The stream is overwritten from the start, truncated to the length of the new
+          // content and rewound.
           transferItemComposite.TransferItem_.Document_.Stream_.Position = 0;
           transferItemComposite.TransferItem_.Document_.Stream_.Write(transferItemComposite.TransferItem_.Document_.DocumentContent_.Data, 0, transferItemComposite.TransferItem_.Document_.DocumentContent_.Data.Length);
+          transferItemComposite.TransferItem_.Document_.Stream_.SetLength(transferItemComposite.TransferItem_.Document_.DocumentContent_.Data.Length);
+          transferItemComposite.TransferItem_.Document_.Stream_.Position = 0;
         }
       }
 
