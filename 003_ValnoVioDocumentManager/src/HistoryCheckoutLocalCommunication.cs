@@ -25,9 +25,10 @@ namespace ValnoVio.DocumentManager
                 else if (transferItemComposite.TransferItem_.Document_.ContentType_ == ContentType.Stream)
                 {
                     // The stream is handed to the document and not disposed here; its position is
-                    // left at the end after writing.
+                    // reset to the start after writing.
                     MemoryStream memoryStream = new MemoryStream();
                     memoryStream.Write(transferItemComposite.TransferItem_.Document_.DocumentContent_.Data, 0, transferItemComposite.TransferItem_.Document_.DocumentContent_.Data.Length);
+                    memoryStream.Position = 0;
                     transferItemComposite.TransferItem_.Document_.Stream_ = memoryStream;
                 }
             }
