@@ -87,6 +87,10 @@ namespace ValnoVio.DocumentManager
                     #region Testcode ### KOMPENSATION ###
 
                 }
+                else
+                {
+                    transferItemComposite.TransferItem_.TransferStatus_ = ValnoVio.DocumentManagerBase.TransferStatus.Error;
+                }
 
                 #endregion
             }
