@@ -34,17 +34,22 @@ namespace ValnoVio.DocumentManager
                     fileStream.Write(transferItemComposite.TransferItem_.Document_.DocumentContent_.
                         Data, 0, (int)transferItemComposite.TransferItem_.Document_.DocumentContent_.Data.Length);
                 }
+
+                return new Result();
             }
             else if (transferItemComposite.TransferItem_.Document_.ContentType_ == ContentType.CTByteArray)
             {
                 // For byte-array content nothing is written to disk. The data goes into a new
-                // stream on the document, left positioned at its end.
+                // stream on the document, rewound to its start.
                 MemoryStream memoryStream = new MemoryStream();
                 memoryStream.Write(transferItemComposite.TransferItem_.Document_.DocumentContent_.Data, 0, (int)transferItemComposite.TransferItem_.Document_.DocumentContent_.Data.Length);
+                memoryStream.Position = 0;
                 transferItemComposite.TransferItem_.Document_.Stream_ = memoryStream;
+
+                return new Result();
             }           
 
-            // Every path that gets past the precheck returns UploadError.
+            // Content of any other type returns UploadError.
             return new Result(TransferArtErrors.UploadError);
         }
 
