@@ -72,6 +72,7 @@ namespace ValnoVio.DocumentManager
                     if ((transferItemComposite.TransferItem_.TransferMode_ == ValnoVio.DocumentManagerBase.TransferMode.Synchonous) && (transferItemQueue_.TransferProcessing_ == transferItemComposite.TransferItem_.TransferProcessing_))
                     {
                         ITransferCommand<T>[] transferCommands = TransferCommandFactory<T>.CreateCommands(transferItemComposite.TransferItem_);
+                        ValnoVio.DocumentManagerBase.TotalResult failedResult = null;
                         foreach (ITransferCommand<T> transferCommand in transferCommands)
                         {
                             // An exception in one command marks the item Error with the exception
@@ -86,7 +87,14 @@ namespace ValnoVio.DocumentManager
                                 transferItemComposite.TransferItem_.TransferStatus_ = ValnoVio.DocumentManagerBase.TransferStatus.Error;
                                 transferItemComposite.TransferItem_.TotalResult_ = new ValnoVio.DocumentManagerBase.TotalResult(ValnoVio.DocumentManagerBase.CompensatingTransactionResult.NotCompensated);
                                 transferItemComposite.TransferItem_.TotalResult_.Result_ = new ValnoVio.DocumentManagerBase.Result(ValnoVio.DocumentManagerBase.TransferArtErrors.Unknown, exception.Message);
+                                failedResult = transferItemComposite.TransferItem_.TotalResult_;
                             }
+                        }
+
+                        if (failedResult != null)
+                        {
+                            transferItemComposite.TransferItem_.TransferStatus_ = ValnoVio.DocumentManagerBase.TransferStatus.Error;
+                            transferItemComposite.TransferItem_.TotalResult_ = failedResult;
                         }
 
                         // The custom post-action runs once after all commands, whatever their
