@@ -161,12 +161,15 @@ namespace ValnoVio.DocumentManager
 
     public IEnumerator<T> GetEnumerator()
     {
-      return queue.GetEnumerator();
+      lock (queueLockObject)
+      {
+        return new List<T>(queue).GetEnumerator();
+      }
     }
 
     IEnumerator IEnumerable.GetEnumerator()
     {
-      return queue.GetEnumerator();
+      return GetEnumerator();
     }
 
     /// <summary>
@@ -178,7 +181,7 @@ namespace ValnoVio.DocumentManager
       List<TransferItem> transferItemList = new List<TransferItem>();
       int posIndex = 0;
 
-      foreach (T transferItemComposite in queue)
+      foreach (T transferItemComposite in new List<T>(this))
       {
         TransferItemComposite<M> composite = transferItemComposite;
         transferItemList.Add(composite.TransferItem_);
