@@ -68,14 +68,14 @@ namespace ValnoVio.DocumentManager
         }
 
         /// <summary>
-        /// Iterates the live list without a snapshot and does not check Disposed, unlike the other
+        /// Iterates the live list without a snapshot, unlike the other
         /// activate methods.
         /// </summary>
         public void ActivateGlobalVisualizers()
         {
             foreach (IVisualize visualizer in visualizers)
             {
-                if (visualizer.Global)
+                if (visualizer.Global && !visualizer.Disposed)
                     visualizer.Activate();
             }
         }
