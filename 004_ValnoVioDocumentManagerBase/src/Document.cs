@@ -556,6 +556,7 @@ namespace ValnoVio.DocumentManagerBase
             // for comparison.
             ChangedContentType_ = true;
             OriginalContentType_ = document.ContentType;              
+            this.contentType = contentType;
             // LocalFileNameWithPath was set by the chained constructor to the standard folder plus
             // the client file name derived from the copied PK. The content is only reloaded from
             // there when that local copy exists.
