@@ -68,7 +68,7 @@ namespace ValnoVio.DocumentManagerBase
                         {
                             unCompressStream.Write(dataBuffer, 0, bytesRead);
                         }
-                    } while (bytesRead == bufferSize);
+                    } while (bytesRead != 0);
 
                     decompressedData = new byte[unCompressStream.Length];
                     unCompressStream.Position = 0;
@@ -127,7 +127,7 @@ namespace ValnoVio.DocumentManagerBase
                             {
                                 unCompressStream.Write(dataBuffer, 0, bytesRead);
                             }
-                        } while (bytesRead == bufferSize);
+                        } while (bytesRead != 0);
 
                         decompressedData = new byte[unCompressStream.Length];
                         unCompressStream.Position = 0;
