@@ -38,33 +38,38 @@ namespace ValnoVio.DocumentManagerBase
 
         public static IEnumerable<TSource> Orderby<TSource, TKey>(IEnumerable<TSource> source, Func<TSource, TKey> keySelector) where TKey : System.IComparable
         {
-            // Keys must be unique and non-null. SortedDictionary.Add throws on a duplicate key and
-            // on a null key. The whole source is consumed at the first MoveNext.
-            SortedDictionary<TKey, TSource> sortSource = new SortedDictionary<TKey, TSource>();
-            foreach (TSource item in source)
-            {
-                sortSource.Add(keySelector(item), item);
-            }
-
-            foreach (TSource item in sortSource.Values)
-            {
-                yield return item;
-            }
+            // Keys must be non-null; a null key throws. Items with equal keys keep their source
+            // order. The whole source is consumed at the first MoveNext.
+            return Sorted(source, keySelector, new SortedDictionary<TKey, List<TSource>>());
         }
 
         public static IEnumerable<TSource> Orderbydescending<TSource, TKey>(IEnumerable<TSource> source, Func<TSource, TKey> keySelector) where TKey : System.IComparable
         {
             // The comparer swaps its arguments to reverse the order, e.g. keys 1, 3, 2 yield items
-            // for 3, 2, 1. The same unique-key rule applies.
-            SortedDictionary<TKey, TSource> sortSource = new SortedDictionary<TKey, TSource>(Comparer<TKey>.Create((x, y) => y.CompareTo(x)));
+            // for 3, 2, 1. The same non-null key rule applies.
+            return Sorted(source, keySelector, new SortedDictionary<TKey, List<TSource>>(Comparer<TKey>.Create((x, y) => y.CompareTo(x))));
+        }
+
+        private static IEnumerable<TSource> Sorted<TSource, TKey>(IEnumerable<TSource> source, Func<TSource, TKey> keySelector, SortedDictionary<TKey, List<TSource>> sortSource)
+        {
             foreach (TSource item in source)
             {
-                sortSource.Add(keySelector(item), item);
+                TKey key = keySelector(item);
+                List<TSource> group;
+                if (!sortSource.TryGetValue(key, out group))
+                {
+                    group = new List<TSource>();
+                    sortSource.Add(key, group);
+                }
+                group.Add(item);
             }
 
-            foreach (TSource item in sortSource.Values)
+            foreach (List<TSource> sortedGroup in sortSource.Values)
             {
-                yield return item;
+                foreach (TSource sortedItem in sortedGroup)
+                {
+                    yield return sortedItem;
+                }
             }
         }
         
