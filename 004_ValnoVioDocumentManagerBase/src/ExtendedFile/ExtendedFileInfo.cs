@@ -106,7 +106,7 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 		[DllImport("kernel32.dll", SetLastError = true)]
 		static extern bool GetFileTime(IntPtr hFile, ref FILETIME lpCreationTime, ref FILETIME lpLastAccessTime, ref FILETIME lpLastWriteTime);
 
-		[DllImport("kernel32.dll")]
+		[DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
 		static extern bool SetFileAttributes(string lpFileName, [MarshalAs(UnmanagedType.U4)] FileAttributes dwFileAttributes);
 
 		[DllImport("kernel32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, SetLastError = true)]
@@ -153,11 +153,8 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 				//LengthÃ¼berprÃ¼fung
 				using (var fs = new FileStream(fileHandle, FileAccess.Read))
 				{
-					// An existing file of length 0 leaves exists false.
-					if (fs.Length > 0)
-					{
-						exists = true;
-					}
+					// A file that opened exists, whatever its length.
+					exists = true;
 					length = fs.Length;
 				}
 
@@ -240,7 +237,7 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 					}
 					else
 					{
-						fileHandle = CreateFile(prefixfileName, ExtFileAccess.GenericRead, ExtFileShare.Read, IntPtr.Zero, ECreationDisposition.OpenExisting, 0, IntPtr.Zero);
+						fileHandle = CreateFile(prefixfileName, ToExtFileAccess(fileAccess), ExtFileShare.Read, IntPtr.Zero, ECreationDisposition.OpenExisting, 0, IntPtr.Zero);
 
 						var fileStream = new FileStream(fileHandle, fileAccess);
 						if (fileStream != null)
@@ -315,7 +312,7 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 				}
 				else
 				{
-					fileHandle = CreateFile(prefixfileName, ExtFileAccess.GenericRead, ExtFileShare.Read, IntPtr.Zero, ECreationDisposition.OpenExisting, 0, IntPtr.Zero);
+					fileHandle = CreateFile(prefixfileName, ToExtFileAccess(fileAccess), ExtFileShare.Read, IntPtr.Zero, ECreationDisposition.OpenExisting, 0, IntPtr.Zero);
 
 					return new FileStream(fileHandle, fileAccess);
 				}
@@ -337,15 +334,28 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 			}
 			else if (fileMode == FileMode.OpenOrCreate)
 			{
-				fileHandle = CreateFile(prefixfileName, ExtFileAccess.GenericWrite, ExtFileShare.Write, IntPtr.Zero, ECreationDisposition.OpenExisting, 0, IntPtr.Zero);
+				fileHandle = CreateFile(prefixfileName, ToExtFileAccess(fileAccess), ExtFileShare.Write, IntPtr.Zero, ECreationDisposition.OpenExisting, 0, IntPtr.Zero);
 				if (fileHandle == null || fileHandle.IsInvalid)
 				{
-					fileHandle = CreateFile(prefixfileName, ExtFileAccess.GenericWrite, ExtFileShare.Write, IntPtr.Zero, ECreationDisposition.New, 0, IntPtr.Zero);
+					fileHandle = CreateFile(prefixfileName, ToExtFileAccess(fileAccess), ExtFileShare.Write, IntPtr.Zero, ECreationDisposition.New, 0, IntPtr.Zero);
 				}
 
 				return new FileStream(fileHandle, fileAccess);
 			}
 			return null;
+		}
+
+		private static ExtFileAccess ToExtFileAccess(FileAccess fileAccess)
+		{
+			if (fileAccess == FileAccess.Read)
+			{
+				return ExtFileAccess.GenericRead;
+			}
+			if (fileAccess == FileAccess.Write)
+			{
+				return ExtFileAccess.GenericWrite;
+			}
+			return ExtFileAccess.GenericRead | ExtFileAccess.GenericWrite;
 		}
 
 		public bool IsReadOnly
@@ -367,12 +377,11 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 		}
 
 		/// <summary>
-		/// The creation time read at construction is kept in creationTime but is not returned.
+		/// The creation time read at construction, as local time.
 		/// </summary>
 		public DateTime CreationTime
 		{
-			// Somit wird CreationTime nicht aus filename aus gelesen
-			get { return DateTime.Now; }
+			get { return creationTime.ToLocalTime(); }
 		}
 
 		/// <summary>
@@ -390,9 +399,9 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 		}
 
 		/// <summary>
-		/// Buffers the whole source in memory, then writes it to the destination. The overwrite
-		/// flag is not consulted, and CreateAlways replaces any existing destination. The result is
-		/// a new snapshot of the destination.
+		/// Buffers the whole source in memory, then writes it to the destination. With overwrite
+		/// true, CreateAlways replaces any existing destination; with false, an existing destination
+		/// makes the copy fail. The result is a new snapshot of the destination.
 		/// </summary>
 		public IFileInfo CopyTo(string destFileName, bool overwrite)
 		{
@@ -414,7 +423,7 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 				fileHandle.Close();
 			}
 
-			var fileHandleDestFile = CreateFile(prefixDestFileName, ExtFileAccess.GenericWrite, ExtFileShare.Write, IntPtr.Zero, ECreationDisposition.CreateAlways, 0, IntPtr.Zero);
+			var fileHandleDestFile = CreateFile(prefixDestFileName, ExtFileAccess.GenericWrite, ExtFileShare.Write, IntPtr.Zero, overwrite ? ECreationDisposition.CreateAlways : ECreationDisposition.New, 0, IntPtr.Zero);
 
 			using (var fileStream = new FileStream(fileHandleDestFile, FileAccess.Write))
 			{
@@ -498,7 +507,12 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 
 			fileHandleDestFile.Close();
 
-			DeleteFile(prefixSourceFileName);
+			if (!DeleteFile(prefixSourceFileName))
+			{
+				int hr = Marshal.GetHRForLastWin32Error();
+				DeleteFile(prefixDestFileName);
+				Marshal.ThrowExceptionForHR(hr);
+			}
 		}
 
 		public void Delete()
