@@ -32,7 +32,7 @@ namespace ValnoVio.DocumentManagerBase
             // 260 is the classic Windows full-path limit, counted together with LocalPath.
             if ((LocalStandardDocumentPath.LocalPath + newFilename).Length > 260)
             {
-                if (fOnlyFilename != null)
+                if (fOnlyFilename != null && 260 - LocalStandardDocumentPath.LocalPath.Length - Convert.ToString(pk).Length - 2 - contentType.Length - 2 >= 1)
                 {
                     // The room left for the base name after the path, pk, extension and
                     // separators. The base name is cut one shorter and ends with "~".

@@ -22,6 +22,11 @@ namespace Tests.DocumentManagerBaseTests
 
             Assert.True((LocalStandardDocumentPath.LocalPath + name).Length <= 260);
             Assert.EndsWith("a~_" + Pk + ".pdf", name);
+
+            // An early dot and no real extension: the whole name is cut and keeps no extension.
+            name = FilenameGenerator.GenerateClientFilename(Pk, "Bericht Nr. " + new string('a', 300));
+            Assert.True((LocalStandardDocumentPath.LocalPath + name).Length <= 260);
+            Assert.EndsWith("a~_" + Pk, name);
         }
     }
 }
