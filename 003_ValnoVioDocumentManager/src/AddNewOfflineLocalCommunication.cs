@@ -22,7 +22,10 @@ namespace ValnoVio.DocumentManager
                     using (FileStream fileStreamRead = new FileStream(transferItemComposite.TransferItem_.Document_.LocalFileNameWithPath, FileMode.Open, FileAccess.Read))
                     {
                         data = new byte[fileStreamRead.Length];
-                        fileStreamRead.Read(data, 0, data.Length);
+                        int offset = 0;
+                        int read;
+                        while (offset < data.Length && (read = fileStreamRead.Read(data, offset, data.Length - offset)) > 0)
+                            offset += read;
                     }
 
                     using (FileStream fileStreamWrite = new FileStream(LocalStandardDocumentPath.LocalPath + transferItemComposite.TransferItem_.Document_.Clientfilename, FileMode.Create, FileAccess.Write))

@@ -61,7 +61,10 @@ namespace ValnoVio.DocumentManager
                     {
                         // The file at the link becomes the document's content, whatever it held before.
                         byte[] data = new byte[fs.Length];
-                        fs.Read(data, 0, data.Length);
+                        int offset = 0;
+                        int read;
+                        while (offset < data.Length && (read = fs.Read(data, offset, data.Length - offset)) > 0)
+                            offset += read;
                         transferItem.Document_.DocumentContent_ = new BinaryDocumentContent(data);
                     }
                 }

@@ -94,7 +94,10 @@ namespace ValnoVio.DocumentManagerBase
                 using (Stream stream = fileInfo.Open(FileMode.Open, acc, FileShare.None))
                 {
                     dataByteArray = new byte[stream.Length];
-                    stream.Read(dataByteArray, 0, (int)stream.Length);
+                    int offset = 0;
+                    int read;
+                    while (offset < dataByteArray.Length && (read = stream.Read(dataByteArray, offset, dataByteArray.Length - offset)) > 0)
+                        offset += read;
                 }
 
                 return dataByteArray;
