@@ -22,7 +22,10 @@ namespace ValnoVio.DocumentManagerBase
             // Position. Rewinding to 0 means bytes the caller already read are still compressed.
             byte[] unCompressedData = new byte[stream.Length];
             stream.Position = 0;
-            stream.Read(unCompressedData, 0, unCompressedData.Length);
+            int offset = 0;
+            int read;
+            while (offset < unCompressedData.Length && (read = stream.Read(unCompressedData, offset, unCompressedData.Length - offset)) > 0)
+                offset += read;
             // The caller's stream is closed here and cannot be used again after Compress returns.
             stream.Close();
             byte[] compressedData;

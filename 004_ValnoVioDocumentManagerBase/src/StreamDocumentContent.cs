@@ -78,7 +78,16 @@ namespace ValnoVio.DocumentManagerBase
                 byte[] data = new byte[stream_.Length];
 
                 stream_.Position = 0;
-                stream_.Read(data, 0, (int)stream_.Length);
+                int offset = 0;
+                while (offset < data.Length)
+                {
+                    int read = stream_.Read(data, offset, data.Length - offset);
+                    if (read <= 0)
+                    {
+                        break;
+                    }
+                    offset += read;
+                }
 
                 return data;
             }
