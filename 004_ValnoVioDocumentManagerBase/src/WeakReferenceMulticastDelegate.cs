@@ -81,7 +81,7 @@ namespace ValnoVio.DocumentManagerBase
 		{
 			if (weakReferenceDelegates != null)
 			{
-				lock (weakReferenceDelegates)
+				lock (weakReferenceLockObject)
 				{
 					var allWeakReferenceDelegate = weakReferenceDelegates.FindAll(localweakReferenceDelegates =>
 					{
@@ -117,7 +117,7 @@ namespace ValnoVio.DocumentManagerBase
 		{
 			if (disposing && weakReferenceDelegates != null)
 			{
-				lock (weakReferenceDelegates)
+				lock (weakReferenceLockObject)
 				{
 					weakReferenceDelegates.Clear();
 					weakReferenceDelegates = null;
