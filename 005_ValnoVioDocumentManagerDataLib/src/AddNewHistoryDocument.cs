@@ -127,6 +127,7 @@ namespace ValnoVio.DocumentManager.DataLib
             if (this.documentManagerDataTable != null)
             {
                 GetDaten(new string[] { keyItem.Key.ToString() });
+                this.documentManagerDataTable = DsDaten.Tables["DocumentManager"];
                 this.documentManagerHistoryDataTable = DsDaten.Tables["DocumentToDocumentManagerHistory"];
 
                 if (this.documentManagerHistoryDataTable.Rows.Count > 0)
