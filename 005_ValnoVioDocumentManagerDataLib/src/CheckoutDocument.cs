@@ -13,6 +13,7 @@ namespace ValnoVio.DocumentManager.DataLib
         /// Content der Tabelle DocumentManager.
         /// </summary>
         private DataTable documentManagerDataTable = null;
+        private DataTable revokeDocumentManagerDataTable = null;
 
         // MetaDaten
         static DataSet _dsMeta;
@@ -30,6 +31,9 @@ namespace ValnoVio.DocumentManager.DataLib
             // rather than a cached copy.
             GetDaten(new string[] { Convert.ToString(document.PK) });
             documentManagerDataTable = DsDaten.Tables["DocumentManager"];
+            // This copy is taken before any edit, so it keeps the stored values that
+            // RevokeCheckout writes back.
+            revokeDocumentManagerDataTable = documentManagerDataTable.Copy();
 
             if (documentManagerDataTable.Rows.Count == 1)
             {
@@ -79,9 +83,8 @@ namespace ValnoVio.DocumentManager.DataLib
             // state that gets written back.
             if (this.documentManagerDataTable != null)
             {
-                // The previous table is kept before GetDaten replaces the field, because it holds
-                // the values to restore.
-                DataTable tempDataTable = this.documentManagerDataTable;
+                // The copy taken by CheckOut before its edits holds the values to restore.
+                DataTable tempDataTable = this.revokeDocumentManagerDataTable;
 
                 GetDaten(new string[] { Convert.ToString(document.PK) });
                 documentManagerDataTable = DsDaten.Tables["DocumentManager"];
