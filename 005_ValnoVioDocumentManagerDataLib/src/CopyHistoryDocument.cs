@@ -79,7 +79,8 @@ namespace ValnoVio.DocumentManager.DataLib
         {
             if (this.documentManagerDataTable != null)
             {
-                GetDaten(new string[] { Convert.ToString(keyItem.Key) });
+                DsDaten.Clear();
+                DsDaten.Merge(getDataAccessObject("DocumentManager", t1: true).GetDaten(new string[] { Convert.ToString(keyItem.Key) }));
                 documentManagerDataTable = DsDaten.Tables["DocumentManager"];
 
                 if (documentManagerDataTable.Rows.Count == 1)
