@@ -13,6 +13,7 @@ namespace ValnoVio.DocumentManager.DataLib
         // Content der Tabelle DocumentManager.
         private DataTable documentManagerLinkDataTable = null;
         private DataTable documentManagerDataTable = null;
+        private DataTable deletedLinkDataTable = null;
 
         // MetaDaten
         static DataSet _dsMeta;
@@ -27,6 +28,7 @@ namespace ValnoVio.DocumentManager.DataLib
         /// <inheritdoc />
         public DocumentManagerBase.Result DeleteLink(DocumentManagerBase.Document document, DocumentManagerBase.KeyItem keyItem)
         {
+            deletedLinkDataTable = null;
 
             GetDaten(new string[] { Convert.ToString(document.PK) });
             documentManagerDataTable = DsDaten.Tables["DocumentManager"];
@@ -47,8 +49,12 @@ namespace ValnoVio.DocumentManager.DataLib
                     if(documentManagerLinkDataTable.Rows.Count == 1)
                     {
                         DataRow dataRow = documentManagerLinkDataTable.Rows[0];
+                        object[] values = dataRow.ItemArray;
+                        if (deletedLinkDataTable == null)
+                            deletedLinkDataTable = documentManagerLinkDataTable.Clone();
                         dataRow.Delete();
                         Update();
+                        deletedLinkDataTable.LoadDataRow(values, true);
                     }
                     else
                     {
@@ -69,10 +75,14 @@ namespace ValnoVio.DocumentManager.DataLib
         /// <inheritdoc />
         public DocumentManagerBase.Result RevokeDeleteLink(DocumentManagerBase.Document document, DocumentManagerBase.KeyItem keyItem)
         {
-            // Uses the link table from the last DeleteLink loop, which holds only the link
-            // processed last.
-            if (this.documentManagerLinkDataTable != null)
+            // Puts all links removed by the last DeleteLink call back into the link table.
+            if (this.documentManagerLinkDataTable != null && this.deletedLinkDataTable != null)
             {
+                documentManagerLinkDataTable.Clear();
+                foreach (DataRow deletedRow in deletedLinkDataTable.Rows)
+                {
+                    documentManagerLinkDataTable.ImportRow(deletedRow);
+                }
                 foreach (DataRow dataRow in documentManagerLinkDataTable.Rows)
                 {
                     // SetModified on a row marked as deleted throws, so only rows still in the
