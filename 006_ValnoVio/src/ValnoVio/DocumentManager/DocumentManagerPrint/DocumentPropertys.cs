@@ -405,9 +405,9 @@ namespace ValnoVio.DocumentManager.DocumentManagerPrint
 			tmp.InSourceSafer_ = this.InSourceSafer_;
 			tmp.InPostausgang_ = this.InPostausgang_;
 			tmp.DocumentType_ = this.DocumentType_;
-			// Throws if Parameter is null; the hashtable is cloned shallowly, so values stored in
+			// A null Parameter stays null; otherwise the hashtable is cloned shallowly, so values stored in
 			// it are shared.
-			tmp.Parameter = (Hashtable)this.Parameter.Clone();
+			tmp.Parameter = this.Parameter == null ? null : (Hashtable)this.Parameter.Clone();
 			// The object array is cloned, unlike the person array, so changing its entries does
 			// not affect the original.
 			if (this.FK_Objekt_ == null)
@@ -458,9 +458,9 @@ namespace ValnoVio.DocumentManager.DocumentManagerPrint
 			tmp.InSourceSafer_ = this.InSourceSafer_;
 			tmp.InPostausgang_ = this.InPostausgang_;
 			tmp.DocumentType_ = this.DocumentType_;
-			// Same shallow hashtable clone as in Copy, and it throws in the same way when
-			// Parameter is null.
-			tmp.Parameter = (Hashtable)this.Parameter.Clone();
+			// Same shallow hashtable clone as in Copy, and a null Parameter stays null in the
+			// same way.
+			tmp.Parameter = this.Parameter == null ? null : (Hashtable)this.Parameter.Clone();
 			if (this.FK_Objekt_ == null)
                 tmp.FK_Objekt_ = null;
 			else
