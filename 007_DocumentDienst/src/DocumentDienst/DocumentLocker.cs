@@ -10,6 +10,7 @@ namespace DocumentDienst
 		private static DocumentLocker documentLocker;
 		private Dictionary<string, object> documents;
 		private object lockObject = new object();
+		private Dictionary<string, int> referenceCounts = new Dictionary<string, int>();
 
 		private DocumentLocker()
 		{
@@ -31,12 +32,16 @@ namespace DocumentDienst
 			{
 				if (documents.ContainsKey(filename))
 				{
+					int count;
+					referenceCounts.TryGetValue(filename, out count);
+					referenceCounts[filename] = count + 1;
 					return documents[filename];
 				}
 				else
 				{
 					object o = new object();
 					documents.Add(filename, o);
+					referenceCounts[filename] = 1;
 					return o;
 				}
 			}
@@ -48,7 +53,17 @@ namespace DocumentDienst
 			{
 				if (this.documents.ContainsKey(filename))
 				{
-					this.documents.Remove(filename);
+					int count;
+					this.referenceCounts.TryGetValue(filename, out count);
+					if (count > 1)
+					{
+						this.referenceCounts[filename] = count - 1;
+					}
+					else
+					{
+						this.documents.Remove(filename);
+						this.referenceCounts.Remove(filename);
+					}
 				}
 			}
 		}
