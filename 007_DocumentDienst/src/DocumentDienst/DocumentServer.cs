@@ -176,15 +176,18 @@ namespace DocumentDienst
         {
             try
             {
-                CheckPath(filename);
+                lock (documentLocker.RequestLockObject(filename))
+                {
+                    CheckPath(filename);
 
-                if (this.readWritePackageMode == ReadWritePackageMode.None)
-                {
-                    return mode.ReadFile(filename);
-                }
-                else
-                {
-                    return mode.ReadFilePackage(filename);
+                    if (this.readWritePackageMode == ReadWritePackageMode.None)
+                    {
+                        return mode.ReadFile(filename);
+                    }
+                    else
+                    {
+                        return mode.ReadFilePackage(filename);
+                    }
                 }
             }
             catch (Exception e)
@@ -269,17 +272,18 @@ namespace DocumentDienst
         {
             try
             {
-                documentLocker.RequestLockObject(filename);
-
-                CheckPath(filename);
-
-                if (this.readWritePackageMode == ReadWritePackageMode.None)
+                lock (documentLocker.RequestLockObject(filename))
                 {
-                    mode.WriteFile(file, filename);
-                }
-                else
-                {
-                    mode.WriteFilePackage(file, filename);
+                    CheckPath(filename);
+
+                    if (this.readWritePackageMode == ReadWritePackageMode.None)
+                    {
+                        mode.WriteFile(file, filename);
+                    }
+                    else
+                    {
+                        mode.WriteFilePackage(file, filename);
+                    }
                 }
             }
             catch (Exception exception)
