@@ -89,7 +89,7 @@ namespace Tests.DocumentDienstTests
             // The server writes each decompressed chunk at the offset of the whole file.
             for (int position = 0; position < content.Length; position += part)
                 doc.WriteCompressedFile("gross.bin", position, Zip(content, position, Math.Min(part, content.Length - position)));
-            Assert.Equal(content.Length / part, doc.DocumentParts("gross.bin"));
+            Assert.Equal(content.Length / part + 1, doc.DocumentParts("gross.bin"));
 
             var back = new MemoryStream();
             byte[] chunk;

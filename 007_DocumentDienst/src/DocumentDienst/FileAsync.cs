@@ -102,7 +102,7 @@ namespace DocumentDienst
                 parts = (int)this.fileStream.Length;
             }
 
-            return parts / this.dataPartLength_;
+            return (parts + this.dataPartLength_ - 1) / this.dataPartLength_;
         }
     }
 }

@@ -28,6 +28,7 @@ namespace DocumentDienst
             buffer = new byte[DocumentLength];
 
             fileStream.Read(buffer, 0, DocumentLength);
+            fileStream.Close();
         }
 
         public bool MoveNext()
@@ -71,7 +72,7 @@ namespace DocumentDienst
 
         public int getPartsCount()
         {
-            return (int)(fileStream.Length / dataPartLength_);
+            return (buffer.Length + dataPartLength_ - 1) / dataPartLength_;
         }
 
         public event EventHandler StreamEnd;

@@ -323,7 +323,7 @@ namespace DocumentDienst
 				fileLength = (int)f.Length;
 			}
 
-			return fileLength / this.dataPartLength;
+			return (fileLength + this.dataPartLength - 1) / this.dataPartLength;
 		}
 
 		public virtual void DeleteFile(string filename)
