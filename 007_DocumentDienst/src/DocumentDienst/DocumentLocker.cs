@@ -8,6 +8,7 @@ namespace DocumentDienst
 	internal class DocumentLocker
 	{
 		private static DocumentLocker documentLocker;
+		private static readonly object syncRoot = new object();
 		private Dictionary<string, object> documents;
 		private object lockObject = new object();
 		private Dictionary<string, int> referenceCounts = new Dictionary<string, int>();
@@ -19,11 +20,14 @@ namespace DocumentDienst
 
 		public static DocumentLocker CreateInstance()
 		{
-			if (documentLocker == null)
+			lock (syncRoot)
 			{
-				documentLocker = new DocumentLocker();
+				if (documentLocker == null)
+				{
+					documentLocker = new DocumentLocker();
+				}
+				return documentLocker;
 			}
-			return documentLocker;
 		}
 
 		public object RequestLockObject(string filename)

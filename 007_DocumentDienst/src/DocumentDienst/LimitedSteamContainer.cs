@@ -11,6 +11,7 @@ namespace DocumentDienst
 		private Dictionary<string, byte[]> dictionary;
 		private const int MAXITEMS = 10;
 		private static LimitedSteamContainer limitedStreamContainer;
+		private static readonly object syncRoot = new object();
 		#endregion Properties
 
 		#region Konstruktor
@@ -23,42 +24,54 @@ namespace DocumentDienst
 		#region Methoden
 		public static LimitedSteamContainer CreateInstance()
 		{
-			if (limitedStreamContainer == null)
+			lock (syncRoot)
 			{
-				limitedStreamContainer = new LimitedSteamContainer();
-			}
+				if (limitedStreamContainer == null)
+				{
+					limitedStreamContainer = new LimitedSteamContainer();
+				}
 
-			return limitedStreamContainer;
+				return limitedStreamContainer;
+			}
 		}
 
 		public byte[] Item(string key)
 		{
-			if (this.dictionary.ContainsKey(key))
+			lock (syncRoot)
 			{
-				return this.dictionary[key];
-			}
+				if (this.dictionary.ContainsKey(key))
+				{
+					return this.dictionary[key];
+				}
 
-			return null;
+				return null;
+			}
 		}
 
 		public void Add(string key, byte[] data)
 		{
-			if (dictionary.Count >= MAXITEMS)
+			lock (syncRoot)
 			{
-				Dictionary<string, byte[]>.Enumerator enumerator = dictionary.GetEnumerator();
-				enumerator.MoveNext();
-				KeyValuePair<string, byte[]> item = enumerator.Current;
-				dictionary.Remove(item.Key);
-			}
+				if (dictionary.Count >= MAXITEMS)
+				{
+					Dictionary<string, byte[]>.Enumerator enumerator = dictionary.GetEnumerator();
+					enumerator.MoveNext();
+					KeyValuePair<string, byte[]> item = enumerator.Current;
+					dictionary.Remove(item.Key);
+				}
 
-			this.dictionary.Add(key, data);
+				this.dictionary.Add(key, data);
+			}
 		}
 
 		public void Remove(string key)
 		{
-			if (dictionary.ContainsKey(key))
+			lock (syncRoot)
 			{
-				dictionary.Remove(key);
+				if (dictionary.ContainsKey(key))
+				{
+					dictionary.Remove(key);
+				}
 			}
 		}
 		#endregion Methoden
