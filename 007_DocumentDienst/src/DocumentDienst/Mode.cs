@@ -651,7 +651,7 @@ namespace DocumentDienst
 							ms.Write(buffer2, 0, count);
 						}
 					}
-					while (count == 4098);
+					while (count > 0);
 
 					decompressbuffer = new byte[ms.Length];
 					ms.Position = 0;
