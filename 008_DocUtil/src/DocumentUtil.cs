@@ -376,13 +376,15 @@ namespace DocUtil
 
             // The local file is created or truncated before the server is asked, so it may be left
             // empty when false is returned.
-            FileStream stream = File.Open(path + docFileName, FileMode.Create, FileAccess.Write);
-            byte[] arrBytesRet = documentServer.ReadFile(guidFilename);
-            if (arrBytesRet != null)
+            using (FileStream stream = File.Open(path + docFileName, FileMode.Create, FileAccess.Write))
             {
-                stream.Write(arrBytesRet, 0, arrBytesRet.Length);
-                stream.Close();
-                return true;
+                byte[] arrBytesRet = documentServer.ReadFile(guidFilename);
+                if (arrBytesRet != null)
+                {
+                    stream.Write(arrBytesRet, 0, arrBytesRet.Length);
+                    stream.Close();
+                    return true;
+                }
             }
             return false;
         }
@@ -417,6 +419,8 @@ namespace DocUtil
                 }
             }
 
+            bool gelesen = ReadFile(filename, guidFilename);
+            fInfo.Refresh();
             if (fInfo.Exists)
             {
                 if (readOnly)
@@ -425,7 +429,7 @@ namespace DocUtil
                     fInfo.Attributes = FileAttributes.Normal;
             }
 
-            return ReadFile(filename, guidFilename);
+            return gelesen;
 
         }
 

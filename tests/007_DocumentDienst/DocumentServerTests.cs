@@ -73,6 +73,8 @@ namespace Tests.DocumentDienstTests
             // Read back into the local folder as "<name>_<pk>.<ext>".
             Assert.True(util.ReadFileUmbenennen("bericht.pdf", "ef56.pdf"));
             Assert.Equal(content, File.ReadAllBytes(util.GetPath() + "bericht_ef56.pdf"));
+            Assert.True(util.ReadFileUmbenennen("bericht.pdf", "ef56.pdf", true));
+            Assert.Equal(FileAttributes.ReadOnly, File.GetAttributes(util.GetPath() + "bericht_ef56.pdf"));
         }
 
         [Fact]
@@ -105,6 +107,7 @@ namespace Tests.DocumentDienstTests
             var util = new DocumentUtil(DatabaseModeEnum.Productiv);
             Assert.False(util.CheckFile("fehlt.pdf"));
             Assert.False(util.ReadFileUmbenennen("bericht.pdf", "fehlt.pdf"));
+            Assert.Empty(File.ReadAllBytes(util.GetPath() + "bericht_fehlt.pdf")); // the local file is closed again
             Assert.Null(DocumentUtil.doc.ReadFile("fehlt.pdf"));
             Assert.Null(DocumentUtil.doc.ReadCompressedFile("fehlt.pdf"));
             Assert.Equal(string.Empty, DocumentUtil.doc.Hashcode("fehlt.pdf"));
