@@ -22,8 +22,8 @@ namespace Midetec.eCDal
 			DataAdapter.InsertCommand.Parameters.Add("@Nummer", SqlDbType.NVarChar, 0, "Nummer");
 			DataAdapter.InsertCommand.Parameters.Add("@Arbeitspaket", SqlDbType.NVarChar, 0, "Arbeitspaket");
 			DataAdapter.InsertCommand.Parameters.Add("@FK_ArbeitspaketKategorie", SqlDbType.Int, 0, "FK_ArbeitspaketKategorie");
-			// Only the insert command returns TimeStamp; the update command sends no timestamp at
-			// all, so the row keeps its old value after an update.
+			// Insert and update both send and return TimeStamp, so the row takes the new value
+			// after either.
 			DataAdapter.InsertCommand.Parameters.Add("@TimeStamp", SqlDbType.DateTime, 0, "TimeStamp").Direction = ParameterDirection.InputOutput;
 			// The four flags are sent on both insert and update with the same columns; add a new
 			// flag to both commands or updates will drop it.
@@ -40,6 +40,7 @@ namespace Midetec.eCDal
 			DataAdapter.UpdateCommand.Parameters.Add("@Nummer", SqlDbType.NVarChar, 0, "Nummer");
 			DataAdapter.UpdateCommand.Parameters.Add("@Arbeitspaket", SqlDbType.NVarChar, 0, "Arbeitspaket");
 			DataAdapter.UpdateCommand.Parameters.Add("@FK_ArbeitspaketKategorie", SqlDbType.Int, 0, "FK_ArbeitspaketKategorie");
+			DataAdapter.UpdateCommand.Parameters.Add("@TimeStamp", SqlDbType.DateTime, 0, "TimeStamp").Direction = ParameterDirection.InputOutput;
 			DataAdapter.UpdateCommand.Parameters.Add("@DurationZero", SqlDbType.Bit, 0, "DurationZero");
 			DataAdapter.UpdateCommand.Parameters.Add("@IsInspectionDateRelated", SqlDbType.Bit, 0, "IsInspectionDateRelated");
 			DataAdapter.UpdateCommand.Parameters.Add("@IsConsideredInDuration", SqlDbType.Bit, 0, "IsConsideredInDuration");
