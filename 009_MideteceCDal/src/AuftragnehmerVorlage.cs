@@ -24,10 +24,14 @@ namespace Midetec.eCDal
 			DataAdapter.InsertCommand.Parameters.Add("@TimeStamp", System.Data.SqlDbType.DateTime, 0, "TimeStamp").Direction = System.Data.ParameterDirection.InputOutput;
 			DataAdapter.InsertCommand.Parameters.AddWithValue("@FK_User", User);
 
-			// The update command gets a procedure name but no parameters.
+			// The update command sends the key, person, timestamp and user.
 			DataAdapter.UpdateCommand.Parameters.Clear();
 			DataAdapter.UpdateCommand.CommandText = "UP_AuftragnehmerVorlage";
 			DataAdapter.UpdateCommand.CommandType = System.Data.CommandType.StoredProcedure;
+			DataAdapter.UpdateCommand.Parameters.Add("@PK_AuftragnehmerVorlage", System.Data.SqlDbType.UniqueIdentifier, 0, "PK_Auftragnehmer");
+			DataAdapter.UpdateCommand.Parameters.Add("@FK_Person", System.Data.SqlDbType.UniqueIdentifier, 0, "FK_Person");
+			DataAdapter.UpdateCommand.Parameters.Add("@TimeStamp", System.Data.SqlDbType.DateTime, 0, "TimeStamp").Direction = System.Data.ParameterDirection.InputOutput;
+			DataAdapter.UpdateCommand.Parameters.AddWithValue("@FK_User", User);
 
 			DataAdapter.DeleteCommand.Parameters.Clear();
 			DataAdapter.DeleteCommand.CommandText = "Del_AuftragnehmerVorlage";
