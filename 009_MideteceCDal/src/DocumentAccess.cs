@@ -56,10 +56,6 @@ namespace Midetec.eCDal
 
         #region public methods
 
-        /// <summary>
-        /// Any service error is caught and dropped here, so the caller gets no sign that the write
-        /// failed.
-        /// </summary>
         public void WriteData(byte[] data, string filename)
         {
             try
@@ -68,7 +64,7 @@ namespace Midetec.eCDal
             }
             catch (Exception ex)
             {
-                 string err = ex.Message;
+                 throw;
             }
         }
 
@@ -84,7 +80,7 @@ namespace Midetec.eCDal
             }
             catch (Exception ex)
             {
-                string err = ex.Message;
+                throw;
             }
         }
 
@@ -96,7 +92,7 @@ namespace Midetec.eCDal
             }
             catch (Exception ex)
             {
-                string err = ex.Message;
+                throw;
             }
         }
 
