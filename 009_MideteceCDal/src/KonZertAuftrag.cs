@@ -48,7 +48,8 @@ namespace Midetec.eCDal
             DataAdapter.InsertCommand.Parameters.Add("@CheckStatus", SqlDbType.Bit, 0, "CheckStatus");
             DataAdapter.InsertCommand.Parameters.Add("@Del", SqlDbType.Bit, 0, "Del");
             DataAdapter.InsertCommand.Parameters.AddWithValue("@FK_User", User);
-            DataAdapter.InsertCommand.Parameters.Add("@TimeStamp", SqlDbType.DateTime, 0, "TimeStamp");
+            DataAdapter.InsertCommand.Parameters.Add("@TimeStamp", SqlDbType.DateTime, 0, "TimeStamp")
+                .Direction = ParameterDirection.InputOutput;
 
             // Inspector and workflow instance ids may be set by the procedure and are written back
             // into the row after the insert.
@@ -99,8 +100,7 @@ namespace Midetec.eCDal
 
             DataAdapter.UpdateCommand.Parameters.Add("@Del", SqlDbType.Bit, 0, "Del");
             DataAdapter.UpdateCommand.Parameters.AddWithValue("@FK_User", User);
-            // The timestamp is sent and returned on update only; the insert timestamp is input
-            // only, so the row keeps its old value after the insert.
+            // The timestamp is sent and returned on update, as it is on insert.
             DataAdapter.UpdateCommand.Parameters.Add("@TimeStamp", SqlDbType.DateTime, 0, "TimeStamp")
                 .Direction = ParameterDirection.InputOutput;
             DataAdapter.UpdateCommand.Parameters.AddWithValue("@Sprache", Sprache);
