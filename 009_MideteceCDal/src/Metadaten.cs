@@ -1867,12 +1867,14 @@ namespace Midetec.eCDal
 
                 if (datasource == null)
                 {
-                    command.Connection = getSqlConnection();
-                    // Only the presence of the transaction argument is checked; the transaction
-                    // actually used is taken from this instance's Trans for the shared connection.
+                    if (transaction == null)
+                        command.Connection = getSqlConnection();
+                    // With a business transaction, the command runs on that transaction's
+                    // connection and joins the passed transaction.
                     if (transaction != null)
                     {
-                        SqlTransaction tran = (SqlTransaction)Trans.getTransaction(connection);
+                        command.Connection = (SqlConnection)transaction.GetDbConnection(DBConnectionInfo.ConnectionString);
+                        SqlTransaction tran = (SqlTransaction)transaction.getTransaction(command.Connection);
                         command.Transaction = tran;                        
                     }
                 }
