@@ -48,9 +48,9 @@ namespace Midetec.eCDal
             DataAdapter.DeleteCommand.Parameters.Clear();
             DataAdapter.DeleteCommand.CommandText = "Del_Offline";
             DataAdapter.DeleteCommand.CommandType = CommandType.StoredProcedure;
-            // Delete reads column PK while insert and update read PK_Offline, so the table must
+            // Delete reads column PK_Offline, as insert and update do, so the table must
             // carry the column this command expects.
-            DataAdapter.DeleteCommand.Parameters.Add("@PK", SqlDbType.UniqueIdentifier, 0, "PK");
+            DataAdapter.DeleteCommand.Parameters.Add("@PK", SqlDbType.UniqueIdentifier, 0, "PK_Offline");
         }
 
         public override DataTable GetDaten(string[] param)
