@@ -20,7 +20,7 @@ namespace Midetec.eCDal
       DataAdapter.UpdateCommand.Parameters.Clear();
       DataAdapter.UpdateCommand.CommandText = "UP_FristManagement";
       DataAdapter.UpdateCommand.CommandType = CommandType.StoredProcedure;
-      DataAdapter.UpdateCommand.Parameters.Add("@PK_FristenManagement", SqlDbType.UniqueIdentifier, 0, "PK_FristenManagement");
+      DataAdapter.UpdateCommand.Parameters.Add("@PK_FristenManagement", SqlDbType.UniqueIdentifier, 0, "PK_FristManagement");
       DataAdapter.UpdateCommand.Parameters.Add("@Erledigt", SqlDbType.Bit, 0, "Erledigt");
       DataAdapter.UpdateCommand.Parameters.Add("@MaxDatum", SqlDbType.DateTime, 0, "MaxDatum");
       DataAdapter.UpdateCommand.Parameters.Add("@Frist", SqlDbType.Int, 0, "Frist");
@@ -69,7 +69,7 @@ namespace Midetec.eCDal
         data.TableName = "FristManagement";
         SetPK(data);
         // The key is set explicitly after SetPK, so the key column is PK_FristManagement. The
-        // update parameter above reads a different column, PK_FristenManagement.
+        // update parameter above reads this same column.
         data.PrimaryKey = new System.Data.DataColumn[] { data.Columns["PK_FristManagement"] };
       }
       catch (Exception exc)
