@@ -206,10 +206,10 @@ namespace Ecert.Onsite.Core.Data.Classes
 		{
 			get
 			{
-				// A null or non-Base64 stored value falls to the ASCII branch, so a hash written
-				// as plain text by other code still yields bytes; the setter always writes Base64,
-				// so values set here come back through the first branch.
-				string hash = GetValue<string>("HashCode", null);
+				// A null stored value reads as empty; a non-Base64 stored value falls to the ASCII
+				// branch, so a hash written as plain text by other code still yields bytes; the
+				// setter always writes Base64, so values set here come back through the first branch.
+				string hash = GetValue<string>("HashCode", null) ?? string.Empty;
 				if (IsBase64(hash))
 				{
 					return Convert.FromBase64String(hash);
