@@ -55,20 +55,23 @@ namespace Ecert.Onsite.Core.Data.Classes
         /// </summary>
         public override void Synchonice(OrderItem orderItem, Action<OrderItem> action)
         {
-            if (orderItemSynchonizerObjects.ContainsKey(orderItem.ID))
-            {
-                orderItemSynchonizerObjects.Remove(orderItem.ID);
-            }
-
             var objects = new Tuple<OrderItem, Action<OrderItem>>(orderItem, action);
-            orderItemSynchonizerObjects.Add(orderItem.ID, objects);
+            lock (orderItemSynchonizerObjects)
+            {
+                if (orderItemSynchonizerObjects.ContainsKey(orderItem.ID))
+                {
+                    orderItemSynchonizerObjects.Remove(orderItem.ID);
+                }
+
+                orderItemSynchonizerObjects.Add(orderItem.ID, objects);
+            }
             
 
             orderItem.orderItemEvent.ReadyChanged += orderItemEvent_ReadyChanged;
             orderItem.orderItemEvent.StatusChanged += orderItemEvent_StatusChanged;
             orderItem.orderItemEvent.Error += orderItemEvent_Error;
 
-            if (orderItemSynchonizerObjects[orderItem.ID].Item1.Type == WorkerType.Download)
+            if (objects.Item1.Type == WorkerType.Download)
             {
                 foreach (Ecert.Onsite.DocumentBase.Document doc in orderItem.Documents)
                 {
@@ -142,7 +145,7 @@ namespace Ecert.Onsite.Core.Data.Classes
 
         /// <summary>
         /// Every order and document event triggers one full pass over the registered items; the
-        /// dictionary is also changed from callers' threads without locking.
+        /// dictionary is also changed from callers' threads under a lock on the dictionary.
         /// </summary>
         public override void Synchronize()
         {
@@ -155,7 +158,12 @@ namespace Ecert.Onsite.Core.Data.Classes
                     List<Guid?> removeOrderItemIds = new List<Guid?>();
 
                     // A snapshot is iterated because completed entries are removed after the loop.
-                    foreach (var orderItemObject in orderItemSynchonizerObjects.ToList())
+                    List<KeyValuePair<Guid, Tuple<OrderItem, Action<OrderItem>>>> snapshot;
+                    lock (orderItemSynchonizerObjects)
+                    {
+                        snapshot = orderItemSynchonizerObjects.ToList();
+                    }
+                    foreach (var orderItemObject in snapshot)
                     {
                         OrderItem orderItem = orderItemObject.Value.Item1;
                         CheckDocuments(orderItem);
@@ -168,11 +176,19 @@ namespace Ecert.Onsite.Core.Data.Classes
                         }
                     }
 
-                    foreach (Guid? id in removeOrderItemIds)
+                    lock (orderItemSynchonizerObjects)
                     {
-                        // Entries are removed only after their callback ran; if the callback
-                        // throws, the entry stays and is retried next pass.
-                        orderItemSynchonizerObjects.Remove(id.Value);
+                        foreach (Guid? id in removeOrderItemIds)
+                        {
+                            // Entries are removed only after their callback ran; if the callback
+                            // throws, the entry stays and is retried next pass.
+                            Tuple<OrderItem, Action<OrderItem>> current;
+                            if (orderItemSynchonizerObjects.TryGetValue(id.Value, out current)
+                                && current == snapshot.First(o => o.Key == id.Value).Value)
+                            {
+                                orderItemSynchonizerObjects.Remove(id.Value);
+                            }
+                        }
                     }
 
 
