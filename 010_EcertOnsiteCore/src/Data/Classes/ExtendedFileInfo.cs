@@ -86,7 +86,7 @@ namespace Ecert.Onsite.Core.Data.Classes
         [DllImport("kernel32.dll", SetLastError = true)]
         private static extern bool GetFileTime(IntPtr hFile, ref System.Runtime.InteropServices.ComTypes.FILETIME lpCreationTime, ref System.Runtime.InteropServices.ComTypes.FILETIME lpLastAccessTime, ref System.Runtime.InteropServices.ComTypes.FILETIME lpLastWriteTime);
 
-        [DllImport("kernel32.dll", EntryPoint = "SetFileAttributes")]
+        [DllImport("kernel32.dll", EntryPoint = "SetFileAttributes", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern bool SetFileAttributes(string lpFileName, [MarshalAs(UnmanagedType.U4)] FileAttributes dwFileAttributes);
 
         [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Auto)]
@@ -127,11 +127,8 @@ namespace Ecert.Onsite.Core.Data.Classes
             {
                 using (FileStream fs = new FileStream(handle, FileAccess.Read))
                 {
-                    // A zero-length file is reported as not existing even though it opened.
-                    if (fs.Length > 0)
-                    {
-                        this.exists = true;
-                    }
+                    // A file that opened exists, whatever its length.
+                    this.exists = true;
                     this.length = fs.Length;
                 }
                 // For a name without a dot, Extension is the whole path, and it carries no leading
@@ -212,10 +209,9 @@ namespace Ecert.Onsite.Core.Data.Classes
                 else if (fileMode == FileMode.OpenOrCreate)
                 {
                     fileHandle = ExtendedFileInfo.CreateFile(name, ExtFileAccess.GenericWrite, ExtFileShare.Write, IntPtr.Zero, ECreationDisposition.OpenExisting, 0, IntPtr.Zero);
-                    // CreateFile returns an invalid handle rather than null on failure, so this
-                    // fallback does not run on a missing file; the FileStream constructor then
-                    // throws and the method returns false.
-                    if (fileHandle == null)
+                    // CreateFile returns an invalid handle rather than null on failure, so the
+                    // fallback also checks IsInvalid and creates a missing file.
+                    if (fileHandle == null || fileHandle.IsInvalid)
                     {
                         fileHandle = ExtendedFileInfo.CreateFile(name, ExtFileAccess.GenericWrite, ExtFileShare.Write, IntPtr.Zero, ECreationDisposition.New, 0, IntPtr.Zero);
                     }
@@ -309,13 +305,13 @@ namespace Ecert.Onsite.Core.Data.Classes
         }
 
         /// <summary>
-        /// Returns the current time, not the stored creationTime.
+        /// Returns the stored creationTime as local time.
         /// </summary>
         public DateTime CreationTime
         {
             get
             {
-                return DateTime.Now;
+                return creationTime.ToLocalTime();
             }
         }
 
@@ -337,7 +333,7 @@ namespace Ecert.Onsite.Core.Data.Classes
 
         /// <summary>
         /// The whole file is read into memory, so file size is limited by available memory and
-        /// array length; the overwrite flag is not used and the target is always replaced.
+        /// array length; an existing target is replaced only when overwrite is true.
         /// </summary>
         public IFileInfo CopyTo(string destFileName, bool overwrite)
         {
@@ -358,7 +354,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                 sourceHandle.Close();
             }
 
-            var destinationHandle = ExtendedFileInfo.CreateFile(destinationFileName, ExtFileAccess.GenericWrite, ExtFileShare.Write, IntPtr.Zero, ECreationDisposition.CreateAlways, 0, IntPtr.Zero);
+            var destinationHandle = ExtendedFileInfo.CreateFile(destinationFileName, ExtFileAccess.GenericWrite, ExtFileShare.Write, IntPtr.Zero, overwrite ? ECreationDisposition.CreateAlways : ECreationDisposition.New, 0, IntPtr.Zero);
             using (FileStream fs = new FileStream(destinationHandle, System.IO.FileAccess.Write))
             {
                 fs.Write(buffer, 0, buffer.Length);
@@ -402,8 +398,8 @@ namespace Ecert.Onsite.Core.Data.Classes
         }
 
         /// <summary>
-        /// Moves by copying then deleting; if the delete fails the source remains and the return
-        /// value is ignored.
+        /// Moves by copying then deleting; if the delete fails the copy is removed and an
+        /// exception is thrown.
         /// </summary>
         public void MoveTo(string destFileName)
         {
@@ -426,7 +422,12 @@ namespace Ecert.Onsite.Core.Data.Classes
             }
             destinationHandle.Close();
 
-            ExtendedFileInfo.DeleteFile(sourceFileName);
+            if (!ExtendedFileInfo.DeleteFile(sourceFileName))
+            {
+                int hr = Marshal.GetHRForLastWin32Error();
+                ExtendedFileInfo.DeleteFile(destinationFileName);
+                Marshal.ThrowExceptionForHR(hr);
+            }
         }
 
         public void Delete()
