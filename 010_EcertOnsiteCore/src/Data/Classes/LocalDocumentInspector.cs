@@ -426,10 +426,9 @@ namespace Ecert.Onsite.Core.Data.Classes
                         // characters plus "~", so exactly indexCut characters. For example, with
                         // limit 200, path 120, id 2 and ext xlsx (4), indexCut is 70 and the total
                         // is 120+1+70+1+2+1+4 = 199. If the path alone pushes indexCut below 1,
-                        // Substring throws ArgumentOutOfRangeException, and nothing in this method
-                        // catches it.
+                        // the stem is cut to "~" alone.
                         int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXEXCELDOCUMENTLENGTH - path.Length - System.Convert.ToString(id).Length - 2 - fileExtension.Length - 2;
-                        filenameWithoutPath = filenameWithoutPath.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                        filenameWithoutPath = filenameWithoutPath.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
                         filename = string.Format("{0}_{1}.{2}", filenameWithoutPath, id, fileExtension);
                         // If the shortened file is absent but a file under the full name exists,
                         // the full path is returned so that such a copy is still found. Exceptions
@@ -458,7 +457,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                         // Non-spreadsheets use the 260 limit. With path 150, id 2 and ext pdf,
                         // indexCut is 101 and the full path comes to 259.
                         int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXDOCUMENTLENGTH - path.Length - System.Convert.ToString(id).Length - 2 - fileExtension.Length - 2;
-                        filenameWithoutPath = filenameWithoutPath.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                        filenameWithoutPath = filenameWithoutPath.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
                         filename = string.Format("{0}_{1}.{2}", filenameWithoutPath, id, fileExtension);
                         FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
                         if (!fileInfoOfFileNameOrg.Exists)
@@ -484,7 +483,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                     // For a name without an extension, the cut applies to the whole name, and the
                     // result still ends in "_<id>.".
                     int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXDOCUMENTLENGTH - path.Length - System.Convert.ToString(id).Length - 2 - fileExtension.Length - 2;
-                    name = name.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                    name = name.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
 
                     filename = string.Format("{0}_{1}.{2}", name, id, fileExtension);
                     FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
@@ -515,7 +514,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                 if ((fileExtension == "xlsx" || fileExtension == "xls" || fileExtension == "xlsm"))
                 {
                     int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXEXCELDOCUMENTLENGTH - path.Length - System.Convert.ToString(id).Length - 2 - fileExtension.Length - 2;
-                    filenameWithoutPath = filenameWithoutPath.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                    filenameWithoutPath = filenameWithoutPath.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
                     filename = string.Format("{0}_{1}.{2}", filenameWithoutPath, id, fileExtension);
                     FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
                     if (!fileInfoOfFileNameOrg.Exists)
@@ -595,7 +594,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                     if ((fileExtension == "xlsx" || fileExtension == "xls" || fileExtension == "xlsm"))
                     {
                         int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXEXCELDOCUMENTLENGTH - path.Length - System.Convert.ToString(document.ID).Length - 2 - fileExtension.Length - 2;
-                        filenameWithoutPath = filenameWithoutPath.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                        filenameWithoutPath = filenameWithoutPath.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
                         filename = string.Format("{0}_{1}.{2}", filenameWithoutPath, document.ID, fileExtension);
                         FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
                         if (!fileInfoOfFileNameOrg.Exists)
@@ -618,7 +617,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                     else
                     {
                         int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXDOCUMENTLENGTH - path.Length - System.Convert.ToString(document.ID).Length - 2 - fileExtension.Length - 2;
-                        filenameWithoutPath = filenameWithoutPath.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                        filenameWithoutPath = filenameWithoutPath.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
                         filename = string.Format("{0}_{1}.{2}", filenameWithoutPath, document.ID, fileExtension);
                         FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
                         if (!fileInfoOfFileNameOrg.Exists)
@@ -642,7 +641,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                 else
                 {
                     int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXDOCUMENTLENGTH - path.Length - System.Convert.ToString(document.ID).Length - 2 - fileExtension.Length - 2;
-                    tempname = tempname.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                    tempname = tempname.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
 
                     filename = string.Format("{0}_{1}.{2}", tempname, document.ID, fileExtension);
                     FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
@@ -670,7 +669,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                 if ((fileExtension == "xlsx" || fileExtension == "xls" || fileExtension == "xlsm"))
                 {
                     int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXEXCELDOCUMENTLENGTH - path.Length - System.Convert.ToString(document.ID).Length - 2 - fileExtension.Length - 2;
-                    filenameWithoutPath = filenameWithoutPath.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                    filenameWithoutPath = filenameWithoutPath.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
                     filename = string.Format("{0}_{1}.{2}", filenameWithoutPath, document.ID, fileExtension);
                     FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
                     if (!fileInfoOfFileNameOrg.Exists)
@@ -747,7 +746,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                     if ((fileExtension == "xlsx" || fileExtension == "xls" || fileExtension == "xlsm"))
                     {
                         int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXEXCELDOCUMENTLENGTH - path.Length - System.Convert.ToString(document.Id).Length - 2 - fileExtension.Length - 2;
-                        filenameWithoutPath = filenameWithoutPath.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                        filenameWithoutPath = filenameWithoutPath.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
                         filename = string.Format("{0}_{1}.{2}", filenameWithoutPath, document.Id, fileExtension);
                         FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
                         if (!fileInfoOfFileNameOrg.Exists)
@@ -770,7 +769,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                     else
                     {
                         int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXDOCUMENTLENGTH - path.Length - System.Convert.ToString(document.Id).Length - 2 - fileExtension.Length - 2;
-                        filenameWithoutPath = filenameWithoutPath.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                        filenameWithoutPath = filenameWithoutPath.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
                         filename = string.Format("{0}_{1}.{2}", filenameWithoutPath, document.Id, fileExtension);
                         FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
                         if (!fileInfoOfFileNameOrg.Exists)
@@ -794,7 +793,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                 else
                 {
                     int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXDOCUMENTLENGTH - path.Length - System.Convert.ToString(document.Id).Length - 2 - fileExtension.Length - 2;
-                    tempname = tempname.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                    tempname = tempname.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
 
                     filename = string.Format("{0}_{1}.{2}", tempname, document.Id, fileExtension);
                     FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
@@ -822,7 +821,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                 if ((fileExtension == "xlsx" || fileExtension == "xls" || fileExtension == "xlsm"))
                 {
                     int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXEXCELDOCUMENTLENGTH - path.Length - System.Convert.ToString(document.Id).Length - 2 - fileExtension.Length - 2;
-                    filenameWithoutPath = filenameWithoutPath.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                    filenameWithoutPath = filenameWithoutPath.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
                     filename = string.Format("{0}_{1}.{2}", filenameWithoutPath, document.Id, fileExtension);
                     FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
                     if (!fileInfoOfFileNameOrg.Exists)
@@ -897,7 +896,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                     if ((fileExtension == "xlsx" || fileExtension == "xls" || fileExtension == "xlsm"))
                     {
                         int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXEXCELDOCUMENTLENGTH - path.Length - System.Convert.ToString(id).Length - 2 - fileExtension.Length - 2;
-                        filenameWithoutPath = filenameWithoutPath.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                        filenameWithoutPath = filenameWithoutPath.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
                         filename = string.Format("{0}_{1}.{2}", filenameWithoutPath, id, fileExtension);
                         FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
                         if (!fileInfoOfFileNameOrg.Exists)
@@ -920,7 +919,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                     else
                     {
                         int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXDOCUMENTLENGTH - path.Length - System.Convert.ToString(id).Length - 2 - fileExtension.Length - 2;
-                        filenameWithoutPath = filenameWithoutPath.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                        filenameWithoutPath = filenameWithoutPath.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
                         filename = string.Format("{0}_{1}.{2}", filenameWithoutPath, id, fileExtension);
                         FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
                         if (!fileInfoOfFileNameOrg.Exists)
@@ -944,7 +943,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                 else
                 {
                     int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXDOCUMENTLENGTH - path.Length - System.Convert.ToString(id).Length - 2 - fileExtension.Length - 2;
-                    name = name.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                    name = name.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
 
                     filename = string.Format("{0}_{1}.{2}", name, id, fileExtension);
                     FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
@@ -972,7 +971,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                 if ((fileExtension == "xlsx" || fileExtension == "xls" || fileExtension == "xlsm"))
                 {
                     int indexCut = LocalDocumentInspectorDocumentLenghtSettings.MAXEXCELDOCUMENTLENGTH - path.Length - System.Convert.ToString(id).Length - 2 - fileExtension.Length - 2;
-                    filenameWithoutPath = filenameWithoutPath.Substring(0, indexCut - 1) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
+                    filenameWithoutPath = filenameWithoutPath.Substring(0, Math.Max(indexCut - 1, 0)) + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
                     filename = string.Format("{0}_{1}.{2}", filenameWithoutPath, id, fileExtension);
                     FileInfo fileInfoOfFileNameOrg = new FileInfo(path + "\\" + filename);
                     if (!fileInfoOfFileNameOrg.Exists)

@@ -211,7 +211,7 @@ namespace Ecert.Onsite.Document
                                            - 2;
 
 
-                        documentNameWithoutExtendor = documentNameWithoutExtendor.Substring(0, lenght - 1)
+                        documentNameWithoutExtendor = documentNameWithoutExtendor.Substring(0, Math.Max(lenght - 1, 0))
                                                     + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
 
                         targetFileName = string.Format("{0}_{1}.{2}", documentNameWithoutExtendor, document.Id, fileExtender);
@@ -244,7 +244,7 @@ namespace Ecert.Onsite.Document
                                           - 2;
 
 
-                        documentNameWithoutExtendor = documentNameWithoutExtendor.Substring(0, lenght - 1)
+                        documentNameWithoutExtendor = documentNameWithoutExtendor.Substring(0, Math.Max(lenght - 1, 0))
                                                     + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
 
                         targetFileName = string.Format("{0}_{1}.{2}", documentNameWithoutExtendor, document.Id, fileExtender);
@@ -276,7 +276,7 @@ namespace Ecert.Onsite.Document
                                           - 2;
 
 
-                    fileName = fileName.Substring(0, lenght - 1)
+                    fileName = fileName.Substring(0, Math.Max(lenght - 1, 0))
                                                 + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
                     targetFileName = string.Format("{0}_{1}.{2}", fileName, document.Id, fileExtender);
 
@@ -310,7 +310,7 @@ namespace Ecert.Onsite.Document
                                        - 2;
 
 
-                    documentNameWithoutExtendor = documentNameWithoutExtendor.Substring(0, lenght - 1)
+                    documentNameWithoutExtendor = documentNameWithoutExtendor.Substring(0, Math.Max(lenght - 1, 0))
                                                 + LocalDocumentInspectorDocumentLenghtSettings.REPLACECHAR;
 
                     targetFileName = string.Format("{0}_{1}.{2}", documentNameWithoutExtendor, document.Id, fileExtender);
