@@ -163,30 +163,35 @@ namespace Ecert.Onsite.Core.Data.Classes
                     {
                         snapshot = orderItemSynchonizerObjects.ToList();
                     }
-                    foreach (var orderItemObject in snapshot)
+                    try
                     {
-                        OrderItem orderItem = orderItemObject.Value.Item1;
-                        CheckDocuments(orderItem);
-
-                        if (orderItem.Ready && orderItem.Status == Status.Complete)
+                        foreach (var orderItemObject in snapshot)
                         {
-                            // The callback runs on this background thread, not the UI thread.
-                            orderItemObject.Value.Item2.Invoke(orderItem);
-                            removeOrderItemIds.Add(orderItem.ID);
+                            OrderItem orderItem = orderItemObject.Value.Item1;
+                            CheckDocuments(orderItem);
+
+                            if (orderItem.Ready && orderItem.Status == Status.Complete)
+                            {
+                                // The callback runs on this background thread, not the UI thread.
+                                orderItemObject.Value.Item2.Invoke(orderItem);
+                                removeOrderItemIds.Add(orderItem.ID);
+                            }
                         }
                     }
-
-                    lock (orderItemSynchonizerObjects)
+                    finally
                     {
-                        foreach (Guid? id in removeOrderItemIds)
+                        lock (orderItemSynchonizerObjects)
                         {
-                            // Entries are removed only after their callback ran; if the callback
-                            // throws, the entry stays and is retried next pass.
-                            Tuple<OrderItem, Action<OrderItem>> current;
-                            if (orderItemSynchonizerObjects.TryGetValue(id.Value, out current)
-                                && current == snapshot.First(o => o.Key == id.Value).Value)
+                            foreach (Guid? id in removeOrderItemIds)
                             {
-                                orderItemSynchonizerObjects.Remove(id.Value);
+                                // Entries are removed only after their callback ran; if the callback
+                                // throws, the entry stays and is retried next pass.
+                                Tuple<OrderItem, Action<OrderItem>> current;
+                                if (orderItemSynchonizerObjects.TryGetValue(id.Value, out current)
+                                    && current == snapshot.First(o => o.Key == id.Value).Value)
+                                {
+                                    orderItemSynchonizerObjects.Remove(id.Value);
+                                }
                             }
                         }
                     }

@@ -57,14 +57,17 @@ namespace Ecert.Onsite.Core.Data.Classes
 
         public override void Synchonice(OrderItem orderItem, Action<OrderItem> action)
         {
-            // Registering the same ID again replaces the earlier job and callback.
-            if (orderItemSynchonizerObjects.ContainsKey(orderItem.ID))
+            lock (orderItemSynchonizerObjects)
             {
-                orderItemSynchonizerObjects.Remove(orderItem.ID);
-            }
+                // Registering the same ID again replaces the earlier job and callback.
+                if (orderItemSynchonizerObjects.ContainsKey(orderItem.ID))
+                {
+                    orderItemSynchonizerObjects.Remove(orderItem.ID);
+                }
 
-            var setObject = new Tuple<OrderItem, Action<OrderItem>>(orderItem, action);
-            orderItemSynchonizerObjects.Add(orderItem.ID, setObject);
+                var setObject = new Tuple<OrderItem, Action<OrderItem>>(orderItem, action);
+                orderItemSynchonizerObjects.Add(orderItem.ID, setObject);
+            }
 
             // Handlers are added again on every registration, so a job registered twice fires each
             // handler twice. Each call only signals the loop, so the extra calls are harmless.
@@ -73,7 +76,7 @@ namespace Ecert.Onsite.Core.Data.Classes
             orderItem.orderItemEvent.Error += new EventHandler<ErrorEventArgs>(orderItemEvent_Error);
             
             // Only upload jobs forward their per-document events to the loop.
-            if(this.orderItemSynchonizerObjects[orderItem.ID].Item1.Type == WorkerType.UploadWorker)
+            if(orderItem.Type == WorkerType.UploadWorker)
             { 
                 foreach (var item in orderItem.Documents)
                 {
@@ -82,6 +85,10 @@ namespace Ecert.Onsite.Core.Data.Classes
                     item.documentEvent.DocumentError += new EventHandler<ErrorEventArgs>(documentEvent_DocumentError);
                 }
             }
+
+            // Wake the loop once so a job that is already complete is handled without waiting for
+            // another event.
+            autoResetEvent.Set();
         }
 
         /// <summary>
@@ -151,32 +158,46 @@ namespace Ecert.Onsite.Core.Data.Classes
 
                     var removeOrderItemIds = new List<Guid?>();
 
-                    // Iterates over a snapshot, so the callback can register jobs without breaking
-                    // the enumeration.
-                    foreach (var item in orderItemSynchonizerObjects.ToList())
+                    List<KeyValuePair<Guid, Tuple<OrderItem, Action<OrderItem>>>> snapshot;
+                    lock (orderItemSynchonizerObjects)
                     {
-                        OrderItem orderItem = item.Value.Item1;
+                        snapshot = orderItemSynchonizerObjects.ToList();
+                    }
 
-                        CheckDocuments(orderItem);
-
-                        if (orderItem.Ready)
+                    try
+                    {
+                        // Iterates over a snapshot, so the callback can register jobs without breaking
+                        // the enumeration.
+                        foreach (var item in snapshot)
                         {
-                            // For upload jobs CheckDocuments uses this status to mean that all
-                            // documents are done.
-                            if (orderItem.Status == Status.TemporaryNotSuccessfull)
+                            OrderItem orderItem = item.Value.Item1;
+
+                            CheckDocuments(orderItem);
+
+                            if (orderItem.Ready)
                             {
-                                // The callback runs on the watcher thread, not the UI thread.
-                                item.Value.Item2(orderItem);
-                                removeOrderItemIds.Add(orderItem.ID);
+                                // For upload jobs CheckDocuments uses this status to mean that all
+                                // documents are done.
+                                if (orderItem.Status == Status.TemporaryNotSuccessfull)
+                                {
+                                    // The callback runs on the watcher thread, not the UI thread.
+                                    item.Value.Item2(orderItem);
+                                    removeOrderItemIds.Add(orderItem.ID);
+                                }
                             }
                         }
                     }
-
-                    // Removal happens after the loop because the snapshot's entries cannot be
-                    // removed while it is being walked.
-                    foreach (var item in removeOrderItemIds)
+                    finally
                     {
-                        orderItemSynchonizerObjects.Remove(item.Value);
+                        // Removal happens after the loop because the snapshot's entries cannot be
+                        // removed while it is being walked.
+                        lock (orderItemSynchonizerObjects)
+                        {
+                            foreach (var item in removeOrderItemIds)
+                            {
+                                orderItemSynchonizerObjects.Remove(item.Value);
+                            }
+                        }
                     }
                 }
                 catch (Exception ex)
