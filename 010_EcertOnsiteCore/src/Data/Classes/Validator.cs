@@ -578,11 +578,14 @@ namespace Ecert.Onsite.Core.Data.Classes
                     {
                         Guid kdlPK = (Guid)kdlRows[0]["PK_KonzertDienstleistung"];
 
-                        // This assumes a guide row exists for every invalid result. An empty array
-                        // would throw on the index below.
+                        // Invalid results without a guide row cannot be labelled, so they are
+                        // skipped without a finding.
                         DataRow[] leitfadenRows = dt_Check.Select(string.Format("FK_Checkliste = '{0}'", leitfadenPK));
-                        // Here the global Optional is used, not the per-KDL value.
-                        result.Items.Add(new ChecklistPointValidationItem(properties.Optional, "Checklist", string.Format(MessagePattern, string.Format("{0} {1}", leitfadenRows[0]["Code"], leitfadenRows[0]["Checkliste_Text"])), (Guid)kcRows[0]["PK_KontrolleCheckliste"]));
+                        if (leitfadenRows.Length > 0)
+                        {
+                            // Here the global Optional is used, not the per-KDL value.
+                            result.Items.Add(new ChecklistPointValidationItem(properties.Optional, "Checklist", string.Format(MessagePattern, string.Format("{0} {1}", leitfadenRows[0]["Code"], leitfadenRows[0]["Checkliste_Text"])), (Guid)kcRows[0]["PK_KontrolleCheckliste"]));
+                        }
                     }
                 }
             }
@@ -709,8 +712,12 @@ namespace Ecert.Onsite.Core.Data.Classes
                     Guid masterFrageCheckliste = masterRows[0].FieldI<Guid>("FK_ChecklisteMaster");
 
                     DataRow[] masterKclRows = order.Storage.Dt_KontrolleCheckListe.Select(String.Format("FK_Checkliste = '{0}'", masterFrageCheckliste));
-                    // Only the first checklist row for the master question is read; this throws
-                    // when the order holds no row for that master question.
+                    // Only the first checklist row for the master question is read; when the order
+                    // holds no row for that master question, the point is not shown and is skipped.
+                    if (masterKclRows.Length == 0)
+                    {
+                        continue;
+                    }
                     int? stKontrollErgebnisMaster = masterKclRows[0]["KOFK_STKontrollErgebnis"] != DBNull.Value ? (int?)masterKclRows[0]["KOFK_STKontrollErgebnis"] : null;
                     // Ist eine Antwort auf Master-Frage ausgewählt? Wurde eine Antwort mit Abhängigkeitsfragen oder Folgefragen gewählt?
                     if (!stKontrollErgebnisMaster.HasValue || dtKCLAbhaengigVon.Select(String.Format("FK_Checkliste = '{0}' AND AktiviertFrage = true AND FK_StKontrollErgebnis = {1}", pkCheckliste, stKontrollErgebnisMaster.Value)).Count() == 0)
@@ -838,6 +845,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                     Guid checkPK = (Guid)row["FK_Checkliste"];
 
                     DataRow[] leitfadenRows = dt_kollontrolle.Select(String.Format("FK_Checkliste = '{0}'", checkPK));
+                    if (leitfadenRows.Length == 0) continue;
                     bool uebMethodePflicht = false;
                     // Without the UebMethodePflicht column, no verification method is required.
                     if (leitfadenRows[0].Table.Columns.Contains("UebMethodePflicht"))
