@@ -419,7 +419,14 @@ namespace Ecert.Onsite.Core.Data
             com.Parameters.AddWithValue("@FK_User",LoginResult.FK_User);
 
             m_connection.Open();
-            com.ExecuteNonQuery();
+            try
+            {
+                com.ExecuteNonQuery();
+            }
+            finally
+            {
+                m_connection.Close();
+            }
 
             return true;
         }
@@ -1232,7 +1239,7 @@ namespace Ecert.Onsite.Core.Data
                     mappingList.Add(new ParameterMapping("@mergeConflict", "mergeConflict"));
                     insertMappings = mappingList;
                     foreach (DataRow r in kcheckliste.Select(string.Format("{0} in ({1})", DatabaseInspectionOrderLoader._RowStateColName, "1,2,3")))
-                        if (checklistPkReplacements[r.FieldI<Guid>("FK_KontrolleCheckliste")] != Guid.Empty)
+                        if (checklistPkReplacements.ContainsKey(r.FieldI<Guid>("FK_KontrolleCheckliste")) && checklistPkReplacements[r.FieldI<Guid>("FK_KontrolleCheckliste")] != Guid.Empty)
                             r["mergeConflict"] = true;
                 }
                 using (da = CreateAdapter("eCert_KontrolleChecklisteUeberpruefungsMethode", null, insertMappings, null, m_transaction))
@@ -1298,7 +1305,7 @@ namespace Ecert.Onsite.Core.Data
                     foreach (DataRow r in ZuAbweichungmasnahmeZuconfmeth.Select(string.Format("{0} in ({1})", DatabaseInspectionOrderLoader._RowStateColName, "1,2,3")))
                     {
                         DataRow rToCheck = ds.Tables["KontrolleCheckListeZuAbweichungMassnahme"].Select(string.Format("PK_KontrolleCheckListeZuAbweichungMassnahme = '{0}'", r["FK_KontrolleCheckListeZuAbweichungMassnahme"])).First();
-                        if (checklistPkReplacements[rToCheck.FieldI<Guid>("FK_KontrolleCheckliste")] != Guid.Empty)
+                        if (checklistPkReplacements.ContainsKey(rToCheck.FieldI<Guid>("FK_KontrolleCheckliste")) && checklistPkReplacements[rToCheck.FieldI<Guid>("FK_KontrolleCheckliste")] != Guid.Empty)
                         {
                             r["mergeConflict"] = true;
                             r["FK_KontrolleChecklisteMergeConflict"] = rToCheck.FieldI<Guid>("FK_KontrolleCheckliste");
@@ -2221,7 +2228,9 @@ namespace Ecert.Onsite.Core.Data
 
                 if (!isIntermediateCheckin && isComplete)
                 {
-                    UploadDocumentsEndSetOnline(orderID, FK_User);
+                    var endResult = UploadDocumentsEndSetOnline(orderID, FK_User);
+                    if (endResult.Error != null)
+                        throw endResult.Error;
                 }
 
 
@@ -2417,7 +2426,7 @@ namespace Ecert.Onsite.Core.Data
 
                     if (rowstateInserted)
                     {
-                        if (newRow.RowState == DataRowState.Modified)
+                        if (intoUpdate[i].RowState == DataRowState.Modified)
                             newRow["RowState"] = 1; //Modified
                         else 
                             newRow["RowState"] = 0; //Added
