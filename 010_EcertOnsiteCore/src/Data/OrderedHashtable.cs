@@ -101,6 +101,12 @@ namespace Ecert.Onsite.Core.Data
             base.Remove(key);
         }
 
+        public override void Clear()
+        {
+            m_keys.Clear();
+            base.Clear();
+        }
+
         public override object this[object key]
         {
             get
