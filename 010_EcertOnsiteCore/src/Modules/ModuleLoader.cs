@@ -38,7 +38,7 @@ namespace Ecert.Onsite.Core.Modules
 					Type[] types = asssembly.GetExportedTypes();
 					foreach (Type t in types)
 					{
-						if (typeof(IModule).IsAssignableFrom(t))
+						if (typeof(IModule).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface)
 						{
 							try
 							{
