@@ -55,7 +55,9 @@ namespace Ecert.Onsite.Core.Threading
             {
                 // RunAsync runs on a thread-pool thread, and RunCallback raises Finished on that
                 // same thread. UI listeners must marshal back to the UI thread.
-                new MethodInvoker(RunAsync).BeginInvoke(RunCallback, null);
+                Idle.Reset();
+                var invoker = new MethodInvoker(RunAsync);
+                invoker.BeginInvoke(RunCallback, invoker);
             }
             else
             {
@@ -141,6 +143,19 @@ namespace Ecert.Onsite.Core.Threading
 
         private void RunCallback(IAsyncResult result)
         {
+            // A listener's exception from the asynchronous run is shown; rethrown on the pool
+            // thread it would end the program and Finished would not be raised.
+            try
+            {
+                if (result != null)
+                {
+                    ((MethodInvoker)result.AsyncState).EndInvoke(result);
+                }
+            }
+            catch (Exception ex)
+            {
+                Exceptions.Handle(ex);
+            }
             OnFinished();
         }
 
