@@ -200,9 +200,8 @@ namespace Ecert.Onsite.Document
 
         public void Delete(OrderItem orderItem)
         {
-            // This path comes from BuildLocalPath for the order, not from BuildGeneralPath as in
-            // Serialize.
-            String localPath = localPathBuilder.BuildLocalPath(orderItem.ID);
+            // This path comes from BuildGeneralPath, as in Serialize.
+            String localPath = localPathBuilder.BuildGeneralPath();
             lock (DocumentTaskSerializerLocking.LockingObject)
             {
                 try
