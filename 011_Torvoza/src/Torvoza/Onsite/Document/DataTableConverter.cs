@@ -27,7 +27,7 @@ namespace Ecert.Onsite.Document
                     
                 }
                 else if (!property.PropertyType.IsEnum)
-                    AddedColumn = dataTable.Columns.Add(property.Name, property.PropertyType);
+                    AddedColumn = dataTable.Columns.Add(property.Name, Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType);
                 else
                     AddedColumn = dataTable.Columns.Add(property.Name, typeof(string));
                 
