@@ -61,6 +61,10 @@ namespace Ecert.Onsite.Document
                     }
                     catch (StreamNotFoundException)
                     {
+                        if (documentInfo.TransferPositionInDocument == 0)
+                        {
+                            throw;
+                        }
                         include = true;
                     }
                     catch (System.Exception ex)
@@ -232,6 +236,10 @@ namespace Ecert.Onsite.Document
                         }
                         catch (StreamNotFoundException)
                         {
+                            if (documentInfo.TransferPositionInDocument == 0)
+                            {
+                                throw;
+                            }
                             documentNotFound = true;
                             break;
                         }
