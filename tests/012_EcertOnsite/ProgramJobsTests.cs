@@ -31,6 +31,10 @@ namespace Tests.EcertOnsite
                         .First(b => b.Name == "LanguageToolstripButton");
                     languages.DropDownItems.Cast<ToolStripItem>().First(i => i.Tag.ToString() == "de-DE").PerformClick();
                     return before + ";" + host.ToolbarMgr.Tools["Options"].SharedProps.Caption;
+                case "status-language":
+                    // The status text comes from the localization data only (no caption rule).
+                    Probe("language", host);
+                    return host.Controls.OfType<StatusStrip>().Single().Items["StatusLabel"].Text;
                 case "save-settings":
                     using (var settings = new MemoryStream())
                     {
@@ -93,6 +97,36 @@ namespace Tests.EcertOnsite
                 data.WriteXml(Path.Combine(ProgramStartTests.ProfileDataPath(profile), "Localization", "Localization.de.xml"), XmlWriteMode.WriteSchema);
 
                 Assert.Equal("Options;Optionen", ProgramStartTests.RunProgram(profile, "job:language"));
+            }
+            finally
+            {
+                ProgramStartTests.DeleteProfileData(profile);
+            }
+        }
+
+        [Fact]
+        public void TheLanguagesOwnLocalizationFileOverridesTheGeneralOne()
+        {
+            string profile = ProgramStartTests.NewProfileName();
+            try
+            {
+                // The general file (loaded for every language) and the German one name the same text.
+                var data = new DataSet("Localization");
+                data.Tables.Add("Objects").Columns.Add("Name");
+                DataTable attributes = data.Tables.Add("Attributes");
+                foreach (string column in new[] { "Object", "Bezeichnung", "Text", "Tooltip" })
+                    attributes.Columns.Add(column);
+                attributes.Columns.Add("Enabled", typeof(bool));
+                attributes.Columns.Add("Visible", typeof(bool));
+                data.Relations.Add("Objects_Attributes", data.Tables["Objects"].Columns["Name"], attributes.Columns["Object"]);
+                data.Tables["Objects"].Rows.Add("OfflineLight.HostForm");
+                attributes.Rows.Add("OfflineLight.HostForm", "statusStrip1.Items.StatusLabel.Text", "Ready (general)", "", true, true);
+                string folder = Directory.CreateDirectory(Path.Combine(ProgramStartTests.ProfileDataPath(profile), "Localization")).FullName;
+                data.WriteXml(Path.Combine(folder, "Localization.xml"), XmlWriteMode.WriteSchema);
+                attributes.Rows[0]["Text"] = "Bereit";
+                data.WriteXml(Path.Combine(folder, "Localization.de.xml"), XmlWriteMode.WriteSchema);
+
+                Assert.Equal("Bereit", ProgramStartTests.RunProgram(profile, "job:status-language"));
             }
             finally
             {

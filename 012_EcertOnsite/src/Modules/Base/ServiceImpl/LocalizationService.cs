@@ -362,8 +362,11 @@ namespace Ecert.Onsite.Modules.Base.ServiceImpl {
 					}
 
 					foreach (DataRow childRow in row.GetChildRows("Objects_Attributes")) {
-						// First file wins in the data set: items already present from an earlier
-						// file are not overwritten, unlike the localized objects above.
+						// Last file wins in the data set: items already present from an earlier
+						// file are replaced, like the localized objects above.
+						if (m_data.Objects[name].Items.ContainsKey(childRow["Bezeichnung"].ToString())) {
+							m_data.Objects[name].Items.Remove(childRow["Bezeichnung"].ToString());
+						}
 						if (!m_data.Objects[name].Items.ContainsKey(childRow["Bezeichnung"].ToString())) {
 							LocalizedDataItem data = new LocalizedDataItem();
 							data.Name = childRow["Bezeichnung"].ToString();
