@@ -271,7 +271,7 @@ namespace Ecert.Onsite.Modules.Base.ServiceImpl {
 		}
 
 		bool IDictionary<string, string>.TryGetValue(string key, out string value) {
-			return dict.TryGetValue(key, out value);
+			return dict.TryGetValue(key, out value) || dict.TryGetValue(key.ToLowerInvariant(), out value);
 		}
 
 		string IDictionary<string, string>.this[string key] {
