@@ -180,5 +180,38 @@ namespace Tests.EcertOnsite
                 Directory.Delete(temp, true);
             }
         }
+
+        [Fact]
+        public void AZipWrittenWithoutEntrySizesIsExtracted()
+        {
+            string temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(temp);
+            try
+            {
+                // Written to a stream that cannot seek back (as through a pipe), the entry headers
+                // carry no sizes.
+                var zip = new UnseekableStream();
+                using (var output = new ZipOutputStream(zip) { IsStreamOwner = false })
+                {
+                    output.PutNextEntry(new ZipEntry("Order.xml"));
+                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes("<Order />");
+                    output.Write(bytes, 0, bytes.Length);
+                }
+                File.WriteAllBytes(Path.Combine(temp, "Orders.zip"), zip.ToArray());
+
+                ExtractionResult result = new ZipExtractionService().Extract(new[] { new FileInfo(Path.Combine(temp, "Orders.zip")) }, temp);
+
+                Assert.Equal("<Order />", File.ReadAllText(result.ExtractedFiles.Single().FullName));
+            }
+            finally
+            {
+                Directory.Delete(temp, true);
+            }
+        }
+
+        private class UnseekableStream : MemoryStream
+        {
+            public override bool CanSeek { get { return false; } }
+        }
     }
 }

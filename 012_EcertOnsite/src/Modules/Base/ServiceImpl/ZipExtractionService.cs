@@ -40,7 +40,7 @@ namespace Ecert.Onsite.Modules.Base.ServiceImpl
                                 if (!fileInfo.Directory.Exists) fileInfo.Directory.Create();
 
                                 // read from zipfile, write to actual file
-                                byte[] bytes = new byte[entry.Size];
+                                byte[] bytes = entry.Size >= 0 ? new byte[entry.Size] : ReadToEnd(zipInStream);
                                 int totalRead = 0;
                                 while (totalRead < bytes.Length)
                                 {
@@ -72,6 +72,15 @@ namespace Ecert.Onsite.Modules.Base.ServiceImpl
         {
             string basePath = Path.GetFullPath(directoryPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
             return path.StartsWith(basePath, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static byte[] ReadToEnd(Stream stream)
+        {
+            using (MemoryStream memoryStream = new MemoryStream())
+            {
+                stream.CopyTo(memoryStream);
+                return memoryStream.ToArray();
+            }
         }
     }
 }
