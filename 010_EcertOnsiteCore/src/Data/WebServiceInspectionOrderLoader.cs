@@ -116,16 +116,13 @@ namespace Ecert.Onsite.Core.Data
                     while (theEntry != null)
                     {
 
-                        // Relies on the entry header giving the uncompressed size.
-                        byte[] returnArray = new byte[(int)theEntry.Size];
-                        int bytesRead = 0;
-                        while (bytesRead < returnArray.Length)
+                        // Read to the entry's end: an archive written as a stream gives no size
+                        // (-1) in the entry header.
+                        byte[] returnArray;
+                        using (MemoryStream entryData = new MemoryStream())
                         {
-                            int count = zipInputstream.Read(returnArray, bytesRead, returnArray.Length - bytesRead);
-                            // Stops at the end of the stream, leaving the rest of the buffer
-                            // zeroed.
-                            if (count <= 0) break;
-                            bytesRead += count;
+                            zipInputstream.CopyTo(entryData);
+                            returnArray = entryData.ToArray();
                         }
 
                         theEntry = zipInputstream.GetNextEntry();

@@ -210,6 +210,10 @@ namespace Ecert.Onsite.UI.Commands
                     reportingService.Refresh();
                 }
             }
+            catch (Exception exp)
+            {
+                Exceptions.Handle(exp, locMain.GetText("UpdateError", "Error during update"));
+            }
             finally
             {
                 // The progress window belongs to the UI thread, so it is closed through its own
@@ -260,10 +264,9 @@ namespace Ecert.Onsite.UI.Commands
                     // entry's content is what remains.
                     while (entry != null)
                     {
-                        byte[] cont = new byte[entry.Size];
-                        zipStream.Read(cont, 0, cont.Length);
-                        using (MemoryStream ms2 = new MemoryStream(cont))
+                        using (MemoryStream ms2 = new MemoryStream())
                         {
+                            StreamUtils.Copy(zipStream, ms2, new byte[4096]);
                             System.IO.File.WriteAllBytes(targetFile, ms2.ToArray());
                         }
                         entry = zipStream.GetNextEntry();
