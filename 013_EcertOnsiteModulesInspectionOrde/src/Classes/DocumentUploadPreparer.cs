@@ -311,9 +311,8 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Classes
             Guid orderObjectId = inspectionOrder.IDKonzertSammelauftrag;
             Guid personObjectId = inspectionOrder.IDPerson;
 
-            // Filters on the original's id while the copy's groups carry newId, so this count is
-            // always zero and a group for the collective order is always added.
-            if (doc.DocumentGruppe_.Where(dg => dg.DocumentId == document.ID).Where(dg => dg.ObjektId == orderObjectId && dg.Source == 0).Count() == 0)
+            // Adds a group for the collective order only when the copy has none yet under newId.
+            if (doc.DocumentGruppe_.Where(dg => dg.DocumentId == newId).Where(dg => dg.ObjektId == orderObjectId && dg.Source == 0).Count() == 0)
             {
                 var documentGroup3Id = Guid.NewGuid();
                 var documentGroup3 = inspectionOrder.AddObjectToRows<Ecert.Onsite.Core.Data.Classes.DocumentGruppe>(inspectionOrder.m_DataStorage.Dt_DocumentGruppe, "PK_DocumentGruppe", documentGroup3Id);
@@ -328,8 +327,8 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Classes
             }
 
             // Same as above for the order's person: a group linking the copy to the person is
-            // always added.
-            if (doc.DocumentGruppe_.Where(dg => dg.DocumentId == document.ID).Where(dg => dg.ObjektId == personObjectId && dg.Source == 0).Count() == 0)
+            // added only when none exists yet.
+            if (doc.DocumentGruppe_.Where(dg => dg.DocumentId == newId).Where(dg => dg.ObjektId == personObjectId && dg.Source == 0).Count() == 0)
             {
                 var documentGroup3Id = Guid.NewGuid();
                 var documentGroup3 = inspectionOrder.AddObjectToRows<Ecert.Onsite.Core.Data.Classes.DocumentGruppe>(inspectionOrder.m_DataStorage.Dt_DocumentGruppe, "PK_DocumentGruppe", documentGroup3Id);
