@@ -27,10 +27,9 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Classes
                         item.Status = StorageItemStatus.Uploaded;
                     }
 
-                    // Select never returns null, so the check passes on an empty result and
-                    // indexing row 0 then throws into the catch.
+                    // Select never returns null; an empty result leaves the header flag untouched.
                     var headerRows = order.m_DataStorage.Data.Tables["HeaderData"].Select(" PK_KonzertSammelauftrag = '" + order.IDKonzertSammelauftrag + "'");
-                    if (headerRows != null)
+                    if (headerRows != null && headerRows.Length > 0)
                     {
                         headerRows[0]["HasUploaded"] = true;
                     }
@@ -90,14 +89,14 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Classes
 
                     // An order that has already been uploaded keeps its storage status and stored
                     // state; only orders not yet uploaded are reset and marked downloaded.
-                    if (item != null && !Convert.ToBoolean(headerRows[0]["HasUploaded"]))
+                    if (item != null && (headerRows.Length == 0 || !Convert.ToBoolean(headerRows[0]["HasUploaded"])))
                     {
                         item.Status = StorageItemStatus.Normal;
                     }
 
-                    if (!Convert.ToBoolean(headerRows[0]["HasUploaded"]))
+                    if (headerRows.Length == 0 || !Convert.ToBoolean(headerRows[0]["HasUploaded"]))
                     {
-                        if (headerRows != null)
+                        if (headerRows != null && headerRows.Length > 0)
                         {
                             headerRows[0]["HasUploaded"] = false;
                         }
