@@ -67,7 +67,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Commands
 
             // Items may be null when the argument was built with the parameterless constructor and
             // no selection was made.
-            if (items.Length == 0)
+            if (items == null || items.Length == 0)
             {
                 return null;
             }
@@ -122,6 +122,10 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Commands
                     // Cancelling takes effect only between orders, never during one.
                     if (downloadProgress.Canceled)
                     {
+                        for (int j = i; j < orderItems.Length; j++)
+                        {
+                            UploadDownloadCounter.RemoveDownload(orderItems[j].ID);
+                        }
                         break;
                     }
 
@@ -216,8 +220,12 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Commands
 
                         Core.Exceptions.Handle(ex, "Error downloading order (DownloadOrders) " + orderItems[i].CustomerName);
 
-                        // One failed order stops the rest; their counters, already raised, are not
+                        // One failed order stops the rest; their counters, already raised, are
                         // lowered here.
+                        for (int j = i + 1; j < orderItems.Length; j++)
+                        {
+                            UploadDownloadCounter.RemoveDownload(orderItems[j].ID);
+                        }
                         break;
                     }
 

@@ -138,6 +138,10 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Commands
 
                     if (uploadProgress.Canceled)
                     {
+                        for (int j = i; j < orderItems.Length; j++)
+                        {
+                            UploadDownloadCounter.RemoveUpload(orderItems[j].ID);
+                        }
                         break;
                     }
 
