@@ -201,7 +201,11 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Commands
                         UploadDownloadCounter.RemoveUpload(orderItem.ID);
                         Exceptions.Handle(ex, "Error uploading order (UploadOrders) " + orderItems[i].CustomerName);
                         // The first failing order stops the rest. Their counters were added above
-                        // and are not removed here.
+                        // and are removed here.
+                        for (int j = i + 1; j < orderItems.Length; j++)
+                        {
+                            UploadDownloadCounter.RemoveUpload(orderItems[j].ID);
+                        }
                         return;
                     }
 
