@@ -312,7 +312,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
                 {
                     grdDocuments.ActiveRow.Selected = true;
                 }
-                else if (grdDocuments.Rows.Count > 0)
+                else if (grdDocuments.Selected.Rows.Count == 0 && grdDocuments.Rows.Count > 0)
                 {
                     grdDocuments.Rows[0].Selected = true;
                 }
