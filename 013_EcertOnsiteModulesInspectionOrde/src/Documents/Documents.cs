@@ -899,7 +899,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
                 if (!document.Disabled)
                 {
                     // When the document is on hand, Download is switched off and the other items
-                    // on. Otherwise only Download is changed here.
+                    // on; otherwise the reverse.
                     if (document.PhysicalAvailable &&
                         (document.PhysicalCoordinationStatus_ == PhysicalCoordinationStatus.Delivered ||
                          document.PhysicalCoordinationStatus_ == PhysicalCoordinationStatus.DownLoaded))
@@ -930,8 +930,12 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
                     }
                     else
                     {
-                        // The other items keep whatever state an earlier right-click left them in.
+                        // A document not on hand can only be downloaded.
                         contextMenuStrip.Items["tbbDownload"].Enabled = true;
+                        contextMenuStrip.Items["tbbEditDetails"].Enabled = false;
+                        contextMenuStrip.Items["tbbSaveAs"].Enabled = false;
+                        contextMenuStrip.Items["tbbClipboard"].Enabled = false;
+                        contextMenuStrip.Items["tbbExport"].Enabled = false;
                     }
                 }
                 else

@@ -410,7 +410,8 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
       if (grdDocuments.DisplayLayout != null && grdDocuments.DisplayLayout.Rows != null)
       {
         // Keeps at least one row selected so the context menu and edit button always have a
-        // document to act on: the active row if nothing is selected, otherwise the first row.
+        // document to act on: the active row if nothing is selected, otherwise the first row when
+        // nothing is selected and there is no active row.
         if (grdDocuments.Selected.Rows.Count == 0 && grdDocuments.ActiveRow != null)
         {
           grdDocuments.ActiveRow.Selected = true;
@@ -418,7 +419,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
         }
         else
         {
-          if (grdDocuments.Rows.Count > 0)
+          if (grdDocuments.Selected.Rows.Count == 0 && grdDocuments.Rows.Count > 0)
           {
             grdDocuments.Rows[0].Selected = true;
           }
@@ -613,7 +614,8 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
         if (!document.Disabled)
         {
           // These commands are set only for documents that are present locally and not yet
-          // uploaded or checked in; in any other state they keep their previous Enabled value.
+          // uploaded or checked in; in any other state Download follows local availability and the
+          // rest are switched off.
           if (document.PhysicalAvailable && (document.PhysicalCoordinationStatus_ == PhysicalCoordinationStatus.NotYetUploaded || document.PhysicalCoordinationStatus_ == PhysicalCoordinationStatus.CheckedIn))
           {
             contextMenuStrip.Items["tbbDownload"].Enabled = false;
@@ -640,6 +642,14 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
             {
               contextMenuStrip.Items["tbbExport"].Enabled = true;
             }
+          }
+          else
+          {
+            contextMenuStrip.Items["tbbDownload"].Enabled = !document.PhysicalAvailable;
+            contextMenuStrip.Items["tbbEditDetails"].Enabled = false;
+            contextMenuStrip.Items["tbbSaveAs"].Enabled = false;
+            contextMenuStrip.Items["tbbClipboard"].Enabled = false;
+            contextMenuStrip.Items["tbbExport"].Enabled = false;
           }
         }
         else
