@@ -233,13 +233,13 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
 		#endregion
 		#region private bool ValidateData()
 		/// <summary>
-		/// Passes without a check when the file type checkbox is enabled but unticked, because then
-		/// no type change is applied. In single mode that checkbox is disabled, so the mandatory
-		/// check always runs there.
+		/// Passes without a check when the file type checkbox is enabled but unticked, or the file
+		/// type is locked, because then no type change is applied. In single mode that checkbox is
+		/// disabled, so the mandatory check always runs there.
 		/// </summary>
 		private bool ValidateData()
 		{
-			if (chkSourceSafeEditFile_Systemfileart.Enabled && !chkSourceSafeEditFile_Systemfileart.Checked)
+			if (fileTypeLocked || (chkSourceSafeEditFile_Systemfileart.Enabled && !chkSourceSafeEditFile_Systemfileart.Checked))
 			{
 				return true; // this is fine..change of type not intended
 										 // we bypass validation and skip...
