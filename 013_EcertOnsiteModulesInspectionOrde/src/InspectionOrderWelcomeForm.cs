@@ -989,7 +989,10 @@ namespace Ecert.Onsite.Modules.InspectionOrder
                 string colKey = gridCell.Column.Key;
                 if (colKey == "HasKontakt")
                 {
-                    using (var contactInfoForm = new ContactInfoForm(((ValnoVio.Shared.DataSetStorage)item.Load().m_DataStorage).Data))
+                    var loadedOrder = item.Load();
+                    if (loadedOrder == null)
+                        return;
+                    using (var contactInfoForm = new ContactInfoForm(((ValnoVio.Shared.DataSetStorage)loadedOrder.m_DataStorage).Data))
                     {
                         contactInfoForm.ShowDialog();
                     }
@@ -1009,7 +1012,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder
             if (orderItem.Any())
             {
                 var inspectionOrder = orderItem.First().Load();
-                if (!((ValnoVio.Shared.DataSetStorage)inspectionOrder.m_DataStorage).Data.Tables.Contains("Person"))
+                if (inspectionOrder == null || !((ValnoVio.Shared.DataSetStorage)inspectionOrder.m_DataStorage).Data.Tables.Contains("Person"))
                 {
                     Utils.ShowError(loc.GetText("Resources.Error.PersonDataNotAvailable",
                         "Person data not available!"));
