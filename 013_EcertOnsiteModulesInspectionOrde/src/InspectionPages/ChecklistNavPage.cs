@@ -562,7 +562,8 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
                         using (System.Data.DataTable dt = objKonZertCheckliste.GetTreeSource())
                         {
                             fillTree(dt);
-                            HandleSelect(this.tvKontrolleCheckliste_Nav.Nodes[0]);
+                            if (this.tvKontrolleCheckliste_Nav.Nodes.Count > 0)
+                                HandleSelect(this.tvKontrolleCheckliste_Nav.Nodes[0]);
                         }
                     }
                     else
