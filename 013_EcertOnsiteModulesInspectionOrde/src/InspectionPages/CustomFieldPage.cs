@@ -47,6 +47,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 
                 MessageBox.Show(string.Format(txt, errorMSg), Application.ProductName,
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
             }
             return true;
         }
