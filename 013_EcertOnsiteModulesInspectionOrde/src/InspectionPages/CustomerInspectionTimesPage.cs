@@ -105,8 +105,8 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
                     DateTime to = Convert.ToDateTime(grdKontrollZeitZuKunde.Rows[e.Row]["DatumBis"]);
                     // The year is dropped and only month and day are compared. For example, from
                     // 20.11 and to 05.02 sets the end to 20.11.
-                    DateTime fromTime = new DateTime(1900, from.Month, from.Day, 0, 0, 0);
-                    DateTime toTime = new DateTime(1900, to.Month, to.Day, 0, 0, 0);
+                    DateTime fromTime = new DateTime(2000, from.Month, from.Day, 0, 0, 0);
+                    DateTime toTime = new DateTime(2000, to.Month, to.Day, 0, 0, 0);
                     if (toTime < fromTime)
                     {
                         grdKontrollZeitZuKunde.Rows[e.Row]["DatumBis"] = grdKontrollZeitZuKunde.Rows[e.Row]["DatumVon"];
