@@ -61,7 +61,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 					r["PK_AllgemeineBetriebsAngaben"] = GuidEx.NewCombGuid();
 					r["FK_KonzertSammelAuftrag"] = this.InspectionOrder.IDKonzertSammelauftrag;
 					r["FK_Anforderung"] = b.PK_ST;
-					r["AngabenText"] = b.Text;
+					r["AngabenText"] = b.Text ?? string.Empty;
 					r["Del"] = 0;
 					r["TimeStamp"] = DateTime.Now;
 					table.Rows.Add(r);
@@ -247,8 +247,15 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
                             cmbSTAllgemeineBetriebsAngaben_Bezeichnung.SelectedItem = cmbItems[i];
                         }
                         // Assigning SelectedItem in code does not raise SelectionChangeCommitted,
-                        // so the handler is called to refresh the text and code.
-                        cmbSTAllgemeineBetriebsAngaben_Bezeichnung_SelectionChangeCommitted(cmbSTAllgemeineBetriebsAngaben_Bezeichnung, EventArgs.Empty);
+                        // so the text and current item are refreshed here, leaving the typed code as is.
+                        try
+                        {
+                            textChanging = true;
+                            txtAngabenText.Text = cmbItems[i].Text;
+                            txtAngabenText.ReadOnly = !this.InspectionOrder.CanEdit;
+                        }
+                        finally { textChanging = false; }
+                        currentItem = cmbItems[i];
                         break;
                     }
                 }
