@@ -217,20 +217,21 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
             {
                 bool isChecklistMatch = (filterMatch == 1);
                 string styleKey = "";
+                CellStyle baseStyle = r.Style ?? grdKontrolleCheckliste.Styles.Normal;
                 if (isChecklistMatch)
                 {
                     // For a hidden row or an Eingabe row r.Style may not have been set here, so
-                    // the base is whatever style the row already carries.
-                    styleKey = r.Style.Name + "_ChecklistMatch";
+                    // the base is whatever style the row already carries, or Normal if it has none.
+                    styleKey = baseStyle.Name + "_ChecklistMatch";
                 }
                 else
                 {
-                    styleKey = r.Style.Name + "_DeviationMatch";
+                    styleKey = baseStyle.Name + "_DeviationMatch";
                 }
 
                 if (!grdKontrolleCheckliste.Styles.Contains(styleKey))
                 {
-                    CellStyle cp = grdKontrolleCheckliste.Styles.Add(styleKey, r.Style);
+                    CellStyle cp = grdKontrolleCheckliste.Styles.Add(styleKey, baseStyle);
                     if (isChecklistMatch)
                     {
                         cp.BackColor = Color.FromArgb(221, 221, 255);
