@@ -539,15 +539,15 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
         /// <summary>
         /// With an empty sanction-level view, the combo is unbound and shows a single "---"
         /// placeholder item. Otherwise the placeholder is removed and the combo is rebound to
-        /// dataView. Only the current data source is tested for emptiness, not dataView itself.
+        /// dataView. Only dataView is tested for emptiness, not the current data source.
         /// </summary>
         private void CheckDataSource(System.Data.DataView dataView)
         {
-            // The cast assumes the current DataSource is a DataView, as set in InitCheckliste and
-            // in the else branch.
-            if (cmbSanktionsStufe_Stufe.DataSource != null && ((System.Data.DataView)cmbSanktionsStufe_Stufe.DataSource).Count == 0)
+            // Emptiness is judged on the incoming view, not on the currently bound source.
+            if (dataView != null && dataView.Count == 0)
             {
                 cmbSanktionsStufe_Stufe.DataSource = null;
+                cmbSanktionsStufe_Stufe.Items.Remove("---");
                 cmbSanktionsStufe_Stufe.Items.Add("---");
             }
             else
