@@ -421,7 +421,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
         {
             var selectedRows = this.grdNotizen.Selected.Rows;
             LocalizedObject loc = ServiceManager.Current.GetService<ILocalizationService>().GetObject("Notizen");
-            // With no selection, the menu items keep whatever state they had before.
+            // With no selection, Add follows the edit role and Delete is disabled.
             if (selectedRows != null && selectedRows.Count > 0)
             {
                 System.Guid ID = (Guid)selectedRows[0].Cells["ID"].Value;
@@ -461,6 +461,11 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
                     this.tbbNotizen_New.Enabled = false;
                     this.tbbNotizen_Delete.Enabled = false;
                 }
+            }
+            else
+            {
+                this.tbbNotizen_New.Enabled = isInEditMemoRolle && loc["tbbNotizen_New"].Enabled && this.CanEdit;
+                this.tbbNotizen_Delete.Enabled = false;
             }
         }
 
@@ -590,7 +595,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
             }
 
             LocalizedObject loc = ServiceManager.Current.GetService<ILocalizationService>().GetObject("Notizen");
-            this.Delete.Enabled = deletevalue && loc["tbbNotizen_Delete"].Enabled;
+            this.Delete.Enabled = isInEditMemoRolle && deletevalue && loc["tbbNotizen_Delete"].Enabled;
         }
 
         protected override void Dispose(bool disposing)
