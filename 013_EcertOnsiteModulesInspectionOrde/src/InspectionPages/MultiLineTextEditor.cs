@@ -202,6 +202,11 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
         {
             if (m_editForm != null && !m_editForm.IsDisposed)
             {
+                if (!saveChanges)
+                {
+                    this.ZoomFactor = m_editForm.ZoomFactor;
+                    m_editForm.Tag = null;
+                }
                 m_editForm.Close();
             }
 
