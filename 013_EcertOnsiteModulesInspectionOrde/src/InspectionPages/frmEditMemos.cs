@@ -111,9 +111,9 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
             notizkat.Kategorie = 3019010;
             notizkat.Notizen = id;
 
-            // Throws if IsInEditMemoRolle has no rows, because FirstOrDefault returns null and is
-            // then indexed.
-            object @object = inspectionOrder.m_DataStorage.Data.Tables["IsInEditMemoRolle"].AsEnumerable().FirstOrDefault()["IsInEditMemoRolle"];
+            // When IsInEditMemoRolle has no rows, the flag keeps its default of false.
+            DataRow editMemoRolleRow = inspectionOrder.m_DataStorage.Data.Tables["IsInEditMemoRolle"].AsEnumerable().FirstOrDefault();
+            object @object = editMemoRolleRow != null ? editMemoRolleRow["IsInEditMemoRolle"] : null;
             if (@object != null)
             {
                 this.isInEditMemoRolle = Convert.ToBoolean(@object);
@@ -378,6 +378,11 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
                         innerItem.Row.RejectChanges();
                     }
 
+                    foreach (DataRow katRow in this.inspectionOrder.m_DataStorage.Data.Tables["NotizenKategorien"].Select(string.Format("FK_Notizen = '{0}'", this.id), "", DataViewRowState.Added | DataViewRowState.Deleted))
+                    {
+                        katRow.RejectChanges();
+                    }
+
                     this.notiz.RejectChanges();
 
                     if (this.notiz.Row.RowState != DataRowState.Detached)
@@ -413,9 +418,12 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 
         private void SaveValues()
         {
-            // Writing through the picker updates ErstelltAm through its binding, so the creation
-            // date becomes the time of the last save.
-            dtpErstelltAm.ValueOrNull = DateTime.Now;
+            // Writing through the picker updates ErstelltAm through its binding. This happens only
+            // on the first save of a new note, so the creation date becomes the time of that save.
+            if (!inspectionOrder.Notizen.Contains(notiz))
+            {
+                dtpErstelltAm.ValueOrNull = DateTime.Now;
+            }
 
             inspectionOrder.RebuildNotizKategorien(notiz);
         }
@@ -594,10 +602,11 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 
                             if (result == DialogResult.Yes)
                             {
-                                // When validation fails here, the form still closes and the
-                                // unsaved changes remain in the shared DataSet.
+                                // When validation fails here, the close is aborted so the
+                                // missing field can be filled in.
                                 if (!this.CheckMadatoryFields())
                                 {
+                                    e.Cancel = true;
                                     return;
                                 }
 
@@ -616,6 +625,11 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
                                 foreach (NotizKategorie innerItem in this.notiz.NotizKategorien)
                                 {
                                     innerItem.Row.RejectChanges();
+                                }
+
+                                foreach (DataRow katRow in this.inspectionOrder.m_DataStorage.Data.Tables["NotizenKategorien"].Select(string.Format("FK_Notizen = '{0}'", this.id), "", DataViewRowState.Added | DataViewRowState.Deleted))
+                                {
+                                    katRow.RejectChanges();
                                 }
 
                                 this.notiz.RejectChanges();
