@@ -184,7 +184,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder
                         break;
                     default:
                         this.lblAdresse_Bezirk.Visible = LocalizedObject["Bezirk"].Visible;
-                        this.lblAdresse_Bundesland.Visible = LocalizedObject["Bundesland"].Visible;
+                        this.lblAdresse_State.Visible = LocalizedObject["State"].Visible;
                         break;
                 }
             }
