@@ -315,9 +315,9 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
                             LeitfaddenRow2.PK_KontrolleCheckListe = cp2.ID;
                             LeitfaddenRow2.PK_Checkliste = cp2.IDChecklist;
                             LeitfaddenRow2.Code = cp2.Code;
-                                LeitfaddenRow.Modul2 = cp.Text;
-                                LeitfaddenRow.ModulCode2 = cp.Code;
-                                LeitfaddenRow.ErfGrad2 = cp.ErfGrad;
+                                LeitfaddenRow2.Modul2 = cp.Text;
+                                LeitfaddenRow2.ModulCode2 = cp.Code;
+                                LeitfaddenRow2.ErfGrad2 = cp.ErfGrad;
 
                                 LeitfaddenRow2.Modul = cp2.Text;
                                 LeitfaddenRow2.ModulCode = cp2.Code;
@@ -338,9 +338,9 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
                                 LeitfaddenRow3.PK_KontrolleCheckListe = cp3.ID;
                                 LeitfaddenRow3.PK_Checkliste = cp3.IDChecklist;
                                 LeitfaddenRow3.Code = cp3.Code;
-                                    LeitfaddenRow.Modul2 = cp.Text;
-                                    LeitfaddenRow.ModulCode2 = cp.Code;
-                                    LeitfaddenRow.ErfGrad2 = cp.ErfGrad;
+                                    LeitfaddenRow3.Modul2 = cp.Text;
+                                    LeitfaddenRow3.ModulCode2 = cp.Code;
+                                    LeitfaddenRow3.ErfGrad2 = cp.ErfGrad;
 
                                     LeitfaddenRow3.Modul = cp3.Text;
                                     LeitfaddenRow3.ModulCode = cp3.Code;
