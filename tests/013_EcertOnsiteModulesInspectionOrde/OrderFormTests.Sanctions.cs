@@ -115,6 +115,38 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             }
 
             /// <summary>
+            /// A new entry made with a period of 2 weeks, then "Remove deadlines" on it in the list
+            /// (the question answered Yes): its due date, period and unit.
+            /// </summary>
+            private static void SanctionRemoveDeadline(HostForm host)
+            {
+                var page = Page<SanctionDeadlinePage>(OpenFromList(host, WriteOrder()), "Sanktions u. Fristenmanagement");
+                NewEntry(page, dialog =>
+                {
+                    Field<TextBox>(dialog, "txtSanktionUndFristenManagement_Frist").Text = "2";
+                    Choose(dialog, "cmbZeitEinheit_Bezeichnung", "W");
+                    typeof(SanctionDeadlineDetailPage).GetMethod("btnSanktionUndFristenManagement_OK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                });
+                var row = Field<Infragistics.Win.UltraWinGrid.UltraGrid>(page, "grdSanktionen").Rows.Single();
+                row.Selected = true;
+                var timer = new Timer { Interval = 50 };
+                timer.Tick += delegate
+                {
+                    Form question = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                    if (question != null)
+                    {
+                        timer.Stop();
+                        question.DialogResult = DialogResult.Yes;
+                    }
+                };
+                timer.Start();
+                var item = Field<ToolStripItem>(page, "tbbSanktionUndFristenManagement_DelFrist");
+                typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item.Owner, new object[] { new ToolStripItemClickedEventArgs(item) });
+                var entry = (SanktionUndFristenManagement)row.ListObject;
+                Answer(entry.FaelligAm is DateTime, entry.Frist, entry.Zeiteinheit);
+            }
+
+            /// <summary>
             /// A period typed and set back to 0 in the new-entry dialog: the due date and its start
             /// as the dialog leaves them.
             /// </summary>
@@ -139,6 +171,12 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
         {
             // The due date is two weeks from the start date the dialog filled in.
             Assert.Equal("True;True;2;W;14;True;B. Leiter;Etiketten nachdrucken", RunProgram("Sanction"));
+        }
+
+        [Fact]
+        public void RemovingTheDeadlinesOfANewEntryLeavesItWithoutADueDate()
+        {
+            Assert.Equal("False;;", RunProgram("SanctionRemoveDeadline"));
         }
 
         [Fact]

@@ -166,6 +166,11 @@ namespace Ecert.Onsite.Modules.InspectionOrder.SanctionDeadline
             {
                 this.components.Dispose();
             }
+            // The due-date handler sits on the order's shared table; it goes with the dialog.
+            if (disposing && this.frist != null)
+            {
+                this.frist.Row.Table.ColumnChanged -= Table_ColumnChanged;
+            }
             base.Dispose(disposing);
         }
     }
