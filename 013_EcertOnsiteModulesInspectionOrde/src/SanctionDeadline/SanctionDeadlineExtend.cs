@@ -26,9 +26,10 @@ namespace Ecert.Onsite.Modules.InspectionOrder.SanctionDeadline
             {
                 // Keystrokes are limited to digits and control characters, so any non-empty text
                 // should normally parse; an empty box yields 0. Pasted text or a value past
-                // Int32.MaxValue (e.g. "99999999999") would make Convert.ToInt32 throw.
-                if (((Control)this.txtSanctionDeadlineExtend_Frist).Text.Length > 0)
-                    return Convert.ToInt32(((Control)this.txtSanctionDeadlineExtend_Frist).Text);
+                // Int32.MaxValue (e.g. "99999999999") also yields 0.
+                int frist;
+                if (((Control)this.txtSanctionDeadlineExtend_Frist).Text.Length > 0 && int.TryParse(((Control)this.txtSanctionDeadlineExtend_Frist).Text, out frist))
+                    return frist;
                 else
                     return 0;
             }
