@@ -135,10 +135,11 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 				CurrentForm = page;
 			}
 
-			// When CreateForm returns null the key is still recorded as current while CurrentForm
-			// keeps the hidden previous page; asking for the same key again then returns that
-			// hidden page.
-			CurrentKey = key;
+			// When CreateForm returns null no page is shown, so neither the key nor the hidden
+			// previous page stays recorded as current and a later request tries again.
+			CurrentKey = page != null ? key : null;
+			if (page == null)
+				CurrentForm = null;
 			isNew = false;
 			return page;
 		}
