@@ -107,7 +107,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 
                 // Moving focus to the next control makes the active control commit its pending
                 // value through normal validation.
-                currentActiveControl.SelectNextControl(currentActiveControl, true, false, true, true);
+                container.SelectNextControl(currentActiveControl, true, false, true, true);
             }
 
 			// If focus did not move, for example because no other control can take it, the
