@@ -297,6 +297,10 @@ namespace Ecert.Onsite.Modules.InspectionOrder
 		// OK button event handler
 		private void btnFlexGridEdit_OK_Click(object sender, System.EventArgs e)
 		{
+			if (_SaveImmidiatly && !checkDataValid())
+			{
+				return;
+			}
 			SaveForm(false);
 			accept();
 		}
