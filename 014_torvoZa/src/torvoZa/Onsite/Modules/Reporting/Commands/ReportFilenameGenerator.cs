@@ -88,8 +88,9 @@ namespace Ecert.Onsite.Modules.Reporting.Commands
         }
 
         /// <summary>
-        /// An empty value removes its placeholder together with the following "_"; a placeholder
-        /// not followed by "_" stays in the text.
+        /// An empty value removes its placeholder together with the following "_"; for the
+        /// numbers, the person name and the inspection number, a placeholder not followed by "_"
+        /// is removed together with the preceding "_".
         /// </summary>
         private string GenerateDocumentVorlagePart(string pattern)
         {
@@ -101,25 +102,25 @@ namespace Ecert.Onsite.Modules.Reporting.Commands
 
             //client ref 1
             if (string.IsNullOrEmpty(this.nr1))
-                pattern = pattern.Replace(NR1 + "_", "");
+                pattern = pattern.Replace(NR1 + "_", "").Replace("_" + NR1, "").Replace(NR1, "");
             else
                 pattern = pattern.Replace(NR1, this.nr1);
 
             //client ref 2
             if (string.IsNullOrEmpty(this.nr2))
-                pattern = pattern.Replace(NR2 + "_", "");
+                pattern = pattern.Replace(NR2 + "_", "").Replace("_" + NR2, "").Replace(NR2, "");
             else
                 pattern = pattern.Replace(NR2, this.nr2);
 
             //client name
             if (string.IsNullOrEmpty(this.clientName))
-                pattern = pattern.Replace(PERSONNAME + "_", "");
+                pattern = pattern.Replace(PERSONNAME + "_", "").Replace("_" + PERSONNAME, "").Replace(PERSONNAME, "");
             else
                 pattern = pattern.Replace(PERSONNAME, this.clientName);
 
             //inspection nr
             if (string.IsNullOrEmpty(this.inspectionNr))
-                pattern = pattern.Replace(INSPECTIONNR + "_", "");
+                pattern = pattern.Replace(INSPECTIONNR + "_", "").Replace("_" + INSPECTIONNR, "").Replace(INSPECTIONNR, "");
             else
                 pattern = pattern.Replace(INSPECTIONNR, this.inspectionNr);
 
