@@ -238,7 +238,7 @@ namespace Ecert.Onsite.Modules.Reporting.Commands
                 //set local path
                 IRuntimeService runtime = ServiceManager.Current.GetService<IRuntimeService>();                
                 LocalPathBuilderBase construction = new LocalPathBuilderBase(runtime.ActiveProfile.Name);
-                document.LocalPath = construction.BuildLocalPath(inspectionOrder.IDKonzertSammelauftrag);
+                document.LocalPath = construction.BuildLocalPath(objectId);
 
 
                 //Dokumenterweiterung einstellen falls vorhanden
