@@ -470,10 +470,14 @@ namespace Ecert.Onsite.Modules.Reporting.ServiceImpl
                 if (info.Async)
                 {
                     OpenReportDelegate del = BeginOpenReport;
-                    handle.AsyncResult = del.BeginInvoke(reportArgs, EndOpenReport, state);
+                    handle.AsyncResult = del.BeginInvoke(reportArgs, state, EndOpenReport, state);
                 }
                 else
-                    handle = BeginOpenReport(reportArgs);
+                {
+                    handle = BeginOpenReport(reportArgs, state);
+                    if (state.Error != null)
+                        Exceptions.Handle(state.Error, "Report error");
+                }
 
                 return handle;
             }
@@ -517,19 +521,19 @@ namespace Ecert.Onsite.Modules.Reporting.ServiceImpl
             #endregion
         }
 
-        private delegate ReportHandle OpenReportDelegate(OpenReportCommandArgument reportArgs);
+        private delegate ReportHandle OpenReportDelegate(OpenReportCommandArgument reportArgs, OpenReportState state);
         #endregion
 
         /// <summary>
         /// Begins the open report.
         /// </summary>
         /// <param name="reportArgs">The report args.</param>
-        private ReportHandle BeginOpenReport(OpenReportCommandArgument reportArgs)
+        /// <param name="state">The state that takes the error of a failed step.</param>
+        private ReportHandle BeginOpenReport(OpenReportCommandArgument reportArgs, OpenReportState state)
         {
             IReportingService reporting = ServiceManager.Current.GetService<IReportingService>();
             ReportStartInfo info = reportArgs.ReportStartInfo;
 
-            OpenReportState state = new OpenReportState();
             state.StartInfo = info;
 
             ((ProgressForm) reportArgs.ProgressForm).OperationStep = "Creating report document...";
