@@ -38,7 +38,7 @@ namespace Ecert.Onsite.UI.Controls
                 Type dsType = DataSource.GetType();
 
                 //DataSet verarbeiten
-                if (dsType == typeof(System.Data.DataSet))
+                if (typeof(System.Data.DataSet).IsAssignableFrom(dsType))
                 {
                     System.Data.DataSet ds = (System.Data.DataSet)DataSource;
                     // IndexOf > 0 requires a dot after the first character; a null DataMember
@@ -68,12 +68,12 @@ namespace Ecert.Onsite.UI.Controls
                     }
                 }
                 // DataTable verarbeiten
-                else if (dsType == typeof(System.Data.DataTable))
+                else if (typeof(System.Data.DataTable).IsAssignableFrom(dsType))
                 {
                     dt = (System.Data.DataTable)DataSource;
                 }
                 // DataView verarbeiten
-                else if (dsType == typeof(System.Data.DataView))
+                else if (typeof(System.Data.DataView).IsAssignableFrom(dsType))
                 {
                     dt = ((System.Data.DataView)DataSource).ToTable();
                 }
