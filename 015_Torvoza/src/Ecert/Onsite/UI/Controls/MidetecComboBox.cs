@@ -39,7 +39,7 @@ namespace Ecert.Onsite.UI.Controls
             }
         }
 
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         public bool UseDelFlagAdapter { get; set; }
 
         /// <summary>
