@@ -840,7 +840,15 @@ namespace Ecert.Onsite.UI.Controls
                 {
                     // The current distance is the fallback when no value is saved. The key must
                     // match the one written in SaveCustomSettings.
-                    SplitterDistance = setting.GetSetting<int>("SplitterDistance", SplitterDistance);
+                    // A saved value that no longer fits the current size is ignored, and the
+                    // splitter keeps its current distance.
+                    try
+                    {
+                        SplitterDistance = setting.GetSetting<int>("SplitterDistance", SplitterDistance);
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
                     _Shown = true;
                 }
             }
