@@ -1,7 +1,9 @@
 using ValnoVio.eCInterfaces;
 using ValnoVio.eCInterfaces.Controls;
+using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 
@@ -21,6 +23,12 @@ namespace Ecert.Onsite.UI.Controls
         /// </summary>
         private const int WM_PAINT = 0x000F;
         private const int WM_NCPAINT = 0x0085;
+
+        [DllImport("user32.dll")]
+        private static extern IntPtr GetWindowDC(IntPtr hWnd);
+
+        [DllImport("user32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
         #endregion
 
         /// <summary>
@@ -80,12 +88,32 @@ namespace Ecert.Onsite.UI.Controls
                 {
                     case WM_PAINT:
                     case WM_NCPAINT:
-                        using (Graphics g = this.CreateGraphics())
+                        IntPtr hdc;
+                        try
                         {
-                            // With FixedSingle, DisplayRectangle covers the border area, so
-                            // DrawBorder paints over the native frame.
-                            Rectangle rect = this.DisplayRectangle;
-                            ControlPaint.DrawBorder(g, rect, BorderColor, ButtonBorderStyle.Solid);
+                            hdc = GetWindowDC(this.Handle);
+                        }
+                        catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
+                        {
+                            // Without user32 (as under Mono) the native frame stays as it is.
+                            break;
+                        }
+                        if (hdc != IntPtr.Zero)
+                        {
+                            try
+                            {
+                                using (Graphics g = Graphics.FromHdc(hdc))
+                                {
+                                    // The window DC covers the non-client area, so
+                                    // DrawBorder paints over the native frame.
+                                    Rectangle rect = new Rectangle(0, 0, this.Width, this.Height);
+                                    ControlPaint.DrawBorder(g, rect, BorderColor, ButtonBorderStyle.Solid);
+                                }
+                            }
+                            finally
+                            {
+                                ReleaseDC(this.Handle, hdc);
+                            }
                         }
                         break;
                 }
