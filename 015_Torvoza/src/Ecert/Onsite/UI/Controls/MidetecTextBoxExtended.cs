@@ -85,7 +85,7 @@ namespace Ecert.Onsite.UI.Controls
         /// <summary>Initializes a new instance of the <see cref="MidetecTextBoxExtended"/> class.</summary>
         public MidetecTextBoxExtended()
         {
-
+            Leave += MidetecTextBox_Leave;
         }
 
         /// <summary>
@@ -199,6 +199,7 @@ namespace Ecert.Onsite.UI.Controls
                 if (inputType == InputTypeEnum.Double || inputType == InputTypeEnum.Integer)
                 {
                     Text = "0";
+                    return;
                 }
                 else if (inputType == InputTypeEnum.Normal)
                 {
