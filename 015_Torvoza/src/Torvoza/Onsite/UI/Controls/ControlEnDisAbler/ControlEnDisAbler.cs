@@ -47,7 +47,6 @@ namespace Ecert.Onsite.UI.Controls.ControlEnDisAbler
                                                   typeof(TabPage),
                                                   typeof(Form),
                                                   typeof(UserControl),
-                                                  typeof(ECUltraGrid),
                                                   typeof(UltraTabPageControl),
                                                   typeof(UltraTabSharedControlsPage),
                                                   typeof(SplitContainer),
@@ -128,6 +127,14 @@ namespace Ecert.Onsite.UI.Controls.ControlEnDisAbler
             #endregion
 
             #region UltraGrid
+            // Backwards, so a grid locked twice gets the values from before the first lock.
+            for (int i = arUltraGrids.Count - 1; i >= 0; i--)
+            {
+                var g = arUltraGrids[i];
+                g.Item1.DisplayLayout.Override.AllowUpdate = g.Item2 ? DefaultableBoolean.True : DefaultableBoolean.False;
+                g.Item1.DisplayLayout.Override.AllowDelete = g.Item3 ? DefaultableBoolean.True : DefaultableBoolean.False;
+                g.Item1.DisplayLayout.Override.AllowAddNew = g.Item4 ? AllowAddNew.Yes : AllowAddNew.No;
+            }
             arUltraGrids.Clear();
             for (int i = 0; i < arUltraCols.Count; i++)
             {
@@ -274,6 +281,7 @@ namespace Ecert.Onsite.UI.Controls.ControlEnDisAbler
                     if (grd.DisplayLayout.Bands[i].Columns[j].CellActivation == Activation.AllowEdit)
                     {
                         grd.DisplayLayout.Bands[i].Columns[j].CellActivation = Activation.ActivateOnly;
+                        this.arUltraCols.Add(grd.DisplayLayout.Bands[i].Columns[j]);
                     }
                 }
             }
