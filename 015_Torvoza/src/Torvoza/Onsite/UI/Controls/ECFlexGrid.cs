@@ -193,7 +193,7 @@ namespace Ecert.Onsite.UI.Controls
                             dtSrc.Columns[gridSortCol].AutoIncrement = false;
 
                             var map = grid.Cols[e.Col].DataMap;
-                            var values = new ArrayList(map.Keys.Cast<object>().ToDictionary(s => map[s].ToString()).Values);
+                            var values = new ArrayList(map.Keys.Cast<object>().ToList());
 
                             foreach (DataRow row in dtSrc.Rows)
                             {
@@ -452,7 +452,10 @@ namespace Ecert.Onsite.UI.Controls
                                 SuspendLayout();
                                 // A Boolean cell is set to false, which is its cleared value.
                                 if (Cols[col].DataType == typeof(System.Boolean))
+                                {
                                     this[row, col] = false;
+                                    valueSet = true;
+                                }
 
                                 if (Cols[col].DataMap != null)
                                 {
