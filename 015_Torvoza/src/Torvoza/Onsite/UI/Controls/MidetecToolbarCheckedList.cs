@@ -99,8 +99,8 @@ namespace Ecert.Onsite.UI.Controls
                     DataRow[] rows = dtSource.Table.Select(DisplayCol + " = '" + s.Replace("'", "''") + "'");
                     if (rows.Length > 0)
                     {
-                        // Duplicate keys throw here, since Dictionary.Add rejects a repeated key.
-                        dict.Add(Convert.ToInt32(rows[0][KeyCol]), s);
+                        // A repeated key overwrites the same entry, since equal texts resolve to the same first row.
+                        dict[Convert.ToInt32(rows[0][KeyCol])] = s;
                     }
                 }
                 // Drops the trailing ", ", so "A, B, " becomes "A, B".
