@@ -90,7 +90,7 @@ namespace Ecert.Onsite.UI {
         var currentObject = control.Name;
         if (currentObject.Length > 3) {
 
-          if (currentObject.Contains("_"))
+          if (currentObject.IndexOf("_") > 3)
           {
             currentObject = currentObject.Substring(3, currentObject.IndexOf("_") - 3);
           }
