@@ -143,6 +143,8 @@ namespace Ecert.Onsite.UI
                 LoadControlSettings((ECUltraGrid)control);
             else if (control is ECFlexGrid)
                 LoadControlSettings((ECFlexGrid)control);
+            else if (control is SplitContainer)
+                LoadControlSettings((SplitContainer)control);
 
             if (control is IHandleCustomSettings)
             {
