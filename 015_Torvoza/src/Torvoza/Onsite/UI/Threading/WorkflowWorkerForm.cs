@@ -214,9 +214,9 @@ namespace Ecert.Onsite.UI.Threading
                 UIElement nameElem = currentRow.Cells["Name"].GetUIElement(grdOperations.ActiveRowScrollRegion);
                 if (nameElem != null)
                 {
-                    // The cell rectangle is in grid client coordinates. It is turned into screen
-                    // coordinates and then passed to PointToClient of the grid.
-                    ProgressPic.Location = this.PointToScreen(grdOperations.PointToClient(new System.Drawing.Point(
+                    // The cell rectangle is in grid client coordinates. The grid turns it into screen
+                    // coordinates and then it is passed to PointToClient of this form.
+                    ProgressPic.Location = this.PointToClient(grdOperations.PointToScreen(new System.Drawing.Point(
                             nameElem.RectInsideBorders.Left + 1, // Add 1 because the grid has borders of 1px
                             nameElem.RectInsideBorders.Top + 6 // Add extra 6px because of grid header
                         )));
