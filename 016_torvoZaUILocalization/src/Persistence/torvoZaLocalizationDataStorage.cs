@@ -247,9 +247,10 @@ namespace torvoZa.UI.Localization.Persistence
                 }
                 catch
                 {
-                    // Any failure is rolled back and swallowed; the caller gets no exception.
+                    // Any failure is rolled back and the exception is passed on to the caller.
                     transaction.Rollback();
                     connection.Close();
+                    throw;
                 }
             }
         }
@@ -316,8 +317,8 @@ namespace torvoZa.UI.Localization.Persistence
                 r["StandardMethode"] = false;
                 if(o.Properties.ContainsKey("TimeStamp"))
                     r["TimeStamp"] = o.Properties["TimeStamp"];
-                // Every row carries this fixed user id; the FK_User property is not used.
-                r["FK_User"] = new Guid("14bf9ff9-6841-433f-b440-7289f4366b23");
+                // Every row carries the FK_User property, or this fixed user id when it is not set.
+                r["FK_User"] = FK_User != Guid.Empty ? FK_User : new Guid("14bf9ff9-6841-433f-b440-7289f4366b23");
                 r["__obj"] = o;
                 tblObj.Rows.Add(r);
 
@@ -337,7 +338,7 @@ namespace torvoZa.UI.Localization.Persistence
                     ri["Bezeichnung"] = i.Name;
                     ri["Art"] = "LocAttribut";
                     ri["Default"] = false;
-                    ri["FK_User"] = new Guid("14bf9ff9-6841-433f-b440-7289f4366b23");
+                    ri["FK_User"] = FK_User != Guid.Empty ? FK_User : new Guid("14bf9ff9-6841-433f-b440-7289f4366b23");
                     ri["__obj"] = i;
                     tblAttr.Rows.Add(ri);
 
@@ -357,7 +358,7 @@ namespace torvoZa.UI.Localization.Persistence
                             rl["Bezeichnung"] = l.Text;
                             rl["ToolTip"] = l.Tooltip;
                             rl["Locked"] = false;
-                            rl["FK_User"] = new Guid("14bf9ff9-6841-433f-b440-7289f4366b23");
+                            rl["FK_User"] = FK_User != Guid.Empty ? FK_User : new Guid("14bf9ff9-6841-433f-b440-7289f4366b23");
                             tblLoc.Rows.Add(rl);
                             // Accept then SetModified forces every text row through the update
                             // command; no insert command exists for this table.
