@@ -22,8 +22,9 @@ namespace torvoZa.UI.Localization.Resolver {
         string name = "";
 
         if(objectname.Contains("_")) {
-          // Throws when the underscore sits before index 3.
-          name = objectname.Substring(3, objectname.IndexOf("_") - 3);
+          // Left empty when the underscore sits before index 3.
+          if(objectname.IndexOf("_") >= 3)
+            name = objectname.Substring(3, objectname.IndexOf("_") - 3);
         } else if(objectname.Length > 3) {
           name = objectname.Substring(3);
         }
@@ -41,7 +42,8 @@ namespace torvoZa.UI.Localization.Resolver {
       string objectname = property.Item.Name;
       string name = null;
       if(objectname.Contains("_")) {
-        name = objectname.Substring(3, objectname.IndexOf("_") - 3);
+        if(objectname.IndexOf("_") >= 3)
+          name = objectname.Substring(3, objectname.IndexOf("_") - 3);
       } else if(objectname.Length > 3) {
         name = objectname.Substring(3);
       }
