@@ -58,7 +58,7 @@ namespace ValnoVio.eCInterfaces.DataContracts
     /// Eine Klasse die für den Rest Aufruf von btnReststeway_Click benötigt wird
     /// </summary>
     [Serializable()]
-    [DataContract(Name = "RestObject")]
+    [DataContract(Name = "EmailNotificationObject")]
     public class EmailNotificationObject
     {
         /// <summary>
