@@ -81,8 +81,8 @@ namespace ValnoVio.eCInterfaces.DataContracts
         /// <returns>Domaindata as a string</returns>
         public override string ToString()
         {
-	        // The output includes the Password value in plain text.
-	        return string.Format(" {0} / {1} / {2} / {3} / {4} / {5} ", DomainName, DomainController, DomainOrganisationUnitPath, UseDomainControllerAndDomainNameForLdapAccess.ToString(), Username, Password);
+	        // The output masks the Password value.
+	        return string.Format(" {0} / {1} / {2} / {3} / {4} / {5} ", DomainName, DomainController, DomainOrganisationUnitPath, UseDomainControllerAndDomainNameForLdapAccess.ToString(), Username, "****");
 	
         }
     }
