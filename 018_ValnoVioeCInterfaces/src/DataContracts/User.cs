@@ -252,7 +252,7 @@ namespace ValnoVio.eCInterfaces.DataContracts
     /// Groupdata
     /// </summary>
     [Serializable]
-    [DataContract(Name = "User")]
+    [DataContract(Name = "Group")]
     public class Group
     {
         /// <summary>
