@@ -11,6 +11,7 @@ namespace ValnoVio.eCInterfaces
     /// </summary>
     [DataContract(Name = "Settings", Namespace = "http://www.vendor.example")]
     [KnownType(typeof(System.Drawing.Size))]
+    [KnownType(typeof(System.Windows.Forms.FormWindowState))]
     [KnownType(typeof(List<int>))]
     [KnownType(typeof(List<bool>))]
     [KnownType(typeof(SerializableDictionary<int, bool>))]
