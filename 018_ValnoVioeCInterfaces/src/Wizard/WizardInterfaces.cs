@@ -16,6 +16,16 @@ namespace ValnoVio.eCInterfaces.Wizard
         public WizardItem LastItem { get; private set; }
         public WizardItem NextItem { get; private set; }
         public bool Cancel { get; set; }
+
+        public WizardChangeEventArgs()
+        {
+        }
+
+        public WizardChangeEventArgs(WizardItem lastItem, WizardItem nextItem)
+        {
+            LastItem = lastItem;
+            NextItem = nextItem;
+        }
     }
 
     
