@@ -212,9 +212,10 @@ namespace Midetec.eCLib.ARM
             foreach (DataRow dr in draftRows)
             {
                 isDraft = true;
-                // The suffix is added only in memory. No save follows in this method, so it never
+                // The suffix is added only in memory and the row is accepted, so it never
                 // reaches the database.
                 dr["VersionName"] = dr["VersionName"] + " " + AttributBez(_SOP, "Draft", "(Draft)");
+                dr.AcceptChanges();
             }
 
             if (isDraft && !isNew)
@@ -476,7 +477,7 @@ namespace Midetec.eCLib.ARM
             // get requested Row
             DataRow drSop = DtSOP.Rows.Find(PK_Sop);
             // search for drafts
-            DataRow[] drafts = DtSOP.Select("RowStateID = -1");
+            DataRow[] drafts = DsDaten.Tables[_SOP].Select("RowStateID = -1");
             if (drSop != null && drafts.Length == 0)
             {
 
