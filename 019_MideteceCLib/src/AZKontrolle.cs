@@ -1294,9 +1294,8 @@ namespace Midetec.eCLib
             if (Convert.ToBoolean(row["AutoSperre"]))
             {
                 // A month that was explicitly unlocked switches the automatic lock off; the check
-                // uses the currently loaded day (datum), not the date passed in, and compares only
-                // the month number.
-                if (this.datum.Month == Convert.ToInt32(IsNull(row["AufgesperrtMonat"], 0)))
+                // uses the date passed in and compares only the month number.
+                if (date.Value.Month == Convert.ToInt32(IsNull(row["AufgesperrtMonat"], 0)))
                     return false;
 
                 Calendar cal = CultureInfo.CurrentUICulture.Calendar;
