@@ -194,7 +194,7 @@ namespace Midetec.eCLib
             var drCollection = new string[] { "FK_StActivityLogActivity", "ActivityDate", "ActivityTime", "FK_StActivityLogStep", "StepDate", "StepTime", "Comment" };
 
             foreach (string st in drCollection)
-                if (CopyColAllowed(st) | forceAll )
+                if (forceAll || CopyColAllowed(st))
                     target[st] = source[st];
 
         }
