@@ -181,9 +181,9 @@ namespace Midetec.eCLib
 
         public DataRow LoadRowAndCopy(System.Guid pkActivityLog, ActivityLogDataType type, System.Guid fkObject, DataRow TemplateToCopy)
         {
-            // Always loads the data with type Fristenmanagement, ignoring the type argument. Find
-            // needs a primary key on DtActivityLog and returns null if the row is not found.
-            DataTable dt = GetDatenMerge(pkActivityLog, fkObject, ActivityLogDataType.Fristenmanagement);
+            // Loads the data with the type passed in. Find needs a primary key on DtActivityLog
+            // and returns null if the row is not found.
+            DataTable dt = GetDatenMerge(pkActivityLog, fkObject, type);
             DataRow drTarget = DtActivityLog.Rows.Find(pkActivityLog);
             CopyValues(TemplateToCopy, drTarget, false);
             return drTarget;

@@ -38,9 +38,8 @@ namespace Midetec.eCLib
             // A comb guid is used as the key for the new row.
             drActivityLogEntry["PK_ActivityLog"] = GuidEx.NewCombGuid();
             drActivityLogEntry["FK_Object"] = fkObject;
-            // The data type is always Fristenmanagement, whatever activityLogDataType is passed
-            // in.
-            drActivityLogEntry["FK_StActivityLogDataType"] = (int) ActivityLog.ActivityLogDataType.Fristenmanagement;
+            // The data type is taken from the activityLogDataType passed in.
+            drActivityLogEntry["FK_StActivityLogDataType"] = (int) activityLogDataType;
 
             Daten.Tables[ActivityLogEntryTableName].Rows.Add(drActivityLogEntry);
 
