@@ -54,6 +54,14 @@ namespace Midetec.eCLib
                 // Clears previous data, then loads the group table before its child tables.
                 DsDaten.Merge(RegisterAutoSetPK(addDsTable("UsergruppeZuGruppe")));
 
+                // Child tables kept by Clear are emptied, so their rows are loaded again here.
+                if (DsDaten.Tables.Contains("UsergruppeZuGruppeExcludedGroups"))
+                    DsDaten.Merge(RegisterAutoSetPK(addDsTable("UsergruppeZuGruppeExcludedGroups", "UsergruppeZuGruppeExcludedGroups", true, true, new string[]{ null })));
+                if (DsDaten.Tables.Contains("UsergruppeZuGruppeZuCountries"))
+                    DsDaten.Merge(RegisterAutoSetPK(addDsTable("UsergruppeZuGruppeZuCountries", "UsergruppeZuGruppeZuCountries", true, true, new string[] { null })));
+                if (DsDaten.Tables.Contains("UsergruppeZuGruppeZuCountriesZuGruppe"))
+                    DsDaten.Merge(RegisterAutoSetPK(addDsTable("UsergruppeZuGruppeZuCountriesZuGruppe", "UsergruppeZuGruppeZuCountriesZuGruppe", true, true, new string[]{null})));
+
                 // Passing null loads each child table and filters it to an empty key, so no child
                 // rows show until a parent is selected.
                 GetUserGruppeZuGruppeExcludedGroups(null);
@@ -68,7 +76,7 @@ namespace Midetec.eCLib
 
         public void GetUserGruppeZuGruppeExcludedGroups(string FK_UsergruppeZuGruppe)
         {
-            // Each child table is loaded only once. Later calls change only the view filter, so
+            // Each child table is loaded here only once. Later calls change only the view filter, so
             // pending edits are kept.
             if (!DsDaten.Tables.Contains("UsergruppeZuGruppeExcludedGroups"))
                 DsDaten.Merge(RegisterAutoSetPK(addDsTable("UsergruppeZuGruppeExcludedGroups", "UsergruppeZuGruppeExcludedGroups", true, true, new string[]{ null })));
