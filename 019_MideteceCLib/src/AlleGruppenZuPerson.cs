@@ -47,12 +47,18 @@ namespace Midetec.eCLib
             string[] param = new string[] { PK_Person };
 
             // On the first load DsDaten takes the DsMeta schema. Later loads clear the existing
-            // table instead.
+            // tables instead.
             if (DsDaten.Tables.Count == 0)
                 DsDaten = DsMeta.Copy();
             else
+            {
                 if (DsDaten.Tables.Contains("AlleGruppenZuPerson"))
-                DsDaten.Tables["AlleGruppenZuPerson"].Clear();
+                    DsDaten.Tables["AlleGruppenZuPerson"].Clear();
+                if (DsDaten.Tables.Contains("SystemGruppenZuPerson"))
+                    DsDaten.Tables["SystemGruppenZuPerson"].Clear();
+                if (DsDaten.Tables.Contains("FreieGruppenZuPerson"))
+                    DsDaten.Tables["FreieGruppenZuPerson"].Clear();
+            }
 
             IDataAccessLayerBase.IDataAccessObject ds = getDataAccessObject("AlleGruppenZuPerson");
             DataTable dt = ds.GetDaten(param);
