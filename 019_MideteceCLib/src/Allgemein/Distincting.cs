@@ -24,9 +24,9 @@ namespace Midetec.eCLib.Allgemein
             // Pass the specified comparer object
             var query = dataTable.AsEnumerable().Distinct(equalityComparer);
 
-            // CopyToDataTable throws when the query has no rows, so an empty input table raises an
-            // exception instead of returning an empty table.
-            var distinctedTable = query.CopyToDataTable();
+            // CopyToDataTable throws when the query has no rows, so an empty input table yields an
+            // empty clone of its schema instead.
+            var distinctedTable = query.Any() ? query.CopyToDataTable() : dataTable.Clone();
             // CopyToDataTable does not carry over the table name; it is restored so callers can
             // still find the table by name in a DataSet.
             distinctedTable.TableName = dataTable.TableName;
