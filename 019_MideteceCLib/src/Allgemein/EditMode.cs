@@ -384,7 +384,7 @@ namespace Midetec.eCLib.Allgemein
             // An existing attribute with the same name on the same object is returned instead of
             // being duplicated. An empty name never matches, so it always adds a new attribute.
             int pkExists = GetAttributPk(PK_Objekt, attributName); 
-            if (pkExists > 0)  return pkExists;
+            if (pkExists > 0 || (!string.IsNullOrEmpty(attributName) && DtEditModeAttribut.AsEnumerable().Any(r => r.RowState != DataRowState.Deleted && r.FieldI<int>("FK_Objekt", 0) == PK_Objekt && r.FieldI<string>("Bezeichnung", "").ToLower() == attributName.ToLower())))  return pkExists;
             DataTable dtEditModeAttribut = DtEditModeAttribut;
             DataRow drAttribut = dtEditModeAttribut.NewRow();
             int pkAttributNeu = 0;
