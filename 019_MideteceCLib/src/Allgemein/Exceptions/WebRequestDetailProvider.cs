@@ -1,7 +1,7 @@
 using System;
 using System.Web;
+using System.Xml;
 using System.Xml.Linq;
-using System.Security;
 using Midetec.Core;
 
 namespace Midetec.eCLib.Allgemein.Exceptions
@@ -62,7 +62,7 @@ namespace Midetec.eCLib.Allgemein.Exceptions
 		{
 			// Colons are removed because XML element names may not contain a namespace prefix
 			// separator.
-			return SecurityElement.Escape(key.Replace(":", ""));
+			return XmlConvert.EncodeLocalName(key.Replace(":", ""));
 		}
 
 		/// <summary>
