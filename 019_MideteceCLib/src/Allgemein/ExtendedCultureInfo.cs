@@ -57,8 +57,8 @@ namespace Midetec.eCLib.Allgemein
         {
             // Text rules always come from the invariant culture, whatever name is passed.
             m_textInfoEx = CultureInfo.InvariantCulture.TextInfo;
-            m_numberInfoEx = NumberFormat;
-            m_dateInfoEx = DateTimeFormat;
+            m_numberInfoEx = base.NumberFormat;
+            m_dateInfoEx = base.DateTimeFormat;
 
             // Load Alternative CompareInfo, which fix the problem of ignoring string case for culture de-DE-sort
             AlternativeCompareInfoLoader alternativeCompareInfoLoader = AlternativeCompareInfoLoader.CreateInstance();
