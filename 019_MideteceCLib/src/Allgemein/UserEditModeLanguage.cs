@@ -38,7 +38,7 @@ namespace Midetec.eCLib.Allgemein
             try
             {
                 // The update runs in a transaction; any failure rolls back, and the exception is
-                // not passed on to the caller.
+                // passed on to the caller.
                 BeginnTran();
                 doaUpdate.Update(DsDaten.Tables["UserEditModeLanguage"]);
                 CommitTran();
@@ -46,6 +46,7 @@ namespace Midetec.eCLib.Allgemein
             catch (Exception)
             {
                 RollBackTran();
+                throw;
             }
         }
     }
