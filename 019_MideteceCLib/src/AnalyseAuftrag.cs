@@ -563,7 +563,7 @@ namespace Midetec.eCLib
             DataTable dtServices = DtAnalysisServices;            
             // Needs at least one row, because index 0 is read. Services of any other person are
             // deleted, which keeps the order to a single lab.
-            DataRow[] selServices = dtServices.Select("FK_Person not = '" + selectedAnalysisServices[0]["FK_Person"].ToString() + "'");
+            DataRow[] selServices = dtServices.Select("FK_Person <> '" + selectedAnalysisServices[0]["FK_Person"].ToString() + "'");
             if (selServices != null && selServices.Length > 0)
             {
                 foreach (DataRow dr in selServices)
