@@ -248,11 +248,11 @@ namespace Midetec.eCLib
                     else
                     { // ansonsten default gesetzt
                         // With no matching component, the row is reset to null values.
-                        dr["FK_ActiveComponents"] = null;
-                        dr["Group"] = null;
-                        dr["ChemicalFamily"] = null;
-                        dr["Bezeichnung"] = null;
-                        dr["Code"] = null;
+                        dr["FK_ActiveComponents"] = DBNull.Value;
+                        dr["Group"] = DBNull.Value;
+                        dr["ChemicalFamily"] = DBNull.Value;
+                        dr["Bezeichnung"] = DBNull.Value;
+                        dr["Code"] = DBNull.Value;
                     }
 
                 }
