@@ -12,6 +12,15 @@ namespace Midetec.eCLib
     /// </summary>
     public class ArtikelverwaltungEingangsrechnung : Artikelverwaltung
     {
+        // Its own lookups, so that they don't replace those of the normal article management.
+        private static DataSet _dsMeta;
+
+        protected override DataSet _DsMeta
+        {
+            get { return _dsMeta; }
+            set { _dsMeta = value; }
+        }
+
         public ArtikelverwaltungEingangsrechnung()
         {
             eingangsrechnung = true;
