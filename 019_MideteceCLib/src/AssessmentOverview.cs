@@ -63,6 +63,7 @@ namespace Midetec.eCLib
                 // "Leer" variant of the lookup load, as used for the fishery region list.
                 dsMeta.Tables.Add(GetHilfsDatenLeer("FisheryRegion", StDeletedRow.Show));
                 dsMeta.Tables.Add(GetHilfsDaten("CFHWorkflowProcess", StDeletedRow.Show));
+                dsMeta.Tables.Add(GetHilfsDaten("AuditType", StDeletedRow.Show));
 
             }
             catch (Exception ex)
