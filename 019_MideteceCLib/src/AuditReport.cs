@@ -445,7 +445,9 @@ namespace Midetec.eCLib
                 if (DsDaten.Tables.Contains("AuditReportSupplyChainTC"))
                 {
                     DsDaten.Tables["AuditReportSupplyChainTC"].Merge(DsDaten.Tables["AuditReportSupplyChainTCPurchase"],false);
-                    DsDaten.Tables["AuditReportSupplyChainTC"].Merge(DsDaten.Tables["AuditReportSupplyChainTCSale"],false);
+                    DataTable dtSaleChanges = DsDaten.Tables["AuditReportSupplyChainTCSale"].GetChanges();
+                    if (dtSaleChanges != null)
+                        DsDaten.Tables["AuditReportSupplyChainTC"].Merge(dtSaleChanges,false);
                     // Merging with preserveChanges false brings edits and additions from the
                     // purchase copy into the base table. Deleted rows in the copy are removed
                     // explicitly by the loop below.
