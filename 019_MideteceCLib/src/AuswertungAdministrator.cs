@@ -456,10 +456,10 @@ namespace Midetec.eCLib
         public void Suchen(IDataAccessLayerBase.ProzedurParameterCollection SQL)
         {
             String tableName = "AuswertungVertraegeSuche";
+            // @FK_User is added before the procedure runs, and only once per collection.
+            if (!SQL.Contains("@FK_User"))
+                SQL.Add("@FK_User", Midetec.eCLib.User.PK_Person);
             DataTable tbl = this.ExecuteProcedur("eCert_AuswertungVertraegeSuche@Sel", tableName, SQL, this.Sprache, 300);
-            // Here @FK_User is added after the procedure has run, so it does not reach this search
-            // call. It only sits in the caller's collection afterwards.
-            SQL.Add("@FK_User", Midetec.eCLib.User.PK_Person);
             
             DataTable cloned = DsDaten.Tables[tableName].Clone();
             foreach (DataColumn col in cloned.Columns)
