@@ -85,6 +85,7 @@ namespace Midetec.eCLib
                 InsertRowForNothingSelected(dtEingangsrechnungLeer);
                 dtEingangsrechnungLeer.DefaultView.RowFilter = "Eingangsrechnung = 0";
                 dsD.Merge(dtEingangsrechnungLeer);
+                dsD.Tables[dtEingangsrechnungLeer.TableName].DefaultView.RowFilter = "Eingangsrechnung = 0";
                 dsD.Tables.Add(GetAlleKonZertSaisonen("Saison", true));
                 IDataAccessLayerBase.IDataAccessObject accAPSuche = getDataAccessObject("AuditProjectTypeSuche");
                 System.Data.DataTable dtAuditProjectType = accAPSuche.GetDaten(new[] { bool.TrueString });
@@ -155,6 +156,7 @@ namespace Midetec.eCLib
             if (DsMetaDaten.Tables.Contains("RechnungVorlageCmb"))
                 DsMetaDaten.Tables["RechnungVorlageCmb"].Rows.Clear();
             DsMetaDaten.Merge(dtEingangsrechnungLeer);
+            DsMetaDaten.Tables[dtEingangsrechnungLeer.TableName].DefaultView.RowFilter = "Eingangsrechnung = 0";
         }
 
         public DataTable GetKonZertDienstLeistungZuKontrollStelle(string fk_kontrollstelle, int FK_Client)

@@ -61,10 +61,11 @@ namespace Midetec.eCLib.Reminder.SAIQuotationGenerateJob
             var dsMeta = DsMeta;
             IDataAccessObject iDMO = getDataAccessObject(STR_RechnungVorlageCmb);
             var dt = iDMO.GetDaten(new string[] { BusinessBaseObject.Ticket.User.FK_Client.ToString() });
-            // Only the view is filtered, so merging dt still copies every template row, including
-            // those with Eingangsrechnung set.
+            // Merge copies every template row but not the view, so the merged table gets the filter
+            // that hides inbound invoice templates.
             dt.DefaultView.RowFilter = $"Eingangsrechnung = 0";
             dsMeta.Merge(dt);
+            dsMeta.Tables[dt.TableName].DefaultView.RowFilter = $"Eingangsrechnung = 0";
 
 
             IDataAccessObject iDMO2 = getDataAccessObject(STR_DocumentVorlagen);
