@@ -119,7 +119,7 @@ namespace Midetec.eCLib
 
                 if (rowFilter.Equals(""))
                     rowFilter = rowFilterSaison;
-                else
+                else if (!rowFilterSaison.Equals(""))
                     rowFilter = rowFilter + " and (" + rowFilterSaison + ")";
             }
             rowFilter = rowFilter.Replace("()", "");
