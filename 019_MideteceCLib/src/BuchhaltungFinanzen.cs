@@ -498,7 +498,7 @@ namespace Midetec.eCLib
             // It is never switched back on here.
             if (useDefaultPrice)
             {
-                if (artikelPrice != preis)
+                if (!rvw.Row.IsNull("Preis") && artikelPrice != preis)
                 {
                     rvw["UseDefaultPrice"] = false;
                 }
