@@ -180,7 +180,7 @@ namespace Midetec.eCLib
         {
             
 
-            DataTable dt = DtTempPersonDaten;
+            DataTable dt = ObjPersonSuche.DsDaten.Tables["TempPersonDaten"];
             // Created only once. Later calls return the existing table even if pk_Suche differs.
             if (dt == null)
             {
