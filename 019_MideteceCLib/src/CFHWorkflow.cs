@@ -49,11 +49,12 @@ namespace Midetec.eCLib
             // The contract status table starts empty and then takes in the QM manual statuses, so
             // one lookup table holds both code sets.
             DataTable dt1 = GetHilfsDatenLeer("CFHKonZertStatus", eCDataLib.StDeletedRow.Show);
-            // dt2 is only needed for the merge and is disposed afterwards; dt1 keeps copies of its
-            // rows.
+            // dt2 is disposed after the merge; dt1 keeps copies of its rows, and a copy of dt2 is
+            // kept as its own lookup table.
             using (DataTable dt2 = GetHilfsDaten("QMHandbuchStatus", eCDataLib.StDeletedRow.Show))
             {
                 dt1.Merge(dt2);
+                ds.Tables.Add(dt2.Copy());
             }
             ds.Tables.Add(dt1);            
 
