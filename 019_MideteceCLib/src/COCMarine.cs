@@ -126,6 +126,8 @@ namespace Midetec.eCLib
             // Update writes.
             if (param.Length > 1 && !string.IsNullOrEmpty(param[1]))
                 FK_Member = param[1];
+            else
+                FK_Member = null;
         }
 
         public void GetDatenSuche(string[] param)
@@ -358,8 +360,7 @@ namespace Midetec.eCLib
             setDefaultColumns(pkNew);
 
             // For known scopes a snapshot of the added option rows is kept in _copy tables for
-            // rebuildTable in Update. Calling this twice adds a second table with the same name,
-            // which fails.
+            // rebuildTable in Update. A later call replaces the earlier snapshot tables.
             if (isknown)
             {
                 copyTable("COCClientActivityToFishery");
@@ -405,6 +406,8 @@ namespace Midetec.eCLib
                 if (dr.RowState == DataRowState.Added)
                     target.Rows.Add(dr.ItemArray);
             }
+            if (base.Daten.Tables.Contains(target.TableName))
+                base.Daten.Tables.Remove(target.TableName);
             base.Daten.Tables.Add(target);
         }
 
