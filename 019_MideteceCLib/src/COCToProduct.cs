@@ -73,7 +73,9 @@ namespace Midetec.eCLib
 				SetDefaultValues(param[0]);
 			}
 			catch
-			{}
+			{
+				throw;
+			}
 		}
 
 		/// <summary>
