@@ -141,6 +141,7 @@ namespace Midetec.eCLib
                 }
                 catch
                 {
+                    throw;
                 }
                 CommitTran();
             }

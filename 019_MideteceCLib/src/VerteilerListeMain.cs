@@ -196,6 +196,7 @@ namespace Midetec.eCLib
             }
             catch
             {
+                throw;
             }
         }
 
