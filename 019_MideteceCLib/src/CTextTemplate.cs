@@ -62,13 +62,18 @@ namespace Midetec.eCLib
                 this.DsDaten.Clear();
                 this.DsDaten.Merge(dsNew);
 
-                // The language list is added only once per DsDaten; Clear keeps the table, so its
-                // rows and Used flags survive a reload and are refreshed by UpdateUsedStatus.
+                // The language table is added only once per DsDaten; Clear keeps the table but
+                // empties it, so on a reload its rows are refilled in place and their Used flags
+                // are set by UpdateUsedStatus.
+                DataTable dtSprachen = this.GetAlleSprachen("Sprachen");
+                dtSprachen.Columns.Add("Used", typeof(Boolean));
                 if (!(this.DsDaten).Tables.Contains("hilSprachen"))
                 {
-                    DataTable dtSprachen = this.GetAlleSprachen("Sprachen");
-                    dtSprachen.Columns.Add("Used", typeof(Boolean));
                     (this.DsDaten).Tables.Add(dtSprachen);
+                }
+                else
+                {
+                    (this.DsDaten).Tables["hilSprachen"].Merge(dtSprachen);
                 }
                 UpdateUsedStatus();
             }
