@@ -34,7 +34,7 @@ namespace Midetec.eCLib.CertMonitor
         /// Saves the filter row and the status rows in one transaction; updateFilter(true) reuses
         /// the open transaction rather than opening its own.
         /// </summary>
-        public void Update()
+        public override void Update()
         {
             var daoFilter = getDataAccessObject(_CertMonitorZertStatus);
             try
