@@ -30,7 +30,7 @@ namespace Midetec.eCLib.CertMonitor
         /// Same order as the status filter: filter row first, then the change rows, all in one
         /// transaction.
         /// </summary>
-        public void Update()
+        public override void Update()
         {
             var daoFilter = getDataAccessObject(_CertMonitorZertStatusChange);
             try
