@@ -94,7 +94,7 @@ namespace Midetec.eCLib.CertMonitor
         }
 
         #endregion
-        public void Update()
+        public override void Update()
         {
             IDataAccessObject doCertMonitorZuKDL = getDataAccessObject(_CertMonitorZuKDL, true);
 

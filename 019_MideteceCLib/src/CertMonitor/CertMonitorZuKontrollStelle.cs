@@ -45,7 +45,7 @@ namespace Midetec.eCLib.CertMonitor
         }
 
         #endregion
-        public void Update()
+        public override void Update()
         {
             IDataAccessObject doCertMonitorZuKontrollStelle = getDataAccessObject(_CertMonitorZuKontrollStelle, true);
 

@@ -47,7 +47,7 @@ namespace Midetec.eCLib.CertMonitor
             );
         }
 
-        public void Update()
+        public override void Update()
         {
             IDataAccessObject doCertMonitorZuTierstamm = getDataAccessObject(_CertMonitorZuTierstamm, true);
 

@@ -41,7 +41,7 @@ namespace Midetec.eCLib.CertMonitor
         #endregion
         #region Interne Methoden (kein Service)
             #region nicht öffentlich
-            public void Update()
+            public override void Update()
             {
                 IDataAccessObject doCertMonitorZuVerknuepfungsArt = getDataAccessObject(_CertMonitorZuVerknuepfungsArt, true);
 
