@@ -34,7 +34,10 @@ namespace Midetec.eCLib
             IDataAccessLayerBase.IDataAccessObject daoDaten = getDataAccessObject("CertificateHolderFeedback");
 
             DsDaten.Clear();
-            DsDaten.Tables.Add(daoDaten.GetDaten(param));
+            DataTable dtDaten = daoDaten.GetDaten(param);
+            if (DsDaten.Tables.Contains(dtDaten.TableName))
+                DsDaten.Tables.Remove(dtDaten.TableName);
+            DsDaten.Tables.Add(dtDaten);
 
             if (DsDaten.Tables["CertificateHolderFeedback"].Rows.Count == 0)
             {
