@@ -278,9 +278,8 @@ namespace Midetec.eCLib
         /// </summary>
         public void Update()
         {  
-            // Update expects DsCheckListe to hold exactly one loaded checklist in Rows[0]. It also
-            // expects a CheckListeTree to be attached, because that tree is looked up before
-            // anything is saved.
+            // Update expects DsCheckListe to hold exactly one loaded checklist in Rows[0]. When a
+            // CheckListeTree is attached, that tree is looked up before anything is saved.
             DataTable dtCheckListe = DsCheckListe.Tables[_CheckListe];
             IDataAccessLayerBase.IDataAccessObject dao = getDataAccessObject(_CheckListe, true);
             IDataAccessLayerBase.IDataAccessObject daoText = getDataAccessObject("CheckListeText", true);
@@ -311,7 +310,7 @@ namespace Midetec.eCLib
                     pk_CheckListe = (Guid)dtCheckListe.Rows[0]["PK_Checkliste", DataRowVersion.Original];
                 // Rows.Find needs a primary key on the tree table. A checklist that is not in the
                 // tree is simply skipped.
-                DataRow foundRow = objCheckListeTree.DsDaten.Tables["ChecklisteTree"].Rows.Find(pk_CheckListe);
+                DataRow foundRow = objCheckListeTree == null ? null : objCheckListeTree.DsDaten.Tables["ChecklisteTree"].Rows.Find(pk_CheckListe);
                 if (foundRow != null)
                     if (dtCheckListe.Rows[0].RowState != DataRowState.Deleted)
                         foundRow["ProductEnableSettings"] = dtCheckListe.Rows[0]["ProductEnableSettings"];
@@ -376,12 +375,13 @@ namespace Midetec.eCLib
         public void GetLeitfadenSprachen(Guid PK_Leitfaden)
         {
             IDataAccessLayerBase.IDataAccessObject dao = getDataAccessObject("LeitfadenSprache");
-            // Sprache and Sprache1 are only cleared when the lookup tables exist already. The new
+            // Sprache, Sprache1 and Sprache2 are only cleared when the lookup tables exist already. The new
             // rows are then merged in by table name.
             if (DsMetaDaten.Tables.Contains("Sprache"))
             {
                 DsMetaDaten.Tables["Sprache"].Clear();
                 DsMetaDaten.Tables["Sprache1"].Clear();
+                DsMetaDaten.Tables["Sprache2"].Clear();
             }
             DataTable dtText = dao.GetDaten(new string[] { PK_Leitfaden.ToString(), "0" });
             dtText.TableName = "Sprache";
@@ -617,9 +617,9 @@ namespace Midetec.eCLib
         public void AddCheckPunkt(string pk_CheckListeText, string art, string fk_Leitfaden, string fk_Vorgaenger
             , string eintragIndex, string fk_kriterienart)
         {
-            // Equal table counts mean that DsCheckListe holds no schema of its own yet. The empty
+            // A count difference of zero or less means that DsCheckListe holds no schema of its own yet. The empty
             // key loads the empty tables once.
-            if (DsCheckListe.Tables.Count  - DsMetaDaten.Tables.Count  == 0)
+            if (DsCheckListe.Tables.Count  - DsMetaDaten.Tables.Count  <= 0)
             {
                 GetDatenCheckListe(new string[] { LeerGuid, LeerGuid }, Sprache);
             }
