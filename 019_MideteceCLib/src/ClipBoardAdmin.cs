@@ -42,6 +42,9 @@ namespace Midetec.eCLib
       DsDaten.Tables["ClipBoardItemsZuClipBoardTypes"].Columns["Name"].DefaultValue = "MyNewClipBoardItem";
 
       // The extra columns below exist only in memory and are used to check items in the editor.
+      // Clear keeps them, so a reload adds them only once.
+      if (DsDaten.Tables["ClipBoardItemsZuClipBoardTypes"].Columns.Contains("Apply"))
+        return;
       DsDaten.Tables["ClipBoardItemsZuClipBoardTypes"].Columns.Add("Apply", typeof(string));
       DsDaten.Tables["ClipBoardItemsZuClipBoardTypes"].Columns.Add("NewPathVorschlag", typeof(string));
 
