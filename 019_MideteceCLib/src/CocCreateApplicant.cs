@@ -87,9 +87,9 @@ namespace Midetec.eCLib
 
         public bool ASCOnlyApplicant
         {
-            get { return DataTableExtensions.FieldWithCheck<bool>(DtCreateApplicant, "ASCOnly", 0); }
-            // The setter does nothing; the value can only come from the ASCOnly column.
-            set { }
+            get { return DataTableExtensions.FieldWithCheck<bool>(DtCreateApplicant, "isASCOnly", 0); }
+            // The value is kept in the isASCOnly column of row 0.
+            set { DtCreateApplicant.Rows[0]["isASCOnly"] = value; }
         }
 
         public int FK_ZertifikatsTyp
