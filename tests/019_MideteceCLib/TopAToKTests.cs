@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using BusinessLayerBase;
 using BusinessLayerBase.Authentication;
+using DataAccessLayerBase;
 using IDataAccessLayerBase;
 using Midetec.Core.Diagnostics;
 using Midetec.eCLib;
@@ -14,8 +16,9 @@ using Xunit;
 namespace Tests.ECLibTop
 {
     /// <summary>
-    /// Top-level eCLib objects Arbeitszeiterfassung … KonZertWorkFlow: each job builds its data
-    /// access and fails on the connection to 127.0.0.1 (tests/App.config), where no SQL Server runs.
+    /// Top-level eCLib objects AlleGruppenZuPerson … KonZertWorkFlow: most jobs build their data
+    /// access and fail on the connection to 127.0.0.1 (tests/App.config), where no SQL Server runs;
+    /// the others run on a stand-in data access object or on tables set up here.
     /// </summary>
     public class TopAToKTests
     {
@@ -26,13 +29,15 @@ namespace Tests.ECLibTop
             return new T();
         }
 
-        static void Login(Type bo)
+        /// <summary>Logs in; the lookups of the objects given count as loaded.</summary>
+        static void Login(params Type[] bos)
         {
             ApplicationSettings.IsDesignMode = false;
             DBConnectionInfo.SetConnection(DBConnectionInfo.DefaultDBConnection);
             BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
-            if (!MetadatenBroker._ht.ContainsKey(bo.FullName))
-                MetadatenBroker.AddMetadaten(bo.FullName);
+            foreach (Type bo in bos)
+                if (!MetadatenBroker._ht.ContainsKey(bo.FullName))
+                    MetadatenBroker.AddMetadaten(bo.FullName);
         }
 
         /// <summary>
@@ -229,6 +234,230 @@ namespace Tests.ECLibTop
             Assert.Equal(2, names.Count);
             Assert.Equal("Adressen", names["adresse"]);
             Assert.Equal("Personen", names["person"]);
+        }
+
+        /// <summary>Answers with one system group (81) and one free group (82) of the person asked for.</summary>
+        class GroupsOfPerson : DataAccessBaseObject
+        {
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable("AlleGruppenZuPerson");
+                dt.Columns.Add("FK_ST", typeof(int));
+                dt.Columns.Add("AnzeigePersonTab", typeof(bool));
+                dt.Columns.Add("Person", typeof(string));
+                dt.Rows.Add(81, true, param[0]);
+                dt.Rows.Add(82, true, param[0]);
+                return dt;
+            }
+        }
+
+        class Groups : AlleGruppenZuPerson
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new GroupsOfPerson(); }
+        }
+
+        [Fact]
+        public void Loading_another_person_shows_only_that_persons_groups()
+        {
+            Login();
+            var groups = new Groups();
+            groups.GetDaten("A");
+            groups.GetDaten("B");
+
+            Func<string, string[]> persons = t => groups.DsDaten.Tables[t].Rows.Cast<DataRow>().Select(r => (string)r["Person"]).ToArray();
+            Assert.Equal(new[] { "B" }, persons("SystemGruppenZuPerson"));
+            Assert.Equal(new[] { "B" }, persons("FreieGruppenZuPerson"));
+        }
+
+        [Fact]
+        public void A_code_of_no_component_on_a_row_of_no_component_empties_the_row()
+        {
+            var services = Bo<AnalysisServices>();
+            Func<string, string, DataTable> components = (name, key) =>
+            {
+                var dt = new DataTable(name);
+                dt.Columns.Add(key, typeof(Guid));
+                foreach (string c in new[] { "Code", "Group", "ChemicalFamily", "Bezeichnung" })
+                    dt.Columns.Add(c);
+                return dt;
+            };
+            DataTable lookup = components("hilActiveComponents", "PK_ActiveComponents");
+            lookup.PrimaryKey = new[] { lookup.Columns[0] };
+            lookup.Rows.Add(Guid.NewGuid(), "C1", "G", "F", "Wirkstoff");
+            services.DsMetaDaten.Tables.Add(lookup);
+            DataTable linked = components("AnalysisServicesZuActiveComponents", "FK_ActiveComponents");
+            services.DsDaten.Tables.Add(linked);
+            DataRow row = linked.Rows.Add(Guid.NewGuid(), "X9", "G", "F", "alt");
+
+            services.SetActiveComponentFromCode(row, "X9");
+
+            Assert.True(row.IsNull("FK_ActiveComponents") && row.IsNull("Code") && row.IsNull("Bezeichnung"));
+        }
+
+        // The lookups as GetMetaDaten leaves them (it needs the database).
+        class Articles : Artikelverwaltung { public void Loaded(DataSet ds) { DsMeta = ds; } }
+        class InvoiceArticles : ArtikelverwaltungEingangsrechnung { public void Loaded(DataSet ds) { DsMeta = ds; } }
+
+        [Fact]
+        public void Article_management_opened_again_keeps_its_lookups_beside_the_incoming_invoice_ones()
+        {
+            Login(typeof(Articles), typeof(InvoiceArticles));
+            new Articles().Loaded(new DataSet("Artikel"));
+            new InvoiceArticles().Loaded(new DataSet("Eingangsrechnung"));
+
+            Assert.Equal("Artikel", new Articles().DsMetaDaten.DataSetName);
+            Assert.Equal("Eingangsrechnung", new InvoiceArticles().DsMetaDaten.DataSetName);
+        }
+
+        /// <summary>Keeps the names of the supply-chain rows as they reach the save.</summary>
+        class SavedNames : DataAccessBaseObject
+        {
+            readonly List<string> names;
+            public SavedNames(List<string> names) { this.names = names; }
+            public override void Update(DataTable daten)
+            {
+                if (daten != null && daten.TableName == "AuditReportSupplyChainTC")
+                    foreach (DataRow r in daten.Rows)
+                        names.Add((string)r["Name"]);
+            }
+        }
+
+        class Report : AuditReport
+        {
+            public readonly List<string> Saved = new List<string>();
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new SavedNames(Saved); }
+        }
+
+        [Fact]
+        public void An_edited_purchase_row_of_the_supply_chain_is_saved_with_its_edit()
+        {
+            var report = Bo<Report>();
+            foreach (string name in AuditReport.TableNames)
+                report.DsDaten.Tables.Add(name);
+
+            // As GetDaten leaves it: the base table and a purchase and a sale copy of all its rows.
+            DataTable chain = report.DsDaten.Tables["AuditReportSupplyChainTC"];
+            chain.Columns.Add("PK", typeof(Guid));
+            chain.Columns.Add("Art", typeof(string));
+            chain.Columns.Add("Name", typeof(string));
+            chain.PrimaryKey = new[] { chain.Columns[0] };
+            chain.Rows.Add(Guid.NewGuid(), "P", "Einkauf");
+            chain.Rows.Add(Guid.NewGuid(), "S", "Verkauf");
+            chain.AcceptChanges();
+            foreach (string copy in new[] { "AuditReportSupplyChainTCPurchase", "AuditReportSupplyChainTCSale" })
+            {
+                DataTable dt = chain.Copy();
+                dt.TableName = copy;
+                report.DsDaten.Tables.Add(dt);
+            }
+
+            report.DsDaten.Tables["AuditReportSupplyChainTCPurchase"].Rows[0]["Name"] = "Einkauf neu";
+            report.Update();
+
+            Assert.Equal(new[] { "Einkauf neu", "Verkauf" }, report.Saved.ToArray());
+        }
+
+        [Fact]
+        public void A_body_filter_with_every_season_shows_the_certifiers_of_that_body()
+        {
+            var auswertung = Bo<AuswertungGlobal>();
+            auswertung.DsDaten = new DataSet();
+            DataTable dt = auswertung.DsDaten.Tables.Add("AuswertungZertifizierer");
+            dt.Columns.Add("FK_Kontrollstelle", typeof(string));
+            dt.Columns.Add("Checked", typeof(bool));
+            dt.Rows.Add("A", true);
+            dt.Rows.Add("B", true);
+
+            // "1=1" is the season list's "all seasons".
+            auswertung.GetZertifizierer("FK_Kontrollstelle = 'A'", "1=1");
+
+            Assert.Equal(1, dt.DefaultView.Count);
+            Assert.False((bool)dt.Rows[1]["Checked"]);
+        }
+
+        [Fact]
+        public void A_price_row_without_a_client_price_keeps_the_list_price()
+        {
+            Login(typeof(BuchhaltungFinanzen));
+            var dt = new DataTable("KundenArtikelPreis");
+            foreach (string c in new[] { "ArtikelPreis", "Preis", "Prozent", "CalculatedModification", "InvoicedClientPrice" })
+                dt.Columns.Add(c, typeof(decimal));
+            dt.Columns.Add("UseDefaultPrice", typeof(bool));
+            dt.Rows.Add(100m, DBNull.Value, 0m, 0m, 100m, true);
+            dt.AcceptChanges();
+
+            new BuchhaltungFinanzen().RecalculateArtikel(dt.DefaultView[0]);
+
+            Assert.True((bool)dt.Rows[0]["UseDefaultPrice"]);
+            Assert.Equal(DataRowState.Unchanged, dt.Rows[0].RowState);
+        }
+
+        [Fact]
+        public void A_failed_load_of_the_products_is_reported()
+        {
+            Login(typeof(COCToProduct));
+            Assert.Throws<SqlException>(() => new COCToProduct().GetDaten(Guid.NewGuid().ToString()));
+        }
+
+        class FeedbackDao : DataAccessBaseObject
+        {
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable("CertificateHolderFeedback");
+                dt.Columns.Add("PK_CertificateHolderFeedback", typeof(Guid));
+                return dt;
+            }
+        }
+
+        class Feedback : CertificateHolderFeedback
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new FeedbackDao(); }
+        }
+
+        [Fact]
+        public void A_second_feedback_opens_in_the_same_object()
+        {
+            Login();
+            var feedback = new Feedback();
+            feedback.GetDaten(new[] { Guid.NewGuid().ToString() });
+
+            feedback.GetDaten(new[] { Guid.NewGuid().ToString() });
+
+            Assert.Single(feedback.DsDaten.Tables["CertificateHolderFeedback"].Rows);
+        }
+
+        class ClipBoardDao : DataAccessBaseObject
+        {
+            readonly string name;
+            public ClipBoardDao(string name) { this.name = name; }
+            public override DataTable GetDaten() { return GetDaten(new string[0]); }
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable(name);
+                dt.Columns.Add("PK_" + name, typeof(Guid));
+                dt.Columns.Add("FK_ClipBoardTypes", typeof(Guid));
+                dt.Columns.Add("Name", typeof(string));
+                dt.Rows.Add(Guid.Empty, Guid.Empty, "Standard");
+                setPK(dt);
+                return dt;
+            }
+        }
+
+        class Admin : ClipBoardAdmin
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new ClipBoardDao(name); }
+        }
+
+        [Fact]
+        public void The_clipboard_editor_reloads_its_types_and_items()
+        {
+            Login();
+            var admin = new Admin();
+            admin.GetDaten(null);
+
+            admin.GetDaten(null);
+
+            Assert.Single(admin.DsDaten.Tables["ClipBoardItemsZuClipBoardTypes"].Rows);
         }
     }
 }
