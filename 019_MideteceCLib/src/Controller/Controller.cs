@@ -234,10 +234,18 @@ namespace Midetec.eCLib.Controller
 						DataRow row = DsDaten.Tables["ControllerSync"].NewRow();
 						row["Sync"] = false;
 						row["ControllerName"] = t.Name;
-						// A Roles value that is not a Guid makes Guid.Parse throw and stops the
-						// whole scan.
-						row["FK_Controller"] = Guid.Parse(id.ToString());
-						row["SyncResult"] = this.CheckForController(Guid.Parse(id.ToString()), t.Name, this.listOfControllers, out status);
+						// A Roles value that is not a Guid is recorded as an error row.
+						Guid controllerGuid;
+						if (!Guid.TryParse(id.ToString(), out controllerGuid))
+						{
+							row["FK_Controller"] = Guid.Empty;
+							row["SyncResult"] = string.Format("ERROR: Controller '{0}' has no valid ID defined in the AuthorizeAtributte", t.Name);
+							row["CanSync"] = SyncOperation.Error;
+							DsDaten.Tables["ControllerSync"].Rows.Add(row);
+							continue;
+						}
+						row["FK_Controller"] = controllerGuid;
+						row["SyncResult"] = this.CheckForController(controllerGuid, t.Name, this.listOfControllers, out status);
 						row["CanSync"] = status;
 						DsDaten.Tables["ControllerSync"].Rows.Add(row);
 					}
@@ -345,6 +353,9 @@ namespace Midetec.eCLib.Controller
 					{
 
 						var controllerId = id.TypedValue.Value;
+						Guid controllerGuid;
+						if (!Guid.TryParse(controllerId.ToString(), out controllerGuid))
+							continue;
 
 						// GetMethods returns public methods, inherited ones included; only those
 						// carrying an AuthorizeAttribute produce rows.
@@ -380,9 +391,19 @@ namespace Midetec.eCLib.Controller
 									row["Sync"] = false;
 									row["ControllerName"] = t.Name;
 									row["MethodName"] = method.Name;
-									row["FK_ControllerMethod"] = Guid.Parse(idTest.ToString());
-									row["FK_Controller"] = Guid.Parse(controllerId.ToString());
-									row["SyncResult"] = this.CheckForControllerMethod(Guid.Parse(controllerId.ToString()), Guid.Parse(idTest.ToString()), t.Name, method.Name, this.listOfControllerMethods, out status);
+									Guid methodGuid;
+									if (!Guid.TryParse(idTest.ToString(), out methodGuid))
+									{
+										row["FK_ControllerMethod"] = Guid.Empty;
+										row["FK_Controller"] = Guid.Empty;
+										row["SyncResult"] = string.Format("ERROR: Method '{0}' has no valid ID defined in the AuthorizeAtributte", method.Name);
+										row["CanSync"] = SyncOperation.Error;
+										DsDaten.Tables["ControllerMethodSync"].Rows.Add(row);
+										continue;
+									}
+									row["FK_ControllerMethod"] = methodGuid;
+									row["FK_Controller"] = controllerGuid;
+									row["SyncResult"] = this.CheckForControllerMethod(controllerGuid, methodGuid, t.Name, method.Name, this.listOfControllerMethods, out status);
 									row["CanSync"] = status;
 									DsDaten.Tables["ControllerMethodSync"].Rows.Add(row);
 
