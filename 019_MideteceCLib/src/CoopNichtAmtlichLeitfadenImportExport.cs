@@ -109,8 +109,10 @@ namespace Midetec.eCLib
 				// IndexOutOfRangeException.
 				DataTable dtKriterien = lDaoKriterienart.GetDaten( new String[] {param[0]} );
 				dtKriterien.TableName = "hilKriterienart";
-				// Added to the shared metadata set; a second GetDaten call adds a second table
-				// named hilKriterienart, which throws DuplicateNameException.
+				// Added to the shared metadata set; a hilKriterienart table loaded earlier
+				// is replaced.
+				if (DsMetaDaten.Tables.Contains("hilKriterienart"))
+					DsMetaDaten.Tables.Remove("hilKriterienart");
 				DsMetaDaten.Tables.Add(dtKriterien);
 
 				this.DsDaten.Clear();
