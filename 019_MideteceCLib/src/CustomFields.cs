@@ -377,7 +377,8 @@ namespace Midetec.eCLib
             try
             {
                 BeginnTran();
-                dao.Update(DsDaten.Tables[STR_CustomFieldSet]);
+                if (DT_CustomFieldSet != null)
+                    dao.Update(DT_CustomFieldSet);
                 if (DT_CustomFieldResultSet != null)
                     daoResult.Update(DT_CustomFieldResultSet);
                 if (DT_PageZuContextFeedbackFieldSet != null)
