@@ -67,9 +67,10 @@ namespace Midetec.eCLib
             DsDaten.Merge(doaValidation.GetDatenSuche(new string[0]));
             DsDaten.Merge(doaParameter.GetDatenSuche(new string[0]));
 
-            // Adding this relation throws if it already exists, so each call assumes DsDaten has
-            // no relations yet.
-            DsDaten.Relations.Add("DataValidation_DataValidationZuParameter",
+            // The relation is added only if it does not exist yet, so the data can be loaded
+            // again on the same instance.
+            if (!DsDaten.Relations.Contains("DataValidation_DataValidationZuParameter"))
+                DsDaten.Relations.Add("DataValidation_DataValidationZuParameter",
                 DsDaten.Tables["DataValidation"].Columns["PK_DataValidation"],
                 DsDaten.Tables["DataValidationZuParameters"].Columns["FK_DataValidation"]);
 
@@ -95,14 +96,16 @@ namespace Midetec.eCLib
             DsDaten.Merge(doaParameter.GetDaten());
             DsDaten.Merge(doaModul.GetDaten());
 
-            DsDaten.Relations.Add("DataValidation_DataValidationZuParameter",
+            if (!DsDaten.Relations.Contains("DataValidation_DataValidationZuParameter"))
+                DsDaten.Relations.Add("DataValidation_DataValidationZuParameter",
                 DsDaten.Tables["DataValidation"].Columns["PK_DataValidation"],
                 DsDaten.Tables["DataValidationZuParameters"].Columns["FK_DataValidation"]);
 
             DsDaten.Relations["DataValidation_DataValidationZuParameter"].ChildKeyConstraint.DeleteRule = Rule.Cascade;
 
             //spez
-            DsDaten.Relations.Add("DataValidation_DataValidationZuModul",
+            if (!DsDaten.Relations.Contains("DataValidation_DataValidationZuModul"))
+                DsDaten.Relations.Add("DataValidation_DataValidationZuModul",
                 DsDaten.Tables["DataValidation"].Columns["PK_DataValidation"],
                 DsDaten.Tables["DataValidationZuModul"].Columns["FK_DataValidation"]);
 
