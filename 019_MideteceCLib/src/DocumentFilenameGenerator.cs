@@ -142,7 +142,7 @@ namespace Midetec.eCLib
             }
             else
             {
-                pattern = pattern.Replace(BETREFF, betreff);
+                pattern = pattern.Replace(BETREFF, RemoveInvalidFileNameChars(betreff));
             }
 
             if (string.IsNullOrEmpty(bezeichnung))
@@ -151,7 +151,7 @@ namespace Midetec.eCLib
             }
             else
             {
-                pattern = pattern.Replace(BEZEICHNUNG, bezeichnung);
+                pattern = pattern.Replace(BEZEICHNUNG, RemoveInvalidFileNameChars(bezeichnung));
             }
 
             return pattern;
@@ -162,6 +162,12 @@ namespace Midetec.eCLib
             // This runs after the invalid characters were stripped, so the report file name is
             // inserted unfiltered.
             return pattern.Replace("{Filename}", reportFilename);
+        }
+
+        private static string RemoveInvalidFileNameChars(string value)
+        {
+            var invalids = Path.GetInvalidFileNameChars();
+            return new string(value.Where(ch => !invalids.Contains(ch)).ToArray());
         }
     }
 }
