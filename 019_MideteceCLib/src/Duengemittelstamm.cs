@@ -390,9 +390,9 @@ namespace Midetec.eCLib
             {
                 if (dr.RowState != DataRowState.Deleted)
                 {
-                    // The filter compares against the date's string form. Only current rows count,
+                    // The date values are compared exactly. Only current rows count,
                     // so deleted duplicates are ignored.
-                    drs = dt.Select("Datum = '" + dr["Datum"] + "'", "", DataViewRowState.CurrentRows);
+                    drs = dt.Select("", "", DataViewRowState.CurrentRows).Where(r => r["Datum"].Equals(dr["Datum"])).ToArray();
                     if (drs.Length > 1)
                     {
                         Datum = Convert.ToDateTime(dr["Datum"]).ToShortDateString();
