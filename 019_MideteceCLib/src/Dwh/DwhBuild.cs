@@ -208,10 +208,11 @@ namespace Midetec.eCLib.Dwh
                 else {
                     dr["Selected"] = true;
                     dr["Success"] = false;
-                    // Expression and QueryDwh are resolved in place but QueryRaw is left
-                    // unresolved, which RunAssertions then uses as it stands.
+                    // Expression, QueryDwh and QueryRaw are resolved in place, and RunAssertions
+                    // then uses them as they stand.
                     dr["Expression"] = resolver.ResolveExpression( (Guid)dr["FK_DwhTable"], dr["Expression"].ToString() );
                     dr["QueryDwh"] = resolver.ResolveExpression( (Guid)dr["FK_DwhTable"], dr["QueryDwh"].ToString() );
+                    dr["QueryRaw"] = resolver.ResolveExpression( (Guid)dr["FK_DwhTable"], dr["QueryRaw"].ToString() );
                 }
             }
             DT_DwhAssertionResult.AcceptChanges();
