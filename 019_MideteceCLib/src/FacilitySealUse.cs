@@ -266,7 +266,7 @@ namespace Midetec.eCLib{
                 Guid fk_Kunde = new Guid();
                 // fk_Kunde stays an all-zero Guid when the site key is not among the loaded rows.
                 if (dataRows.Count() > 0)
-                    fk_Kunde = Guid.Parse(dataRows[0]["PK_Kunde"].ToString());
+                    fk_Kunde = dataRows[0].FieldI<Guid>("PK_Kunde");
 
                 // Bounds the service and order queries to a window of whole years around today so
                 // that open-ended dates still fall inside it; in 2024 this gives 1 January 2014 to
@@ -274,7 +274,7 @@ namespace Midetec.eCLib{
                 DateTime dtFieldDateOfMinConsiderAll = new DateTime(DateTime.Now.Year - 10, 1, 1); // Egal was NULL in Vergangeheit oder wird gesetzt auf 1.1.((Jahr des Datums -10));
                 DateTime dtFieldDateOfMaxConsiderAll = new DateTime(DateTime.Now.Year + 1, 12, 31); // Egal was NULL in Zukunft oder wird gesetzt auf 31.12.(Jahr des Datums +1);
                 addDsTable("KonZertDienstleistungZuKunde", new string[]{fk_Kunde.ToString(),Guid.Empty.ToString(), dtFieldDateOfMinConsiderAll.ToString(),dtFieldDateOfMaxConsiderAll.ToString(),"1","0"});
-                addDsTable(DataTableNameSuche, new string[]{dataRows[0]["PK_Kunde"].ToString(),(dtFieldDateOfMinConsiderAll).ToString(),(dtFieldDateOfMaxConsiderAll).ToString(),null,null,"0"});
+                addDsTable(DataTableNameSuche, new string[]{fk_Kunde.ToString(),(dtFieldDateOfMinConsiderAll).ToString(),(dtFieldDateOfMaxConsiderAll).ToString(),null,null,"0"});
                 
                 // Metadaten
                 IDataAccessObject dac = null;                
@@ -283,7 +283,7 @@ namespace Midetec.eCLib{
                     dac = getDataAccessObject("MeldeServiceZertifizierung");
                     // Parameters are the person facility, a fixed Guid, the current season and two
                     // further filters in the order the data access object expects.
-                    paramMelde = new string[] { dataRows[0]["FK_PersonFacility"].ToString(), "00000000-0000-0000-0000-000000000001", getAktuelleSaison().ToString(), null, "0" };
+                    paramMelde = new string[] { dataRows.Length > 0 ? dataRows[0]["FK_PersonFacility"].ToString() : Guid.Empty.ToString(), "00000000-0000-0000-0000-000000000001", getAktuelleSaison().ToString(), null, "0" };
                 // Any earlier MeldeServiceZertifizierung table is removed before merging, so rows
                 // from a previously selected site are not mixed with the new ones.
                 DataTable dt = DsDaten.Tables["MeldeServiceZertifizierung"];
