@@ -226,10 +226,14 @@ namespace Midetec.eCLib.FelderKulturen
                 dtFelderKulturenFeldstuecke.Columns.Add(new DataColumn("ShowAfterFilter", typeof(bool)) {DefaultValue = false});
             }
 
-            // Earlier marks are cleared so that fields from an earlier filter do not stay visible.
+            // Earlier marks are cleared so that fields from an earlier filter do not stay visible;
+            // rows without other pending edits stay unchanged.
             foreach (var tmpDataObject in dtFelderKulturenFeldstuecke.Select("ShowAfterFilter = true"))
             {
+                var wasUnchanged = tmpDataObject.RowState == DataRowState.Unchanged;
                 tmpDataObject["ShowAfterFilter"] = false;
+                if (wasUnchanged)
+                    tmpDataObject.AcceptChanges();
             }
 
             var result = from drFeldstueck in dtFelderKulturenFeldstuecke.AsEnumerable().Where(dr =>
@@ -249,8 +253,8 @@ namespace Midetec.eCLib.FelderKulturen
                                     && (endVon == DateTime.MinValue || dr.FieldI<DateTime>("Abgang") >= endVon)
                                     && (endBis == DateTime.MinValue || dr.FieldI<DateTime>("Abgang") <= endBis))
                         join drKultur in dtFelderKulturenFelderSchnellEingabe.AsEnumerable().Where(drKultur =>
-                                kultur == null ||
-                                drKultur.Field<string>("Kultur").IndexOf(
+                                string.IsNullOrWhiteSpace(kultur) ||
+                                (drKultur.Field<string>("Kultur") ?? string.Empty).IndexOf(
                                                 kultur, StringComparison.OrdinalIgnoreCase) > -1)
                             on drFeldstueck.Field<Guid>("PK_FeldstueckZuLandwirt")
                                 equals drKultur.Field<Guid>("FK_FeldstueckZuLandwirt") into drKulturenGroup
@@ -260,10 +264,12 @@ namespace Midetec.eCLib.FelderKulturen
 
             foreach (var drFeldstueck in result)
             {
+                var wasUnchanged = drFeldstueck.RowState == DataRowState.Unchanged;
                 drFeldstueck["ShowAfterFilter"] = true;
-                // AcceptChanges keeps the helper mark from showing up as a user change; it also
-                // accepts any other pending edit on the same row.
-                drFeldstueck.AcceptChanges();
+                // AcceptChanges keeps the helper mark from showing up as a user change; it is only
+                // called on rows without other pending edits.
+                if (wasUnchanged)
+                    drFeldstueck.AcceptChanges();
             }
 
             objFelderKulturen.Daten.Tables["FelderKulturenFeldstuecke"].DefaultView.RowFilter = "ShowAfterFilter = true";
@@ -480,12 +486,11 @@ namespace Midetec.eCLib.FelderKulturen
                 if (dr.RowState == DataRowState.Deleted)
                     continue;
 
-                // The unboxing casts require every area column to hold a decimal; DBNull in any of
-                // them throws here.
-                flaeche += (decimal)dr["Flaeche"];
-                flaeche1 += (decimal)dr["Flaeche1"];
-                flaeche2 += (decimal)dr["Flaeche2"];
-                flaeche3 += (decimal)dr["Flaeche3"];
+                // A missing value in any area column counts as 0.
+                flaeche += dr.FieldI("Flaeche", 0m);
+                flaeche1 += dr.FieldI("Flaeche1", 0m);
+                flaeche2 += dr.FieldI("Flaeche2", 0m);
+                flaeche3 += dr.FieldI("Flaeche3", 0m);
             }
 
             // Only the total area is checked; negative values in Flaeche1 to Flaeche3 are
@@ -1042,13 +1047,14 @@ namespace Midetec.eCLib.FelderKulturen
                 // Kulturen exist that are the same as the one we are trying to copy
                 if (drs.Length > 0)
                 {
-                    // The new row is already added on the first pass; with more than one match
-                    // Rows.Add throws, because a row cannot be added twice.
+                    // The new row is attached to the first matching crop row only, because a
+                    // row cannot be added twice.
                     foreach (DataRow dr in drs)
                     {
                         drKSNew["FK_FlaechenNutzung"] = dr["PK_FlaechenNutzung"];
                         dtFelderKulturenFelderSchnellEingabe.Rows.Add(drKSNew);
                         RecalcFlaechennutzung((Guid)dr["PK_FlaechenNutzung"]);
+                        break;
 
                     }
 
