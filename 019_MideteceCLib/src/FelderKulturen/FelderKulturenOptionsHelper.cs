@@ -62,10 +62,9 @@ namespace Midetec.eCLib.FelderKulturen
 			_KulturenAnsichtEinheit = objData.Field<int>("KulturenAnsichtEinheit");
 			_TreeEinheit = objData.Field<int>("TreeEinheit");
 			_AnzSaveKomma = objData.Field<int>("AnzSaveKomma");
-			// Read from the "Ansicht" column, while the setter writes the
-			// "FelderKulturenAnsichtsModus" column.
+			// Read from the "Ansicht" column, which the setter also writes.
 			_FelderKulturenAnsichtsModus = (FelderKulturenAnsicht)objData.FieldI("Ansicht", 0);
-			// Read from "FeldStueck", while the setter writes "ShowFeldStueck".
+			// Read from "FeldStueck", which the setter also writes.
 			_ShowFeldStueck = objData.Field<bool>("FeldStueck");
 			_ShowEinheit1 = objData.Field<bool>("ShowEinheit1");
 			_ShowEinheit2 = objData.Field<bool>("ShowEinheit2");
@@ -475,7 +474,7 @@ namespace Midetec.eCLib.FelderKulturen
 			}
 			set {
 				_FelderKulturenAnsichtsModus = value;
-				optionRow.SetFieldI("FelderKulturenAnsichtsModus", (int)value);
+				optionRow.SetFieldI("Ansicht", (int)value);
 			}
 		}
 
@@ -490,7 +489,7 @@ namespace Midetec.eCLib.FelderKulturen
 			set
 			{
 				_ShowFeldStueck = value;
-				optionRow.SetFieldI("ShowFeldStueck", value);
+				optionRow.SetFieldI("FeldStueck", value);
 			}
 		}
 
