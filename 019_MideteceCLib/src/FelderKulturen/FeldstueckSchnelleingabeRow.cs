@@ -65,18 +65,17 @@ namespace Midetec.eCLib.FelderKulturen
         }
 
         /// <summary>
-        /// The cast needs the column to hold a bool; a DBNull value makes it throw rather than
-        /// return null.
+        /// A DBNull value in the column is returned as null.
         /// </summary>
         public bool?  hauptnutzung
         {
-            get { return (bool?) drFeldstueckSchnelleingabe["hauptnutzung"]; }
+            get { return CompareEx.IsNull(drFeldstueckSchnelleingabe["hauptnutzung"]) ? (bool?) null : (bool) drFeldstueckSchnelleingabe["hauptnutzung"]; }
         }
 
 
         public bool? sonstigenutzung
         {
-            get { return (bool?) drFeldstueckSchnelleingabe["sonstigenutzung"]; }
+            get { return CompareEx.IsNull(drFeldstueckSchnelleingabe["sonstigenutzung"]) ? (bool?) null : (bool) drFeldstueckSchnelleingabe["sonstigenutzung"]; }
         }
 
         /// <summary>
