@@ -9,7 +9,7 @@ namespace Midetec.eCLib.FelderKulturen
 	/// </summary>
 	public class KulturenFlaechenNutzung : eCDataLib
 	{
-        private const string DataTableName = "GruppeZuPersonWithSystem";
+        private const string DataTableName = "KulturenFlaechenNutzung";
 		public KulturenFlaechenNutzung(){}
 
         public DataTable DtKulturenFlaechenNutzung
