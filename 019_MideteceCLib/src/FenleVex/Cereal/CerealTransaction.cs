@@ -128,6 +128,7 @@ namespace Midetec.eCLib.FenleVex.Cereal
             FillDaten(tableName, new string[] { fkPreviousTransaction.ToString() });
             foreach (DataRow row in Daten.Tables[tableName].Rows)
             {
+                row.SetAdded();
                 row.SetFieldI("PK_" + tableName, GuidEx.NewCombGuid(), false);
                 row.SetFieldI("FK_CerealTransaction", PkTransaction, false);
             }

@@ -114,6 +114,7 @@ namespace Midetec.eCLib.FenleVex.Cereal
 				this.FillDaten(DataTableCerealTransactionMixedFeed, new string[] { guidPreviousCerealTransaction.ToString() });
 				foreach(DataRow drCerealTransactionMixedFeed in this.Daten.Tables[DataTableCerealTransactionMixedFeed].Rows)
 				{
+					drCerealTransactionMixedFeed.SetAdded();
 					drCerealTransactionMixedFeed.SetFieldI("PK_CerealTransaction", this.PkTransaction, false);
 				}
 
