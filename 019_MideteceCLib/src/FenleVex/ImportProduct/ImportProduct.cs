@@ -275,10 +275,10 @@ namespace Midetec.eCLib.FenleVex.ImportProduct
             Guid fkImportProduct = drTemplate.FieldI<Guid>("FK_ImportProduct");
             // The template's own transaction is loaded in copy mode. It receives a new key and is
             // marked Added, so saving inserts a copy and the template itself is left unchanged.
-            // The key returned is the template's transaction, not the new key.
+            // The key returned is the new copy's key.
             GetData(fkImportProduct, ip, true, false);
 
-            return fkImportProduct;
+            return PK_ImportProduct;
         }
 
         private void LoadKontrollstelle(Guid pkExporteur, Guid pkKontrollstelle, Guid fkPersonKontrollstelle, Guid fkImportProductCropYear)
@@ -506,12 +506,11 @@ namespace Midetec.eCLib.FenleVex.ImportProduct
                 var from = drKonZert.FieldI<DateTime>("Von");
                 var to = drKonZert.FieldI<DateTime>("Bis");
                 // Times are cut off from the season bounds, so the last day counts in full for a
-                // midnight booking date. A BookingDate carrying a later time on the Bis day still
-                // falls outside.
+                // BookingDate at any time of day. The Bis day is compared by date only.
                 from = new DateTime(from.Year, from.Month, from.Day);
                 to = new DateTime(to.Year, to.Month, to.Day);
                 var ktCert = drKonZert.FieldI<bool>("CertificationDenorm");
-                if (ktCert && from <= timestamp && to >= timestamp)
+                if (ktCert && from <= timestamp && to >= timestamp.Date)
                 {
                     fkKonZertSaison = drKonZert.FieldI<Guid>("PK_KonZertSaison");
                     break;
