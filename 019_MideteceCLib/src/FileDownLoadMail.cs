@@ -392,6 +392,11 @@ namespace Midetec.eCLib
                 {
                     outFileInfo = new FileInfo(objExport.FullFileName);
                 }
+                else
+                {
+                    err = "Export failed";
+                    return retVal;
+                }
                 ValnoVio.DocumentManager.DocumentManager dm = new ValnoVio.DocumentManager.DocumentManager();
 
                 dm.OnErrorTransfer += documentManager_OnErrorTransfer;
