@@ -63,10 +63,9 @@ namespace Midetec.eCLib
         public void GetDaten(string[] param)
         {
             DataSet dataSet;
-            // GetDaten uses a new DsMeta as its working set, so the tables loaded by GetMetaDaten
-            // are no longer in DsMeta afterwards.
-            DsMeta = new DataSet();
-            dataSet = DsMeta;
+            // GetDaten uses a local DataSet as its working set, so the tables loaded by GetMetaDaten
+            // stay in DsMeta.
+            dataSet = new DataSet();
             try
             {
                 //Eigenschaften

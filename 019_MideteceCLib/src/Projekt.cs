@@ -71,10 +71,9 @@ namespace Midetec.eCLib
 
 		public void GetDaten(string[] param)
 		{
-			// Project rows are staged in a new DataSet assigned to DsMeta, then merged into
-			// DsDaten after it is cleared.
-			DsMeta = new DataSet();
-			DataSet ds = DsMeta;
+			// Project rows are staged in a local DataSet, then merged into DsDaten after it is
+			// cleared; the lookup tables stay in DsMeta.
+			DataSet ds = new DataSet();
 			try
 			{
 				IDataAccessObject doProjekt = getDataAccessObject("Projekt");
