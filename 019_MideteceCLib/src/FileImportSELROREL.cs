@@ -219,7 +219,9 @@ namespace Midetec.eCLib
                 DsDaten.Tables[(string)drImport["FileDatenTableName"]].Clear();
 
                 // Merging replaces nothing; any old rows have already been cleared above.
-                DsDaten.Merge(DTReadGemBoxFileTXT(drImport, fk_FileDatenImport));
+                DataTable dtRead = DTReadGemBoxFileTXT(drImport, fk_FileDatenImport);
+                if (dtRead != null)
+                    DsDaten.Merge(dtRead);
             }
 
 
