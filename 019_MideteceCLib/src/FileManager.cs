@@ -68,11 +68,12 @@ namespace Midetec.eCLib
                 IDataAccessLayerBase.IDataAccessObject dao4 = getDataAccessObject("FileManagerLocalDataSet");
                 dao4.Sprache = this.Sprache;
                 dao4.User = this.User;
-                // dao2 is set up but its history table is not loaded here, so table 1 is whatever
-                // the category-info query returns.
+                // The history table is loaded last, so tables 0 to 2 keep their order and table 3
+                // is the history.
                 ds.Tables.Add(dao.GetDaten(param));
                 ds.Tables.Add(dao3.GetDaten(param));
                 ds.Tables.Add(dao4.GetDaten(param));
+                ds.Tables.Add(dao2.GetDaten(param));
                 // The set is cleared before merging, so earlier results never mix with the new
                 // load.
                 DsDaten.Clear();
@@ -93,10 +94,10 @@ namespace Midetec.eCLib
                 IDataAccessLayerBase.IDataAccessObject dao2 = getDataAccessObject("FileManagerHistory", true);
                 // Both saves share one transaction; a failure in either rolls back both.
                 BeginnTran();
-                // Saving relies on table order in DsDaten: index 0 is the file table and index 1
+                // Saving relies on table order in DsDaten: index 0 is the file table and index 3
                 // goes through the history accessor.
                 dao.Update(DsDaten.Tables[0]);
-                dao2.Update(DsDaten.Tables[1]);
+                dao2.Update(DsDaten.Tables[3]);
                 CommitTran();
             }
             catch(Exception ex)
