@@ -196,9 +196,9 @@ namespace Midetec.eCLib
         /// </summary>
         public void GetDatenFiletypes(string FK_FilemanagerFormToModul, string FK_FilemanagerForm, bool KeepData = true)
         {
-            // Unlike the module id, the form id is put into the filter without quotes.
+            // Like the module id, the form id is put into the filter in quotes; an empty id becomes "-1".
             string filter = " FK_FilemanagerFormToModul = '" + FK_FilemanagerFormToModul + "'"
-                + "  and FK_FilemanagerForm=" + FK_FilemanagerForm;
+                + "  and FK_FilemanagerForm='" + (String.IsNullOrEmpty(FK_FilemanagerForm) ? "-1" : FK_FilemanagerForm) + "'";
 
             // If KeepData is false, any pending changes in the module file-type table are thrown
             // away before reloading.
@@ -224,7 +224,7 @@ namespace Midetec.eCLib
         public void FilterFileTypesZuModul(string fk_FilemanagerFormToModul, string fk_FilemanagerForm, string txt)
         {
             DataTable dt = this.Dt_FilemanagerFormToModulToST;
-            string filter = String.Format("FK_FilemanagerFormToModul = '{0}'  and FK_FilemanagerForm={1}", fk_FilemanagerFormToModul, fk_FilemanagerForm);
+            string filter = String.Format("FK_FilemanagerFormToModul = '{0}'  and FK_FilemanagerForm='{1}'", fk_FilemanagerFormToModul, String.IsNullOrEmpty(fk_FilemanagerForm) ? "-1" : fk_FilemanagerForm);
             if (!String.IsNullOrEmpty(txt))
             {
                 txt = txt.Replace("'", "''").Replace("%", "[%]").Replace("*", "[*]");
