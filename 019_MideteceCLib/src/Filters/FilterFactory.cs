@@ -487,7 +487,8 @@ namespace Midetec.eCLib.Filters
             {
                 // Items are saved together, so the first unsaved item means none after it have
                 // rows.
-                if (instanceItem.ID == Guid.Empty)
+                // A copy's item rows belong to its original and are left in place.
+                if (instanceItem.ID == Guid.Empty || instance.IDOrigin != Guid.Empty)
                 {
                     // Items should always be saved after the first
                     break;
