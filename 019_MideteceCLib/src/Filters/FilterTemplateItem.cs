@@ -35,7 +35,7 @@ namespace Midetec.eCLib.Filters
         public void LoadProperties(string json)
         {
             var serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
-            Properties = serializer.Deserialize<Dictionary<string, string>>(json);
+            Properties = String.IsNullOrEmpty(json) ? null : serializer.Deserialize<Dictionary<string, string>>(json);
 
             if (Properties == null)
                 Properties = new Dictionary<string, string>();
