@@ -106,8 +106,8 @@ namespace Midetec.eCLib.Filters.Types
 
 				if (RestrictTo != null)
 				{
-					// Unlike the other filters, the keys here are not quoted in the expression.
-					var strwhere = String.Join(" or ", RestrictTo.Select(r => string.Format("PK_Kontrollstelle = {0}", r)).ToArray());
+					// As in the other filters, the keys are quoted in the expression.
+					var strwhere = String.Join(" or ", RestrictTo.Select(r => string.Format("PK_Kontrollstelle = '{0}'", r)).ToArray());
 					dt = (FilterTableToTable(dt, strwhere));
 					dt.TableName = STR_TableKontrollstellen;
 				}
