@@ -242,6 +242,8 @@ namespace Midetec.eCLib.Filters.Types
 			ValueKontrollArten = GetValue<Guid[]>("ValueKontrollArten", null);
 			InspectionServiceItemFilter = GetValue<string>("InspectionServiceItemFilter", null);
 			InspectionServiceMultiSelect = GetValue<bool>("InspectionServiceMultiSelect", false);
+			KontrollArtenFilterShowAllIfNull = GetValue<bool>("KontrollArtenFilterShowAllIfNull", false);
+			KonZertStatusFilterShowAllIfNull = GetValue<bool>("KonZertStatusFilterShowAllIfNull", false);
 		}
 
 		protected override void SaveDataValues()
@@ -261,6 +263,8 @@ namespace Midetec.eCLib.Filters.Types
 			SetValue("ValueKontrollArten", ValueKontrollArten);
 			SetValue("InspectionServiceMultiSelect", InspectionServiceMultiSelect);
 			SetValue("InspectionServiceItemFilter", InspectionServiceItemFilter);
+			SetValue("KontrollArtenFilterShowAllIfNull", KontrollArtenFilterShowAllIfNull);
+			SetValue("KonZertStatusFilterShowAllIfNull", KonZertStatusFilterShowAllIfNull);
 		}
 
 		[Browsable(false)]
