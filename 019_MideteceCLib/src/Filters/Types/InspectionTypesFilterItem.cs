@@ -68,9 +68,9 @@ namespace Midetec.eCLib.Filters.Types
 
             if (RestrictTo != null)
             {
-                // Builds an OR expression, e.g. "PK_KontrollArten = a or PK_KontrollArten = b". An
+                // Builds an OR expression, e.g. "PK_KontrollArten = 'a' or PK_KontrollArten = 'b'". An
                 // empty RestrictTo yields an empty filter string.
-                string strFilter = string.Join(" or ", RestrictTo.Select(r => string.Format("PK_KontrollArten = {0}", r)).ToArray());
+                string strFilter = string.Join(" or ", RestrictTo.Select(r => string.Format("PK_KontrollArten = '{0}'", r)).ToArray());
                 dtWF = FilterTableToTable(dtWF, strFilter);
                 // The filtered copy is a new table, so the name has to be set again for the later
                 // lookup by name.
