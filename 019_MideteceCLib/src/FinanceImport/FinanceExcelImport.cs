@@ -37,11 +37,11 @@ namespace Midetec.eCLib.FinanceImport
                 string value_formated = worksheet.Cells[row_num, 0].GetFormattedValue();
                 // Both sides must parse as Int32 or this throws; a first cell of 42 shown as
                 // "0042" is kept as the text "0042".
+                clone.ImportRow(row);
                 if(Convert.ToInt32(value_formated) == Convert.ToInt32(row[0]))
                 {
-                    row[0] = value_formated;
+                    clone.Rows[clone.Rows.Count - 1][0] = value_formated;
                 }
-                clone.ImportRow(row);
                 row_num++;
             }
 
