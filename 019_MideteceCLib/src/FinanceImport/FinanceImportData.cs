@@ -93,7 +93,8 @@ namespace Midetec.eCLib.FinanceImport
                 // marks them; rows added and never saved would be removed and break the loop.
                 foreach(DataRow dr in this.DsDaten.Tables["FinanceImportKey"].Rows)
                 {
-                    dr.Delete();
+                    if (PK_FinanceImport.Equals(dr["PK_FinanceImport"]))
+                        dr.Delete();
                 }
                 this.BeginnTran();
                 dao.Update(this.DsDaten.Tables["FinanceImportKey"]);
