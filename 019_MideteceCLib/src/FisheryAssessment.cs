@@ -332,15 +332,15 @@ namespace Midetec.eCLib
         }
 
         /// <summary>
-        /// Stores the row index of the matching primary key (column 0). If no row matches, the
+        /// Stores the DefaultView index of the matching primary key (column 0). If no row matches, the
         /// previous position stays unchanged.
         /// </summary>
         private void SetPositionPerPk(string tableName, Guid pk)
         {
             int i = 0;
-            foreach (DataRow row in Daten.Tables[tableName].Rows)
+            foreach (DataRowView rowView in Daten.Tables[tableName].DefaultView)
             {
-                if (row.Field<Guid>(0) == pk)
+                if (rowView.Row.Field<Guid>(0) == pk)
                 {
                     Daten.Tables[tableName].ExtendedProperties["Position"] = i;
                     return;

@@ -120,8 +120,8 @@ namespace Midetec.eCLib
 
 			addDsTable(dtVersionMilestonSet);
 
-			// Clears the filter again. The positions stored by SetPositionPerPk count over Rows,
-			// and deleteMilestoneSet reads them through DefaultView.
+			// Clears the filter again. The positions stored by SetPositionPerPk count over the
+			// DefaultView, through which deleteMilestoneSet reads them.
 			dtMilestoneSet.DefaultView.RowFilter = "";
 
 			//wenn es zu diesem Fangaufwand noch keinen Erfassungszyklus in der Datenbank gibt:
@@ -181,16 +181,16 @@ namespace Midetec.eCLib
 		}
 
 		/// <summary>
-		/// Stores the row index of the first row whose column 0 equals pk. If no row matches, the
+		/// Stores the DefaultView index of the first row whose column 0 equals pk. If no row matches, the
 		/// Position from before stays as it was.
 		/// </summary>
 		private void SetPositionPerPk(string tableName, Guid pk)
 		{
 
 			int i = 0;
-			while (i < DsDaten.Tables[tableName].Rows.Count)
+			while (i < DsDaten.Tables[tableName].DefaultView.Count)
 			{
-				if (DsDaten.Tables[tableName].Rows[i].Field<Guid>(0) != pk)
+				if (DsDaten.Tables[tableName].DefaultView[i].Row.Field<Guid>(0) != pk)
 				{
 					i++;
 					continue;
