@@ -397,6 +397,7 @@ namespace Midetec.eCLib
         {
             IDataAccessObject ASDs = getDataAccessObject(FisheryAssessmentDocument.TABLE_NAME_DOCUMENTSET, true);
             IDataAccessObject ADADH = getDataAccessObject(FisheryAssessmentDocument.TableNameAdditionalDataHarvest, true);
+            DataRow drAdded = DsDaten.Tables[TABLE_NAME_DOCUMENTSET].Select(null, null, DataViewRowState.Added).FirstOrDefault();
             try
             {
                 BeginnTran();
@@ -411,9 +412,9 @@ namespace Midetec.eCLib
                 throw;
             }
 
-            // Returns the key of the first row in the table, which need not be the row that was
-            // just changed.
-            return DsDaten.Tables[TABLE_NAME_DOCUMENTSET].Rows[0].FieldI<Guid>("PK_FisheryAssessmentDocumentSet");
+            // Returns the key of the row that was added before the save, or of the first row in
+            // the table when no row was added.
+            return (drAdded ?? DsDaten.Tables[TABLE_NAME_DOCUMENTSET].Rows[0]).FieldI<Guid>("PK_FisheryAssessmentDocumentSet");
         }
 
         public void RemoveDocumentSet()
