@@ -297,7 +297,7 @@ namespace Midetec.eCLib
         public void GetZertifizierungsdrucke(Guid fkPersonFishery) 
         {
             Guid newGuid = GuidEx.NewCombGuid();
-            GetDaten(newGuid, Guid.NewGuid());
+            GetDaten(newGuid, fkPersonFishery);
         }
 
         /// <summary>
