@@ -80,7 +80,7 @@ namespace Midetec.eCLib
         /// </summary>
         public DataRow DrAssessmentDocumentSet =>
             Daten.Tables.Contains(TABLE_NAME_DOCUMENTSET) &&
-            Daten.Tables[TABLE_NAME_DOCUMENTSET].Rows.Count >= 1 ?
+            Daten.Tables[TABLE_NAME_DOCUMENTSET].DefaultView.Count >= 1 ?
             Daten.Tables[TABLE_NAME_DOCUMENTSET].DefaultView[0].Row : null;
 
         #region Spaltennamen
