@@ -308,9 +308,11 @@ namespace Midetec.eCLib
             if (!IsLocalUrl(ReqeustedSite))
                 ReqeustedSite = string.Empty;
 
-            // Parameters are appended with "&" even if the target has no "?" or is empty, e.g.
-            // "&error=FremdLoginProviderinUse&nonce=abc".
-            ReqeustedSite = ReqeustedSite + "&error="+ error_message + "&nonce=" + nonce;
+            // Parameters are appended with "?" when the target has no query yet, otherwise with "&", e.g.
+            // "?error=FremdLoginProviderinUse&nonce=abc".
+            ReqeustedSite = ReqeustedSite ?? string.Empty;
+            string separator = ReqeustedSite.Contains("?") ? "&" : "?";
+            ReqeustedSite = ReqeustedSite + separator + "error=" + HttpUtility.UrlEncode(error_message) + "&nonce=" + HttpUtility.UrlEncode(nonce);
             
             return ReqeustedSite;
         }
