@@ -72,6 +72,7 @@ namespace Midetec.eCLib
                 tblPendingFrist = addDsTable(_FristenManagementPending, _FristenManagementPending, true, true, pk_FristManagement.ToString());
                 PendingPKs.Add(pk_FristenManagementPending);
             }
+            if (tblPendingFrist == null) return null;
             tblPendingFrist.DefaultView.RowFilter = String.Format("PK_FristenManagementPending = '{0}'", pk_FristenManagementPending.ToString());
             DataRow drFristPending = null;
             if (tblPendingFrist.DefaultView.Count > 0) drFristPending = tblPendingFrist.DefaultView[0].Row;
