@@ -80,12 +80,17 @@ namespace Midetec.eCLib
                 DsMetaDaten.Merge(hilGesuchVerantwortliche);
             }
 
-            // On a repeat load only the Gesuch rows are replaced, so other tables already in
-            // DsDaten, including the merged metadata, are kept.
+            // On a repeat load the Gesuch rows are replaced, and the responsible-staff rows too when
+            // they were reloaded; other tables already in DsDaten are kept.
             if (DsDaten.Tables.Contains("Gesuch"))
             {
                 DsDaten.Tables["Gesuch"].Clear();
                 this.DsDaten.Merge(_IDataAccessObject.GetDaten(param));
+                if (getMeta)
+                {
+                    if (DsDaten.Tables.Contains("hilGesuchVerantwortliche")) DsDaten.Tables["hilGesuchVerantwortliche"].Clear();
+                    this.DsDaten.Merge(DsMetaDaten.Tables["hilGesuchVerantwortliche"]);
+                }
             }
             else
             {
@@ -140,7 +145,7 @@ namespace Midetec.eCLib
         public void Update()
         {
             // Saves only the Gesuch table in one transaction; on failure the transaction is rolled
-            // back and the exception is swallowed, so callers get no signal.
+            // back and the exception is passed on to the caller.
             IDataAccessObject _IDataAccessObject = this.getDataAccessObject("Gesuch", true);
             try
             {
@@ -151,6 +156,7 @@ namespace Midetec.eCLib
             catch
             {
                 this.RollBackTran();
+                throw;
             }
         }
     }
