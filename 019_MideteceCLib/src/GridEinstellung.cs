@@ -335,7 +335,10 @@ namespace Midetec.eCLib
       // userDefault is also a lookup criterion, so changing it on an existing name without a key
       // can create a new row instead.
       dr = GetGridEinstellung(pk_grideinstellung, grid, name, false, userDefault, temp);
+      bool isNewRow = dr.RowState == System.Data.DataRowState.Added;
       DsDaten.AcceptChanges();
+      if (isNewRow)
+        dr.SetAdded();
 
       dr["SaveGroup"] = saveGroup;
       dr["SaveSort"] = saveSort;
