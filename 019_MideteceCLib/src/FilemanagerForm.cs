@@ -113,9 +113,9 @@ namespace Midetec.eCLib
             string filter = String.Empty;
             if (!String.IsNullOrEmpty(txt))
             {
-                // Quotes are doubled, and % and * are bracketed, so the user's text is matched
+                // Quotes are doubled, and [, % and * are bracketed, so the user's text is matched
                 // literally inside the LIKE. For example, 50% becomes 50[%].
-                txt = txt.Replace("'", "''").Replace("%", "[%]").Replace("*", "[*]");
+                txt = txt.Replace("'", "''").Replace("[", "[[]").Replace("%", "[%]").Replace("*", "[*]");
                 filter = String.Format("FileMangerFormKey like '%{0}%' or FilemangerFormKeyLoc like  '%{0}%' or PlaceForm like '%{0}%' or PlaceFormLoc like '%{0}%'", txt);
             }
             dt.DefaultView.RowFilter = filter;
@@ -151,7 +151,7 @@ namespace Midetec.eCLib
             string filter = String.Format("FK_Module = '{0}'", locFK_Module);
             if (!String.IsNullOrEmpty(txt))
             {
-                txt = txt.Replace("'", "''").Replace("%", "[%]").Replace("*", "[*]");
+                txt = txt.Replace("'", "''").Replace("[", "[[]").Replace("%", "[%]").Replace("*", "[*]");
                 filter += String.Format(" and (FilemangerFormKey like '%{0}%' or PlaceForm like '%{0}%')", txt);
             }
             dt.DefaultView.RowFilter = filter;
@@ -185,7 +185,7 @@ namespace Midetec.eCLib
             string filter = String.Format("FK_FilemanagerForm = '{0}'", fk_FilemanagerForm);
             if (!String.IsNullOrEmpty(txt))
             {
-                txt = txt.Replace("'", "''").Replace("%", "[%]").Replace("*", "[*]");
+                txt = txt.Replace("'", "''").Replace("[", "[[]").Replace("%", "[%]").Replace("*", "[*]");
                 filter += String.Format(" and SysFileArtBez like '%{0}%'", txt);
             }
             dt.DefaultView.RowFilter = filter;
@@ -227,7 +227,7 @@ namespace Midetec.eCLib
             string filter = String.Format("FK_FilemanagerFormToModul = '{0}'  and FK_FilemanagerForm='{1}'", fk_FilemanagerFormToModul, String.IsNullOrEmpty(fk_FilemanagerForm) ? "-1" : fk_FilemanagerForm);
             if (!String.IsNullOrEmpty(txt))
             {
-                txt = txt.Replace("'", "''").Replace("%", "[%]").Replace("*", "[*]");
+                txt = txt.Replace("'", "''").Replace("[", "[[]").Replace("%", "[%]").Replace("*", "[*]");
                 filter += String.Format(" and SysFileArtBez like '%{0}%'", txt);
             }
             dt.DefaultView.RowFilter = filter;

@@ -137,10 +137,10 @@ namespace Midetec.eCLib
                 }
                 else
                 {
-                    // Single quotes are doubled so the search text cannot break the RowFilter
-                    // expression.
+                    // Single quotes are doubled, and [, * and % are bracketed, so the search text
+                    // cannot break the RowFilter expression and is matched literally.
                     dt.DefaultView.RowFilter =
-                        string.Format("ParentMenue like '%{0}%' or MenuName like '%{0}%' or PageName like '%{0}%' or PageTitle like '%{0}%'", txt.Replace("'", "''"));
+                        string.Format("ParentMenue like '%{0}%' or MenuName like '%{0}%' or PageName like '%{0}%' or PageTitle like '%{0}%'", txt.Replace("'", "''").Replace("[", "[[]").Replace("*", "[*]").Replace("%", "[%]"));
                 }
             }
         }
@@ -299,7 +299,7 @@ namespace Midetec.eCLib
             {
                 // Rows are marked before the transaction, so after a failure they stay deleted in
                 // memory.
-                foreach (DataRow drGruppe in DsDaten.Tables["Gruppe"].Rows) drGruppe.Delete();
+                foreach (DataRow drGruppe in DsDaten.Tables["Gruppe"].Select()) drGruppe.Delete();
                 this.BeginnTran();
 
                 IDataAccessLayerBase.IDataAccessObject dalGruppe = getDataAccessObject("Gruppe", true);

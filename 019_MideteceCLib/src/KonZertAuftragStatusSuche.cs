@@ -349,8 +349,8 @@ namespace Midetec.eCLib
                 }
 
                 // "1=1" lets every condition be added with a leading " and ". Only free-text
-                // values are escaped by doubling quotes; the other values are put into the
-                // expression as given.
+                // values are escaped by doubling quotes, and for the customer's LIKE also by
+                // bracketing [, * and %; the other values are put into the expression as given.
                 string filter = "1=1";
 
                 if (advFilter.ContainsKey("InspectionNumber")) filter += string.Format(" and InspectionNumber = '{0}'", escapeFilterValue(advFilter["InspectionNumber"]));
@@ -358,7 +358,7 @@ namespace Midetec.eCLib
                 if (advFilter.ContainsKey("DatumkontrolleBis")) filter += string.Format(" and Datumkontrolle < '{0}'", advFilter["DatumkontrolleBis"]);
                 if (advFilter.ContainsKey("fk_wfschritt")) filter += string.Format(" and fk_wfschritt = '{0}'", advFilter["fk_wfschritt"]);
                 if (advFilter.ContainsKey("FK_PersonKontrollor")) filter += string.Format(" and FK_PersonKontrollor = '{0}'", advFilter["FK_PersonKontrollor"]);
-                if (advFilter.ContainsKey("Kunde")) filter += string.Format(" and ( Kunde like '%{0}%' or KundeNr1 = '{0}')", escapeFilterValue(advFilter["Kunde"]));
+                if (advFilter.ContainsKey("Kunde")) filter += string.Format(" and ( Kunde like '%{0}%' or KundeNr1 = '{1}')", escapeFilterValue(advFilter["Kunde"]).Replace("[", "[[]").Replace("*", "[*]").Replace("%", "[%]"), escapeFilterValue(advFilter["Kunde"]));
                 if (advFilter.ContainsKey("PlanDatumVon")) filter += string.Format(" and PlanDatum >= '{0}'", advFilter["PlanDatumVon"]);
                 if (advFilter.ContainsKey("PlanDatumBis")) filter += string.Format(" and PlanDatum < '{0}'", advFilter["PlanDatumBis"]);
                 if (advFilter.ContainsKey("FK_ZeErgebniss")) filter += string.Format(" and FK_ZeErgebniss = '{0}'", advFilter["FK_ZeErgebniss"]);

@@ -414,10 +414,10 @@ namespace Midetec.eCLib
                                                                     : string.Format("FK_PageZuContext = '{0}'", pk_PageZuContext)); ;
             if (!string.IsNullOrEmpty(txt))
             {
-                // These escapes are for DataView filter syntax: a quote is doubled, and % and *
-                // are bracketed so they match literally. For example, "50%" becomes "50[%]", which
+                // These escapes are for DataView filter syntax: a quote is doubled, and [, % and
+                // * are bracketed so they match literally. For example, "50%" becomes "50[%]", which
                 // gives like '%50[%]%'.
-                txt = txt.Replace("'", "''").Replace("%", "[%]").Replace("*", "[*]");
+                txt = txt.Replace("'", "''").Replace("[", "[[]").Replace("%", "[%]").Replace("*", "[*]");
                 filter += string.Format(filterExpression, txt);
             }
             dt.DefaultView.RowFilter = filter;

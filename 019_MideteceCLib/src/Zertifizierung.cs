@@ -711,8 +711,8 @@ namespace Midetec.eCLib {
         /// <param name="isHistory">Datenset aus Zertifizierung oder ZertifizierungArchiv</param>
         public DataTable FilterData(bool isHistory, Guid kdl, string katFilter, string koErgebnis, string zertErgebnis, string gueltigDatCmb, DateTime? zertifizierung_GueltigVon, DateTime? zertifizierung_GueltigBis, string zertDatCmb, DateTime? zertifizierung_ZertVon, DateTime? zertifizierung_ZertBis, string filterText, int zertifizierung_Vorschlag, int zertifizierung_Zertifiziert, bool zertifizierung_FilterAntrag) {
             // Single quotes are doubled because the text is embedded in a DataTable filter
-            // expression between quotes.
-            if (!string.IsNullOrEmpty(filterText)) filterText = filterText.Replace("'", "''");
+            // expression between quotes; [, * and % are bracketed so the LIKE matches them literally.
+            if (!string.IsNullOrEmpty(filterText)) filterText = filterText.Replace("'", "''").Replace("[", "[[]").Replace("*", "[*]").Replace("%", "[%]");
             DataTable dtZertifizierung;
             StringBuilder filter = new StringBuilder();
             if (isHistory) dtZertifizierung = DsDaten.Tables[_ZertifizierungArchiv];

@@ -951,7 +951,7 @@ namespace Midetec.eCLib.Zertifikate
                 if (filterExpression.Length != 0)
                     filterExpression.Append(" and ");
                 filterExpression.AppendFormat(
-                    "(Bezeichnung like '%{0}%'  or  Bezeichnung2 like '%{0}%') ", filterText.Replace("'", "''"));
+                    "(Bezeichnung like '%{0}%'  or  Bezeichnung2 like '%{0}%') ", filterText.Replace("'", "''").Replace("[", "[[]").Replace("*", "[*]").Replace("%", "[%]"));
             }
 
             object minebene = Dt_ZertifizierungDruckFilter.Compute("Min(Ebene)", string.Empty);
