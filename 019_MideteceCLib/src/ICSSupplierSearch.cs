@@ -197,6 +197,7 @@ namespace Midetec.eCLib
         {
             // Only the first row is checked; empty strings become "&nbsp;" so every column has a
             // value.
+            if (dt.Rows.Count == 0) return dt;
             foreach (DataColumn dc in dt.Columns)
             {
                 if (dt.Rows[0][dc.ColumnName].GetType() == typeof(string) && string.IsNullOrEmpty((string)dt.Rows[0][dc.ColumnName]))
