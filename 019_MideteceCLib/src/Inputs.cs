@@ -269,7 +269,7 @@ namespace Midetec.eCLib
                 // adjacent for IsFirstLine to mark exactly one row per group.
                 DtInPuts.DefaultView.Sort = "FK_Inputs";
                 var i = 0;
-                var pkInput = Guid.Empty;
+                Guid? pkInput = null;
 
                 foreach (DataRowView drv in DtInPuts.DefaultView)
                 {
