@@ -3004,7 +3004,7 @@ namespace Midetec.eCLib
             // Trees built on the old data are dropped and only the current tree is rebuilt. The
             // copied tree reference and the open node are not rebuilt.
             NavTrees.Clear();
-            if (FilterData.CurrentTreeKey == Guid.Empty)
+            if (FilterData.CurrentTreeKey == Guid.Empty || FilterData.CurrentTreeKey == PK_KonZertSammelAuftrag)
                 GetDaten_KontrolleLeitfaden();
             else
                 getDaten_KontrolleLeitfadenReihung(FilterData.CurrentTreeKey);
