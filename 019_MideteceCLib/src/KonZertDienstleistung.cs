@@ -674,7 +674,7 @@ namespace Midetec.eCLib
             var dao_KonzertDienstleistungZuProduktStatus = getDataAccessObject("KonzertDienstleistungZuProduktStatus", true);
             var dao_KConzertDienstleistungZuZertObjekte = getDataAccessObject(KdlZuDocumentZuZertObjekt, true);
             var dao_KonzertDienstleistungZuVorberietungForKontrollArt = getDataAccessObject(KdlZuDocumentVorbereitungZuKontrollArt, true);
-            var dao_KonzertDienstleistungZuPruefungsaufsicht = getDataAccessObject("KonZertDienstleistungZuPruefungsaufsicht");
+            var dao_KonzertDienstleistungZuPruefungsaufsicht = getDataAccessObject("KonZertDienstleistungZuPruefungsaufsicht", true);
             var dao_MembershipZuKDLZuStatus = getDataAccessObject("MembershipZuKDLZuStatus", true);
             var dao_KonzertDienstleistungZuLogo = getDataAccessObject("KdlZuDocumentZuLogo", true);
             var dao_KonzertDienstleistungZuGruppe = getDataAccessObject(KDLZuGruppe, true);
