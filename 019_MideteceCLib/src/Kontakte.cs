@@ -57,7 +57,7 @@ namespace Midetec.eCLib
     #endregion
 
     #region "---Properties"
-    public System.Data.DataTable DtKontakte { get { return DsDaten.Tables[_Kontakte]; } }
+    public System.Data.DataTable DtKontakte { get { return DsDaten.Tables[_KontaktDaten] ?? DsDaten.Tables[_Kontakte]; } }
     #endregion
 
     #region "---Konstructor"
