@@ -202,6 +202,7 @@ namespace Midetec.eCLib
                   );
 
             ArtikelZuKonto lib = new ArtikelZuKonto();
+            List<Guid> gebuchteArtikel = new List<Guid>();
 
             foreach (string artikelKey in arrFK_Artikel)
             {
@@ -210,9 +211,9 @@ namespace Midetec.eCLib
                 Guid linkedArtical = dependantItems.ContainsKey(artikelPK) ? dependantItems[artikelPK] : Guid.Empty;
 
                 bool existDependantArticle = false;
-                // An article is skipped if the table already holds a row for its linked article.
+                // An article is skipped if its linked article was already booked in this call.
                 DataRow[] rows = table.Select(string.Format("FK_Artikel = '{0}' AND PK_KontoPosition <> '{1}'", linkedArtical, Guid.Empty));
-                if (rows.Length != 0)
+                if (rows.Length != 0 || gebuchteArtikel.Contains(linkedArtical))
                 {
                     existDependantArticle = true;
                 }
@@ -248,6 +249,7 @@ namespace Midetec.eCLib
 
                     // Speichern
                     this.Update();
+                    gebuchteArtikel.Add(artikelPK);
                 }
             }
 
