@@ -227,7 +227,7 @@ namespace Midetec.eCLib
             dsFilterKontrollore.Merge(data.GetDaten(filter));
 
             // add 'Leer' to table
-            DataTable dtKontrollore = DSFilterKontrollore.Tables[0].Copy();
+            DataTable dtKontrollore = DSFilterKontrollore.Tables[0];
             DataRow row;
 
             row = dtKontrollore.NewRow();
@@ -337,7 +337,7 @@ namespace Midetec.eCLib
                 dsFilterZertifizierer.Merge(data.GetDaten(filter));
 
             // add 'Leer' to table
-            DataTable dtZertifizierer = dsFilterZertifizierer.Tables[0].Copy();
+            DataTable dtZertifizierer = dsFilterZertifizierer.Tables[0];
             DataRow row;
 
             row = dtZertifizierer.NewRow();
