@@ -595,8 +595,8 @@ namespace Midetec.eCLib
 		}
 
 		/// <summary>
-		/// Sums all score columns into Wert. Negativliste is left out of the sum, and Gesperrt is
-		/// not considered, so blocked pairs still get a total.
+		/// Sums all score columns into Wert. Gesperrt is not considered, so blocked pairs still
+		/// get a total.
 		/// </summary>
 		public void CalcWert()
 		{
@@ -606,6 +606,7 @@ namespace Midetec.eCLib
 				int wert = 0;
 				wert += Convert.ToInt32(Zuordnung.Rows[i]["CheckDienstleistung"]);
 				wert += Convert.ToInt32(Zuordnung.Rows[i]["CheckGebietseinschraenkung"]);
+				wert += Convert.ToInt32(Zuordnung.Rows[i]["CheckNegativliste"]);
 				wert += Convert.ToInt32(Zuordnung.Rows[i]["CheckSpezialgebiet"]);
 				wert += Convert.ToInt32(Zuordnung.Rows[i]["CheckSprache"]);
 				wert += Convert.ToInt32(Zuordnung.Rows[i]["CheckKulturkategorien"]);
