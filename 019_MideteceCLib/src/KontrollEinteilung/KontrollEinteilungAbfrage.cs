@@ -77,21 +77,21 @@ namespace Midetec.eCLib.KontrollEinteilung
 
             try
             {
-                // Clearing comes before the insert so that saving the same query twice replaces
-                // its items and does not pile up duplicates.
-                this.ExecuteProcedur(
-                "eCert_KontrollEinteilungAbfrage@Clear",
-                new ProzedurParameter("@PK_KontrollEinteilungAbfrage", PK_KontrollEinteilungAbfrage));
-
                 // Bulk Insert mit den neuen Werten
                 DataTable dt = this.CreateBulkInsertTable();
 
                 foreach(DataRow row in rows)
                 {
                     // Each row must carry a non-null Guid in PK_KonzertSammelauftrag, or the cast
-                    // throws and no items are inserted, though the clear has already run.
+                    // throws before the clear below has run, and the saved items stay as they were.
                     this.AddItemToQuery(dt, PK_KontrollEinteilungAbfrage, ((Guid)row["PK_KonzertSammelauftrag"]));
                 }
+
+                // Clearing comes before the insert so that saving the same query twice replaces
+                // its items and does not pile up duplicates.
+                this.ExecuteProcedur(
+                "eCert_KontrollEinteilungAbfrage@Clear",
+                new ProzedurParameter("@PK_KontrollEinteilungAbfrage", PK_KontrollEinteilungAbfrage));
 
                 // The table's column names must match the KontrollEinteilungAbfrageItem target,
                 // because they are built to line up with it one by one.
