@@ -164,7 +164,7 @@ namespace Midetec.eCLib.KontrollEinteilung
                     if (parameters.KonZertDienstleistungen.Columns.Contains("FK_Konzertdienstleistung"))
                         pk_kdlColumn = "FK_Konzertdienstleistung";
 
-                    foreach (DataRow dr in parameters.KonZertDienstleistungen.Rows)
+                    foreach (DataRow dr in parameters.KonZertDienstleistungen.Select())
                     {
 
                         // Adds one result per service row, using the row's "Bezeichnung" as the
@@ -238,7 +238,7 @@ namespace Midetec.eCLib.KontrollEinteilung
                     // Example: two services with keys A and B give "A|B|". The trailing separator
                     // differs from the string.Join form used by the other checks.
                     string kdls = "";
-                    foreach (DataRow dr in parameters.KonZertDienstleistungen.Rows)
+                    foreach (DataRow dr in parameters.KonZertDienstleistungen.Select())
                         kdls += dr[pk_kdlColumn] + "|";
 
 
@@ -313,7 +313,7 @@ namespace Midetec.eCLib.KontrollEinteilung
                     if (parameters.KonZertDienstleistungen.Columns.Contains("FK_Konzertdienstleistung"))
                         pk_kdlColumn = "FK_Konzertdienstleistung";
 
-                    foreach (DataRow dr in parameters.KonZertDienstleistungen.Rows)
+                    foreach (DataRow dr in parameters.KonZertDienstleistungen.Select())
                     {
                         
                         result.Add(CreateCheckResult(errorCol, "Dienstleitung",

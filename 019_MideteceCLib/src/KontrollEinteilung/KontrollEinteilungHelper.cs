@@ -38,7 +38,7 @@ namespace Midetec.eCLib.KontrollEinteilung
 		{
 			if(KonZertDienstleistungen != null)
 			{
-				foreach(DataRow dr in KonZertDienstleistungen.Rows)
+				foreach(DataRow dr in KonZertDienstleistungen.Select())
 				{
 					yield return (Guid)ConvertEx.GuidFromValue(dr["FK_KonZertArt"]);
 				}
@@ -87,7 +87,7 @@ namespace Midetec.eCLib.KontrollEinteilung
 		{
 			if(KonZertDienstleistungen != null)
 			{
-				foreach(DataRow dr in KonZertDienstleistungen.Rows)
+				foreach(DataRow dr in KonZertDienstleistungen.Select())
 				{
 					yield return (Guid)ConvertEx.GuidFromValue(dr["FK_KonZertArt"]);
 				}
