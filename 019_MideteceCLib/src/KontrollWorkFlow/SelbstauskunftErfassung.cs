@@ -257,7 +257,7 @@ namespace Midetec.eCLib.KontrollWorkFlow
         {
             DataRow drSA = Dt_SelbstauskunftErfassung.Rows[0];
             drSA.BeginEdit();
-            Guid fk_Kontrollart = (Guid)drSA["FK_KontrollArt"];
+            Guid fk_Kontrollart = kontrollArtVonGrid ? Guid.Empty : (Guid)drSA["FK_KontrollArt"];
             StringBuilder DLs_string = new StringBuilder();
             // Builds the service string as pairs of service key and inspection type, joined
             // without separators; the type comes from the grid or from the header row.
