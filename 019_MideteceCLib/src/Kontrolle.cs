@@ -403,10 +403,9 @@ namespace Midetec.eCLib
         {
             get
             {
-                // Throws if FK_WfSchritt is null, because the empty string it converts to is not a
-                // valid guid.
+                // Returns Guid.Empty if FK_WfSchritt is null.
                 if (DsDaten.Tables.Contains(_KonZertSammelauftragInfoPortal) && DsDaten.Tables[_KonZertSammelauftragInfoPortal].Rows.Count > 0)
-                    return new Guid(Convert.ToString(DsDaten.Tables[_KonZertSammelauftragInfoPortal].Rows[0]["FK_WfSchritt"]));
+                    return ConvertEx.GuidFromValue(DsDaten.Tables[_KonZertSammelauftragInfoPortal].Rows[0]["FK_WfSchritt"]);
                 return Guid.Empty;
             }
         }
