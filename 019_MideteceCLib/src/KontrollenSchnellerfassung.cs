@@ -22,6 +22,7 @@ namespace Midetec.eCLib
 		/// tables.
 		/// </summary>
 		private static DataSet _dsMeta = null;
+		private static readonly object _hvLock = new object();
         private bool ActivateInspectionService;
 
         protected override DataSet _DsMeta
@@ -113,9 +114,12 @@ namespace Midetec.eCLib
 
             // The table is removed before the merge so rows from an earlier person do not stay in
             // the merged result.
-            if (DsMeta.Tables.Contains("hilHauptverantwortlicher"))
-				DsMeta.Tables.Remove("hilHauptverantwortlicher");
-			DsMeta.Merge(dtHV);
+            lock (_hvLock)
+            {
+                if (DsMeta.Tables.Contains("hilHauptverantwortlicher"))
+                    DsMeta.Tables.Remove("hilHauptverantwortlicher");
+                DsMeta.Merge(dtHV);
+            }
 		}
 
         /// <summary>
@@ -297,8 +301,7 @@ namespace Midetec.eCLib
             GetKontrollarten(new string[] { string.Join("", FK_KDLs), null });
         }
         /// <summary>
-        /// FK_ZertAuftrag is never used; FK_ZertAntrag is sent in both the third and the fourth
-        /// position.
+        /// FK_ZertAuftrag is sent in the third and FK_ZertAntrag in the fourth position.
         /// </summary>
         public void GetDaten(Guid PK_Konzertsammelauftrag, Guid FK_KZA, Guid FK_ZertAuftrag, Guid FK_ZertAntrag, Guid FK_AuditProject)
         {
@@ -307,7 +310,7 @@ namespace Midetec.eCLib
                 {
                     PK_Konzertsammelauftrag.ToString()
                     ,FK_KZA.ToString()
-                    ,FK_ZertAntrag.ToString()
+                    ,FK_ZertAuftrag.ToString()
                     ,FK_ZertAntrag.ToString()
                     ,FK_AuditProject.ToString()
                 }));
