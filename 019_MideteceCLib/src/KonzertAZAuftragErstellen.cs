@@ -37,13 +37,14 @@ namespace Midetec.eCLib
 		{
 			try
 			{
-				// A commit that throws is rolled back and the exception is swallowed, so callers
-				// never see the failure.
+				// A commit that throws is rolled back and the exception is passed on
+				// to the caller.
 				CommitTran();
 			}
 			catch 
 			{
 				RollBackTran();
+				throw;
 			}
 		}
 
