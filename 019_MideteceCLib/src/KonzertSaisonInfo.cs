@@ -172,8 +172,8 @@ namespace Midetec.eCLib
                 _Bis = drSaisonFound.FieldI<DateTime>("Bis", DateTime.MinValue.Date);
                 // A missing financial-year start falls back to the season start Von.
                 _FinanzJahrVon = drSaisonFound.FieldI<DateTime>("FinanzJahrVon", _Von);
-                // The end of the financial year also falls back to Von, not to Bis.
-                _FinanzJahrBis = drSaisonFound.FieldI<DateTime>("FinanzJahrBis", _Von);
+                // A missing financial-year end falls back to the season end Bis.
+                _FinanzJahrBis = drSaisonFound.FieldI<DateTime>("FinanzJahrBis", _Bis);
                 _ZertGueltigBis = drSaisonFound.FieldI<DateTime>("ZertGueltigBis", DateTime.MinValue.Date);
                 _Aktuell = Convert.ToBoolean(drSaisonFound["Aktuell"]);
                 _IsUsed = Convert.ToBoolean(drSaisonFound["IsUsed"]);
