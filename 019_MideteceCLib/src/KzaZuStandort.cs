@@ -57,9 +57,9 @@ namespace Midetec.eCLib
             // row; otherwise the result rows are merged.
             if (dtResult.Rows.Count > 0)
             {
-                // This assumes "KzaZuStandortSuche" already exists in DsDaten; the not-found
-                // branch below is what creates it empty.
-                if (DsDaten.Tables["KzaZuStandortSuche"].Select("FK_KonZertSammelauftrag='" + Convert.ToString(dtResult.Rows[0]["FK_KonZertSammelauftrag"]) + "'").Length != 0)  // Schon im Barcode Scanner festgehalten
+                // "KzaZuStandortSuche" may not exist in DsDaten yet; the not-found branch below
+                // creates it empty, otherwise the merge here creates it.
+                if (DsDaten.Tables.Contains("KzaZuStandortSuche") && DsDaten.Tables["KzaZuStandortSuche"].Select("FK_KonZertSammelauftrag='" + Convert.ToString(dtResult.Rows[0]["FK_KonZertSammelauftrag"]) + "'").Length != 0)  // Schon im Barcode Scanner festgehalten
                     return ScanStatus.SchonVorhanden;
                 else
                 {
@@ -86,7 +86,7 @@ namespace Midetec.eCLib
 
             if (dtResult.Rows.Count > 0)
             {
-                if (DsDaten.Tables["KzaZuStandortSuche"].Select("FK_KonZertSammelauftrag='" + Convert.ToString(dtResult.Rows[0]["FK_KonZertSammelauftrag"]) + "'").Length != 0)  // Schon im Barcode Scanner festgehalten
+                if (DsDaten.Tables.Contains("KzaZuStandortSuche") && DsDaten.Tables["KzaZuStandortSuche"].Select("FK_KonZertSammelauftrag='" + Convert.ToString(dtResult.Rows[0]["FK_KonZertSammelauftrag"]) + "'").Length != 0)  // Schon im Barcode Scanner festgehalten
                     return ScanStatus.SchonVorhanden;
                 else
                 {
