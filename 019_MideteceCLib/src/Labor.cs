@@ -98,10 +98,7 @@ namespace Midetec.eCLib
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 DataRow row = dt.Rows[i];
-                if (fk_AnalysisServices.Contains((Guid)row["FK_AnalysisServices"]))
-                {
-                    row["JaNein"] = true;
-                }
+                row["JaNein"] = fk_AnalysisServices.Contains((Guid)row["FK_AnalysisServices"]);
             }
             // The marks are accepted so that Update does not save them as changes.
             dt.AcceptChanges();
