@@ -182,12 +182,12 @@ namespace Midetec.eCLib
             ds.Relations.Add("LeitFadenKriterienart", ds.Tables["LeitFaden"].Columns["PK_LeitFaden"], ds.Tables["Kriterienart"].Columns["FK_LeitFaden"]);
 
             // The second relation is added only when there are no criterion rows but more than one
-            // assignment row. With no parent rows, the constraint cannot be violated.
+            // assignment row. It is added without constraints, so assignment rows without parents do not throw.
             if (ds.Tables["Kriterienart"].Rows.Count == 0 && ds.Tables["KriterienArtZuLeitfaden"].Rows.Count > 1)
             {
                 try
                 {
-                    ds.Relations.Add("KriterienArtZuLeitfaden", ds.Tables["Kriterienart"].Columns["PK_Kriterienart"], ds.Tables["KriterienArtZuLeitfaden"].Columns["FK_KriterienArt"]);
+                    ds.Relations.Add("KriterienArtZuLeitfaden", ds.Tables["Kriterienart"].Columns["PK_Kriterienart"], ds.Tables["KriterienArtZuLeitfaden"].Columns["FK_KriterienArt"], false);
                 }
                 catch
                 {
