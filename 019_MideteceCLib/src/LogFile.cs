@@ -61,7 +61,7 @@ namespace Midetec.eCLib
             // give Log.log. The folder is joined with a backslash.
             FileInfo file = new FileInfo(Folder + "\\Log." + Extension.Trim(".".ToCharArray()));
             // Any earlier log is deleted, so the file always holds only this text.
-            if (file.Exists) file.Delete();
+            if (file.Exists) { file.Delete(); file.Refresh(); }
             if (!file.Exists)
             {
                 using (StreamWriter Swriter = file.CreateText())
