@@ -427,11 +427,12 @@ namespace Midetec.eCLib.MSC
             }
             catch (Exception exception)
             {
-                // The exception is logged and not rethrown, so the caller cannot tell that the
+                // The exception is logged and rethrown, so the caller can tell that the
                 // copy failed and was rolled back.
                 RollBackTran();
 
                 ExceptionLogger.Instance.Log(exception);
+                throw;
             }
         }
 
