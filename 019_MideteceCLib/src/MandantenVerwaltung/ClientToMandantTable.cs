@@ -123,12 +123,13 @@ namespace Midetec.eCLib.MandantenVerwaltung
                 addDsTable("ClientToMandantTable", String.Format("ClientToMandantTable{0}", table), true, pk, table, nurRechnungsMandanten.ToString());                
 
                 keepPreviousData = false;
-                // Each pass clears all selections first, so only the last previously selected
-                // client still present ends up selected.
-                foreach (int pk_client in selectedPksPreviousTable)
-                {
+                // Selections are cleared once, then every previously selected client still
+                // present is selected.
+                if (selectedPksPreviousTable.Count > 0)
                     foreach (DataRow row in DsDaten.Tables[String.Format("ClientToMandantTable{0}", table)].Select("Selected=true"))
                         row["Selected"] = false;
+                foreach (int pk_client in selectedPksPreviousTable)
+                {
                     var rows = DsDaten.Tables[String.Format("ClientToMandantTable{0}", table)].Select("PK_Client=" + pk_client);
                     if (rows.Length == 1)
                     {
