@@ -250,13 +250,13 @@ namespace Midetec.eCLib
                 rowChildLaf["FK_LeitfadenChild"] = new Guid(lf.NeueVersionErstellen(art));
             }
             // The empty-key row is only skipped above, not removed; it is deleted below. Accepted
-            // rows become Detached when deleted, so they are never sent to the database.
+            // rows are removed, which detaches them, so they are never sent to the database.
             dtChildLF.AcceptChanges();
             // ungueltige Rows löschen, alle anderen müssen Added sein
             for (int i = 0; i < dtChildLF.Rows.Count; i++)
             {
                 if (System.Convert.ToString(dtChildLF.Rows[i]["FK_LeitfadenChild"]) == Guid.Empty.ToString())
-                    dtChildLF.Rows[i].Delete();
+                    dtChildLF.Rows.RemoveAt(i--);
                 else // wichtig   
                     dtChildLF.Rows[i].SetAdded();
             }
