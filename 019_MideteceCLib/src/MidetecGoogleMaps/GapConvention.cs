@@ -15,12 +15,12 @@ namespace Midetec.eCLib.MidetecGoogleMaps
         /// <returns>convention int value</returns>
         public static int GetGapConventionValue(GapConventionEnum gapConvention)
         {
-            // Returns the unit factor per convention: 1000 for km, 1693 for mi; any other value
+            // Returns the unit factor per convention: 1000 for km, 1609 for mi; any other value
             // falls back to 1000.
             if (gapConvention == GapConventionEnum.km)
                 return 1000;
             else if (gapConvention == GapConventionEnum.mi)
-                return 1693;
+                return 1609;
             else
                 return 1000;
         }
