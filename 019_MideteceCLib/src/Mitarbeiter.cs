@@ -163,8 +163,8 @@ namespace Midetec.eCLib
             daPosZuMitarbeiter.Sprache = Sprache;
             daPosZuMitarbeiter.User = this.User;
             IDataAccessObject daPosZuMitarbeiterGF = getDataAccessObject("PositionZuMitarbeiter");
-            daPosZuMitarbeiter.Sprache = Sprache;
-            daPosZuMitarbeiter.User = this.User;
+            daPosZuMitarbeiterGF.Sprache = Sprache;
+            daPosZuMitarbeiterGF.User = this.User;
             IDataAccessObject daAusbZuMitarbeiter = getDataAccessObject("AusbildungZuMitarbeiter");
             daAusbZuMitarbeiter.Sprache = Sprache;
             daAusbZuMitarbeiter.User = this.User;
@@ -425,6 +425,7 @@ namespace Midetec.eCLib
             catch
             {
                 RollBackTran();
+                throw;
             }
             // The document refresh uses the first overview row's person.
             if (DsDaten.Tables["MitarbeiterUebersicht"].Rows.Count > 0)
