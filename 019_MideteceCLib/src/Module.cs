@@ -180,6 +180,7 @@ namespace Midetec.eCLib
             // otherwise the Clear would throw their rows away.
             if (isEcert)
             {
+                GetEinstellungZuModule(param[0], false);
                 GetExporteZuModul(param[0]);
                 GetWerteListenZuModule(param[0]);
                 GetWerteListenItemsZuModule(param[0], "-1");
@@ -594,10 +595,18 @@ namespace Midetec.eCLib
         /// </summary>
         public void UpdateAdminMenueModule()
         {
-            BeginnTran();
-            IDataAccessObject daoModLan = getDataAccessObject("AdminMenueEintragModule", true);
-            daoModLan.Update(dsAdminMenueModule.Tables["AdminMenueEintragModule"]);
-            CommitTran();
+            try
+            {
+                BeginnTran();
+                IDataAccessObject daoModLan = getDataAccessObject("AdminMenueEintragModule", true);
+                daoModLan.Update(dsAdminMenueModule.Tables["AdminMenueEintragModule"]);
+                CommitTran();
+            }
+            catch (Exception ex)
+            {
+                RollBackTran();
+                throw ex;
+            }
         }
         /// <summary>
         /// Each single Update... method opens and commits its own transaction, and on failure rolls
@@ -700,13 +709,13 @@ namespace Midetec.eCLib
             try
             {
                 BeginnTran();
+                daoMod.Update(DsDaten.Tables["Module"]);
                 if (isEcert)
                 {
-                    // Settings are written first, and only in eCert mode, matching the tables that
-                    // GetDaten loads.
+                    // Settings are written right after the module, and only in eCert mode, matching
+                    // the tables that GetDaten loads.
                     daoEinstZuMod.Update(DsDaten.Tables["EinstellungZuModul"]);
                 }
-                daoMod.Update(DsDaten.Tables["Module"]);
                 daoModgrp.Update(DsDaten.Tables["GruppeZuModule"]);
                 daoMandantTableToModuleAll.Update(DsDaten.Tables["MandantTableToModuleAll"]);
                 if (isEcert)
