@@ -164,12 +164,16 @@ namespace Midetec.eCLib
                             DataRow row = dsNachrichten[i].Tables[tab.TableName].NewRow();
                             foreach (DataColumn col in tab.Columns)
                             {
-                                // Key and message foreign-key columns, including the task and
-                                // appointment keys, all receive the same new value, so each copy's
-                                // message, recipients and tasks point at one fresh key instead of
-                                // the stored message.
-                                if (col.ColumnName == "PK_Nachrichten" || col.ColumnName == "FK_Nachrichten"
-                                    || col.ColumnName == "FK_Nachricht" || col.ColumnName == "PK_Aufgabe" || col.ColumnName == "PK_Termin" || col.ColumnName == "PK_Termine")
+                                // Key and message foreign-key columns, including the appointment
+                                // keys, all receive the same new value, so each copy's message,
+                                // recipients and tasks point at one fresh key instead of the
+                                // stored message. Each task row gets its own new key.
+                                if (col.ColumnName == "PK_Aufgabe")
+                                {
+                                    row[col.ColumnName] = Guid.NewGuid();
+                                }
+                                else if (col.ColumnName == "PK_Nachrichten" || col.ColumnName == "FK_Nachrichten"
+                                    || col.ColumnName == "FK_Nachricht" || col.ColumnName == "PK_Termin" || col.ColumnName == "PK_Termine")
                                 {
                                     row[col.ColumnName] = pk_neuePagina;
                                 }
@@ -188,8 +192,8 @@ namespace Midetec.eCLib
                         // the one of the current loop pass.
                         dsNachrichten[i].Tables["Nachrichten"].Rows[0]["FK_PersonEmpfaenger"] = rowEmpf["FK_PersonEmpfaenger"];
                         dsNachrichten[i].Tables["Nachrichten"].Rows[0]["FK_Original"] = pk_original;
-                        // Only the first task row gets a key separate from the message key;
-                        // further task rows keep the shared new value from the copy loop.
+                        // The first task row gets another new key; all task rows already
+                        // have their own keys from the copy loop.
                         if (dsNachrichten[i].Tables["Aufgaben"].Rows.Count > 0)
                             dsNachrichten[i].Tables["Aufgaben"].Rows[0]["PK_Aufgabe"] = Guid.NewGuid();
                     }
