@@ -260,9 +260,8 @@ namespace Midetec.eCLib
             {
                 // "leere Aufgabe einfügen
                 System.Data.DataRow _dr9 = ds.Tables["Aufgaben"].NewRow();
-                // The task keeps the key of the source task but points at the new message; if that
-                // row is saved as new, the task key is repeated.
-                _dr9["PK_Aufgabe"] = _row["PK_Aufgabe"];
+                // The task gets a new key and points at the new message.
+                _dr9["PK_Aufgabe"] = System.Guid.NewGuid();
                 _dr9["FK_Nachrichten"] = ds.Tables["Nachrichten"].Rows[0]["PK_Nachrichten"];
                 _dr9["FK_Original"] = ds.Tables["Nachrichten"].Rows[0]["FK_Original"];
                 _dr9["Erledigungsdatum"] = _row["Erledigungsdatum"];
