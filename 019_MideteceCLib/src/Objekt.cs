@@ -178,9 +178,9 @@ namespace Midetec.eCLib
                 filter = String.Format("FK_Attribute = {0} and FK_ModusZuObjekt = '{1}'", PK_Attribute, PK_ModusZuObjekt);
         
 
-            // Only current rows are checked, so roles deleted in memory lead to a reload from the
-            // database.
-            if (DsDaten.Tables["ObjekteRollen"].Select(filter, "", System.Data.DataViewRowState.CurrentRows).Length == 0)
+            // Current and deleted rows are checked, so roles deleted in memory are not reloaded
+            // from the database.
+            if (DsDaten.Tables["ObjekteRollen"].Select(filter, "", System.Data.DataViewRowState.CurrentRows | System.Data.DataViewRowState.Deleted).Length == 0)
             {
                 IDataAccessObject ObjektRollen_DA = getDataAccessObject("ObjekteRollen");
                 ObjektRollen_DA.Sprache = Sprache;
