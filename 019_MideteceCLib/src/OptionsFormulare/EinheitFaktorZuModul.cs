@@ -101,9 +101,8 @@ namespace Midetec.eCLib.OptionsFormulare
 
             int fk_EinheitArt = -1;
 
-            // This tests the whole table, not the filtered view; if other modules have rows but
-            // this one has none, DefaultView[0] throws.
-            if (dt.Rows.Count > 0)
+            // This tests the filtered view, so only this module's rows count.
+            if (dt.DefaultView.Count > 0)
             {
                 fk_EinheitArt = (int)(dt.DefaultView[0])["FK_EinheitArt"];
             }
