@@ -52,8 +52,8 @@ namespace Midetec.eCLib.PExport
         }
 
         /// <summary>
-        /// Round-trips through text: the value's ToString must parse as dd.MM.yyyy, so a boxed
-        /// DateTime whose ToString uses another pattern yields null here.
+        /// A boxed DateTime is used directly; any other value round-trips through text: its
+        /// ToString must parse as dd.MM.yyyy, otherwise null is returned here.
         /// </summary>
         public string GetValueAsSQLString(object Value)
         {
@@ -62,7 +62,7 @@ namespace Midetec.eCLib.PExport
             DateTime val;
             try
             {
-                val = GetDattimeStringDBCsharpFormat(Value.ToString());
+                val = Value is DateTime ? (DateTime) Value : GetDattimeStringDBCsharpFormat(Value.ToString());
             }
             catch
             {
