@@ -196,7 +196,7 @@ namespace Midetec.eCLib.PExport
                     byteLength -= 2147483647;
                 }
                 fileWrite.Write(fileRead.ReadBytes((int)byteLength));
-                fileWrite.Close();
+                fileWrite.Flush();
                 fileRead.Close();
                 fsInput.Close();
             }
@@ -420,7 +420,7 @@ namespace Midetec.eCLib.PExport
             if (!this.properties.FullFileName.ToLower().EndsWith("."+DateiDefaultExt))
             {
                 string filename = this.properties.FullFileName;
-                if (filename.IndexOf(".") > 0)
+                if (Path.GetFileName(filename).IndexOf(".") > 0)
                     filename = filename.Substring(0, filename.LastIndexOf("."));
                 filename += "." + DateiDefaultExt;
                 this.properties.FullFileName = filename;
