@@ -657,6 +657,7 @@ namespace Midetec.eCLib.PExport
                         cols.Add(dc.ColumnName, dc);
                     }
                     Dictionary<string, string> exportColumns = new Dictionary<string, string>();
+                    int ordinal = 0;
                     for (int i = 0; i < SpaltenZuTabelle.Length; ++i)
                     {
                         DataRow drES = SpaltenZuTabelle[i];
@@ -669,7 +670,7 @@ namespace Midetec.eCLib.PExport
                                 exportColumns.Add(name, alias);
                         if (cols.ContainsKey(name))
                         {
-                            cols[name].SetOrdinal(i);
+                            cols[name].SetOrdinal(Math.Min(ordinal++, dt.Columns.Count - 1));
                         }
                     }
                     foreach (KeyValuePair<string, DataColumn> kvp in cols)
