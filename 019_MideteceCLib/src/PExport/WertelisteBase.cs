@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Midetec.eCLib.PExport
 {
@@ -66,6 +67,9 @@ namespace Midetec.eCLib.PExport
                 return null;
             }
             // For empty input FK_St is empty, so the result is an empty string rather than "null".
+            int st;
+            if (dWert.FK_St != String.Empty &&
+                !int.TryParse(dWert.FK_St, NumberStyles.Integer, CultureInfo.InvariantCulture, out st)) return null;
             return dWert.FK_St;
         }
 
