@@ -67,10 +67,8 @@ namespace Midetec.eCLib
         public void GetDaten(string[] param)
         {
             //Metadatenset anlegen und zuweisen
-            DsMeta = new DataSet();
-            // GetDaten also replaces DsMeta, so any metadata built earlier by GetMetaDaten is
-            // dropped here.
-            DataSet _dsTemp = DsMeta;
+            // GetDaten uses its own DataSet, so metadata built earlier by GetMetaDaten is kept.
+            DataSet _dsTemp = new DataSet();
 
             try
             {
