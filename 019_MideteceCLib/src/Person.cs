@@ -465,9 +465,8 @@ namespace Midetec.eCLib
                         kontaktart += string.Format(" ({0})", drkp.Field<string>("Bez"));
                         foreach (var dr in dr2)
                         {
-                            // Every level-2 row is stored under its parent's PK, so a second child
-                            // has the same primary key as the first and its insert fails.
-                            addRowKPS(dtKPS, fkdrKP, dr, kontaktart, nurHierarchie2);
+                            // Every level-2 row is stored under its own PK.
+                            addRowKPS(dtKPS, dr.Field<Guid>("PK_VerknuepfungZuPersonWeb"), dr, kontaktart, nurHierarchie2);
                         }
                     }
                 }
