@@ -119,8 +119,8 @@ namespace Midetec.eCLib
                         HashingMode hash = new HashingMode();
                         HashingAlgorithm hashAlgor = new HashingAlgorithm();
 
-                        // A non-empty Pwd takes precedence: when both are filled, only PwdModified
-                        // is set and the master password is left unhashed.
+                        // A non-empty Pwd and a non-empty master password are each hashed into
+                        // their own modified field.
                         if (!string.IsNullOrEmpty(drLogin["Pwd"].ToString().Trim()))
                         {
 
@@ -128,7 +128,7 @@ namespace Midetec.eCLib
                                 drLogin["Pwd"].ToString(), hash.GetHashingMode(),
                                 hashAlgor.GetHashingAlgorithm());
                         }
-                        else if (!string.IsNullOrEmpty(drLogin["MasterPassword"].ToString().Trim()))
+                        if (!string.IsNullOrEmpty(drLogin["MasterPassword"].ToString().Trim()))
                         {
                             drLogin["MasterPasswordModified"] = BusinessLayerBase.Authentication.User.encryptLogin(drLogin["Login"].ToString().Trim(),
                                 drLogin["MasterPassword"].ToString(), hash.GetHashingMode(),
