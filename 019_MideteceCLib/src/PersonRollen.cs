@@ -45,8 +45,8 @@ namespace Midetec.eCLib
         {
 
             IDataAccessLayerBase.IDataAccessObject oDao = getDataAccessObject("PersonRollen");
-            // DsDaten is not cleared first, so rows from earlier calls remain and are merged with
-            // the new ones.
+            // DsDaten is cleared first, so only the roles of this person remain.
+            DsDaten.Clear();
             DsDaten.Merge(oDao.GetDatenSuche(new string[] { PK_Person }));
 
         }
