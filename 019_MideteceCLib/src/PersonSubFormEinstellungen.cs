@@ -274,9 +274,9 @@ namespace Midetec.eCLib
             string tablename = STR_PersonSubFormValidierungZuModul;
             System.Data.DataTable dt = this.DsDaten.Tables[tablename];
             string filter = String.Format("FK_ID = '{0}'",pk_PersonSubFormValidierung);
-            // If the table already exists and either key is empty, nothing is loaded and only the
+            // If the table already exists and the validation key is empty, nothing is loaded and only the
             // filter is reset. If the table does not exist yet, it is loaded even with empty keys.
-            if (dt != null && (pk_PersonSubFormValidierung == Guid.Empty ||pk_Modul == Guid.Empty))
+            if (dt != null && pk_PersonSubFormValidierung == Guid.Empty)
             { }
             else if (dt == null || dt.Select(filter).Length == 0) 
             {
