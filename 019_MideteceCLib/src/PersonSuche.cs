@@ -689,10 +689,9 @@ namespace Midetec.eCLib {
                         new DataColumnDescriptor("FK_KonZertDienstleistung", typeof(Guid), Guid.Empty),
                         new DataColumnDescriptor("FK_Status", typeof(int), 0));
                 
-                // NewGuid is evaluated once here, so every row that relies on the default gets the
-                // same key. Each new row needs its own PK_ZertSuche.
+                // Each new row gets its own PK_ZertSuche through RegisterAutoSetPK below.
                 DataTableDescriptor.makeSureTableExists(DsDaten, "ExSearchZertifikateFilter", "PK_ZertSuche",
-                    new DataColumnDescriptor("PK_ZertSuche", typeof(System.Guid), System.Guid.NewGuid()),
+                    new DataColumnDescriptor("PK_ZertSuche", typeof(System.Guid)),
                     new DataColumnDescriptor("FilterActive", typeof(Boolean), true),
                     new DataColumnDescriptor("Including", typeof(Boolean), true),
                     new DataColumnDescriptor("Filtername", typeof(string)));
@@ -762,6 +761,7 @@ namespace Midetec.eCLib {
                 
 
                 RegisterAutoSetPK(DsDaten.Tables["ErweiterteSucheMemberShip"]);
+                RegisterAutoSetPK(DsDaten.Tables["ExSearchZertifikateFilter"]);
 
                 // Anteil Produkt
                 if (DsMeta != null) {
