@@ -247,7 +247,7 @@ namespace Midetec.eCLib
 
             // id is inserted into the filter expression in quotes. Only the first match is
             // updated.
-            DataRow[] dataRows = DsDaten.Tables[TABLE_NAME].Select(string.Format("ID='{0}'", id));
+            DataRow[] dataRows = DsDaten.Tables[TABLE_NAME].Select(string.Format("ID='{0}'", id.Replace("'", "''")));
 
             // Filter nicht vorhanden, dann neu anlegen
             if (dataRows.Length == 0)
