@@ -204,8 +204,14 @@ namespace Midetec.eCLib.PersonTree
         public void GetDaten(Guid fk_PersonTreeTyp, bool isPredecessor, bool isSuccessor, bool isFlatList, bool showDeleted )
         {
             // Clears rows only, but later Refresh calls reuse any tables that still exist. The
-            // loaded* lists are not reset here.
+            // loaded* lists are reset here, so filtered Refresh calls load the rows again.
             DsDaten.Clear();
+            loadedGroups.Clear();
+            loadedKDLS.Clear();
+            loadedLaender.Clear();
+            loadedTiere.Clear();
+            loadedKulturen.Clear();
+            loadedProdukte.Clear();
             Debug.Assert(fk_PersonTreeTyp != Guid.Empty);
             // Only checked in debug builds; release builds accept any combination.
             Debug.Assert(genauEinerTrue(isSuccessor, isPredecessor, isFlatList), "Ein Tree Node Typ sollte entweder Successor, Predecessor oder FlatList sein ");
@@ -289,7 +295,9 @@ namespace Midetec.eCLib.PersonTree
         public void addPersonTreeNodeTypZuGruppe(int pk_Gruppe, String gruppe)
         {
             DataTable dt = DtPersonTreeNodeTypZuGruppe;
-            DataRow[] ChildrenRows = dt.Select(String.Format("FK_PersonTreeNodeTyp = '{0}' and  FK_PersonTreeTyp = '{1}' and FK_Gruppe = {2}", PK_PersonTreeNodeTyp, FK_PersonTreeTyp,pk_Gruppe));
+            Guid pk = PK_PersonTreeNodeTyp;
+            if (pk == FK_PersonTreeTyp) pk = Guid.Empty;
+            DataRow[] ChildrenRows = dt.Select(String.Format("FK_PersonTreeNodeTyp = '{0}' and  FK_PersonTreeTyp = '{1}' and FK_Gruppe = {2}", pk, FK_PersonTreeTyp,pk_Gruppe));
             if (ChildrenRows.Length > 0)
             {
                 ChildrenRows[0]["Aktiv"]=true;
