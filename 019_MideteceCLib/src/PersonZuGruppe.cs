@@ -207,7 +207,8 @@ namespace Midetec.eCLib
 				BeginnTran();
 				dao.Update(DsDaten.Tables["PersonZuGruppe"]);
 				dao1.Update(DsDaten.Tables["Verantwortlichkeiten"]);
-				dao2.Update(DsDaten.Tables["RolleZuPerson"]);
+				if(DsDaten.Tables.Contains("RolleZuPerson"))
+					dao2.Update(DsDaten.Tables["RolleZuPerson"]);
 				// Only business object tables that were loaded are saved. All writes share one
 				// transaction, so any failure rolls back every table.
 				foreach(DataRow dr in DsDaten.Tables["PersonWSMethodDatenTypen"].Rows)
@@ -240,7 +241,7 @@ namespace Midetec.eCLib
 			{
 				// The group number is an int, so it can be placed in the filter text without
 				// quotes.
-				if (dt.Select("FK_Gruppe = " + gruppen[i].ToString()).Length == 0)
+				if (dt.Select("FK_Gruppe = " + gruppen[i].ToString() + " and FK_Person = '" + fkPerson.ToString() + "'").Length == 0)
 				{
 					DataRow dr = newRow(dt);
 					dr["FK_Gruppe"] = gruppen[i];
