@@ -221,9 +221,9 @@ namespace Midetec.eCLib
 											   String lieferant, String nummer, String kdNr, 
 											   String plz, String ort, String status, String seit, String pageKey)
         {
-            // pageKey is accepted here but null is what gets passed on.
+            // pageKey is passed on; gruppe, kdl and kdlStatus stay null.
             GetLiefernatenZuKonCheckFilter(pk_Person, fk_KonCheckZuPerson, lieferantUndNummer, lieferant, nummer, kdNr, plz, ort, status,
-                                               seit, null, null, null, null);
+                                               seit, pageKey, null, null, null);
         }
         
         public void GetLiefernatenZuKonCheckFilter(String pk_Person, String fk_KonCheckZuPerson, String lieferantUndNummer,
