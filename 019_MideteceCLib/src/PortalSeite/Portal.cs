@@ -133,7 +133,7 @@ namespace Midetec.eCLib.PortalSeite
                     }
                 }
                 if (!found)
-                    dt.Rows.Remove(rows[i]);
+                    rows[i].Delete();
             }
             for (int i = 0; i < pages.Count; i++)
             {
