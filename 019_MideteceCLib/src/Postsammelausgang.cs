@@ -135,7 +135,8 @@ namespace Midetec.eCLib
             {
                 // DsDaten is cleared before loading, and the tables are then added to it one by
                 // one, so a failure part-way leaves it only partly filled.
-                DsDaten.Clear();
+                DsDaten.Relations.Clear();
+                DsDaten.Tables.Clear();
 
                 IDataAccessLayerBase.IDataAccessObject DaoPostsammelausgang = getDataAccessObject("Postsammelausgang");
                 IDataAccessLayerBase.IDataAccessObject DaoPostsammelausgaenge = getDataAccessObject("Postsammelausgaenge");
@@ -207,9 +208,6 @@ namespace Midetec.eCLib
 
                     DaoPostsammelausgang.Update(DtPosteintrag);
 
-                    foreach (DataRow dr in DsDaten.Tables["Posteintrag"].Rows)
-                        dr.AcceptChanges();
-
                 }
                 else
                     DaoPostsammelausgang.Update(DsDaten.Tables["Postsammelausgang"]);
@@ -223,6 +221,10 @@ namespace Midetec.eCLib
 
                 UpdateDokumente();
                 CommitTran();
+
+                if (DsDaten.Tables.Contains("Posteintrag"))
+                    foreach (DataRow dr in DsDaten.Tables["Posteintrag"].Rows)
+                        dr.AcceptChanges();
             }
             catch (Exception ex)
             {
