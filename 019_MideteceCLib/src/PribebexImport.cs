@@ -103,13 +103,23 @@ namespace Midetec.eCLib
             row["Error"] = 0;
             dt.Rows.Add(row);
             // The run row is saved in its own transaction before the data, so it stays even if
-            // later steps fail, and the next run then starts after this now.
+            // later steps fail; if importing the data fails, its Date is set back to the last run
+            // so the next run fetches the same range again.
             Update();
 
-            BulkInsert(PrepareDataTableForBulkInsert(ds.Tables["ECERTEXP"], pk_PribebexImport), "PribebexImportDaten", false);
-            BulkInsert(PrepareDataTableForBulkInsert(ds.Tables["DEL_ECERTEXP"], pk_PribebexImport), "PribebexImportDatenDeleted", false);
+            try
+            {
+                BulkInsert(PrepareDataTableForBulkInsert(ds.Tables["ECERTEXP"], pk_PribebexImport), "PribebexImportDaten", false);
+                BulkInsert(PrepareDataTableForBulkInsert(ds.Tables["DEL_ECERTEXP"], pk_PribebexImport), "PribebexImportDatenDeleted", false);
 
-            ExecuteProcedurNonQuery("eCert_PribebexImport@Import", new IDataAccessLayerBase.ProzedurParameter("@FK_PribebexImport", pk_PribebexImport));
+                ExecuteProcedurNonQuery("eCert_PribebexImport@Import", new IDataAccessLayerBase.ProzedurParameter("@FK_PribebexImport", pk_PribebexImport));
+            }
+            catch
+            {
+                row["Date"] = lastImport;
+                Update();
+                throw;
+            }
 
             // The first result table is renamed so that ImportDataInActiveDirectory and
             // UpdateActiveDirectory can find it by name.
