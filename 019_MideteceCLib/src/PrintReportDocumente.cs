@@ -75,6 +75,11 @@ namespace Midetec.eCLib
         #endregion
         public void GetDaten(string[] param)
         {
+            // The language columns of an earlier load are removed first; the desktop keeps the
+            // table object, so BuildSprachenColumns could not add them again.
+            if (ReportSprachenColumns != null && DsDaten.Tables.Contains(TBLPRINT))
+                foreach (DataColumn sprach in ReportSprachenColumns)
+                    if (DsDaten.Tables[TBLPRINT].Columns.Contains(sprach.ColumnName)) DsDaten.Tables[TBLPRINT].Columns.Remove(sprach.ColumnName);
             // The language table must be merged before BuildSprachenColumns, which reads it to
             // create the per-language columns.
             DsDaten.Merge(addDsTable(TBLPRINT, param));
