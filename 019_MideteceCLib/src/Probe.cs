@@ -346,7 +346,7 @@ namespace Midetec.eCLib
         /// </summary>
         public void reloadProbenNehmerLand()
         {
-            reloadLand("FK_ProbenNehmer", "LandProbenNehmer");
+            reloadLand("FK_PersonProbenNehmer", "LandProbenNehmer");
         }
 
         private void reloadLand(string fk_PersonSpalte, string landSpalte)
