@@ -106,9 +106,9 @@ namespace Midetec.eCLib
             IDataAccessLayerBase.IDataAccessObject DAOTmp = 
                 getDataAccessObject(BusinessLayerBase.BusinessBaseObject.DALName.eCCustomized, "EinheitFaktor");
             DataTable dtEinheitFaktor = DAOTmp.GetDaten();
-            // This renames dtTmp, not dtEinheitFaktor, so the unit-factor table keeps the name the
-            // DAO gave it.
-            dtTmp.TableName = "hilEinheitFaktor";
+            // The unit-factor table is renamed so that it can be looked up under the expected
+            // name.
+            dtEinheitFaktor.TableName = "hilEinheitFaktor";
             InsertRowForNothingSelected(dtEinheitFaktor);
             dse.Tables.Add(dtEinheitFaktor);
 
