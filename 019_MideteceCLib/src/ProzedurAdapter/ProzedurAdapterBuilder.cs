@@ -182,29 +182,20 @@ namespace Midetec.eCLib.ProzedurAdapter
                 ctr++;
             }
 
-            // For each parameter i, its index is stepped up once per other parameter while the
-            // others stay at index 0. Example with 3 parameters and i having 3 values: j=0 gives
-            // calls with i at 1 and 2; this is not a full cross product.
-            for (int i = 0; i < allParam.Length; i++)
+            // A baseline pass (i = -1) makes one call with every parameter at its first value;
+            // then each parameter i is stepped through its further values while the others stay
+            // at index 0. This is not a full cross product.
+            for (int i = -1; i < allParam.Length; i++)
             {
                 // A fresh index array per parameter, so every other parameter starts again at its
                 // first value.
                 int[] list = new int[allParam.Length];
+                int count = i < 0 ? 1 : allParam[i].Length;
 
-                for (int j = 0; j < allParam[i].Length; j++)
+                for (int j = i < 0 ? 0 : 1; j < count; j++)
                 {
-                    list[i] = j;
+                    if (i >= 0) list[i] = j;
 
-                    for (int up = 0; up < allParam.Length; up++)
-                    {
-                        if (up != i)
-                        {
-                            // Stops at the last value of parameter i; with one or no values for i
-                            // no call is made for it, and with a single adapter parameter the
-                            // inner loop never runs.
-                            if (list[i] < (allParam[i].Length - 1))
-                            {
-                                list[i]++;
                                 string[] param = new string[allParam.Length];
 
                                 for (int p = 0; p < param.Length; p++)
@@ -241,9 +232,6 @@ namespace Midetec.eCLib.ProzedurAdapter
                                     }
                                 }
                                 dt = null;
-                            }
-                        }
-                    }
                 }
             }
         }
