@@ -173,8 +173,8 @@ namespace Midetec.eCLib.ProzedurAdapter
                 BeginnTran();
                 // Saves only rows of the given module; rows of other modules stay pending in the
                 // tables.
-                ad1.Update(this.Dt_ProzedurAdapterZuModul.Select(string.Format("FK_Modul = '{0}'", fK_Modul)));
-                ad2.Update(this.Dt_ProzedurAdapterBedingungZuModul.Select(string.Format("FK_Modul = '{0}'", fK_Modul)));
+                ad1.Update(this.Dt_ProzedurAdapterZuModul.Select(string.Format("FK_Modul = '{0}'", fK_Modul), "", DataViewRowState.CurrentRows | DataViewRowState.Deleted));
+                ad2.Update(this.Dt_ProzedurAdapterBedingungZuModul.Select(string.Format("FK_Modul = '{0}'", fK_Modul), "", DataViewRowState.CurrentRows | DataViewRowState.Deleted));
                 CommitTran();
             }
             catch
