@@ -398,7 +398,10 @@ namespace Midetec.eCLib.QMHandbuch
         {
             IDataAccessObject dao = getDataAccessObject(STR_QMHandbuch);
             DsDaten.Clear();
-            DsDaten.Tables.Add(dao.GetDatenSuche(param));
+            DataTable tblSuche = dao.GetDatenSuche(param);
+            if (DsDaten.Tables.Contains(tblSuche.TableName))
+                DsDaten.Tables.Remove(tblSuche.TableName);
+            DsDaten.Tables.Add(tblSuche);
             DsDaten.Merge(DsMetaDaten);
         }
         void IDataLib.GetDaten(string[] param) { }
