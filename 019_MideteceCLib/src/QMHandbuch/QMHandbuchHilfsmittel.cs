@@ -369,7 +369,7 @@ namespace Midetec.eCLib.QMHandbuch
             newRevRow["AenderungHilfsMittel"] = newRow["AenderungHilfsMittel"] = aenderungHilfsMittel;
             newRevRow["Version"] =
                 newRow["Version"] = String.Format("{0}.{1}.{2}", newRow["Revision"], aenderung, aenderungHilfsMittel);
-            newRow["FK_PersonErsteller"] = Ticket.User.PK_User;
+            newRow["FK_PersonErsteller"] = Ticket.User.PK_Person;
             newRow["Ersetzungsgrund"] = "";
             newRow["GueltigAb"] = DateTime.Now.Date;
             newRow["FK_Status"] = 3036353;//Neu                        
