@@ -402,7 +402,7 @@ namespace Midetec.eCLib.QMHandbuch
             dr = this.CopyDataRow(dtQmHandbuchQDoc.Rows[0], dr);
 
             rev["PK_QMHandbuchQDoc"] = dr[0] = guidNew;
-            dr["FK_PersonErsteller"] = ((IBusinessLayerBase.Authentication.IUserLight)BusinessBaseObject.Ticket.User).PK_User;
+            dr["FK_PersonErsteller"] = BusinessBaseObject.Ticket.User.PK_Person;
             dr["IsAenderung"] = true;
 
             var aenderungStv = (int)dtQmHandbuchQDoc.Rows[0]["Aenderung"];
