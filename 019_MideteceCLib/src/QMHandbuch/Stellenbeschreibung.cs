@@ -209,13 +209,13 @@ namespace Midetec.eCLib.QMHandbuch
         }
 
         /// <summary>
-        /// Deletes the first row and saves at once; returns the position key read from the current
+        /// Deletes the current row and saves at once; returns the position key read from the current
         /// row before deletion.
         /// </summary>
         public String DeleteRow()
         {
             String fk_Position = base.StringFromColumn(STELLENBESCHREIBUNG, "FK_Position", position);
-            DsDaten.Tables[STELLENBESCHREIBUNG].Rows[0].Delete();
+            DsDaten.Tables[STELLENBESCHREIBUNG].Rows[position].Delete();
             try
             {
                 IDataAccessLayerBase.IDataAccessObject dao = getDataAccessObject(STELLENBESCHREIBUNG,true);
@@ -309,8 +309,7 @@ namespace Midetec.eCLib.QMHandbuch
         {
             // row für die spätere Version
             DataTable dt = DtStellenbeschreibung;
-            // The source is always the last row, but Aenderung values are read from the row at
-            // position; both agree only when position points at the last row.
+            // The source is always the last row, and Aenderung values are read from that same row.
             DataRow oldRow = dt.Rows[dt.Rows.Count - 1]; // letzte HB-Row
             oldRow = DtStellenbeschreibung.Rows[DtStellenbeschreibung.Rows.Count - 1];
             DataRow row = newRow(dt);
@@ -332,8 +331,8 @@ namespace Midetec.eCLib.QMHandbuch
             row["Revision"] = revision;
             row["enabled"] = true;
             row["RevisionErstellt"] = true;
-            int aenderung = (int)dt.Rows[position]["Aenderung"];
-            int aenderungSB = (int)dt.Rows[position]["AenderungSB"];
+            int aenderung = (int)oldRow["Aenderung"];
+            int aenderungSB = (int)oldRow["AenderungSB"];
             // Example: old 2.3.1 with handbook revision 3 gives 3.0.1; with revision 2 a non-OG
             // user gives 2.4.0 and an OG user 2.3.2. AenderungSB is not reset when the revision
             // rises.
