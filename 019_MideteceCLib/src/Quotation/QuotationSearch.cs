@@ -78,6 +78,7 @@ namespace Midetec.eCLib.Quotation
             // calls update that same table.
             var result = new DataView(DsMeta.Tables["hilQuotationStatus"], filter, "", DataViewRowState.CurrentRows).ToTable();
             result.TableName = "hilQuotationStatusFilter";
+            if (DsDaten.Tables.Contains(result.TableName)) DsDaten.Tables[result.TableName].Rows.Clear();
             DsDaten.Merge(result);
         }
 
