@@ -327,7 +327,7 @@ namespace Midetec.eCLib
 
                     // check status
                     if (canFakturieren && dr.Table.Columns.Contains("FK_Status"))
-                        canFakturieren &= IsNull(dr["FK_Status"]) && (int)dr["FK_Status"] != 1004526;
+                        canFakturieren &= !IsNull(dr["FK_Status"]) && (int)dr["FK_Status"] != 1004526;
                 }
             }
             return new Tuple<bool, string>(canFakturieren, message);
