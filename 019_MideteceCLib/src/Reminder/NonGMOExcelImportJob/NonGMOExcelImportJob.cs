@@ -168,6 +168,7 @@ namespace Midetec.eCLib.Reminder.NonGMOExcelImportJob
             // given day becomes "Log\2024-05-03_Orders.log"; the same file on the same day
             // overwrites the earlier log.
             string logfilename = excelFile.DirectoryName + @"\Log\" + DateTime.Today.ToString("yyyy-MM-dd_") + excelFile.Name.Replace(".xlsx", ".log");
+            Directory.CreateDirectory(Path.GetDirectoryName(logfilename));
             WriteLogFile(importData, logfilename, excelFile.Name);
 
             //Upload the Excelfile to the metadata table FilemanagerFormKey -> NonGMO
