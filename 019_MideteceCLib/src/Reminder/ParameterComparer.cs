@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace Midetec.eCLib.Reminder
 {
   /// <summary>
-  /// Equals compares names only, but the hash is the instance hash, so hashed lookups treat two
-  /// equal-named parameters as different.
+  /// Equals and the hash both use the parameter name only, so hashed lookups treat two
+  /// equal-named parameters as the same.
   /// </summary>
   public class ParameterComparer : IEqualityComparer<ParameterInfo>
   {
@@ -15,7 +15,7 @@ namespace Midetec.eCLib.Reminder
 
     public int GetHashCode(ParameterInfo obj)
     {
-      return obj.GetHashCode();
+      return obj.ParameterName == null ? 0 : obj.ParameterName.GetHashCode();
     }
   }
 }
