@@ -92,7 +92,7 @@ namespace Midetec.eCLib.Reminder.RestDataJob
           // This check stands alone rather than in the else chain. A string matches none of the
           // tests below, so it is written once.
           if (dr[dc] is string)
-            sBuilder.Append(APOSTROPHE + dr[dc].ToString() + APOSTROPHE);
+            sBuilder.Append(APOSTROPHE + EscapeString(dr[dc].ToString()) + APOSTROPHE);
 
           // Dates use DateTime.ToString() with the culture of the running thread, so the format
           // differs between machines.
@@ -130,6 +130,10 @@ namespace Midetec.eCLib.Reminder.RestDataJob
           {
             // DBNull is the usual form of a database NULL in a DataRow.
             sBuilder.Append(NULL);
+          }
+          else if (!(dr[dc] is string))
+          {
+            sBuilder.Append(FormatOtherValue(dr[dc]));
           }
           sBuilder.Append(COMMA);
         }
@@ -175,7 +179,7 @@ namespace Midetec.eCLib.Reminder.RestDataJob
           sBuilder.Append(COLON);
           if (dr[dc] is string)
           {
-            sBuilder.Append(APOSTROPHE + dr[dc].ToString() + APOSTROPHE);
+            sBuilder.Append(APOSTROPHE + EscapeString(dr[dc].ToString()) + APOSTROPHE);
           }
           else if (dr[dc] is DateTime)
           {
@@ -209,6 +213,10 @@ namespace Midetec.eCLib.Reminder.RestDataJob
           else if ((dr[dc] == null) || (dr[dc] is DBNull))
           {
             sBuilder.Append(NULL);
+          }
+          else
+          {
+            sBuilder.Append(FormatOtherValue(dr[dc]));
           }
 
           sBuilder.Append(COMMA);
@@ -253,7 +261,7 @@ namespace Midetec.eCLib.Reminder.RestDataJob
               sBuilder.Append(COLON);
               if (dr[dc] is string)
               {
-                sBuilder.Append(APOSTROPHE + dr[dc].ToString() + APOSTROPHE);
+                sBuilder.Append(APOSTROPHE + EscapeString(dr[dc].ToString()) + APOSTROPHE);
               }
               else if (dr[dc] is DateTime)
               {
@@ -287,6 +295,10 @@ namespace Midetec.eCLib.Reminder.RestDataJob
               else if ((dr[dc] == null) || (dr[dc] is DBNull))
               {
                 sBuilder.Append(NULL);
+              }
+              else
+              {
+                sBuilder.Append(FormatOtherValue(dr[dc]));
               }
 
               sBuilder.Append(COMMA);
@@ -336,7 +348,7 @@ namespace Midetec.eCLib.Reminder.RestDataJob
               sBuilder.Append(COLON);
               if (dr[col] is string)
               {
-                sBuilder.Append(APOSTROPHE + dr[col].ToString() + APOSTROPHE);
+                sBuilder.Append(APOSTROPHE + EscapeString(dr[col].ToString()) + APOSTROPHE);
               }
               else if (dr[col] is DateTime)
               {
@@ -370,6 +382,10 @@ namespace Midetec.eCLib.Reminder.RestDataJob
               else if ((dr[col] == null) || (dr[col] is DBNull))
               {
                 sBuilder.Append(NULL);
+              }
+              else
+              {
+                sBuilder.Append(FormatOtherValue(dr[col]));
               }
 
               sBuilder.Append(COMMA);
@@ -408,7 +424,7 @@ namespace Midetec.eCLib.Reminder.RestDataJob
           sBulider.Append(COLON);
           if (dataRow[dc] is string)
           {
-            sBulider.Append(APOSTROPHE + dataRow[dc].ToString() + APOSTROPHE);
+            sBulider.Append(APOSTROPHE + EscapeString(dataRow[dc].ToString()) + APOSTROPHE);
           }
           else if (dataRow[dc] is DateTime)
           {
@@ -442,6 +458,10 @@ namespace Midetec.eCLib.Reminder.RestDataJob
           else if ((dataRow[dc] == null) || (dataRow[dc] is DBNull))
           {
             sBulider.Append(NULL);
+          }
+          else
+          {
+            sBulider.Append(FormatOtherValue(dataRow[dc]));
           }
 
           sBulider.Append(COMMA);
@@ -481,7 +501,7 @@ namespace Midetec.eCLib.Reminder.RestDataJob
           sBulider.Append(COLON);
           if (dataRow[dc] is string)
           {
-            sBulider.Append(APOSTROPHE + dataRow[dc].ToString() + APOSTROPHE);
+            sBulider.Append(APOSTROPHE + EscapeString(dataRow[dc].ToString()) + APOSTROPHE);
           }
           else if (dataRow[dc] is DateTime)
           {
@@ -516,6 +536,10 @@ namespace Midetec.eCLib.Reminder.RestDataJob
           {
             sBulider.Append(NULL);
           }
+          else
+          {
+            sBulider.Append(FormatOtherValue(dataRow[dc]));
+          }
 
           sBulider.Append(COMMA);
         }
@@ -526,6 +550,39 @@ namespace Midetec.eCLib.Reminder.RestDataJob
       sBulider.Append(CLOSECURLYBRACKETS);
       
       return sBulider.ToString();
+    }
+
+    private static string EscapeString(string value)
+    {
+      var sb = new StringBuilder(value.Length);
+      foreach (var c in value)
+      {
+        switch (c)
+        {
+          case '"': sb.Append("\\\""); break;
+          case '\\': sb.Append("\\\\"); break;
+          case '\n': sb.Append("\\n"); break;
+          case '\r': sb.Append("\\r"); break;
+          case '\t': sb.Append("\\t"); break;
+          default:
+            if (c < ' ')
+              sb.Append("\\u").Append(((int)c).ToString("x4"));
+            else
+              sb.Append(c);
+            break;
+        }
+      }
+      return sb.ToString();
+    }
+
+    private static string FormatOtherValue(object value)
+    {
+      if (value is long || value is short || value is byte || value is sbyte ||
+          value is ushort || value is uint || value is ulong)
+        return Convert.ToString(value, CultureInfo.InvariantCulture);
+      if (value is float)
+        return ((float)value).ToString(CultureInfo.CreateSpecificCulture("en-gb"));
+      return APOSTROPHE + EscapeString(Convert.ToString(value, CultureInfo.InvariantCulture)) + APOSTROPHE;
     }
 
     #endregion
