@@ -66,8 +66,8 @@ namespace Midetec.eCLib.Reminder.RiseInvoiceExportJob
         Task<HttpResponseMessage> quotationIdByInvoiceDataRequestTask = this.RetrieveInvoiceData(requestObject, type, "QuotationIdByInvoice?InvoiceId=");
 
         // Blocking here means the reads below always get a finished task.
-        invoiceDataRequestTask.Wait();
-        quotationIdByInvoiceDataRequestTask.Wait();
+        invoiceDataRequestTask.ContinueWith(t => { }).Wait();
+        quotationIdByInvoiceDataRequestTask.ContinueWith(t => { }).Wait();
 
         // The result is an empty string unless the status was 200. HandleResponse relies on that
         // empty value to detect a missing invoice.
@@ -83,15 +83,21 @@ namespace Midetec.eCLib.Reminder.RiseInvoiceExportJob
         // ObjectId is overwritten with the quotation id, so the next route is built from it. Both
         // invoice-id requests must be issued before this line, because the invoice id is no longer
         // on requestObject afterwards.
-        requestObject.ObjectId = Guid.Parse(quotationId);
-        Task<HttpResponseMessage> quotationDataRequestTask = this.RetrieveInvoiceData(requestObject, type, "Quotation?QuotationId=");
-        quotationDataRequestTask.Wait();
-        Task<string> responseQuotationDataTask = this.InvoiceDataReceived(quotationDataRequestTask, requestObject);
-        responseQuotationDataTask.Wait();
+        Guid parsedQuotationId;
+        string quotationResponse = string.Empty;
+        if (Guid.TryParse(quotationId, out parsedQuotationId))
+        {
+          requestObject.ObjectId = parsedQuotationId;
+          Task<HttpResponseMessage> quotationDataRequestTask = this.RetrieveInvoiceData(requestObject, type, "Quotation?QuotationId=");
+          quotationDataRequestTask.ContinueWith(t => { }).Wait();
+          Task<string> responseQuotationDataTask = this.InvoiceDataReceived(quotationDataRequestTask, requestObject);
+          responseQuotationDataTask.Wait();
+          quotationResponse = responseQuotationDataTask.Result;
+        }
 
         // Only the invoice and quotation bodies are passed on. The quotation-id body has already
         // been used.
-        this.HandleResponse(responseInvoiceDataTask.Result, responseQuotationDataTask.Result, requestObject);
+        this.HandleResponse(responseInvoiceDataTask.Result, quotationResponse, requestObject);
       }
     }
 
@@ -231,11 +237,11 @@ namespace Midetec.eCLib.Reminder.RiseInvoiceExportJob
             // The name is written as "LastName FirstName".
             invoiceData.CAPIntegrationOrder[0].DeliveryName = string.Format("{0} {1}", invoice.Person.LastName, invoice.Person.FirstName);
             invoiceData.CAPIntegrationOrder[0].CustomerReference = quotation.QuotationPersonContact != null ? string.Format("{0} {1}", quotation.QuotationPersonContact.LastName, quotation.QuotationPersonContact.FirstName) : string.Empty;
-            // Addresses must hold at least one entry. The check covers only a null first element,
-            // not an empty list.
-            invoiceData.CAPIntegrationOrder[0].DeliveryStreet = quotation.QuotationPerson.Addresses[0] != null ? quotation.QuotationPerson.Addresses[0].StreetOne : string.Empty;
-            invoiceData.CAPIntegrationOrder[0].DeliveryZipCode = quotation.QuotationPerson.Addresses[0] != null ? quotation.QuotationPerson.Addresses[0].PostCode : string.Empty;
-            invoiceData.CAPIntegrationOrder[0].DeliveryCountry = quotation.QuotationPerson.Addresses[0] != null ? quotation.QuotationPerson.Addresses[0].CountryIsoCode : string.Empty;
+            // An empty list or a null first element leaves the delivery fields empty.
+            var firstAddress = quotation.QuotationPerson.Addresses.FirstOrDefault();
+            invoiceData.CAPIntegrationOrder[0].DeliveryStreet = firstAddress != null ? firstAddress.StreetOne : string.Empty;
+            invoiceData.CAPIntegrationOrder[0].DeliveryZipCode = firstAddress != null ? firstAddress.PostCode : string.Empty;
+            invoiceData.CAPIntegrationOrder[0].DeliveryCountry = firstAddress != null ? firstAddress.CountryIsoCode : string.Empty;
 
             /* The others fields in the Order object */
             invoiceData.CAPIntegrationOrder[0].Company = "SP";
@@ -321,7 +327,14 @@ namespace Midetec.eCLib.Reminder.RiseInvoiceExportJob
             }
             finally
             {
-              client.Close();
+              if (client.State == CommunicationState.Faulted)
+              {
+                client.Abort();
+              }
+              else
+              {
+                client.Close();
+              }
             }
 
             /* Setting the TimeStampReceivedResponse field */
@@ -397,8 +410,8 @@ namespace Midetec.eCLib.Reminder.RiseInvoiceExportJob
         /* Getting the 1st row */
         DataRow drRequest = dtRequest.Rows[0];
 
-        // Callers wait on the task first, so in practice this is always true here.
-        if (requestTask.IsCompleted)
+        // Only a task that finished without a fault carries a response to read.
+        if (requestTask.Status == TaskStatus.RanToCompletion)
         {
           /* Was the request successful? */
           var status = requestTask.Result.StatusCode;
