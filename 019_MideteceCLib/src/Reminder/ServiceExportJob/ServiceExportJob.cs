@@ -63,7 +63,14 @@ namespace Midetec.eCLib.Reminder.ServiceExportJob
                 requestRow["TimeStampSend"] = DateTime.Now;
                 objServiceExport.Update(requestTable);
 
-                requestTask.Wait();
+                try
+                {
+                    requestTask.Wait();
+                }
+                catch (AggregateException)
+                {
+                    // The failure stays on requestTask and is recorded by the handler.
+                }
 
                 HandleResponseFromMiddleware(requestTask, requestObject);
             });
@@ -100,7 +107,7 @@ namespace Midetec.eCLib.Reminder.ServiceExportJob
 
             var requestRow = requestTable.Rows[0];
 
-            if (requestTask.IsCompleted)
+            if (requestTask.Status == TaskStatus.RanToCompletion)
             {
                 // Only 200 and 202 count as success. Any other status stores its reason phrase as
                 // the error.
