@@ -311,7 +311,7 @@ namespace Midetec.eCLib.Reminder.SharePointJob
         {
             foreach (var format in fileTypeFormats)
             {
-                var rows = objSharePoint.DtSharePointToModuleToFileTypeMapping.Select($"MetaInfoValue = '{format}'");
+                var rows = objSharePoint.DtSharePointToModuleToFileTypeMapping.Select($"MetaInfoValue = '{format?.Replace("'", "''")}'");
                 var mappedFileTypes = rows.FirstOrDefault();
 
                 if (mappedFileTypes != null)
