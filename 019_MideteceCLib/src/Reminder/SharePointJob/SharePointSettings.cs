@@ -114,7 +114,8 @@ namespace Midetec.eCLib.Reminder.SharePointJob
                 // connection string built by the job holds plain text. Calling this twice would
                 // decrypt an already decrypted value.
                 var cypher = new Cypher();
-                DrSharePointToModuleJob["ConnectorBridgePassword"] = cypher.Decrypt((string)DrSharePointToModuleJob["ConnectorBridgePassword"]);
+                if (!string.IsNullOrEmpty(DrSharePointToModuleJob["ConnectorBridgePassword"].ToString()))
+                    DrSharePointToModuleJob["ConnectorBridgePassword"] = cypher.Decrypt((string)DrSharePointToModuleJob["ConnectorBridgePassword"]);
                 SharePointToModuleJobPk = (Guid)DrSharePointToModuleJob["PK_SharePointToModule"];
             }
             
