@@ -144,8 +144,11 @@ namespace Midetec.eCLib.Reminder
                 for (int i = 0; i < this.ActivationTimes.Count; i++)
                 {
                     // The comparison is made on time of day only. A window that crosses midnight,
-                    // where through is greater than check, can never match.
-                    if (through <= this.ActivationTimes[i] && check > this.ActivationTimes[i])
+                    // where through is greater than check, matches times on either side of midnight.
+                    bool crossesMidnight = through > check;
+                    if (crossesMidnight
+                        ? (through <= this.ActivationTimes[i] || check > this.ActivationTimes[i])
+                        : (through <= this.ActivationTimes[i] && check > this.ActivationTimes[i]))
                     {
                         timeIndex = i;
                         break;
