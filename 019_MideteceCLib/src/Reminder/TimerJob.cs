@@ -213,8 +213,8 @@ namespace Midetec.eCLib.Reminder
                 var templateData = ts.GetKeysForTextTemplate(Data);
                 this.WriteLog(debugOutput, $"Procedure executed.");
                
-                // dt is used before it is checked for null, so a null result throws here.
-                if (dt.Rows.Count == 0)
+                // A null or empty result is logged as no records received.
+                if (dt == null || dt.Rows.Count == 0)
                 {
                     this.WriteLog(debugOutput, $"No records received.");
                 }
