@@ -132,9 +132,9 @@ namespace Midetec.eCLib.Rollen
             if (!String.IsNullOrEmpty(txt))
             {
                 // Escapes % and * in brackets so the DataView LIKE filter treats them as literal
-                // characters instead of wildcards. A quote in txt is not escaped, so it still ends
+                // characters instead of wildcards. A quote in txt is doubled, so it stays inside
                 // the string literal of the filter expression.
-                txt    = txt.Replace("%", "[%]").Replace("*","[*]") ;
+                txt    = txt.Replace("%", "[%]").Replace("*","[*]").Replace("'", "''") ;
                 // An empty txt leaves filterExpression empty, and the assignment below then clears
                 // the filter so that all forms are shown again.
                 filterExpression = String.Format("FilemangerFormKey like '%{0}%' or FilemangerFormKeyOriginal like '%{0}%' or PlaceForm like '%{0}%'", txt);
@@ -168,7 +168,7 @@ namespace Midetec.eCLib.Rollen
 
             if (!String.IsNullOrEmpty(txt))
             {
-                txt   = txt.Replace("%", "[%]").Replace("*","[*]") ;
+                txt   = txt.Replace("%", "[%]").Replace("*","[*]").Replace("'", "''") ;
                 rowFilter += String.Format(filterExpression, txt);
             }
             dt.DefaultView.RowFilter = rowFilter;
