@@ -141,9 +141,8 @@ namespace Midetec.eCLib.SCM
 
             CMModus = CMMode.CMPublicProfile;
             Debug.Assert(dtMonitor.Rows.Count > 0);
-            // Falls back to the previous monitor when the profile has no rows; then the return
-            // value depends on that earlier state.
-            Guid fk_CertMonitor = FK_CertMonitor;
+            // A profile without rows yields no monitor, so the method then returns false.
+            Guid fk_CertMonitor = Guid.Empty;
             if (dtMonitor.Rows.Count > 0)
             {
                 DataRow rowKunde = dtMonitor.Rows[0];
