@@ -347,7 +347,7 @@ namespace Midetec.eCLib.SCM
 
             if (!string.IsNullOrEmpty(filter))
             {
-                var dr = string.Format("BezeichnungZertGruppe like '%{0}%' or BezeichnungKategorie like '%{0}%' or SachBezeichnung like '%{0}%'{1}", escapeLikeValue(filter), getGridRowFilter());
+                var dr = string.Format("(BezeichnungZertGruppe like '%{0}%' or BezeichnungKategorie like '%{0}%' or SachBezeichnung like '%{0}%'){1}", escapeLikeValue(filter), getGridRowFilter());
                 var newRows = dt.Select(dr);
 
                 for (int i = 0; i < newRows.Length; i++)
@@ -436,7 +436,7 @@ namespace Midetec.eCLib.SCM
             DataTable dtCert = GetDaten(fk_CertMonitorUser, fk_Person, isSupplyChain, true, fk_CertMonitor);
             DataRow drCert = dtCert.Rows[0];
             drCert["Bezeichnung"] = drCert["CertMonitor"];
-            GetProduktDaten(fk_CertMonitor, fk_CertMonitorUser);
+            GetProduktDaten(FK_CertMonitor, fk_CertMonitorUser);
             Update();
         }
 
