@@ -441,7 +441,6 @@ namespace Midetec.eCLib.SCM
                     dtPersonInfo.ImportRow(drsP[0]);
                 }
                 addDsTable(dtPersonInfo);
-                addDsTable(dt);
 
                     // DtSCMListe.Rows.Find needs a primary key on PK_PersonTreeNode. Rows that are
                     // not in the held list, or are deleted or detached there, are skipped.
@@ -750,10 +749,11 @@ namespace Midetec.eCLib.SCM
             if (drs.Length == 1)
             {
                 DsDaten.Tables["PersonInfo"].Clear();
-                // When Nr1 is set, it is appended to the row's own text before the copy is made,
+                // When Nr1 is set, it is appended to the copied header row's text,
                 // so "Name" with Nr1 "42" becomes "Name [42]".
-                if (!string.IsNullOrEmpty(string.Format("{0}", drs[0]["Nr1"]))) drs[0]["text"] = drs[0]["text"] + " [" + drs[0]["Nr1"] + "]";
                 DsDaten.Tables["PersonInfo"].ImportRow(drs[0]);
+                DataRow drInfo = DsDaten.Tables["PersonInfo"].Rows[0];
+                if (!string.IsNullOrEmpty(string.Format("{0}", drInfo["Nr1"]))) drInfo["text"] = drInfo["text"] + " [" + drInfo["Nr1"] + "]";
             }
         }
 
