@@ -957,7 +957,7 @@ namespace Midetec.eCLib
             // Table names come from BlockKey, so "Adr" and "PKd" exist only if the procedure
             // returned rows with those keys. Each address is followed by at most one PKd block,
             // matched through N_PkKey = N_AdrId.
-            if (DsDaten.Tables["Adr"].Rows.Count > 0)
+            if (DsDaten.Tables["Adr"] != null && DsDaten.Tables["Adr"].Rows.Count > 0)
             {
                 foreach (DataRow dr in DsDaten.Tables["Adr"].Rows)
                 {
@@ -967,7 +967,7 @@ namespace Midetec.eCLib
                     rows.AppendLine();
 
                     // N_AdrId is inserted into the filter unquoted, so it must be numeric.
-                    DataRow[] drs = DsDaten.Tables["PKd"].Select("N_PkKey="+dr["N_AdrId"].ToString());
+                    DataRow[] drs = DsDaten.Tables["PKd"] == null ? new DataRow[0] : DsDaten.Tables["PKd"].Select("N_PkKey="+dr["N_AdrId"].ToString());
                     if (drs.Length != 0)
                     {
                         rows.Append("{PKd ");
@@ -1000,7 +1000,7 @@ namespace Midetec.eCLib
                     rows.AppendLine();
             }
 
-            if (DsDaten.Tables["PKd"].Rows.Count > 0)
+            if (DsDaten.Tables["PKd"] != null && DsDaten.Tables["PKd"].Rows.Count > 0)
             {
 
                 rows.Append("{PKd ");
@@ -1009,7 +1009,7 @@ namespace Midetec.eCLib
                 rows.AppendLine();
             }
 
-            if (DsDaten.Tables["OPd"].Rows.Count > 0)
+            if (DsDaten.Tables["OPd"] != null && DsDaten.Tables["OPd"].Rows.Count > 0)
             {
 
                 rows.Append("{OPd ");
@@ -1028,14 +1028,14 @@ namespace Midetec.eCLib
             }
 
             rows.Append("{Bk ");
-            if (DsDaten.Tables["Bk"].Rows.Count > 0)
+            if (DsDaten.Tables["Bk"] != null && DsDaten.Tables["Bk"].Rows.Count > 0)
             {
                 rows.Append(BuildStringFromDataRowTaf(DsDaten.Tables["Bk"].Rows[0], iRow, "N_Zeilen-Nummer", "A_Transaktion", "\"", ",", "\r\n"));
                 rows.Append("}");
                 rows.AppendLine();
             }
 
-            if (DsDaten.Tables["BkDet"].Rows.Count > 0)
+            if (DsDaten.Tables["BkDet"] != null && DsDaten.Tables["BkDet"].Rows.Count > 0)
             {
                 foreach (DataRow dr in DsDaten.Tables["BkDet"].Rows)
                 {
