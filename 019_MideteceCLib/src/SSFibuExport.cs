@@ -80,7 +80,7 @@ namespace Midetec.eCLib
                 // Properties must be a JSON object of string values; anything else makes the
                 // deserializer throw.
                 var obj = serializer.Deserialize<Dictionary<string, string>>(serProp);
-                if (obj != null && obj.ContainsKey("FK_InvoiceClient"))
+                if (obj != null && obj.ContainsKey("FK_InvoiceClient") && obj["FK_InvoiceClient"] != null)
                     row["FibuInvoiceClient"] = obj["FK_InvoiceClient"].ToString();
             }
 
