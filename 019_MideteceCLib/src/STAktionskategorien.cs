@@ -139,28 +139,28 @@ namespace Midetec.eCLib
 		{
 			IDataAccessObject daoAktKat = getDataAccessObject(AktKat, true);
 			IDataAccessObject daoAktKatZuAkt = getDataAccessObject("STAktionsKategorienZuAktionen", true);
-			IDataAccessObject daoAktKatZuModule = getDataAccessObject("AktionsKatZuAktionZuModule");
-			IDataAccessObject daoAktKatZuRolle = getDataAccessObject("AktionsKatZuAktionZuRolle");
-			IDataAccessObject daoAktKatZuMenue = getDataAccessObject(AktKatZuMenue);
+			IDataAccessObject daoAktKatZuModule = getDataAccessObject("AktionsKatZuAktionZuModule", true);
+			IDataAccessObject daoAktKatZuRolle = getDataAccessObject("AktionsKatZuAktionZuRolle", true);
+			IDataAccessObject daoAktKatZuMenue = getDataAccessObject(AktKatZuMenue, true);
 
 			try
 			{
 				BeginnTran();
-				// Only the category and category-to-action tables are saved inside the
-				// transaction. The link tables are written after the commit.
+				// The category, category-to-action and link tables are all saved inside the
+				// transaction.
 				daoAktKat.Update(DsDaten.Tables[AktKat]);
 				daoAktKatZuAkt.Update(DsDaten.Tables["STAktionsKategorienZuAktionen"]);
-				CommitTran();
 				daoAktKatZuModule.Update(DsDaten.Tables["AktionsKatZuAktionZuModule"]);
 				daoAktKatZuRolle.Update(DsDaten.Tables["AktionsKatZuAktionZuRolle"]);
 				if (DtAktKatZuMenue != null)
 					daoAktKatZuMenue.Update(DtAktKatZuMenue);
+				CommitTran();
 			}
 			catch
 			{
-				// Errors are swallowed after the rollback, so the caller cannot tell whether the
-				// save failed.
+				// Errors are passed on to the caller after the rollback.
 				RollBackTran();
+				throw;
 			}
 		}
 	}
