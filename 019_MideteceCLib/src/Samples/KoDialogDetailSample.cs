@@ -67,13 +67,14 @@ namespace Midetec.eCLib.Samples {
 
 
 		public void Update() {
+			string tableName = BuildTableName(_KoDialogDetailSample, _Dialog);
 			var dao = getDataAccessObject(_KoDialogDetailSample, true);
 			try {
 				BeginnTran();
 
-				// Saves only the table named "KoDialogDetailSample". The description texts are
+				// Saves only the table named "KoDialogDetailSample_Dialog". The description texts are
 				// saved by the base class Update.
-				dao.Update(DtKoDialogDetailSample);
+				dao.Update(DsDaten.Tables[tableName]);
 
 				CommitTran();
 			} catch {
