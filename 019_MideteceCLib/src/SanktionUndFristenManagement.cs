@@ -1827,10 +1827,12 @@ namespace Midetec.eCLib
             foreach (DataRow currentDbRow in dtResult.Rows)
             {
                 var guid = (Guid)currentDbRow["PK_Fristenmanagement"];
-                var hasRowInOurTable = DtSanktionUndFristenManagement.Rows.Find(guid);
+                // Rows.Find may skip a deleted row (Mono does), so that row is taken from the rows
+                // sent.
+                var hasRowInOurTable = DtSanktionUndFristenManagement.Rows.Find(guid) ?? rowArry.First(r => r.RowState == DataRowState.Deleted && guid.Equals(r["PK_Fristenmanagement", DataRowVersion.Original]));
 
                 var dbTimeStamp = (DateTime)currentDbRow["Timestamp"];
-                var ourTimeStamp = (DateTime)hasRowInOurTable["Timestamp"];
+                var ourTimeStamp = (DateTime)hasRowInOurTable["Timestamp", hasRowInOurTable.RowState == DataRowState.Deleted ? DataRowVersion.Original : DataRowVersion.Current];
 
                 // Any difference counts, whether the database stamp is newer or older.
                 if (ourTimeStamp != dbTimeStamp)
