@@ -237,7 +237,7 @@ namespace Midetec.eCLib.Schnittstelle
                                         // rows that have no match or more than one match are
                                         // ignored.
                                         var checklistpoints = DsDaten.Tables["ChecklistPoint"].Select($"AnswerID = '{item.RowId}'");
-                                        if (checklistpoints.Length == 1)
+                                        if (checklistpoints.Length == 1 && dictChoiceIdPoints.ContainsKey((int)item.ChoiceId.Value))
                                         {
                                             var PK_KontrolleCheckliste = checklistpoints[0].Field<Guid>("FK_KontrolleCheckliste");
                                             var points = new List<int>();
@@ -258,9 +258,9 @@ namespace Midetec.eCLib.Schnittstelle
                                                 wholeResults.Add(result);
                                             }
 
-                                            // Throws KeyNotFoundException if the chosen answer had
-                                            // no weight, because only weighted matrix choices were
-                                            // put in the dictionary.
+                                            // Answers whose choice had no weight are skipped above,
+                                            // because only weighted matrix choices were put in the
+                                            // dictionary.
                                             points.Add(dictChoiceIdPoints[(int)item.ChoiceId.Value].Item1);
                                         }
                                     }
