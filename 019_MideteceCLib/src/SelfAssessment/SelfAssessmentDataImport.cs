@@ -129,7 +129,7 @@ namespace Midetec.eCLib.SelfAssessment
                 BeginnTran();
                 DataTable dt = new DataTable();
                 dt.Columns.Add("FK_SelfAssessmentAuftrag", typeof(Guid));
-                dt.LoadDataRow(new object[1] { FK_SelfAssessmentAuftrag.ToString() }, false);
+                dt.LoadDataRow(new object[1] { FK_SelfAssessmentAuftrag }, false);
 
                 IDataAccessObject DAO = getDataAccessObject("SelfAssessmentOrderImport", true);
                 DAO.User = this.User;
