@@ -832,7 +832,7 @@ namespace Midetec.eCLib
             // then treats them as "no filter" rather than as a literal value to match.
             pk_Document = pk_Document == Guid.Empty.ToString() ? null : pk_Document;
 
-            fileName = (pk_Document == string.Empty) ? null : fileName;
+            fileName = (fileName == string.Empty) ? null : fileName;
 
             fk_SystemFileArt = fk_SystemFileArt == "0" ? null : fk_SystemFileArt;
 
