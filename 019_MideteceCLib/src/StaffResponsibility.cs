@@ -79,11 +79,11 @@ namespace Midetec.eCLib
       DataTable dtVerk = FillDatenTable(TABLENAME_VERKNUEPFUNG, new string[] { param[0], "0" });
       DataTable dtVerkLoc = dtVerk.Clone();
 
-      foreach (DataRow row in DsMetaDaten.Tables[TABLENAME_VERKNUEPFUNGSKATEGORIE].Rows)
+      foreach (DataRow row in DsMetaDaten.Tables[TABLENAME_VERKNUEPFUNGSART].Rows)
       {
-        // Links are matched on their FK_VerknuepfungsartZuPerson against each category key, so
-        // only links that belong to a staff category are kept.
-        foreach (DataRow rowVerk in dtVerk.Select(string.Format("FK_VerknuepfungsartZuPerson='{0}'",row["PK_KategorieZuVerknuepfungsart"])))
+        // Links are matched on their FK_VerknuepfungsartZuPerson against each staff link type key, so
+        // only links that belong to a staff link type are kept.
+        foreach (DataRow rowVerk in dtVerk.Select(string.Format("FK_VerknuepfungsartZuPerson='{0}'",row["PK_VerknuepfungsartZuPerson"])))
           dtVerkLoc.Rows.Add(rowVerk.ItemArray);
       }
 
