@@ -69,6 +69,9 @@ namespace Midetec.eCLib
 
                 this.DsDaten.Clear();
                 this.DsDaten.Merge(newData);
+                // Merge keeps the defaults of existing columns, so this load's defaults are copied.
+                foreach (DataColumn col in dt.Columns)
+                    this.DsDaten.Tables["BruetereienZuKunde"].Columns[col.ColumnName].DefaultValue = col.DefaultValue;
             }
             catch (Exception e)
             {

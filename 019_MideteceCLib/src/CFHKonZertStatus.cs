@@ -396,6 +396,9 @@ namespace Midetec.eCLib
 			GetGrundZuKontrollErgebnis(new string[] { fkKdl, null }, false);
 
 			Daten.Merge(dtCopy);
+			// Merge keeps the defaults of existing columns, so this load's defaults are copied.
+			foreach (DataColumn col in dtCopy.Columns)
+				Daten.Tables["CFHKonZertStatus1"].Columns[col.ColumnName].DefaultValue = col.DefaultValue;
 
 
 			#region SP GetDefaultCOC

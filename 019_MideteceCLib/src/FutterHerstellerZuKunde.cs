@@ -77,6 +77,9 @@ namespace Midetec.eCLib
 
                 this.DsDaten.Clear();
                 this.DsDaten.Merge(ds);
+                // Merge keeps the defaults of existing columns, so this load's defaults are copied.
+                foreach (DataColumn col in dtData.Columns)
+                    this.DsDaten.Tables["FuttermittelHerstellerZuKunde"].Columns[col.ColumnName].DefaultValue = col.DefaultValue;
             }
             catch (Exception ex)
             {

@@ -92,6 +92,9 @@ namespace Midetec.eCLib
                 DsDaten.Clear();
                 // There is no metadata merge here. DsDaten holds only the supplier table.
                 DsDaten.Merge(ds);
+                // Merge keeps the defaults of existing columns, so this load's defaults are copied.
+                foreach (DataColumn col in tab.Columns)
+                    DsDaten.Tables["JunghennenLieferantenZuKunde"].Columns[col.ColumnName].DefaultValue = col.DefaultValue;
             }
             catch (System.Exception error)
             {

@@ -132,10 +132,12 @@ namespace Midetec.eCLib
                 tblStallsysteme.Columns["TimeStamp"].DefaultValue = DateTime.Now;
                 tblStallsysteme.Columns["Del"].DefaultValue = 0;
 
-                // Defaults are set on the search table before merging so they arrive with the
-                // schema in DsDaten.
+                // Defaults are set on the search table and copied to DsDaten after merging, since
+                // Merge keeps the defaults of existing columns.
                 DsDaten.Clear();
                 DsDaten.Merge(dsSuche);
+                foreach (DataColumn col in tblStallsysteme.Columns)
+                    DsDaten.Tables["StallsystemeZuKunde"].Columns[col.ColumnName].DefaultValue = col.DefaultValue;
             }
             catch (Exception ex)
             {
