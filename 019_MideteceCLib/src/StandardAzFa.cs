@@ -95,7 +95,7 @@ namespace Midetec.eCLib
         public void Update()
         {
           IDataAccessLayerBase.IDataAccessObject StandardAzFa = getDataAccessObject("StandardAzFa", true);
-          IDataAccessLayerBase.IDataAccessObject StundenZuWochentag = getDataAccessObject("WTagStunden");
+          IDataAccessLayerBase.IDataAccessObject StundenZuWochentag = getDataAccessObject("WTagStunden", true);
             try
             {
                 BeginnTran();
