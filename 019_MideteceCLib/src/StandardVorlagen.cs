@@ -86,7 +86,7 @@ namespace Midetec.eCLib
         }
 
         /// <summary>
-        /// Saves the table named tablename in one transaction. On failure it rolls back and
+        /// Saves the loaded table via the data access object for tablename in one transaction. On failure it rolls back and
         /// rethrows.
         /// </summary>
         public void Update()
@@ -98,7 +98,7 @@ namespace Midetec.eCLib
                 data = this.getDataAccessObject(tablename);
                 this.BeginnTran();
 
-                data.Update(this.DsDaten.Tables[tablename]);
+                data.Update(this.DsDaten.Tables["StandardVorlagen"]);
 
                 this.CommitTran();
             }
