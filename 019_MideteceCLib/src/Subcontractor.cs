@@ -176,19 +176,21 @@ namespace Midetec.eCLib
                 //Wird auf Subkontraktor-Datenebene geändert muss es auch auf Aktivitäten-Ebene 
                 if (!(changedSQorActivities || changedSubContractor)) dtActivities.AcceptChanges();
 
+                bool scDeleted = DataRowState.Deleted.Equals(zw.RowState);
+                Guid fkPersonSCDeleted = scDeleted ? (zw["FK_PersonSubContractor", DataRowVersion.Original] as Guid? ?? Guid.Empty) : Guid.Empty;
                 this.BeginnTran();
                 locAccessObj.Update(dtSC);
                 // The key is read after the subcontractor row is saved. Every modified activity is
                 // then pointed at that key before the activities are written.
-                Guid pkSCnew = dtSC.Rows[0].FieldI<Guid>("PK_SubContractor", Guid.Empty);
+                Guid pkSCnew = scDeleted ? Guid.Empty : dtSC.Rows[0].FieldI<Guid>("PK_SubContractor", Guid.Empty);
                 foreach (DataRow drA in dtActivities.Rows.Cast<DataRow>().Where<DataRow>(dr => DataRowState.Modified.Equals(dr.RowState)))
                     drA["PK_SubContractorNew"] = pkSCnew;
                 locAccessObjAct.Update(dtActivities);
                 this.CommitTran();
 
                 // Reloads from the saved row, which refreshes the "CM_" copies. After a delete
-                // this row can no longer be read.
-                this.GetDaten(dtSC.Rows[0].FieldI<Guid>("FK_PersonSubContractor", Guid.Empty));
+                // the person key read before saving is used.
+                this.GetDaten(scDeleted ? fkPersonSCDeleted : dtSC.Rows[0].FieldI<Guid>("FK_PersonSubContractor", Guid.Empty));
             }
             catch
             {
@@ -288,6 +290,7 @@ namespace Midetec.eCLib
         private bool checkChangedSubContractor(DataTable dt)
         {
             DataRow dr = dt.Rows[0];
+            if (DataRowState.Deleted.Equals(dr.RowState)) return true;
             DataRow drCM = DsDaten.Tables[String.Format("{0}{1}", TABLE_PREFIX_CM, TABLE_NAME)].Rows[0];
 
             // Any column whose value differs from the "CM_" copy counts as a change. A value
