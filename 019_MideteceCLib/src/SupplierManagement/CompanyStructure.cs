@@ -317,6 +317,8 @@ namespace Midetec.eCLib.SupplierManagement
 
         // finde die Person zur LegalEntity
         DataRow dr = dtView.Rows.Find(fk_LegalEntity);
+        if (dr == null || dr.RowState == DataRowState.Deleted)
+          continue;
         Guid fk_PersonLE = (Guid)dr["FK_Person"];
 
         // Person der Parent vom Sites
