@@ -12,10 +12,10 @@ namespace Midetec.eCLib.SupplierManagement
         public const string _DataAccessObject = "SupplierManagementPurchaseTransactionFromSales";
         private Guid _pkPerson;
         /// <summary>
-        /// Static, so the meta DataSet is shared by all instances and replaced by each new
+        /// Per instance, so each search keeps the meta DataSet built by its own
         /// constructor call.
         /// </summary>
-        private static DataSet _dsMeta;
+        private DataSet _dsMeta;
 
         #region Konstruktoren
         public PurchaseTransactionFromSalesSearch(Guid pkPerson)
