@@ -287,7 +287,10 @@ namespace Midetec.eCLib.ARM
         // The saved flag is set only after the commit, so a rollback leaves the purchase shown as
         // not saved.
         if (DtARM_PurchaseDetail.Rows.Count == 1)
+        {
           DtARM_PurchaseDetail.Rows[0].SetField("SavedInDatabase", true);
+          DtARM_PurchaseDetail.Rows[0].AcceptChanges();
+        }
       }
       catch
       {

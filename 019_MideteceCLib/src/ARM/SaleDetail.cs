@@ -313,7 +313,11 @@ namespace Midetec.eCLib.ARM
                 this.CommitTran();
 
                 // Set only after commit succeeds. A failed save leaves the flag as it was.
-                if (this.DtARM_SaleDetail.Rows.Count == 1)  this.DtARM_SaleDetail.Rows[0].SetField("SavedInDatabase", true);
+                if (this.DtARM_SaleDetail.Rows.Count == 1)
+                {
+                    this.DtARM_SaleDetail.Rows[0].SetField("SavedInDatabase", true);
+                    this.DtARM_SaleDetail.Rows[0].AcceptChanges();
+                }
             }
             catch
             {

@@ -534,7 +534,10 @@ namespace Midetec.eCLib.SupplierManagement
                 }
                 CommitTran();
                 if (DtTransaction.Rows.Count == 1)
+                {
                     DtTransaction.Rows[0].SetField("SavedInDatabase", true);
+                    DtTransaction.Rows[0].AcceptChanges();
+                }
             }
             catch
             {
@@ -702,7 +705,10 @@ namespace Midetec.eCLib.SupplierManagement
                 // The flag is set only after the commit, so a failed save never marks the
                 // transaction as saved.
                 if (DtTransaction.Rows.Count == 1)
+                {
                 DtTransaction.Rows[0].SetField("SavedInDatabase", true);
+                DtTransaction.Rows[0].AcceptChanges();
+                }
             }
             catch
             {
