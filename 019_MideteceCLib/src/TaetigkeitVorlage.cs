@@ -70,8 +70,9 @@ namespace Midetec.eCLib
 		{
 			try 
 			{			
+                BeginnTran();
                 IDataAccessObject doTaetigkeitVorlage = getDataAccessObject("TaetigkeitVorlage", true);
-                // No BeginnTran call comes first here, unlike the other Update methods.
+                // BeginnTran is called first here, as in the other Update methods.
                 doTaetigkeitVorlage.Update(DsDaten.Tables[0]);
                 CommitTran();
             }
