@@ -292,8 +292,9 @@ namespace Midetec.eCLib
         /// <param name="GUIDfilename">GUIDfilename also der auf dem Server gespeicherte Name des Documents http://127.0.0.1/eCDocumente/0409d514-e64e-461d-87a6-e5c6ce6c3239.txt also 0409d514-e64e-461d-87a6-e5c6ce6c3239.txt</param>
         public override void RemoveDocument(string GUIDfilename)
         {
-            // The document field is initialised to null and is not assigned anywhere in this
-            // class.
+            // The document field is initialised to null and is set here on first use.
+            if (document == null)
+                document = new DocUtil.DocumentUtil(Midetec.eCLib.User.DatabaseMode);
             document.DeleteFile(GUIDfilename);
         }
         /// <summary>

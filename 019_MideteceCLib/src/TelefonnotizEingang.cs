@@ -30,7 +30,7 @@ namespace Midetec.eCLib
 			set { _dsMeta = value; }
 		}
         /// <summary>
-        /// Only set in RollebackDocuments, so RemoveDocument needs that method to run first.
+        /// Set in RollebackDocuments, or on first use in RemoveDocument.
         /// </summary>
         private DocumentUtil document;
 
@@ -117,7 +117,8 @@ namespace Midetec.eCLib
 
         public override void RemoveDocument(string GUIDfilename)
         {
-
+            if (document == null)
+                document = new DocumentUtil(Midetec.eCLib.User.DatabaseMode);
             document.DeleteFile(GUIDfilename);
         }
 
