@@ -578,7 +578,7 @@ namespace Midetec.eCLib
                 bSetZertTriggerTiereSession = false;
                 // This is checked before Update, because saving accepts the changes and the row
                 // states would no longer show them.
-                if (dtTiergruppen.Select("Zertifiziert=true", "", DataViewRowState.ModifiedCurrent).Length > 0)
+                if (dtTiergruppen.Select("Zertifiziert=true", "", DataViewRowState.Added | DataViewRowState.ModifiedCurrent).Length > 0)
                 {
                     bSetZertTriggerTiereSession = true;
                 }

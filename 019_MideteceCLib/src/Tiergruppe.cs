@@ -231,12 +231,12 @@ namespace Midetec.eCLib
                 IDataAccessLayerBase.IDataAccessObject doDataAccessObjectAlmSoemmerungNeu = getDataAccessObject("AlmSoemmerungNeu", true);
                 IDataAccessLayerBase.IDataAccessObject doDataAccessObjectHaltungssystemzuTiergruppe = getDataAccessObject("HaltungssystemeZuTiergruppe", true);
 
-                // The certification is recalculated only when a modified group is flagged
-                // Zertifiziert or a group was deleted. This check must run before the updates,
-                // because the row states reset after saving.
+                // The certification is recalculated only when an added or modified group is
+                // flagged Zertifiziert or a group was deleted. This check must run before the
+                // updates, because the row states reset after saving.
                 bool refreshZert = false;
-                // Check if the flag "Zertifiziert" is set true in the modified rows
-                if (DsDaten.Tables["Tiergruppe"].Select("Zertifiziert=true", "", DataViewRowState.ModifiedCurrent).Length > 0)
+                // Check if the flag "Zertifiziert" is set true in the added or modified rows
+                if (DsDaten.Tables["Tiergruppe"].Select("Zertifiziert=true", "", DataViewRowState.Added | DataViewRowState.ModifiedCurrent).Length > 0)
                     refreshZert = true;
                 // Check wether a tiergruppe was deleted
                 if (DsDaten.Tables["Tiergruppe"].Select("", "", DataViewRowState.Deleted).Length > 0)
