@@ -417,7 +417,7 @@ namespace Midetec.eCLib
             // person exactly.
             if (fk_PersonAlt == "")
             {
-                sNeuLAWZusatz = " and FK_Person is null";
+                sNeuLAWZusatz = " and (FK_Person is null or FK_Person = '" + Guid.Empty.ToString() + "')";
             }
             else
             {
@@ -449,8 +449,8 @@ namespace Midetec.eCLib
             // end.
             newRow["Almauftrieb"] = Convert.ToDateTime(AlmaufDatum + DateTime.Now.Year.ToString());
             newRow["Almabtrieb"] = System.DBNull.Value;
-            // A new row uses the empty Guid for the person, not null, so a later lookup with an
-            // empty person (FK_Person is null) will not find it.
+            // A new row uses the empty Guid for the person, not null; a later lookup with an
+            // empty person matches both null and the empty Guid, so it finds this row.
             newRow["FK_Person"]= new Guid(Guid.Empty.ToString());
             newRow["FK_Alm"] = System.DBNull.Value ;
             newRow["Anmerkung"] = "";
