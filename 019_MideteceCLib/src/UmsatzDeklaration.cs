@@ -454,9 +454,9 @@ namespace Midetec.eCLib
             // Final invoice = licence fee + deductions + final-invoice-only amounts − advance
             // payments − credit, rounded to two places. For example, 1000 + (−100) + 50 − 300 − 0
             // gives 650.
-            drDekl["SchlussRe"] = decimal.Round(absatzPostenSummenUmsatz.LizenzSumme + absatzPostenSummenAbzug.LizenzSumme + absatzPostenSummenUmsatz.NurSchlussRe - akonto - gutschrift, 2);
-            drDekl["SchlussReRD"] = decimal.Round(absatzPostenSummenUmsatz.LizenzSummeRD + absatzPostenSummenAbzug.LizenzSummeRD + absatzPostenSummenUmsatz.NurSchlussReRD - akontoRD - gutschriftRD, 2);
-            drDekl["SchlussReVerr"] = decimal.Round(absatzPostenSummenUmsatz.LizenzSummeVerr + absatzPostenSummenAbzug.LizenzSummeVerr + absatzPostenSummenUmsatz.NurSchlussReVerr - akontoVerr - gutschriftVerr, 2);
+            drDekl["SchlussRe"] = decimal.Round(absatzPostenSummenUmsatz.LizenzSumme + absatzPostenSummenAbzug.LizenzSumme + absatzPostenSummenUmsatz.NurSchlussRe + absatzPostenSummenAbzug.NurSchlussRe - akonto - gutschrift, 2);
+            drDekl["SchlussReRD"] = decimal.Round(absatzPostenSummenUmsatz.LizenzSummeRD + absatzPostenSummenAbzug.LizenzSummeRD + absatzPostenSummenUmsatz.NurSchlussReRD + absatzPostenSummenAbzug.NurSchlussReRD - akontoRD - gutschriftRD, 2);
+            drDekl["SchlussReVerr"] = decimal.Round(absatzPostenSummenUmsatz.LizenzSummeVerr + absatzPostenSummenAbzug.LizenzSummeVerr + absatzPostenSummenUmsatz.NurSchlussReVerr + absatzPostenSummenAbzug.NurSchlussReVerr - akontoVerr - gutschriftVerr, 2);
             drDekl["nurSchlussRe"] = absatzPostenSummenUmsatz.NurSchlussRe + absatzPostenSummenAbzug.NurSchlussRe;
             drDekl["nurSchlussReRD"] = absatzPostenSummenUmsatz.NurSchlussReRD + absatzPostenSummenAbzug.NurSchlussReRD;
             drDekl["nurSchlussReVerr"] = absatzPostenSummenUmsatz.NurSchlussReVerr + absatzPostenSummenAbzug.NurSchlussReVerr;
@@ -666,10 +666,7 @@ namespace Midetec.eCLib
                 // rate defaults to 1.
                 if (!bK.Equals(dekWaehrung))//Überprüfung, ob Währung der Absatzposten mit der der Deklaration Übereinstimmt
                 {
-                    decimal rd;
                     decimal bkAbsPost = toDecimal(dr["DeklarationBuchKurs"], 1m);
-                    gesamtBetrag_temp = Umrechnen(gesamtBetrag_temp, bkAbsPost, dekBuchKurs, kommaStellen, out rd);
-                    resBerKumme = Umrechnen(resBerKumme, bkAbsPost, dekBuchKurs, kommaStellen, out rd);
                     if (!readOnly)
                     {
                         nachBasis(dr, bkAbsPost, "GesamtBetrag", "BeruecksichtigterBetrag", "LizenzGebuehr");
@@ -812,7 +809,7 @@ namespace Midetec.eCLib
         {
             decimal tempRD1, tempRD2, tempRD3, tempRD4;
             GesamtBetrag += UmsatzDeklaration.Umrechnen(gesamtBetrag, buchkurs, dekBuchKurs, 2, out  tempRD4);
-            BeruecksichigterBetrag += UmsatzDeklaration.Umrechnen(beruecksichigterBetrag, dekBuchKurs, buchkursVerr, 2, out  tempRD1);
+            BeruecksichigterBetrag += UmsatzDeklaration.Umrechnen(beruecksichigterBetrag, buchkurs, dekBuchKurs, 2, out  tempRD1);
             LizenzSumme += UmsatzDeklaration.Umrechnen(lizenzSumme, buchkurs, dekBuchKurs, 2, out  tempRD2);
             NurSchlussRe += UmsatzDeklaration.Umrechnen(nurSchlussRe, buchkurs, dekBuchKurs, 2, out  tempRD3);
             GesamtBetragVerr += UmsatzDeklaration.Umrechnen(gesamtBetrag, buchkurs, buchkursVerr, 2, out  tempRD4);
