@@ -46,7 +46,7 @@ namespace Midetec.eCLib.UmsatzDeklarationLizenzen
             decimal fullUmsatzVebuch;
             decimal tmp;
             tmp = BeruecksichtigterBetrag = Gesamtbetrag = umsatzDollar;
-            tmp = BeruecksichtigterBetragBasis = GesamtbetragBasis = umsatzDollar;
+            tmp = BeruecksichtigterBetragBasis = GesamtbetragBasis = Umrechnen(umsatzDollar, dollarKurs, 1, 2, out fullUmsatzVebuch);
 
             tmp = BeruecksichtigterBetragVerr = GesamtbetragVerr = Umrechnen(umsatzDollar, dollarKurs, verrKurs, 2, out fullUmsatzVebuch);
             tmp = BeruecksichtigterBetragRD = GesamtbetragRD = fullUmsatzVebuch;
