@@ -48,9 +48,8 @@ namespace Midetec.eCLib.UmsatzDeklarationLizenzen
 
             decimal tmp;
             tmp = BeruecksichtigterBetrag = Gesamtbetrag = umsatz;
-            // The base amount is taken from the declaration amount without conversion, so this
-            // assumes the declaration is already in the base currency.
-            tmp = BeruecksichtigterBetragBasis = GesamtbetragBasis = umsatz;
+            // The base amount is converted from the declaration amount into the base currency.
+            tmp = BeruecksichtigterBetragBasis = GesamtbetragBasis = Umrechnen(umsatz, dekBuchkurs, 1, 2, out fullUmsatzVebuch);
             // The out value keeps the unrounded converted turnover, which is stored as the RD
             // figure.
             tmp = BeruecksichtigterBetragVerr = GesamtbetragVerr = Umrechnen(umsatz, dekBuchkurs, verrKurs, 2, out fullUmsatzVebuch);
