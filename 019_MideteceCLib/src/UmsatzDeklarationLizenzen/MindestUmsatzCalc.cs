@@ -36,9 +36,9 @@ namespace Midetec.eCLib.UmsatzDeklarationLizenzen
         public void SetThresholdValues(decimal umsatzBasis, decimal lizenzVerr, decimal thKurs, decimal verrKurs)
         {
             BuchKurs = thKurs;
-            LizenzGebuehr = lizenzVerr;
-
             decimal r;
+
+            LizenzGebuehr = Umrechnen(lizenzVerr, verrKurs, thKurs, 2, out r);
             // Umsätze und LG
             Gesamtbetrag = BeruecksichtigterBetrag = Umrechnen(umsatzBasis, 1m, thKurs, 2, out r);
             GesamtbetragBasis = BeruecksichtigterBetragBasis = umsatzBasis;
@@ -48,8 +48,8 @@ namespace Midetec.eCLib.UmsatzDeklarationLizenzen
             GesamtbetragRD = BeruecksichtigterBetragRD = r;
 
             // Base value of the fee is derived from the settlement amount with verrKurs as the
-            // target rate, in the same call pattern as line 43.
-            LizenzGebuehrBasis = Umrechnen(lizenzVerr, 1m, verrKurs, 2, out r);
+            // source rate and 1 as the target rate.
+            LizenzGebuehrBasis = Umrechnen(lizenzVerr, verrKurs, 1m, 2, out r);
             LizenzGebuehrVerr = lizenzVerr;
             LizenzGebuehrRD = r;
         }
