@@ -712,7 +712,7 @@ namespace Midetec.eCLib
             using (DataTable dt = getDataAccessObject("UmsatzDeklarationLizenzGeb").GetDaten(new[] { fk_person, fk_artikel, menge }))
             {
                 // The first column of the first row is the fee; no row means a fee of 0.
-                if (dt.Rows.Count > 0) return Convert.ToDecimal(dt.Rows[0][0]);
+                if (dt.Rows.Count > 0) return toDecimal(dt.Rows[0][0], 0m);
                 return Convert.ToDecimal(0);
             }
         }

@@ -1016,7 +1016,7 @@ namespace Midetec.eCLib.UmsatzDeklarationLizenzen
             using (DataTable dt = getDataAccessObject("UmsatzDeklarationLizenzGeb").GetDaten(new string[] { fk_person, fk_artikel, menge }))
             {
                 if (dt.Rows.Count > 0)
-                    return Convert.ToDecimal(dt.Rows[0][0]);
+                    return ToDecimal(dt.Rows[0][0], Decimal.Zero);
 
                 return Convert.ToDecimal(0);
             }
