@@ -448,12 +448,15 @@ namespace Midetec.eCLib.UmsatzDeklarationLizenzen
             drJahresGeb["AbzugVerr"] = 0m;
             drJahresGeb["AbzugRD"] = 0m;
 
-            // The reduced fee is set to the full fee of specialValue, since no deduction applies
-            // to these rows.
-            drJahresGeb["LizenzgebuehrReduziertBasis"] = decimal.Round(specialValue.LizenzGebuehrBasis, 2);
-            drJahresGeb["LizenzgebuehrReduziert"] = decimal.Round(specialValue.LizenzGebuehr, 2);
-            drJahresGeb["LizenzgebuehrReduziertVerr"] = decimal.Round(specialValue.LizenzGebuehrVerr, 2);
-            drJahresGeb["LizenzgebuehrReduziertRD"] = decimal.Round(specialValue.LizenzGebuehrRD, 2);
+            // For a locked row the reduced fee is set to the full fee of specialValue, since no
+            // deduction applies to these rows.
+            if (!isUnlocked)
+            {
+                drJahresGeb["LizenzgebuehrReduziertBasis"] = decimal.Round(specialValue.LizenzGebuehrBasis, 2);
+                drJahresGeb["LizenzgebuehrReduziert"] = decimal.Round(specialValue.LizenzGebuehr, 2);
+                drJahresGeb["LizenzgebuehrReduziertVerr"] = decimal.Round(specialValue.LizenzGebuehrVerr, 2);
+                drJahresGeb["LizenzgebuehrReduziertRD"] = decimal.Round(specialValue.LizenzGebuehrRD, 2);
+            }
 
             drJahresGeb["RelevantRabattStaffel"] = false;
 
