@@ -168,7 +168,7 @@ namespace Midetec.eCLib.UmsatzDeklarationLizenzen
         #region Person
         /// <summary>
         /// Also loads the product line tables with the parameters "0" and "1" next to the person
-        /// data; the records kept are product line keys, not person keys.
+        /// data; the records kept are keys combined from product line and person.
         /// </summary>
         public void GetDatenPerson(Guid fk_ProduktStamm, Guid fk_Person)
         {
@@ -178,22 +178,31 @@ namespace Midetec.eCLib.UmsatzDeklarationLizenzen
             DataTable psTbl = addDsTable("ProduktStamm", new[] { "1" });
 
             DataTable tbl = addDsTable(_UmsatzdeklarationBerechnungDatenPerson, TableName, true, false, new[] { fk_ProduktStamm.ToString(),fk_Person.ToString() });
-            loaded.Add(fk_ProduktStamm);
+            loaded.Add(PersonKey(fk_ProduktStamm, fk_Person));
 
         }
 
+        private static Guid PersonKey(Guid fk_ProduktStamm, Guid fk_Person)
+        {
+            byte[] a = fk_ProduktStamm.ToByteArray();
+            byte[] b = fk_Person.ToByteArray();
+            for (int i = 0; i < a.Length; i++)
+                a[i] ^= b[i];
+            return new Guid(a);
+        }
+
         /// <summary>
-        /// Reload is decided by the product line key alone, so a second person on an already loaded
-        /// product line is filtered but not loaded.
+        /// Reload is decided by the product line and person together, so each person on a product
+        /// line is loaded once.
         /// </summary>
         public void SetToPersonProduktStamm(Guid fk_ProduktStamm, Guid fk_Person)
         {
             string rowFilter = string.Format("FK_ProduktStamm = '{0}' and FK_Person = '{1}'", fk_ProduktStamm, fk_Person);
             DataTable tbl = DtUmsatzdeklarationBerechnungDaten;
-            if (!loaded.Contains(fk_ProduktStamm) || tbl == null)
+            if (!loaded.Contains(PersonKey(fk_ProduktStamm, fk_Person)) || tbl == null)
             {
                 tbl = addDsTable(_UmsatzdeklarationBerechnungDatenPerson, TableName, true, true, new[] { fk_ProduktStamm.ToString(), fk_Person.ToString() });
-                loaded.Add(fk_ProduktStamm);
+                loaded.Add(PersonKey(fk_ProduktStamm, fk_Person));
             }
             tbl.DefaultView.RowFilter = rowFilter;
         }
