@@ -15,7 +15,7 @@ namespace Midetec.eCLib
                         
         public Guid PK_UmsatzDeklarationOverView = System.Guid.Empty;
         public string fk_Person = null;
-        public string FK_Person { get { return fk_Person; } set { fk_Person = value; } }
+        public string FK_Person { get { return fk_Person; } set { if (fk_Person != value) fk_Saison = null; fk_Person = value; } }
 
         private string fk_Saison;
 
