@@ -285,6 +285,7 @@ namespace Midetec.eCLib
             Produkt = "eCert";
             EditMode = false;
             UserEditMode = false;
+            TestMode = false;
             ColorOnEditMode = true;
             PK_Person = Ticket.User.PK_User;
         }
