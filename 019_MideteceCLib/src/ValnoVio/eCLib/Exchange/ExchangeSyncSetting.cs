@@ -115,7 +115,7 @@ namespace ValnoVio.eCLib.Exchange
                 }
                 if (dsTmp.Tables["ExchangeSyncSetting"].Rows.Count > 0)
                 {
-                    if (this.DsDaten.Tables.Contains("ExchangeSyncSetting") &&
+                    if (!this.DsDaten.Tables.Contains("ExchangeSyncSetting") ||
                         this.DsDaten.Tables["ExchangeSyncSetting"].Select("FK_Person = '" + FK_Person.ToString() + "'", "", DataViewRowState.CurrentRows).Length == 0)
                         dsTmp.Tables.Add(itemsDAO.GetDaten(new string[] { dsTmp.Tables["ExchangeSyncSetting"].Rows[0]["PK_ExchangeSyncSetting"].ToString(), "1", FK_Person.ToString() }));
                 }
@@ -142,8 +142,9 @@ namespace ValnoVio.eCLib.Exchange
             {
                 BeginnTran();
 
-                if (this.DsDaten.Tables["ExchangeSyncSetting"].Rows[0].RowState == DataRowState.Modified || DsDaten.Tables["ExchangeSyncSetting"].Rows[0].RowState == DataRowState.Added)
-                    this.DsDaten.Tables["ExchangeSyncSetting"].Rows[0]["Password"] = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(this.DsDaten.Tables["ExchangeSyncSetting"].Rows[0]["PasswordEdit"].ToString()));
+                foreach (DataRow row in this.DsDaten.Tables["ExchangeSyncSetting"].Rows)
+                    if (row.RowState == DataRowState.Modified || row.RowState == DataRowState.Added)
+                        row["Password"] = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(row["PasswordEdit"].ToString()));
                 dao.Update(this.DsDaten.Tables["ExchangeSyncSetting"]);
                 dao2.Update(this.DsDaten.Tables["ExchangeSyncItems"]);
 
