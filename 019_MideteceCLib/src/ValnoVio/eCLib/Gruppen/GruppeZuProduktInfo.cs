@@ -131,6 +131,7 @@ namespace ValnoVio.eCLib.Gruppen
             catch (OperationCanceledException)
             {
                 RollBackTran();
+                throw;
             }
             catch (Exception ex)
             {
