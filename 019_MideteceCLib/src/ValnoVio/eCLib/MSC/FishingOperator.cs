@@ -95,13 +95,17 @@ namespace ValnoVio.eCLib.MSC
                 {
                     if ((tbl = DsDaten.Tables[FishingOpCD]).Rows.Count > 0)
                     {
-                        // After AcceptChanges, setting FK_Person makes the detail rows Modified,
-                        // so they are written as updates. The default gives new detail rows the
-                        // new key.
-                        tbl.AcceptChanges();
-
+                        // Setting FK_Person makes the existing detail rows Modified, so they are
+                        // written as updates; added and deleted rows keep their state. The default
+                        // gives new detail rows the new key.
                         foreach (DataRow row in tbl.Rows)
+                        {
+                            if (row.RowState == DataRowState.Deleted)
+                                continue;
+                            if (row.RowState == DataRowState.Modified)
+                                row.AcceptChanges();
                             row[FK_Person] = value;
+                        }
                     }
                     tbl.Columns[FK_Person].DefaultValue = value;
                 }
