@@ -34,6 +34,7 @@ namespace ValnoVio.eCLib.Reminder {
         private Guid? _FK_Workflow = null;
         private List<Guid> loadedFristDetailList = new List<Guid>();
         private List<Guid> loadedList = new List<Guid>();
+        private List<string> loadedItemList = new List<string>();
 
         #region Konstruktoren
 
@@ -190,16 +191,18 @@ namespace ValnoVio.eCLib.Reminder {
         /// <param name="FK_Objekt">Objekt (DAttr / DTest / ...) für die der Default belegt wird, oder leer für den direkten Standard</param>
         public void GetDatenReminderDefault(Guid? FK_Objekt, string objectType, string[] eventCodes = null) {
             IDataAccessLayerBase.IDataAccessObject oDA = getDataAccessObject("NotificationEventSettingsDefault");
+            DataTable dt;
             if (!FK_Objekt.HasValue) {
-                DsDaten.Merge(oDA.GetDaten(null, "Standard", null));
+                dt = oDA.GetDaten(null, "Standard", null);
             } else {
                 // eventCodes must not be null when an object is given, because string.Join throws
                 // an ArgumentNullException for a null array.
-                DsDaten.Merge(oDA.GetDaten(FK_Objekt.Value.ToString(), objectType, string.Join("|", eventCodes)));
+                dt = oDA.GetDaten(FK_Objekt.Value.ToString(), objectType, string.Join("|", eventCodes));
             }
             // The stored procedure returns a table called NotificationEventSettingsDefault. It is
             // renamed so that the properties, filters and Update all work on the same table name.
-            DsDaten.Tables["NotificationEventSettingsDefault"].TableName = "NotificationEvent";
+            dt.TableName = "NotificationEvent";
+            DsDaten.Merge(dt);
             // The hil* tables are merged before loading details, because SetDefaultValues and the
             // grids use them.
             MergeMetaDaten();
@@ -230,9 +233,10 @@ namespace ValnoVio.eCLib.Reminder {
         /// <param name="FK_Objekt">ID des Zertifizierungsprozesses</param>
         /// <param name="objectType">Typ des Objekts</param>
         public void GetDatenReminderItem(string eventCode, Guid? FK_Objekt, string objectType) {
-            // A row for this FK_Objekt is treated as already loaded, whatever the event code. When
-            // FK_Objekt is null, the filter compares against an empty string.
-            if (DsDaten.Tables["NotificationEvent"] != null && DsDaten.Tables["NotificationEvent"].Select("FK_Objekt = '" + FK_Objekt + "'").Length > 0) { return; }
+            // The item is treated as already loaded when this event code was loaded for this
+            // FK_Objekt and rows for the object exist. A null FK_Objekt is filtered with is null.
+            string itemKey = eventCode + "|" + FK_Objekt;
+            if (DsDaten.Tables["NotificationEvent"] != null && loadedItemList.Contains(itemKey) && DsDaten.Tables["NotificationEvent"].Select(FK_Objekt.HasValue ? "FK_Objekt = '" + FK_Objekt.Value + "'" : "FK_Objekt is null").Length > 0) { return; }
             IDataAccessLayerBase.IDataAccessObject oDA = getDataAccessObject("NotificationEventSettingsItem");
             DataTable dt = oDA.GetDaten(eventCode, FK_Objekt.HasValue ? FK_Objekt.ToString() : null, objectType);
             dt.TableName = "NotificationEvent";
@@ -244,6 +248,7 @@ namespace ValnoVio.eCLib.Reminder {
             } else {
                 GetDatenReminderDetails(Guid.Empty);
             }
+            loadedItemList.Add(itemKey);
         }
 
         private void MergeMetaDaten() {
@@ -529,7 +534,7 @@ namespace ValnoVio.eCLib.Reminder {
             }
             // AcceptChanges makes the computed counts and the loaded rows count as unchanged, so
             // UpdateQueue only writes real edits.
-            DsDaten.AcceptChanges();
+            DsDaten.Tables["NotificationQueue"].AcceptChanges();
         }
 
         /// <summary>
