@@ -4,15 +4,23 @@ using System.Data.SqlClient;
 using System.Linq;
 using BusinessLayerBase;
 using BusinessLayerBase.Authentication;
+using DataAccessLayerBase;
 using IDataAccessLayerBase;
 using Midetec.Core.Diagnostics;
 using Midetec.eCLib;
+using Midetec.eCLib.FelderKulturen;
+using Midetec.eCLib.FenleVex.ImportProduct;
+using Midetec.eCLib.MandantenVerwaltung;
+using Midetec.eCLib.OptionsFormulare;
 using Midetec.eCLib.QMHandbuch;
 using Midetec.eCLib.Quotation;
+using Midetec.eCLib.Rollen;
 using Midetec.eCLib.SCM;
 using Midetec.eCLib.SelfAssessment;
 using Midetec.eCLib.SupplierManagement;
 using ValnoVio.eCLib.CO2;
+using ValnoVio.eCLib.Exchange;
+using ValnoVio.eCLib.MSC;
 using Xunit;
 
 namespace Tests.ECLibSub
@@ -103,6 +111,325 @@ namespace Tests.ECLibSub
         public void Data_service_is_loaded_from_its_stored_configuration()
         {
             Assert.Equal("exec eCert_DataServices@Sel", LastCall(() => ValnoVio.eCLib.DataServices.DataService.LoadService(Guid.NewGuid())));
+        }
+
+        [Fact]
+        public void Filtering_fields_by_crop_keeps_pending_edits_and_passes_crops_without_a_name()
+        {
+            LookupsLoaded<FelderKulturenLibObjects>();
+            LookupsLoaded<FelderKulturen>();
+            var lib = new FelderKulturenLibObjects { objFelderKulturen = new FelderKulturen() };
+            DataTable fields = lib.objFelderKulturen.DsDaten.Tables.Add("FelderKulturenFeldstuecke");
+            fields.Columns.Add("PK_FeldstueckZuLandwirt", typeof(Guid));
+            fields.Columns.Add("FeldstueckBezeichnung", typeof(string));
+            fields.Columns.Add("FeldstueckNummer", typeof(string));
+            DataTable crops = lib.objFelderKulturen.DsDaten.Tables.Add("FelderKulturenFelderSchnellEingabe");
+            crops.Columns.Add("FK_FeldstueckZuLandwirt", typeof(Guid));
+            crops.Columns.Add("Kultur", typeof(string));
+            foreach (var field in new[] { new { Nr = "1", Kultur = "Weizen" }, new { Nr = "2", Kultur = "Winterweizen" }, new { Nr = "3", Kultur = (string)null } })
+            {
+                Guid pk = Guid.NewGuid();
+                fields.Rows.Add(pk, "Acker", field.Nr);
+                crops.Rows.Add(pk, field.Kultur);
+            }
+            lib.objFelderKulturen.DsDaten.AcceptChanges();
+            fields.Rows[0]["FeldstueckBezeichnung"] = "Acker Nord";
+
+            // The same filter applied again (e.g. on a refresh) must not turn its marks into edits.
+            lib.FilterDaten(null, "weizen", DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, 0);
+            lib.FilterDaten(null, "weizen", DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, 0);
+
+            Assert.Equal(new[] { "1", "2" }, fields.DefaultView.Cast<DataRowView>().Select(r => (string)r["FeldstueckNummer"]).ToArray());
+            Assert.Equal(new[] { DataRowState.Modified, DataRowState.Unchanged, DataRowState.Unchanged }, fields.Rows.Cast<DataRow>().Select(r => r.RowState).ToArray());
+        }
+
+        [Fact]
+        public void A_crop_row_without_its_use_flags_gives_the_filter_for_main_use_false()
+        {
+            var dt = new DataTable("FelderKulturenFelderSchnellEingabe");
+            dt.Columns.Add("PK_FlaechenNutzungZuFeldStueck", typeof(Guid));
+            foreach (string c in new[] { "FK_Sorte", "fk_kultur" })
+                dt.Columns.Add(c, typeof(Guid));
+            foreach (string c in new[] { "fk_zone", "fk_einheitPrognose" })
+                dt.Columns.Add(c, typeof(int));
+            foreach (string c in new[] { "hauptnutzung", "sonstigenutzung" })
+                dt.Columns.Add(c, typeof(bool));
+            dt.PrimaryKey = new[] { dt.Columns[0] };
+            Guid pk = Guid.NewGuid(), kultur = Guid.NewGuid();
+            dt.Rows.Add(pk, DBNull.Value, kultur, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value);
+
+            string filter = new FeldstueckSchnelleingabeRow(dt, pk).BuildKulturenFlaechennutzungFilter().ToString();
+
+            Assert.Contains("and fk_kultur = '" + kultur + "' and (fk_zone is null or  fk_zone = 0) and HauptNutzung = false and SonstigeNutzung = false ", filter);
+        }
+
+        class Season : ImportProduct
+        {
+            public Season() : base(new ImportProduktInfo()) { }
+            public void Loaded(DataSet ds) { DsMeta = ds; }
+        }
+
+        [Fact]
+        public void A_transaction_booked_during_the_last_day_of_a_season_lies_in_that_season()
+        {
+            LookupsLoaded<Season>();
+            var import = new Season();
+            var meta = new DataSet();
+            DataTable seasons = meta.Tables.Add("hilKonZertSaison");
+            seasons.Columns.Add("PK_KonZertSaison", typeof(Guid));
+            seasons.Columns.Add("Von", typeof(DateTime));
+            seasons.Columns.Add("Bis", typeof(DateTime));
+            seasons.Columns.Add("CertificationDenorm", typeof(bool));
+            seasons.Rows.Add(Guid.NewGuid(), new DateTime(2024, 1, 1), new DateTime(2024, 12, 31), true);
+            import.Loaded(meta);
+            DataTable transaction = import.DsDaten.Tables.Add(ImportProduct._ImportProduct);
+            transaction.Columns.Add("BookingDate", typeof(DateTime));
+            // A new transaction is booked with the current time of day.
+            transaction.Rows.Add(new DateTime(2024, 12, 31, 14, 30, 0));
+
+            Assert.True(import.CheckTimestampForSeasonIsValid());
+        }
+
+        /// <summary>Serves two finance imports and keeps the keys of the import rows deleted at the save.</summary>
+        class FinanceImportStore : DataAccessLayerBase.DataAccessBaseObject
+        {
+            public static readonly Guid First = Guid.NewGuid(), Second = Guid.NewGuid();
+            readonly string name;
+            readonly System.Collections.Generic.List<Guid> deleted;
+            public FinanceImportStore(string name, System.Collections.Generic.List<Guid> deleted) { this.name = name; this.deleted = deleted; }
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable(name);
+                dt.Columns.Add("PK_FinanceImport", typeof(Guid));
+                if (name == "FinanceImportKey")
+                {
+                    dt.PrimaryKey = new[] { dt.Columns[0] };
+                    dt.Rows.Add(First);
+                    dt.Rows.Add(Second);
+                }
+                dt.AcceptChanges();   // as loaded from the database
+                return dt;
+            }
+            public override void Update(DataTable daten)
+            {
+                foreach (DataRow r in daten.Rows)
+                    if (r.RowState == DataRowState.Deleted)
+                        deleted.Add((Guid)r["PK_FinanceImport", DataRowVersion.Original]);
+            }
+        }
+
+        class FinanceImports : Midetec.eCLib.FinanceImport.FinanceImportData
+        {
+            public readonly System.Collections.Generic.List<Guid> Deleted = new System.Collections.Generic.List<Guid>();
+            protected override IDataAccessObject getDataAccessObject(string name) { return new FinanceImportStore(name, Deleted); }
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new FinanceImportStore(name, Deleted); }
+        }
+
+        [Fact]
+        public void Deleting_a_finance_import_deletes_only_that_import()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            LookupsLoaded<FinanceImports>();
+            var imports = new FinanceImports();
+            imports.GetDaten(new string[0]);
+
+            imports.DeleteFinanceImportData(FinanceImportStore.First);
+
+            Assert.Equal(new[] { FinanceImportStore.First }, imports.Deleted.ToArray());
+        }
+
+        /// <summary>Answers every load with the rows of a module or a client table as stored; unit types and factors have none.</summary>
+        class StoredDao : DataAccessBaseObject
+        {
+            readonly string name;
+            public StoredDao(string name) { this.name = name; }
+            public override DataTable GetDaten(params string[] param) { return GetDaten(param, name); }
+            public override DataTable GetDaten(string[] param, string tableName)
+            {
+                var dt = new DataTable(tableName);
+                dt.Columns.Add("FK_Module", typeof(Guid));
+                dt.Columns.Add("FK_EinheitArt", typeof(int));
+                dt.Columns.Add("PK_Client", typeof(int));
+                dt.Columns.Add("Name", typeof(string));
+                dt.Columns.Add("Selected", typeof(bool));
+                dt.Columns.Add("RechnungsMandant", typeof(bool));
+                if (tableName.StartsWith("ClientToMandantTable"))
+                    for (int i = 1; i <= 3; i++)
+                        dt.Rows.Add(null, null, i, "Mandant " + i, i == 3, true);
+                return dt;
+            }
+        }
+
+        class StoredUnits : EinheitFaktorZuModul
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new StoredDao(name); }
+        }
+
+        class StoredClientTables : ClientToMandantTable
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new StoredDao(name); }
+        }
+
+        [Fact]
+        public void Module_without_unit_types_shows_no_unit_type_and_no_factors_while_another_module_is_loaded()
+        {
+            LookupsLoaded<StoredUnits>();
+            var units = new StoredUnits();
+            var arten = new DataTable(EinheitFaktorZuModul.STR_EinheitArtZuModul);
+            arten.Columns.Add("FK_Module", typeof(Guid));
+            arten.Columns.Add("FK_EinheitArt", typeof(int));
+            arten.Rows.Add(Guid.NewGuid(), 1);
+            units.DsDaten.Tables.Add(arten);
+
+            DataTable shown = units.setToModul(Guid.NewGuid());
+
+            Assert.Equal(0, shown.DefaultView.Count);
+            Assert.Equal(0, units.DtEinheitFaktorZuModul.DefaultView.Count);
+        }
+
+        [Fact]
+        public void Switching_the_client_table_keeps_every_client_selected_in_the_previous_one()
+        {
+            LookupsLoaded<StoredClientTables>();
+            var clients = new StoredClientTables();
+            clients.GetDaten(Guid.NewGuid(), "Alt", false);
+            foreach (DataRow row in clients.DtClientToMandantTable.Rows)
+                row["Selected"] = (int)row["PK_Client"] < 3;
+
+            bool keep = true;
+            clients.GetDaten(Guid.NewGuid(), "Neu", false, ref keep, "Alt");
+
+            Assert.True(keep);
+            Assert.Equal(new[] { 1, 2 }, clients.DtClientToMandantTable.Select("Selected = true").Select(r => (int)r["PK_Client"]).OrderBy(k => k).ToArray());
+        }
+
+        [Fact]
+        public void Job_description_deletes_and_saves_the_selected_version()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            LookupsLoaded<Stellenbeschreibung>();
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            DBConnectionInfo.SetConnection(DBConnectionInfo.DefaultDBConnection);
+            var ds = new DataSet();
+            DataTable dt = ds.Tables.Add(Stellenbeschreibung.STELLENBESCHREIBUNG);
+            dt.Columns.Add("FK_Position", typeof(int)); dt.Columns.Add("Version", typeof(string));
+            dt.Rows.Add(4, "2.0.0"); dt.Rows.Add(7, "2.1.0");
+            dt.AcceptChanges();
+            var stelle = new Stellenbeschreibung(ds) { position = 1 };   // the newer version is selected
+
+            // No SQL Server here: the transaction of the save fails after the row was marked.
+            Assert.Throws<SqlException>(() => stelle.DeleteRow());
+
+            Assert.Equal(DataRowState.Unchanged, dt.Rows[0].RowState);
+            Assert.Equal(DataRowState.Deleted, dt.Rows[1].RowState);
+        }
+
+        [Fact]
+        public void File_manager_form_search_takes_a_text_with_an_apostrophe()
+        {
+            LookupsLoaded<FilemanagerFormRollen>();
+            var rollen = new FilemanagerFormRollen();
+            DataTable dt = rollen.DsDaten.Tables.Add(FilemanagerFormRollen._FilemanagerFormUser);
+            dt.Columns.Add("FilemangerFormKey"); dt.Columns.Add("FilemangerFormKeyOriginal"); dt.Columns.Add("PlaceForm");
+            dt.Rows.Add("Farmer's documents", "Betrieb", "Kunde");
+            dt.Rows.Add("Audit", "Audit", "Kontrolle");
+
+            rollen.filterFilemanagerFormUser("farmer's");
+
+            Assert.Equal("Farmer's documents", Assert.Single(dt.DefaultView.Cast<DataRowView>())["FilemangerFormKey"]);
+        }
+
+        [Fact]
+        public void Product_search_text_shows_only_rows_of_the_shown_master_data_types()
+        {
+            LookupsLoaded<SCMHinzufuegen>();
+            var add = new SCMHinzufuegen();
+            add.GetMetaDaten();
+            add.DsDaten.Tables["hilCategorySwitch"].Rows[0]["showTierstamm"] = false;
+            var dt = add.DsDaten.Tables.Add(SCMHinzufuegen._SCMProduktsuche);
+            foreach (string c in new[] { "BezeichnungZertGruppe", "BezeichnungKategorie", "SachBezeichnung" })
+                dt.Columns.Add(c);
+            foreach (string c in new[] { "FK_StammdatenTyp", "Add", "Sort" })
+                dt.Columns.Add(c, typeof(int));
+            dt.Columns.Add("FilterOK", typeof(bool));
+            DataRow product = dt.Rows.Add("Bio", "Obst", "Apfel", SCMHinzufuegen._ProduktstammST, 0, 1, true);
+            DataRow animal = dt.Rows.Add("Bio", "Rinder", "Kuh", SCMHinzufuegen._TierstammST, 0, 2, true);
+
+            add.FilterDaten("Bio");
+
+            Assert.True((bool)product["FilterOK"]);
+            Assert.False((bool)animal["FilterOK"]);
+        }
+
+        [Fact]
+        public void Fishing_operator_moved_to_a_new_key_still_inserts_added_and_deletes_removed_catching_details()
+        {
+            LookupsLoaded<FishingOperator>();
+            var op = new FishingOperator();
+            Guid old = Guid.NewGuid(), pk = Guid.NewGuid();
+            var head = op.DsDaten.Tables.Add("FishingOperator");
+            head.Columns.Add("PK_Person", typeof(Guid));
+            head.Rows.Add(old);
+            var details = op.DsDaten.Tables.Add("FishingOperatorCatchingDetail");
+            details.Columns.Add("PK_FishingOperatorCatchingDetail", typeof(Guid));
+            details.Columns.Add("FK_Person", typeof(Guid));
+            DataRow kept = details.Rows.Add(Guid.NewGuid(), old);
+            DataRow removed = details.Rows.Add(Guid.NewGuid(), old);
+            op.DsDaten.AcceptChanges();
+            removed.Delete();
+            DataRow added = details.Rows.Add(Guid.NewGuid(), old);
+
+            op.PK_FishingOp = pk;
+
+            Assert.Equal(DataRowState.Added, added.RowState);
+            Assert.Equal(pk, added["FK_Person"]);
+            Assert.Equal(DataRowState.Deleted, removed.RowState);
+            Assert.Equal(DataRowState.Modified, kept.RowState);
+            Assert.Equal(pk, kept["FK_Person"]);
+        }
+
+        /// <summary>Answers every load with an empty table of the Exchange profile or item schema.</summary>
+        class ExchangeDao : DataAccessBaseObject
+        {
+            readonly string name;
+            public ExchangeDao(string name) { this.name = name; }
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable(name);
+                if (name == "ExchangeSyncItems")
+                {
+                    dt.Columns.Add("PK_ExchangeSyncItems", typeof(Guid));
+                    dt.Columns.Add("FK_ExchangeSyncSetting", typeof(Guid));
+                    return dt;
+                }
+                dt.Columns.Add("PK_ExchangeSyncSetting", typeof(Guid));
+                dt.Columns.Add("FK_Person", typeof(Guid));
+                dt.Columns.Add("Enabled", typeof(bool));
+                dt.Columns.Add("SyncInterval", typeof(int));
+                foreach (string c in new[] { "Username", "Password", "PasswordEdit", "Domain" })
+                    dt.Columns.Add(c, typeof(string));
+                return dt;
+            }
+        }
+
+        class ExchangeSettingsOfNewUser : ExchangeSyncSetting
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new ExchangeDao(name); }
+        }
+
+        [Fact]
+        public void Exchange_profile_created_on_first_load_gets_its_items_and_can_be_made_active()
+        {
+            LookupsLoaded<ExchangeSettingsOfNewUser>();
+            var settings = new ExchangeSettingsOfNewUser();
+            Guid person = Guid.NewGuid();
+
+            settings.GetDaten(person, true);
+            settings.SetActiveProfile(person);
+
+            Assert.Equal(settings.DsDaten.Tables["ExchangeSyncSetting"].Rows[0]["PK_ExchangeSyncSetting"],
+                settings.DsDaten.Tables["ExchangeSyncItems"].Columns["FK_ExchangeSyncSetting"].DefaultValue);
         }
     }
 }

@@ -303,5 +303,70 @@ namespace Tests.ECLibSub
             }
             Assert.Equal("exec eCert_CheckDocument@Sel", Midetec.Core.Diagnostics.RuntimeTracing.GetDbCalls().Last().SqlCall);
         }
+
+        /// <summary>The filter store; the saves reach no database.</summary>
+        class FilterStore : DataAccessLayerBase.DataAccessBaseObject
+        {
+            public override void Update(DataTable daten) { }
+        }
+
+        class StoredFilters : FilterData
+        {
+            protected override IDataAccessLayerBase.IDataAccessObject getDataAccessObject(string name, bool t1) { return new FilterStore(); }
+        }
+
+        [Fact]
+        public void Deleting_a_copy_of_a_filter_keeps_the_items_of_its_original()
+        {
+            IDataAccessLayerBase.ApplicationSettings.IsDesignMode = false;
+            MetadatenBroker.CheckMetadaten(typeof(StoredFilters).FullName);   // its lookups count as loaded
+            var data = new StoredFilters();
+            DataTable instances = data.DsDaten.Tables.Add(FilterData.STR_FilterInstance);
+            instances.Columns.Add("PK_FilterInstance", typeof(Guid)); instances.Columns.Add("FK_FilterInstanceOrig", typeof(Guid));
+            instances.PrimaryKey = new[] { instances.Columns[0] };
+            DataTable items = data.DsDaten.Tables.Add(FilterData.STR_FilterInstanceItem);
+            items.Columns.Add("PK_FilterInstanceItem", typeof(Guid)); items.Columns.Add("FK_FilterInstance", typeof(Guid));
+            items.PrimaryKey = new[] { items.Columns[0] };
+            Guid original = Guid.NewGuid(), copy = Guid.NewGuid(), item = Guid.NewGuid();
+            instances.Rows.Add(original, DBNull.Value);
+            DataRow copyRow = instances.Rows.Add(copy, original);
+            DataRow itemRow = items.Rows.Add(item, original);
+            data.DsDaten.AcceptChanges();
+
+            // As GetFilterInstance loads a copy: its items are those of the original.
+            var template = new FilterTemplate();
+            template.AddItem(new FilterTemplateItem { FilterDefinitionID = new Guid("4A0FEBBA-3A7B-4E36-9D2C-894E792A045F"), Key = "Name" });
+            var instance = new FilterInstance(template) { ID = copy, IDOrigin = original };
+            instance.Items[0].ID = item;
+
+            new FilterFactory().DeleteFilterInstance(instance, data);
+
+            Assert.Equal(DataRowState.Deleted, copyRow.RowState);
+            Assert.Equal(DataRowState.Unchanged, itemRow.RowState);
+        }
+
+        [Fact]
+        public void Timer_service_runs_a_daily_job_in_the_first_check_after_midnight()
+        {
+            var mgr = new TimerManager((DataRow dr, out string msg) => { msg = ""; return true; });
+            // Neither times nor an interval: the job runs once a day at 00:00.
+            mgr.LoadJobs(OneJob((int)BL_TimerService.JobType.DefaultJob, null), null);
+
+            Assert.Equal(1, mgr.RunDueJobs(DateTime.Today.AddSeconds(20)));
+        }
+
+        [Fact]
+        public void Rest_data_json_of_a_table_escapes_quotes_and_writes_key_columns()
+        {
+            var dt = new DataTable("Betrieb");
+            dt.Columns.Add("PK_Person", typeof(Guid)); dt.Columns.Add("Name", typeof(string));
+            Guid pk = Guid.NewGuid();
+            dt.Rows.Add(pk, "Hof \"Sonnenschein\"");
+
+            var json = Newtonsoft.Json.Linq.JObject.Parse(Midetec.eCLib.Reminder.RestDataJob.DataTableToJson.ToJson(dt));
+
+            Assert.Equal(pk.ToString(), (string)json["Betrieb"][0]["PK_Person"]);
+            Assert.Equal("Hof \"Sonnenschein\"", (string)json["Betrieb"][0]["Name"]);
+        }
     }
 }

@@ -93,5 +93,19 @@ namespace Tests.ECLibSub
                 Guid.NewGuid(), Guid.NewGuid(), DateTime.MinValue, false, "", 0, false, DateTime.Now), out failure));
             Assert.Contains("Midetec.eCDal.KonZertAuftrag.GetDaten", failure.StackTrace);
         }
+
+        [Fact]
+        public void Saving_a_query_with_an_order_without_key_fails_before_its_saved_items_are_cleared()
+        {
+            Login(typeof(KontrollEinteilungAbfrage));
+            var orders = new DataTable();
+            orders.Columns.Add("PK_KonzertSammelauftrag", typeof(Guid));
+            orders.Rows.Add(Guid.NewGuid());
+            orders.Rows.Add(DBNull.Value);
+            var abfrage = new KontrollEinteilungAbfrage();
+
+            // The clear would be the first call to the database, which fails here with a SqlException.
+            Assert.Throws<InvalidCastException>(() => abfrage.SaveQuery(Guid.NewGuid(), orders.Select()));
+        }
     }
 }

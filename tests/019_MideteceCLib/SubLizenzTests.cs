@@ -56,5 +56,28 @@ namespace Tests.ECLibSub
             Assert.Equal(33.33m, ProduktUmsatzDeklaration.Umrechnen(100m, 3m, 1m, 2, out rd));
             Assert.Equal(100m, ProduktUmsatzDeklaration.Umrechnen(100m, 0m, 1m, 2, out rd));
         }
+
+        [Fact]
+        public void Minimum_fee_from_settled_invoices_enters_the_final_invoice_in_declaration_and_base_currency()
+        {
+            DataTable dt = Table("DeklarationBuchKurs", "BuchkursVerr", "TieredRelevantTurnover", "TieredRelevantLicenseFee", "TieredDiscount",
+                "TieredDiscountFull", "TieredDiscountOther", "PaymentProzent", "PaymentWert", "PaymentWaehrungISO",
+                "Gutschrift", "SummeAkonto", "SummeAkontoVerr", "SummeAkontoRD");
+            dt.Columns.Add("FK_UmsatzDeklarationPayment", typeof(int));
+            DataRow drUmsatz = dt.Rows.Add(1.25m, 0.8m, null, null, null, null, null, null, null, null, null, null, null, null);
+            var produkte = new List<ProduktCalc> { Produkt(10000m, 2.5m, 0m) };
+            produkte.ForEach(p => p.calcValues(1.25m, 0.8m));
+            var posten = new AbsatzPostenCalc(null).AddValues(produkte);
+            DataTable rechnungen = Table("Rechnungsbetrag", "VerrWaehrung");
+            rechnungen.Rows.Add(40m, null);
+            var threshold = new MindestUmsatzCalc(null);
+            threshold.SetThresholdValues(0m, threshold.RechnungenNegativAusweisen(rechnungen.Select()), 1.25m, 0.8m);
+
+            var calc = new UmsatzDeklarationCalc(drUmsatz).calcValues(drUmsatz, new List<AbsatzPostenCalc> { posten }, null, threshold, null, new AbsatzPostenCalc(null));
+
+            Assert.Equal(187.5m, calc.SchlussRe);                // 250 - 62.50 (40 invoiced at 0.8, taken to 1.25)
+            Assert.Equal(150m, calc.SchlussReBasis);             // 200 - 50
+            Assert.Equal(120m, calc.SchlussReVerr);              // 160 - 40
+        }
     }
 }

@@ -459,5 +459,231 @@ namespace Tests.ECLibTop
 
             Assert.Single(admin.DsDaten.Tables["ClipBoardItemsZuClipBoardTypes"].Rows);
         }
+
+        [Fact]
+        public void A_missing_import_file_is_reported_as_an_error_row_and_the_read_goes_on()
+        {
+            var import = Bo<FileImportSELROREL>();
+            DataTable definitions = import.DsDaten.Tables.Add("FileImportSuche");
+            definitions.Columns.Add("PK_FileImport", typeof(Guid));
+            definitions.Columns.Add("MultiImportMaster", typeof(bool));
+            definitions.Columns.Add("FileDatenTableName", typeof(string));
+            definitions.Columns.Add("Pfad", typeof(string));
+            definitions.Columns.Add("SheetName", typeof(string));
+            string missing = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".txt");
+            definitions.Rows.Add(Guid.NewGuid(), false, "ImportSEL", missing, "SEL");
+            definitions.Rows.Add(Guid.NewGuid(), false, "ImportROREL", missing, "ROREL");
+
+            import.ReadAllGemBoxFiles(Guid.NewGuid());
+
+            Assert.Equal(new[] { "SEL", "ROREL" }, import.Error.Rows.Cast<DataRow>().Select(r => (string)r["File"]).ToArray());
+        }
+
+        /// <summary>Fails the save as the database does when it refuses a row.</summary>
+        class RefusedSave : DataAccessBaseObject
+        {
+            public override void Update(DataTable daten) { throw new DBConcurrencyException("Gesuch"); }
+        }
+
+        class Request : Gesuch
+        {
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new RefusedSave(); }
+        }
+
+        [Fact]
+        public void A_request_whose_save_fails_reports_the_failure()
+        {
+            var request = Bo<Request>();
+            request.DsDaten.Tables.Add("Gesuch");
+
+            Assert.Throws<DBConcurrencyException>(() => request.Update());
+        }
+
+        [Fact]
+        public void Searching_the_pages_of_a_group_for_a_percent_finds_that_text()
+        {
+            var gruppe = Bo<Gruppe>();
+            DataTable dt = gruppe.DsDaten.Tables.Add("GruppeZuPageZuContext");
+            foreach (string c in new[] { "ParentMenue", "MenuName", "PageName", "PageTitle" })
+                dt.Columns.Add(c, typeof(string));
+            dt.Rows.Add("Zertifikate", "Bio-Anteil", "Anteil.aspx", "Anteil 50% Bio");
+            dt.Rows.Add("Zertifikate", "Anteil", "Anteil2.aspx", "Anteil 50 Bio");
+
+            gruppe.FilterGruppeZuPageZuContext("50% Bio");
+
+            Assert.Equal(new[] { "Anteil.aspx" }, dt.DefaultView.Cast<DataRowView>().Select(r => (string)r["PageName"]).ToArray());
+        }
+
+        /// <summary>Serves an empty store of grid settings and keeps the state of each setting row that reaches the save.</summary>
+        class GridSettingsStore : DataAccessBaseObject
+        {
+            readonly string name;
+            readonly List<DataRowState> saved;
+            public GridSettingsStore(string name, List<DataRowState> saved) { this.name = name; this.saved = saved; }
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable(name);
+                if (name == "GridEinstellung")
+                {
+                    dt.Columns.Add("PK_GridEinstellung", typeof(Guid));
+                    dt.Columns.Add("FK_Person", typeof(Guid));
+                    dt.Columns.Add("FK_GridEinstellungRef", typeof(Guid));
+                    dt.Columns.Add("Grid", typeof(string));
+                    dt.Columns.Add("Name", typeof(string));
+                    foreach (string c in new[] { "UserDefault", "ProgDefault", "IsPublic", "Temp", "SaveGroup", "SaveSort", "SaveFilter", "Collapsed" })
+                        dt.Columns.Add(c, typeof(bool));
+                    dt.Columns.Add("UltraGrid", typeof(byte[]));
+                }
+                else
+                {
+                    dt.Columns.Add("PK_GridSpalten", typeof(Guid));
+                    dt.Columns.Add("FK_GridEinstellung", typeof(Guid));
+                    dt.Columns.Add("Spalte", typeof(string));
+                    dt.Columns.Add("Visible", typeof(bool));
+                    dt.Columns.Add("Position", typeof(int));
+                    dt.Columns.Add("Size", typeof(int));
+                    dt.Columns.Add("Sort", typeof(string));
+                }
+                dt.PrimaryKey = new[] { dt.Columns[0] };
+                return dt;
+            }
+            public override void Update(DataTable daten)
+            {
+                if (daten.TableName == "GridEinstellung")
+                    foreach (DataRow r in daten.Rows)
+                        saved.Add(r.RowState);
+            }
+        }
+
+        class GridSettings : GridEinstellung
+        {
+            public readonly List<DataRowState> Saved = new List<DataRowState>();
+            protected override IDataAccessObject getDataAccessObject(string name) { return new GridSettingsStore(name, Saved); }
+        }
+
+        [Fact]
+        public void A_new_grid_setting_of_a_user_is_saved_as_a_new_row()
+        {
+            var settings = Bo<GridSettings>();
+            settings.GetDaten(null);
+            DataTable cols = settings.DsDaten.Tables["GridSpalten"].Clone();
+            cols.Rows.Add(Guid.NewGuid(), Guid.Empty, "Name", true, 0, 120, "");
+
+            settings.SaveUserGridEinstellung(Guid.Empty, "Betriebe", cols, false, false, "Meine Ansicht",
+                false, false, false, false, null, null, false);
+
+            Assert.Equal(new[] { DataRowState.Added }, settings.Saved.ToArray());
+        }
+
+        /// <summary>Answers with the contacts of the person asked for: none yet.</summary>
+        class ContactsDao : DataAccessBaseObject
+        {
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable("Kontakte");
+                dt.Columns.Add("PK_Kontakt", typeof(Guid));
+                dt.Columns.Add("FK_Person", typeof(Guid));
+                dt.Columns.Add("FK_ST", typeof(int));
+                dt.Columns.Add("Kontakte", typeof(string));
+                dt.Columns.Add("Public", typeof(bool));
+                dt.PrimaryKey = new[] { dt.Columns[0] };
+                return dt;
+            }
+        }
+
+        class Contacts : Kontakte
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new ContactsDao(); }
+        }
+
+        /// <summary>The system settings as loaded from a database that sets none of them.</summary>
+        static void NoSettingsSet()
+        {
+            typeof(SystemEinstellungen).GetField("isLoaded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(BusinessBaseObject.Ticket.SysEinstellungen, true);
+        }
+
+        [Fact]
+        public void A_contact_is_added_to_the_contacts_loaded_for_the_person()
+        {
+            Login(typeof(Contacts));
+            NoSettingsSet();
+            var contacts = new Contacts();
+            var person = Guid.NewGuid();
+            contacts.GetDaten(person);
+
+            Guid pk = contacts.NewRow(person);
+
+            DataRow row = contacts.DsDaten.Tables[Kontakte._KontaktDaten].Rows.Find(pk);
+            Assert.Equal(person, (Guid)row["FK_Person"]);
+        }
+
+        /// <summary>Keeps the values sent for the orders of the quick entry; every load answers with no rows.</summary>
+        class QuickEntryDao : DataAccessBaseObject
+        {
+            readonly string name;
+            readonly List<string> sent;
+            public QuickEntryDao(string name, List<string> sent) { this.name = name; this.sent = sent; }
+            public override DataTable GetDaten(params string[] param)
+            {
+                if (name == "KontrollenSchnellerfassung")
+                    sent.AddRange(param);
+                var dt = new DataTable(name);
+                dt.Columns.Add("PK", typeof(Guid));
+                dt.Columns.Add("Name", typeof(string));
+                return dt;
+            }
+        }
+
+        class QuickEntry : KontrollenSchnellerfassung
+        {
+            public readonly List<string> Sent = new List<string>();
+            protected override IDataAccessObject getDataAccessObject(string name) { return new QuickEntryDao(name, Sent); }
+        }
+
+        [Fact]
+        public void Quick_entry_of_an_order_sends_its_certification_order_and_its_application_each_in_its_own_place()
+        {
+            Login(typeof(QuickEntry));
+            NoSettingsSet();
+            var entry = new QuickEntry();
+            entry.setKDLs(new[] { Guid.NewGuid().ToString() });
+            Guid[] keys = { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() };
+
+            entry.GetDaten(keys[0], keys[1], keys[2], keys[3], keys[4]);
+
+            Assert.Equal(keys.Select(k => k.ToString()).ToArray(), entry.Sent.ToArray());
+        }
+
+        /// <summary>Finds the order of any inspection number or barcode.</summary>
+        class ScanDao : DataAccessBaseObject
+        {
+            readonly Guid order;
+            public ScanDao(Guid order) { this.order = order; }
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable("KzaZuStandortSuche");
+                dt.Columns.Add("FK_KonZertSammelauftrag", typeof(Guid));
+                dt.Rows.Add(order);
+                return dt;
+            }
+        }
+
+        class Scanner : KzaZuStandort
+        {
+            public readonly Guid Order = Guid.NewGuid();
+            protected override IDataAccessObject getDataAccessObject(string name) { return new ScanDao(Order); }
+        }
+
+        [Fact]
+        public void The_first_scan_of_an_order_enters_it_in_the_scan_list_and_a_second_scan_finds_it_there()
+        {
+            Login(typeof(Scanner));
+            var scanner = new Scanner();
+
+            Assert.Equal(ScanStatus.OK, scanner.GetDatenKzaZuStandortByInspectionNumber("4711"));
+            Assert.Equal(ScanStatus.SchonVorhanden, scanner.GetDatenKzaZuStandortByPK(scanner.Order.ToString()));
+            Assert.Single(scanner.DsDaten.Tables["KzaZuStandortSuche"].Rows);
+        }
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.IO;
 using System.Linq;
 using BusinessLayerBase;
 using BusinessLayerBase.Authentication;
@@ -225,6 +227,324 @@ namespace Tests.ECLibTop
             Assert.False(auto.HasVerantwortlichkeit(rule, resp));
             auto.AddVerantwortlichkeit(rule, resp, "QS");
             Assert.True(auto.HasVerantwortlichkeit(rule, resp));
+        }
+
+        /// <summary>Answers every load with a copy of the rows stored in the database.</summary>
+        class StoredRowsDao : DataAccessBaseObject
+        {
+            readonly DataTable stored;
+            public StoredRowsDao(DataTable stored) { this.stored = stored; }
+            public override DataTable GetDaten(params string[] param) { return stored.Copy(); }
+        }
+
+        class ObjektWithStoredRoles : Objekt
+        {
+            public DataTable Stored;
+            protected override IDataAccessObject getDataAccessObject(string name) { return new StoredRowsDao(Stored); }
+        }
+
+        [Fact]
+        public void Object_roles_deleted_in_memory_are_not_loaded_back_before_saving()
+        {
+            Login(typeof(ObjektWithStoredRoles));
+            var roles = Table("ObjekteRollen", "PK_ObjekteRollen:g", "FK_Attribute:i", "FK_ModusZuObjekt:g", "FK_Rolle:g");
+            roles.PrimaryKey = new[] { roles.Columns[0] };
+            roles.Rows.Add(Guid.NewGuid(), 5, null, Guid.NewGuid());
+            roles.AcceptChanges();
+            var objekt = new ObjektWithStoredRoles { Stored = roles.Copy() };
+            objekt.DsDaten.Tables.Add(roles);
+
+            roles.Rows[0].Delete();
+            objekt.EnsureObjektRollenLoaded(1, 5, Guid.Empty, "Edit");
+
+            Assert.Empty(roles.Select("FK_Attribute = 5"));
+            Assert.Equal(DataRowState.Deleted, roles.Rows[0].RowState);
+        }
+
+        [Fact]
+        public void A_new_log_file_holds_only_the_new_text()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "eclib-log-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+
+            LogFile.WriteLogFile("erster Lauf", folder, ".sql");
+            FileInfo log = LogFile.WriteLogFile("zweiter Lauf", folder, ".sql");
+
+            Assert.Equal("zweiter Lauf", File.ReadAllText(log.FullName).TrimEnd());
+        }
+
+        /// <summary>Answers every load with a copy of the given table.</summary>
+        class TableDao : DataAccessBaseObject
+        {
+            readonly DataTable table;
+            public TableDao(DataTable table) { this.table = table; }
+            public override DataTable GetDaten(params string[] param) { return table.Copy(); }
+            public override DataTable GetDaten() { return table.Copy(); }
+        }
+
+        class SearchFilters : PersonSucheExtendedWeb { }
+
+        [Fact]
+        public void Saved_search_filter_with_an_apostrophe_in_its_name_is_updated_in_place()
+        {
+            Login(typeof(SearchFilters));
+            var search = new SearchFilters();
+            var filters = Table(PersonSucheExtendedWeb.TABLE_NAME, "PK_PersonSucheExtendedWeb:g", "ID", "Temp:b", "Filter", "QuickSearch:b", "FK_User:g");
+            search.DsDaten.Tables.Add(filters);
+
+            Guid pk = search.UpdateFilter("Müller's Höfe", "Ort=Graz");
+            Assert.Equal(pk, search.UpdateFilter("Müller's Höfe", "Ort=Linz"));
+            Assert.Equal("Ort=Linz", filters.Rows.Cast<DataRow>().Single()["Filter"]);
+        }
+
+        class BatchMailFromDatabase : Postsammelausgang
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new TableDao(Table(name, "PK_" + name + ":g")); }
+        }
+
+        [Fact]
+        public void Batch_mail_loads_again_into_the_same_object()
+        {
+            Login(typeof(BatchMailFromDatabase));
+            var batch = new BatchMailFromDatabase();
+            string pk = Guid.NewGuid().ToString();
+
+            batch.GetDaten(new[] { pk });
+            batch.GetDaten(new[] { pk });
+
+            Assert.Equal(new[] { "Organisation", "Postsammelausgaenge", "Postsammelausgang", "PostsammelausgangDokumente" },
+                batch.DsDaten.Tables.Cast<DataTable>().Select(t => t.TableName).OrderBy(n => n, StringComparer.Ordinal));
+        }
+
+        class PrintListInTwoLanguages : PrintReportDocumente
+        {
+            public readonly Guid Variante = Guid.NewGuid();
+            public PrintListInTwoLanguages() : base("de-DE") { }
+            protected override IDataAccessObject getDataAccessObject(string name)
+            {
+                if (name == TBLPRINT)
+                {
+                    var reports = Table(name, "PK_ReportDocumentVariante:g", "Selected:b", "Freigegeben:b");
+                    reports.Rows.Add(Variante, false, true);
+                    return new TableDao(reports);
+                }
+                var sprachen = Table(name, "PK_ReportDocumentVariante:g", "ReportSprache");
+                sprachen.Rows.Add(Variante, "de");
+                sprachen.Rows.Add(Variante, "en");
+                return new TableDao(sprachen);
+            }
+        }
+
+        [Fact]
+        public void Report_print_list_loads_again_with_one_column_per_language()
+        {
+            Login(typeof(PrintListInTwoLanguages));
+            var print = new PrintListInTwoLanguages();
+
+            print.GetDaten(new string[1]);
+            print.GetDaten(new string[1]);
+
+            DataRow row = print.DsDaten.Tables[PrintReportDocumente.TBLPRINT].Rows.Cast<DataRow>().Single();
+            Assert.Equal((int)PrintReportDocumente.CheckState.Checked, row["de"]);
+            Assert.Equal((int)PrintReportDocumente.CheckState.UnChecked, row["en"]);
+            Assert.Equal(true, row["Selected"]);
+        }
+
+        class ParameterList : Parametrisieren
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new TableDao(Table(name, "Name", "Wert")); }
+        }
+
+        [Fact]
+        public void Parameter_list_load_leaves_the_shared_lookups_of_later_screens_alone()
+        {
+            Login(typeof(ParameterList));
+            new ParameterList().GetDaten(new string[0]);
+
+            Assert.False(new ParameterList().DsMetaDaten.Tables.Contains("Parametrisieren"));
+        }
+
+        /// <summary>Keeps, per saved table, whether it was written inside the running transaction.</summary>
+        class SaveLog : DataAccessBaseObject
+        {
+            readonly List<string> log;
+            public SaveLog(List<string> log) { this.log = log; }
+            public override void Update(DataTable daten)
+            {
+                log.Add(daten.TableName + (IsInTransaction ? "" : " (outside)"));
+                if (daten.TableName == STAktionskategorien.AktKatZuMenue)
+                    throw new InvalidOperationException("menu link rejected");
+            }
+        }
+
+        class Kategorien : STAktionskategorien
+        {
+            public readonly List<string> Saved = new List<string>();
+            protected override IDataAccessObject getDataAccessObject(string name) { return getDataAccessObject(name, false); }
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1)
+            {
+                var dao = new SaveLog(Saved);
+                if (t1) dao.Trans = Trans;
+                return dao;
+            }
+        }
+
+        [Fact]
+        public void Action_categories_save_their_links_in_the_one_transaction_and_a_failed_save_is_reported()
+        {
+            Login(typeof(Kategorien));
+            var kat = new Kategorien();
+            foreach (string name in new[] { STAktionskategorien.AktKat, "STAktionsKategorienZuAktionen", "AktionsKatZuAktionZuModule", "AktionsKatZuAktionZuRolle", STAktionskategorien.AktKatZuMenue })
+                kat.DsDaten.Tables.Add(name);
+
+            Assert.Throws<InvalidOperationException>(() => kat.Update());
+            Assert.Equal(new[] { STAktionskategorien.AktKat, "STAktionsKategorienZuAktionen", "AktionsKatZuAktionZuModule", "AktionsKatZuAktionZuRolle", STAktionskategorien.AktKatZuMenue }, kat.Saved.ToArray());
+        }
+
+        /// <summary>Answers every load with an empty table of the customer link columns, named after the object.</summary>
+        class CustomerLinkDao : DataAccessBaseObject
+        {
+            readonly string name;
+            public CustomerLinkDao(string name) { this.name = name; }
+            public override DataTable GetDaten(params string[] param)
+            {
+                return Table(name, "FK_Kunde:g", "DatumVon:d", "Art", "FK_User:g", "TimeStamp:d", "Del:i", "StallNr", "MaxPlaetze:i");
+            }
+        }
+
+        class Stallsysteme : StallsystemeZuKunde
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new CustomerLinkDao(name); }
+        }
+
+        class Bruetereien : BruetereienZuKunde
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new CustomerLinkDao(name); }
+        }
+
+        [Fact]
+        public void Links_added_after_opening_another_customer_belong_to_that_customer()
+        {
+            Login(typeof(Stallsysteme), typeof(Bruetereien));
+            Guid first = Guid.NewGuid(), second = Guid.NewGuid();
+
+            var stalls = new Stallsysteme();
+            stalls.GetDaten(first.ToString(), "CnpEi");
+            stalls.GetDaten(second.ToString(), "CnpJunghennen");
+            DataRow stall = stalls.DsDaten.Tables["StallsystemeZuKunde"].NewRow();
+            Assert.Equal(second, stall["FK_Kunde"]);
+            Assert.Equal("CnpJunghennen", stall["Art"]);
+
+            var hatcheries = new Bruetereien();
+            hatcheries.GetDaten(first.ToString());
+            hatcheries.GetDaten(second.ToString());
+            Assert.Equal(second, hatcheries.DsDaten.Tables["BruetereienZuKunde"].NewRow()["FK_Kunde"]);
+        }
+
+        /// <summary>Reports the database stamp of every deadline asked for as changed by "anna".</summary>
+        class ChangedDeadlinesDao : DataAccessBaseObject
+        {
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = Table("SanktionUndFristenManagementChangeInfo", "PK_Fristenmanagement:g", "Timestamp:d", "Username", "Number");
+                foreach (string pk in param[0].Split('|'))
+                    dt.Rows.Add(new Guid(pk), new DateTime(2024, 6, 1), "anna", "F-1");
+                return dt;
+            }
+        }
+
+        class Deadlines : SanktionUndFristenManagement
+        {
+            public Deadlines() : base(Guid.NewGuid().ToString(), PkUser.ToString(), null, ValnoVio.eCInterfaces.Checkliste.KontrollModusEnum.None) { }
+            protected override IDataAccessObject getDataAccessObject(string name) { return new ChangedDeadlinesDao(); }
+        }
+
+        [Fact]
+        public void Deleting_a_deadline_changed_meanwhile_by_someone_else_reports_that_change()
+        {
+            Login(typeof(Deadlines), typeof(FristenFilter));
+            var sf = new Deadlines();
+            var dt = Table(SanktionUndFristenManagement.SuFMgmt, "PK_Fristenmanagement:g", "Timestamp:d");
+            dt.PrimaryKey = new[] { dt.Columns[0] };
+            dt.Rows.Add(Guid.NewGuid(), new DateTime(2024, 5, 1));
+            dt.AcceptChanges();
+            sf.DsDaten.Tables.Add(dt);
+            dt.Rows[0].Delete();
+
+            var changes = sf.CheckRowsModifiedInDb();
+
+            Assert.Equal("anna", changes.Single().Username);
+        }
+
+        /// <summary>Answers the load with one template and keeps the table handed to the save.</summary>
+        class TemplateDao : DataAccessBaseObject
+        {
+            public DataTable Saved;
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = Table("Vorlagenarten", "Bezeichnung");
+                dt.Rows.Add("Brief");
+                return dt;
+            }
+            public override void Update(DataTable daten) { Saved = daten; }
+        }
+
+        class Vorlagenarten : StandardVorlagen
+        {
+            public readonly TemplateDao Dao = new TemplateDao();
+            public Vorlagenarten() : base("Vorlagenarten") { }
+            protected override IDataAccessObject getDataAccessObject(string name) { return Dao; }
+        }
+
+        [Fact]
+        public void Standard_templates_of_another_source_save_the_loaded_table()
+        {
+            Login(typeof(Vorlagenarten));
+            var vorlagen = new Vorlagenarten();
+            vorlagen.GetDaten(new string[0]);
+            vorlagen.DsDaten.Tables["StandardVorlagen"].Rows[0]["Bezeichnung"] = "Mail";
+
+            vorlagen.Update();
+
+            Assert.Equal("Mail", vorlagen.Dao.Saved.Rows[0]["Bezeichnung"]);
+        }
+
+        [Fact]
+        public void Turnover_declaration_converts_a_foreign_currency_item_once_and_bills_final_invoice_only_deductions()
+        {
+            Login(typeof(UmsatzDeklaration));
+            var dekl = new UmsatzDeklaration(null);
+            var head = Table("UmsatzDeklaration", "DeklarationWaehrung", "keineJahresGebuehr:b", "artikelVonAbsatzPosten:b", "FK_Artikel");
+            foreach (string c in new[] { "DeklarationBuchKurs", "BuchkursVerr", "Gutschrift", "SummeAkonto", "SummeAkontoVerr", "SummeAkontoRD",
+                "SummeUmsatz", "SummeUmsatzVerr", "SummeUmsatzRD", "SummeAbzug", "SummeAbzugRD", "SummeAbzugVerr", "Lizenzgebuehr", "LizenzgebuehrRD",
+                "LizenzgebuehrVerr", "LizNachAbzug", "LizNachAbzugRD", "LizNachAbzugVerr", "SchlussRe", "SchlussReRD", "SchlussReVerr",
+                "nurSchlussRe", "nurSchlussReRD", "nurSchlussReVerr" })
+                head.Columns.Add(c, typeof(decimal));
+            head.Rows.Add("EUR", false, false, null, 1m, 1m, 0m, 0m, 0m);
+            dekl.DsDaten.Tables.Add(head);
+            foreach (string name in new[] { "UmsatzDeklarationUmsatz", "UmsatzDeklarationAbzug" })
+            {
+                var items = Table(name, "FK_Person", "FK_Artikel", "useArtikel4Calculation:b", "FK_UmsatzDeklarationAbsatzPostenTyp:i", "FK_UmsatzDeklarationAbsatzPostenAuswirkung:i", "DeklarationWaehrung");
+                foreach (string c in new[] { "Gesamtbetrag", "PercentValue", "DeklarationBuchKurs", "BeruecksichtigterBetrag", "LizenzGebuehr" })
+                    foreach (string suffix in new[] { "", "Basis", "Verr", "RD" })
+                        if (!items.Columns.Contains(c + suffix)) items.Columns.Add(c + suffix, typeof(decimal));
+                dekl.DsDaten.Tables.Add(items);
+            }
+            // 1000 USD at 2 USD per EUR with 10 % considered; 200 EUR final-invoice deduction with 10 %
+            foreach (object[] v in new[] { new object[] { dekl.DtUmsatzDeklarationUmsatz, 0, "USD", 1000m, 2m }, new object[] { dekl.DtUmsatzDeklarationAbzug, 3047282, "EUR", 200m, 1m } })
+            {
+                DataRow item = ((DataTable)v[0]).Rows.Add(null, null, false, v[1], 0, v[2]);
+                item["Gesamtbetrag"] = v[3];
+                item["PercentValue"] = 10m;
+                item["DeklarationBuchKurs"] = v[4];
+            }
+
+            DataRow row = dekl.calcValues(null);
+
+            Assert.Equal(50m, row["SummeUmsatz"]);       // 100 USD considered is 50 EUR
+            Assert.Equal(50m, row["SummeUmsatzVerr"]);
+            Assert.Equal(20m, row["nurSchlussRe"]);
+            Assert.Equal(70m, row["SchlussRe"]);         // 50 fee + 20 final-invoice-only deduction
         }
     }
 }
