@@ -230,17 +230,10 @@ namespace Tests.ECLibTop
         }
 
         /// <summary>Answers every load with a copy of the rows stored in the database.</summary>
-        class StoredRowsDao : DataAccessBaseObject
-        {
-            readonly DataTable stored;
-            public StoredRowsDao(DataTable stored) { this.stored = stored; }
-            public override DataTable GetDaten(params string[] param) { return stored.Copy(); }
-        }
-
         class ObjektWithStoredRoles : Objekt
         {
             public DataTable Stored;
-            protected override IDataAccessObject getDataAccessObject(string name) { return new StoredRowsDao(Stored); }
+            protected override IDataAccessObject getDataAccessObject(string name) { return new TableDao(Stored); }
         }
 
         [Fact]
