@@ -13,9 +13,8 @@ namespace Midetec.eCLib.VerarbeitungsProdukt
     {
 
         /// <summary>
-        /// Maps each source ingredient key to the key of its copy. The map is never cleared, so a
-        /// second call on the same instance adds a source key already present and Dictionary.Add
-        /// throws.
+        /// Maps each source ingredient key to the key of its copy. The map is cleared at the start
+        /// of each call, so it holds only the keys of the current copy.
         /// </summary>
         private Dictionary<Guid, Guid> newPrimaryKeys = new Dictionary<Guid, Guid>();
 
@@ -28,6 +27,7 @@ namespace Midetec.eCLib.VerarbeitungsProdukt
         {
             IDataAccessLayerBase.IDataAccessObject DAO = getDataAccessObject("VerarbeitungsproduktZuIngredients");
             DataTable data = DAO.GetDaten(PK_VerarbeitungsProduktZuVerarbeiter.ToString());
+            newPrimaryKeys.Clear();
 
             // Clone copies only the schema, so every copied row is added as new and DAO.Update
             // inserts it rather than updating the source.
