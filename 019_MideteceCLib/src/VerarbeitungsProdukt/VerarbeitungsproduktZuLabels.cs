@@ -17,9 +17,8 @@ namespace Midetec.eCLib.VerarbeitungsProdukt
     public class VerarbeitungsproduktZuLabels : eCDataLib, IDataLib
     {
         /// <summary>
-        /// Maps each original label key to its copy's key; it is never cleared, so a second call on
-        /// the same instance throws on the repeated keys and copies the documents of earlier calls
-        /// again.
+        /// Maps each original label key to its copy's key; it is cleared at the start of each copy
+        /// call.
         /// </summary>
         Dictionary<Guid, Guid> newPrimaryKeys = new Dictionary<Guid, Guid>();
 
@@ -33,6 +32,7 @@ namespace Midetec.eCLib.VerarbeitungsProdukt
         /// <param name="copyDocuments"></param>
         public void CopyLabelsToProduct(Guid PK_VerarbeitungsProduktZuVerarbeiter, Guid PK_VerarbeitungsProduktZuVerarbeiterNew, Guid? FK_Person = null, Boolean copyDocuments = false)
         {
+            this.newPrimaryKeys.Clear();
             IDataAccessLayerBase.IDataAccessObject objekte = this.getDataAccessObject("Etiketten");
             DataTable orignial = objekte.GetDaten(new string[] { PK_VerarbeitungsProduktZuVerarbeiter.ToString(), null });
             DataTable copy = orignial.Clone();
