@@ -14,7 +14,7 @@ namespace Midetec.eCLib
     {
         /// <summary>
         /// Maps each source recipe key to the key of its copy. It lives on the instance and is
-        /// never cleared, so a second copy call on the same object throws on a key already added.
+        /// cleared at the start of each copy call.
         /// </summary>
         Dictionary<Guid, Guid> newPrimaryKeys = new Dictionary<Guid, Guid>();
         #region Public Methods
@@ -25,6 +25,7 @@ namespace Midetec.eCLib
         public void CopyFormulasToNewProdukt(Guid PK_VerarbeitungsProduktZuVerarbeiter, Guid PK_VerarbeitungsProduktZuVerarbeiterNew, Guid? FK_Person = null, Boolean copyDocuments = false)
         {
             IDataAccessObject dao = getDataAccessObject("VerarbeitungsproduktRezepturen");
+            newPrimaryKeys.Clear();
             DataTable dt = dao.GetDaten(PK_VerarbeitungsProduktZuVerarbeiter.ToString());
             // Clone takes only the schema, so the insert table starts empty with the same columns
             // as the source.
