@@ -281,10 +281,11 @@ namespace Midetec.eCLib
         public Guid CreateVerarbeitungsprodukt(Guid fkVerarbeiter)
         {
             // The first column of the new row holds its key, which is returned to the caller.
-            // FK_Verarbeiter is set as the column default, so it applies to rows created
-            // afterwards, not to this one.
+            // FK_Verarbeiter is set on this row and also as the column default for rows created
+            // afterwards.
             DataRow neu = this.newRow(this.Daten.Tables[_VerarbeitungsproduktSuche]);
             Guid id = neu.Field<Guid>(0);
+            neu["FK_Verarbeiter"] = fkVerarbeiter;
             neu.Table.Columns["FK_Verarbeiter"].DefaultValue = fkVerarbeiter;
 
             return id;
