@@ -94,14 +94,15 @@ namespace Midetec.eCLib
             {
                 DsDaten.Tables["VerarbeitungsproduktZuBrands"].Clear();
                 DsDaten.Tables["VerarbeitungsproduktZuBrands"].Merge(dalVerarbeitungsproduktZuVerarbeiter.GetDaten(param));
+                DsDaten.Tables["VerarbeitungsproduktZuBrands"].Columns["FK_VerarbeitungsproduktZuVerarbeiter"].DefaultValue = new Guid(param[0]);
             }
             else
             {
                 DsDaten.Tables.Add(dalVerarbeitungsproduktZuVerarbeiter.GetDaten(param));
                 DataColumnCollection VerarbeitungsproduktZuBrandsColumns = DsDaten.Tables["VerarbeitungsProduktZuBrands"].Columns;
-                // Set only when the table is first created. This lets new link rows be added
+                // Set when the table is first created. This lets new link rows be added
                 // before a brand is chosen, and fills the parent key in automatically. Later calls
-                // keep the default from the first product that was loaded.
+                // set the default to the product being loaded.
                 VerarbeitungsproduktZuBrandsColumns["FK_Brand"].AllowDBNull = true;
                 VerarbeitungsproduktZuBrandsColumns["FK_VerarbeitungsproduktZuVerarbeiter"].DefaultValue = new Guid(param[0]);
             }
