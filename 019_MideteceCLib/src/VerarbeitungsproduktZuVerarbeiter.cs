@@ -397,6 +397,8 @@ namespace Midetec.eCLib
             // When no processor was passed in, it is taken from the loaded product row, because
             // SetDefaults needs a valid Guid in param[1]. If the table has no row, Guid.Empty is
             // used.
+            if (param.Length < 2)
+                Array.Resize(ref param, 2);
             if (param[1] == null)
                 param[1] = DsDaten.Tables[_VerarbeitungsproduktZuVerarbeiter].FieldWithCheck<Guid>("FK_Verarbeiter", 0, default(Guid)).ToString();
 
