@@ -5,6 +5,15 @@ namespace Midetec.eCLib
 {
     public class VorlageEingangsRechnung : VorlageRechnung
     {
+        // Its own lookups, so that they don't replace those of the outgoing invoices.
+        private static System.Data.DataSet _dsMeta;
+
+        protected override System.Data.DataSet _DsMeta
+        {
+            get { return _dsMeta; }
+            set { _dsMeta = value; }
+        }
+
         public VorlageEingangsRechnung()
             : base()
         {

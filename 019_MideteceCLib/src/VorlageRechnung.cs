@@ -15,7 +15,7 @@ namespace Midetec.eCLib
 	{
 		/// <summary>
 		/// The metadata set is static, so every instance of this class shares the one loaded by the
-		/// last GetMetaDaten call.
+		/// last GetMetaDaten call; incoming invoices keep their own (VorlageEingangsRechnung).
 		/// </summary>
 		private static DataSet _dsMeta;
 		protected override DataSet _DsMeta
@@ -141,6 +141,8 @@ namespace Midetec.eCLib
 			// The currency list is merged into DsDaten, not DsMeta, so it is reloaded with the
 			// client but lives with the record data.
 			dtVariabel.TableName = "hilWaehrung";
+			if (DsDaten.Tables.Contains("hilWaehrung"))
+				DsDaten.Tables["hilWaehrung"].Clear();
 			DsDaten.Merge(dtVariabel);
 		}
 
