@@ -58,7 +58,7 @@ namespace Midetec.eCLib
 		}
 
 		/// <summary>
-		/// An error is rolled back but not rethrown here, so the caller gets no sign that the save
+		/// An error is rolled back and then rethrown, so the caller learns that the save
 		/// failed.
 		/// </summary>
 		public void Update()
@@ -74,6 +74,7 @@ namespace Midetec.eCLib
 			catch
 			{
 				RollBackTran();
+				throw;
 			}
 
 		}
