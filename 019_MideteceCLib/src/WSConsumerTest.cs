@@ -99,10 +99,10 @@ namespace Midetec.eCLib
                 // relation below has a child row for each provider.
                 ds.Tables.Add(daoRel.GetDaten(new string[] { }));
 
-                // Adding the relation fails if a FK_WSProvider value has no matching PK_WSProvider
-                // in the loaded providers.
+                // The relation is created without constraints, so a FK_WSProvider value may have no
+                // matching PK_WSProvider in the loaded providers.
                 DataRelation rel = new DataRelation("WSProviderZuWSMethodes", ds.Tables["WSProvider"].Columns["PK_WSProvider"],
-                                                                              ds.Tables["WSProviderZuWSMethodesAll"].Columns["FK_WSProvider"]);
+                                                                              ds.Tables["WSProviderZuWSMethodesAll"].Columns["FK_WSProvider"], false);
 
                 ds.Relations.Add(rel);
 
