@@ -153,11 +153,13 @@ namespace Midetec.eCLib
                     dR["Checked"] = false;
             }
                 
-            // On later calls only the field is replaced; the new copy is not added to DsDaten, so
-            // DsDaten keeps the first table, which has now been cleared.
+            // On later calls the previous table is cleared and replaced in DsDaten by the new copy.
             if ( _dtImportExportData != null ) {
                 _dtImportExportData.Clear();
+                if ( DsDaten.Tables.CanRemove(_dtImportExportData) )
+                    DsDaten.Tables.Remove(_dtImportExportData);
                 _dtImportExportData = dtTemp;
+                DsDaten.Tables.Add(dtTemp);
             } else {
                 _dtImportExportData = dtTemp;
                 // The first call adds the copy to DsDaten under the name "ImportExportData".
