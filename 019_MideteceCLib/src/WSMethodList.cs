@@ -75,7 +75,7 @@ namespace Midetec.eCLib
 				this.BeginnTran();
 
 				// Update
-				dai.Update(DsDaten.Tables["WSMethodes"]);
+				dai.Update(DsDaten.Tables["WSMethodesList"]);
 
 				this.CommitTran();
 			} 
