@@ -218,15 +218,14 @@ namespace Midetec.eCLib
         /// </summary>
         public void Update()
         {
-            // Saves only the table named "WSConsumerTemporaryTakeover", which the GetDaten methods
-            // shown here never fill themselves.
+            // Saves the login table loaded by GetDaten.
             IDataAccessObject dao = getDataAccessObject("WSConsumerTemporaryTakeover", true);
             try
             {
                 // The update runs inside a transaction; on any error it is rolled back and the
                 // exception is passed on.
                 this.BeginnTran();
-                dao.Update(DsDaten.Tables["WSConsumerTemporaryTakeover"]);
+                dao.Update(DsDaten.Tables["WSConsumerTemporaryTakeoverLogin"]);
                 this.CommitTran();
             }
             catch (Exception ex)

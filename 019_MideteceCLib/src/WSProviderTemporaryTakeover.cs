@@ -144,7 +144,7 @@ namespace Midetec.eCLib
 			{
 				this.BeginnTran();
 				// Update
-				dai.Update(DsDaten.Tables["WSProviderTemporaryTakeover"]);
+				dai.Update(DsDaten.Tables["WSProviderTemporaryTakeoverLogin"]);
 				this.CommitTran();
 			} catch ( Exception ex ) {
 				this.RollBackTran();
