@@ -64,11 +64,16 @@ namespace Midetec.eCLib
 
             // in Metadaten schauen ob die Tabelle eventuell schon existiert
             if (DsMeta.Tables.Contains("ConformationVorlageZuModul"))
+            {
+                bool bAlleVorhanden = true;
                 foreach (string strM in arr)
                 {
-                    if (DsMeta.Tables["ConformationVorlageZuModul"].Select("FK_Module = '" + strM.Replace("'", "''") + "'").Length > 0)
-                        return DsMeta.Tables["ConformationVorlageZuModul"];
+                    if (DsMeta.Tables["ConformationVorlageZuModul"].Select("FK_Module = '" + strM.Replace("'", "''") + "'").Length == 0)
+                        bAlleVorhanden = false;
                 }
+                if (bAlleVorhanden)
+                    return DsMeta.Tables["ConformationVorlageZuModul"];
+            }
             if (arr.Length == 0)
                 return null;
             
