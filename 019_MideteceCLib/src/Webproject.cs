@@ -164,14 +164,14 @@ namespace Midetec.eCLib
         }
 
         /// <summary>
-        /// Writes the project key into every added, modified or deleted row that has an
+        /// Writes the project key into every added or modified row that has an
         /// FK_Webproject column, so child rows of a new project point at the generated key.
         /// </summary>
         private void CorrectWebprojectKey(int key, DataTable dataTable)
         {
             foreach (DataRow row in dataTable.Rows)
             {
-                if (row.RowState != DataRowState.Unchanged)  // Wenn der Webproject gingerade neu angelegt wird 
+                if (row.RowState != DataRowState.Unchanged && row.RowState != DataRowState.Deleted)  // Wenn der Webproject gingerade neu angelegt wird 
                 {
                     if (row.Table.Columns.Contains("FK_Webproject"))
                     {//FK_Webproject des Modul Projekt muss nachziehen (Constraint-Fehler)
