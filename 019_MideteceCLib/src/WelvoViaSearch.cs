@@ -98,9 +98,9 @@ namespace Midetec.eCLib
 		public void ClearPrint()
 		{
 			DsDaten.Tables["WelvoViaPrint"].Clear();
-			// Assumes the search result is table 0, which holds when it was merged first.
-			for (int x = 0; x < DsDaten.Tables[0].Rows.Count; x++)
-				DsDaten.Tables[0].Rows[x]["JaNein"] = false;
+			// Clears the print marks in the search result table.
+			for (int x = 0; x < DsDaten.Tables["WelvoViaSearch"].Rows.Count; x++)
+				DsDaten.Tables["WelvoViaSearch"].Rows[x]["JaNein"] = false;
 		}
 
 		public void AddPrint()
