@@ -65,6 +65,9 @@ namespace Midetec.eCLib
             IDataAccessLayerBase.IDataAccessObject doWertelistenItems = getDataAccessObject("WerteListenItems", true);
             IDataAccessLayerBase.IDataAccessObject doWertelistenItemsLoc = getDataAccessObject("WerteListenItemsLoc", true);
             IDataAccessLayerBase.IDataAccessObject doAternativcodes = getDataAccessObject("AlterNativerCodeZuTable", true);
+            DataTable savedListen = DsDaten.Tables["WerteListen"].Copy();
+            DataTable savedItems = DsDaten.Tables["WerteListenItems"].Copy();
+            DataTable savedCodes = DsDaten.Tables["AlterNativerCodeZuTable"].Copy();
 
             try
             {
@@ -95,6 +98,9 @@ namespace Midetec.eCLib
             catch (Exception ex)
             {
                 RollBackTran();
+                RestoreTable(savedListen);
+                RestoreTable(savedItems);
+                RestoreTable(savedCodes);
                 throw ex;
             }
             finally
@@ -145,6 +151,13 @@ namespace Midetec.eCLib
             DsDaten.Tables["AlterNativerCodeZuTable"].DefaultView.RowFilter = "FKInt = '" + pkSt + "'";
         }
 
+
+        private void RestoreTable(DataTable saved)
+        {
+            DataTable dt = DsDaten.Tables[saved.TableName];
+            dt.Rows.Clear();
+            dt.Merge(saved, false);
+        }
 
         /// <summary>
         /// Links new translation rows to their item: RelationID holds the temporary PK_StLoc of the
