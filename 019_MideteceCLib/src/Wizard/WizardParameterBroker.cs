@@ -16,12 +16,12 @@ namespace Midetec.eCLib.Wizard
         internal HybridDictionary dict = new HybridDictionary(1);
 
         /// <summary>
-        /// The value must be a HybridDictionary or the cast throws, yet the old entry is read back
-        /// as object[]; returns the previous value or an empty array.
+        /// Stores the value as a one-element object[];
+        /// returns the previous value or an empty array.
         /// </summary>
         public object[] Set(string key, object val)
         {
-            HybridDictionary d = (HybridDictionary)val;
+            object[] d = new object[] { val };
             object[] res = null;
             res = (object[])dict[key];
             dict[key] = d;
