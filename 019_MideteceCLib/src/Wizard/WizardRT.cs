@@ -178,7 +178,7 @@ namespace Midetec.eCLib.Wizard
                 );
 
             // If no open step was found, stays on the given step.
-            if (next.GUIStatus != WizardItemStatus.Unknown)
+            if (!next.Visible || next.GUIStatus != WizardItemStatus.Unknown || next.SkipSelectionToChild)
                 next = item;
 
             return next;
