@@ -355,9 +355,8 @@ namespace Midetec.eCLib
                 drNew["FK_Status"] = fkAction;
                 drNew["Status"] = StringFromColumn(drNewStatus, "Action");
                 FKStatusValid = StringFromColumn(drActionStatus, "FK_StatusValid");
-                // An empty FK_StatusValid means the action does not set validity. The argument
-                // order is drNew, drOld, so the copy goes from the pending row into the old row,
-                // unlike the FK_StatusValid copy further down.
+                // An empty FK_StatusValid means the action does not set validity; the old row's
+                // value is then taken into the pending row.
                 if (FKStatusValid == "") copy(drNew, drOld, "StatusValid");
                 else drNew["StatusValid"] = StringFromColumn(drActionStatus, "StatusValid");
                 drNew["PersonUser"] = ((IUserLight)BusinessLayerBase.BusinessBaseObject.Ticket.User).Nachname + " " + ((IUserLight)BusinessLayerBase.BusinessBaseObject.Ticket.User).Vorname;
@@ -370,11 +369,11 @@ namespace Midetec.eCLib
             drNew["Del"] = false;
             drNew["RowStateID"] = -1;
             //übernehmen Werte aus alten Protokoll oder setzen
-            if (FKStatusValid == "") copy(drOld, drNew, "FK_StatusValid");
+            if (FKStatusValid == "") copy(drNew, drOld, "FK_StatusValid");
             else drNew["FK_StatusValid"] = FKStatusValid;
 
-            // The same reversed argument order applies here and to the person and inspection
-            // copies below. When the old row is null, the pending row's column is cleared.
+            // Here and in the person and inspection copies below the old row's value is taken
+            // into the pending row. When the old row is null, the pending row's column is cleared.
             if (anniversaryDate == DateTime.MinValue) copy(drNew, drOld, "AnniversaryDate");
             else drNew["AnniversaryDate"] = anniversaryDate; 
 
