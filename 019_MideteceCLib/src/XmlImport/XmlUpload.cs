@@ -369,9 +369,9 @@ namespace Midetec.eCLib.XmlImport
 			if (result == XmlImportMessageType.Error)
 			{
 				ExecuteStep(XmlImportStatus.Stopped);
-				// Unlike ImportRows, this calls Cleanup even when no cleanup procedure is
-				// configured.
-				ExecuteStep(XmlImportStatus.Cleanup);
+				// As in ImportRows, Cleanup runs only when a cleanup procedure is configured.
+				if (!string.IsNullOrEmpty(_cleanupProcedure))
+					ExecuteStep(XmlImportStatus.Cleanup);
 			}
 
 			return result;
@@ -465,7 +465,16 @@ namespace Midetec.eCLib.XmlImport
 
 			// Post-import runs before the final result so its errors can still stop the import.
 			if (!string.IsNullOrEmpty(_postImportProcedure))
-				ExecuteStep(XmlImportStatus.PostImport);
+			{
+				try
+				{
+					ExecuteStep(XmlImportStatus.PostImport);
+				}
+				catch (Exception)
+				{
+					// ExecuteStep has already written the Error journal entry, which stops the import below.
+				}
+			}
 			// Check if Errors occurred, if yes stop process
 			result = GetJournalResult();
 			if (result == XmlImportMessageType.Error)
