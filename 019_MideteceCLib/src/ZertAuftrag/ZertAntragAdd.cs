@@ -298,7 +298,11 @@ namespace Midetec.eCLib.ZertAuftrag
         internal override ZertAuftragKeys Reset()
         {
             FK_ZertAntrag = Guid.Empty;
-
+            ZertAntragNummer = String.Empty;
+            FK_ZertAntragType = 0;
+            ZertAntragType = String.Empty;
+            Eingereicht = false;
+            Abgeschlossen = false;
 
             return base.Reset();
         }
