@@ -221,6 +221,8 @@ namespace Midetec.eCLib.ZertAuftrag
             // count as loaded data, not as pending edits for Update.
             dtZertAntragModulS.AcceptChanges();
             DtZertAntragZuZertPerson.AcceptChanges();
+            if (DsDaten.Tables.Contains(_ZertAuftragZuKDLZuZertObjektType))
+                DsDaten.Tables.Remove(_ZertAuftragZuKDLZuZertObjektType);
             DsDaten.Tables.Add(dtZertAntragModulS);
         }
 
