@@ -197,7 +197,7 @@ namespace Midetec.eCLib.ZertAuftrag
             // Rows without a master provider assignment are skipped. Objects listed for several
             // providers are reduced to one entry by ZertobjektInfoEqual.
             return (from dr in dt.AsEnumerable()
-                    where dr.Field<Guid>("FK_MasterZertAuftragZuKDL") != Guid.Empty
+                    where (dr.Field<Guid?>("FK_MasterZertAuftragZuKDL") ?? Guid.Empty) != Guid.Empty
                     select new ZertObjektInfo(dr)).Distinct(new ZertobjektInfoEqual());
 
         }

@@ -209,14 +209,14 @@ namespace Midetec.eCLib.ZertAuftrag
 
         /// <summary>
         /// Uses the table already loaded if there is one, so the keys passed in are ignored then.
-        /// Master lines are left out by the filter; Distinct uses ZertObjektInfo.Equals, so each
+        /// Master lines are left out by the filter; the entries are grouped by object type, so each
         /// object type is returned once.
         /// </summary>
         public IEnumerable<ZertObjektInfo> GetZertObjeke(Guid pk_ZertAuftrag,Guid pk_ZertAuftragVersion) {
             var dt = DtZertAuftragObjekteJeKDL;
             if (dt==null)
                 dt=getZertObjekteJeKDL(pk_ZertAuftrag, pk_ZertAuftragVersion);
-            return dt.AsEnumerable().Where(dr=>dr.Field<Guid>("FK_MasterZertAuftragZuKDL")!=Guid.Empty).Select<DataRow,ZertObjektInfo>((dr) => new ZertObjektInfo(dr)).Distinct();
+            return dt.AsEnumerable().Where(dr=>(dr.Field<Guid?>("FK_MasterZertAuftragZuKDL") ?? Guid.Empty)!=Guid.Empty).Select<DataRow,ZertObjektInfo>((dr) => new ZertObjektInfo(dr)).GroupBy(zo => zo.FK_ZertObjektType).Select(g => g.First());
         } 
 
         /// <summary>
