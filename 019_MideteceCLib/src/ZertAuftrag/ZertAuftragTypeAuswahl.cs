@@ -105,11 +105,13 @@ namespace Midetec.eCLib.ZertAuftrag
         fk_KonZertDienstleistung = TB.toGuid(drZertAuftrag["FK_KonZertDienstleistung"]);
         fk_ZertAntragType = (int)drZertAuftrag["FK_ZertAuftragType"];
       }
-      DataTable dt = DsMetaDaten.Tables["hilZertAntragTypeCmb"];
+      DataTable dt = IDataAccessLayerBase.ApplicationSettings.IsWebApp ?
+        DsDaten.Tables["hilZertAntragTypeCmb"] : DsMetaDaten.Tables["hilZertAntragTypeCmb"];
       // -1 is both the default of fk_ZertAntragType and a value the filter always lets through, so
       // with no order only the -1 entries remain visible.
-      dt.DefaultView.RowFilter = String.Format("FK_ZertAuftragType = -1 or FK_ZertAuftragType = {0}", fk_ZertAntragType);
-      if (pk_ZertAuftrag == PK_Zertauftrag && DtZertAuftragTypeZulKDLAuswahl != null)
+      if (dt != null)
+        dt.DefaultView.RowFilter = String.Format("FK_ZertAuftragType = -1 or FK_ZertAuftragType = {0}", fk_ZertAntragType);
+      if (pk_ZertAuftrag == PK_Zertauftrag && DtZertAuftragTypeZulKDLAuswahl != null && DtZertAuftragTypeZulKDLAuswahl.Rows.Count > 0)
         return DtZertAuftragTypeZulKDLAuswahl;
       PK_Zertauftrag = pk_ZertAuftrag;
 
