@@ -110,8 +110,10 @@ namespace Midetec.eCLib.ZertAuftrag
             {
                 BeginnTran();
 
-                // Only the master table is saved here; rows in the child table are not written.
+                // The master table is saved, then its sub-line table.
                 fdAntragZuKDLJeZertObjekt.Update(DtZertAntragZuKDLJeZertObjekt);
+                foreach (DataRelation rel in DtZertAntragZuKDLJeZertObjekt.ChildRelations)
+                    fdAntragZuKDLJeZertObjekt.Update(rel.ChildTable);
 
                 CommitTran();
 

@@ -93,13 +93,15 @@ namespace Midetec.eCLib.ZertAuftrag
 
         #region Update
         /// <summary>
-        /// Saves the master table only, in one transaction; on failure it rolls back and rethrows.
+        /// Saves the master table and its sub-line table, in one transaction; on failure it rolls back and rethrows.
         /// </summary>
         public void Update() {
             var dao = this.getDataAccessObject(_ZertAuftragZuKDLJeZertObjekt, true);
             try {
                 this.BeginnTran();
                 dao.Update(this.DtZertAuftragZuKDLJeZertObjekt);
+                foreach (DataRelation rel in this.DtZertAuftragZuKDLJeZertObjekt.ChildRelations)
+                    dao.Update(rel.ChildTable);
                 this.CommitTran();
             } catch {
                 this.RollBackTran();
