@@ -147,7 +147,7 @@ namespace Midetec.eCLib.ZertAuftrag
             if (loadAllFiles)
                 CheckAllFilesLoaded(formkey, sysFileArtColumn, fk_ObjectColumn, formKeyColumn, loadAllFiles);
             else
-                LoadFiles(DtZertUnterlagenCopy.Rows[0], formkey, sysFileArtColumn, fk_ObjectColumn, formKeyColumn, loadAllFiles);
+                LoadFiles(DtZertUnterlagenCopy.Rows.Count > 0 ? DtZertUnterlagenCopy.Rows[0] : null, formkey, sysFileArtColumn, fk_ObjectColumn, formKeyColumn, loadAllFiles);
 
             // Metadaten mergen
             mergeMetadatenToDsDaten();
