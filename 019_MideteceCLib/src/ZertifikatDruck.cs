@@ -1007,7 +1007,7 @@ namespace Midetec.eCLib
           row["FK_DocumentWeb"] = fk_Dokument;
 
       // If no print document is set yet, the web document is used for it too.
-      if (CompareEx.IsNull(row["FK_Document"]))
+      if (CompareEx.IsNull(row["FK_Document"]) && fk_Dokument != Guid.Empty)
       {
         row["FK_Document"] = fk_Dokument;
       }
