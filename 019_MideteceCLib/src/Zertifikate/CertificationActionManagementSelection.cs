@@ -347,8 +347,12 @@ namespace Midetec.eCLib.Zertifikate
             else
             {
                 //von Bundle auf Hoftor gesetzt
-                dtZertifizierungsDruck.Rows.Clear();
-                dtZertifizierungDruckObject.Rows.Clear();
+                for (int i = dtZertifizierungsDruck.Rows.Count - 1; i >= 0; i--)
+                    if (dtZertifizierungsDruck.Rows[i].RowState != DataRowState.Deleted)
+                        dtZertifizierungsDruck.Rows[i].Delete();
+                for (int i = dtZertifizierungDruckObject.Rows.Count - 1; i >= 0; i--)
+                    if (dtZertifizierungDruckObject.Rows[i].RowState != DataRowState.Deleted)
+                        dtZertifizierungDruckObject.Rows[i].Delete();
                 SourceSafer sc = new SourceSafer();
                 foreach (var key in ZertifikatDruckAndAssignedDocument.Keys)
                 {
@@ -362,8 +366,8 @@ namespace Midetec.eCLib.Zertifikate
 
         public bool CheckCertificatesAreAssigned()
         {
-            // Rows.Count also counts rows marked deleted but not yet saved.
-            return Daten.Tables["FisheryZertifizierungDruck"].Rows.Count > 0;
+            // Rows marked deleted but not yet saved are not counted.
+            return Daten.Tables["FisheryZertifizierungDruck"].Rows.Cast<DataRow>().Any(r => r.RowState != DataRowState.Deleted);
         }
     }
 }
