@@ -109,9 +109,8 @@ namespace Midetec.eCLib.Zertifikate
             dao.Sprache = this.Sprache;
             dao.User = User;
             dt = setFK_OrganDefault(pk_Organ, addDsTable(dao.GetDaten(new string[] { pk_Organ.ToString() })));
-            // Guid.NewGuid() runs once here, so every row added after this load gets the same
-            // FK_KontrollStelle until this method runs again.
-            dt.Columns["FK_KontrollStelle"].DefaultValue = Guid.NewGuid();
+            // Each row created through NewRow gets its own FK_KontrollStelle from Guid.NewGuid().
+            dt.TableNewRow += (sender, e) => e.Row["FK_KontrollStelle"] = Guid.NewGuid();
 
             dao = getDataAccessObject("AusbildungZuOrgan");
             dao.Sprache = this.Sprache;
