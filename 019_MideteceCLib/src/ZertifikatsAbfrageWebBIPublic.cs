@@ -78,6 +78,7 @@ namespace Midetec.eCLib
         public void GetDaten(string[] param)
         {
             IDataAccessObject data = getDataAccessObject( OBJEKT);
+            this.DsDaten.Clear();
 
             // Drop the old detail table first, otherwise Merge would add the new rows to those of
             // the previous query.
