@@ -1935,10 +1935,9 @@ namespace Midetec.eCLib {
 
         public void setData(DataRow dr, SetDataArgs args) {
             object newValue = dr[args.ColSet];
-            // Locked rows and empty new values are ignored, so clearing a value through this path
-            // does not trigger dependent updates; the FK_BioStatus null branch below is then never
-            // reached.
-            if (dr["locked"].ToString() == "true" || newValue == null || newValue == DBNull.Value) return;
+            // Locked rows are ignored; an empty new value still runs the dependent updates, so
+            // clearing a result also clears the related fields.
+            if (dr["locked"].ToString() == "true" || newValue == null) return;
 
             bool setZertAm = false;
             bool setGueltigBis = false;
@@ -1973,7 +1972,7 @@ namespace Midetec.eCLib {
                         dr["JaNein"] = 0;
                         setZertAm = true;
                         setGueltigBis = true;
-                        gueltigBis = null;
+                        gueltigBis = DBNull.Value;
                     }
                     else {
                         dr["JaNein"] = 1;
@@ -2517,7 +2516,7 @@ namespace Midetec.eCLib {
                 object min = dtHist.Compute("Min(TimeStampValue)", "");
                 // A requested timestamp older than the oldest history entry cannot be shown and is
                 // dropped.
-                if (ZertTimeStamp != null && CompareEx.IsNotNull(min) && (DateTime)min < ZertTimeStamp)
+                if (ZertTimeStamp != null && CompareEx.IsNotNull(min) && ZertTimeStamp < (DateTime)min)
                     ZertTimeStamp = null;
 
                 if (ShowWebDelay && dtHist.Rows.Count > 0) {
