@@ -46,11 +46,11 @@ namespace Midetec.eCLib
         /// </summary>
         public void GetDaten(string[] param)
         {
-            DataSet ds = DsDaten;
+            DataSet ds = DsDaten.Copy();
             try
             {
-                // ds refers to the same DataSet as DsDaten, so after Clear the first Merge adds no
-                // rows; only the meta tables come back.
+                // ds is a copy of DsDaten, so after Clear the first Merge restores its rows and the
+                // second adds the meta tables.
                 DsDaten.Clear();
                 DsDaten.Merge(ds);
                 DsDaten.Merge(DsMetaDaten);
