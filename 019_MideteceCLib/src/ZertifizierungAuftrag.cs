@@ -734,7 +734,7 @@ namespace Midetec.eCLib
         {
             if (DsDaten.Tables.Contains("hilKoErg")) DsDaten.Tables["hilKoErg"].Clear();
             var kdlList = (from Zert in dt.Rows.Cast<System.Data.DataRow>()
-                           where Zert.Field<int?>("FK_BioStatus") != 0 && Zert.Field<int?>("FK_BioStatus") != null
+                           where Zert.Field<int?>("FK_StatusK") != 0 && Zert.Field<int?>("FK_StatusK") != null
                            orderby Zert.Field<string>("StatusK")
                            select new
                            {
