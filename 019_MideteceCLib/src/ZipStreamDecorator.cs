@@ -12,7 +12,7 @@ namespace Midetec.eCLib
     {
         public static MemoryStream Write(MemoryStream stream)
         {
-            using (var ms = new MemoryStream())
+            var ms = new MemoryStream();
             {
                 // Leaves ms open on close so the result can be returned.
                 using (var gzip = new GZipStream(ms, CompressionMode.Compress, true))
@@ -88,7 +88,9 @@ namespace Midetec.eCLib
                 using (var gzip = new GZipStream(outputSream, CompressionMode.Decompress))
                 {
                     // Reads into a buffer sized from the stored length.
-                    gzip.Read(outputBytes, 0, outputBytes.Length);
+                    int offset = 0, read;
+                    while (offset < outputBytes.Length && (read = gzip.Read(outputBytes, offset, outputBytes.Length - offset)) > 0)
+                        offset += read;
                 }
 
                 return Encoding.UTF8.GetString(outputBytes);
