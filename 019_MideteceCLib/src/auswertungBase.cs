@@ -100,7 +100,8 @@ namespace Midetec.eCLib
                     }
                 }
 
-                DsDaten.Tables.Add(SuchergebnisTablename);
+                if (!DsDaten.Tables.Contains(SuchergebnisTablename))
+                    DsDaten.Tables.Add(SuchergebnisTablename);
             }
             catch (Exception ex)
             {
