@@ -122,8 +122,8 @@ namespace Midetec.eCLib {
         public void GetVerteilerListePersonKategorieZuVerknuepfungsart(string PK_VerknuepfungsartZuPerson) {
             IDataAccessLayerBase.IDataAccessObject myDOKategorie = getDataAccessObject("VerteilerListeKategorieZuVerknuepfungsart");
             // Any rows held in that table are dropped before the new query result is merged in.
-            if (DsDaten.Tables.Contains("VerteilerListeVerknuepfungsartZuPerson"))
-                DsDaten.Tables["VerteilerListeVerknuepfungsartZuPerson"].Clear();
+            if (DsDaten.Tables.Contains("VerteilerListeKategorieZuVerknuepfungsart"))
+                DsDaten.Tables["VerteilerListeKategorieZuVerknuepfungsart"].Clear();
             DsDaten.Merge(myDOKategorie.GetDaten(new string[] { PK_VerknuepfungsartZuPerson }));
         }
         /// <summary>
@@ -137,7 +137,7 @@ namespace Midetec.eCLib {
             bool bSelect = true;
             if (DsDaten.Tables.Contains("VerteilerListePersonZuVerknuepfungenZuDokumente")) {
                 myDT = DsDaten.Tables["VerteilerListePersonZuVerknuepfungenZuDokumente"];
-                myRow = myDT.Select("FK_VerteilerListePersonZuVerknuepfungen = '" + PK_VerteilerListePersonZuVerknuepfungen.ToString() + "'");
+                myRow = myDT.Select("FK_VerteilerListePersonZuVerknuepfungen = '" + PK_VerteilerListePersonZuVerknuepfungen.ToString() + "'", "", DataViewRowState.CurrentRows | DataViewRowState.Deleted);
                 bSelect = false;
             }
 
@@ -179,7 +179,7 @@ namespace Midetec.eCLib {
             bool bSelect = true;
             if (DsDaten.Tables.Contains("VerteilerListePersonZuFreiePersonZuDokumente")) {
                 myDT = DsDaten.Tables["VerteilerListePersonZuFreiePersonZuDokumente"];
-                myRow = myDT.Select("FK_VerteilerListePersonZuFreiePerson = '" + PK_VerteilerListePersonZuFreiePerson.ToString() + "'");
+                myRow = myDT.Select("FK_VerteilerListePersonZuFreiePerson = '" + PK_VerteilerListePersonZuFreiePerson.ToString() + "'", "", DataViewRowState.CurrentRows | DataViewRowState.Deleted);
                 bSelect = false;
             }
 
@@ -461,7 +461,7 @@ namespace Midetec.eCLib {
             bool bSelect = true;
             if (DsDaten.Tables.Contains("VerteilerListeZuVerknuepfungenZuDokumente")) {
                 myDT = DsDaten.Tables["VerteilerListeZuVerknuepfungenZuDokumente"];
-                myRow = myDT.Select("FK_VerteilerListeZuVerknuepfungen = '" + PK_VerteilerListeZuVerknuepfungen.ToString() + "'");
+                myRow = myDT.Select("FK_VerteilerListeZuVerknuepfungen = '" + PK_VerteilerListeZuVerknuepfungen.ToString() + "'", "", DataViewRowState.CurrentRows | DataViewRowState.Deleted);
                 bSelect = false;
             }
 
@@ -511,7 +511,7 @@ namespace Midetec.eCLib {
             bool bSelect = true;
             if (DsDaten.Tables.Contains("VerteilerListeZuFreiePersonZuDokumente")) {
                 myDT = DsDaten.Tables["VerteilerListeZuFreiePersonZuDokumente"];
-                myRow = myDT.Select("FK_VerteilerListeZuFreiePerson = '" + PK_VerteilerListeZuFreiePerson.ToString() + "'");
+                myRow = myDT.Select("FK_VerteilerListeZuFreiePerson = '" + PK_VerteilerListeZuFreiePerson.ToString() + "'", "", DataViewRowState.CurrentRows | DataViewRowState.Deleted);
                 bSelect = false;
             }
 
