@@ -1111,7 +1111,7 @@ namespace Midetec.eCLib {
                 {
                     case "System.String":
                         //Falls es die Bezeichnungs-Columns sind, ist es okay wenn der Text länge ist
-                        if ((dc.ColumnName.ToUpper() == colname.ToUpper()) && (BezString.Length <= dc.MaxLength))
+                        if ((dc.ColumnName.ToUpper() == colname.ToUpper()) && (dc.MaxLength == -1 || BezString.Length <= dc.MaxLength))
                             drinsert[dc.ColumnName] = BezString;
 
                         //Wenn weniger als drei Zeichen in der Spalte ist wird "-" eingefügt.
@@ -1796,22 +1796,19 @@ namespace Midetec.eCLib {
 
 
             var connStringArry = sConnectionString.Split(';');
-            var catalog = "";
-            // The last "initial catalog" or "database" entry wins. If neither is present, catalog
-            // stays empty and no swap takes place.
-            foreach (String conf in connStringArry)
+            // Each "initial catalog" or "database" entry is pointed at database. If neither is
+            // present, no swap takes place.
+            for (int i = 0; i < connStringArry.Length; i++)
             {
-                // Splitting on '=' assumes each entry is a key=value pair, and only the part after
-                // the first '=' is read as the value.
-                var confArry = conf.Split('=');
+                // The key is the part before the first '='.
+                var confArry = connStringArry[i].Split('=');
                 if (confArry[0].ToLower().Trim() == "initial catalog" || confArry[0].ToLower().Trim() == "database")
                 {
-                    catalog = confArry[1].Trim();
+                    connStringArry[i] = confArry[0] + "=" + database;
                 }
             }
-            // Every occurrence of the current catalog name in the connection string is replaced by
-            // database, not only the catalog entry.
-            sConnectionString = sConnectionString.Replace(catalog, database);
+            // Only the catalog entry is changed. All other entries stay as they were.
+            sConnectionString = string.Join(";", connStringArry);
             var copy = new SqlBulkCopy(sConnectionString, sqlBulkOptions);
             copy.BulkCopyTimeout = 360;
 
@@ -2524,8 +2521,8 @@ namespace Midetec.eCLib {
             foreach (DataColumn dc in dt.Columns)
             {
                 // Only the column at colIndex gets the "---" text. Every other column gets
-                // Guid.Empty or 0, even string and date columns, which then hold "0" or a
-                // converted value.
+                // Guid.Empty, DateTime.Now for date columns, or 0, even string columns, which
+                // then hold "0".
                 if (i == colIndex)
                 {
                     //Ev einen guid Wert erzeugen bzw Text, also Resources Wert
@@ -2538,6 +2535,8 @@ namespace Midetec.eCLib {
                 {
                     if (dt.Columns[dc.ColumnName].DataType == typeof(Guid))
                         drinsert[i] = Guid.Empty;
+                    else if (dt.Columns[dc.ColumnName].DataType == typeof(DateTime))
+                        drinsert[i] = DateTime.Now;
                     else
                         drinsert[i] = 0;
                 }
