@@ -173,9 +173,9 @@ namespace Midetec.eCLib.eCLibBuilder
                     foreach (ParameterInfo parameterInfo in parameterInfos)
                     {
                         object param = methodCallObject.Paramters[i];
-                        // The check is reversed from normal assignment: the given value's type
-                        // must be assignable from the declared type, so exact types always match.
-                        if (!param.GetType().IsAssignableFrom(parameterInfo.ParameterType))
+                        // The declared parameter type must be assignable from the given value's
+                        // type, so exact and derived types match.
+                        if (!parameterInfo.ParameterType.IsAssignableFrom(param.GetType()))
                         {
                             match = false;
                             break;
@@ -188,7 +188,9 @@ namespace Midetec.eCLib.eCLibBuilder
                 {
                     if (parameterInfos.Length == 1 && parameterInfos[0].ParameterType.IsArray)
                     {
-                        methodCallParameter.Add(methodCallObject.Paramters.ToArray());
+                        Array values = Array.CreateInstance(parameterInfos[0].ParameterType.GetElementType(), methodCallObject.Paramters.Count);
+                        Array.Copy(methodCallObject.Paramters.ToArray(), values, values.Length);
+                        methodCallParameter.Add(values);
                     }
                     else
                         match = false;
