@@ -108,14 +108,14 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
             // CommitTran is the last call in the try block, so no update runs after the commit.
             CodeGeneratorHelper.UpdateCallMethode(ILCodeGenerator, typeof(BusinessBaseObject), "CommitTran");
 
-            // Any exception is caught and rolled back, and it is not rethrown to the caller.
+            // Any exception is caught and rolled back, and then it is rethrown to the caller.
             ILCodeGenerator.BeginCatchBlock(typeof(System.Exception));
 
             CodeGeneratorHelper.UpdateCallMethode(ILCodeGenerator, typeof(BusinessBaseObject), "RollBackTran");
+            ILCodeGenerator.Emit(OpCodes.Rethrow);
 
             ILCodeGenerator.EndExceptionBlock();
-            // Both paths converge here and return null, so the return value gives no sign of
-            // success or failure.
+            // Only the successful path reaches here and returns null, since a failure is rethrown.
             CodeGeneratorHelper.LoadNullValue(ILCodeGenerator);
             CodeGeneratorHelper.ReturnCode(ILCodeGenerator);
         }
