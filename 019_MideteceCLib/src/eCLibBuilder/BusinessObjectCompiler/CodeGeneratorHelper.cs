@@ -131,9 +131,9 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
             // only fits methods with that signature.
             il.Emit(OpCodes.Ldarg_1);
             MethodInfo methodInfo = typeof(IDataAccessObject).GetMethod(MethodeName, new Type[] {typeof(string[])});
-            // A plain call on an interface method is emitted; the interface method must be
+            // A virtual call on an interface method is emitted; the interface method is
             // resolved against the object held in testInterface.
-            il.Emit(OpCodes.Call, methodInfo);
+            il.Emit(OpCodes.Callvirt, methodInfo);
             il.Emit(OpCodes.Stloc, dataTable);
         }
 
