@@ -27,7 +27,7 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
         {
             Statement temporaryStatement = BuildStatement(getDatenObjectBuilder, typeof(GetDatenObject));
 
-            // When the read list yields a single statement or null, neither branch runs and the
+            // When the read list yields null, neither branch runs and the
             // update list is not added to the result.
             if (temporaryStatement is Sequence)
             {
@@ -44,7 +44,7 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
                 // old tail, e.g. get A,B then update U gives Seq(A, Seq(B, U)).
                 lastSequence.SecondStatement = newSequence;
             }
-            else if (temporaryStatement is UpdateDatenObject)
+            else if (temporaryStatement is GetDatenObject)
             {
                 Sequence newSequence = new Sequence();
                 newSequence.FirstStatement = temporaryStatement;
@@ -74,10 +74,10 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
                 else
                     newSequence.FirstStatement = BuildStatement(languageObjectBuilder, typeof(LanguageDatenObject));
 
-                newSequence.SecondStatement = BuildStatement(languageObjectBuilder, typeof(LanguageDatenObject));
+                newSequence.SecondStatement = lastSequence.SecondStatement != null ? BuildStatement(languageObjectBuilder, typeof(LanguageDatenObject)) : null;
                 lastSequence.SecondStatement = newSequence;
             }
-            else if (temporaryStatement is LanguageDatenObject)
+            else if (temporaryStatement is GetDatenObject)
             {
                 Sequence newSequence = new Sequence();
                 newSequence.FirstStatement = temporaryStatement;
@@ -128,10 +128,10 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
                 Sequence lastSequence = findLastSequenceEntry((Sequence)temporaryStatement);
                 Sequence newSequence = new Sequence();
                 newSequence.FirstStatement = lastSequence.SecondStatement;
-                newSequence.SecondStatement = BuildStatement(hilfsObjectBuilder);
+                newSequence.SecondStatement = hilfsObjectBuilder.Length > 0 ? BuildStatement(hilfsObjectBuilder) : null;
                 lastSequence.SecondStatement = newSequence;
             }
-            else if (temporaryStatement is HilfsDatenObject)
+            else if (temporaryStatement is GetDatenObject)
             {
                 Sequence newSequence = new Sequence();
                 newSequence.FirstStatement = temporaryStatement;
