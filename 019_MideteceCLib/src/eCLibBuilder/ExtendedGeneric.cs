@@ -35,11 +35,10 @@ namespace Midetec.eCLib.eCLibBuilder
         const string genericUpdate = "GenericUpdate";
 
         /// <summary>
-        /// Static, so the metadata data set, with its lookup and language tables, is shared by
-        /// every ExtendedGeneric instance. A later GetMetaDaten on any instance replaces it for
-        /// all.
+        /// Per instance, so the metadata data set, with its lookup and language tables, belongs
+        /// to this ExtendedGeneric instance. A later GetMetaDaten on this instance replaces it.
         /// </summary>
-        static DataSet _dsMeta = null;
+        DataSet _dsMeta = null;
         #region GenericGetMetaDaten
         /// <summary>
         /// These name properties return the method names used to call the generated
