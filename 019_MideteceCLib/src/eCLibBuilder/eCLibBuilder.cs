@@ -9,15 +9,13 @@ namespace Midetec.eCLib.eCLibBuilder
     public class eCLibBuilder: IECLibBuilder
     {
         /// <summary>
-        /// Static, so every instance shares one internal builder. Constructing a new eCLibBuilder
-        /// replaces the builder, and with it the settings, of all existing instances.
+        /// Each instance holds its own internal builder, created by its constructor.
         /// </summary>
-        static IBuilderIntern internBuilder = null;
+        IBuilderIntern internBuilder = null;
 
         bool dontClearDataSet = false;
         /// <summary>
-        /// The setter forwards the value to the shared builder, so changing it on one instance
-        /// affects all instances.
+        /// The setter forwards the value to this instance's internal builder.
         /// </summary>
         public bool DontClearDataSet
         {
