@@ -30,7 +30,7 @@ namespace ValnoVio.CypherLib
 
 			}
 			
-			return 0;
+			return counter >= 2 ? -20 : 0;
 		}
 
 		#endregion
