@@ -154,10 +154,24 @@ namespace ValnoVio.CypherLib.PasswordComplexityChecker
         /// </summary>
         public string RegexString_ { get => regexString_; set => regexString_ = value; }
 
-        public bool IncludesDigits { get => includesDigits; set => includesDigits = value; }
-        public bool IncludesSmallletters { get => includesSmallletters; set => includesSmallletters = value; }
-        public bool IncudesBigletters { get => incudesBigletters; set => incudesBigletters = value; }
-        public bool IncludesSpezialletters { get => includesSpezialletters; set => includesSpezialletters = value; }
+        public bool IncludesDigits { get => includesDigits; set { includesDigits = value; RebuildLettergroups(); } }
+        public bool IncludesSmallletters { get => includesSmallletters; set { includesSmallletters = value; RebuildLettergroups(); } }
+        public bool IncudesBigletters { get => incudesBigletters; set { incudesBigletters = value; RebuildLettergroups(); } }
+        public bool IncludesSpezialletters { get => includesSpezialletters; set { includesSpezialletters = value; RebuildLettergroups(); } }
+
+        private void RebuildLettergroups()
+        {
+            List<string> groups = new List<string>();
+            if (includesDigits)
+                groups.Add(DIGITS);
+            if (includesSmallletters)
+                groups.Add(SMALLLETTERS);
+            if (incudesBigletters)
+                groups.Add(BIGLETTERS);
+            if (includesSpezialletters)
+                groups.Add(SPEZIALLETTERS);
+            this.lettergroups = groups.ToArray();
+        }
 
         /// <summary>
         /// Builds the form that requires every kind in lettergroups.
@@ -304,14 +318,15 @@ namespace ValnoVio.CypherLib.PasswordComplexityChecker
         }
 
         /// <summary>
-        /// Wraps once only. For four kinds, Shift(3,2) returns lettergroups[1], so position + add
-        /// must stay below twice the list length.
+        /// Wraps around as often as needed. For four kinds, Shift(3,2) returns lettergroups[1].
         /// </summary>
         private string Shift(int position, int add)
         {
+            if (this.lettergroups.Length == 0)
+                return string.Empty;
             if (position + add >= this.lettergroups.Length)
             {
-                int x = position + add - this.lettergroups.Length;
+                int x = (position + add) % this.lettergroups.Length;
                 return this.lettergroups[x];
             }
             else
