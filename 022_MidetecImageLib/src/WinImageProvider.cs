@@ -38,10 +38,10 @@ namespace Midetec.ImageLib
                                          new ResourceManager("Midetec.ImageLib.Turnoverdeclaration", typeof (Edit).Assembly)
                                      };
 
-            try
+            //populate image dictionary cache
+            foreach (ResourceManager mgr in list)
             {
-                //populate image dictionary cache
-                foreach (ResourceManager mgr in list)
+                try
                 {
                     string grp = mgr.BaseName.Replace("Midetec.ImageLib.", "");
                     string group = grp.ToLower();
@@ -65,25 +65,27 @@ namespace Midetec.ImageLib
                         if (index >= 0)
                         {
                             string name = resourceName.Substring(0, index);
-                            string key = group + "." + name;
+                            string key = group + "." + name.ToLower();
 
                             string size = resourceName.Substring(index + 1);
 
-                            // Every entry must end in "_WxH" with integer sides. Any other suffix
-                            // throws here, and the empty catch then stops loading this group and
-                            // every group after it.
+                            // Every entry must end in "_WxH" with integer sides. Any other entry is
+                            // skipped.
                             var ximage = size.IndexOf("x");
-                            var w = int.Parse(size.Substring(0, ximage));
-                            var h = int.Parse(size.Substring(ximage + 1));
+                            int w, h;
+                            if (ximage < 0 || !int.TryParse(size.Substring(0, ximage), out w) || !int.TryParse(size.Substring(ximage + 1), out h))
+                                continue;
 
                             add(key, grp, name, mgr, w, h);
 
                         }
                     }
                 }
+                catch (Exception ex)
+                {
+                    System.Diagnostics.Trace.TraceError(ex.ToString());
+                }
             }
-            catch (Exception)
-            {}
         }
 
     private void add(string key, string group, string name, ResourceManager mgr,int w, int h)
