@@ -105,7 +105,13 @@ namespace IDataAccessLayerBase
             {
                 foreach (IDbTransaction con in transactions.Values)
                 {
-                    con.Rollback();
+                    try
+                    {
+                        con.Rollback();
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
                 beginnTran = false;
                 clear();
@@ -122,7 +128,13 @@ namespace IDataAccessLayerBase
             {
                 foreach (IDbTransaction con in transactions.Values)
                 {
-                    con.Rollback();
+                    try
+                    {
+                        con.Rollback();
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             }
             beginnTran = false;
