@@ -305,7 +305,10 @@ namespace IDataAccessLayerBase
         /// </summary>
         System.Collections.IDictionaryEnumerator System.Collections.IDictionary.GetEnumerator()
         {
-            return (IDictionaryEnumerator)List.GetEnumerator();
+            System.Collections.Specialized.ListDictionary dict = new System.Collections.Specialized.ListDictionary();
+            foreach (ProzedurParameter P in List)
+                if (!dict.Contains(P.Name)) dict.Add(P.Name, P);
+            return dict.GetEnumerator();
         }
 
         /// <summary>
