@@ -166,7 +166,7 @@ namespace Midetec.ActiveDirectoryAccess
                     //try to set password
                     SetPassword(user, newUser);
                 }
-                catch { throw new PasswordCantbeSetExecption(); }
+                catch { userDirectoryEntry.Children.Remove(newUser); throw new PasswordCantbeSetExecption(); }
                 try
                 {
                     //try to set atributes
