@@ -82,14 +82,20 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             }
 
             //prepare query
-            var searcher = new DirectorySearcher(directoryEntry, filter);
-            searcher.ClientTimeout = TimeoutConfigurator.Timeout;
-
-            //iterate through answers
-            foreach (SearchResult answer in searcher.FindAll())
+            using (var searcher = new DirectorySearcher(directoryEntry, filter))
             {
-                var lol = AttributeConverter(answer);
-                collection.Add((T)(object)lol);
+                searcher.ClientTimeout = TimeoutConfigurator.Timeout;
+                searcher.PageSize = 1000;
+
+                //iterate through answers
+                using (var results = searcher.FindAll())
+                {
+                    foreach (SearchResult answer in results)
+                    {
+                        var lol = AttributeConverter(answer);
+                        collection.Add((T)(object)lol);
+                    }
+                }
             }
             return collection;
         }
