@@ -65,7 +65,7 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
                 // The name of the declaring object's type decides the outcome. Members of User or
                 // Group become attribute names, and any other member is treated as a captured
                 // value.
-                string nodeKey = ProcessParameter(((MemberExpression)expression).Expression);
+                string nodeKey = ((MemberExpression)expression).Expression == null ? null : ProcessParameter(((MemberExpression)expression).Expression);
 
                 if (nodeKey != "User" && nodeKey != "Group")
                 {
@@ -73,17 +73,22 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
                     MemberExpression memberExp = (MemberExpression)expression;
                     MemberInfo propInfo = memberExp.Member;
 
-                    // Only fields are evaluated, which covers closure fields captured from locals.
-                    // Properties on non-User/Group objects append nothing at all.
+                    // Fields are evaluated, which covers closure fields captured from locals and
+                    // static fields. Static properties are read as well, while instance properties
+                    // on non-User/Group objects append nothing at all.
                     if (propInfo.MemberType == MemberTypes.Field)
                     {
                         FieldInfo fieldInfo = (FieldInfo)propInfo;
-                        // This assumes the field's owner is a constant closure object. A nested
-                        // member chain such as a.b.c would fail this cast with an
-                        // InvalidCastException.
+                        // This assumes the field's owner is a constant closure object, or none for a
+                        // static field. A nested member chain such as a.b.c would fail this cast
+                        // with an InvalidCastException.
                         ConstantExpression constantExpression = (ConstantExpression)memberExp.Expression;
-                        object value = fieldInfo.GetValue(constantExpression.Value);
-                        stringBuilder.Append(EscapeFilterValue(value));
+                        object value = fieldInfo.GetValue(constantExpression == null ? null : constantExpression.Value);
+                        AppendMemberValue(value, stringBuilder);
+                    }
+                    else if (propInfo.MemberType == MemberTypes.Property && memberExp.Expression == null)
+                    {
+                        AppendMemberValue(((PropertyInfo)propInfo).GetValue(null, null), stringBuilder);
                     }
                 }
                 else
@@ -133,23 +138,23 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
                 switch (methodCallExpression.Method.Name)
                 {
                     case "Contains":
-                        // The argument must be a literal constant. A captured variable gives null
-                        // here and throws on .Value.
-                        ConstantExpression constExpression = methodCallExpression.Arguments[0] as ConstantExpression;
+                        // A non-constant argument, such as a captured variable, is evaluated to its
+                        // value first.
+                        ConstantExpression constExpression = AsConstant(methodCallExpression.Arguments[0]);
                         // The attribute name comes from the CLR member name as written, not
                         // lowercased. For example, Name.Contains("a*b") becomes Name=*a\2a*b*.
                         stringBuilder.AppendFormat("{0}=*{1}*", GetFieldName(fieldExpression.Member), EscapeFilterValue(constExpression.Value));
                         break;
 
                     case "StartsWith":
-                        ConstantExpression constExpressionStart = methodCallExpression.Arguments[0] as ConstantExpression;
+                        ConstantExpression constExpressionStart = AsConstant(methodCallExpression.Arguments[0]);
                         // This produces a prefix match, for example Name.StartsWith("Jo") becomes
                         // Name=Jo*.
                         stringBuilder.AppendFormat("{0}={1}*", GetFieldName(fieldExpression.Member), EscapeFilterValue(constExpressionStart.Value));
                         break;
 
                     case "EndsWith":
-                        ConstantExpression constExpressionEnd = methodCallExpression.Arguments[0] as ConstantExpression;
+                        ConstantExpression constExpressionEnd = AsConstant(methodCallExpression.Arguments[0]);
                         // This produces a suffix match, for example Name.EndsWith("son") becomes
                         // Name=*son.
                         stringBuilder.AppendFormat("{0}=*{1}", GetFieldName(fieldExpression.Member), EscapeFilterValue(constExpressionEnd.Value));
@@ -235,28 +240,34 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
                     break;
 
                 case ExpressionType.LessThan:
-                    // The operator is written before both operands with no separator between them,
-                    // so the order differs from the Equal case.
-                    stringBuilder.Append("<");
+                    // LDAP has no strict comparison, so less-than is written as the negation of
+                    // greater-or-equal, for example !(attr>=value).
+                    stringBuilder.Append("!");
+                    stringBuilder.Append("(");
                     ProcessOperand(expression.Left, stringBuilder);
+                    stringBuilder.Append(">=");
                     ProcessOperand(expression.Right, stringBuilder);
+                    stringBuilder.Append(")");
                     break;
 
                 case ExpressionType.LessThanOrEqual:
-                    stringBuilder.Append("<=");
                     ProcessOperand(expression.Left, stringBuilder);
+                    stringBuilder.Append("<=");
                     ProcessOperand(expression.Right, stringBuilder);
                     break;
 
                 case ExpressionType.GreaterThan:
-                    stringBuilder.Append(">");
+                    stringBuilder.Append("!");
+                    stringBuilder.Append("(");
                     ProcessOperand(expression.Left, stringBuilder);
+                    stringBuilder.Append("<=");
                     ProcessOperand(expression.Right, stringBuilder);
+                    stringBuilder.Append(")");
                     break;
 
                 case ExpressionType.GreaterThanOrEqual:
-                    stringBuilder.Append(">=");
                     ProcessOperand(expression.Left, stringBuilder);
+                    stringBuilder.Append(">=");
                     ProcessOperand(expression.Right, stringBuilder);
                     break;
             }
@@ -289,10 +300,12 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             // Unary kinds other than Not and Quote, such as Convert, write nothing.
             switch (expression.NodeType)
             {
-                // Not is written as a bare "!" before the operand, without adding parentheses.
+                // Not is written as "!" followed by the operand in parentheses.
                 case ExpressionType.Not:
                     stringBuilder.Append("!");
+                    stringBuilder.Append("(");
                     ProcessExpression(expression.Operand, stringBuilder);
+                    stringBuilder.Append(")");
                     break;
 
                 // Quote wraps the lambda passed to Queryable methods, so it is unwrapped and
@@ -332,6 +345,19 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
         private string GetFieldName(MemberInfo memberInfo)
         {
             return memberInfo.Name;
+        }
+
+        private void AppendMemberValue(object value, StringBuilder stringBuilder)
+        {
+            if (value is bool) stringBuilder.Append((bool)value ? "544" : "546");
+            else stringBuilder.Append(EscapeFilterValue(value));
+        }
+
+        private ConstantExpression AsConstant(Expression argument)
+        {
+            ConstantExpression constant = argument as ConstantExpression;
+            if (constant != null) return constant;
+            return Expression.Constant(Expression.Lambda(argument).Compile().DynamicInvoke(), argument.Type);
         }
 
         /// <summary>
