@@ -122,8 +122,8 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             UnaryExpression uniaryExpression = ((MethodCallExpression)methodExpression).Arguments[1] as UnaryExpression;
             LambdaExpression lambdaExpression = uniaryExpression.Operand as LambdaExpression;
             IEnumerable<T> items = null;
-            // Only string and DateTime keys are sorted. Any other key type returns null, and
-            // enumerating that later throws.
+            // String and DateTime keys are sorted through P. Any other key type is sorted by
+            // building the OrderBy call for its key type directly.
             if (lambdaExpression.ReturnType == typeof(string))
             {
                 items = P<string>(querableSource, lambdaExpression);
@@ -131,6 +131,12 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             if (lambdaExpression.ReturnType == typeof(DateTime))
             {
                 items = P<DateTime>(querableSource, lambdaExpression);
+            }
+            if (items == null)
+            {
+                items = querableSource.Provider.CreateQuery<T>(Expression.Call(typeof(Queryable), "OrderBy",
+                    new Type[] { typeof(T), lambdaExpression.ReturnType },
+                    querableSource.Expression, Expression.Quote(lambdaExpression)));
             }
             return items;
            
