@@ -74,7 +74,9 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
         public IQueryable<TElement> CreateQuery<TElement>(Expression expression)
         {
             // always return a new querable context.
-            QuerableContext<TElement> querable = new QuerableContext<TElement>(this);
+            QuerableProviderContext provider = new QuerableProviderContext(ldapAccessor, checkWholeDomain);
+            provider.methods.AddRange(methods);
+            QuerableContext<TElement> querable = new QuerableContext<TElement>(provider);
             // get the method name for determination which query should be checked.
             MethodCallExpression methodCallExpression = expression as MethodCallExpression;
             // Only method-call nodes are expected here. Any other expression makes
@@ -86,7 +88,7 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             method.MethodExpression = expression;
             // add the method to the context.
             querable.InnerExpression = expression;
-            methods.Add(method);
+            provider.methods.Add(method);
             return querable;
         }
 
@@ -140,6 +142,7 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             // TResult must be generic, such as IEnumerator<User>. Its first argument selects the
             // entity type.
             Type resourceType = queryTypeParameters[0];
+            queryResults = new List<IMethod<object>>();
 
             // The placeholders are replaced with User- or Group-typed instances. Entities of any
             // other type add nothing.
@@ -198,8 +201,8 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
                         // A projection to another type is handled through the call's source and
                         // selector argument types. Only the source's element type, User or Group,
                         // is checked.
-                        Type t1 = ((MethodCallExpression)expression).Arguments[0].Type;
-                        Type t2 = ((MethodCallExpression)expression).Arguments[1].Type;
+                        Type t1 = ((MethodCallExpression)method.MethodExpression).Arguments[0].Type;
+                        Type t2 = ((MethodCallExpression)method.MethodExpression).Arguments[1].Type;
                         Type[] masterEntityAndImpGenTypes = t1.GetGenericArguments();
                         Type[] returnGenTypes = t2.GetGenericArguments();
                         if (masterEntityAndImpGenTypes[0] == typeof(ValnoVio.eCInterfaces.DataContracts.User))
