@@ -91,7 +91,7 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             IEnumerable<T> items = null;
             
             // The ifs are not exclusive, but at most one matches because they compare the same
-            // return type. Any other type returns null.
+            // return type. Any other type is projected directly to T.
             if (lambdaExpression.ReturnType == typeof(ValnoVio.eCInterfaces.DataContracts.User))
             {
                 items = P<ValnoVio.eCInterfaces.DataContracts.User>(querableSource, lambdaExpression);
@@ -113,7 +113,7 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
                 items = P<DateTime>(querableSource, lambdaExpression);
             }
 
-            return items;
+            return items ?? P<T>(querableSource, lambdaExpression);
 
 
         }
