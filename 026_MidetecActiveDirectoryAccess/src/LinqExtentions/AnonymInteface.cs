@@ -129,10 +129,14 @@ namespace Midetec.ActiveDirectoryAccess.LinqExtentions
                     getter,
                     typeof(T).GetMethod(getterName));
                 // Binds the emitted accessors to the interface methods explicitly; if the
-                // interface lacks a setter, GetMethod returns null here.
-                typeBuilder.DefineMethodOverride(
-                    setter,
-                    typeof(T).GetMethod(setterName));
+                // interface lacks a setter, GetMethod returns null and the setter stays unbound.
+                MethodInfo interfaceSetter = typeof(T).GetMethod(setterName);
+                if (interfaceSetter != null)
+                {
+                    typeBuilder.DefineMethodOverride(
+                        setter,
+                        interfaceSetter);
+                }
             }
 
 
@@ -143,7 +147,7 @@ namespace Midetec.ActiveDirectoryAccess.LinqExtentions
 
         /// <summary>
         /// Copies every property of the source object by name; a source property with no match on
-        /// the created type makes First throw.
+        /// the created type is skipped.
         /// </summary>
         private static void FillProperties(object o, object createdType)
         {
@@ -152,7 +156,11 @@ namespace Midetec.ActiveDirectoryAccess.LinqExtentions
 
             foreach (PropertyInfo anonymeProperty in properties)
             {
-                createdProperties.Where(concreteProperty => concreteProperty.Name == anonymeProperty.Name).ToList().First().SetValue(createdType, anonymeProperty.GetValue(o, null), null);
+                PropertyInfo target = createdProperties.Where(concreteProperty => concreteProperty.Name == anonymeProperty.Name).FirstOrDefault();
+                if (target != null)
+                {
+                    target.SetValue(createdType, anonymeProperty.GetValue(o, null), null);
+                }
             }
         }
     }
