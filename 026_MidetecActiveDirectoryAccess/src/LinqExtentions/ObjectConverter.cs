@@ -172,7 +172,7 @@ namespace Midetec.ActiveDirectoryAccess.LinqExtentions
             {
                 if (!(dataTable.Columns.Contains(item.Name)))
                 {
-                    dataTable.Columns.Add(item.Name, item.FieldType);
+                    dataTable.Columns.Add(item.Name, Nullable.GetUnderlyingType(item.FieldType) ?? item.FieldType);
                 }
             }
 
@@ -180,7 +180,7 @@ namespace Midetec.ActiveDirectoryAccess.LinqExtentions
             {
                 if (!(dataTable.Columns.Contains(item.Name)))
                 {
-                    dataTable.Columns.Add(item.Name, item.PropertyType);
+                    dataTable.Columns.Add(item.Name, Nullable.GetUnderlyingType(item.PropertyType) ?? item.PropertyType);
                 }
             }
 
