@@ -1,6 +1,7 @@
 #region
 
 using System;
+using System.Security.Cryptography;
 using IBusinessLayerBase;
 
 #endregion
@@ -15,9 +16,31 @@ namespace Midetec.ActiveDirectoryAccessLib
     {
         public string GetTempPassword()
         {
-            // Uses the "temppassword" system setting, falling back to the built-in default when it
+            // Uses the "temppassword" system setting, falling back to a randomly generated password when it
             // is missing, empty or there is no Ticket.
-            return LoadEinstellung<string>("temppassword", "Hallo123!");
+            string password = LoadEinstellung<string>("temppassword", string.Empty);
+            return string.IsNullOrEmpty(password) ? CreateRandomPassword() : password;
+        }
+
+        private static string CreateRandomPassword()
+        {
+            const string upper = "ABCDEFGHJKLMNPQRSTUVWXYZ";
+            const string lower = "abcdefghijkmnopqrstuvwxyz";
+            const string digits = "23456789";
+            const string special = "!$%&*+-?";
+            string all = upper + lower + digits + special;
+            var bytes = new byte[16];
+            using (var rng = RandomNumberGenerator.Create())
+            {
+                rng.GetBytes(bytes);
+            }
+            var chars = new char[bytes.Length];
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                string set = i == 0 ? upper : i == 1 ? lower : i == 2 ? digits : i == 3 ? special : all;
+                chars[i] = set[bytes[i] % set.Length];
+            }
+            return new string(chars);
         }
 
         #region IActiveDirectoryAccessLib Member
