@@ -46,9 +46,9 @@ namespace Midetec.DataServices.TableTransfer
             var provider = System.Configuration.ConfigurationManager.ConnectionStrings["DefaultDBConnection"].ProviderName;
             var connectionString = System.Configuration.ConfigurationManager.ConnectionStrings["DefaultDBConnection"].ConnectionString;
 
-            // FirstOrDefault returns null when Items is empty, and the next use of
+            // GetConfig returns null for an unknown configId, and the next use of
             // itemConfiguration then throws NullReferenceException.
-            var itemConfiguration = Items.FirstOrDefault();
+            var itemConfiguration = GetConfig(configId);
             DataTable tableResult = new DataTable();
             var rowResults = new List<DataRowResult>();
 
