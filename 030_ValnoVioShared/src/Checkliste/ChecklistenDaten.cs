@@ -444,9 +444,8 @@ namespace ValnoVio.Shared.Checkliste
             }
             NavTrees.Clear();
             // Der Baum muss geschlossen werden!!!
-            KontrolleChecklisteTree.Dispose();
-            // KontrolleChecklisteTree must already exist here, because Dispose is called on it
-            // without a null check.
+            KontrolleChecklisteTree?.Dispose();
+            // KontrolleChecklisteTree may be missing here; Dispose is then skipped.
             KontrolleChecklisteTree = null;
             KontrolleNichtKontrolliert = GetNichtKontrolliert();
         }
@@ -1320,7 +1319,7 @@ namespace ValnoVio.Shared.Checkliste
                     ResetErgebnisse(currentTree);
                 }
                 // Wenn eine explizite Knotenergebnis-Auswertung statt gefunden hat und wieder auf eine Maßnahme zurückgesetzt wird
-                if (MassnahmeNode.PK_Tree != tn.PK_Tree || !tn.ShowAlleMassnahmen)
+                if (MassnahmeNode?.PK_Tree != tn.PK_Tree || !tn.ShowAlleMassnahmen)
                 {
                     SetToAbweichungMassnahme(pk_Tree, false); // ACTN-3222
                 }
@@ -1792,8 +1791,8 @@ namespace ValnoVio.Shared.Checkliste
                     }
                     else
                     {
-                        // In a merged row, the Selected value of the first checklist row is kept.
-                        if ((bool)drsCcUem["Selected"]) drsCcUem["Selected"] = true;
+                        // In a merged row, the method counts as selected if any checklist row has it selected.
+                        if ((bool)drsCcUem["Selected"]) drUemBind["Selected"] = true;
                         drUemBind["FK_KontrolleChecklisteArr"] = drUemBind["FK_KontrolleChecklisteArr"].ToString() + "|" + PK_KontrolleCheckliste;
                         if (!drUemBind["Leitfaden"].ToString().Contains(leitfadenTxt))
                         {
