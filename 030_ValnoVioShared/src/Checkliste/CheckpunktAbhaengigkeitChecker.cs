@@ -64,7 +64,7 @@ namespace ValnoVio.Shared.Checkliste
 			}
 			if (offen == null)
 			{
-				offen = new AbhaengigkeitsRegel(-1, Offen, false);
+				offen = new AbhaengigkeitsRegel(-1, NoResult, false);
 			}
 		}
 
