@@ -333,7 +333,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
                 result.Add(firstegAbsch);
             }
 
-            var dict = new Dictionary<Guid, DataRow>();
+            var dict = new Dictionary<Tuple<Guid, int>, DataRow>();
             var erfReihung = dtErfGrad.Select(string.Format("FK_Kontrolle = '{0}'", PK_Kontrolle));
             for (int i = 0; i < erfReihung.Length; i++)
             {
@@ -341,17 +341,18 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
                 // Existing rows start marked for deletion; setRowValues clears the mark on those
                 // still matched, so rows for modules that are gone stay marked.
                 erfReihung[i]["Del"] = true;
-                // If two stored rows share a module, the later one wins and the earlier stays
-                // marked for deletion.
-                dict[fk_Modul] = erfReihung[i];
+                // If two stored rows share a module and criteria type, the later one wins and the
+                // earlier stays marked for deletion.
+                dict[Tuple.Create(fk_Modul, erfReihung[i].FieldI<int>("FK_KriterienArt", 0))] = erfReihung[i];
             }
 
             for (int i = 0; i < result.Count; i++)
             {
                 var cme = result[i];
-                if (dict.ContainsKey(cme.FK_Mod))
+                var key = Tuple.Create(cme.FK_Mod, (int)cme.FK_KritArt);
+                if (dict.ContainsKey(key))
                 {
-                    setRowValues(dict[cme.FK_Mod], cme, this.PK_Kontrolle);
+                    setRowValues(dict[key], cme, this.PK_Kontrolle);
                 }
                 else
                 {
