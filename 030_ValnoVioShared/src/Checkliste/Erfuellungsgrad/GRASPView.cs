@@ -48,6 +48,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
             dt.AddColumn<int>("Ebene", 0);
             dt.AcceptChanges();
             var lstKontrollen = new List<Guid>();
+            var summen = new Dictionary<Guid, decimal[]>();
             
             int moduleCount = 0;
 
@@ -69,6 +70,13 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
                 if (!lstKontrollen.Contains(fk_Kontrolle))
                 {
                     lstKontrollen.Add(fk_Kontrolle);
+                    kritPunkte = 0;
+                    nrPunkte = 0;
+                    nkPunkte = 0;
+                    reltminPunkte = 0;
+                    zb = 0;
+                    summeProzent = 0.0M;
+                    moduleCount = 0;
                 }
 
                 var fkart = rows[i].FieldI<int>("FK_KriterienArt", 0);
@@ -99,8 +107,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
                 else
                 {
                     var fk_mod = rows[i].FieldI("FK_Modul", Guid.Empty);
-                    // The sums span every inspection in the table, not just one, so each summary
-                    // row below shows the same totals when several inspections are present.
+                    // The sums cover the current inspection only and restart with the next one.
                     kritPunkte += rows[i].FieldI("KontrollPunkte", 0);
                     nrPunkte += rows[i].FieldI("NichtRelevant", 0);
                     nkPunkte += rows[i].FieldI("NichtKontrolliert", 0);
@@ -124,6 +131,8 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
                         dr["Modul"] = rowz[0]["Checkliste_Text"];
                     }
                 }
+
+                summen[fk_Kontrolle] = new decimal[] { kritPunkte, nrPunkte, nkPunkte, reltminPunkte, zb, summeProzent, moduleCount };
             }
 
             dt.AcceptChanges();
@@ -148,13 +157,14 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
                 // The module column holds the inspection key so that summary rows still have a
                 // value there.
                 dr["FK_Modul"] = lstKontrollen[i];
-                dr["KontrollPunkte"] = kritPunkte;
-                dr["NichtRelevant"] = nrPunkte;
-                dr["NichtKontrolliert"] = nkPunkte;
-                dr["Anzahl"] = reltminPunkte;
-                dr["AnzahlErfuellt"] = zb;
+                var s = summen[lstKontrollen[i]];
+                dr["KontrollPunkte"] = (int)s[0];
+                dr["NichtRelevant"] = (int)s[1];
+                dr["NichtKontrolliert"] = (int)s[2];
+                dr["Anzahl"] = (int)s[3];
+                dr["AnzahlErfuellt"] = (int)s[4];
                 // With no relevant module the percentage is 0, which also avoids dividing by zero.
-                dr["Prozent"] = moduleCount > 0 ? Math.Round(summeProzent / moduleCount, 2) : 0.0M;
+                dr["Prozent"] = s[6] > 0 ? Math.Round(s[5] / s[6], 2) : 0.0M;
                 var rowz1 = dt_Kontrolllen.Select(string.Format("PK_Kontrolle = '{0}'", lstKontrollen[i].ToString()));
                 if (rowz1.Length != 0)
                 {
