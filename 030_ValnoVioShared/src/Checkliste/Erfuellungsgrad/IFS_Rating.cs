@@ -474,7 +474,12 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
                     // scores 80 and 60 with penalties 10 and 0 give a score of 70 and a penalty of
                     // 5. With no children the summed values are left as they are.
                     Score = SumChildScore / ChildCount;
-                    Penalty = Penalty / ChildCount;
+                    decimal sumChildPenalty = 0;
+                    foreach (RatingRow child in Children)
+                    {
+                        sumChildPenalty += child.Penalty;
+                    }
+                    Penalty = sumChildPenalty / ChildCount;
                 }
             }
 
@@ -539,15 +544,18 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
                     foreach (ActivityKategorie activityKategorie in Activities.Values)
                     {
                         // The store score is recomputed as the average over activities that have
-                        // an object and at least one counted question. This replaces the plain
-                        // average set just above. Penalty is still averaged over all children.
+                        // an object and at least one counted question. If any exist, this replaces
+                        // the plain average set just above. Penalty is still averaged over all children.
                         if ((activityKategorie.FK_Objekt != Guid.Empty) && (activityKategorie.TotalCount > 0))
                         {
                             sumChildScore_Standard += activityKategorie.Score;
                             ChildCountStandard++;
                         }
                     }
-                    Score = sumChildScore_Standard / ChildCountStandard;
+                    if (ChildCountStandard > 0)
+                    {
+                        Score = sumChildScore_Standard / ChildCountStandard;
+                    }
 
 
                     Penalty = Penalty / ChildCount;
@@ -950,6 +958,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
 
                 // The store score is written back to the tree's store node.
                 nodeActivityKategorie_Prev.ErfGrad = row_Standardleitfaden.Score;
+                result = row_Standardleitfaden.Score;
             }
 
             dtErfGrad.EndLoadData();
