@@ -106,7 +106,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
 			}
 
 			var root = tree.Root;
-			// The rating is never assigned below, so the returned value is always 0.
+			// The rating is taken from the guideline score of this inspection.
 			decimal rating = 0;
 			// Sort numbers one pass across all levels in visiting order. Example: guideline 0,
 			// first category 1, its first section 2, and so on.
@@ -191,6 +191,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
 					ebene1.WriteToDataRow(drEbene1, ebene1Node.Checkliste_Text);
 				}
 				leitfaden.calcLeitfaden();
+				rating = leitfaden.Score;
 				leitfaden.WriteToDataRow(drLeitfaden, leitfadenNode.Checkliste_Text);
 			}
 			dtErfGrad.EndLoadData();
