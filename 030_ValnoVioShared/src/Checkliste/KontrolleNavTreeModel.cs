@@ -710,6 +710,10 @@ namespace ValnoVio.Shared.Checkliste
         {
           var childState = SetUpCheckBoxUndAktiv(node[i], allResults, modified);
 
+          if (childState == null)
+          {
+            continue;
+          }
           if (state == null)
           {
             state = childState;
@@ -759,7 +763,7 @@ namespace ValnoVio.Shared.Checkliste
 
         // Am Schluss setzt man den DataTable in diesen Knoten entsrpechend
         // aber nur ändern, wenn Zeilen vorhanden sind                                   
-        if (node.hasData)
+        if (node.hasData && state != null)
         {
           var before = node.Data.RowState;
           foreach (var code in state.AllResults.Keys)
