@@ -291,7 +291,7 @@ namespace ValnoVio.Shared.Checkliste
                 {
                     bool valueChanged = Data.GetChangedColumns().Any();
                     Data.SetFieldI("Locked", value, false);
-                    if (valueChanged && Data.GetChangedColumns().Any()) Data.AcceptChanges();
+                    if (!valueChanged && Data.GetChangedColumns().Any()) Data.AcceptChanges();
                 }
             }
         }
@@ -1240,7 +1240,9 @@ namespace ValnoVio.Shared.Checkliste
             {
                 KontrolleNavTreeNode n = Tree.find(FK_AbhaengigVon);
                 if (n != null) yield return n;
-                if (AbhaengigVon != null) AbhaengigVon.GetAllIsAbhaengigVon();
+                if (AbhaengigVon != null)
+                    foreach (KontrolleNavTreeNode node in AbhaengigVon.GetAllIsAbhaengigVon())
+                        yield return node;
             }
         }
 
