@@ -229,10 +229,14 @@ namespace ValnoVio.Shared.Checkliste
             bool result = false;
             if (node != null)
             {
-                // Only Root searches its children, and only its direct children. Every other node
+                // Container nodes search their children recursively. Every other node
                 // type except the criteria returns false.
                 switch (node.KnotenTyp)
                 {
+                    case LeitfadenKnotenType.Unterkategorie:
+                    case LeitfadenKnotenType.Dienstleistung:
+                    case LeitfadenKnotenType.KatCMWF:
+                    case LeitfadenKnotenType.Kategorie:
                     case LeitfadenKnotenType.Root:
                         for (int i = 0; i < node.Count; i++)
                         {
