@@ -24,9 +24,7 @@ namespace ValnoVio.Shared.Checkliste
         public DataTable DtMassnReihung { get; private set; }
 
 		/// <summary>
-		/// Clears the measure indexes on reload but not the ordering indexes. dictPK_Reihung
-		/// overwrites an entry by PK_Tree, while dictFK_LRD keeps adding to it, so reloading
-		/// orderings without Dispose can duplicate list entries.
+		/// Clears the measure indexes and the ordering indexes on reload.
 		/// </summary>
 		public void ReadRows(DataTable dtAbw, ChecklisteTextInfo textInfo, DataTable dtMassnReihung, Guid fk_LeitfadenReihung)
 		{
@@ -35,6 +33,8 @@ namespace ValnoVio.Shared.Checkliste
 				this.dictPK.Clear();
 				this.dictFK_KCL.Clear();
                 this.dictFK_MergeGroupFreie.Clear();
+				this.dictPK_Reihung.Clear();
+				this.dictFK_LRD.Clear();
 				this.DtAbw = null;
 			}
 
