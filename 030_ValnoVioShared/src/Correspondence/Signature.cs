@@ -134,7 +134,7 @@ namespace ValnoVio.Shared.Correspondence
                         var memoDoc = LoadHtmlDocument(memoHtml);
 
                         //Add Memo
-                        inputHtmlDoc.AppendChild(memoDoc);
+                        maindiv.AppendChild(memoDoc);
                     }
                     else
                     {
