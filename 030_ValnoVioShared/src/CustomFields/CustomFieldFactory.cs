@@ -185,8 +185,8 @@ namespace ValnoVio.Shared.CustomFields
         /// <summary>
         /// Builds readable label/value pairs from a stored definition and a stored result set.
         /// Returns null if either one fails to deserialize, so callers must check for null before
-        /// they read the result. Keys are the localized labels, and Dictionary.Add throws if two
-        /// shown fields share a label in the chosen language.
+        /// they read the result. Keys are the localized labels, and a label that is already used
+        /// gets the field name appended.
         /// </summary>
         public static Dictionary<string, string> GetCustomFieldsWithValues(Guid PK_CustomFieldSet, string fieldSetStream, Guid idResultSet, string resultSetStream, out CustomFieldSet fieldSet, string language)
         {
@@ -214,6 +214,9 @@ namespace ValnoVio.Shared.CustomFields
                             // have a result entry. Label fields are the only exception, because
                             // their branch never reads value.
                             var value = fsResult.Find(field.IDCustomField);
+                            var label = field.Label.GetLocalizedText(language);
+                            if (res.ContainsKey(label))
+                                label = label + " (" + field.Name + ")";
 
 
                             switch (field.FieldEnum)
@@ -221,14 +224,14 @@ namespace ValnoVio.Shared.CustomFields
                                 case CustomFieldEnum.Label:
                                     // Labels hold no answer and are listed with an empty value so
                                     // that headings keep their place in the output.
-                                    res.Add(field.Label.GetLocalizedText(language), "");
+                                    res.Add(label, "");
                                     break;
                                 case CustomFieldEnum.Checkbox:
                                     bool selVal = false;
                                     // Anything that does not parse as "True" or "False", including
                                     // a null result, is reported as False instead of "---".
                                     bool.TryParse(string.Format("{0}", value.GetResult()), out selVal);
-                                    res.Add(field.Label.GetLocalizedText(language), selVal.ToString());
+                                    res.Add(label, selVal.ToString());
                                     break;
                                 case CustomFieldEnum.Dropdown:
                                     // The unboxing cast needs the stored result to be a boxed int,
@@ -237,13 +240,14 @@ namespace ValnoVio.Shared.CustomFields
                                     var selectedValue = (int)value.GetResult();
                                     if (selectedValue > 0)
                                     {
-                                        // Find returns null when the stored value matches no item,
-                                        // and reading .Text on it then throws. The selected item's
-                                        // text is taken in the requested language.
-                                        string selValue = (field as CustomField_Dropdown).Items.Find(v => v.Value == selectedValue).Text.GetLocalizedText(language);                                        res.Add(field.Label.GetLocalizedText(language), string.Format("{0}", selValue));
+                                        // A stored value that matches no item is shown as it is
+                                        // stored. The selected item's text is taken in the
+                                        // requested language.
+                                        var selItem = (field as CustomField_Dropdown).Items.Find(v => v.Value == selectedValue);
+                                        string selValue = selItem != null ? selItem.Text.GetLocalizedText(language) : selectedValue.ToString();                                        res.Add(label, string.Format("{0}", selValue));
                                     }
                                     else
-                                        res.Add(field.Label.GetLocalizedText(language), "---");
+                                        res.Add(label, "---");
                                     break;
                                 case CustomFieldEnum.MultiDropdown:
                                     {
@@ -263,16 +267,15 @@ namespace ValnoVio.Shared.CustomFields
                                                 // the whole conversion.
                                                 var idxResult = int.Parse(selValueInt);
                                                 var item = (field as CustomField_MultiDropdown).Items.Find(v => v.Value == idxResult);
-                                                // A value with no matching item makes item null and
-                                                // throws here, just as in the single-choice
-                                                // dropdown.
-                                                resultList.Add(item.Text.GetLocalizedText(language));
+                                                // A value with no matching item is shown as it is
+                                                // stored.
+                                                resultList.Add(item != null ? item.Text.GetLocalizedText(language) : selValueInt);
                                             }
 
-                                            res.Add(field.Label.GetLocalizedText(language), string.Join(",", resultList));
+                                            res.Add(label, string.Join(",", resultList));
                                         }
                                         else
-                                            res.Add(field.Label.GetLocalizedText(language), "---");
+                                            res.Add(label, "---");
                                         break;
                                     }
                                 case CustomFieldEnum.Numeric:
@@ -288,7 +291,7 @@ namespace ValnoVio.Shared.CustomFields
                                         }
                                         else
                                             selValue = "---";
-                                        res.Add(field.Label.GetLocalizedText(language), string.Format("{0}", selValue));
+                                        res.Add(label, string.Format("{0}", selValue));
                                         break;
                                     }
                                 case CustomFieldEnum.Date:
@@ -300,7 +303,7 @@ namespace ValnoVio.Shared.CustomFields
                                         else
                                             selValue = "---";
 
-                                        res.Add(field.Label.GetLocalizedText(language), selValue);
+                                        res.Add(label, selValue);
                                         break;
                                     }
                                 case CustomFieldEnum.Time:
@@ -312,7 +315,7 @@ namespace ValnoVio.Shared.CustomFields
                                         else
                                             selValue = "---";
 
-                                        res.Add(field.Label.GetLocalizedText(language), selValue);
+                                        res.Add(label, selValue);
                                         break;
                                     }
                                 default:
@@ -320,10 +323,10 @@ namespace ValnoVio.Shared.CustomFields
                                     // empty or null answer becomes "---".
                                     if (!string.IsNullOrEmpty(string.Format("{0}", value.GetResult())))
                                     {
-                                        res.Add(field.Label.GetLocalizedText(language), string.Format("{0}", value.GetResult()));
+                                        res.Add(label, string.Format("{0}", value.GetResult()));
                                     }
                                     else
-                                        res.Add(field.Label.GetLocalizedText(language), "---");
+                                        res.Add(label, "---");
                                     break;
                             }
 
@@ -372,9 +375,9 @@ namespace ValnoVio.Shared.CustomFields
         /// </summary>
         public static string ComputeHash(CustomFieldResultSet resultSet)
         {
-            // This uses the definition resolver and not resultResolver, so the bytes hashed here
-            // need not match what SerializeResultSet writes.
-            DataContractSerializer serializer = new DataContractSerializer(typeof(CustomFieldResultSet), null, 65536, false, false, null, resolver);
+            // This uses resultResolver, so the bytes hashed here match what SerializeResultSet
+            // writes.
+            DataContractSerializer serializer = new DataContractSerializer(typeof(CustomFieldResultSet), null, 65536, false, false, null, resultResolver);
             using (MemoryStream stream = new MemoryStream())
             {
 
@@ -460,8 +463,10 @@ namespace ValnoVio.Shared.CustomFields
                 // The same row serves as both the definition row and the answer row.
                 var fieldSet = GetCustomFieldSetObject(row, row, sprache);
 
-                // This dereferences fieldSet without a check, and GetCustomFieldSetObject returns
-                // null when "Definition" is empty.
+                // GetCustomFieldSetObject returns null when "Definition" is empty, and such a row
+                // is skipped.
+                if (fieldSet == null)
+                    continue;
                 var resultSet = fieldSet.GetResultSet();
 
                 // The validity is stored on the set before it is serialized, so the written XML
