@@ -21,7 +21,7 @@ namespace ValnoVio.Shared.CustomFields
 
 		#region Properties
 
-		[DataMember( Name = "val", EmitDefaultValue = false ), XmlAttribute( AttributeName = "val", DataType = "bool" )]
+		[DataMember( Name = "val", EmitDefaultValue = false ), XmlAttribute( AttributeName = "val", DataType = "boolean" )]
 		[DefaultValue( null )]
 		public Nullable<bool> Value { get; set; }
 
