@@ -31,10 +31,19 @@ namespace ValnoVio.Shared.CustomFields
         }
 
         [DataMember(Name = "val", EmitDefaultValue = false)]
-        [XmlAttribute(AttributeName = "val", DataType = "time")]
+        [XmlIgnore]
         [DefaultValue(null)]
         [TypeConverter(typeof(ValueConverter<TimeSpan?>))]
         public TimeSpan? Value { get; set; }
+
+        [XmlAttribute(AttributeName = "val")]
+        [Browsable(false)]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public string ValueXml
+        {
+            get { return Value.HasValue ? XmlConvert.ToString(Value.Value) : null; }
+            set { Value = string.IsNullOrEmpty(value) ? (TimeSpan?)null : XmlConvert.ToTimeSpan(value); }
+        }
 
 
 
