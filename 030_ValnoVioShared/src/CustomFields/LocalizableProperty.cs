@@ -42,7 +42,7 @@ namespace ValnoVio.Shared.CustomFields
 
         [Browsable(false)]
         [DataMember(Name = "languages")]
-        [XmlAttribute(AttributeName = "languages", DataType = "string")]
+        [XmlArray(ElementName = "languages")]
         public List<CustomTextLng> Languages { get; set; }
 
 
