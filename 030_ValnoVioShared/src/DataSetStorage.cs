@@ -31,6 +31,7 @@ namespace ValnoVio.Shared
         /// </summary>
         public override void Read(Stream stream)
         {
+            Data.Reset();
             Data.ReadXml(stream, XmlReadMode.ReadSchema);
         }
 
