@@ -121,9 +121,9 @@ namespace ValnoVio.Shared.Kontrolle
 
                 reslt.canCalculate = true;
 
-                // A missing date falls back to now. Only the time of day of ZeitVon and ZeitBis is
+                // A missing date falls back to today. Only the time of day of ZeitVon and ZeitBis is
                 // used, placed on that date.
-                DateTime datum = drs[i].FieldNullable<DateTime>("Datum") ?? DateTime.Now;
+                DateTime datum = drs[i].FieldNullable<DateTime>("Datum") ?? DateTime.Today;
                 DateTime dateTimeFrom = (DateTime)drs[i].FieldI("ZeitVon", new DateTime()); 
                 DateTime dateTimeTo = (DateTime)drs[i].FieldI("ZeitBis", new DateTime());
 
