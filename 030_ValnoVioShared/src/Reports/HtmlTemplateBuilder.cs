@@ -290,9 +290,9 @@ namespace ValnoVio.Shared.Reports
                             return value.ToString();
                         }
 
-                        // Other formats use the current culture, not the culture in the args, e.g.
+                        // Other formats use the culture in the args, e.g.
                         // "N2" on 1234.5 gives "1.234,50" under de-DE.
-                        return f.ToString(template.Format, CultureInfo.CurrentCulture);
+                        return f.ToString(template.Format, culture);
                 }
             }
 
