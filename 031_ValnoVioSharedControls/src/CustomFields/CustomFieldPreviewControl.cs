@@ -22,12 +22,12 @@ namespace ValnoVio.Shared.Controls.CustomFields
 
 
     /// <summary>
-    /// Both paths sit under the shared application data folder, so every instance and user of the
-    /// application reuses one unpacked page.
+    /// Both paths sit under the current user's local application data folder, so every instance
+    /// run by that user reuses one unpacked page.
     /// </summary>
     static CustomFieldPreviewControl()
     {
-      PreviewPagePath = Path.Combine(Application.CommonAppDataPath, "CustomFieldsPreviewPage");
+      PreviewPagePath = Path.Combine(Application.LocalUserAppDataPath, "CustomFieldsPreviewPage");
       PreviewPageFile = Path.Combine(PreviewPagePath, "ControlPage.html");
     }
 
@@ -208,7 +208,7 @@ namespace ValnoVio.Shared.Controls.CustomFields
     /// </summary>
     private void btnClearCache_Click(object sender, EventArgs e)
     {
-      string pathName = Application.CommonAppDataPath;
+      string pathName = Application.LocalUserAppDataPath;
       if (!Directory.Exists(CustomFieldPreviewControl.PreviewPagePath))
         return;
 
