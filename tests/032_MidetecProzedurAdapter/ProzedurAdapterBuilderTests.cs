@@ -121,7 +121,7 @@ namespace Tests.ProzedurAdapterTests
         [InlineData("startswith(tolower(Name),'ab') eq false", "|Name not like @fv_Name + '%'")]
         [InlineData("Status gt 3 and tolower(Ort) ne 'x'", "|Ort <> @fv_Ort|Status > @fv_Status")]
         [InlineData("Aktiv eq true", "|Aktiv = @fv_Aktiv")]
-        [InlineData("year(Datum) eq 2020 and month(Datum) eq 5", "|Datum between @fv_Datum and DATEADD(MONTH, 1, @fv_Datum)")]
+        [InlineData("year(Datum) eq 2020 and month(Datum) eq 5", "|Datum between @fv_Datum and DATEADD(DAY, -1, DATEADD(MONTH, 1, @fv_Datum))")]
         [InlineData("Name;x eq 1", "")]
         public void ODataFilterBecomesParameterisedSql(string filter, string expected)
         {

@@ -127,10 +127,10 @@ namespace Midetec.ProzedurAdapter.Config
 
 
             // This finds an " and " only where it follows a number, true, false or a closing
-            // quote, and only where the next word does not start with month or year. That way the
-            // "and" inside a date group such as "year(D) eq 2020 and month(D) eq 5" does not split
-            // the group.
-            var beginnings = new Regex("(([0-9]+|true|false|')\\s(and)\\s(((?!month)(?!year)\\w)))");
+            // quote, and only where the next word does not start with month or year, nor with day
+            // after a month or year part. That way the "and" inside a date group such as
+            // "year(D) eq 2020 and month(D) eq 5 and day(D) eq 3" does not split the group.
+            var beginnings = new Regex("(([0-9]+|true|false|')\\s(and)\\s(((?!month)(?!year)(?!(?<=(month|year)\\(\\w+\\)\\s\\w+\\s[0-9]+\\sand\\s)day\\()\\w)))");
             var mhs = beginnings.Matches(odataFilter);
             if(mhs.Count > 0)
             {
@@ -603,12 +603,12 @@ namespace Midetec.ProzedurAdapter.Config
                     return " <> {0}";
 
                 case FilterOperator.DateMonth:
-                    // BETWEEN includes both ends, so the first day of the following month or year
-                    // also matches.
-                    return " between {0} and DATEADD(MONTH, 1, {0})";
+                    // BETWEEN includes both ends, so the upper end is the last day of the month
+                    // or year.
+                    return " between {0} and DATEADD(DAY, -1, DATEADD(MONTH, 1, {0}))";
 
                 case FilterOperator.DateYear:
-                    return " between {0} and DATEADD(year, 1, {0})";
+                    return " between {0} and DATEADD(DAY, -1, DATEADD(year, 1, {0}))";
 
                 case FilterOperator.DateGreater:
                     return " > {0}";
