@@ -194,7 +194,15 @@ namespace Midetec.ProzedurAdapter.DataLoader
                         cmd.Parameters.AddWithValue(key, parameters[key]);
                 }
 
-                return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                try
+                {
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    conn.Dispose();
+                    throw;
+                }
             }
         }
 
