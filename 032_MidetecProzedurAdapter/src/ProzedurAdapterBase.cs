@@ -109,7 +109,7 @@ namespace Midetec.ProzedurAdapter
                 dataTable.EndLoadData();
 
                 // Keys and defaults are set only after the data is loaded, because setPK reads
-                // column uniqueness and types that Fill produces.
+                // the loaded values and the column types that Fill produces.
                 this.setPK(dataTable);
 
                 return dataTable;
@@ -253,8 +253,12 @@ namespace Midetec.ProzedurAdapter
                 if (col.ColumnName.IndexOf("PK_") == 0 && dt.PrimaryKey.Length == 0)
                 {
                     // A "PK_" column that is not unique is still turned into an auto-increment
-                    // column, but it does not become the key.
-                    if (col.Unique)
+                    // column, but it does not become the key. Fill loads no key info, so the
+                    // loaded values decide: no null and no value twice.
+                    var keys = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                    bool unique = true;
+                    foreach (DataRow r in dt.Rows) unique &= !r.IsNull(col) && keys.Add(r[col].ToString());
+                    if (col.Unique || unique)
                         dt.PrimaryKey = new DataColumn[] { col };
 
                     if (col.DataType == typeof(short) || col.DataType == typeof(int) || col.DataType == typeof(Int64))
