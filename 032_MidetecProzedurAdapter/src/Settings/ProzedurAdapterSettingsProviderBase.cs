@@ -106,18 +106,19 @@ namespace Midetec.ProzedurAdapter.Settings
 
         private void LoadModuleSettings()
         {
-            moduleSettings = new Dictionary<Guid, string>();
+            var loadedModuleSettings = new Dictionary<Guid, string>();
             DataTable dt = loader.GetModuleSettings();
 
             // If the same key appears more than once, the last row wins.
             foreach (DataRow r in dt.Rows)
-                moduleSettings[(Guid)r["PK_Module"]] = r["Modul"].ToString().ToLowerInvariant();
+                loadedModuleSettings[(Guid)r["PK_Module"]] = r["Modul"].ToString().ToLowerInvariant();
+            moduleSettings = loadedModuleSettings;
         }
 
         private void LoadSettings()
         {
-            systemSettings = new Dictionary<string, string>();
-            systemSettingsSafeName = new Dictionary<string, string>();
+            var loadedSettings = new Dictionary<string, string>();
+            var loadedSettingsSafeName = new Dictionary<string, string>();
             DataTable dt = loader.GetSystemSettings();
 
             foreach (DataRow r in dt.Rows)
@@ -127,9 +128,11 @@ namespace Midetec.ProzedurAdapter.Settings
                 string value = r["Wert"].ToString();
 
                 // If several rows share a name, or share a normalised name, the first row wins.
-                if (!systemSettings.ContainsKey(name)) systemSettings.Add(name, value);
-                if (!systemSettingsSafeName.ContainsKey(safeName)) systemSettingsSafeName.Add(safeName, value);
+                if (!loadedSettings.ContainsKey(name)) loadedSettings.Add(name, value);
+                if (!loadedSettingsSafeName.ContainsKey(safeName)) loadedSettingsSafeName.Add(safeName, value);
             }
+            systemSettingsSafeName = loadedSettingsSafeName;
+            systemSettings = loadedSettings;
         }
 
 
@@ -138,9 +141,8 @@ namespace Midetec.ProzedurAdapter.Settings
         {
             DataTable dt = loader.GetLocObjekt(objekt);
             var locObject = new LocObject { Name = objekt };
-            // The object is registered before its rows are read. If reading a row throws, the
-            // object stays cached, possibly with some attributes missing.
-            LocObjects.Add(objekt, locObject);
+            // The object is registered only after all its rows are read, so a row that throws
+            // leaves it unknown and the next call loads it again.
             foreach (DataRow r in dt.Rows)
             {
                 var localAttr = new LocAttribute
@@ -151,6 +153,7 @@ namespace Midetec.ProzedurAdapter.Settings
                 // Two rows with the same name make Add throw.
                 locObject.Attributes.Add(localAttr.Name, localAttr);
             }
+            LocObjects.Add(objekt, locObject);
         }
 
         private string getSafeName(string name)
