@@ -746,7 +746,11 @@ namespace WebApp.ControlModel
 				{
 					var valRes = this[i].SpreadSerializableData(postData);
 					if (valRes != null)
+					{
+						if (retVal == null)
+							retVal = new ValidationResults();
 						retVal.AddRange(valRes);
+					}
 				}
 			}
 			else
@@ -839,7 +843,7 @@ namespace WebApp.ControlModel
 				{
 					for (int i = 0; i < parent.Count; i++)
 					{
-						if (parent[i] != this)
+						if (parent[i] != except)
 						{
 							foreach (var item in findChildNodes(check, parent[i], false))
 								yield return item;
