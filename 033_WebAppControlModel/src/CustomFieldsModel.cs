@@ -79,7 +79,7 @@ namespace WebApp.ControlModel
             // id is also skipped when its column name is empty.
             Guid guid1 = Guid.Empty;
             if (dt.CheckColumns(this.IDFieldSetColName))
-               guid1 = row.Field<Guid>(this.IDFieldSetColName);
+               guid1 = row.FieldI<Guid>(this.IDFieldSetColName);
             Guid guid2 = Guid.Empty;
             if (!string.IsNullOrEmpty(this.IDResultSetColName) && dt.CheckColumns(this.IDResultSetColName))
                guid2 = row.FieldI<Guid>(this.IDResultSetColName);
