@@ -117,9 +117,9 @@ namespace WebApp.ControlModel
             this.DataSource = table;
             // A non-DateTime cell such as DBNull becomes a null DateFrom through the "as" cast,
             // and Value mirrors DateFrom.
-            this.Value = (object)(this.DateFrom = table.DefaultView[this.getPosition(table)][this.DataAttribute] as DateTime?);
+            this.Value = (object)(this.DateFrom = (this.BindToTable ? table.Rows[this.getPosition(table)][this.DataAttribute] : table.DefaultView[this.getPosition(table)][this.DataAttribute]) as DateTime?);
             if (!string.IsNullOrEmpty(this.DataAttribute) && !string.IsNullOrEmpty(this.DataAttributeDateTo) && table.Columns.Contains(this.DataAttributeDateTo))
-               this.DateTo = table.DefaultView[base.getPosition(table)][this.DataAttributeDateTo] as DateTime?;
+               this.DateTo = (this.BindToTable ? table.Rows[base.getPosition(table)][this.DataAttributeDateTo] : table.DefaultView[base.getPosition(table)][this.DataAttributeDateTo]) as DateTime?;
         }
    }
 }
