@@ -137,8 +137,8 @@ namespace WebApp.ControlModel
 				DateTime? pvDate = this.Date;
 				DateTime? pvTime = this.Time;
 				if (pvDate.HasValue) pvDateTime = pvDate.Value.Date;
-				// With a time but no date, the time lands on 0001-01-01, e.g. 14:30 gives
-				// 0001-01-01 14:30, which is not MinValue and is returned.
+				// With a time but no date there is no combined value, so null is returned.
+				if (!pvDate.HasValue) return null;
 				if (pvTime.HasValue) pvDateTime = pvDateTime.Add(pvTime.Value.TimeOfDay);
 				// invalid
 				if (pvDateTime == DateTime.MinValue) return null;
