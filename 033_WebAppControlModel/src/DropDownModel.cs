@@ -284,7 +284,8 @@ namespace WebApp.ControlModel
 			}
 			// Without a row filter every row is already in the list, so no missing item can exist
 			// and the lookup is skipped.
-			if (String.IsNullOrWhiteSpace(ItemRowFilter))
+			if (String.IsNullOrWhiteSpace(ItemRowFilter) &&
+				(BindItemsToTable || String.IsNullOrWhiteSpace(MetaDataSource[DataItemObjekt].DefaultView.RowFilter)))
 			{
 				return null;
 			}
