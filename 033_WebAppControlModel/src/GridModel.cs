@@ -105,7 +105,7 @@ namespace WebApp.ControlModel
                 {
                     var rowPK = (string)changedRow["rowId"];
                     var row = findRow(oldRows, pkName, rowPK);
-                    if (row == null) return;
+                    if (row == null) continue;
                     row.BeginEdit();
                     if (type == "row")
                     {
@@ -128,7 +128,7 @@ namespace WebApp.ControlModel
                 {
                     var rowPK = (string)changedRow["rowId"];
                     var row = findRow(oldRows, pkName, rowPK);
-                    if (row == null) return;
+                    if (row == null) continue;
                     row.BeginEdit();
                     row.Delete();
                     row.EndEdit();
