@@ -43,10 +43,11 @@ namespace WebApp.ControlModel
         /// </summary>
         public void SetChildren(IEnumerable<IGridTreeNode> newChildren)
         {
-            // The list is cleared before the new children are enumerated, so a lazy source is read
+            // The new children are copied before the list is cleared, so a lazy source is read
             // only once.
+            List<IGridTreeNode> items = new List<IGridTreeNode>(newChildren);
             children.Clear();
-            children.AddRange(newChildren);
+            children.AddRange(items);
             this.Children = children.AsReadOnly();
         }
 
