@@ -365,6 +365,16 @@ namespace WebApp.ControlModel
 			dt.ExtendedProperties["Position"] = pos;
 		}
 
+		/// <summary>
+		/// A posted value equals the stored one when both are equal or give the same text, e.g. a
+		/// Guid key posted as its text or an int posted as a long; DBNull equals only DBNull.
+		/// </summary>
+		protected static bool isSameValue(object stored, object posted)
+		{
+			return object.Equals(stored, posted) || (stored != null && posted != null && !Convert.IsDBNull(stored) && !Convert.IsDBNull(posted)
+				&& Convert.ToString(stored, System.Globalization.CultureInfo.InvariantCulture) == Convert.ToString(posted, System.Globalization.CultureInfo.InvariantCulture));
+		}
+
 		protected int getPosition(DataTable dt)
 		{
 			// A null table or an unset position selects the first row.
@@ -446,12 +456,12 @@ namespace WebApp.ControlModel
 				// the view's sort and filter order, so the two can address different rows.
 				if (this.BindToTable)
 				{
-					if (dt.Rows[getPosition(dt)][this.DataAttribute] != setVal)
+					if (!isSameValue(dt.Rows[getPosition(dt)][this.DataAttribute], setVal))
 						dt.Rows[getPosition(dt)][this.DataAttribute] = setVal;
 				}
 				else
 				{
-					if (dt.DefaultView[getPosition(dt)][this.DataAttribute] != setVal)
+					if (!isSameValue(dt.DefaultView[getPosition(dt)][this.DataAttribute], setVal))
 						dt.DefaultView[getPosition(dt)][this.DataAttribute] = setVal;
 				}
 			}

@@ -86,11 +86,10 @@ namespace WebApp.ControlModel
             obj2 = (object) this.DateTo;
          if (this.BindToTable)
          {
-            // The comparison uses object references on boxed values, so it is nearly always
-            // unequal and the cell gets assigned.
-            if (dataTable.Rows[this.getPosition(dataTable)][this.DataAttribute] != obj1)
+            // Values are compared, so a cell that already holds the posted date is not written.
+            if (!isSameValue(dataTable.Rows[this.getPosition(dataTable)][this.DataAttribute], obj1))
                dataTable.Rows[this.getPosition(dataTable)][this.DataAttribute] = obj1;
-            if (dataTable.Rows[this.getPosition(dataTable)][this.DataAttributeDateTo] == obj2)
+            if (isSameValue(dataTable.Rows[this.getPosition(dataTable)][this.DataAttributeDateTo], obj2))
                return;
             dataTable.Rows[this.getPosition(dataTable)][this.DataAttributeDateTo] = obj2;
          }
@@ -98,9 +97,9 @@ namespace WebApp.ControlModel
          {
             // Without BindToTable the position indexes the default view, which may be filtered or
             // sorted, not the raw Rows collection.
-            if (dataTable.DefaultView[this.getPosition(dataTable)][this.DataAttribute] != obj1)
+            if (!isSameValue(dataTable.DefaultView[this.getPosition(dataTable)][this.DataAttribute], obj1))
                dataTable.DefaultView[this.getPosition(dataTable)][this.DataAttribute] = obj1;
-            if (dataTable.DefaultView[this.getPosition(dataTable)][this.DataAttributeDateTo] != obj2)
+            if (!isSameValue(dataTable.DefaultView[this.getPosition(dataTable)][this.DataAttributeDateTo], obj2))
                dataTable.DefaultView[this.getPosition(dataTable)][this.DataAttributeDateTo] = obj2;
          }
       }

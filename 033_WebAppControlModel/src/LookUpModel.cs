@@ -123,12 +123,12 @@ namespace WebApp.ControlModel
 				if (BindToTable)
 					// for not requesting data for each key stroke
 					{
-						// These are reference compares on boxed values, so equal values in
-						// separate boxes still count as different and are written.
-						if (dt.Rows[this.getPosition(dt)][this.DataAttribute]!= pvValue)
+						// These are value compares, also across types (a Guid key posted as
+						// text), so a value equal to the stored one is not written again.
+						if (!isSameValue(dt.Rows[this.getPosition(dt)][this.DataAttribute], pvValue))
 							dt.Rows[this.getPosition(dt)][this.DataAttribute] = pvValue; 
 					}
-					else if ( dt.DefaultView[this.getPosition(dt)][this.DataAttribute] != pvValue)
+					else if (!isSameValue(dt.DefaultView[this.getPosition(dt)][this.DataAttribute], pvValue))
 							dt.DefaultView[this.getPosition(dt)][this.DataAttribute] = pvValue;
 			}
 			// übertragen des Textes wenn nicht zuvor der Primärschlüssel ungültig ist.
@@ -147,10 +147,10 @@ namespace WebApp.ControlModel
 					if (BindToTable)
 						// for not requesting data for each key stroke
 						{
-							if(dt.Rows[this.getPosition(dt)][this.TextAttribute] != pvValue)
+							if(!isSameValue(dt.Rows[this.getPosition(dt)][this.TextAttribute], pvValue))
 								dt.Rows[this.getPosition(dt)][this.TextAttribute] = pvValue;
 						}
-						else if (dt.DefaultView[this.getPosition(dt)][this.TextAttribute] != pvValue)
+						else if (!isSameValue(dt.DefaultView[this.getPosition(dt)][this.TextAttribute], pvValue))
 								dt.DefaultView[this.getPosition(dt)][this.TextAttribute] = pvValue;
 				}
 			}
