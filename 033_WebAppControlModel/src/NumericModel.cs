@@ -76,8 +76,8 @@ namespace WebApp.ControlModel
         #region Protected Methods
 
         /// <summary>
-        /// The factor, the text and the decimal places are read from the row of the bound table at
-        /// the current position, even though the check is made against their own table.
+        /// The factor, the text and the decimal places are read from the row of their own table at
+        /// its current position.
         /// </summary>
         protected override void doDataBind(DataSet daten, DataSet dsMetaDaten)
         {
@@ -90,13 +90,11 @@ namespace WebApp.ControlModel
                 return;
             base.doDataBind(daten, dsMetaDaten);
 
-            // pos indexes the default view of dt, and the same index is used for every unit
-            // column.
-            int pos = getPosition(dt);
+            // Each unit column uses the position of its own table.
 
-            if (!string.IsNullOrEmpty(_tblEhStellen) && daten.Tables.Contains(_tblEhStellen) && !string.IsNullOrEmpty(_colEhStellen) && daten.Tables[_tblEhStellen].Columns.Contains(_colEhStellen))
+            if (!string.IsNullOrEmpty(_tblEhStellen) && daten.Tables.Contains(_tblEhStellen) && !string.IsNullOrEmpty(_colEhStellen) && daten.Tables[_tblEhStellen].Columns.Contains(_colEhStellen) && daten.Tables[_tblEhStellen].DefaultView.Count > 0)
             {
-                object o = dt.DefaultView[pos][_colEhStellen];
+                object o = daten.Tables[_tblEhStellen].DefaultView[getPosition(daten.Tables[_tblEhStellen])][_colEhStellen];
                 try
                 {
                     // A value that cannot be converted, such as DBNull, leaves the decimal places
@@ -106,9 +104,9 @@ namespace WebApp.ControlModel
                 catch { }
             }
             if (!string.IsNullOrEmpty(_tblEhFaktor) && daten.Tables.Contains(_tblEhFaktor) && !string.IsNullOrEmpty(_colEhFaktor)
-                && daten.Tables[_tblEhFaktor].Columns.Contains(_colEhFaktor))
+                && daten.Tables[_tblEhFaktor].Columns.Contains(_colEhFaktor) && daten.Tables[_tblEhFaktor].DefaultView.Count > 0)
             {
-                object o = dt.DefaultView[pos][_colEhFaktor];
+                object o = daten.Tables[_tblEhFaktor].DefaultView[getPosition(daten.Tables[_tblEhFaktor])][_colEhFaktor];
                 try
                 {
                     // A value that cannot be converted leaves the factor as it was, which starts
@@ -117,9 +115,9 @@ namespace WebApp.ControlModel
                 }
                 catch { }
             }
-            if (!string.IsNullOrEmpty(_tblEhText) && daten.Tables.Contains(_tblEhText) && !string.IsNullOrEmpty(_colEhText) && daten.Tables[_tblEhText].Columns.Contains(_colEhText))
+            if (!string.IsNullOrEmpty(_tblEhText) && daten.Tables.Contains(_tblEhText) && !string.IsNullOrEmpty(_colEhText) && daten.Tables[_tblEhText].Columns.Contains(_colEhText) && daten.Tables[_tblEhText].DefaultView.Count > 0)
             {
-                object o = dt.DefaultView[pos][_colEhText];
+                object o = daten.Tables[_tblEhText].DefaultView[getPosition(daten.Tables[_tblEhText])][_colEhText];
                 if (o != null && o != DBNull.Value && !string.IsNullOrEmpty(o.ToString()))
                 {
                     // An empty value leaves the unit text as it was.
