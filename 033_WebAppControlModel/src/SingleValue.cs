@@ -50,19 +50,18 @@ namespace WebApp.ControlModel
 					object o = dt.DefaultView[0][colPlaceHolderText];
 					if (o != null && o != DBNull.Value && !string.IsNullOrEmpty(o.ToString()))
 					{
-						// Setting this property splits it again, so the text that is loaded
-						// replaces the table and column that were set up. A later bind no longer
-						// finds the source.
-						DataPlaceholderText = o.ToString();
+						// Only the text is stored here, so the table and column that were set up
+						// stay for a later bind.
+						dataPlaceHolderText = o.ToString();
 					}
 					else
 					{
-						DataPlaceholderText = "";
+						dataPlaceHolderText = "";
 					}
 				}
 				else
 				{
-					DataPlaceholderText = "";
+					dataPlaceHolderText = "";
 				}
 			}
 			// The placeholder is handled before this check, so it loads even when the bound table
