@@ -72,6 +72,7 @@ namespace WebApp.KnockoutControls
         public CssLabel()
         {
             Position = LabelPosition.Left;
+            Trenner = true;
         }
 
         [DefaultValue(LabelPosition.Left)]
