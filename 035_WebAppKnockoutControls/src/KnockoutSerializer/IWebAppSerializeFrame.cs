@@ -202,9 +202,9 @@ namespace WebApp.KnockoutControls.KnockoutSerializer
         #region .ctors 
         public KoJsonSerializableSingleFileupload(IWebAppControlModelNode _model, IWebAppControlModelView view,string fileTypes)
             : base(_model, view){
-                // The file types are stored in Value, not in FileTypes, so "ft" stays unset and is
-                // omitted from JSON.
-                this.Value = fileTypes;
+                // The file types are stored in FileTypes and sent as "ft"; Value keeps the model
+                // value.
+                this.FileTypes = fileTypes;
         }
         #endregion 
 
