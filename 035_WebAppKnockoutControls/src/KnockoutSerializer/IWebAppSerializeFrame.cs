@@ -755,7 +755,7 @@ namespace WebApp.KnockoutControls.KnockoutSerializer
 
             foreach (IWebAppSerializableData child in this.Children.Values)
             {
-                IWebAppSerializableData ret = child.FindSerializableData(id);
+                IWebAppSerializableData ret = child == null ? null : child.FindSerializableData(id);
                 if (ret != null)
                     return ret;
             }

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Globalization;
 using WebApp.ControlModel;
 using WebApp.ControlModel.Interfaces;
 
@@ -48,6 +49,8 @@ namespace WebApp.KnockoutControls.KnockoutSerializer
         {
             // The whole object is buffered first so "info" can be read before the concrete type is
             // known, and the same object can be read again by Populate.
+            if (reader.TokenType == JsonToken.Null)
+                return null;
             JObject jObject = JObject.Load(reader);
             JToken info = jObject["info"];
             if(info != null) 
@@ -70,11 +73,15 @@ namespace WebApp.KnockoutControls.KnockoutSerializer
             var val = jObject["val"];
             object valValue = null;
             // HasValues is true only for tokens with children such as arrays or objects, so a
-            // plain scalar val leaves valValue null here; the date and numeric cases read val
+            // plain scalar val is taken from its underlying value; the date and numeric cases read val
             // directly instead.
             if (val != null && val.HasValues) 
             {
                 valValue = val.Value<object>();
+            }
+            else if (val is JValue)
+            {
+                valValue = ((JValue)val).Value;
             }
 
             switch (controlType)
@@ -170,9 +177,8 @@ namespace WebApp.KnockoutControls.KnockoutSerializer
                         {
                             val.ToString();
                             decimal parsedFloat = 0;
-                            // A value that does not parse as a decimal leaves valValue as it was,
-                            // which is null for a scalar token.
-                            if (decimal.TryParse(val.ToString(), out parsedFloat))
+                            // A value that does not parse as a decimal leaves valValue as it was.
+                            if (decimal.TryParse(Convert.ToString(valValue, CultureInfo.InvariantCulture), NumberStyles.Number, CultureInfo.InvariantCulture, out parsedFloat))
                             {
                                 valValue = parsedFloat;
                             }
