@@ -123,6 +123,7 @@ namespace WebApp.KnockoutControls
         /// </summary>
         protected override void OnInit(EventArgs e)
         {
+            base.OnInit(e);
             // Register scripts
             WebApp.WebPageFramework.PageScriptStorage.registerFormScripts(this.ResolveUrl("~/Scripts/controls/KoButtonContext.js"));
         }
