@@ -121,9 +121,8 @@ namespace WebApp.KnockoutControls
                 writer.WriteAttribute("for", this.ClientID);
                 writer.WriteAttribute("unselectable", "on");
                 writer.Write(" >");
-                // ModelData.Text is written without encoding here, while the Label.Text fallback
-                // is encoded.
-                writer.Write(!string.IsNullOrEmpty(ModelData.Text) ? ModelData.Text : HttpUtility.HtmlEncode(this.Label.Text));
+                // ModelData.Text is written encoded here, and so is the Label.Text fallback.
+                writer.Write(!string.IsNullOrEmpty(ModelData.Text) ? HttpUtility.HtmlEncode(ModelData.Text) : HttpUtility.HtmlEncode(this.Label.Text));
                 writer.WriteEndTag("label");
                 writer.WriteEndTag("div");
             }
