@@ -313,11 +313,12 @@ namespace WebApp.KnockoutControls
                 } else {
                     // Special case where the member is not the primary key: search the column
                     var columnName = ModelData.MetaDataSource[DataItemObjekt].Columns[0].ColumnName;
-                    DataRow[] rows =
-                        ModelData.MetaDataSource[DataItemObjekt].Select(string.Format(
-                            "{0} = {1}",
+                    DataRow[] rows = ModelData.Value == null
+                        ? new DataRow[0]
+                        : ModelData.MetaDataSource[DataItemObjekt].Select(string.Format(
+                            "[{0}] = '{1}'",
                             columnName,
-                            ModelData.Value));
+                            ModelData.Value.ToString().Replace("'", "''")));
                     if (rows.Length == 1) {
                         row = rows[0];
                     } else {
