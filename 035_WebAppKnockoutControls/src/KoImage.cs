@@ -157,14 +157,14 @@ namespace WebApp.KnockoutControls {
                 }
                 if (!string.IsNullOrWhiteSpace(this.CssClass)) {
                     if (!string.IsNullOrEmpty(imgClass))
-                        string.Format("{0} {1}", imgClass, this.CssClass);
+                        imgClass = string.Format("{0} {1}", imgClass, this.CssClass);
                     else
                         imgClass = this.CssClass;
                 }
                 if (string.IsNullOrEmpty(src))
                     imgClass += " imgNull";
 
-                WriteCommonHtmlAttributes(output);
+                WriteCommonHtmlAttributes(output, ClientID, imgClass);
 
                 StringBuilder dataBinding = GetStandardDataBindings(null, _controlModelName, "val");
 
