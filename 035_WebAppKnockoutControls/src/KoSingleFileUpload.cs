@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Text;
+using System.Web;
 using System.Web.UI;
 using WebApp.ControlModel;
 using WebApp.ControlModel.Interfaces;
@@ -102,9 +103,9 @@ namespace WebApp.KnockoutControls
 
                 output.Write(">");
 
-                // The text goes into the element body without encoding, after an input tag that is
+                // The text goes into the element body HTML-encoded, after an input tag that is
                 // not self-closed; the value shown comes from the binding.
-                output.Write(Text);
+                output.Write(HttpUtility.HtmlEncode(Text));
                 output.WriteEndTag("input");
                 output.WriteEndTag("div"); // </div>
             }
