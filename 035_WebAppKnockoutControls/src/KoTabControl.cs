@@ -188,9 +188,8 @@ namespace WebApp.KnockoutControls
             // add all TabPages to control control collection
             for (int i = 0; i < TabPages.Count; i++)
                 this.Controls.Add(TabPages[i]);
-            // base.OnLoad is called from OnInit, so the load phase of the base class also runs
-            // during init here.
-            base.OnLoad(e);
+            // base.OnInit runs the init phase of the base class after the TabPages are added.
+            base.OnInit(e);
         }
 
         /// <summary>
@@ -369,7 +368,7 @@ namespace WebApp.KnockoutControls
             if (TabPresent != TabPresentView.SingleTabHideHeader || TabPages.CountVisible() > 1)
                 WebApp.WebPageFramework.PageScriptStorage.registerScript("MidetecKo.TabControl.Initialize('{0}', '{1}', {2}, {3}, {4});",
                     this.ClientID,
-                    !string.IsNullOrEmpty(ActiveTabId) ? ActiveTabId : "",
+                    !string.IsNullOrEmpty(ActiveTabId) ? System.Web.HttpUtility.JavaScriptStringEncode(ActiveTabId) : "",
                     (int)TabPresent,
                     LazyLoading.ToString().ToLower(),
                     AutoRequestAfterTabChanged.ToString().ToLower()
@@ -454,8 +453,8 @@ namespace WebApp.KnockoutControls
         /// </remarks>
         private void setEnabled(Control c, bool enabled)
         {
-            // Nested children are reached both by this loop and by the recursion on each child, so
-            // deeper controls may be set more than once; the result is the same.
+            // Children and grandchildren are set in this loop; deeper controls are reached by the
+            // recursion on each grandchild.
             foreach (Control ic in c.Controls)
             {
                 if ((ic as WebControl) != null)
@@ -466,6 +465,8 @@ namespace WebApp.KnockoutControls
                 {
                     foreach (Control jc in ic.Controls)
                     {
+                        if ((jc as WebControl) != null)
+                            (jc as WebControl).Enabled = enabled;
                         setEnabled(jc, enabled);
                     }
                 }
