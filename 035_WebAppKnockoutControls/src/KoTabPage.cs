@@ -121,10 +121,7 @@ namespace WebApp.KnockoutControls
                 }
                 if (ic.Controls.Count > 0)
                 {
-                    foreach (Control jc in ic.Controls)
-                    {
-                        setEnabled(jc, enabled);
-                    }
+                    setEnabled(ic, enabled);
                 }
             }
         }
