@@ -97,7 +97,7 @@ namespace WebApp.KnockoutControls
 
         [JsonProperty(PropertyName = "editCellEnded")]
         [JsonConverter(typeof(NoValueQuoteConverter))]
-        public string EditCellEndedFunction { get { return EditMode == NigFeatureUpdating.EditModeEnum.cell ? "Nig.editCellEnded" : null; } }
+        public string EditCellEndedFunction { get { return (EditMode ?? NigFeatureUpdating.EditModeEnum.cell) == NigFeatureUpdating.EditModeEnum.cell ? "Nig.editCellEnded" : null; } }
 
         [JsonProperty(PropertyName = "editCellEnding")]
         [JsonConverter(typeof(NoValueQuoteConverter))]
