@@ -454,6 +454,8 @@ namespace WebApp.KnockoutControls
 
                     // Add the selected items from this page...
                     string[] pagePks = selectItem.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (!pds.GridSelectedPKs.ContainsKey(_model.CompositeKey))
+                        pds.GridSelectedPKs[_model.CompositeKey] = new List<string>();
                     if (pagePks != null && pagePks.Length > 0)
                     {
                         pds.GridSelectedPKs[_model.CompositeKey].AddRange(pagePks);
@@ -467,7 +469,7 @@ namespace WebApp.KnockoutControls
                 else
                 {
                     // New selection for this grid, so set it to what is being posted back up...
-                    string[] selectedItems = selectItem.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] selectedItems = (selectItem ?? string.Empty).Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                     pds.GridSelectedPKs[_model.CompositeKey] = new List<string>(selectedItems);
                     _model.SelectedItem = selectItem;
                 }
@@ -534,7 +536,7 @@ namespace WebApp.KnockoutControls
                     case GridButtonsTarget.PanelByID:
                         // Searches the nearest nodes for the configured panel ID. The buttons are
                         // only attached when that node's control is a KoPanel.
-                        IWebAppControlModelNode panelnodeID = _model.FindNearestNodes(node => node.WebControl.ID == this.GridButtonPanelID, false, true).FirstOrDefault();
+                        IWebAppControlModelNode panelnodeID = _model.FindNearestNodes(node => node.WebControl != null && node.WebControl.ID == this.GridButtonPanelID, false, true).FirstOrDefault();
                         if (panelnodeID != null && panelnodeID.WebControl is KoPanel)
                             checkGridButtons(panelnodeID.WebControl as KoPanel);
                         break;
