@@ -1140,9 +1140,9 @@ namespace WebApp.KnockoutControls
         foreach (DataRow dr in dataView.Table.Rows)
         {
             int PkTotal = dataView.Table.PrimaryKey.Length;
-            // Matches by substring on SelectedItem, so key "1" also matches a selection holding
-            // "12". This applies only to single-key tables.
-            if (PkTotal == 1 && selCodeLc != null && selCodeLc.Contains(dr[dataView.Table.PrimaryKey[0].ColumnName].ToString()))
+            // Matches whole keys in SelectedItem, split at "|". This applies only to single-key
+            // tables.
+            if (PkTotal == 1 && selCodeLc != null && selCodeLc.Split('|').Contains(dr[dataView.Table.PrimaryKey[0].ColumnName].ToString()))
             {
                 dr[mSCBName] = true;
             }
