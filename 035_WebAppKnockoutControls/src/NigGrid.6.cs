@@ -480,7 +480,7 @@ namespace WebApp.KnockoutControls
           newParent.DefaultView.Sort = col.ComboItemText;
         }
 
-        for (var j = 0; j < newParent.Rows.Count; j++)
+        for (var j = 0; j < newParent.DefaultView.Count; j++)
         {
           var r = newParent.DefaultView[j].Row;
           string itemVal;
@@ -627,7 +627,7 @@ namespace WebApp.KnockoutControls
       DataTable parentT = null;
       if (string.IsNullOrEmpty(col.Relation) == false)
       {
-        parentT = dataView.ToTable().ParentRelations[col.Relation].ParentTable;
+        parentT = dataView.Table.ParentRelations[col.Relation].ParentTable;
       }
       else if (string.IsNullOrEmpty(col.ComboParentTable) == false && model.GridModelDataSet.Tables.Contains(col.ComboParentTable))
       {
