@@ -627,7 +627,7 @@ namespace WebApp.KnockoutControls
             {
                 var res = DateTime.Parse(value);
 
-                FilteringExpression.Add(columnname, new NigFeatureFiltering.NigFilteringTypeWithExpression { ConditionType = NigFeatureFiltering.FilteringConditionTypeEnum.Before, Expression = res.ToString("yyyy-MM-dd") });
+                FilteringExpression[columnname] = new NigFeatureFiltering.NigFilteringTypeWithExpression { ConditionType = NigFeatureFiltering.FilteringConditionTypeEnum.Before, Expression = res.ToString("yyyy-MM-dd") };
 
                 return string.Format("{0} < #{1}#", columnname, res.ToString("yyyy-MM-dd HH:mm:ss"));
             }
@@ -636,7 +636,7 @@ namespace WebApp.KnockoutControls
             {
                 var res = DateTime.ParseExact(value, @"yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);
 
-                FilteringExpression.Add(columnname, new NigFeatureFiltering.NigFilteringTypeWithExpression { ConditionType = NigFeatureFiltering.FilteringConditionTypeEnum.After, Expression = res.ToString("yyyy-MM-dd") });
+                FilteringExpression[columnname] = new NigFeatureFiltering.NigFilteringTypeWithExpression { ConditionType = NigFeatureFiltering.FilteringConditionTypeEnum.After, Expression = res.ToString("yyyy-MM-dd") };
 
                 return string.Format("{0} > #{1}#", columnname, res.ToString("yyyy-MM-dd HH:mm:ss"));
             }
