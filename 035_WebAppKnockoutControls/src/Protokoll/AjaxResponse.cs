@@ -43,7 +43,7 @@ namespace WebApp.KnockoutControls.Protokoll
             _AjaxRequest = request;
 
             // Without a request the transfer key stays null, and the page-button checks below
-            // would then dereference a null request.
+            // treat no page button as clicked.
             if (request != null)
                 TransferKey = request.TransferKey;
 
@@ -113,9 +113,10 @@ namespace WebApp.KnockoutControls.Protokoll
         {
             // The non-short-circuit | still yields the right boolean. forceNotDirty lets dialog
             // closing reset dirty state whatever the button was.
-            if (_AjaxRequest.PageButtonEnum == Interfaces.PageButtonsEnum.Uebernehmen
+            if ((_AjaxRequest != null
+                && (_AjaxRequest.PageButtonEnum == Interfaces.PageButtonsEnum.Uebernehmen
                 || _AjaxRequest.PageButtonEnum == Interfaces.PageButtonsEnum.Speichern
-                || _AjaxRequest.PageButtonEnum == Interfaces.PageButtonsEnum.Laden
+                || _AjaxRequest.PageButtonEnum == Interfaces.PageButtonsEnum.Laden))
                 | forceNotDirty)
             {
                 // A null model means "reset everything". A model that is given is reset only when
