@@ -216,7 +216,10 @@ namespace WebApp.KnockoutControls.SideBarMenu
                         for (int j = i + 1; j < rows.Length; j++)
                         {
                             if (rows[j].FieldI<int>("Ebene") == 1)
+                            {
                                 rows[j].SetFieldI("Visible", false, false);
+                                i = j;
+                            }
                             else
                             {
                                 // Resumes the outer loop at the next group row, so entries of the

@@ -195,7 +195,10 @@ namespace WebApp.KnockoutControls.SideBarMenu
                         for (int j = i + 1; j < rows.Length; j++)
                         {
                             if (rows[j].FieldI<int>("Ebene") == 1)
+                            {
                                 rows[j].SetFieldI("Visible", false, false);
+                                i = j;
+                            }
                             else
                             {
                                 // Continues the outer loop at the group row that ended this run of
