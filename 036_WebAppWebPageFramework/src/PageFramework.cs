@@ -143,8 +143,8 @@ namespace WebApp.WebPageFramework
         }
         public PathLocation getFirstChildWithPersonContextCheckHasDataAndSysGruppe(DataTable dtPageZuContextZuPerson)
         {
-            // If no child passes both checks, the last child visited is returned. Null is returned
-            // only when there are no children.
+            // The first child that passes both checks is returned. Null is returned when there are
+            // no children or none passes.
             PathLocation pathK = null;
             foreach (var item in _navigator.CurrentPath.nextInTree())
             {
@@ -154,9 +154,9 @@ namespace WebApp.WebPageFramework
                 if (((pathK.CheckSysGruppe == false) || (dtPageZuContextZuPerson == null) || (dtPageZuContextZuPerson.Select("PK_PageZuContext='" + pathK.Key + "'").Length > 0)) &&
                     ((pathK.CheckHasData == false) || (dtPageZuContextZuPerson == null) || (dtPageZuContextZuPerson.Select("PK_PageZuContext='" + pathK.Key + "' and HasData = 0").Length == 0))                    
                     )
-                    break;                                 
+                    return pathK;
             }
-            return pathK;
+            return null;
         } 
 
         public PathLocation getNearest(String pageName)
