@@ -132,7 +132,7 @@ namespace WebApp.WebPageFramework
 
         /// <summary>
         /// An object parameter is checked against its InitParam attribute, a typed one by
-        /// assignability. A null value is refused only for a non-object value type, since it cannot
+        /// assignability. A null value is refused only for a non-nullable value type, since it cannot
         /// be passed to it.
         /// </summary>
         private void ValidateParamValues(ParameterInfo[] parameters)
@@ -155,7 +155,8 @@ namespace WebApp.WebPageFramework
                     if (!p.ParameterType.IsAssignableFrom(val.GetType()))
                         throw new TypeMismatchException(p.Name, p.ParameterType, val.GetType());
                 }
-                else if ((val == null) && (p.ParameterType != typeof(Object)) && (p.ParameterType.IsValueType))
+                else if ((val == null) && (p.ParameterType != typeof(Object)) && (p.ParameterType.IsValueType) &&
+                         (Nullable.GetUnderlyingType(p.ParameterType) == null))
                 {
                     throw new TypeMismatchException(p.Name, p.ParameterType, typeof(Object));
                 }
