@@ -227,9 +227,8 @@ namespace Midetec.eCLib.Zertifikate
             for (int index = 0; index < drs.Length; index++)
             {
                 Guid fk_zertauftrag = drs[index].Field<Guid>("FK_ZertAuftrag");
-                // This select has no order filter. Every checked order receives the same set of
-                // all checked services at deeper levels, from any order.
-                DataRow[] updrs = ZertifizierungenZeroDt.Select("JaNein = 1 and Ebene > 0", string.Empty, DataViewRowState.CurrentRows);
+                // Each checked order receives the checked services at deeper levels of that order.
+                DataRow[] updrs = ZertifizierungenZeroDt.Select(string.Format("JaNein = 1 and Ebene > 0 and FK_ZertAuftrag = '{0}'", fk_zertauftrag), string.Empty, DataViewRowState.CurrentRows);
                 List<Guid> listfk_hil = new List<Guid>(updrs.Length);
                 for (int j = 0; j < updrs.Length; j++)
                 {
@@ -507,9 +506,8 @@ namespace Midetec.eCLib.Zertifikate
                         for (int i = 0; i < parentrows.Length; i++)
                         {
                             Guid pk_pz = (Guid)parentrows[i]["PK_Zertifizierung"];
-                            // AND binds tighter than OR. A NULL Eingenommen on any child matches
-                            // for every parent, not only its own.
-                            bool jaNein = lastChild.Select(string.Format("{0} = '{1}' and {2} = 1 or {2} is NULL",
+                            // Only the parent's own children are considered, whether included or NULL.
+                            bool jaNein = lastChild.Select(string.Format("{0} = '{1}' and ({2} = 1 or {2} is NULL)",
                                             "FK_Vorgaenger", pk_pz, "Eingenommen"), string.Empty, DataViewRowState.CurrentRows).Length != 0;
                             setDataParentRows(dt,
                                 pk_pz, jaNein,
