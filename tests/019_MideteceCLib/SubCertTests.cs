@@ -111,5 +111,182 @@ namespace Tests.ECLibSub
 
             Assert.Equal(1, versions.Select("RowStateID = -1").Length);
         }
+    
+
+        /// <summary>Answers the first load of a request with a submitted one, later loads with none.</summary>
+        class OneRequestDao : DataAccessBaseObject
+        {
+            int loads;
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable(ZertAntrag._ZertAntrag);
+                foreach (string c in new[] { "PK_ZertAntrag", "FK_ZertAuftrag", "FK_ZertAuftragVersion", "FK_Kunde", "FK_Person" })
+                    dt.Columns.Add(c, typeof(Guid));
+                dt.Columns.Add("ZertAntragNummer"); dt.Columns.Add("ZertAntragType"); dt.Columns.Add("FK_ZertAntragType", typeof(int));
+                dt.Columns.Add("eingereicht", typeof(bool)); dt.Columns.Add("abgeschlossen", typeof(bool));
+                if (loads++ == 0)
+                    dt.Rows.Add(Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), "A-1", "Erstantrag", 2, true, true);
+                return dt;
+            }
+        }
+
+        class Antrag : ZertAntrag
+        {
+            readonly OneRequestDao dao = new OneRequestDao();
+            protected override IDataAccessObject getDataAccessObject(string name) { return dao; }
+        }
+
+        [Fact]
+        public void Request_key_that_finds_no_row_leaves_nothing_of_the_previous_request_in_the_keys()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            var antrag = new Antrag();
+            antrag.GetDaten(Guid.NewGuid());
+
+            ZertAntragKeys keys = antrag.GetDaten(Guid.NewGuid());
+
+            Assert.Equal(" - ", antrag.GetFormularText());
+            Assert.False(keys.Eingereicht || keys.Abgeschlossen || keys.FK_ZertAntragType != 0);
+        }
+
+        /// <summary>Answers every load with an empty table of the asked name.</summary>
+        class EmptyTableDao : DataAccessBaseObject
+        {
+            public override DataTable GetDaten(string[] param, string tableName)
+            {
+                var dt = new DataTable(tableName);
+                dt.Columns.Add("FK_ZertPerson", typeof(Guid));
+                return dt;
+            }
+        }
+
+        class AntragTrainer : ZertAntragZuZertPerson
+        {
+            public AntragTrainer(ZertObjektInfo info) : base(info) { }
+            protected override IDataAccessObject getDataAccessObject(string name) { return new EmptyTableDao(); }
+        }
+
+        [Fact]
+        public void Request_modules_of_the_trainers_load_a_second_time_on_the_same_object()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            var types = new DataTable();
+            types.Columns.Add("PK_ZertObjektType", typeof(int)); types.Columns.Add("ZertObjektType", typeof(string));
+            var trainer = new AntragTrainer(new ZertObjektInfo(types.Rows.Add((int)ZertObjektTypen.Trainer, "Trainer")));
+            var keys = new ZertAntragKeys(Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid());
+            trainer.GetDaten(keys, Guid.Empty);
+
+            trainer.LoadZertAntragModule(keys, Guid.Empty);
+            trainer.LoadZertAntragModule(keys, Guid.Empty);
+
+            Assert.True(trainer.DsDaten.Tables.Contains(ZertAntragZuZertPerson._ZertAuftragZuKDLZuZertObjektType));
+        }
+
+        [Fact]
+        public void Objects_of_an_order_or_application_are_listed_once_per_type_without_the_master_lines()
+        {
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            var auftrag = new Zertauftrag();
+            var antrag = new ZertAntrag();
+            Guid master = Guid.NewGuid();
+            foreach (DataTable dt in new[] { auftrag.DsDaten.Tables.Add(Zertauftrag._ZertAuftragObjekteJeKDL), antrag.DsDaten.Tables.Add(ZertAntrag._ZertAntragObjekteJeKDL) })
+            {
+                dt.Columns.Add("FK_ZertObjektType", typeof(int)); dt.Columns.Add("ZertObjektType", typeof(string));
+                dt.Columns.Add("FK_MasterZertAuftragZuKDL", typeof(Guid));
+                dt.Rows.Add((int)ZertObjektTypen.Trainer, "Trainer", null);   // master line, stored without a master key
+                dt.Rows.Add((int)ZertObjektTypen.Trainer, "Trainer", master);
+                dt.Rows.Add((int)ZertObjektTypen.Trainer, "Trainer", master);
+                dt.Rows.Add((int)ZertObjektTypen.Courseware, "Courseware", master);
+            }
+
+            var types = new[] { ZertObjektTypen.Trainer, ZertObjektTypen.Courseware };
+            Assert.Equal(types, auftrag.GetZertObjeke(Guid.Empty, Guid.Empty).Select(o => o.FK_ZertObjektType).ToArray());
+            Assert.Equal(types, antrag.GetZertObjeke(Guid.Empty, Guid.Empty).Select(o => o.FK_ZertObjektType).ToArray());
+        }
+
+        class KdlJeObjekt : ZertAuftragZuKDLJeZertObjekt
+        {
+            public KdlJeObjekt(ZertObjektInfo info) : base(info, "Trainer") { }
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new NoSave(); }
+        }
+
+        class AntragKdlJeObjekt : ZertAntragZuKDLJeZertObjekt
+        {
+            public AntragKdlJeObjekt(ZertObjektInfo info) : base(info, "Trainer") { }
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new NoSave(); }
+        }
+
+        [Fact]
+        public void Saving_the_services_of_an_object_writes_the_changed_sub_lines_too()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            var types = new DataTable();
+            types.Columns.Add("PK_ZertObjektType", typeof(int)); types.Columns.Add("ZertObjektType", typeof(string));
+            var info = new ZertObjektInfo(types.Rows.Add((int)ZertObjektTypen.Trainer, "Trainer"));
+            Midetec.eCLib.MetadatenBroker.CheckMetadaten(typeof(KdlJeObjekt).FullName);
+            Midetec.eCLib.MetadatenBroker.CheckMetadaten(typeof(AntragKdlJeObjekt).FullName);
+            var auftrag = new KdlJeObjekt(info);
+            var antrag = new AntragKdlJeObjekt(info);
+            foreach (var job in new[] { Tuple.Create(auftrag.DsDaten, (Action)auftrag.Update), Tuple.Create(antrag.DsDaten, (Action)antrag.Update) })
+            {
+                DataTable lines = job.Item1.Tables.Add("Trainer");
+                lines.Columns.Add("PK_ZertAuftragZuKDL", typeof(Guid)); lines.Columns.Add("FK_MasterZertAuftragZuKDL", typeof(Guid));
+                lines.Columns.Add("JaNein", typeof(bool));
+                DataTable subLines = lines.Clone();
+                subLines.TableName = "TrainerChild";
+                job.Item1.Tables.Add(subLines);
+                Guid pk = Guid.NewGuid();
+                lines.Rows.Add(pk, null, true);
+                subLines.Rows.Add(Guid.NewGuid(), pk, false);
+                lines.ChildRelations.Add("TrainerRel", lines.Columns["PK_ZertAuftragZuKDL"], subLines.Columns["FK_MasterZertAuftragZuKDL"]);
+                job.Item1.AcceptChanges();
+
+                subLines.Rows[0]["JaNein"] = true;
+                job.Item2();
+
+                Assert.Null(subLines.GetChanges());
+            }
+        }
+
+        [Fact]
+        public void Each_checked_order_of_a_certificate_gets_only_its_own_checked_services()
+        {
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            var erstellung = new Midetec.eCLib.Zertifikate.ZertifikatErstellung();
+            DataTable dt = erstellung.DsDaten.Tables.Add(Midetec.eCLib.Zertifikate.ZertifikatErstellung._ZertifizierungDruckZuZertAuftrag);
+            dt.Columns.Add("FK_ZertAuftrag", typeof(Guid)); dt.Columns.Add("FK_KonZertDienstleistung", typeof(Guid));
+            dt.Columns.Add("JaNein", typeof(bool)); dt.Columns.Add("Ebene", typeof(int));
+            Guid a = Guid.NewGuid(), b = Guid.NewGuid(), kdlA = Guid.NewGuid(), kdlB = Guid.NewGuid();
+            dt.Rows.Add(a, null, true, 0);
+            dt.Rows.Add(a, kdlA, true, 1);
+            dt.Rows.Add(b, null, true, 0);
+            dt.Rows.Add(b, kdlB, true, 1);
+
+            var dic = erstellung.ReadZertAuftragZuKDLDic(false);
+
+            Assert.Equal(new[] { kdlA }, dic[a]);
+            Assert.Equal(new[] { kdlB }, dic[b]);
+        }
+
+        [Fact]
+        public void Certificates_count_as_assigned_only_while_a_print_row_is_not_deleted()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            Midetec.eCLib.MetadatenBroker.CheckMetadaten(typeof(Midetec.eCLib.Zertifikate.CertificationActionManagementSelection).FullName);
+            var ds = new DataSet();
+            ds.Tables.Add("FisheryZertifizierungDruck").Columns.Add("PK_ZertifizierungDruck", typeof(Guid));
+            ds.Tables[0].Rows.Add(Guid.NewGuid());
+            ds.AcceptChanges();
+            var selection = new Midetec.eCLib.Zertifikate.CertificationActionManagementSelection(ds,
+                Midetec.eCLib.Zertifikate.CertificationActionManagementSelection.SelectionType.Certification, Guid.Empty, null, Guid.Empty, Guid.Empty);
+            Assert.True(selection.CheckCertificatesAreAssigned());
+
+            selection.Daten.Tables["FisheryZertifizierungDruck"].Rows[0].Delete();
+            Assert.False(selection.CheckCertificatesAreAssigned());
+        }
     }
 }

@@ -431,5 +431,54 @@ namespace Tests.ECLibSub
             Assert.Equal(settings.DsDaten.Tables["ExchangeSyncSetting"].Rows[0]["PK_ExchangeSyncSetting"],
                 settings.DsDaten.Tables["ExchangeSyncItems"].Columns["FK_ExchangeSyncSetting"].DefaultValue);
         }
+
+        /// <summary>Answers every load with the one stored row of the source product and keeps the product of each row saved.</summary>
+        class CopyDao : DataAccessBaseObject
+        {
+            readonly DataTable stored = new DataTable();
+            readonly string fk;
+            public readonly System.Collections.Generic.List<Guid> SavedFor = new System.Collections.Generic.List<Guid>();
+            public CopyDao(string pk, string fk)
+            {
+                this.fk = fk;
+                stored.Columns.Add(pk, typeof(Guid));
+                stored.Columns.Add(fk, typeof(Guid));
+                stored.Rows.Add(Guid.NewGuid(), Guid.NewGuid());
+            }
+            public override DataTable GetDaten(params string[] param) { return stored.Copy(); }
+            public override void Update(DataTable daten) { SavedFor.AddRange(daten.Rows.Cast<DataRow>().Select(r => (Guid)r[fk])); }
+        }
+
+        class Ingredients : Midetec.eCLib.VerarbeitungsProdukt.VerarbeitungsproduktZuIngridients
+        {
+            public readonly CopyDao Dao = new CopyDao("PK_VerarbeitungsproduktZuIngredients", "FK_VerarbeitungproduktZuVerarbeiter");
+            protected override IDataAccessObject getDataAccessObject(string name) { return Dao; }
+        }
+
+        class Labels : Midetec.eCLib.VerarbeitungsProdukt.VerarbeitungsproduktZuLabels
+        {
+            public readonly CopyDao Dao = new CopyDao("PK_Etiketten", "FK_Verarbeitungsprodukt");
+            protected override IDataAccessObject getDataAccessObject(string name) { return Dao; }
+        }
+
+        [Fact]
+        public void The_same_object_copies_the_ingredients_and_labels_of_a_product_twice()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            LookupsLoaded<Ingredients>();
+            LookupsLoaded<Labels>();
+            Guid from = Guid.NewGuid(), first = Guid.NewGuid(), second = Guid.NewGuid();
+
+            var ingredients = new Ingredients();
+            ingredients.CopyIngridientsToProduct(from, first);
+            ingredients.CopyIngridientsToProduct(from, second);
+            var labels = new Labels();
+            labels.CopyLabelsToProduct(from, first);
+            labels.CopyLabelsToProduct(from, second);
+
+            Assert.Equal(new[] { first, second }, ingredients.Dao.SavedFor);
+            Assert.Equal(new[] { first, second }, labels.Dao.SavedFor);
+        }
     }
 }

@@ -368,5 +368,57 @@ namespace Tests.ECLibSub
             Assert.Equal(pk.ToString(), (string)json["Betrieb"][0]["PK_Person"]);
             Assert.Equal("Hof \"Sonnenschein\"", (string)json["Betrieb"][0]["Name"]);
         }
+
+        static IEnumerable<string> Parts(Statement s)
+        {
+            var seq = s as Sequence;
+            if (seq != null) return Parts(seq.FirstStatement).Concat(Parts(seq.SecondStatement));
+            return s == null ? new string[0] : new[] { s.GetType().Name + " " + s.GetType().GetProperty("ObjectName").GetValue(s, null) };
+        }
+
+        [Fact]
+        public void Builder_statement_keeps_every_update_language_and_lookup_object_once()
+        {
+            Assert.Equal(new[] { "GetDatenObject A", "UpdateDatenObject U" }, Parts(StatementBuilder.BuildStatement(new[] { "A" }, new[] { "U" })));
+            Assert.Equal(new[] { "GetDatenObject A", "GetDatenObject B", "LanguageDatenObject L" }, Parts(StatementBuilder.BuildStatement(new[] { "A", "B" }, new string[0], new[] { "L" })));
+            Assert.Equal(new[] { "GetDatenObject A", "GetDatenObject B" },
+                Parts(StatementBuilder.BuildStatement(new[] { "A", "B" }, new string[0], new string[0], new Midetec.eCLib.eCLibBuilder.HilfsDatenObject[0])));
+
+            var model = new Midetec.eCLib.eCLibBuilder.BusinessObjectModel();
+            model.GetDatenObjects.Add("A");
+            model.LanguageDatenObjects.Add("L");
+            model.HilfsDatenObjects.Add(new Midetec.eCLib.eCLibBuilder.HilfsDatenObject("H"));
+            Assert.Equal(new[] { "GetDatenObject A", "LanguageDatenObject L", "HilfsDatenObject H" }, Parts(StatementBuilder.BuildStatement(model)));
+        }
+
+        class LibWithLists : Midetec.eCLib.eCLibBuilder.BasicGeneric
+        {
+            DataTable Codes(object art) { return new DataTable("hilCodes" + art); }
+            DataTable Kinds(string[] arten) { return new DataTable("hilKinds" + string.Join("", arten)); }
+        }
+
+        [Fact]
+        public void Builder_lib_calls_its_configured_methods_with_a_derived_value_and_with_several_values_for_an_array()
+        {
+            MetadatenBroker.CheckMetadaten(typeof(LibWithLists).FullName);
+            var lib = new LibWithLists();
+            lib.MethodCallObjects = new[] { new Midetec.eCLib.eCLibBuilder.MethodCallObject("Codes", new object[] { "A" }),
+                new Midetec.eCLib.eCLibBuilder.MethodCallObject("Kinds", new object[] { "B", "C" }) };
+
+            lib.GetMetaDaten();
+
+            Assert.True(lib.DsMetaDaten.Tables.Contains("hilCodesA"));
+            Assert.True(lib.DsMetaDaten.Tables.Contains("hilKindsBC"));
+        }
+
+        [Fact]
+        public void A_second_builder_leaves_the_level_of_the_first_alone()
+        {
+            BusinessLayerBase.BusinessBaseObject.Ticket = new BusinessLayerBase.Authentication.TicketExt(Guid.NewGuid(), "de-DE");
+            var basic = new Midetec.eCLib.eCLibBuilder.eCLibBuilder(Midetec.eCLib.eCLibBuilder.BuilderLevelEnum.basic);
+            new Midetec.eCLib.eCLibBuilder.eCLibBuilder(Midetec.eCLib.eCLibBuilder.BuilderLevelEnum.extended);
+
+            Assert.IsType<Midetec.eCLib.eCLibBuilder.BasicGeneric>(basic.Create(new[] { "Art" }));
+        }
     }
 }

@@ -539,5 +539,468 @@ namespace Tests.ECLibTop
             Assert.Equal(20m, row["nurSchlussRe"]);
             Assert.Equal(70m, row["SchlussRe"]);         // 50 fee + 20 final-invoice-only deduction
         }
+
+        /// <summary>Answers every load with a copy of the given table and keeps the rows handed to the save.</summary>
+        class CopyingDao : TableDao
+        {
+            public readonly List<DataRow> Saved = new List<DataRow>();
+            public CopyingDao(DataTable table) : base(table) { }
+            public override void Update(DataTable daten) { Saved.AddRange(daten.Rows.Cast<DataRow>()); }
+        }
+
+        class Formulas : VerarbeitungsproduktRezepturen
+        {
+            public CopyingDao Dao;
+            protected override IDataAccessObject getDataAccessObject(string name) { return Dao; }
+        }
+
+        [Fact]
+        public void The_same_object_copies_the_formulas_of_a_product_twice()
+        {
+            Login(typeof(Formulas));
+            var stored = Table("VerarbeitungsproduktRezepturen", "PK_VerarbeitungsproduktRezepturen:g", "FK_Verarbeitungsprodukt:g");
+            stored.Rows.Add(Guid.NewGuid(), Guid.NewGuid());
+            var formulas = new Formulas { Dao = new CopyingDao(stored) };
+            Guid from = Guid.NewGuid(), first = Guid.NewGuid(), second = Guid.NewGuid();
+
+            formulas.CopyFormulasToNewProdukt(from, first);
+            formulas.CopyFormulasToNewProdukt(from, second);
+
+            Assert.Equal(new[] { first, second }, formulas.Dao.Saved.Select(r => (Guid)r["FK_Verarbeitungsprodukt"]));
+        }
+
+        [Fact]
+        public void New_processed_products_belong_to_the_processor_each_was_created_for()
+        {
+            Login(typeof(VerarbeitungsproduktSuche));
+            var suche = new VerarbeitungsproduktSuche();
+            var products = Table(VerarbeitungsproduktSuche._VerarbeitungsproduktSuche, "PK_VerarbeitungsproduktZuVerarbeiter:g", "FK_Verarbeiter:g");
+            products.PrimaryKey = new[] { products.Columns[0] };
+            suche.DsDaten.Tables.Add(products);
+            Guid a = Guid.NewGuid(), b = Guid.NewGuid();
+
+            suche.CreateVerarbeitungsprodukt(a);
+            suche.CreateVerarbeitungsprodukt(b);
+
+            Assert.Equal(new object[] { a, b }, products.Rows.Cast<DataRow>().Select(r => r["FK_Verarbeiter"]).ToArray());
+        }
+
+        class BrandsOfProducts : VerarbeitungsproduktZuBrands
+        {
+            protected override IDataAccessObject getDataAccessObject(string name)
+            {
+                return new TableDao(Table(name, "PK_Brand:g", "Del:b", "FK_Brand:g", "FK_VerarbeitungsproduktZuVerarbeiter:g"));
+            }
+        }
+
+        [Fact]
+        public void Brand_link_added_after_loading_another_product_belongs_to_that_product()
+        {
+            Login(typeof(BrandsOfProducts));
+            var brands = new BrandsOfProducts();
+            brands.GetMetaDaten();
+            Guid first = Guid.NewGuid(), second = Guid.NewGuid();
+
+            brands.GetDaten(first);
+            brands.GetDaten(second);
+
+            Assert.Equal(second, brands.DsDaten.Tables["VerarbeitungsproduktZuBrands"].NewRow()["FK_VerarbeitungsproduktZuVerarbeiter"]);
+        }
+
+        class OutgoingInvoices : VorlageRechnung
+        {
+            public DataSet Lookups { set { DsMeta = value; } }
+        }
+
+        class IncomingInvoices : VorlageEingangsRechnung
+        {
+            public DataSet Lookups { set { DsMeta = value; } }
+        }
+
+        [Fact]
+        public void Outgoing_and_incoming_invoice_templates_keep_their_own_lookups()
+        {
+            Login(typeof(OutgoingInvoices), typeof(IncomingInvoices));
+            new OutgoingInvoices().Lookups = new DataSet("Ausgang");
+            new IncomingInvoices().Lookups = new DataSet("Eingang");
+
+            Assert.Equal("Ausgang", new OutgoingInvoices().DsMetaDaten.DataSetName);
+            Assert.Equal("Eingang", new IncomingInvoices().DsMetaDaten.DataSetName);
+        }
+
+        class RejectedSave : DataAccessBaseObject
+        {
+            public override void Update(DataTable daten) { throw new InvalidOperationException("rejected"); }
+        }
+
+        class InvoiceTemplateSearch : VorlageRechnungsSuche
+        {
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new RejectedSave(); }
+        }
+
+        [Fact]
+        public void A_failed_save_of_the_invoice_template_search_is_reported()
+        {
+            Login(typeof(InvoiceTemplateSearch));
+            var search = new InvoiceTemplateSearch();
+            search.DsDaten.Tables.Add("VorlageRechnungsSuche");
+
+            Assert.Throws<InvalidOperationException>(() => search.Update());
+        }
+
+        class ConsumerTest : WSConsumerTest
+        {
+            public readonly Guid Provider = Guid.NewGuid();
+            protected override IDataAccessObject getDataAccessObject(string name)
+            {
+                if (name == "WSProvider")
+                {
+                    var providers = Table(name, "PK_WSProvider:g");
+                    providers.Rows.Add(Provider);
+                    return new TableDao(providers);
+                }
+                var methods = Table(name, "FK_WSProvider:g");
+                methods.Rows.Add(Provider);
+                methods.Rows.Add(Guid.NewGuid());
+                return new TableDao(methods);
+            }
+        }
+
+        [Fact]
+        public void Consumer_test_loads_one_provider_beside_the_method_assignments_of_all()
+        {
+            Login(typeof(ConsumerTest));
+            var test = new ConsumerTest();
+
+            test.GetDaten(new[] { test.Provider.ToString() });
+
+            Assert.Single(test.DsDaten.Tables["WSProvider"].Rows);
+            Assert.Equal(2, test.DsDaten.Tables["WSProviderZuWSMethodesAll"].Rows.Count);
+        }
+
+        [Fact]
+        public void Import_export_data_given_again_replaces_the_table_in_the_data_set()
+        {
+            Login(typeof(WSImportExportManager));
+            var manager = new WSImportExportManager();
+            var first = Table("Import", "Name");
+            first.Rows.Add("alt");
+            var second = Table("Import", "Name");
+            second.Rows.Add("neu");
+
+            manager.SetImportExportDatatable(first);
+            manager.SetImportExportDatatable(second);
+
+            Assert.Equal("neu", manager.DsDaten.Tables["ImportExportData"].Rows.Cast<DataRow>().Single()["Name"]);
+        }
+
+        class MethodList : WSMethodList
+        {
+            public readonly List<string> Saved = new List<string>();
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new SaveLog(Saved) { Trans = Trans }; }
+        }
+
+        class ProviderTakeover : WSProviderTemporaryTakeover
+        {
+            public readonly List<string> Saved = new List<string>();
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new SaveLog(Saved) { Trans = Trans }; }
+        }
+
+        class ConsumerTakeover : WSConsumerTemporaryTakeover
+        {
+            public readonly List<string> Saved = new List<string>();
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new SaveLog(Saved) { Trans = Trans }; }
+        }
+
+        [Fact]
+        public void Web_service_method_list_and_takeovers_save_the_tables_they_loaded()
+        {
+            Login(typeof(MethodList), typeof(ProviderTakeover), typeof(ConsumerTakeover));
+            var list = new MethodList();
+            list.DsDaten.Tables.Add("WSMethodesList");
+            var provider = new ProviderTakeover();
+            provider.DsDaten.Tables.Add("WSProviderTemporaryTakeoverLogin");
+            provider.DsDaten.Tables.Add("WSProviderTemporaryTakeoverImportProcedures");
+            var consumer = new ConsumerTakeover();
+            consumer.DsDaten.Tables.Add("WSConsumerTemporaryTakeoverLogin");
+            consumer.DsDaten.Tables.Add("WSConsumerTemporaryTakeoverImportProcedures");
+
+            list.Update();
+            provider.Update();
+            consumer.Update();
+
+            Assert.Equal(new[] { "WSMethodesList" }, list.Saved);
+            Assert.Equal(new[] { "WSProviderTemporaryTakeoverLogin" }, provider.Saved);
+            Assert.Equal(new[] { "WSConsumerTemporaryTakeoverLogin" }, consumer.Saved);
+        }
+    
+
+        /// <summary>Answers a load for one module with its template, a load for all modules (null) with the templates of A and B.</summary>
+        class TemplatesPerModuleDao : DataAccessBaseObject
+        {
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = Table("ConformationVorlageZuModul", "FK_Module", "Vorlage");
+                foreach (string m in param[0] == null ? new[] { "A", "B" } : new[] { param[0] })
+                    dt.Rows.Add(m, "Vorlage " + m);
+                return dt;
+            }
+        }
+
+        class ConformationTemplates : WebConformationAccess
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new TemplatesPerModuleDao(); }
+        }
+
+        [Fact]
+        public void Conformation_templates_of_several_modules_load_the_modules_an_earlier_call_did_not()
+        {
+            Login();
+            var access = new ConformationTemplates();
+            access.DTConformationVorlageZuModul("A");
+
+            Assert.Single(access.DTConformationVorlageZuModul("A|B").Select("FK_Module = 'B'"));
+        }
+
+        /// <summary>Keeps a copy of every table handed to the save.</summary>
+        class CopySaveDao : DataAccessBaseObject
+        {
+            readonly List<DataTable> saved;
+            public CopySaveDao(List<DataTable> saved) { this.saved = saved; }
+            public override void Update(DataTable daten) { saved.Add(daten.Copy()); }
+        }
+
+        class Projekt : Webproject
+        {
+            public readonly List<DataTable> Saved = new List<DataTable>();
+            public Projekt() : base(7, false) { }
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new CopySaveDao(Saved); }
+        }
+
+        [Fact]
+        public void Module_removed_from_a_web_project_is_saved_as_deleted()
+        {
+            Login(typeof(Projekt));
+            var project = new Projekt();
+            DataTable row = Table("Webproject", "PK_Webproject:i", "RequiresNoModules:b");
+            row.Rows.Add(7, false);
+            project.DsDaten.Tables.Add(row);
+            foreach (string name in new[] { "ModuleZuWebproject", "ClientZuWebproject", Webproject._SpracheZuWebProject, "FremdProviderZuWebProject" })
+                project.DsDaten.Tables.Add(Table(name, "FK_Webproject:i", "FK_Module"));
+            project.DsDaten.Tables["ModuleZuWebproject"].Rows.Add(7, "A");
+            project.DsDaten.AcceptChanges();
+            project.DsDaten.Tables["ModuleZuWebproject"].Rows[0].Delete();
+
+            project.Update();
+
+            Assert.Equal(DataRowState.Deleted, project.Saved.Single(t => t.TableName == "ModuleZuWebproject").Rows[0].RowState);
+        }
+
+        class ProductSearch : WelvoViaSearch
+        {
+            protected override IDataAccessObject getDataAccessObject(string name)
+            {
+                if (name == "WelvoViaWebKategorie")
+                    return new TableDao(Table(name, "PK_WebKategorie:i", "Bezeichnung"));
+                var found = Table(name, "PK_Produkt:i", "JaNein:b");
+                found.PrimaryKey = new[] { found.Columns[0] };
+                found.Rows.Add(1, false);
+                return new TableDao(found);
+            }
+        }
+
+        [Fact]
+        public void Clearing_the_print_list_after_loading_the_web_categories_unmarks_the_found_products()
+        {
+            Login();
+            var search = new ProductSearch();
+            search.GetWebKategorien("1");
+            search.GetDaten(new string[1]);
+            DataTable found = search.DsDaten.Tables["WelvoViaSearch"];
+            found.Rows[0]["JaNein"] = true;
+
+            search.ClearPrint();
+
+            Assert.Equal(false, found.Rows[0]["JaNein"]);
+        }
+
+        /// <summary>Saves like a data adapter, which accepts the saved rows; the alternative codes are rejected.</summary>
+        class AcceptingDao : DataAccessBaseObject
+        {
+            public override void Update(DataTable daten)
+            {
+                if (daten.TableName == "AlterNativerCodeZuTable")
+                    throw new InvalidOperationException("code rejected");
+                daten.AcceptChanges();
+            }
+        }
+
+        class Wertelisten : WerteListen
+        {
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new AcceptingDao(); }
+        }
+
+        [Fact]
+        public void Value_list_edit_stays_pending_when_a_later_table_of_the_save_fails()
+        {
+            Login(typeof(Wertelisten));
+            var listen = new Wertelisten();
+            foreach (string name in new[] { "WerteListen", "WerteListenItems", "WerteListenItemsLoc", "AlterNativerCodeZuTable" })
+                listen.DsDaten.Tables.Add(Table(name, "PK_StArt:i", "Bezeichnung"));
+            DataTable lists = listen.DsDaten.Tables["WerteListen"];
+            lists.Rows.Add(1, "Farben");
+            lists.AcceptChanges();
+            lists.Rows[0]["Bezeichnung"] = "Farbtöne";
+
+            Assert.Throws<InvalidOperationException>(() => listen.Update());
+            Assert.Equal(DataRowState.Modified, lists.Rows[0].RowState);
+        }
+
+        /// <summary>A history with an optional committed row and one action that sets no validity.</summary>
+        static WorkflowProtokoll Protokoll(string committedValidity)
+        {
+            Login(typeof(WorkflowProtokoll));
+            var protokoll = new WorkflowProtokoll { Daten = new DataSet() };
+            DataTable history = Table(WorkflowProtokoll.DATATABLENAME, "RowStateID:i", "FK_Objekt:g", "FK_Status", "Status", "StatusValid",
+                "PersonUser", "CssPostFix", "FK_Workflow:g", "Del:b", "FK_StatusValid", "AnniversaryDate:d", "IssueDate:d", "expiryDate:d", "FK_Person", "FK_Kontrollstelle");
+            if (committedValidity != null)
+                history.Rows.Add(0, null, "4", "Offen", "gültig", null, null, null, false, committedValidity);
+            DataTable actions = Table(WorkflowProtokoll.STR_CertificateHolderStatusZuAction, "FK_Status:i", "FK_Action:i", "Action", "FK_StatusValid", "StatusValid");
+            actions.Rows.Add(5, 5, "Ändern", null, null);
+            protokoll.Daten.Tables.Add(history);
+            protokoll.Daten.Tables.Add(actions);
+            return protokoll;
+        }
+
+        [Fact]
+        public void Action_without_its_own_validity_takes_that_of_the_committed_status_and_none_in_a_new_workflow()
+        {
+            WorkflowProtokoll protokoll = Protokoll("3");
+            protokoll.setAction("5");
+            Assert.Equal(new object[] { "3", "3" }, protokoll.TDProtokoll.Rows.Cast<DataRow>().Select(r => r["FK_StatusValid"]).ToArray());
+
+            protokoll = Protokoll(null);
+            protokoll.setAction("5");
+            Assert.Equal(DBNull.Value, protokoll.TDProtokoll.Rows.Cast<DataRow>().Single()["FK_StatusValid"]);
+        }
+
+        [Fact]
+        public void Clearing_the_certification_result_unticks_the_row_and_empties_its_validity()
+        {
+            Login();
+            // Without its constructor, which reads settings, roles and translations from the database.
+            var zert = (Zertifizierung)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Zertifizierung));
+            var dt = Table("Zertifizierung", "locked", "RowStateID", "FK_BioStatus:i", "JaNein:b", "GueltigBis:d", "ZertifiziertAm:d", "FK_KonzertDienstleistung:g", "FK_Zertifizierer", "ZertifiziererName");
+            DataRow row = dt.Rows.Add("false", "0", 3047001, true, DateTime.Today.AddYears(1), DateTime.Today, Guid.NewGuid(), Guid.NewGuid().ToString(), "Prüfer");
+            row["FK_BioStatus"] = DBNull.Value;
+
+            zert.setData(row, new Zertifizierung.SetDataArgs(Guid.Empty, "FK_BioStatus", null, null) { UpdateZertifizierungGueltigBis = true });
+
+            Assert.Equal(false, row["JaNein"]);
+            Assert.Equal(DBNull.Value, row["GueltigBis"]);
+        }
+
+        [Fact]
+        public void Rejected_certifications_keep_their_rows_when_fetched_again()
+        {
+            Login(typeof(ZertifizierungAbgelehnt));
+            var abgelehnt = new ZertifizierungAbgelehnt();
+            DataTable dt = Table("ZertifizierungAbgelehnt", "PK_Zertifizierung:g", "Bemerkung");
+            dt.Rows.Add(Guid.NewGuid(), "abgelehnt");
+            abgelehnt.DsDaten.Tables.Add(dt);
+
+            abgelehnt.GetDaten(new string[0]);
+
+            Assert.Equal("abgelehnt", abgelehnt.DsDaten.Tables["ZertifizierungAbgelehnt"].Rows.Cast<DataRow>().Single()["Bemerkung"]);
+        }
+
+        [Fact]
+        public void Gzip_write_gives_back_a_readable_stream()
+        {
+            string text = string.Concat(Enumerable.Range(0, 2000).Select(i => "Zeile " + i + ";"));
+            MemoryStream zipped = ZipStreamDecorator.Write(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(text)));
+            zipped.Position = 0;
+            using (var gzip = new System.IO.Compression.GZipStream(zipped, System.IO.Compression.CompressionMode.Decompress))
+                Assert.Equal(text, new StreamReader(gzip).ReadToEnd());
+        }
+
+        class CertificationOrders : ZertifizierungAuftrag { public void Loaded(DataSet ds) { DsMeta = ds; } }
+
+        [Fact]
+        public void Conformity_filter_lists_the_conformity_status_of_a_certification_without_result()
+        {
+            Login(typeof(CertificationOrders));
+            BusinessBaseObject.Ticket["__FK_KonzertSaison"] = Guid.NewGuid().ToString();   // the season chosen at login
+            typeof(SystemEinstellungen).GetField("isLoaded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(BusinessBaseObject.Ticket.SysEinstellungen, true);                  // settings loaded, none set
+            var orders = new CertificationOrders();
+            var meta = new DataSet();
+            meta.Tables.Add(Table("hilDBNullFilter", "PK:i", "Text"));
+            orders.Loaded(meta);
+            var zert = Table("Zertifizierung", "FK_StatusK:i", "StatusK", "FK_BioStatus:i", "BioStatus");
+            zert.Rows.Add(2, "konform", null, null);
+            orders.DsDaten.Tables.Add(zert);
+
+            orders.RefreshErgKoFilter();
+
+            Assert.Contains("konform", orders.DsDaten.Tables["hilKoErg"].Rows.Cast<DataRow>().Select(r => r["StatusK"]));
+        }
+
+        [Fact]
+        public void Evaluation_loads_again_into_the_same_object()
+        {
+            Login(typeof(AuswertungBase));
+            var auswertung = new AuswertungBase("Suchergebnis", "Ausgabeart");
+            auswertung.MetaDaten.Tables.Add(Table("hilAusgabeart", "PK_ST:i"));
+            auswertung.MetaDaten.Tables.Add(Table("Auswertungen", "FK_ST:i", "ControlSettingsEnabled:b"));
+
+            auswertung.GetDaten(new string[0]);
+            auswertung.GetDaten(new string[0]);
+
+            Assert.True(auswertung.DsDaten.Tables.Contains("Suchergebnis"));
+        }
+
+        class DistributionList : VerteilerListePerson
+        {
+            public DataTable Stored;
+            protected override IDataAccessObject getDataAccessObject(string name) { return new TableDao(Stored); }
+        }
+
+        [Fact]
+        public void Documents_of_a_distribution_link_deleted_in_memory_are_not_loaded_back_before_saving()
+        {
+            Login(typeof(DistributionList));
+            string link = Guid.NewGuid().ToString();
+            var docs = Table("VerteilerListePersonZuVerknuepfungenZuDokumente", "PK_Dokument:g", "FK_VerteilerListePersonZuVerknuepfungen");
+            docs.PrimaryKey = new[] { docs.Columns[0] };
+            docs.Rows.Add(Guid.NewGuid(), link);
+            docs.AcceptChanges();
+            var list = new DistributionList { Stored = docs.Copy() };
+            list.DsDaten.Tables.Add(docs);
+
+            list.DelVerteilerListePersonZuVerknuepfungenZuDokumente(link);
+            list.GetVerteilerListePersonZuVerknuepfungenZuDokumente(link, Guid.NewGuid().ToString());
+
+            Assert.Equal(DataRowState.Deleted, docs.Rows[0].RowState);
+        }
+
+        [Fact]
+        public void All_row_fills_an_unlimited_caption_column_and_a_date_column()
+        {
+            DataTable lookup = Tests.ECLibSub.SubJobTests.WithLookupCache(() =>
+            {
+                Login(typeof(ParameterList));
+                var lib = new ParameterList();
+                lib.DtSTartAll.Rows.Add(1, "Alle", false);
+                lib.DtSTAll.Rows.Add(1, "Alle", 1, 0, false);
+                var dt = Table("hilArt", "PK_Art:i", "Bezeichnung", "Seit:d");
+                lib.InsertAllRow(dt, "Bezeichnung");
+                lib.addRowAll(dt, 1);
+                return dt;
+            });
+
+            Assert.Equal("---", lookup.Rows[0]["Bezeichnung"]);
+            Assert.Equal("Alle", lookup.Rows[1]["Bezeichnung"]);
+        }
     }
 }

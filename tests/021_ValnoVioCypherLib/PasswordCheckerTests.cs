@@ -38,5 +38,15 @@ namespace Tests.CypherLibTests
             Assert.Equal(value, new PasswordChecker().CheckValue(password));
             Assert.Equal(message, new PasswordConvention(8, 3).Message(password, complexity));
         }
+
+        // A run of three repeated or ascending characters costs 20 points at the end of the
+        // password too.
+        [Theory]
+        [InlineData("Xk7#mQ2!Lwppp")]
+        [InlineData("Xk7#mQ2!Lwabc")]
+        public void RunAtTheEndIsMarkedDown(string password)
+        {
+            Assert.Equal(80, new PasswordChecker().CheckValue(password));
+        }
     }
 }

@@ -156,16 +156,16 @@ namespace Tests.ActiveDirectoryAccessTests
         }
 
         [Fact]
-        public void CreateUserAccount_CreatesTheAccount()
+        public void CreateUserAccount_RemovesTheAccountWhenThePasswordFails()
         {
             IActiveDirectoryAccess access = Access();
             Assert.False(access.CheckDomainForUser("anew", false));
 
-            // Mono's DirectoryEntry has no Invoke("SetPassword"), so the creation ends after the
-            // account is there.
-            access.CreateUserAccount(new User { Name = "anew", FirstName = "Anna", LastName = "Neu", Password = "Neu-Pass123" });
+            // Mono's DirectoryEntry has no Invoke("SetPassword"), so the creation fails at the
+            // password and the account made for it is removed again.
+            Assert.False(access.CreateUserAccount(new User { Name = "anew", FirstName = "Anna", LastName = "Neu", Password = "Neu-Pass123" }));
 
-            Assert.True(access.CheckDomainForUser("anew", false));
+            Assert.False(access.CheckDomainForUser("anew", false));
         }
 
         [Fact]
@@ -178,6 +178,39 @@ namespace Tests.ActiveDirectoryAccessTests
             // The account is found; Mono's DirectoryEntry has no Invoke("SetPassword"), so the reset
             // ends there as a connector failure.
             Assert.Equal(TryResetPasswordResult.PasswordResetFromLdapConnectorFailed, access.SetPassword(new User { Name = "jdoe" }, "Neu-Pass123"));
+        }
+
+        [Fact]
+        public void LinqProvider_TakesCapturedValuesNegationsAndOtherSortKeys()
+        {
+            string prefix = "j";
+            bool active = true;
+            var byActive = from u in new QuerableContext<User>(Provider())
+                           where u.SamAccountname.StartsWith(prefix)
+                           orderby u.Active
+                           select u;
+            Assert.Equal(new[] { "jsmith", "jdoe" }, byActive.AsEnumerable().Select(u => u.SamAccountname).ToArray());
+
+            var activeOnes = from u in new QuerableContext<User>(Provider())
+                             where u.SamAccountname.StartsWith("j") && u.Active == active
+                             select u;
+            Assert.Equal("jdoe", activeOnes.AsEnumerable().Single().SamAccountname);
+
+            var notDoe = from u in new QuerableContext<User>(Provider())
+                         where u.SamAccountname.StartsWith("j") && !u.SamAccountname.Contains("doe")
+                         select u;
+            Assert.Equal("jsmith", notDoe.AsEnumerable().Single().SamAccountname);
+        }
+
+        [Fact]
+        public void LinqProvider_KeepsTwoQueriesOfOneContextApart()
+        {
+            var users = new QuerableContext<User>(Provider());
+            var doe = users.Where(u => u.SamAccountname == "jdoe");
+            var smith = users.Where(u => u.SamAccountname == "jsmith");
+
+            Assert.Equal("jdoe", doe.AsEnumerable().Single().SamAccountname);
+            Assert.Equal("jsmith", smith.AsEnumerable().Single().SamAccountname);
         }
     }
 }

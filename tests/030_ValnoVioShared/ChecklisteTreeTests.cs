@@ -121,5 +121,30 @@ namespace Tests.SharedTests
             Assert.Equal((int)eFK_StKontrollErgebnis.Offen, i.tree.find(i.cp1).FK_StKontrollErgebnis);
             Assert.True(i.kcl.Rows.Find(i.kcl1).IsNull("ZEFK_STKontrollErgebnis"));
         }
+
+        [Fact]
+        public void LockingAPointKeepsItsPendingEditAndLockingAnUneditedPointLeavesItUnchanged()
+        {
+            var i = new Inspection();
+            var edited = i.tree.find(i.cp1);
+            edited.Data["ValueText"] = "Befund";
+            edited.Locked = true;
+            Assert.Equal(DataRowState.Modified, edited.Data.RowState);
+            Assert.Equal("Befund", edited.Data["ValueText"]);
+
+            var unedited = i.tree.find(i.cp2);
+            unedited.Locked = true;
+            Assert.True(unedited.Locked);
+            Assert.Equal(DataRowState.Unchanged, unedited.Data.RowState);
+        }
+
+        [Fact]
+        public void DataCanBeResetTwiceInARow()
+        {
+            var i = new Inspection();
+            i.daten.ResetData();
+            i.daten.ResetData();
+            Assert.Null(i.daten.KontrolleChecklisteTree);
+        }
     }
 }

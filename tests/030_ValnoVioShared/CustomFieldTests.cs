@@ -51,5 +51,41 @@ namespace Tests.SharedTests
             result.SetResult(" ");
             Assert.False(results.Validate());
         }
+
+        [Fact]
+        public void ListingKeepsFieldsWithTheSameLabelAndShowsChoicesNoLongerDefinedAsStored()
+        {
+            var idSet = Guid.NewGuid();
+            var form = CustomFieldFactory.CreateFieldSet(idSet, "de", Guid.Empty);
+            var vorname = form.CreateField<CustomField_TextInput>();
+            vorname.Label = new LocalizableProperty("Name");
+            var nachname = form.CreateField<CustomField_TextInput>();
+            nachname.Label = new LocalizableProperty("Name");
+            var farbe = form.CreateField<CustomField_Dropdown>();
+            farbe.Label = new LocalizableProperty("Farbe");
+            var sorten = form.CreateField<CustomField_MultiDropdown>();
+            sorten.Label = new LocalizableProperty("Sorten");
+            foreach (var list in new[] { farbe.Items, sorten.Items })
+            {
+                list.Add(new CustomListItem { Value = 1, Text = new LocalizableProperty("eins") });
+                list.Add(new CustomListItem { Value = 2, Text = new LocalizableProperty("zwei") });
+            }
+            var results = form.GetResultSet();
+            results.Find(vorname.IDCustomField).SetResult("Anna");
+            results.Find(nachname.IDCustomField).SetResult("Muster");
+            results.Find(farbe.IDCustomField).SetResult(2);
+            results.Find(sorten.IDCustomField).SetResult("1,2");
+            string stored = CustomFieldFactory.SerializeResultSet(results);
+            // The definition is edited after the answers were stored.
+            farbe.Items.RemoveAt(1);
+            sorten.Items.RemoveAt(1);
+
+            var listing = CustomFieldFactory.GetCustomFieldsWithValues(idSet, CustomFieldFactory.Serialize(form), Guid.Empty, stored, out CustomFieldSet loaded, "de");
+
+            Assert.Equal("Anna", listing["Name"]);
+            Assert.Equal("Muster", listing["Name (" + nachname.Name + ")"]);
+            Assert.Equal("2", listing["Farbe"]);
+            Assert.Equal("eins,2", listing["Sorten"]);
+        }
     }
 }

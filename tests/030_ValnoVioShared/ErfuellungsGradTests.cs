@@ -71,5 +71,32 @@ namespace Tests.SharedTests
                 }
             }
         }
+
+        [Fact]
+        public void GraspKeepsModuleAndClosingTalkRowsOnRecalculationAndTheOverviewSumsEachInspection()
+        {
+            using (var storage = new InspectionDataSetStorage())
+            {
+                var ds = storage.Data;
+                var kontrolle = Table(ds, "Kontrolle", "PK_Kontrolle:g FK_Leitfaden:g FK_KonZertDienstleistung:g KontrollorFertig:b FK_ChecklistenBerechungsart:i IsMasterCL:b FK_KontrollArt:g FK_KontrollorErgebniss:g");
+                Table(ds, "KontrolleCheckliste", "PK_KontrolleCheckliste:g FK_Kontrolle:g FK_Vorgaenger:g FK_Checkliste:g Art:i FK_Kriterien:i KoFK_STKontrollErgebnis:i");
+                storage.Modus = ErfGradCalcModus.Kontrolle;
+
+                // A closing-talk point (3142662) in the same module as three ordinary points.
+                var a = AddInspection(ds, ChecklisteBerechnungsArt.GRASP, (0, 5), (0, 5), (0, 5), (3142662, 5));
+                var b = AddInspection(ds, ChecklisteBerechnungsArt.GRASP, (0, 5), (0, 1));
+                for (int run = 0; run < 2; run++)
+                {
+                    Assert.Equal(2, ErfuellungsGradCalc.BerechneErfuellungsGrad(storage).Count());
+                    var rows = storage.GetErfGradGRASPKO().Select($"FK_Kontrolle = '{a}' and Del = false", "FK_KriterienArt");
+                    Assert.Equal(new[] { 3, 1 }, rows.Select(r => (int)r["KontrollPunkte"]));
+                }
+
+                var reihung = Table(new DataSet(), "LeitfadenReihung", "FK_Kriterien:i FK_Checkliste:g FK_Kontrolle:g Art:i");
+                var overview = new GRASPView().GetDaten(storage.GetErfGradGRASPKO(), reihung, null, kontrolle).Tables["ErfGradGRASP"];
+                Assert.Equal(3, overview.Select($"FK_Kontrolle = '{a}'")[0]["KontrollPunkte"]);
+                Assert.Equal(50m, overview.Select($"FK_Kontrolle = '{b}'")[0]["Prozent"]);
+            }
+        }
     }
 }

@@ -69,5 +69,25 @@ namespace Tests.SharedTests
             var error = Assert.Throws<Exception>(() => builder.Build(new HtmlTemplateBuilderArgs { Table = table, Culture = CultureInfo.InvariantCulture }));
             Assert.Equal("no map found for value offen", error.Message);
         }
+
+        [Fact]
+        public void NumberFormatUsesTheCultureOfTheArgs()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Menge", typeof(decimal));
+            table.Rows.Add(1234.5m);
+            string html = new HtmlTemplateBuilder("<settings><template column=\"Menge\" format=\"N2\">{{value}}</template></settings>" +
+                "<bodytemplate><p data-bind=\"rows\"><b data-bind=\"columns\"></b></p></bodytemplate>")
+                .Build(new HtmlTemplateBuilderArgs { Table = table, Culture = new CultureInfo("de-DE") });
+            Assert.Contains("1.234,50", html);
+        }
+
+        [Fact]
+        public void SignatureFollowsAMemoThatIsAnHtmlDocument()
+        {
+            string memo = new Signature().UpdateSignatureWithoutOriginalMessage("<html><body><p>Guten Tag</p></body></html>", "<b>M. Muster</b>");
+            int text = memo.IndexOf("Guten Tag"), sig = memo.IndexOf("<b>M. Muster</b>");
+            Assert.True(text >= 0 && text < sig, memo);
+        }
     }
 }

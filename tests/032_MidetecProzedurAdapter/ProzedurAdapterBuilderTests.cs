@@ -122,6 +122,8 @@ namespace Tests.ProzedurAdapterTests
         [InlineData("Status gt 3 and tolower(Ort) ne 'x'", "|Ort <> @fv_Ort|Status > @fv_Status")]
         [InlineData("Aktiv eq true", "|Aktiv = @fv_Aktiv")]
         [InlineData("year(Datum) eq 2020 and month(Datum) eq 5", "|Datum between @fv_Datum and DATEADD(DAY, -1, DATEADD(MONTH, 1, @fv_Datum))")]
+        [InlineData("year(Datum) eq 2020 and month(Datum) eq 5 and day(Datum) eq 3", "|Datum = @fv_Datum")]
+        [InlineData("Punkte eq 3 and day(Datum) eq 3 and month(Datum) eq 5 and year(Datum) eq 2020", "|Datum = @fv_Datum|Punkte = @fv_Punkte")]
         [InlineData("Name;x eq 1", "")]
         public void ODataFilterBecomesParameterisedSql(string filter, string expected)
         {
@@ -147,6 +149,51 @@ namespace Tests.ProzedurAdapterTests
             var v = builder.CheckBedingungMatch(adapter, new ProzedurAdapterValues("eCert_Zertifikat@Sel", new Dictionary<string, object> { { "status", value } }));
 
             Assert.Equal(matching, v.Matching.Contains("X"));
+        }
+
+        // A loaded PK_ column with unique values becomes the key and counts new rows down from -1; with a value twice it does not.
+        [Fact]
+        public void LoadedUniquePkColumnBecomesTheKey()
+        {
+            var adapter = Adapter(out _);
+            var setPK = typeof(ProzedurAdapterBase).GetMethod("setPK", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            DataTable Loaded(params int[] keys)
+            {
+                var dt = new DataTable();
+                dt.Columns.Add("PK_Zertifikat", typeof(int));
+                foreach (var k in keys) dt.Rows.Add(k);
+                setPK.Invoke(adapter, new object[] { dt });
+                return dt;
+            }
+
+            var unique = Loaded(1, 2);
+            Assert.Equal(new[] { unique.Columns["PK_Zertifikat"] }, unique.PrimaryKey);
+            Assert.Equal(-1, unique.Rows.Add()["PK_Zertifikat"]);
+            Assert.Empty(Loaded(1, 1).PrimaryKey);
+        }
+
+        // A loc row that cannot be read (Visible is null) leaves the object unknown, so the next call reads it again.
+        [Fact]
+        public void LocObjectThatFailedToLoadIsReadAgain()
+        {
+            var settings = new ProzedurAdapterSettingsProviderBase(new LocLoader());
+
+            Assert.Throws<InvalidCastException>(() => settings.GetAttributeVisible("Zertifikat", "Bio"));
+            Assert.False(settings.GetAttributeVisible("Zertifikat", "Bio"));
+        }
+
+        class LocLoader : RowLoader, IProzedurAdapterDataLoader
+        {
+            int calls;
+
+            public new DataTable GetLocObjekt(string objekt)
+            {
+                var dt = new DataTable();
+                dt.Columns.Add("Bezeichnung", typeof(string));
+                dt.Columns.Add("Visible", typeof(bool));
+                dt.Rows.Add("Bio", calls++ == 0 ? (object)DBNull.Value : false);
+                return dt;
+            }
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Linq;
 using System.Web.UI;
 using Newtonsoft.Json;
@@ -68,6 +69,121 @@ namespace Tests.WebAppControlModel
             Assert.Equal("", txt.ModelData.Value);
             // Only the emptied required text is reported.
             Assert.Single(results);
+        }
+
+        // A panel with the given controls, bound to the data set and composed as the page does.
+        static KoPanel Bind(DataSet ds, params Control[] controls)
+        {
+            var page = KoControlsTests.NewPage();
+            var panel = new KoPanel { ID = "pnl" };
+            foreach (var c in controls) panel.Controls.Add(c);
+            void setPage(Control c) { c.Page = page; foreach (Control k in c.Controls) setPage(k); }
+            setPage(panel);
+            var host = new Control();
+            host.Controls.Add(panel);
+            var root = new ModelContainer();
+            ((IWebAppControlModelNode)root).CheckModelViewComposition(host, root).ToList();
+            panel.ModelData.DataBind(ds, null);
+            return panel;
+        }
+
+        [Fact]
+        public void PostedValuesEqualToTheStoredOnesLeaveTheRowUnchanged()
+        {
+            var ds = new DataSet();
+            var dt = ds.Tables.Add("Obj");
+            dt.Columns.Add("Name", typeof(string));
+            dt.Columns.Add("FK_Ort", typeof(Guid));
+            dt.Rows.Add("Anna", Guid.NewGuid());
+            dt.AcceptChanges();
+            var panel = Bind(ds, new KoTextBox { ID = "txtName", DataMember = "Obj.Name" }, new KoLookUp { ID = "lkpOrt", DataMember = "Obj.FK_Ort" });
+
+            // The client posts the tree back as it got it: the Guid key comes back as its text.
+            var postData = JsonConvert.DeserializeObject<IWebAppSerializableData>(ToJson(panel.ModelData, SerializableDataMode.Full), KoDataJsonConverter.Instance);
+            panel.ModelData.SpreadSerializableData(postData);
+            panel.ModelData.PostBackData(ds);
+
+            Assert.Equal(DataRowState.Unchanged, dt.Rows[0].RowState);
+        }
+
+        [Fact]
+        public void GridChangesAfterAMissingRowAreStillApplied()
+        {
+            var ds = new DataSet();
+            var dt = ds.Tables.Add("Obj");
+            dt.Columns.Add("PK_Obj", typeof(Guid));
+            dt.Columns.Add("Name", typeof(string));
+            dt.PrimaryKey = new[] { dt.Columns["PK_Obj"] };
+            Guid a = Guid.NewGuid(), b = Guid.NewGuid(), gone = Guid.NewGuid();
+            dt.Rows.Add(a, "a");
+            dt.Rows.Add(b, "b");
+            var grid = new NigGrid { ID = "grd", DataMember = "Obj" };
+
+            // A change and a delete of a row another user removed come first in the batch.
+            grid.ModelData.PostBackData(dt, "[{type:'cell',rowId:'" + gone + "',col:'Name',value:'x'},{type:'cell',rowId:'" + a + "',col:'Name',value:'a2'},"
+                + "{type:'deleterow',rowId:'" + gone + "'},{type:'deleterow',rowId:'" + b + "'}]");
+
+            Assert.Equal("a2", dt.Rows.Find(a)["Name"]);
+            Assert.Null(dt.Rows.Find(b));
+        }
+
+        [Fact]
+        public void NumberTakesItsUnitFactorFromItsOwnTable()
+        {
+            var ds = new DataSet();
+            ds.Tables.Add("Obj").Columns.Add("Menge", typeof(decimal));
+            ds.Tables["Obj"].Rows.Add(2500m);
+            ds.Tables.Add("Einheit").Columns.Add("Faktor", typeof(decimal));
+            ds.Tables["Einheit"].Rows.Add(1000m);
+            var num = new KoNumeric { ID = "numMenge", DataMember = "Obj.Menge", DataEhFaktor = "Einheit.Faktor" };
+            Bind(ds, num);
+
+            Assert.Equal(1000m, num.EhFaktor);
+        }
+
+        [Fact]
+        public void PlaceholderIsReadAgainOnTheNextBind()
+        {
+            var ds = new DataSet();
+            ds.Tables.Add("Obj").Columns.Add("Name", typeof(string));
+            ds.Tables["Obj"].Rows.Add("Anna");
+            ds.Tables.Add("Hint").Columns.Add("Text", typeof(string));
+            ds.Tables["Hint"].Rows.Add("Vorname");
+            var txt = new KoTextBox { ID = "txtName", DataMember = "Obj.Name", DataPlaceholderText = "Hint.Text" };
+            var panel = Bind(ds, txt);
+            Assert.Equal("Vorname", txt.DataPlaceholderText);
+
+            ds.Tables["Hint"].Rows[0]["Text"] = "Nachname";
+            panel.ModelData.DataBind(ds, null);
+            Assert.Equal("Nachname", txt.DataPlaceholderText);
+        }
+
+        [Fact]
+        public void NearestNodesAreFoundOnce()
+        {
+            var txt = new KoTextBox { ID = "txtName" };
+            var inner = new KoPanel { ID = "pnlInner" };
+            inner.Controls.Add(txt);
+            Bind(new DataSet(), inner, new KoNumeric { ID = "numCount" });
+
+            // The text box itself, then the sibling of its panel; the panel's branch is not searched again.
+            var found = txt.ModelData.FindNearestNodes(n => true, false, true).Select(n => ((Control)n.WebControl).ID);
+
+            Assert.Equal(new[] { "txtName", "numCount" }, found);
+        }
+
+        [Fact]
+        public void APostedNullFieldIsSkipped()
+        {
+            var (panel, txt, num, dtp) = Compose();
+            txt.ModelData.Value = "Anna";
+            // The client posts the tree with the name changed and the date field as null.
+            var posted = JObject.Parse(ToJson(panel.ModelData, SerializableDataMode.Full).Replace("\"Anna\"", "\"Berta\""));
+            Assert.NotNull(posted["children"][dtp.ClientID]);
+            posted["children"][dtp.ClientID] = JValue.CreateNull();
+            var postData = JsonConvert.DeserializeObject<IWebAppSerializableData>(posted.ToString(), KoDataJsonConverter.Instance);
+            panel.ModelData.SpreadSerializableData(postData);
+            Assert.Equal("Berta", txt.ModelData.Value);
         }
     }
 }

@@ -39,5 +39,21 @@ namespace Tests.WebAppKnockoutControls
             Assert.Equal("delKey", (string)confirm["key"]);
             Assert.Equal("row1", (string)confirm["actionData"]);
         }
+
+        [Fact]
+        public void ClosingADialogWithoutARequestResetsDirtyAndCloses()
+        {
+            var sw = new StringWriter();
+            try
+            {
+                new AjaxResponse(new HttpResponse(sw)).CloseDialog();
+            }
+            catch (ThreadAbortException)
+            {
+                Thread.ResetAbort();
+            }
+            var json = JObject.Parse(sw.ToString());
+            Assert.Equal(new[] { "setDirty", "closeDialog" }, json["actions"].Select(a => (string)a["name"]).ToArray());
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Web;
 using System.Web.UI;
@@ -8,6 +9,7 @@ using System.Web.UI.WebControls;
 using Moq;
 using WebApp.Interfaces;
 using WebApp.KnockoutControls;
+using WebApp.KnockoutControls.SideBarMenu;
 using Xunit;
 
 namespace Tests.WebAppKnockoutControls
@@ -53,6 +55,26 @@ namespace Tests.WebAppKnockoutControls
                 Assert.Contains("data-bind", html);
                 Assert.Contains(binding, html);
             }
+        }
+
+        [Fact]
+        public void WorkflowMenusHideTheEntriesOfACollapsedLastGroup()
+        {
+            // Two groups with one entry each; the first group is active, so the second is collapsed.
+            var t = new DataTable();
+            t.Columns.Add("PK_PageZuContext", typeof(Guid));
+            t.Columns.Add("PK_MenueEintrag", typeof(Guid));
+            foreach (var c in "Ebene Reihung".Split(' ')) t.Columns.Add(c, typeof(int));
+            foreach (var c in "Visible Enabled RolleVisible RolleEnabled".Split(' ')) t.Columns.Add(c, typeof(bool));
+            t.Columns.Add("ItemName", typeof(string));
+            foreach (var (name, ebene, reihung) in new[] { ("G1", 0, 1), ("E1", 1, 2), ("G2", 0, 3), ("E2", 1, 4) })
+            {
+                var pk = Guid.NewGuid();
+                t.Rows.Add(pk, pk, ebene, reihung, true, true, true, true, name);
+            }
+            var menus = new[] { new SideBarMenuFisheryAssessmentWorkflow(t, "Menu").DtMenuSetUp, new SideBarMenuKonZertWorkflow(t, "Menu").DtMenuSetUp };
+            foreach (var menu in menus)
+                Assert.Equal(new[] { "G1", "E1", "G2" }, menu.DefaultView.ToTable().Rows.Cast<DataRow>().Select(r => (string)r["ItemName"]).ToArray());
         }
     }
 }

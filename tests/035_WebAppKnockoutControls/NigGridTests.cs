@@ -39,5 +39,16 @@ namespace Tests.WebAppKnockoutControls
             var names = JArray.Parse(json).Select(r => (string)r["Name"]).ToArray();
             Assert.Equal(new[] { "e", "d", "c", "b", "a" }, names);
         }
+
+        [Fact]
+        public void ADateRangeFilterKeepsBothBounds()
+        {
+            var grid = new NigGrid { ID = "grd" };
+            grid.Columns.Add(new NigColumn("Due", "Due"));
+            var parser = new NigGrid.RemotePagingFilteringODataParser { Grid = grid };
+            string filter = parser.Parse("Due gt DateTime'2026-01-01T00:00:00' and Due lt DateTime'2026-02-01T00:00:00'");
+            Assert.Contains("Due > #2026-01-01 00:00:00#", filter);
+            Assert.Contains("Due < #2026-02-01 00:00:00#", filter);
+        }
     }
 }

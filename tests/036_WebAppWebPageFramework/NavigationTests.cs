@@ -117,5 +117,40 @@ namespace Tests.WebPageFrameworkTests
             Assert.Same(listRequest, Request(framework, "Page=liste.aspx"));
             Assert.Null(Request(framework, ""));
         }
+
+        [Fact]
+        public void TheFirstChildMustPassThePersonsGroupCheck()
+        {
+            Guid start = Guid.NewGuid(), liste = Guid.NewGuid(), detail = Guid.NewGuid();
+            var nav = NavTable(start, liste, detail);
+            nav.Select("PK_PageZuContext = '" + detail + "'")[0]["SysGruppe"] = true;
+            var framework = new PageFramework(new Navigator(nav), "DE");
+            Request(framework, "path=" + liste);
+
+            // The person's table grants no group for Detail, the only child of Liste.
+            var person = new DataTable();
+            person.Columns.Add("PK_PageZuContext", typeof(Guid));
+            person.Columns.Add("HasData", typeof(bool));
+            Assert.Null(framework.getFirstChildWithPersonContextCheckHasDataAndSysGruppe(person));
+            person.Rows.Add(detail, true);
+            Assert.Equal("Detail.aspx", framework.getFirstChildWithPersonContextCheckHasDataAndSysGruppe(person).PageName);
+        }
+
+        public class InitTarget
+        {
+            public int? Betrieb = -1;
+            public void OnPageInit(int? FK_Betrieb) { Betrieb = FK_Betrieb; }
+        }
+
+        [Fact]
+        public void ANullInitParameterReachesANullableParameter()
+        {
+            Guid start = Guid.NewGuid(), liste = Guid.NewGuid(), detail = Guid.NewGuid();
+            var request = Request(new PageFramework(new Navigator(NavTable(start, liste, detail)), "DE"), "path=" + liste);
+            request.Context.InitParameter.Set("FK_Betrieb", null);
+            var target = new InitTarget();
+            new PageInitializer(request).Initialize(target);
+            Assert.Null(target.Betrieb);
+        }
     }
 }
