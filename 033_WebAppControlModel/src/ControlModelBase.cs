@@ -366,12 +366,12 @@ namespace WebApp.ControlModel
 		}
 
 		/// <summary>
-		/// A posted value equals the stored one when both are equal or give the same text, e.g. a
-		/// Guid key posted as its text or an int posted as a long; DBNull equals only DBNull.
+		/// A posted value equals the stored one when CompareEx.IsEqual says so (null and DBNull
+		/// alike, numbers by value) or both give the same text, e.g. a Guid key posted as its text.
 		/// </summary>
 		protected static bool isSameValue(object stored, object posted)
 		{
-			return object.Equals(stored, posted) || (stored != null && posted != null && !Convert.IsDBNull(stored) && !Convert.IsDBNull(posted)
+			return stored.IsEqual(posted) || (stored.IsNotNull() && posted.IsNotNull()
 				&& Convert.ToString(stored, System.Globalization.CultureInfo.InvariantCulture) == Convert.ToString(posted, System.Globalization.CultureInfo.InvariantCulture));
 		}
 
