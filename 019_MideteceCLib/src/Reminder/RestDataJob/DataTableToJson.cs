@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Text;
+using Newtonsoft.Json;
 
 #endregion
 
@@ -92,7 +93,7 @@ namespace Midetec.eCLib.Reminder.RestDataJob
           // This check stands alone rather than in the else chain. A string matches none of the
           // tests below, so it is written once.
           if (dr[dc] is string)
-            sBuilder.Append(APOSTROPHE + EscapeString(dr[dc].ToString()) + APOSTROPHE);
+            sBuilder.Append(JsonConvert.ToString(dr[dc].ToString()));
 
           // Dates use DateTime.ToString() with the culture of the running thread, so the format
           // differs between machines.
@@ -179,7 +180,7 @@ namespace Midetec.eCLib.Reminder.RestDataJob
           sBuilder.Append(COLON);
           if (dr[dc] is string)
           {
-            sBuilder.Append(APOSTROPHE + EscapeString(dr[dc].ToString()) + APOSTROPHE);
+            sBuilder.Append(JsonConvert.ToString(dr[dc].ToString()));
           }
           else if (dr[dc] is DateTime)
           {
@@ -261,7 +262,7 @@ namespace Midetec.eCLib.Reminder.RestDataJob
               sBuilder.Append(COLON);
               if (dr[dc] is string)
               {
-                sBuilder.Append(APOSTROPHE + EscapeString(dr[dc].ToString()) + APOSTROPHE);
+                sBuilder.Append(JsonConvert.ToString(dr[dc].ToString()));
               }
               else if (dr[dc] is DateTime)
               {
@@ -348,7 +349,7 @@ namespace Midetec.eCLib.Reminder.RestDataJob
               sBuilder.Append(COLON);
               if (dr[col] is string)
               {
-                sBuilder.Append(APOSTROPHE + EscapeString(dr[col].ToString()) + APOSTROPHE);
+                sBuilder.Append(JsonConvert.ToString(dr[col].ToString()));
               }
               else if (dr[col] is DateTime)
               {
@@ -424,7 +425,7 @@ namespace Midetec.eCLib.Reminder.RestDataJob
           sBulider.Append(COLON);
           if (dataRow[dc] is string)
           {
-            sBulider.Append(APOSTROPHE + EscapeString(dataRow[dc].ToString()) + APOSTROPHE);
+            sBulider.Append(JsonConvert.ToString(dataRow[dc].ToString()));
           }
           else if (dataRow[dc] is DateTime)
           {
@@ -501,7 +502,7 @@ namespace Midetec.eCLib.Reminder.RestDataJob
           sBulider.Append(COLON);
           if (dataRow[dc] is string)
           {
-            sBulider.Append(APOSTROPHE + EscapeString(dataRow[dc].ToString()) + APOSTROPHE);
+            sBulider.Append(JsonConvert.ToString(dataRow[dc].ToString()));
           }
           else if (dataRow[dc] is DateTime)
           {
@@ -552,29 +553,6 @@ namespace Midetec.eCLib.Reminder.RestDataJob
       return sBulider.ToString();
     }
 
-    private static string EscapeString(string value)
-    {
-      var sb = new StringBuilder(value.Length);
-      foreach (var c in value)
-      {
-        switch (c)
-        {
-          case '"': sb.Append("\\\""); break;
-          case '\\': sb.Append("\\\\"); break;
-          case '\n': sb.Append("\\n"); break;
-          case '\r': sb.Append("\\r"); break;
-          case '\t': sb.Append("\\t"); break;
-          default:
-            if (c < ' ')
-              sb.Append("\\u").Append(((int)c).ToString("x4"));
-            else
-              sb.Append(c);
-            break;
-        }
-      }
-      return sb.ToString();
-    }
-
     private static string FormatOtherValue(object value)
     {
       if (value is long || value is short || value is byte || value is sbyte ||
@@ -582,7 +560,7 @@ namespace Midetec.eCLib.Reminder.RestDataJob
         return Convert.ToString(value, CultureInfo.InvariantCulture);
       if (value is float)
         return ((float)value).ToString(CultureInfo.CreateSpecificCulture("en-gb"));
-      return APOSTROPHE + EscapeString(Convert.ToString(value, CultureInfo.InvariantCulture)) + APOSTROPHE;
+      return JsonConvert.ToString(Convert.ToString(value, CultureInfo.InvariantCulture));
     }
 
     #endregion
