@@ -32,7 +32,7 @@ namespace ValnoVio.DocumentManager
                                                               FileAccess.Write))
                 {
                     fileStream.Write(transferItemComposite.TransferItem_.Document_.DocumentContent_.
-                        Data, 0, (int)transferItemComposite.TransferItem_.Document_.DocumentContent_.Data.Length);
+                        Data, 0, transferItemComposite.TransferItem_.Document_.DocumentContent_.Data.Length);
                 }
 
                 return new Result();
@@ -42,7 +42,7 @@ namespace ValnoVio.DocumentManager
                 // For byte-array content nothing is written to disk. The data goes into a new
                 // stream on the document, rewound to its start.
                 MemoryStream memoryStream = new MemoryStream();
-                memoryStream.Write(transferItemComposite.TransferItem_.Document_.DocumentContent_.Data, 0, (int)transferItemComposite.TransferItem_.Document_.DocumentContent_.Data.Length);
+                memoryStream.Write(transferItemComposite.TransferItem_.Document_.DocumentContent_.Data, 0, transferItemComposite.TransferItem_.Document_.DocumentContent_.Data.Length);
                 memoryStream.Position = 0;
                 transferItemComposite.TransferItem_.Document_.Stream_ = memoryStream;
 

@@ -162,7 +162,7 @@ namespace ValnoVio.DocumentManager.DataLib
 
                 // The value is true only when both the setting Signatur.ElectronicSignatur
                 // (default false) and the document request it.
-                if ((bool)this.LoadEinstellung("Signatur.ElectronicSignatur", false) && document.AddElectronicSignature)
+                if (this.LoadEinstellung("Signatur.ElectronicSignatur", false) && document.AddElectronicSignature)
                     dr["ElectronicSignature"] = document.AddElectronicSignature;
                 else
                     dr["ElectronicSignature"] = false;
@@ -285,7 +285,7 @@ namespace ValnoVio.DocumentManager.DataLib
 
 
 
-                if ((bool)this.LoadEinstellung("Signatur.ElectronicSignatur", false) && document.AddElectronicSignature)
+                if (this.LoadEinstellung("Signatur.ElectronicSignatur", false) && document.AddElectronicSignature)
                     dr["ElectronicSignature"] = document.AddElectronicSignature;
                 else
                     dr["ElectronicSignature"] = false;

@@ -41,7 +41,7 @@ namespace ValnoVio.DocumentManager.DataLib
             GetDaten(new string[] { Convert.ToString(document.PK) });
 
             // The key must already be a Guid; a value of another type makes this cast throw.
-            Guid keyValue = (Guid)keyItem.Key;
+            Guid keyValue = keyItem.Key;
 
             // An empty key is replaced by a new Guid, and the caller sees it through keyItem, so
             // the new key can be used later, for example by DeleteCopy.
@@ -115,7 +115,7 @@ namespace ValnoVio.DocumentManager.DataLib
         {
             GetDaten(new string[] { Convert.ToString(document.PK) });
 
-            Guid keyValue = (Guid)keyItem.Key;
+            Guid keyValue = keyItem.Key;
 
             if (keyValue == Guid.Empty)
             {

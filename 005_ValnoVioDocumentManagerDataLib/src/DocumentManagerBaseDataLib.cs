@@ -84,7 +84,7 @@ namespace ValnoVio.DocumentManager.DataLib {
     }
 
     protected DataTable GetHilfsDaten(String objectName) {
-      DataTable mydt = (DataTable)null;
+      DataTable mydt = null;
 
 
       return mydt;
@@ -99,7 +99,7 @@ namespace ValnoVio.DocumentManager.DataLib {
         // the function essentially is abstract
         // no direct member access
 
-        return (DataSet)null;
+        return null;
       }
     }
 

@@ -99,13 +99,13 @@ namespace Midetec.eCDal
                 DataAdapter.SelectCommand.CommandText = "Sel_FuttermZuAbgang";
 
                 DataAdapter.SelectCommand.Parameters.AddWithValue("@Sprache", Sprache);
-                DataAdapter.SelectCommand.Parameters.AddWithValue("@FK_Landwirt", (string)param[0]);
+                DataAdapter.SelectCommand.Parameters.AddWithValue("@FK_Landwirt", param[0]);
                 // The dates are passed as strings, so their format has to be one the procedure can
                 // convert.
-                DataAdapter.SelectCommand.Parameters.AddWithValue("@DatumVon", (string)param[1]);
-                DataAdapter.SelectCommand.Parameters.AddWithValue("@DatumBis", (string)param[2]);
-                DataAdapter.SelectCommand.Parameters.AddWithValue("@FK_Futtermittelstamm", (string)param[3]);
-                DataAdapter.SelectCommand.Parameters.AddWithValue("@TransArt", (string)param[4]);
+                DataAdapter.SelectCommand.Parameters.AddWithValue("@DatumVon", param[1]);
+                DataAdapter.SelectCommand.Parameters.AddWithValue("@DatumBis", param[2]);
+                DataAdapter.SelectCommand.Parameters.AddWithValue("@FK_Futtermittelstamm", param[3]);
+                DataAdapter.SelectCommand.Parameters.AddWithValue("@TransArt", param[4]);
                 
                 DataAccessBaseObject.FillData(DataAdapter, dtDaten);
                 dtDaten.TableName = "FuttermZuAbgang";

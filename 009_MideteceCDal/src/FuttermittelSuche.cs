@@ -41,10 +41,10 @@ namespace Midetec.eCDal
                 // The session language is passed so that the procedure can return text in that
                 // language.
                 DataAdapter.SelectCommand.Parameters.AddWithValue("@Sprache", Sprache);
-                DataAdapter.SelectCommand.Parameters.AddWithValue("@Code", (string)param[0]);
-                DataAdapter.SelectCommand.Parameters.AddWithValue("@Bezeichnung", (string)param[1]);
-                DataAdapter.SelectCommand.Parameters.AddWithValue("@FK_Futtermittelart", (string)param[2]);
-                DataAdapter.SelectCommand.Parameters.AddWithValue("@FK_Statusart", (string)param[3]);
+                DataAdapter.SelectCommand.Parameters.AddWithValue("@Code", param[0]);
+                DataAdapter.SelectCommand.Parameters.AddWithValue("@Bezeichnung", param[1]);
+                DataAdapter.SelectCommand.Parameters.AddWithValue("@FK_Futtermittelart", param[2]);
+                DataAdapter.SelectCommand.Parameters.AddWithValue("@FK_Statusart", param[3]);
 
                 DataAccessBaseObject.FillData(DataAdapter, dtDaten);
                 dtDaten.TableName = "FuttermittelSuche";

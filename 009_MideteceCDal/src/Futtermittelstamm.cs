@@ -123,7 +123,7 @@ namespace Midetec.eCDal
                 DataAdapter.SelectCommand.CommandText = "Sel_Futtermittelstamm";
                 // The key is passed as a string, so the procedure receives nvarchar rather than a
                 // uniqueidentifier.
-                DataAdapter.SelectCommand.Parameters.AddWithValue("@PK_Futtermittelstamm", (string) param[0]);
+                DataAdapter.SelectCommand.Parameters.AddWithValue("@PK_Futtermittelstamm", param[0]);
 
                 DataAccessBaseObject.FillData(DataAdapter, dtDaten);
                 dtDaten.TableName = "Futtermittelstamm";

@@ -41,7 +41,7 @@ namespace Midetec.eCDal
                 // The procedure name starts with Get_, unlike the Sel_ names used by most classes
                 // here.
                 DataAdapter.SelectCommand.CommandText = "Get_AlleNiveauZuQSStandard";
-                DataAdapter.SelectCommand.Parameters.AddWithValue("@FK_QSStandard", (string)param[0]);
+                DataAdapter.SelectCommand.Parameters.AddWithValue("@FK_QSStandard", param[0]);
                 DataAdapter.SelectCommand.Parameters.AddWithValue("@Sprache", Sprache);
                 DataAccessBaseObject.FillData(DataAdapter, dtDaten);
                 dtDaten.TableName = "AlleNiveauZuQSStandard";

@@ -41,7 +41,7 @@ namespace Midetec.eCDal
                 // A null or empty filter is set to null, and this changes the caller's array. An
                 // empty string and null therefore reach AddWithValue as the same value.
                 if (string.IsNullOrEmpty(param[0])) param[0] = null;
-                DataAdapter.SelectCommand.Parameters.AddWithValue("@AnzeigeImWeb", (string)param[0]);
+                DataAdapter.SelectCommand.Parameters.AddWithValue("@AnzeigeImWeb", param[0]);
 
                 DataAccessBaseObject.FillData(DataAdapter, dtDaten);
                 dtDaten.TableName = "hilVerantwortlichkeit";

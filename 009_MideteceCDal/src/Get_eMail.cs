@@ -38,7 +38,7 @@ namespace Midetec.eCDal
                 DataAdapter.SelectCommand.Parameters.Clear();
                 DataAdapter.SelectCommand.CommandType = CommandType.StoredProcedure;
                 DataAdapter.SelectCommand.CommandText = "Sel_eMail";
-                DataAdapter.SelectCommand.Parameters.AddWithValue("@PK_Person", (string)param[0]);
+                DataAdapter.SelectCommand.Parameters.AddWithValue("@PK_Person", param[0]);
 
                 DataAccessBaseObject.FillData(DataAdapter, dtDaten);
                 // The table is named after the class, Get_eMail, and not after the procedure

@@ -187,7 +187,7 @@ namespace BusinessLayerBase.Authentication
 
                 myTicket = new Ticket(ticketID, user, ipAdress, null, null);
             }
-            return (Ticket)myTicket;
+            return myTicket;
         }
 
         public void lockUser(string userName)
@@ -338,7 +338,7 @@ namespace BusinessLayerBase.Authentication
         {
             bool isauthorised = false;
             IDataAccessObject dao = getDataAccessObject("DataAccessLayerBase.BaseModule.Page, DataAccessLayerBase");
-            if (dao.PK_User == null && (IUser)User != null)
+            if (dao.PK_User == null && User != null)
                 dao.PK_User = ((IUserLight)User).PK_User;
             DataTable dt = dao.GetDatenSuche(new string[1]);
             if (dt.Select("Fullname='" + scope?.Replace("'", "''") + "'").Length != 0)
