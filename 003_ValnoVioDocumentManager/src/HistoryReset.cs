@@ -61,9 +61,9 @@ namespace ValnoVio.DocumentManager
 
                 // The copy's result is stored on the item first; if the copy fails, that result
                 // stays on the item and the reset is never attempted.
-                ValnoVio.DocumentManagerBase.TotalResult resultXXX = historyCompensationTransaction.Commit(transferItemComposite);
-                transferItemComposite.TransferItem_.TotalResult_ = resultXXX;
-                if ((resultXXX.TransactionResult_ == ValnoVio.DocumentManagerBase.CompensatingTransactionResult.Ok) && (resultXXX.Result_.Ok_ == true))
+                ValnoVio.DocumentManagerBase.TotalResult historyCopyResult = historyCompensationTransaction.Commit(transferItemComposite);
+                transferItemComposite.TransferItem_.TotalResult_ = historyCopyResult;
+                if ((historyCopyResult.TransactionResult_ == ValnoVio.DocumentManagerBase.CompensatingTransactionResult.Ok) && (historyCopyResult.Result_.Ok_ == true))
                 {
                     #endregion
 

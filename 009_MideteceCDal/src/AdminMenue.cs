@@ -263,17 +263,17 @@ namespace Midetec.eCDal
                 }
                 else
                 {
-                    string sss = "";
+                    string newID = "";
                     {
-                        sss = "";
+                        newID = "";
                         conn.Open();
                         cmdIns = new SqlCommand();
                         cmdIns.CommandText = "Ins_UnterHauptMenueEintrag";
                         cmdIns.CommandType = CommandType.StoredProcedure;
                         cmdIns.Parameters.AddWithValue("@PK_Menue", Convert.ToInt32(tr.Tag));
                         cmdIns.Connection = conn;
-                        sss = Convert.ToString(cmdIns.ExecuteScalar());
-                        return sss;
+                        newID = Convert.ToString(cmdIns.ExecuteScalar());
+                        return newID;
                     }
                 }
             }
