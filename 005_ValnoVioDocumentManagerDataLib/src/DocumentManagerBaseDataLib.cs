@@ -84,10 +84,7 @@ namespace ValnoVio.DocumentManager.DataLib {
     }
 
     protected DataTable GetHilfsDaten(String objectName) {
-      DataTable mydt = null;
-
-
-      return mydt;
+      return null;
     }
 
     protected virtual DataSet _DsMeta {

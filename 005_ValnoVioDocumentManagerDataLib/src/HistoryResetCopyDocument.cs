@@ -126,8 +126,7 @@ namespace ValnoVio.DocumentManager.DataLib {
       // Requires a ticket with a user. Checkout is recorded for that user on this machine.
       var userID = new Guid(DataLib.DocumentManagerBaseDataLib.Ticket.User.PK_Person);
       var computername = Environment.MachineName;
-      var info = new CheckedOutInformation(userID, computername);
-      return info;
+      return new CheckedOutInformation(userID, computername);
     }
 
     /// <summary>
@@ -176,8 +175,7 @@ namespace ValnoVio.DocumentManager.DataLib {
     /// </summary>
     public DataTable GetHistoryData(Guid pk_DocumentHistory) {
       IDataAccessObject oDalHistory = getDataAccessObject("DocumentManagerHistory", true);
-      DataTable dtHistory = oDalHistory.GetDaten(new string[] { pk_DocumentHistory.ToString() });
-      return dtHistory;
+      return oDalHistory.GetDaten(new string[] { pk_DocumentHistory.ToString() });
     }
 
     public void GetDaten(String[] param) {

@@ -752,9 +752,7 @@ namespace Midetec.eCDal
 			Assembly assembly  = Assembly.GetExecutingAssembly();
 			// CreateInstance looks the name up case-sensitively and needs a public parameterless
 			// constructor. It returns null when no type of that name exists.
-			object	 oInstance = assembly.CreateInstance(className);
-
-			return oInstance;
+			return assembly.CreateInstance(className);
 		}
 
 

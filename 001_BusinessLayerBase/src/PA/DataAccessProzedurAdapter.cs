@@ -222,9 +222,7 @@ namespace BusinessLayerBase.PA
 
             SysEinstellungen = ticket.SysEinstellungen;
 
-            var valParam = builder.FillParameters(this, param, oDataFilter, oDataSort);
-
-            return valParam;
+            return builder.FillParameters(this, param, oDataFilter, oDataSort);
         }
 
         public IEnumerable<Midetec.ProzedurAdapter.Config.ProzedurAdapterBedingung> ReadBedingungen()

@@ -18,8 +18,7 @@ namespace DataAccessLayerBase.Authentication
             if (!string.IsNullOrEmpty(userHostAddress))
                 parameters.Add(userHostAddress);
 
-            DataTable tabValidTicket = GetDaten(parameters.ToArray());
-            return tabValidTicket;
+            return GetDaten(parameters.ToArray());
         }
 
         #region GetMethods
