@@ -386,7 +386,7 @@ namespace Ecert.Onsite.Core.Data.Classes
 					return this.localizedPhysicalCoordinationStatusObject.GetText(physicalCoordinationStatus, physicalCoordinationStatus);
 				}
 
-				return (string)physicalCoordinationStatus;
+				return physicalCoordinationStatus;
 			}
 		}
 

@@ -2010,7 +2010,7 @@ namespace Ecert.Onsite.Core.Data.Classes
 		public Witterung[] GetWitterungen()
 		{
 			List<Witterung> retValue = new List<Witterung>();
-			foreach (DataRow dr in ((InspectionDataSetStorage)this.Storage).Data.Tables["STWitterungen"].Select("", "Bezeichnung"))
+			foreach (DataRow dr in this.Storage.Data.Tables["STWitterungen"].Select("", "Bezeichnung"))
 			{
 				retValue.Add(new Witterung(dr));
 			}
@@ -3392,7 +3392,7 @@ namespace Ecert.Onsite.Core.Data.Classes
 				dr["TotalCurrency"] = DBNull.Value;
 				dr["Total"] = DBNull.Value;
 				// Falls back to the currency whose booking rate is 1, and throws if there is none.
-				dr["FK_Waehrung"] = ((InspectionDataSetStorage)this.Storage).Data.Tables["Waehrungen"].Select("BuchKurs = 1")[0]["PK_Waehrung"];
+				dr["FK_Waehrung"] = this.Storage.Data.Tables["Waehrungen"].Select("BuchKurs = 1")[0]["PK_Waehrung"];
 				dr["TransitionRate"] = 1;
 				dr["ClusteredAudit"] = 0;
 				dr["ClusteredAoNumbers"] = DBNull.Value;
@@ -3677,7 +3677,7 @@ namespace Ecert.Onsite.Core.Data.Classes
 						break;
 					}
 
-					DataRow waehrung = ((InspectionDataSetStorage)Storage).Data.Tables["Waehrungen"].Rows.Find(currency);
+					DataRow waehrung = Storage.Data.Tables["Waehrungen"].Rows.Find(currency);
 					if (waehrung == null)
 					{
 						break;

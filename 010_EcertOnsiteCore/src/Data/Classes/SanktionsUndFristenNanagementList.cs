@@ -163,7 +163,7 @@ namespace Ecert.Onsite.Core.Data.Classes {
                         // The row is attached to the table before FK_ID and the other fields are
                         // written through the wrapper.
                         dtFr.Rows.Add(r);
-                        r["FK_ID"] = (Guid)abw.ID;
+                        r["FK_ID"] = abw.ID;
                         f = new SanktionUndFristenManagement(inspectionOrder, r, this.IsHist, abw);
                         f.FK_ID = abw.ID;
 

@@ -88,7 +88,7 @@ namespace Ecert.Onsite.Modules.Base
         {
             // Assumes the main form is the first open form once startup is ready, and uses it as
             // the message box owner.
-            Form form = Application.OpenForms[0] as Form;
+            Form form = Application.OpenForms[0];
             ILocalizationService loc = ServiceManager.Current.GetService<ILocalizationService>();
             IReportingService reporting = ServiceManager.Current.GetService<IReportingService>();
             ISystemSettingsService settingsService = ServiceManager.Current.GetService<ISystemSettingsService>();

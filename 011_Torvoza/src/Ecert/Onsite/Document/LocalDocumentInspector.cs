@@ -77,7 +77,7 @@ namespace Ecert.Onsite.Document
                             var oldFileattribute = fileInfo.GetAttributes();
                             // Subtracting 1 removes the ReadOnly flag (value 1) only because
                             // IsReadOnly was just found to be true.
-                            var newFileAttribute = (FileAttributes)oldFileattribute - 1;
+                            var newFileAttribute = oldFileattribute - 1;
                             fileInfo.SetAttributes(newFileAttribute);
                         }
                     }
@@ -125,7 +125,7 @@ namespace Ecert.Onsite.Document
                         if (fileInfo.IsReadOnly)
                         {
                             var oldFileattribute = fileInfo.GetAttributes();
-                            var newFileAttribute = (FileAttributes)oldFileattribute - 1;
+                            var newFileAttribute = oldFileattribute - 1;
                             fileInfo.SetAttributes(newFileAttribute);
                         }
                     }

@@ -100,7 +100,7 @@ namespace Ecert.Onsite.Modules.Base.ServiceImpl {
 			}
 			
 			// get the version of the localization-data
-			using (FileStream stream = (FileStream)(files[0].OpenRead())) {
+			using (FileStream stream = files[0].OpenRead()) {
 				using (StreamReader reader = new StreamReader(stream)) {
 					string line = reader.ReadLine();
 					if (!version.Equals(line, StringComparison.CurrentCultureIgnoreCase)) {
