@@ -27,9 +27,7 @@ namespace Ecert.Onsite.Document
                 {
                     using (var fileStream = fileInfo.Open(FileMode.Open, FileAccess.Read))
                     {
-                        var sOut = ComputeHash(fileStream);
-
-                        if (hashCode.Equals(sOut))
+                        if (hashCode.Equals(ComputeHash(fileStream)))
                         {
                             return true;
                         }
@@ -88,10 +86,7 @@ namespace Ecert.Onsite.Document
 
                     using (var fileStream = fileInfo.Open(FileMode.Open, FileAccess.Read))
                     {
-                        var sOut = ComputeHash(fileStream);
-
-
-                        if (hashCode.Equals(sOut))
+                        if (hashCode.Equals(ComputeHash(fileStream)))
                         {
                             return false;
                         }
