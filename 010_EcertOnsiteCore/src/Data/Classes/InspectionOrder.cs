@@ -1382,9 +1382,9 @@ namespace Ecert.Onsite.Core.Data.Classes
 			foreach (DataTable dt in m_DataStorage.Data.Tables)
 				if (!doNotTrackTables.Contains(dt.TableName, System.StringComparer.InvariantCultureIgnoreCase))
 				{
-					changedStart |= EndTrackRowChanges(dt, DataViewRowState.Added, 1);
-					changedStart |= EndTrackRowChanges(dt, DataViewRowState.ModifiedCurrent, 2);
-					changedStart |= EndTrackRowChanges(dt, DataViewRowState.Deleted, 3);
+					changedStart |= EndTrackRowChanges(dt, DataViewRowState.Added, (int)EnumRowState.Added);
+					changedStart |= EndTrackRowChanges(dt, DataViewRowState.ModifiedCurrent, (int)EnumRowState.Modified);
+					changedStart |= EndTrackRowChanges(dt, DataViewRowState.Deleted, (int)EnumRowState.Deleted);
 				}
 			if (changedStart)
 				m_DataStorage.Dt_HeaderData.Rows[0]["HasLocalChanges"] = true;
@@ -1416,7 +1416,7 @@ namespace Ecert.Onsite.Core.Data.Classes
 				// A row first added locally keeps status 1 when it is edited later, so the upload
 				// still inserts it. A deleted row always becomes 3.
 				if (originalValue != rowStatusValue)
-					if (!(rowStatusValue == 2 && originalValue == 1)) //added überschreiben nicht mit updated
+					if (!(rowStatusValue == (int)EnumRowState.Modified && originalValue == (int)EnumRowState.Added)) //added überschreiben nicht mit updated
 						row["__RowStatus"] = rowStatusValue;
 
 				if (row.Table.Columns.Contains("__RowChangedate"))

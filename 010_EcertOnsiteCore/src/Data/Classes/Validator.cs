@@ -159,7 +159,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                         // Rows with __RowStatus 3 are skipped. The check needs a name and a role
                         // reference on every other row.
                         int rowStatus = (int)row["__RowStatus"];
-                        if (rowStatus != 3)
+                        if (rowStatus != (int)EnumRowState.Deleted)
                         {
                             if (strKontrollBegleitungName == DBNull.Value || strKontrollBegleitungName == null || string.IsNullOrWhiteSpace(strKontrollBegleitungName.ToString()) ||
                                 pk_KontrollbegleitungZuEinstiegsseiteItem == DBNull.Value || pk_KontrollbegleitungZuEinstiegsseiteItem == null || string.IsNullOrWhiteSpace(pk_KontrollbegleitungZuEinstiegsseiteItem.ToString())
@@ -468,7 +468,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                         int rowStatus = (int)row["__RowStatus"];
                         // Rows with __RowStatus 3 are ignored. Every other introduction row needs
                         // a non-blank Frei1.
-                        if (rowStatus != 3)
+                        if (rowStatus != (int)EnumRowState.Deleted)
                         {
                             if (strFrei1 == DBNull.Value || strFrei1 == null || string.IsNullOrWhiteSpace(strFrei1.ToString()))
                             {
