@@ -126,11 +126,11 @@ namespace Midetec.eCMessages
         public static string ObjektText(string attribut, string objectName, string sprache, string pk_user)
         {
             //fill the table
-            string gvguid = null;
+            string mode = null;
             // This table is loaded fresh on every call and is not cached, so each lookup costs a
             // database round trip.
             DataTable dt;
-            dt = md.GetLanguage(gvguid, sprache, objectName, pk_user);
+            dt = md.GetLanguage(mode, sprache, objectName, pk_user);
 
             //find the entrie
             DataRow r = dt.Rows.Find(attribut);
@@ -151,13 +151,13 @@ namespace Midetec.eCMessages
             // locks on the same object.
             lock (md)
             {
-                string gvguid = null;
+                string mode = null;
                 // _dtStatusTexte is loaded first, and IsInitialized checks only this table, so
                 // after an exception in a later load IsInitialized can report true while the error
                 // tables are stale or null.
-                _dtStatusTexte = md.GetLanguage(gvguid, sprache, "StatusTexte", pk_user);
-                _dtErrorTexte = md.GetLanguage(gvguid, sprache, "ErrorTexte", pk_user);
-                _dtErrorOffline = md.GetLanguage(gvguid, sprache, "ErrorOffline", pk_user);
+                _dtStatusTexte = md.GetLanguage(mode, sprache, "StatusTexte", pk_user);
+                _dtErrorTexte = md.GetLanguage(mode, sprache, "ErrorTexte", pk_user);
+                _dtErrorOffline = md.GetLanguage(mode, sprache, "ErrorOffline", pk_user);
             }
         }
 

@@ -71,9 +71,9 @@ namespace Midetec.ImageLib
 
                             // Every entry must end in "_WxH" with integer sides. Any other entry is
                             // skipped.
-                            var ximage = size.IndexOf("x");
+                            var xIndex = size.IndexOf("x");
                             int w, h;
-                            if (ximage < 0 || !int.TryParse(size.Substring(0, ximage), out w) || !int.TryParse(size.Substring(ximage + 1), out h))
+                            if (xIndex < 0 || !int.TryParse(size.Substring(0, xIndex), out w) || !int.TryParse(size.Substring(xIndex + 1), out h))
                                 continue;
 
                             add(key, grp, name, mgr, w, h);

@@ -94,7 +94,7 @@ namespace IDataAccessLayerBase
                     if (sparsed.Length != 0)
                     {
                         Int32 idx = 0;
-                        Int32 stc = 0;
+                        Int32 totalCount = 0;
                         String msg = String.Empty;
 
                         // Split treats each '.' as a separator; "3..10" gives 3 and 10, while
@@ -105,7 +105,7 @@ namespace IDataAccessLayerBase
                             // Unparsable counts stay 0; without a positive total the result is a
                             // plain message without status.
                             Int32.TryParse(cnt[0].Trim(), out idx);
-                            Int32.TryParse(cnt[1].Trim(), out stc);
+                            Int32.TryParse(cnt[1].Trim(), out totalCount);
                         }
 
                         if (sparsed.Length > 1)
@@ -113,9 +113,9 @@ namespace IDataAccessLayerBase
                             msg = sparsed[1];
                         }
 
-                        if (stc > 0)
+                        if (totalCount > 0)
                         {
-                            return new MessageReceivedEventArgs(idx, stc, msg);
+                            return new MessageReceivedEventArgs(idx, totalCount, msg);
                         }
                         else
                         {

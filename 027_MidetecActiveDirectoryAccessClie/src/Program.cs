@@ -13,9 +13,9 @@ namespace Midetec.ActiveDirectoryAccessClient
             while(ac!= "e")
             {
                 ac = Console.ReadLine();
-                NetNamedPipeBinding wsHttpBinding = new System.ServiceModel.NetNamedPipeBinding();
+                NetNamedPipeBinding netNamedPipeBinding = new System.ServiceModel.NetNamedPipeBinding();
                 EndpointAddress endpointAddress = new EndpointAddress("net.pipe://localhost/ActiveDirectoryAccess1");
-                ChannelFactory<IActiveDirectoryAccess> channelFactory = new ChannelFactory<IActiveDirectoryAccess>(wsHttpBinding, endpointAddress);
+                ChannelFactory<IActiveDirectoryAccess> channelFactory = new ChannelFactory<IActiveDirectoryAccess>(netNamedPipeBinding, endpointAddress);
                 try
                 {
                     IActiveDirectoryAccess iActiveDirectoryAccessService = channelFactory.CreateChannel();

@@ -234,9 +234,9 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
                 }
                 else if (key == ActiveDirectoryAttributes.UserAccountControl)
                 {
-                    var ken = GetFirstItem<int>((ReadOnlyCollectionBase)prop.Value);
+                    var userAccountControl = GetFirstItem<int>((ReadOnlyCollectionBase)prop.Value);
                     // Only these account control values count as an active account
-                    if (ken == 544 || ken == 66048) userResult.Active = true;
+                    if (userAccountControl == 544 || userAccountControl == 66048) userResult.Active = true;
                     else userResult.Active = false;
                 }
             }

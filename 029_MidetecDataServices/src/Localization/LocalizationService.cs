@@ -48,9 +48,9 @@ namespace Midetec.DataServices.Localization
                 cmd.Parameters["@Sprache"].Value = cultureInfo;
                 cmd.Parameters["@PK_User"].Value = DBNull.Value;
 
-                foreach (var yah in objectNames)
+                foreach (var objectName in objectNames)
                 {
-                    cmd.Parameters["@Objekt"].Value = yah;
+                    cmd.Parameters["@Objekt"].Value = objectName;
 
                     DataTable t = new DataTable();
                     t.Load(cmd.ExecuteReader());
@@ -67,7 +67,7 @@ namespace Midetec.DataServices.Localization
                     }
 
                     LocalizationBag b = new LocalizationBag();
-                    b.ObjectName = yah;
+                    b.ObjectName = objectName;
                     b.Rows = rowsForThisObjectName.ToArray();
 
                     retVal.Add(b);
