@@ -93,7 +93,7 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             return orderDirectory;
         }
 
-        public IEnumerable<T> P<TType>(IQueryable<T> querableSource, Expression operand)           
+        public IEnumerable<T> OrderByKey<TType>(IQueryable<T> querableSource, Expression operand)           
         {
             // operand must be a lambda from T to TType, or the cast throws InvalidCastException.
             IOrderedQueryable<T> orderDirectory = querableSource.OrderBy((Expression<Func<T, TType>>)operand);
@@ -122,15 +122,15 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             UnaryExpression uniaryExpression = ((MethodCallExpression)methodExpression).Arguments[1] as UnaryExpression;
             LambdaExpression lambdaExpression = uniaryExpression.Operand as LambdaExpression;
             IEnumerable<T> items = null;
-            // String and DateTime keys are sorted through P. Any other key type is sorted by
+            // String and DateTime keys are sorted through OrderByKey. Any other key type is sorted by
             // building the OrderBy call for its key type directly.
             if (lambdaExpression.ReturnType == typeof(string))
             {
-                items = P<string>(querableSource, lambdaExpression);
+                items = OrderByKey<string>(querableSource, lambdaExpression);
             }
             if (lambdaExpression.ReturnType == typeof(DateTime))
             {
-                items = P<DateTime>(querableSource, lambdaExpression);
+                items = OrderByKey<DateTime>(querableSource, lambdaExpression);
             }
             if (items == null)
             {

@@ -68,7 +68,7 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             }
         }
 
-        public IEnumerable<T> P<TType>(IQueryable<TResult> querableSource, Expression operand)
+        public IEnumerable<T> SelectItems<TType>(IQueryable<TResult> querableSource, Expression operand)
         {
             // operand must be a lambda from TResult to T, or the cast throws. TType is not used.
             var selectDirectory = querableSource.Select((Expression<Func<TResult, T>>)operand);
@@ -94,26 +94,26 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             // return type. Any other type is projected directly to T.
             if (lambdaExpression.ReturnType == typeof(ValnoVio.eCInterfaces.DataContracts.User))
             {
-                items = P<ValnoVio.eCInterfaces.DataContracts.User>(querableSource, lambdaExpression);
+                items = SelectItems<ValnoVio.eCInterfaces.DataContracts.User>(querableSource, lambdaExpression);
             }
             if (lambdaExpression.ReturnType == typeof(ValnoVio.eCInterfaces.DataContracts.Group))
             {
-                items = P<ValnoVio.eCInterfaces.DataContracts.Group>(querableSource, lambdaExpression);
+                items = SelectItems<ValnoVio.eCInterfaces.DataContracts.Group>(querableSource, lambdaExpression);
             }
             if (lambdaExpression.ReturnType == typeof(Group))
             {
-                items = P<Group>(querableSource, lambdaExpression);
+                items = SelectItems<Group>(querableSource, lambdaExpression);
             }
             if (lambdaExpression.ReturnType == typeof(string))
             {
-                items = P<string>(querableSource, lambdaExpression);
+                items = SelectItems<string>(querableSource, lambdaExpression);
             }
             if (lambdaExpression.ReturnType == typeof(DateTime))
             {
-                items = P<DateTime>(querableSource, lambdaExpression);
+                items = SelectItems<DateTime>(querableSource, lambdaExpression);
             }
 
-            return items ?? P<T>(querableSource, lambdaExpression);
+            return items ?? SelectItems<T>(querableSource, lambdaExpression);
 
 
         }
