@@ -37,8 +37,7 @@ namespace ValnoVio.CypherLib
 			byte[] salt = hashingSaltGenerator.GenerateStatic();
 			if (hashingMode == HashingModeEnum.ToLower)
 			{
-				string copy = plainText.ToLower();
-				return Compute(copy, salt);
+				return Compute(plainText.ToLower(), salt);
 			}
             return Compute(plainText, salt);
         }
@@ -114,8 +113,7 @@ namespace ValnoVio.CypherLib
 			byte[] salt = hashingSaltGenerator.GenerateStatic();
 			if (hashingMode == HashingModeEnum.ToLower)
 			{
-				string copyPlainText = plainText.ToLower();
-				return Verify(copyPlainText, hashedValue);
+				return Verify(plainText.ToLower(), hashedValue);
 			}
 			return Verify(plainText, hashedValue);
 		}

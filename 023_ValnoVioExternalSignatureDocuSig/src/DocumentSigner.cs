@@ -54,8 +54,7 @@ namespace ValnoVio.ExternalSignature.DocuSign {
 			using (var httpResponse = httpRequest.GetResponse() as HttpWebResponse) {
 				using (var streamReader = new StreamReader(httpResponse.GetResponseStream())) {
 					var json = streamReader.ReadToEnd();
-					var docusignresponse = JsonConvert.DeserializeObject<DocuSignResponse>(json);
-					return docusignresponse;
+					return JsonConvert.DeserializeObject<DocuSignResponse>(json);
 				}
 			}
 		}

@@ -352,8 +352,7 @@ namespace IBusinessLayerBase {
 		/// </summary>
         public static T GetSessionKeyValue<T>(string sessionId, SessionValueKey key)
         {
-            var sessionKeyName = key.ToString();
-            return GetSessionKeyValue<T>(sessionId, sessionKeyName);
+            return GetSessionKeyValue<T>(sessionId, key.ToString());
         }
 
         public static T GetSessionKeyValue<T>(string sessionId, string keyName)

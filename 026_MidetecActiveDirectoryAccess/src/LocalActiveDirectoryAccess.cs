@@ -540,8 +540,7 @@ namespace Midetec.ActiveDirectoryAccess
                         select p;
             try
             {
-                var userList = users.AsEnumerable().ToList();
-                return userList;
+                return users.AsEnumerable().ToList();
             }
 
             catch (Exception ex)

@@ -46,8 +46,7 @@ namespace Midetec.ActiveDirectoryAccessClient
 
             if (domainIsReachable && activeDirectoryAccessClient.CheckDomainForUser(user.Name, activeDirectoryAccessClient.Domain.AllowUserAuthenticationInWholeDomain))
             {
-                bool checkAnmeldungActiveDirectory = activeDirectoryAccessClient.Login(user);                
-                return checkAnmeldungActiveDirectory;
+                return activeDirectoryAccessClient.Login(user);
             }
             else
             {

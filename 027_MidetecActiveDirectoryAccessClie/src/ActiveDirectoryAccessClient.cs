@@ -580,8 +580,7 @@ namespace Midetec.ActiveDirectoryAccessClient
 
         public override string ToString()
         {
-            string adstring = this.iActiveDirectoryAccess.ToString();
-            return adstring;
+            return this.iActiveDirectoryAccess.ToString();
         }
     }
 }

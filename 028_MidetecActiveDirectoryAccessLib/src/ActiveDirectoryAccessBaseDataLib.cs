@@ -35,8 +35,7 @@ namespace Midetec.ActiveDirectoryAccessLib
         /// <returns></returns>
         protected DataTable GetHilfsDaten(string objectName)
         {
-            DataTable dt = null;
-            return dt;
+            return null;
         }
 
         /// <summary>

@@ -92,8 +92,7 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
                 {
                     foreach (SearchResult answer in results)
                     {
-                        var lol = AttributeConverter(answer);
-                        collection.Add((T)(object)lol);
+                        collection.Add((T)(object)AttributeConverter(answer));
                     }
                 }
             }

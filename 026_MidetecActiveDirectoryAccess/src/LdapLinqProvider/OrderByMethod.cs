@@ -89,15 +89,13 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
         public IEnumerable<T> PrcessIntern<TType, TResult>(IQueryable<T> querableSource, Expression operand)
         {
             // A Select(x => x) is appended, so the result is no longer typed as ordered.
-            var orderDirectory = querableSource.OrderBy((Expression<Func<T, TType>>)operand).Select(x => x); 
-            return orderDirectory;
+            return querableSource.OrderBy((Expression<Func<T, TType>>)operand).Select(x => x); 
         }
 
         public IEnumerable<T> OrderByKey<TType>(IQueryable<T> querableSource, Expression operand)           
         {
             // operand must be a lambda from T to TType, or the cast throws InvalidCastException.
-            IOrderedQueryable<T> orderDirectory = querableSource.OrderBy((Expression<Func<T, TType>>)operand);
-            return orderDirectory;
+            return querableSource.OrderBy((Expression<Func<T, TType>>)operand);
         }
 
         /// <summary>

@@ -71,8 +71,7 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
         public IEnumerable<T> SelectItems<TType>(IQueryable<TResult> querableSource, Expression operand)
         {
             // operand must be a lambda from TResult to T, or the cast throws. TType is not used.
-            var selectDirectory = querableSource.Select((Expression<Func<TResult, T>>)operand);
-            return selectDirectory;
+            return querableSource.Select((Expression<Func<TResult, T>>)operand);
         }
 
         public IEnumerable<T> Process<TLocalResult>(TLocalResult query)

@@ -141,8 +141,7 @@ namespace Midetec.ActiveDirectoryAccess.LinqExtentions
 
 
             // The type is sealed after this; no members can be added later.
-            var newType = typeBuilder.CreateType();
-            return newType;
+            return typeBuilder.CreateType();
         }
 
         /// <summary>
