@@ -92,7 +92,7 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
                 {
                     foreach (SearchResult answer in results)
                     {
-                        collection.Add((T)(object)AttributeConverter(answer));
+                        collection.Add(AttributeConverter(answer));
                     }
                 }
             }
