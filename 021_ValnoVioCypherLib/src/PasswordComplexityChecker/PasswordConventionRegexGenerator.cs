@@ -233,8 +233,8 @@ namespace ValnoVio.CypherLib.PasswordComplexityChecker
             // and {6,}, would otherwise be parsed as format items.
             ConstantExpression formatString = Expression.Constant(formatStringBuilder.ToString(), typeof(string));
             constantExpressions.Add(formatString);
-            ConstantExpression isHttp = Expression.Constant(objects, typeof(object[]));
-            constantExpressions.Add(isHttp);
+            ConstantExpression formatArguments = Expression.Constant(objects, typeof(object[]));
+            constantExpressions.Add(formatArguments);
 
             var methodCall = Expression.Call(
                     typeof(string).GetMethod("Format", new[] { typeof(string), typeof(object[]) }),

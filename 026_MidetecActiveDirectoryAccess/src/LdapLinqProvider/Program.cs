@@ -44,8 +44,8 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
             userinAgs.Select(x => x);
             
             // Enumeration drives the provider's Execute, which contacts the directory server.
-            foreach (Group user in query)
-                Console.WriteLine(user);
+            foreach (Group group in query)
+                Console.WriteLine(group);
 
             Console.ReadLine();
         }
