@@ -32,11 +32,11 @@ namespace Midetec.eCLib
       if (objEinstellungZuModul != null)
       {
         // Without a stored value this returns "Standard".
-        string blah = objEinstellungZuModul.LoadEinstellung<string>("HashingMode", "Standard");
-        if (blah != null && !String.IsNullOrEmpty(blah))
+        string storedHashingMode = objEinstellungZuModul.LoadEinstellung<string>("HashingMode", "Standard");
+        if (storedHashingMode != null && !String.IsNullOrEmpty(storedHashingMode))
         {
           // Enum.Parse throws when the stored text names no HashingModeEnum member.
-          hashingMode = (ValnoVio.CypherLib.HashingModeEnum) Enum.Parse(typeof(ValnoVio.CypherLib.HashingModeEnum), blah);
+          hashingMode = (ValnoVio.CypherLib.HashingModeEnum) Enum.Parse(typeof(ValnoVio.CypherLib.HashingModeEnum), storedHashingMode);
         }
       }
       return hashingMode;
