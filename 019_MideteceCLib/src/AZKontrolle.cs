@@ -738,7 +738,7 @@ namespace Midetec.eCLib
         /// <param name="column"></param>
         public void CheckEingabe(Guid pk_AZ, string column)
         {
-            DataRow row = DsDaten.Tables["AZKontrolleAZ"].Rows.Find((Guid)pk_AZ);
+            DataRow row = DsDaten.Tables["AZKontrolleAZ"].Rows.Find(pk_AZ);
             if (row == null) return;
 
             //Wenn die Zeiten nicht gültig sind werden sie auf das heutige Datum gesetzt und flexDaten ist leer.
@@ -846,7 +846,7 @@ namespace Midetec.eCLib
 
         public void CheckEingabeSpesen(Guid PK_AZZuSpesenart, string column, string tableName = "AZKontrolleSpesen")
         {
-            DataRow row = DsDaten.Tables[tableName].Rows.Find((Guid)PK_AZZuSpesenart);
+            DataRow row = DsDaten.Tables[tableName].Rows.Find(PK_AZZuSpesenart);
             if (row == null) return;
 
             RefreshAZGrids = true;

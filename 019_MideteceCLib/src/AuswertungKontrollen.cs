@@ -33,7 +33,7 @@ namespace Midetec.eCLib
 
             DataSet metaDataSet = new DataSet();
 
-            metaDataSet.Tables.Add(this.GetHilfsDaten("AuswertungKontrollenAusgabeArt", eCDataLib.StDeletedRow.Show) as DataTable);
+            metaDataSet.Tables.Add(this.GetHilfsDaten("AuswertungKontrollenAusgabeArt", eCDataLib.StDeletedRow.Show));
 
 
             IDataAccessObject _IDataAccessObject = this.getDataAccessObject("Auswertungen");

@@ -55,7 +55,7 @@ namespace Midetec.eCLib
         {
             DsMeta = new DataSet();
 
-            DataSet myDs = this.DsMeta as DataSet;
+            DataSet myDs = this.DsMeta;
 
             myDs.Tables.Add(GetHilfsDaten("COCProductform", StDeletedRow.Show));
             myDs.Tables.Add(GetHilfsDaten("COCMarineActivity", StDeletedRow.Show));

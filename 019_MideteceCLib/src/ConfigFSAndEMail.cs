@@ -75,7 +75,7 @@ namespace Midetec.eCLib
             {
                 BeginnTran();
 
-                    cmd.Update((System.Data.DataTable)this.DsDaten.Tables[0]);
+                    cmd.Update(this.DsDaten.Tables[0]);
 
                 CommitTran();
             }

@@ -53,7 +53,7 @@ namespace Midetec.eCLib
 
 			ICryptoTransform dec = cryptService.CreateDecryptor();
 
-          byte [] decrypted = (byte[]) dec.TransformFinalBlock( byteCryptedData, 0, byteCryptedData.Length ) ;
+          byte [] decrypted = dec.TransformFinalBlock( byteCryptedData, 0, byteCryptedData.Length ) ;
 
           return Encoding.UTF8.GetString( decrypted ) ;
 		}

@@ -2898,7 +2898,7 @@ namespace Midetec.eCLib
             if (dt == null)
             {
                 dt = addDsTable("IFS_Rating", "IFS_Rating_KO", true, false, new string[] {
-                    this.PK_KonZertSammelAuftrag.ToString(), ((int)0).ToString()});
+                    this.PK_KonZertSammelAuftrag.ToString(), 0.ToString()});
                 RegisterAutoSetPK(dt);
             }
             return dt;
@@ -2910,7 +2910,7 @@ namespace Midetec.eCLib
             if (dt == null)
             {
                 dt = addDsTable("IFS_Rating", "IFS_Rating_ZE", true, false, new string[] {
-                    this.PK_KonZertSammelAuftrag.ToString(), ((int)1).ToString()});
+                    this.PK_KonZertSammelAuftrag.ToString(), 1.ToString()});
                 RegisterAutoSetPK(dt);
             }
             return dt;
@@ -2922,7 +2922,7 @@ namespace Midetec.eCLib
             if (dt == null)
             {
                 dt = addDsTable("Syrivo_Score", "Syrivo_Score_KO", true, false, new string[] {
-                    this.PK_KonZertSammelAuftrag.ToString(), ((int)0).ToString()});
+                    this.PK_KonZertSammelAuftrag.ToString(), 0.ToString()});
                 RegisterAutoSetPK(dt);
             }
             return dt;
@@ -2934,7 +2934,7 @@ namespace Midetec.eCLib
             if (dt == null)
             {
                 dt = addDsTable("Syrivo_Score", "Syrivo_Score_ZE", true, false, new string[] {
-                    this.PK_KonZertSammelAuftrag.ToString(), ((int)1).ToString()});
+                    this.PK_KonZertSammelAuftrag.ToString(), 1.ToString()});
                 RegisterAutoSetPK(dt);
             }
             return dt;

@@ -51,7 +51,7 @@ namespace Midetec.eCLib
         public override void GetMetaDaten()
         {
             DsMeta = new DataSet();
-            DataSet myDs = this.DsMeta as DataSet;
+            DataSet myDs = this.DsMeta;
         }
 
         public void GetDaten(string[] param)

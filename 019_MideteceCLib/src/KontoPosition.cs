@@ -112,7 +112,7 @@ namespace Midetec.eCLib
             DataTable table = this.getDataAccessObject("KontoPositionZuVorlageRechnung").GetDaten(
                                             pk_Person.ToString()
                                           , fk_VorlageRechnung.ToString()
-                                          , ((int)eC_Status_Konto.offen).ToString()
+                                          , eC_Status_Konto.offen.ToString()
                                           , fk_Mandant.ToString()
                                           );
 

@@ -1288,7 +1288,7 @@ namespace Midetec.eCLib
             }
             else if (objKontrolle.PK_KonZertSammelAuftrag != Guid.Empty)
             {
-                Guid PK_KonZertSammelAuftrag = (Guid)objKontrolle.PK_KonZertSammelAuftrag;
+                Guid PK_KonZertSammelAuftrag = objKontrolle.PK_KonZertSammelAuftrag;
                 using (DataTable dtTemp = getDataAccessObject("CheckKZAOnlineStatus").GetDaten(new String[] { PK_KonZertSammelAuftrag.ToString(), "0" }))
                 {
                     if (dtTemp.Rows.Count > 0)

@@ -52,7 +52,7 @@ namespace Midetec.eCLib
 
 		public const string _Objekt = "KonZertDienstleistungZuKunde";
 
-		public DataTable DtKonZertDienstleistungZuKunde => (DataTable)base.Daten.Tables[_Objekt];
+		public DataTable DtKonZertDienstleistungZuKunde => base.Daten.Tables[_Objekt];
 
 		protected override DataSet _DsMeta { get { return _dsMeta; } set { _dsMeta = value; } }
 

@@ -48,8 +48,8 @@ namespace Midetec.eCLib
 		/// </summary>
 		public PosteingangEintrag()
 		{
-			textAW = (string)LocObjectStore["Postbuch"].Get("TextAntwort").Text;
-			textWG = (string)LocObjectStore["Postbuch"].Get("TextWeiterleiten").Text;
+			textAW = LocObjectStore["Postbuch"].Get("TextAntwort").Text;
+			textWG = LocObjectStore["Postbuch"].Get("TextWeiterleiten").Text;
 		}
 
 		public override void GetMetaDaten()

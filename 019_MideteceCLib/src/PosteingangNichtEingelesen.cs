@@ -51,7 +51,7 @@ public class PosteingangNichtEingelesen:eCDataLib, IDataLib
 	public void Update()
 	{
 		IDataAccessObject updatePosteingangNichtEingelesen1 =
-			(IDataAccessObject)base.getDataAccessObject("PosteingangNichtEingelesen");
+			base.getDataAccessObject("PosteingangNichtEingelesen");
 
 		try
 		{

@@ -1332,7 +1332,7 @@ namespace Midetec.eCLib
 
                     if (hasStatusICon)
                     {
-                        var statusIcon = (int)dr.FieldI<int>("StatusIcon");
+                        var statusIcon = dr.FieldI<int>("StatusIcon");
                         if(statusIcon == 3)
                             p += "brInactive ";
 
@@ -2279,7 +2279,7 @@ namespace Midetec.eCLib
 
                     // TimeSpan.Days drops any part of a day, so a time of day on either value can
                     // shorten the span by one day.
-                    int diffDays = (int)(ts = faelligAm.Subtract(vonDatum)).Days;
+                    int diffDays = (ts = faelligAm.Subtract(vonDatum)).Days;
                     // The unit is picked in this order. Years apply only from 366 days on, and
                     // only if adding span/365 whole years to the reference date hits the due date
                     // exactly. Months follow in 30-day steps, again only on an exact hit, then

@@ -162,7 +162,7 @@ namespace Midetec.eCLib
             byte[] ba = System.Text.Encoding.Unicode.GetBytes(obj);
             using (MemoryStream memoryStream2 = new MemoryStream(ba))
             {
-                o = (Object)bFormatter.Deserialize(memoryStream2);
+                o = bFormatter.Deserialize(memoryStream2);
             }
             
             return o;

@@ -38,7 +38,7 @@ namespace Midetec.eCLib
             DsMeta = new DataSet();
             DataSet dsTmp = this.DsMeta;
             IDataAccessObject da = getDataAccessObject("SettingsMonitoringDB");
-            DataTable dtDataBase = da.GetDaten() as DataTable;
+            DataTable dtDataBase = da.GetDaten();
 
             // An "all" entry is added to the database list before it is published as hilDatabases.
             addRowAll(dtDataBase);

@@ -341,7 +341,7 @@ namespace Midetec.eCLib
 
         public int? GetSTFixed(int filemanagerFormKey)
         {
-            DataRow datarow = DsMetaDaten.Tables["hilFileManagerForm"].Rows.Find((int) filemanagerFormKey);
+            DataRow datarow = DsMetaDaten.Tables["hilFileManagerForm"].Rows.Find(filemanagerFormKey);
             // A DBNull FK_STFixed counts as "no fixed type" and gives null.
             if (datarow != null && !(datarow["FK_STFixed"] == DBNull.Value))
             {

@@ -39,7 +39,7 @@ namespace Midetec.eCLib
         {
             DsMeta = new DataSet();
 
-            DataSet myDs = this.DsMeta as DataSet;
+            DataSet myDs = this.DsMeta;
 
             // KontaktArt für Zertifikatdaten 
             myDs.Tables.Add(GetHilfsDaten("Kontaktart", StDeletedRow.Show));

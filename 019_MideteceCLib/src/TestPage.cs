@@ -36,7 +36,7 @@ namespace Midetec.eCLib
         {
             DsMeta = new DataSet();
 
-            DataSet myDs = this.DsMeta as DataSet;
+            DataSet myDs = this.DsMeta;
 
             myDs.Tables.Add(GetHilfsDatenLeer("Vertragsart", StDeletedRow.Show));
             myDs.Tables.Add(GetHilfsDaten("AdressArt", StDeletedRow.Show));

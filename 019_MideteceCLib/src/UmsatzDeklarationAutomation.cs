@@ -67,7 +67,7 @@ namespace Midetec.eCLib
             dal.User = this.User;
             // Called with one empty string as its only parameter. The result is renamed so that
             // hilVerantwortlichkeitenArt can find it.
-            DataTable kategorien = (DataTable)(dal.GetDaten(new string[]{""}));
+            DataTable kategorien = dal.GetDaten(new string[]{""});
             kategorien.TableName = "hilVerantwortlichkeitenArt"; // tabellenspalten-art Mischung von Text und ID macht probleme
             DsMeta.Tables.Add(kategorien);
         }

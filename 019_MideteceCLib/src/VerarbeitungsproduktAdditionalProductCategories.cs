@@ -53,8 +53,8 @@ namespace Midetec.eCLib
                 foreach (DataRow x in DtVerarbeitungsproduktZuAdditionalProductCategories.Rows)
                 {
                     if ((x.RowState == DataRowState.Added || x.RowState == DataRowState.Modified) && 
-                        ((DataRow)x).FieldI<Guid>("FK_VerarbeitungsproduktZuVerarbeiter", Guid.Empty) != _FK_VerarbeitungsproduktZuVerarbeiter) 
-                        ((DataRow)x).SetFieldI("FK_VerarbeitungsproduktZuVerarbeiter", _FK_VerarbeitungsproduktZuVerarbeiter, false);
+                        x.FieldI<Guid>("FK_VerarbeitungsproduktZuVerarbeiter", Guid.Empty) != _FK_VerarbeitungsproduktZuVerarbeiter) 
+                        x.SetFieldI("FK_VerarbeitungsproduktZuVerarbeiter", _FK_VerarbeitungsproduktZuVerarbeiter, false);
                 }
             }
             try

@@ -28,7 +28,7 @@ namespace Midetec.eCLib
         {
             DsMeta = new DataSet();
 
-            DataSet myDs = this.DsMeta as DataSet;
+            DataSet myDs = this.DsMeta;
 
             IDataAccessLayerBase.IDataAccessObject dao = this.getDataAccessObject("Waehrung");
             // Währungen

@@ -1851,7 +1851,7 @@ namespace Midetec.eCLib {
             if (all)
             {
                 DataRow drnew = dt.NewRow();
-                drnew["PK_STKontrollstatus"] = (Int32)0;
+                drnew["PK_STKontrollstatus"] = 0;
                 drnew["Bezeichnung"] = "---";
                 dt.Rows.InsertAt(drnew, 0);
             }

@@ -872,7 +872,7 @@ namespace Midetec.eCLib.Allgemein
                             // it differs from those defaults.
                             if (loc.Length == 0)
                             {
-                                if (((string)field == "NotSet" && (bool)dr[field] == false) || ((string)field != "NotSet" && (bool)dr[field] == true))
+                                if ((field == "NotSet" && (bool)dr[field] == false) || (field != "NotSet" && (bool)dr[field] == true))
                                     dr[field] = DBNull.Value;
                                 continue;
                             }

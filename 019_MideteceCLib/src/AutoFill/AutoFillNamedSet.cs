@@ -23,7 +23,7 @@ namespace Midetec.eCLib.AutoFill
         }
 
         public AutoFillElement(SerializationInfo info, StreamingContext context)
-            : this((string)info.GetString("Key"))
+            : this(info.GetString("Key"))
         {
             Data = (AutoFillElementData)info.GetValue("Data", typeof(AutoFillElementData));
         }

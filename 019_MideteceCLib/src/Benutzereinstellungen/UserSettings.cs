@@ -70,7 +70,7 @@ namespace Midetec.eCLib.Benutzereinstellungen
                     {
                         try
                         {
-                            setting.Set(entry.Key.ToString(), (Object)entry.Value);
+                            setting.Set(entry.Key.ToString(), entry.Value);
                         }
                         catch
                         {

@@ -298,7 +298,7 @@ namespace Midetec.eCLib.CertifikateHolder
             prms.Add("@Status", null);
 
             IDataAccessObject dao = getDataAccessObject("TakeOverCHList");
-            DataTable dt = (DataTable)dao.GetDaten(prms);
+            DataTable dt = dao.GetDaten(prms);
             dt.TableName = "TakeOverCHSearch";
 
             // Only an exact single match is taken over; zero or several matches clear the

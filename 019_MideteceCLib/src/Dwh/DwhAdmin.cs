@@ -572,7 +572,7 @@ namespace Midetec.eCLib.Dwh
 		public DataRow AddDwhTable(Guid PK_DwhPackage, string sourceQuery, DwhBuild.SourceQueryType sourceQueryType)
 		{
 			var dr = DT_DwhTable.NewRow();
-			dr["FK_DwhPackage"] = (Guid)PK_DwhPackage;
+			dr["FK_DwhPackage"] = PK_DwhPackage;
 			dr["Tablename"] = sourceQuery;
 			dr["SourceQuery"] = sourceQuery;
 			dr["SourceQueryType"] = sourceQueryType;

@@ -126,13 +126,13 @@ namespace Midetec.eCLib.EventCal
             if (String.IsNullOrEmpty(iCalEvent.Uid))
                 iCalEvent.Uid = drEventCal.FieldI<Guid>("PK_EventCal").ToString();
 
-            iCalEvent.DtEnd = (DateTime)drEventCal.FieldI<DateTime>("DtEnd");
+            iCalEvent.DtEnd = drEventCal.FieldI<DateTime>("DtEnd");
             // An all-day end date is moved one day forward because iCalendar treats DTEND as
             // exclusive; an event ending on the 5th is written with end on the 6th.
             if (iCalEvent.AllDay) iCalEvent.DtEnd = iCalEvent.DtEnd.AddDays(1);
-            iCalEvent.DtStart = (DateTime)drEventCal.FieldI<DateTime>("DtStart");
-            iCalEvent.DtLastModified = (DateTime)drEventCal.FieldI<DateTime>("TimeStamp");
-            iCalEvent.DtCreated = (DateTime)drEventCal.FieldI<DateTime>("TimeStampAnl");
+            iCalEvent.DtStart = drEventCal.FieldI<DateTime>("DtStart");
+            iCalEvent.DtLastModified = drEventCal.FieldI<DateTime>("TimeStamp");
+            iCalEvent.DtCreated = drEventCal.FieldI<DateTime>("TimeStampAnl");
             iCalEvent.Location = drEventCal.FieldI<String>("Location");
 
             EventCal.EventCalType eventCalType = (EventCal.EventCalType)drEventCal.Field<Int32>("FK_EventCalType");

@@ -186,7 +186,7 @@ namespace Midetec.eCLib.Filters
                 // The stored operand column is cast straight to the enum, so the column holds the
                 // enum's integer value.
                 FilterInstanceChildOperand fico = (FilterInstanceChildOperand)iR["FK_FilterInstanceOperand"];
-                FilterInstance cI = (FilterInstance)GetFilterInstance(data, (Guid)iR["PK_FilterInstance"], (Guid)iR["FK_FilterTemplate"], dynamicItemValueOverrides, null, publicFilterAdminMode);
+                FilterInstance cI = GetFilterInstance(data, (Guid)iR["PK_FilterInstance"], (Guid)iR["FK_FilterTemplate"], dynamicItemValueOverrides, null, publicFilterAdminMode);
                 instance.AddChildInstance(cI, fico);
             }
 

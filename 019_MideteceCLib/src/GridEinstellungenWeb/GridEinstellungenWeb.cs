@@ -70,14 +70,14 @@ namespace Midetec.eCLib.GridEinstellungenWeb
 		{
 			get
 			{
-				return DsDaten.Tables[_GridEinstellungenWeb] as DataTable;
+				return DsDaten.Tables[_GridEinstellungenWeb];
 			}
 		}
 		public DataTable DtGridEinstellungenWebUser
 		{
 			get
 			{
-				return DsDaten.Tables[_GridEinstellungenWebUser] as DataTable;
+				return DsDaten.Tables[_GridEinstellungenWebUser];
 			}
 		}
 
@@ -86,14 +86,14 @@ namespace Midetec.eCLib.GridEinstellungenWeb
 		{
 			get
 			{
-				return DsDaten.Tables[_GridEinstellungenWebSpalten] as DataTable;
+				return DsDaten.Tables[_GridEinstellungenWebSpalten];
 			}
 		}
 		public DataTable DtGridEinstellungenWebSpaltenUser
 		{
 			get
 			{
-				return DsDaten.Tables[_GridEinstellungenWebSpaltenUser] as DataTable;
+				return DsDaten.Tables[_GridEinstellungenWebSpaltenUser];
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace Midetec.eCLib.GridEinstellungenWeb
 		{
 			get
 			{
-				return DsDaten.Tables[_GridEinstellungenRepeater] as DataTable;
+				return DsDaten.Tables[_GridEinstellungenRepeater];
 			}
 		}
 
@@ -109,7 +109,7 @@ namespace Midetec.eCLib.GridEinstellungenWeb
 		{
 			get
 			{
-				return DsDaten.Tables[_GridEinstellungenPaging] as DataTable;
+				return DsDaten.Tables[_GridEinstellungenPaging];
 			}
 		}
 
@@ -117,7 +117,7 @@ namespace Midetec.eCLib.GridEinstellungenWeb
 		{
 			get
 			{
-				return DsDaten.Tables[_GridEinstellungenData] as DataTable;
+				return DsDaten.Tables[_GridEinstellungenData];
 			}
 		}
 

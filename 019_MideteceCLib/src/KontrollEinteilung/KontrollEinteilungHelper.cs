@@ -40,7 +40,7 @@ namespace Midetec.eCLib.KontrollEinteilung
 			{
 				foreach(DataRow dr in KonZertDienstleistungen.Select())
 				{
-					yield return (Guid)ConvertEx.GuidFromValue(dr["FK_KonZertArt"]);
+					yield return ConvertEx.GuidFromValue(dr["FK_KonZertArt"]);
 				}
 			}
 			else
@@ -89,7 +89,7 @@ namespace Midetec.eCLib.KontrollEinteilung
 			{
 				foreach(DataRow dr in KonZertDienstleistungen.Select())
 				{
-					yield return (Guid)ConvertEx.GuidFromValue(dr["FK_KonZertArt"]);
+					yield return ConvertEx.GuidFromValue(dr["FK_KonZertArt"]);
 				}
 			}
 			else

@@ -191,7 +191,7 @@ namespace Midetec.eCLib.Quotation
             foreach (DataRow itemRow in DT_QuotationOrderCreateKZA.Rows)
             {
                 Decimal duration = 0;
-                Guid PK_KZA = ((DataRow)itemRow).Field<Guid>("PK_KZA");
+                Guid PK_KZA = itemRow.Field<Guid>("PK_KZA");
                 bool SelfAssessment = true;
                 foreach (var row in DT_QuotationOrderCreateKZAChild.Select(String.Format("FK_KZA = '{0}'", PK_KZA)))
                 {
@@ -228,7 +228,7 @@ namespace Midetec.eCLib.Quotation
                     // A later item joining an order that already holds items adds only its
                     // ZusatzDauer, so an order of two items with EinzelDauer 2 and ZusatzDauer 0.5
                     // totals 2.5 hours.
-                    rowKZA["Kontrolldauer"] = ((System.Data.DataRow)rowKZA).Field<decimal>("Kontrolldauer") + row.Field<decimal>("ZusatzDauer");
+                    rowKZA["Kontrolldauer"] = rowKZA.Field<decimal>("Kontrolldauer") + row.Field<decimal>("ZusatzDauer");
                     //create assignment
                     this.Assign(row, rowKZA);
                     isAssigned = true;
@@ -243,7 +243,7 @@ namespace Midetec.eCLib.Quotation
                 System.Data.DataRow rowKZA = CreateOrder(PK_KonzertSaison);
                 // The first item of a new order brings its full EinzelDauer; any later items add
                 // only their ZusatzDauer in the branch above.
-                rowKZA["Kontrolldauer"] = ((System.Data.DataRow)rowKZA).Field<decimal>("Kontrolldauer") + row.Field<decimal>("EinzelDauer");
+                rowKZA["Kontrolldauer"] = rowKZA.Field<decimal>("Kontrolldauer") + row.Field<decimal>("EinzelDauer");
                 //create assignment
                 this.Assign(row, rowKZA);
                 isAssigned = true;

@@ -295,8 +295,8 @@ namespace Midetec.eCLib.Reminder
                                                  rowMail.Table.Columns.Contains("UrlWithDirectKey")
                                                  ) {
 
-                                                int redirectType = rowMail.FieldI("JwtRedirectType", (int)0);
-                                                Guid redirectKey = rowMail.FieldI("JwtRedirectKey", (Guid)Guid.Empty);
+                                                int redirectType = rowMail.FieldI("JwtRedirectType", 0);
+                                                Guid redirectKey = rowMail.FieldI("JwtRedirectKey", Guid.Empty);
                                                 string webProjectUrl = rowMail.FieldI<string>("WebProjectUrl", null);
 
                                                 if (string.IsNullOrEmpty(webProjectUrl) == false

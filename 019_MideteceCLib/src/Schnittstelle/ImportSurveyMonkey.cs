@@ -203,7 +203,7 @@ namespace Midetec.eCLib.Schnittstelle
                                     {
                                         // Add throws on a duplicate choice id, so choice ids are
                                         // expected to be unique across the whole survey.
-                                        dictChoiceIdPoints.Add((int)c.Id.Value, new Tuple<int, string>((int)c.Weight.Value,c.Text));
+                                        dictChoiceIdPoints.Add((int)c.Id.Value, new Tuple<int, string>(c.Weight.Value,c.Text));
                                     }
                                 }
                                 else if (q.Family == QuestionFamily.SingleChoice || q.Family == QuestionFamily.MultipleChoice)

@@ -326,7 +326,7 @@ namespace Midetec.eCLib.WebSerienDoc
 
         public bool getPrintViews(Guid pk_Vorlage, out DataTable views)
         {
-            views = getDataAccessObject("SerienbriefViews").GetDaten((string)pk_Vorlage.ToString(), "Template");
+            views = getDataAccessObject("SerienbriefViews").GetDaten(pk_Vorlage.ToString(), "Template");
             if (views.Rows.Count > 0)
                 return true;
             else

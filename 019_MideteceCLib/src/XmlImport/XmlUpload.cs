@@ -194,8 +194,8 @@ namespace Midetec.eCLib.XmlImport
 					DtXmlImport.Rows.Clear();
 					//Datatable Zeile anfügen
 					DataRow dataRow = DtXmlImport.NewRow();
-					dataRow.SetFieldI("PK_XmlImport", (Guid)GuidEx.NewCombGuid());
-					dataRow.SetFieldI("ImportSessionID", (Guid)GuidEx.NewCombGuid());
+					dataRow.SetFieldI("PK_XmlImport", GuidEx.NewCombGuid());
+					dataRow.SetFieldI("ImportSessionID", GuidEx.NewCombGuid());
 					dataRow.SetFieldI("ConfigId", 0);
 					dataRow.SetFieldI("FileName", _fileName); 
 					dataRow.SetFieldI("XmlData", "");
@@ -495,7 +495,7 @@ namespace Midetec.eCLib.XmlImport
 		private void InsertJournalEntry(XmlImportStatus status, XmlImportMessageType type, Exception ex = null)
 		{
 			DataRow dataRow = DtXmlImportJournal.NewRow();
-			dataRow.SetFieldI("PK_XmlImportJournal", (Guid)GuidEx.NewCombGuid());
+			dataRow.SetFieldI("PK_XmlImportJournal", GuidEx.NewCombGuid());
 			dataRow.SetFieldI("FK_XmlImport", PkXmlImport);
 			dataRow.SetFieldI("ImportSessionID", ImportSessionId);
 			dataRow.SetFieldI("Status", (int) status);

@@ -156,7 +156,7 @@ namespace Midetec.eCLib.Zertifikate
 			GruppeZuOrgan prein = new GruppeZuOrgan();
             // Needs Ticket.User to be set; FK_Client narrows the groups to the logged-in client.
             prein.GetDaten(new string[] { pk_Organ.ToString(), Ticket.User.FK_Client.ToString() });
-            DataTable dtGruppeZuOrgan = ((DataTable)prein.DsDaten.Tables[0]).Copy();
+            DataTable dtGruppeZuOrgan = prein.DsDaten.Tables[0].Copy();
             addDsTable(dtGruppeZuOrgan);
 
             dao = getDataAccessObject("KontrollergebnisZuOrgan");

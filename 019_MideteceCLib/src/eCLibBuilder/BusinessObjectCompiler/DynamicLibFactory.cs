@@ -23,19 +23,19 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
         /// </summary>
         public static void GetDaten(ExtendedGeneric extendedGeneric, string[] param)
         {
-            if (getDatenDelegate_ != null) getDatenDelegate_.Invoke((ExtendedGeneric)extendedGeneric, param);
+            if (getDatenDelegate_ != null) getDatenDelegate_.Invoke(extendedGeneric, param);
         }
 
         public static void GetMetaDaten(ExtendedGeneric extendedGeneric)
         {
 
-            if (getMetaDatenDelegate_ != null) getMetaDatenDelegate_.Invoke((ExtendedGeneric)extendedGeneric);
+            if (getMetaDatenDelegate_ != null) getMetaDatenDelegate_.Invoke(extendedGeneric);
         }
 
         public static void Update(ExtendedGeneric extendedGeneric)
         {
 
-            if (updateDelegate_ != null) updateDelegate_.Invoke((ExtendedGeneric)extendedGeneric);
+            if (updateDelegate_ != null) updateDelegate_.Invoke(extendedGeneric);
         }
         /// <summary>
         /// Generierung der gesamte Sammlung der drei Methoden.
