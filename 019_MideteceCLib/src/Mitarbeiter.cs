@@ -565,9 +565,9 @@ namespace Midetec.eCLib
             return tbl;
         }
 
-        int IWebSerienDokMaster.FK_SystemFileArtDokument { get { return 3036029; } }
+        int IWebSerienDokMaster.FK_SystemFileArtDokument { get { return (int)SystemFileArtEnum.Stellenbeschreibungen; } }
 
-        int IWebSerienDokMaster.FK_SystemFileArtVorlage { get { return 3041563; } }
+        int IWebSerienDokMaster.FK_SystemFileArtVorlage { get { return (int)SystemFileArtEnum.QualitätsdokumentVorlage; } }
 
         FilemanagerFormKey IWebSerienDokMaster.FileManagerFormDocument
         {

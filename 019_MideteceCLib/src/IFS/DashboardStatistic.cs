@@ -105,19 +105,19 @@ namespace Midetec.eCLib.IFS
             // stored table is never changed.
             DataTable dt = Daten.Tables["IFS_DashboardChecklistCategorySpider"].Copy();
             //Step
-            dt.DefaultView.RowFilter = "FK_STParent = " + 3124915;
+            dt.DefaultView.RowFilter = "FK_STParent = " + (int)SpiderDiagramType.Step;
             addDsTable(dt.DefaultView.ToTable("SpiderStep"));
             //5M
             dt = Daten.Tables["IFS_DashboardChecklistCategorySpider"].Copy();
-            dt.DefaultView.RowFilter = "FK_STParent = " + 3123021;            
+            dt.DefaultView.RowFilter = "FK_STParent = " + (int)SpiderDiagramType.FiveM;            
             addDsTable(dt.DefaultView.ToTable("SpiderFiveM"));
             //Sanitary
             dt = Daten.Tables["IFS_DashboardChecklistCategorySpider"].Copy();
-            dt.DefaultView.RowFilter = "FK_STParent = " + 3123023;            
+            dt.DefaultView.RowFilter = "FK_STParent = " + (int)SpiderDiagramType.Sanitary;            
             addDsTable(dt.DefaultView.ToTable("SpiderSanitary"));
             //Theme
             dt = Daten.Tables["IFS_DashboardChecklistCategorySpider"].Copy();
-            dt.DefaultView.RowFilter = "FK_STParent = " + 3123022;            
+            dt.DefaultView.RowFilter = "FK_STParent = " + (int)SpiderDiagramType.Theme;            
             addDsTable(dt.DefaultView.ToTable("SpiderTheme"));
 
             // Kontrollstellen

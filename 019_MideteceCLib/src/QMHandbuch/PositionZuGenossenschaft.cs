@@ -492,7 +492,7 @@ namespace Midetec.eCLib.QMHandbuch
             dr["ID_QMHandbuch"] = Guid.NewGuid();
             dr["Revision"] = 0;
             // This is the value of Status.Neu.
-            dr["FK_Status"] = 3036353;
+            dr["FK_Status"] = (int)Status.Neu;
             dr["enabled"] = true;
             DataRow dr0 = newRow(DsDaten.Tables[STR_QMHandbuchTree]);
             dr0["PK_Eintrag"] = pk;

@@ -257,7 +257,7 @@ namespace Midetec.eCLib.QMHandbuch
         {
             // The archived status is set on the row before the update, so the normal save path
             // stores it.
-            this.DtQMHandbuchHilfsmittel.Rows[0]["FK_Status"] = 3040539;    // Status archiviert setzen
+            this.DtQMHandbuchHilfsmittel.Rows[0]["FK_Status"] = (int)QMHandbuch.Status.Archiviert;    // Status archiviert setzen
             this.updateHilfsmittel(QMHandbuch.Verteiler.Null, _webSerienDoc, service);
 
         }
@@ -318,10 +318,10 @@ namespace Midetec.eCLib.QMHandbuch
             drRev["AenderungHilfsMittel"] = drNew["AenderungHilfsMittel"] = 0;
             drRev["Version"] = drNew["Version"] = String.Format("{0}.0.0", drNew["Revision"]);
             drNew["RevisionErstellt"] = false;
-            drNew["FK_Status"] = 3036353;
+            drNew["FK_Status"] = (int)QMHandbuch.Status.Neu;
             drNew["enabled"] = true;
             drRev["ID_QMHandbuchHilfsmittel"] = drTree["ID"] = drNew["ID_QMHandbuchHilfsmittel"];
-            drTree["FK_Status"] = 3036353;
+            drTree["FK_Status"] = (int)QMHandbuch.Status.Neu;
             drTree["Index_Eintrag"] = 2;
             drTree["Bezeichnung"] = "-- New --";
             // A job description is flagged and given the fixed number 999.
@@ -372,7 +372,7 @@ namespace Midetec.eCLib.QMHandbuch
             newRow["FK_PersonErsteller"] = Ticket.User.PK_Person;
             newRow["Ersetzungsgrund"] = "";
             newRow["GueltigAb"] = DateTime.Now.Date;
-            newRow["FK_Status"] = 3036353;//Neu                        
+            newRow["FK_Status"] = (int)QMHandbuch.Status.Neu;//Neu                        
             newRow["FK_User"] = Ticket.User.PK_User;
             newRow["enabled"] = true;
             newRow["RevisionErstellt"] = false;
@@ -397,7 +397,7 @@ namespace Midetec.eCLib.QMHandbuch
             }
             else
                 DsDaten.Tables["hilQMHandbuchStatus"].DefaultView.RowFilter =
-                    string.Format("PK_ST in ({0}, {1})", 3036354, 3036353);//freigegeben Neu;
+                    string.Format("PK_ST in ({0}, {1})", (int)QMHandbuch.Status.Freigegeben, (int)QMHandbuch.Status.Neu);//freigegeben Neu;
 
             // The old row is removed rather than deleted, so no delete is sent to the database and
             // the table holds only the new revision.
@@ -506,12 +506,12 @@ namespace Midetec.eCLib.QMHandbuch
 
         int IWebSerienDokMaster.FK_SystemFileArtDokument
         {
-            get { return 3039118;}
+            get { return (int)SystemFileArtEnum.Qualitätsdokument;}
         }
 
         int IWebSerienDokMaster.FK_SystemFileArtVorlage  // ist die Vorlage im HM hinterlegt?
         {
-            get { return 3041563; }  // 3041563: web-Vorlage HM
+            get { return (int)SystemFileArtEnum.QualitätsdokumentVorlage; }  // 3041563: web-Vorlage HM
         }
 
 

@@ -275,7 +275,7 @@ namespace Midetec.eCLib.QMHandbuch
             bool actualize = false;
             foreach (var item in row)
             {
-                if (item.FieldI<int>("FK_Status", 999) != 3036353)
+                if (item.FieldI<int>("FK_Status", 999) != (int)QMHandbuch.Status.Neu)
                     continue;
                 Guid _pkQmHilfsmittel = item.FieldI<Guid>("PK_Eintrag");
 
@@ -354,7 +354,7 @@ namespace Midetec.eCLib.QMHandbuch
             rev["Version"] = dr["Version"] = string.Format("{0}.{1}.{2}", dr["Revision"], dr["Aenderung"], dr["AenderungOG"]);
             dr["enabled"] = true;
             dr["RevisionErstellt"] = false;
-            dr["FK_Status"] = 3036353;
+            dr["FK_Status"] = (int)QMHandbuch.Status.Neu;
             dr["ImmerUebernehmen"] = true;
 
             int fkGeltungsbereich;
@@ -368,7 +368,7 @@ namespace Midetec.eCLib.QMHandbuch
 
             tree["Index_Eintrag"] = 2;
             tree["ID"] = dr["ID_QMHandbuchQDoc"];
-            tree["FK_Status"] = 3036353;
+            tree["FK_Status"] = (int)QMHandbuch.Status.Neu;
             tree["Bezeichnung"] = "-- New --";
 
             qDocHasActions = true;
@@ -410,19 +410,19 @@ namespace Midetec.eCLib.QMHandbuch
 
             
             //Änderungsindex aus Guelti_QMHandbuch
-            if((((int)dr["FK_Geltungsbereich"] == 3036102 || 
-                (int)dr["FK_Geltungsbereich"] == 3073542 || 
-                (int)dr["FK_Geltungsbereich"] == 3073541) && 
+            if((((int)dr["FK_Geltungsbereich"] == (int)QMHandbuch.Geltungsbereich.Genossenschaft || 
+                (int)dr["FK_Geltungsbereich"] == (int)QMHandbuch.Geltungsbereich.VOGBueroGenossenschaft || 
+                (int)dr["FK_Geltungsbereich"] == (int)QMHandbuch.Geltungsbereich.VOGBuero) && 
                 !qm.IsMasterHandbuch))
             {
                 aenderungOG++;
-                dr["FK_Status"] = 3040350;
+                dr["FK_Status"] = (int)QMHandbuch.Status.UebernommenOG;
                 dr["enabled"] = false;
             }
             else
             {
                 aenderungStv++;
-                dr["FK_Status"] = 3036353;
+                dr["FK_Status"] = (int)QMHandbuch.Status.Neu;
                 dr["enabled"] = true;
             }
             rev["Aenderung"] = dr["Aenderung"] = aenderungStv;
@@ -471,9 +471,9 @@ namespace Midetec.eCLib.QMHandbuch
             //eCert_DALVersionKompatitbilitaet direkt auf AenderungStigE (3041676) setzen, d. h.
             //AenderungStigE und Aenderung soll sein,wenn das Dokument im Hauptordner "Guelti_QMHandbuch" existert.
             //Da muss die Zusatzstufe "Entwurf" nicht besehen, sondern direkt die Zustandsart "AenderungStigE" sein.
-            if ((((int)dr["FK_Geltungsbereich"] == 3036102 || 
-                (int)dr["FK_Geltungsbereich"] == 3073542 || 
-                (int)dr["FK_Geltungsbereich"] == 3073541) && 
+            if ((((int)dr["FK_Geltungsbereich"] == (int)QMHandbuch.Geltungsbereich.Genossenschaft || 
+                (int)dr["FK_Geltungsbereich"] == (int)QMHandbuch.Geltungsbereich.VOGBueroGenossenschaft || 
+                (int)dr["FK_Geltungsbereich"] == (int)QMHandbuch.Geltungsbereich.VOGBuero) && 
                 !qm.IsMasterHandbuch))
             {
                 Protokoll.FKStatusAktuell = "3041676";
@@ -629,12 +629,12 @@ namespace Midetec.eCLib.QMHandbuch
 
         int IWebSerienDokMaster.FK_SystemFileArtDokument
         {
-            get { return 3039118; }
+            get { return (int)SystemFileArtEnum.Qualitätsdokument; }
         }
 
         int IWebSerienDokMaster.FK_SystemFileArtVorlage
         {
-            get { return 3041563; }
+            get { return (int)SystemFileArtEnum.QualitätsdokumentVorlage; }
         }
 
         DocumentManagerBase.FilemanagerFormKey IWebSerienDokMaster.FileManagerFormDocument

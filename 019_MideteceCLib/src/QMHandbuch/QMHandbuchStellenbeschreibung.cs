@@ -163,12 +163,12 @@ namespace Midetec.eCLib.QMHandbuch
 
         int IWebSerienDokMaster.FK_SystemFileArtDokument
         {
-            get { return 3036029; }
+            get { return (int)SystemFileArtEnum.Stellenbeschreibungen; }
         }
 
         int IWebSerienDokMaster.FK_SystemFileArtVorlage
         {
-            get { return 3041563; }
+            get { return (int)SystemFileArtEnum.QualitätsdokumentVorlage; }
         }
 
         DocumentManagerBase.FilemanagerFormKey IWebSerienDokMaster.FileManagerFormDocument

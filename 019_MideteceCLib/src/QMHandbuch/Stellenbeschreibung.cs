@@ -246,7 +246,7 @@ namespace Midetec.eCLib.QMHandbuch
             {
                 // The PDF is rebuilt only on the transition into status 3036354, not when a row
                 // already in that status is saved again.
-                updatePdf = (int)DtStellenbeschreibung.Rows[position]["FK_Status"] != 3036354
+                updatePdf = (int)DtStellenbeschreibung.Rows[position]["FK_Status"] != (int)QMHandbuch.Status.Freigegeben
                                 && protokoll.FKStatusValid == "3036354";                                
                 DtStellenbeschreibung.Rows[position]["FK_Status"] = protokoll.FKStatusValid;
                 // Entering that status locks the row again.
@@ -348,7 +348,7 @@ namespace Midetec.eCLib.QMHandbuch
             row["Aenderung"] = aenderung;
             row["AenderungSB"] = aenderungSB;
             row["Version"] = String.Format("{0}.{1}.{2}", revision, aenderung, aenderungSB);
-            row["FK_Status"] = 3036353;
+            row["FK_Status"] = (int)QMHandbuch.Status.Neu;
             row["FK_PersonErsteller"] = BusinessBaseObject.Ticket.User.PK_Person;
             row["ErstellerName"] = BusinessBaseObject.Ticket.User.FullName;
             row["ErstelltAm"] = DateTime.Now.Date;
@@ -374,7 +374,7 @@ namespace Midetec.eCLib.QMHandbuch
             row["AenderungSB"] = 0;
             // A new draft always starts at revision.0.0.
             row["Version"] = String.Format("{0}.{1}.0", row["Revision"], row["Aenderung"]);
-            row["FK_Status"] = 3036353;
+            row["FK_Status"] = (int)QMHandbuch.Status.Neu;
             row["FK_Position"] = fk_Position;
             row["FK_PersonErsteller"] = BusinessBaseObject.Ticket.User.PK_Person;
             row["ErstellerName"] = BusinessBaseObject.Ticket.User.FullName;
@@ -503,12 +503,12 @@ namespace Midetec.eCLib.QMHandbuch
 
         int IWebSerienDokMaster.FK_SystemFileArtDokument
         {
-            get { return 3036029; }
+            get { return (int)SystemFileArtEnum.Stellenbeschreibungen; }
         }
 
         int IWebSerienDokMaster.FK_SystemFileArtVorlage
         {
-            get { return 3041563; }
+            get { return (int)SystemFileArtEnum.QualitätsdokumentVorlage; }
         }
 
         FilemanagerFormKey IWebSerienDokMaster.FileManagerFormDocument

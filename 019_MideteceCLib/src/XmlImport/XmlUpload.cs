@@ -199,7 +199,7 @@ namespace Midetec.eCLib.XmlImport
 					dataRow.SetFieldI("ConfigId", 0);
 					dataRow.SetFieldI("FileName", _fileName); 
 					dataRow.SetFieldI("XmlData", "");
-					dataRow.SetFieldI("Status", 3128617);
+					dataRow.SetFieldI("Status", (int)XmlImportStatus.Started);
 					DtXmlImport.Rows.Add(dataRow);
 					Update();
 
@@ -228,7 +228,7 @@ namespace Midetec.eCLib.XmlImport
 					{
 						DataRow dataRow = DtXmlImport.Rows[0];
 						dataRow.SetFieldI("XmlData", XmlDoc.DocumentElement.OuterXml);
-						dataRow.SetFieldI("Status", 3128618);
+						dataRow.SetFieldI("Status", (int)XmlImportStatus.Uploaded);
 						Update(true);
 						InsertJournalEntry(statusStep, XmlImportMessageType.Success);
 					}
@@ -293,7 +293,7 @@ namespace Midetec.eCLib.XmlImport
 					// The import row is reloaded from the database before its status is set, so
 					// the in-memory row matches the stored one.
 					FillDaten(DataTableImport, PkXmlImport);
-					DtXmlImport.Rows[0].SetFieldI("Status", 3128626);
+					DtXmlImport.Rows[0].SetFieldI("Status", (int)XmlImportStatus.Stopped);
 					Update();
 				}
 				else if (statusStep == XmlImportStatus.Finished)
@@ -303,7 +303,7 @@ namespace Midetec.eCLib.XmlImport
 					XmlImportMessageType messageType = GetJournalResult();
 					InsertJournalEntry(XmlImportStatus.Finished, messageType);
 					FillDaten(DataTableImport, PkXmlImport);
-					DtXmlImport.Rows[0].SetFieldI("Status", 3129239);
+					DtXmlImport.Rows[0].SetFieldI("Status", (int)XmlImportStatus.Finished);
 					Update();
 				}
 			}
