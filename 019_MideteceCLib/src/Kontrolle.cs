@@ -732,8 +732,7 @@ namespace Midetec.eCLib
         {
             IDataAccessObject dao = getDataAccessObject("KonZertSammelauftragInspectionNumber");
             DataTable dt = dao.GetDaten(new string[] { pkKonZertSammelauftrag.ToString() });
-            var x = dt.FieldWithCheck<string>("InspectionNumber", 0, null);
-            return x;
+            return dt.FieldWithCheck<string>("InspectionNumber", 0, null);
 
         }
 

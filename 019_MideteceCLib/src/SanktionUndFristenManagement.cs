@@ -2624,8 +2624,7 @@ namespace Midetec.eCLib
             this.FillDaten(tableName, new String[] { pkFristenmanagement.ToString(), possibleMenus });
             var dr = this.GetDataRow(tableName);
 
-            var rv = dr.FieldI<int>("PK_MenueEintrag");
-            return rv;
+            return dr.FieldI<int>("PK_MenueEintrag");
         }
 
         public Guid GetFristenmanagementRedirectFkPerson(Guid pkFristenmanagement)
@@ -2635,8 +2634,7 @@ namespace Midetec.eCLib
             this.FillDaten(tableName, pkFristenmanagement);
             var dr = this.GetDataRow(tableName);
 
-            var rv = dr.FieldI<Guid>("FK_Person");
-            return rv;
+            return dr.FieldI<Guid>("FK_Person");
         }
 
         #region nested types
