@@ -314,7 +314,7 @@ namespace Aspose.Pdf
             }
             if (s[i] == '<')
                 return s.IndexOf('>', i) + 1;
-            int start = i++;
+            i++;
             while (i < s.Length && !IsDelimiter(s[i]))
                 i++;
             return i;
