@@ -75,7 +75,7 @@ namespace WebApp.ControlModel
             }
 
             // In folgende Table wird über RowFilter ggf der Suchtext eingefügt,
-            var tabelleGefiltert = (DataTable)DataSource;
+            var tabelleGefiltert = DataSource;
             if (!string.IsNullOrEmpty(RowFilter))
             {
                 // This sets the filter on the shared DefaultView, so it stays in force for other

@@ -109,7 +109,7 @@ namespace WebApp.ControlModel
                     row.BeginEdit();
                     if (type == "row")
                     {
-                        foreach (var k in (JToken)changedRow["row"])
+                        foreach (var k in changedRow["row"])
                         {
                             var col = ((JProperty)k).Name;
                             var value = ((JProperty)k).Value.ToString();
@@ -146,7 +146,7 @@ namespace WebApp.ControlModel
                         row.BeginEdit();
 
                         //Damit der PK Wert auf jeden Fall vor allen anderen Spalten in die Zeile eingetragen wird, machen wir eine Schleife für den PK und eine für die anderen Spalten
-                        foreach (var k in (JToken)changedRow["row"])
+                        foreach (var k in changedRow["row"])
                         {
 
                             var col = ((JProperty)k).Name;
@@ -156,7 +156,7 @@ namespace WebApp.ControlModel
                         }
 
                         //Unddann noch für die anderen Spalten
-                        foreach (var k in (JToken)changedRow["row"])
+                        foreach (var k in changedRow["row"])
                         {
 
                             var col = ((JProperty)k).Name;

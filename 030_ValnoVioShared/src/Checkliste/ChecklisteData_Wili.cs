@@ -388,7 +388,7 @@ namespace ValnoVio.Shared.Checkliste
                                             // Switches off a selected, non-free measure that
                                             // belongs to another answer, or every such measure
                                             // when the answer was removed.
-                                            if (isFrageChanged || FK_StKontrollErgebnisM != (int)data.FK_STKontrollErgebnis)
+                                            if (isFrageChanged || FK_StKontrollErgebnisM != data.FK_STKontrollErgebnis)
                                             {
                                                 drMass.BeginEdit();
                                                 if (data.MussBegruenden == MassnahmenBegruendungEnum.Force || data.MussBegruenden == MassnahmenBegruendungEnum.ForceBoth)

@@ -65,7 +65,7 @@ namespace ValnoVio.Shared.CustomFields
         throw new System.FormatException(invalidValueMessage);
       }
 
-      return (T)returnVal;
+      return returnVal;
     }
 
 

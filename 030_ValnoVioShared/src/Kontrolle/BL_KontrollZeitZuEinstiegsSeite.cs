@@ -124,8 +124,8 @@ namespace ValnoVio.Shared.Kontrolle
                 // A missing date falls back to today. Only the time of day of ZeitVon and ZeitBis is
                 // used, placed on that date.
                 DateTime datum = drs[i].FieldNullable<DateTime>("Datum") ?? DateTime.Today;
-                DateTime dateTimeFrom = (DateTime)drs[i].FieldI("ZeitVon", new DateTime()); 
-                DateTime dateTimeTo = (DateTime)drs[i].FieldI("ZeitBis", new DateTime());
+                DateTime dateTimeFrom = drs[i].FieldI("ZeitVon", new DateTime()); 
+                DateTime dateTimeTo = drs[i].FieldI("ZeitBis", new DateTime());
 
                 dateTimeFrom = datum.Add(dateTimeFrom.TimeOfDay);
                 dateTimeTo = datum.Add(dateTimeTo.TimeOfDay);

@@ -349,7 +349,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
             for (int i = 0; i < result.Count; i++)
             {
                 var cme = result[i];
-                var key = Tuple.Create(cme.FK_Mod, (int)cme.FK_KritArt);
+                var key = Tuple.Create(cme.FK_Mod, cme.FK_KritArt);
                 if (dict.ContainsKey(key))
                 {
                     setRowValues(dict[key], cme, this.PK_Kontrolle);

@@ -78,7 +78,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
 
 			decimal kclErfGrad = 0;
 			if (anzModule > 0) {
-				kclErfGrad = (decimal)Math.Round(gesErfGrad / anzModule, 0, MidpointRounding.AwayFromZero);
+				kclErfGrad = Math.Round(gesErfGrad / anzModule, 0, MidpointRounding.AwayFromZero);
 			}
 
 			UpdateResults(data, modules, kclErfGrad);
