@@ -293,9 +293,7 @@ namespace ValnoVio.Shared
             ds.Tables[tableName].Rows.Add(row);
 
             object[] param = { row };
-            var item = Activator.CreateInstance(typeof(T), param);
-
-            return (T)item;
+            return (T)Activator.CreateInstance(typeof(T), param);
         }
 
         public T AddObjectToRows<T>(DataTable dataTable)
@@ -304,9 +302,7 @@ namespace ValnoVio.Shared
             dataTable.Rows.Add(row);
 
             object[] param = { row };
-            var item = Activator.CreateInstance(typeof(T), param);
-
-            return (T)item;
+            return (T)Activator.CreateInstance(typeof(T), param);
         }
 
         public T AddObjectToRows<T>(DataTable dataTable, string pkName, Guid pkValue)
@@ -318,9 +314,7 @@ namespace ValnoVio.Shared
             dataTable.Rows.Add(row);
 
             object[] param = { row };
-            var item = Activator.CreateInstance(typeof(T), param);
-
-            return (T)item;
+            return (T)Activator.CreateInstance(typeof(T), param);
         }
 
         public T AddObjectToRows<T>(DataTable dataTable, string pkName, int pkValue)
@@ -330,9 +324,7 @@ namespace ValnoVio.Shared
             dataTable.Rows.Add(row);
 
             object[] param = { row };
-            var item = Activator.CreateInstance(typeof(T), param);
-
-            return (T)item;
+            return (T)Activator.CreateInstance(typeof(T), param);
         }
 
         public virtual void Dispose()

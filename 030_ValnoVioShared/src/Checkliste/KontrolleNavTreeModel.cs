@@ -848,8 +848,7 @@ namespace ValnoVio.Shared.Checkliste
                 case MeasurementDatenTyp.DatenTypDezimalzahl:
                 case MeasurementDatenTyp.DatenTypGanzzahl:
                 case MeasurementDatenTyp.DatenTypKalenderwoche:
-                  var ha = node.ValueNumeric;
-                  node.ValueText = ha.ToString();
+                  node.ValueText = node.ValueNumeric.ToString();
                   break;
                 default:
                   node.ValueText = string.Empty;

@@ -1905,8 +1905,7 @@ namespace Midetec.ProzedurAdapter.Builder
                         default:
                             if (IsLetter())
                             {
-                                var terminal = this.Terminal();
-                                return terminal;
+                                return this.Terminal();
                             }
                             if (IsWhitespace())
                             {
@@ -1947,8 +1946,7 @@ namespace Midetec.ProzedurAdapter.Builder
                         default:
                             if (IsLetter())
                             {
-                                var terminal = this.Terminal();
-                                return terminal;
+                                return this.Terminal();
                             }
                             if (IsWhitespace())
                             {

@@ -30,8 +30,7 @@ namespace WebApp.ControlModel.Validation
 
         public override Dictionary<string, object> getValidatorDictionary()
         { 
-            var result = base.getValidatorDictionary();
-            return result;
+            return base.getValidatorDictionary();
         }
         #endregion
     }

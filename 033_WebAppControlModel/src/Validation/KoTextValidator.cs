@@ -10,9 +10,7 @@ namespace WebApp.ControlModel.Validation
         /// </summary>
         public override Dictionary<string, object> getValidatorDictionary()
         {
-            var result = base.getValidatorDictionary();
-
-            return result;
+            return base.getValidatorDictionary();
         }
     }
 }

@@ -225,9 +225,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
 			DataRow[] kklArr = dtKCL.Select(string.Format("FK_Kontrolle = '{0}' and FK_Vorgaenger = '{1}' and Art = 1",
 				 this.PK_Kontrolle, this.FK_Leitfaden));
 
-			var krit = new Dictionary<int, ErfGrad>();
-
-			return krit;
+			return new Dictionary<int, ErfGrad>();
 		}
 	}
 }

@@ -297,8 +297,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
 		{
 			var kclRows = dtKCL.Select("FK_Kontrolle = '" + this.PK_Kontrolle + "' and FK_Vorgaenger = '" + this.FK_Leitfaden + "' and Art = 1");
 
-			var kritErfGrad = new Dictionary<int, ErfGrad>();
-			return kritErfGrad;
+			return new Dictionary<int, ErfGrad>();
 		}
 	}
 }

@@ -254,9 +254,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
             DataRow[] drsErfAnlage = dtKCL.Select(string.Format("FK_Kontrolle = '{0}' and FK_Vorgaenger = '{1}' and Art = 1",
                 PK_Kontrolle, FK_Leitfaden));
 
-            Dictionary<int, ErfGrad> erfgrade = new Dictionary<int, ErfGrad>();
-
-            return erfgrade;
+            return new Dictionary<int, ErfGrad>();
         }
 
     }

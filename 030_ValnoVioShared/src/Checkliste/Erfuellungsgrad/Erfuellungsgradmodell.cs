@@ -233,8 +233,7 @@ namespace ValnoVio.Shared.Checkliste.Erfuellungsgrad
 		private Dictionary<int, ErfGrad> berechneErfGrad(DataTable dtKCL, DataTable dtErfGrad, string ergCol)
 		{
 			DataRow[] drKCL = dtKCL.Select(string.Format("FK_Kontrolle = '{0}' and FK_Vorgaenger = '{1}' and Art = 1", this.PK_Kontrolle, this.FK_Leitfaden));
-			Dictionary<int, ErfGrad> erfGrad = new Dictionary<int, ErfGrad>();
-			return erfGrad;
+			return new Dictionary<int, ErfGrad>();
 		}
 
 	}
