@@ -132,10 +132,10 @@ namespace Midetec.ProzedurAdapter.Builder
         private void CheckIfUnusedNamedParametersPassed(Dictionary<string, object> namedParam, IEnumerable<SqlParameter> sqlParameters)
         {
             //---{plain}
-            var foo = sqlParameters as SqlParameter[] ?? sqlParameters.ToArray();
+            var sqlParameterArray = sqlParameters as SqlParameter[] ?? sqlParameters.ToArray();
             foreach (var passedParamName in namedParam.Keys)
             {
-                System.Diagnostics.Debug.Assert(foo.Any(parameter => parameter.ParameterName.ToLowerInvariant().TrimStart('@') == passedParamName.ToLowerInvariant()), "Passed named Procedureparameter not used by procedure.", passedParamName);
+                System.Diagnostics.Debug.Assert(sqlParameterArray.Any(parameter => parameter.ParameterName.ToLowerInvariant().TrimStart('@') == passedParamName.ToLowerInvariant()), "Passed named Procedureparameter not used by procedure.", passedParamName);
             } //---{plain}
         }
 
@@ -424,8 +424,8 @@ namespace Midetec.ProzedurAdapter.Builder
             for (var index = 0; index < adpRows.Length; index++)
             {
                 var adapter = adpRows[index];
-                var foo = string.Format("FK_ProzedurAdapter = '{0}'", adapter["PK_ProzedurAdapter"]);
-                var fdpbRows = dtpab.Select(foo, "Code");
+                var filter = string.Format("FK_ProzedurAdapter = '{0}'", adapter["PK_ProzedurAdapter"]);
+                var fdpbRows = dtpab.Select(filter, "Code");
 
                 var prozAdapter = this.factory.Create(this, adapter, fdpbRows, "eCert", adapter["HauptProzedur"].ToString());
                 
@@ -1168,8 +1168,8 @@ namespace Midetec.ProzedurAdapter.Builder
                 //---{debug}
                 if (DebugActive)
                 {
-                    var foo = removeChildren[index].Name;
-                    comment.AppendFormat(" matching:[(" + foo + ") not matched - removed]");
+                    var childName = removeChildren[index].Name;
+                    comment.AppendFormat(" matching:[(" + childName + ") not matched - removed]");
                 }
 
                 comment.Append(Environment.NewLine);
@@ -1241,11 +1241,11 @@ namespace Midetec.ProzedurAdapter.Builder
                             
                         }
                     }
-                    var foo = aOrOChildren[index].Name;
+                    var childName = aOrOChildren[index].Name;
                     //---{debug}
                     if (DebugActive)
                     {
-                        comment.AppendFormat(" matching:[(" + foo + ") matched - added]");
+                        comment.AppendFormat(" matching:[(" + childName + ") matched - added]");
                     }
                     comment.Append(Environment.NewLine);
 
@@ -1255,7 +1255,7 @@ namespace Midetec.ProzedurAdapter.Builder
                     }
 
                     var commentStart = root.OwnerDocument.CreateTextNode(comment.ToString());
-                    var commentEnd = root.OwnerDocument.CreateTextNode(Environment.NewLine + "--end " + foo + " " + Environment.NewLine);
+                    var commentEnd = root.OwnerDocument.CreateTextNode(Environment.NewLine + "--end " + childName + " " + Environment.NewLine);
                     
                     aOrOChildren[index].AppendChild(commentStart);
                     aOrOChildren[index].InsertBefore(commentStart, aOrOChildren[index].FirstChild);

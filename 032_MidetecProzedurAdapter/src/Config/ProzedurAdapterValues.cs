@@ -164,8 +164,8 @@ namespace Midetec.ProzedurAdapter.Config
                 pivot.Add(x.Length);
                 for (int i = 0; i < pivot.Count - 1; i++)
                 {
-                    var xxx = x.Substring(pivot[i],pivot[i + 1] - pivot[i]);
-                    tokens.Add(xxx.Trim());
+                    var token = x.Substring(pivot[i],pivot[i + 1] - pivot[i]);
+                    tokens.Add(token.Trim());
                 }
             }
             else
