@@ -167,11 +167,11 @@ namespace ValnoVio.Shared.Checkliste
                     // actions are to be shown, or when tied to result -2.
                     if (m.FK_StKontrollErgebnis == erg)
                         yield return m;
-                    else if (m.Frei || m.JaNein == 1)
+                    else if (m.Frei || m.JaNein == (int)eJaNein.ja)
                         yield return m;
                     else if (OverrideShowAlleMassnahmen || node.ShowAlleMassnahmen)
                         yield return m;
-                    else if (m.FK_StKontrollErgebnis == -2)
+                    else if (m.FK_StKontrollErgebnis == (int)eFK_StKontrollErgebnis.Alle)
                         yield return m;
 
                 }

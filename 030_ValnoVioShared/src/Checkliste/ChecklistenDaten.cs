@@ -779,7 +779,7 @@ namespace ValnoVio.Shared.Checkliste
                 // equal to Sort.
                 var sortValue = (int)rowSort[i][sortCol];
                 // JaNein must be stored as an int here; a bool column would throw on this cast.
-                var jaNein = (int)rowSort[i]["JaNein"] == 1;
+                var jaNein = (int)rowSort[i]["JaNein"] == (int)eJaNein.ja;
 
                 var fk_ChecklisteZuAbweichung = ConvertEx.GuidFromValue(rowSort[i]["FK_ChecklisteZuAbweichung"]);
                 var fk_kcl = ConvertEx.GuidFromValue(rowSort[i]["FK_Kontrolle"]);
@@ -1256,7 +1256,7 @@ namespace ValnoVio.Shared.Checkliste
                         foreach (var dr in drs)
                         {
                             // ACTN-3579
-                            if ((int)dr["JaNein"] == 1 && !(bool)dr["Frei"] && (int)dr["FK_StKontrollErgebnis"] == oldPk)
+                            if ((int)dr["JaNein"] == (int)eJaNein.ja && !(bool)dr["Frei"] && (int)dr["FK_StKontrollErgebnis"] == oldPk)
                             {
                                 data.MassnahmenCheck = true;
                                 break;

@@ -128,9 +128,9 @@ namespace ValnoVio.Shared.Checkliste
                                     foreach (DataRow dr in m)
                                     {
                                         int isset = (int)dr["JaNein"];
-                                        if (isset == 1)
+                                        if (isset == (int)eJaNein.ja)
                                         {
-                                            dr["JaNein"] = 0;
+                                            dr["JaNein"] = (int)eJaNein.nein;
                                         }
                                     }
                                 }

@@ -156,7 +156,7 @@ namespace ValnoVio.Shared.Checkliste
                             {
                                 foreach (DataRow row in node.GetMassnahmen(quest))
                                 {
-                                    if ((int)row["JaNein"] == 1 && !(bool)row["Frei"] &&
+                                    if ((int)row["JaNein"] == (int)eJaNein.ja && !(bool)row["Frei"] &&
                                         (int)row["FK_StKontrollErgebnis"] != quest.FK_STKontrollErgebnis)
                                     {
                                         mussDel = true;
@@ -176,7 +176,7 @@ namespace ValnoVio.Shared.Checkliste
                                 {
                                     // A set needs a justification when an unset default measure
                                     // belongs to the new result.
-                                    if ((int)row["JaNein"] == 0 &&
+                                    if ((int)row["JaNein"] == (int)eJaNein.nein &&
                                         (bool)row["Standard"] &&
                                         (int)row["FK_StKontrollErgebnis"] == quest.FK_STKontrollErgebnis)
                                     {
