@@ -271,7 +271,7 @@ namespace WebApp.KnockoutControls
 
         public override IWebAppSerializableData CreateSerializableData(IWebAppSerializableDataEventArgs eventArgs)
         {
-            return new KnockoutSerializer.KoJsonSerializableMultiDrpData((MultiDropdownModel)_model, this);
+            return new KnockoutSerializer.KoJsonSerializableMultiDrpData(_model, this);
         }
 
         /// <summary>

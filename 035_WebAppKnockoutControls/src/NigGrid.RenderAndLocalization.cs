@@ -941,9 +941,9 @@ namespace WebApp.KnockoutControls
         }
         // Saved options are keyed by the model's CompositeKey, so several grids on one page keep
         // separate paging state.
-        if (pds != null && (Dictionary<string, Object>)pds.GridLastDatabindOptions != null && ((Dictionary<string, Object>)pds.GridLastDatabindOptions).ContainsKey(_model.CompositeKey))
+        if (pds != null && pds.GridLastDatabindOptions != null && pds.GridLastDatabindOptions.ContainsKey(_model.CompositeKey))
         {
-            foundRpo = ((Dictionary<string, Object>)pds.GridLastDatabindOptions)[_model.CompositeKey] as GetDataSourceOptions;
+            foundRpo = pds.GridLastDatabindOptions[_model.CompositeKey] as GetDataSourceOptions;
         }
         return foundRpo;
     }
@@ -974,11 +974,11 @@ namespace WebApp.KnockoutControls
         }
         if (rpo != null && pds != null)
         {
-            if ((Dictionary<string, Object>)pds.GridLastDatabindOptions == null)
+            if (pds.GridLastDatabindOptions == null)
             {
                 pds.GridLastDatabindOptions = new Dictionary<string, Object>();
             }
-            ((Dictionary<string, Object>)pds.GridLastDatabindOptions)[_model.CompositeKey] = rpo;
+            pds.GridLastDatabindOptions[_model.CompositeKey] = rpo;
         }
     }
 
