@@ -130,8 +130,7 @@ namespace WebApp.KnockoutControls
             {
                 // Dictionary enumeration order is not defined, so which active language comes
                 // first is not fixed.
-                var meta = RangeMetaDaten.Where(d => d.Value.Item1).Select(d => d.Value).First();
-                return meta;
+                return RangeMetaDaten.Where(d => d.Value.Item1).Select(d => d.Value).First();
             }
 
             //Letztes Mittel: EN-GB, sonst der erste Eintrag

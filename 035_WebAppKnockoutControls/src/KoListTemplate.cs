@@ -422,8 +422,7 @@ namespace WebApp.KnockoutControls
             if (PageSize < 1)
                 PageSize = 10;
             var itm = ModelData.GetItems();
-            var a = new KoJsonSerializableListData<Dictionary<string, object>>(_model, this, itm, ModelData.TextItems, Paging, PageSize, _model.PageIndex, LazyLoading, VirtualScrolling, ScrollContainer, ModelData.KeyValueListItems, ModelData.DataItems, _model.CalculatedMatchCount);
-            return a;
+            return new KoJsonSerializableListData<Dictionary<string, object>>(_model, this, itm, ModelData.TextItems, Paging, PageSize, _model.PageIndex, LazyLoading, VirtualScrolling, ScrollContainer, ModelData.KeyValueListItems, ModelData.DataItems, _model.CalculatedMatchCount);
         }
     }
 }

@@ -651,8 +651,7 @@ namespace WebApp.KnockoutControls
         }
         else
         {
-          var newTable = parentT.Clone();
-          parentT = newTable;
+          parentT = parentT.Clone();
         }
       }
       return parentT;

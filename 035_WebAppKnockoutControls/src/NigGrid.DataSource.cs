@@ -1057,8 +1057,7 @@ namespace WebApp.KnockoutControls
         public static string GetRemotePagingDataViewFilter(string oDataFilter)
         {
             var parser = new RemotePagingFilteringODataParser();
-            var filteringExp = parser.Parse(oDataFilter);
-            return filteringExp;
+            return parser.Parse(oDataFilter);
         }
 
         /// <summary>

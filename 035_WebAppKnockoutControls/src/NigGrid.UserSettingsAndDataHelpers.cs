@@ -323,8 +323,7 @@ namespace WebApp.KnockoutControls
 
                     for (int i = 0; i < (idxs.Count - 1); i++)
                     {
-                        var temp = data.Substring(idxs[i], idxs[i + 1] - idxs[i]);
-                        parts.Add(temp.Trim());
+                        parts.Add(data.Substring(idxs[i], idxs[i + 1] - idxs[i]).Trim());
                     }
                 }
                 else
