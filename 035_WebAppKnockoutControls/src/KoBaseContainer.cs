@@ -64,12 +64,12 @@ namespace WebApp.KnockoutControls
                             var x = a.GetType().GetProperty("Item2").GetValue(a, null);
                             if (x != null && !string.IsNullOrEmpty(x.ToString()))
                             {
-                                string xx = x.ToString();
+                                string startupScript = x.ToString();
                                 // Script wrapper tags are removed so the client receives bare code
                                 // to execute after inserting the HTML.
-                                if (xx.ToLower().Contains("<script"))
-                                    xx = xx.Replace("<script type=\"text/javascript\">", "").Replace("</script>", "").Replace("<script>", "");
-                                clientStartupScripts.Add(xx);
+                                if (startupScript.ToLower().Contains("<script"))
+                                    startupScript = startupScript.Replace("<script type=\"text/javascript\">", "").Replace("</script>", "").Replace("<script>", "");
+                                clientStartupScripts.Add(startupScript);
                             }
                         }
                     }

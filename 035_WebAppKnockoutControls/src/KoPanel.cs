@@ -767,11 +767,11 @@ namespace WebApp.KnockoutControls
                 // Wenn PostBack ist, muss am neuen Position erstellt werden.
                 if (this.Page.IsPostBack)
                 {
-                    // The realerpaper Scrollpos position of the content from the last postback.
-                    string realerpaperScrollPos = this.Page.Request.Form[this.ClientID + "_scrollmemory"];
+                    // The scroll position of the content from the last postback.
+                    string postedScrollPos = this.Page.Request.Form[this.ClientID + "_scrollmemory"];
                     int scrollPosition;
-                    if (int.TryParse(realerpaperScrollPos, out scrollPosition))
-                        writer.WriteAttribute("WidthPanelMinScrollmemory", realerpaperScrollPos);
+                    if (int.TryParse(postedScrollPos, out scrollPosition))
+                        writer.WriteAttribute("WidthPanelMinScrollmemory", postedScrollPos);
 
                 }
             }

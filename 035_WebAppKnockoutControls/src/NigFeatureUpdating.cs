@@ -208,7 +208,7 @@ namespace WebApp.KnockoutControls
 
             int? displayfactor = null;
             bool? enableUTC = null;
-            bool tzro = false;
+            bool thresholdZero = false;
             if (editorType != null)
             {
                 // Percent editors get a display factor of 100, so a stored 0.25 is shown as 25.
@@ -225,7 +225,7 @@ namespace WebApp.KnockoutControls
                 // handling and ThresholdZero.
                 if ((editorType == igGridEditorType.combo) || (editorType == igGridEditorType.datepicker))
                 {
-                    tzro = true;
+                    thresholdZero = true;
                 }
             }
 
@@ -253,7 +253,7 @@ namespace WebApp.KnockoutControls
                 DecimalSeparator = decimalSeparator,
                 DisplayFactor = displayfactor,
                 EnableUtcDates = enableUTC,
-                ThresholdZero = tzro,
+                ThresholdZero = thresholdZero,
             };
 
             NigColumnSetting obj2 = new NigColumnSetting

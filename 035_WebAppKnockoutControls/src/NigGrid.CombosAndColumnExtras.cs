@@ -830,22 +830,22 @@ namespace WebApp.KnockoutControls
 
 
             // ausgeblendete ABH-Combo
-            var komit = false;
+            var parentIsNotCombo = false;
             // When the linked parent column exists but is not a combo, it is raised from NoRender
             // to AdminHidden. This way its values still reach the client for filtering the child
             // combo.
             if (string.IsNullOrEmpty(col.ComboLinkToParent) == false && Column(col.ComboLinkToParent) != null)
             {
-              var ozci = Column(col.ComboLinkToParent);
+              var parentColumn = Column(col.ComboLinkToParent);
 
-              if (ozci.Type != NigColumn.TypeEnum.Combo && ozci.Type != NigColumn.TypeEnum.ComboMultiSelect && ozci.Type != NigColumn.TypeEnum.ComboAutoSuggest)
+              if (parentColumn.Type != NigColumn.TypeEnum.Combo && parentColumn.Type != NigColumn.TypeEnum.ComboMultiSelect && parentColumn.Type != NigColumn.TypeEnum.ComboAutoSuggest)
               {
                 //hier ist die hidden_always-spez-col nun also da - ist es auch die erste Zeil von mehreren - theoretisch sollte der eintrag mehrfach da sein !!
-                if (ozci.Status == NigColumn.TypeStatus.NoRender)
+                if (parentColumn.Status == NigColumn.TypeStatus.NoRender)
                 {
-                  ozci.Status = NigColumn.TypeStatus.AdminHidden;
+                  parentColumn.Status = NigColumn.TypeStatus.AdminHidden;
                 }
-                komit = true;
+                parentIsNotCombo = true;
               }
             }
 
@@ -857,7 +857,7 @@ namespace WebApp.KnockoutControls
               sb.AppendFormat("Nig.abhCombos.push(new Array('{0}{1}','{0}{2}', '{3}'));", ClientID, col.ColumnName, col.ComboLinkToChild,
                 Column(col.ComboLinkToChild).ComboLinkedShowAllIfNull.ToString().ToLower());
             }
-            else if (komit)
+            else if (parentIsNotCombo)
             {
               sb.AppendFormat("Nig.abhCombos.push(new Array('{0}{1}','{0}{2}', '{3}'));", ClientID, col.ComboLinkToParent, col.ColumnName, col.ComboLinkedShowAllIfNull
                 .ToString().ToLower());
@@ -983,15 +983,15 @@ namespace WebApp.KnockoutControls
           newColumns.Add(newColCss);
           tmpCol.Tooltips = false;
 
-          var lojo = _model.LocObjekt;
-          var lojomo = _model.LocObjektModus;
+          var locObjekt = _model.LocObjekt;
+          var locObjektModus = _model.LocObjektModus;
           // LocSecMember, when set, replaces the model's localisation object when the alt texts
           // are looked up.
           if (string.IsNullOrEmpty(LocSecMember) == false)
           {
-            lojo = LocSecMember;
+            locObjekt = LocSecMember;
           }
-          var loo = LocObjectStoreProvider.Instance[lojo, lojomo];
+          var locObject = LocObjectStoreProvider.Instance[locObjekt, locObjektModus];
 
           foreach (DataRow r in dt.Rows)
           {
@@ -1026,7 +1026,7 @@ namespace WebApp.KnockoutControls
             }
             else if (string.IsNullOrEmpty(tit) == false)
             {
-              var lo = loo.TryGet(tit);
+              var lo = locObject.TryGet(tit);
               if (!(lo is null))
               {
                 r[tmpCol.ColumnName + "_ILalt"] = lo.Text;

@@ -449,7 +449,7 @@ namespace WebApp.KnockoutControls
 				// selected rows.
 				if (SelectionMode == NigFeatureSelection.SelectionMode.row)
 				{
-					var nfRosel = new NigFeatureRowSelectors
+					var nfRowSelectors = new NigFeatureRowSelectors
 					{
 						EnableCheckBoxes = SelectionEnableCheckBoxes,
 						EnableRowNumbering = SelectionEnableRowNumbering,
@@ -458,7 +458,7 @@ namespace WebApp.KnockoutControls
 						RowSelectorClickedFunction = GetRowFunctionAutoRequestOrSelectionChanged() == null ? SelectionOnRowSelected : null
 					};
 
-					gridSetting.Features.Add(nfRosel);
+					gridSetting.Features.Add(nfRowSelectors);
 
 					if (GetRowFunctionAutoRequestOrSelectionChanged() == null)
 					{
@@ -503,14 +503,14 @@ namespace WebApp.KnockoutControls
 
 			if (ColumnMoving && _userEditingColumnSettingsAllowed)
 			{
-				var nfCormv = new NigFeatureColumnMoving();
+				var nfColumnMoving = new NigFeatureColumnMoving();
 
 				foreach (var col in Columns)
 				{
-					nfCormv.addColumnSetting(col.ColumnName, col.ColumnMoving);
+					nfColumnMoving.addColumnSetting(col.ColumnName, col.ColumnMoving);
 				}
 
-				gridSetting.Features.Add(nfCormv);
+				gridSetting.Features.Add(nfColumnMoving);
 			}
 
 			if (Grouping)

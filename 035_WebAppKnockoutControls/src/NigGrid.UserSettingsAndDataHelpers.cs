@@ -796,7 +796,7 @@ namespace WebApp.KnockoutControls
 
             public static NigColumnUserSetting ApplyToCol(IGridEinstellungenWebObject sobject, NigColumn col, int idx, int defaultWidth, NigGrid grid)
             {
-                var sgeco = sobject.GetColumn(col.ColumnName);
+                var storedColumn = sobject.GetColumn(col.ColumnName);
                 var visible = true; // Default: Immer Rendern 
                 var width = (int)col.Width.Value;
                 if (col.Width.IsEmpty)
@@ -806,7 +806,7 @@ namespace WebApp.KnockoutControls
 
                 if (col.Status == NigColumn.TypeStatus.NoRender || col.Status == NigColumn.TypeStatus.AdminHidden || !col.AllowUserSetting || (!col.ShowColumnByRenderType.HasFlag(RenderType.Grid)) )
                 {
-                    if (sgeco != null) sobject.RemoveColumn(sgeco);
+                    if (storedColumn != null) sobject.RemoveColumn(storedColumn);
 
                     var visibleh = col.Status == NigColumn.TypeStatus.Visible || col.Status == NigColumn.TypeStatus.Disabled;
                     var indexh = ( col is NigColumnTree && col.AllowUserSetting == false && visibleh ) ? -1 : idx;
@@ -815,31 +815,31 @@ namespace WebApp.KnockoutControls
 
 
                 NigColumnUserSetting result;
-                if (sgeco == null)
+                if (storedColumn == null)
                 {
                     result = new NigColumnUserSetting(visible, idx, width, !col.AllowUserSetting ,true);
 
-                    sgeco = sobject.NewColumn(col.ColumnName);
-                    sgeco.Visible = visible;
-                    sgeco.Sort = idx;
-                    sgeco.Width = width;
+                    storedColumn = sobject.NewColumn(col.ColumnName);
+                    storedColumn.Visible = visible;
+                    storedColumn.Sort = idx;
+                    storedColumn.Width = width;
                     
-                    sobject.AddColumn(sgeco);
+                    sobject.AddColumn(storedColumn);
 
                 }
                 else
                 {
-                    visible = sgeco.Visible;
-                    idx = sgeco.Sort;
-                    width = sgeco.Width;
+                    visible = storedColumn.Visible;
+                    idx = storedColumn.Sort;
+                    width = storedColumn.Width;
                     result = new NigColumnUserSetting(visible, idx, width, !col.AllowUserSetting, true);
                     
                 }
 
                 // er braucht die Information, falls sie ein Option Menu fuer Gruppen Header angezeigt werden soll
-                sgeco.TempLocText = col.Title; 
-                sgeco.IsMultiHeaderColumn = col is NigColumnMultiHeaderColumnsGroup;
-                sgeco.AllowOnlyWidthChange = (col is NigColumnTree) || ( !string.IsNullOrEmpty(grid.RowEditColumn) && col.ColumnName == grid.RowEditColumn );
+                storedColumn.TempLocText = col.Title; 
+                storedColumn.IsMultiHeaderColumn = col is NigColumnMultiHeaderColumnsGroup;
+                storedColumn.AllowOnlyWidthChange = (col is NigColumnTree) || ( !string.IsNullOrEmpty(grid.RowEditColumn) && col.ColumnName == grid.RowEditColumn );
 
                 return result;
 
