@@ -183,15 +183,15 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
 
       // The lookup tables turn stored keys into display text; Systemfileart is keyed by FK_Syskat,
       // the others by PK_ST.
-      DataTable dataTable = (DataTable)inspectionOrder.m_DataStorage.Data.Tables["STSystemfileart"];
+      DataTable dataTable = inspectionOrder.m_DataStorage.Data.Tables["STSystemfileart"];
       UltraGridColumn col1 = grdDocuments.DisplayLayout.Bands[0].Columns["Systemfileart"];
       SetCombo(dataTable, "FK_Syskat", "Bezeichnung", col1);
 
-      dataTable = (DataTable)inspectionOrder.m_DataStorage.Data.Tables["STDocumentWebStatus"];
+      dataTable = inspectionOrder.m_DataStorage.Data.Tables["STDocumentWebStatus"];
       col1 = grdDocuments.DisplayLayout.Bands[0].Columns["DocumentWebStatus"];
       SetCombo(dataTable, "PK_ST", "Bezeichnung", col1);
 
-      dataTable = (DataTable)inspectionOrder.m_DataStorage.Data.Tables["STDokumentpruefstatus"];
+      dataTable = inspectionOrder.m_DataStorage.Data.Tables["STDokumentpruefstatus"];
       col1 = grdDocuments.DisplayLayout.Bands[0].Columns["Dokumentpruefstatus"];
       SetCombo(dataTable, "PK_ST", "Bezeichnung", col1);
 
@@ -319,7 +319,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.Documents
       List<Document> fileList = GetDocumentList();
 
       // Without the status table, documents get a null localized status object.
-      DataTable table = (DataTable)inspectionOrder.m_DataStorage.Data.Tables["STPhysicalCoordinationStatus"];
+      DataTable table = inspectionOrder.m_DataStorage.Data.Tables["STPhysicalCoordinationStatus"];
 
       if (table != null)
         localizedOfflineLightPhysicalCoordinationStatus = BuildLocalizedObject(table);

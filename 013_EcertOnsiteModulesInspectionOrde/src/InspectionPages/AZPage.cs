@@ -336,7 +336,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 
             // Only masked columns are validated. With the edit mask setting off, time text reaches
             // the table unchecked here.
-            if ((grdAZKontrolleAZ.Cols[e.Col] as Column).EditMask == "00:00")
+            if (grdAZKontrolleAZ.Cols[e.Col].EditMask == "00:00")
             {
                 // An empty masked editor shows "__:__", which DateTime.TryParse rejects. Replacing
                 // it with "00:00" lets a cleared time be accepted as midnight.

@@ -370,7 +370,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
             col.Name = col.Caption = "FK_WaehrungBetragsCP";
             // The currency DataMap shows currency names while the cell holds the key. The cast
             // assumes that GetWaehrungenDict returns this dictionary type.
-            col.DataMap = (Dictionary<object, string>)this.InspectionOrder.GetWaehrungenDict();
+            col.DataMap = this.InspectionOrder.GetWaehrungenDict();
             col.AllowEditing = true;
 
             col = grid.Cols.Add();

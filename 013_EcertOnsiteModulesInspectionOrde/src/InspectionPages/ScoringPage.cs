@@ -229,8 +229,8 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
 			{
                 var relErfGradKoTarget = si.ErfGradKoTarget.GetValueOrDefault() > 0;
                 var relErfGrad = si.ErfGrad.GetValueOrDefault() > 0;
-			    if (relErfGradKoTarget) sum += (decimal) si.ErfGradKoTarget.GetValueOrDefault();
-			    else if (relErfGrad) sum += (decimal) si.ErfGrad.GetValueOrDefault();
+			    if (relErfGradKoTarget) sum += si.ErfGradKoTarget.GetValueOrDefault();
+			    else if (relErfGrad) sum += si.ErfGrad.GetValueOrDefault();
 			    else cnt--;
             }
 			if (cnt > 0)

@@ -126,7 +126,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.ReportDatasources
             // The signature is stored as Base64 text; a string that is not valid Base64 throws
             // here and aborts filling the row.
             Byte[] imageBytes = Convert.FromBase64String(order.InspectorSignature);
-            row["InspectorSignature"] = (Byte[])imageBytes; 
+            row["InspectorSignature"] = imageBytes; 
         }
 
         protected override void FillChecklistPointRowEx(DataRow row, Core.Data.Classes.InspectionOrder order, 

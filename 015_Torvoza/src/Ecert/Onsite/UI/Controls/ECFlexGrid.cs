@@ -435,12 +435,12 @@ namespace Ecert.Onsite.UI.Controls
                     try
                     {
                         //### Optionaler Fall: Cell-Inhalt löschen, DELETE-Key aber nicht abgefangen!
-                        if (AllowEditing && ((Column)Cols[Col]).AllowEditing && e.KeyCode == Keys.Delete && !e.Handled)
+                        if (AllowEditing && Cols[Col].AllowEditing && e.KeyCode == Keys.Delete && !e.Handled)
                         {
                             System.Console.WriteLine("flexFormat.cs: grid_keyDown - Zelleninhalt löschen");
                             // Cells bound to a text editor with the "..." combo list are not
                             // cleared here.
-                            if ((((Column)Cols[Col]).ComboList != "..."))  // nicht als TextBox verbunden
+                            if ((Cols[Col].ComboList != "..."))  // nicht als TextBox verbunden
                             {
                                 // Zelle mit DeleteKey löschen (da "ClipCell deactivated)
                                 //- falls Boolean -> ==0

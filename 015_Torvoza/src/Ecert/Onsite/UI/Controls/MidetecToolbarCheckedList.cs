@@ -171,7 +171,7 @@ namespace Ecert.Onsite.UI.Controls
             {
                 foreach (DataRowView item in dtSource)
                 {
-                    string val = ((DataRowView)item)[DisplayCol].ToString();
+                    string val = item[DisplayCol].ToString();
                     if (this.IgnoreValues == null || (!this.IgnoreValues.Contains(val)))
                     {
                         CheckBoxListBox.Items.Add(val, false);

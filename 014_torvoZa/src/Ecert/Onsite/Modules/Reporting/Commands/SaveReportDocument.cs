@@ -309,7 +309,7 @@ namespace Ecert.Onsite.Modules.Reporting.Commands
                 if (form is InspectionOrderForm &&
                     ((InspectionOrderForm)form).InspectionOrder.IDKonzertSammelauftrag == ID)
                 {
-                    return (Form)form;
+                    return form;
                 }
             }
             return null;
