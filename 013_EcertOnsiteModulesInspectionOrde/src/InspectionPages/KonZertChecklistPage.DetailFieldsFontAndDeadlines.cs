@@ -361,8 +361,7 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages {
                 case "tbbKontrolleChecklisteFristen_PasteFrist": {
                         if(!InMemoryClipboard.SanktionUndFristenManagementClipboard.IsEmpty) {
                             using(var frmClip = new frmSanktionUndFristenManagementClipboard()) {
-                                var TR = frmClip.ShowDialog(this);
-                                if(TR == DialogResult.OK) {
+                                if(frmClip.ShowDialog(this) == DialogResult.OK) {
                                     var selectedRows = InMemoryClipboard.SanktionUndFristenManagementClipboard.GetSelectedClipboardRows(InMemoryClipboard.SanktionUndFristenManagementClipboard.ClipboardDataSet.Tables[0]);
                                     // An empty selection returns at once, which also skips the
                                     // view refresh after the switch.

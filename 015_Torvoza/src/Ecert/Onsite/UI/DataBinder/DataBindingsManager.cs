@@ -287,15 +287,13 @@ namespace Ecert.Onsite.UI.DataBinder
 
       if (ds is System.Data.DataView)
       {
-        System.Data.DataView dView = ds as System.Data.DataView;
-        return dView;
+        return ds as System.Data.DataView;
 
       }
 
       if (ds is System.Data.DataRow)
       {
-        System.Data.DataRow dRow = ds as System.Data.DataRow;
-        return dRow;
+        return ds as System.Data.DataRow;
       }
 
       if (ds is System.Collections.IEnumerable)
