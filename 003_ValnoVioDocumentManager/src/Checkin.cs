@@ -152,9 +152,9 @@ namespace ValnoVio.DocumentManager
 
         private void ExecuteSetStatus(TransferItemComposite<T> transferItemComposite)
         {
-            // Replaces the chain built in the constructor, so any later Execute on this instance
-            // commits only these two checkin steps and never the history steps.
-            compensatingTransaction = new CompensatingTransaction<T>();
+            // A chain of its own, so the four steps built in the constructor stay for any later
+            // Execute on this instance.
+            CompensatingTransaction<T> compensatingTransaction = new CompensatingTransaction<T>();
 
             ITransactionFactory<T> iTransactionFactory = new DatabaseCommunicationFactory<T>();
             ITransaction<T> iTransaction = iTransactionFactory.CreateTransaction(TransferArt.Checkin);
