@@ -2567,6 +2567,7 @@ namespace ValnoVio.DocumentManager
         public void Transfer(TransferArt transferArt, Guid? pk, string pathToFile, Guid? pk_Person, Guid? pk_Person2, Guid[] fk_Objects, int systemFileArt, string subject, DateTime subjectDate, string comment, int? documentWebStatus, FilemanagerFormKey filemanagerFormKey = FilemanagerFormKey.UNSET)
         {
             Document document = DocumentFactory.Create(pk, pathToFile, pk_Person, pk_Person2, fk_Objects, systemFileArt, subject, subjectDate, comment, filemanagerFormKey);
+            document.DocumentWebStatus = documentWebStatus;
             CreateAndExecuteTransferItem(transferArt, document);
         }
 
@@ -2602,6 +2603,7 @@ namespace ValnoVio.DocumentManager
         where T : Document
         {
             Document document = DocumentFactory.Create(pk, pathToFile, pk_Person, pk_Person2, fk_Objects, systemFileArt, subject, subjectDate, comment, filemanagerFormKey);
+            document.DocumentWebStatus = documentWebStatus;
             CreateAndExecuteTransferItem(transferArt, document);
             return (T)document;
         }
