@@ -9,7 +9,7 @@ namespace ValnoVio.DocumentManager
         #region ITransactionFactory-Member
 
         /// <summary>
-        /// Any transfer kind not listed falls back to a delete operation.
+        /// Any transfer kind not listed gets a step that does nothing.
         /// </summary>
         public ITransaction<T> CreateTransaction(DocumentManagerBase.TransferArt transferArt)
         {
@@ -33,7 +33,7 @@ namespace ValnoVio.DocumentManager
                 case TransferArt.Rename:
                     return new RenameLocalCommunication<T>();
                 default:
-                    return new DeleteLocalCommunication<T>();
+                    return new NoOperationDocumentServiceCommunication<T>();
             }
         }
 

@@ -207,6 +207,23 @@ namespace Tests.DocumentManagerTests
         }
 
         [Fact]
+        public void OfflineAddOfAConvertedDocumentKeepsTheLocalCopy()
+        {
+            Dm.Login();
+            var document = Dm.Doc("entwurf.txt", new byte[] { 69, 78 });
+            File.WriteAllBytes(document.LocalFileNameWithPath, new byte[] { 69, 78 });
+            var composite = new TransferItemComposite<KeyItem>(new TransferItem(document, TransferArt.ConvertAddNew), new KeyItem(Guid.NewGuid()));
+            try
+            {
+                Dm.Online(false);
+                foreach (var command in TransferCommandFactory<KeyItem>.CreateCommands(composite.TransferItem_))
+                    command.Execute(composite);
+            }
+            finally { Dm.Online(null); }
+            Assert.Equal(new byte[] { 69, 78 }, File.ReadAllBytes(document.LocalFileNameWithPath));
+        }
+
+        [Fact]
         public void EachJobStopsAtTheDatabaseCheckAndReportsTheItemAborted()
         {
             Dm.Login();
