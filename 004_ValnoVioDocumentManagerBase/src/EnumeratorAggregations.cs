@@ -70,12 +70,14 @@ namespace ValnoVio.DocumentManagerBase
 
         public TSource Sum<TSource>(IEnumerable<TSource> source) where TSource: ISummable<TSource>
         {
-            // The sum starts from default(TSource), and an empty source returns that value
-            // unchanged.
+            // The first item is the seed, as in Max, so Add is never called on default(TSource).
+            // An empty source returns default(TSource).
             TSource sum = default(TSource);
+            bool first = true;
             foreach (TSource item in source)
             {
-                sum = sum.Add(item);
+                sum = first ? item : sum.Add(item);
+                first = false;
             }
 
             return sum;

@@ -56,6 +56,19 @@ namespace Tests.DocumentManagerBaseTests
             }
         }
 
+        class Amount : ISummable<Amount>
+        {
+            public int Value;
+            public Amount Add(Amount other) { return new Amount { Value = Value + other.Value }; }
+        }
+
+        [Fact]
+        public void SumOfObjectsAddsEveryItem()
+        {
+            Amount sum = new EnumeratorAggregations().Sum(new[] { new Amount { Value = 2 }, new Amount { Value = 3 }, new Amount { Value = 4 } });
+            Assert.Equal(9, sum.Value);
+        }
+
         [Fact]
         public void NoStreamOrNoFileGivesAnEmptyHash()
         {
