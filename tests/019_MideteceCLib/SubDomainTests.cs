@@ -1,13 +1,18 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using BusinessLayerBase;
 using BusinessLayerBase.Authentication;
 using DataAccessLayerBase;
 using IDataAccessLayerBase;
 using Midetec.Core.Diagnostics;
 using Midetec.eCLib;
+using Midetec.eCLib.Allgemein;
+using Midetec.eCLib.AutoFill;
 using Midetec.eCLib.FelderKulturen;
 using Midetec.eCLib.FenleVex.ImportProduct;
 using Midetec.eCLib.MandantenVerwaltung;
@@ -479,6 +484,46 @@ namespace Tests.ECLibSub
 
             Assert.Equal(new[] { first, second }, ingredients.Dao.SavedFor);
             Assert.Equal(new[] { first, second }, labels.Dao.SavedFor);
+        }
+
+        static byte[] Stored(object graph)
+        {
+            using (var ms = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(ms, graph);
+                return ms.ToArray();
+            }
+        }
+
+        static DataTable RoleRights(EditMode editMode)
+        {
+            var dt = new DataTable("EditModeAttributeRollenEdit");
+            dt.Columns.Add("FK_Rolle", typeof(Guid));
+            foreach (string right in new[] { "Visible", "Enabled", "Required", "NotSet" })
+                dt.Columns.Add(right, typeof(bool));
+            editMode.DsDaten.Tables.Add(dt);
+            return dt;
+        }
+
+        [Fact]
+        public void Edit_mode_rights_kept_as_an_AutoFill_set_load_back_while_other_stored_objects_do_not()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            LookupsLoaded<EditMode>();
+            Guid role = Guid.NewGuid();
+            var source = new EditMode();
+            RoleRights(source).Rows.Add(role, true, false, DBNull.Value, false);
+            var set = new AutoFillNamedSet { ID = Guid.NewGuid(), Name = "Rechte", OwnerKey = "EditMode", CreateDate = DateTime.Today };
+            source.SaveRightSettings(set);
+
+            var target = new EditMode();
+            DataTable rights = RoleRights(target);
+            rights.Rows.Add(role, false, true, true, true);
+            target.ApplyRightSettings(AutoFillNamedSet.Load(Stored(set)), false, false);
+            Assert.Equal(new object[] { role, true, false, false, false }, rights.Rows[0].ItemArray);
+
+            Assert.Throws<SerializationException>(() => AutoFillNamedSet.Load(Stored(new System.Collections.ArrayList { "Rechte" })));
         }
     }
 }

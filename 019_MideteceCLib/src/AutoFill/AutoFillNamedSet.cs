@@ -170,7 +170,31 @@ namespace Midetec.eCLib.AutoFill
             using (MemoryStream ms = new MemoryStream(data))
             {
                 BinaryFormatter binForm = new BinaryFormatter();
+                binForm.Binder = new AutoFillBinder();
                 return (AutoFillNamedSet)binForm.Deserialize(ms);
+            }
+        }
+
+        /// <summary>
+        /// Reads only the types of a set's own graph: the set, its elements, their value
+        /// dictionary with the collections behind it, and Guid. Plain values (bool, string,
+        /// numbers, DateTime) are read without the binder; any other type stops the load.
+        /// </summary>
+        private sealed class AutoFillBinder : SerializationBinder
+        {
+            private static readonly Type[] allowedTypes = new Type[]
+            {
+                typeof(AutoFillNamedSet), typeof(AutoFillElement), typeof(AutoFillElementData),
+                typeof(List<AutoFillElement>), typeof(Dictionary<string, object>),
+                typeof(KeyValuePair<string, object>), EqualityComparer<string>.Default.GetType(), typeof(Guid)
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || Array.IndexOf(allowedTypes, type) < 0)
+                    throw new SerializationException("Type not allowed in an AutoFill set: " + typeName);
+                return type;
             }
         }
 
