@@ -444,7 +444,7 @@ namespace Midetec.ActiveDirectoryAccess
                                                               DomainControllerName_,
                                                               DomainOrganisationUnitPath_,
                                                               Username_,
-                                                              Password_);
+                                                              "****");
         }
     }
 }

@@ -85,6 +85,14 @@ namespace Tests.ActiveDirectoryAccessTests
         }
 
         [Fact]
+        public void GetLdapAccessorInformation_NamesTheAccountButNotItsPassword()
+        {
+            string information = Access().GetLdapAccessorInformation();
+            Assert.Contains("cn=admin,dc=corp,dc=example", information);
+            Assert.DoesNotContain("ecert-ad-test", information);
+        }
+
+        [Fact]
         public void GetUserAccount_ReadsTheAccountData()
         {
             User user = Access().GetUserAccount("jdoe", false);
