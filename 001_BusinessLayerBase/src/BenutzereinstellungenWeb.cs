@@ -76,9 +76,9 @@ namespace BusinessLayerBase
             if (hasData() && !string.IsNullOrEmpty(value))
             {
                 string sID = string.Empty;
-                // Searching defaults here means an existing default row can be found and changed
-                // in place instead of a new user row being added.
-                dr = GetRow(controlID, fk_PageZuContext, true);
+                // Only the user's own row is changed; a layout that exists only as a default row
+                // gets a new user row, so the shared default stays as it is and Save finds the row.
+                dr = GetRow(controlID, fk_PageZuContext, false);
                 if (dr == null)
                 {
                     dr = dtBenutzereinstellungenWeb.NewRow();

@@ -40,6 +40,34 @@ namespace Tests.BusinessLayerBaseTests
             public override DataTable GetDatenSuche(string[] param, bool loc) { return Answer("SelSuche", param[0] + "s"); }
         }
 
+        /// <summary>Grid layouts: none of the user's own, one default row under the empty Guid.</summary>
+        class LayoutDao : DataAccessBaseObject
+        {
+            public readonly DataTable Defaults = Table();
+            public readonly System.Collections.Generic.List<DataRow> Written = new System.Collections.Generic.List<DataRow>();
+            public LayoutDao() { Defaults.Rows.Add(Guid.NewGuid(), "grid", PageZuContext, Guid.Empty, "<ND default=\"1\"/>"); Defaults.AcceptChanges(); }
+            static DataTable Table()
+            {
+                var dt = new DataTable(BenutzereinstellungenWeb.OBJEKT);
+                dt.Columns.Add(BenutzereinstellungenWeb.PK, typeof(Guid));
+                dt.Columns.Add(BenutzereinstellungenWeb.ID, typeof(string));
+                dt.Columns.Add(BenutzereinstellungenWeb.FK_PC, typeof(Guid));
+                dt.Columns.Add(BenutzereinstellungenWeb.FK_User, typeof(Guid));
+                dt.Columns.Add(BenutzereinstellungenWeb.DATA, typeof(string));
+                return dt;
+            }
+            public override DataTable GetDaten(params string[] param) { return param[0] == Guid.Empty.ToString() ? Defaults : Table(); }
+            public override void Update(DataRow[] daten) { Written.AddRange(daten); }
+        }
+
+        class Layouts : BenutzereinstellungenWeb
+        {
+            public readonly LayoutDao Dao = new LayoutDao();
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return Dao; }
+        }
+
+        static readonly Guid PageZuContext = Guid.NewGuid();
+
         static Kunde Login(Guid pkUser)
         {
             ApplicationSettings.IsDesignMode = false;
@@ -108,6 +136,20 @@ namespace Tests.BusinessLayerBaseTests
             var merged = kunde.Fill(dao, "Kunde", BusinessBaseObject.SearchMethod.Like);
             Assert.Same(first, merged);
             Assert.Equal(new[] { "Sel", "SelSuche" }, merged.Rows.Cast<DataRow>().Select(r => (string)r["How"]).ToArray());
+        }
+
+        [Fact]
+        public void GridLayoutChangedFromTheDefaultIsSavedAsTheUsersOwnRow()
+        {
+            Login(Guid.NewGuid());
+            var layouts = new Layouts();
+            Assert.Equal("<ND default=\"1\"/>", layouts["grid", PageZuContext]);
+
+            layouts["grid", PageZuContext] = "<ND mine=\"1\"/>";
+            layouts.Save("grid", PageZuContext);
+
+            Assert.Equal("<ND mine=\"1\"/>", (string)Assert.Single(layouts.Dao.Written)[BenutzereinstellungenWeb.DATA]);
+            Assert.Equal("<ND default=\"1\"/>", layouts.Dao.Defaults.Rows[0][BenutzereinstellungenWeb.DATA]);
         }
 
         [Fact]
