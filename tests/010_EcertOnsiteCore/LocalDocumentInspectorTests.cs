@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using Ecert.Onsite.Core.Data.Classes;
+using Ecert.Onsite.DocumentBase;
 using Xunit;
 
 namespace Tests.EcertOnsiteCore
@@ -15,6 +18,30 @@ namespace Tests.EcertOnsiteCore
             var document = new Ecert.Onsite.DocumentBase.Document { Id = Guid.NewGuid(), Name = "Auswertung.xlsx", LocalPath = folder };
 
             Assert.Equal(folder + "\\~_" + document.Id + ".xlsx", new LocalDocumentInspector().ConvertDocumentToFileName(document));
+        }
+
+        [Fact]
+        public void ACancelledDownloadLeavesTheDocumentNotLocallyPresent()
+        {
+            // The order's document row, bound to the queued download of its file.
+            var table = new DataTable("Dt_Document");
+            table.Columns.Add("PK_Document", typeof(Guid));
+            table.Columns.Add("Filename", typeof(string));
+            table.Columns.Add("PhysicalCoordinationStatus", typeof(string));
+            table.Columns.Add("PhysicalCoordinationStatusTranslated", typeof(string));
+            table.Columns.Add("PhysicalAvailable", typeof(bool));
+            var id = Guid.NewGuid();
+            var row = table.Rows.Add(id, "Betriebsbeschreibung.txt", "", "", false);
+            var order = new OrderItem(Guid.NewGuid());
+            var download = new Ecert.Onsite.DocumentBase.Document { Id = id, Name = "Betriebsbeschreibung.txt" };
+            order.Documents.Add(download);
+            var document = new Ecert.Onsite.Core.Data.Classes.Document(row) { OrderItem_ = order };
+            new DocumentCoordinator().CoordinateDocuments(new List<Ecert.Onsite.Core.Data.Classes.Document> { document }, new List<DocumentGruppe>(), order);
+
+            download.Status = Status.Downloading;
+            download.Status = Status.Canceled;
+
+            Assert.Equal("False;NotLocalExist", document.PhysicalAvailable + ";" + document.PhysicalCoordinationStatus_);
         }
     }
 }

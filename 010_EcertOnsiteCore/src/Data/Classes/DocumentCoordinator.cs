@@ -68,9 +68,9 @@ namespace Ecert.Onsite.Core.Data.Classes
                     // of the same document stacks handlers.
                     document.Document_.documentEvent.StatusChanged += (object obj, StatusEventArgs e) =>
                     {
-                        // Both completion and cancellation mark the file as locally present;
-                        // cancellation is not distinguished.
-                        if (e.Status_ == Status.Complete || e.Status_ == Status.Canceled)
+                        // Only completion marks the file as locally present; a cancelled
+                        // download keeps the state the document's own handler gives it.
+                        if (e.Status_ == Status.Complete)
                         {
                             document.PhysicalAvailable = true;
                             document.PhysicalCoordinationStatus_ = PhysicalCoordinationStatus.LocalExist;
@@ -95,7 +95,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                     {
                         document.Document_.documentEvent.StatusChanged += (object obj, StatusEventArgs e) =>
                         {
-                            if (e.Status_ == Status.Complete || e.Status_ == Status.Canceled)
+                            if (e.Status_ == Status.Complete)
                             {
                                 document.PhysicalAvailable = true;
                                 document.PhysicalCoordinationStatus_ = PhysicalCoordinationStatus.LocalExist;
