@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using Ecert.Onsite.Core.Data.Classes;
 using Ecert.Onsite.DocumentBase;
 using Xunit;
@@ -18,6 +19,28 @@ namespace Tests.EcertOnsiteCore
             var document = new Ecert.Onsite.DocumentBase.Document { Id = Guid.NewGuid(), Name = "Auswertung.xlsx", LocalPath = folder };
 
             Assert.Equal(folder + "\\~_" + document.Id + ".xlsx", new LocalDocumentInspector().ConvertDocumentToFileName(document));
+        }
+
+        [Fact]
+        public void TheChangeDateOfALocalDocumentIsTheTimeItsFileWasLastWritten()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "LocalDocumentInspectorTests_" + Guid.NewGuid());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var inspector = new LocalDocumentInspector();
+                string id = Guid.NewGuid().ToString();
+                string file = inspector.ConvertDocumentValuesToFileName(folder, "Betriebsbeschreibung.txt", id);
+                File.WriteAllText(file, "Hof Beispiel");
+                var written = new DateTime(2024, 3, 5, 10, 30, 0);
+                File.SetLastWriteTime(file, written);
+
+                Assert.Equal(written, inspector.GetDocumentChangeDate(folder, "Betriebsbeschreibung.txt", id));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]

@@ -127,6 +127,7 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 		string extention;
 		bool exists;
 		DateTime creationTime;
+		DateTime lastWriteTime;
 		bool readOnly;
 		SafeFileHandle fileHandle;
 		#endregion
@@ -182,6 +183,7 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 				DateTime largeint3 = DateTime.FromFileTimeUtc(((long)ftWrite.dwHighDateTime << 32) + (uint)ftWrite.dwLowDateTime);
 
 				creationTime = largeint;
+				lastWriteTime = largeint3;
 
 				if (!fileHandle.IsClosed)
 				{
@@ -382,6 +384,14 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 		public DateTime CreationTime
 		{
 			get { return creationTime.ToLocalTime(); }
+		}
+
+		/// <summary>
+		/// The last write time read at construction, as local time.
+		/// </summary>
+		public DateTime LastWriteTime
+		{
+			get { return lastWriteTime.ToLocalTime(); }
 		}
 
 		/// <summary>

@@ -100,6 +100,11 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
 			get { fileInfo.Refresh(); return fileInfo.CreationTime; }
 		}
 
+		public DateTime LastWriteTime
+		{
+			get { fileInfo.Refresh(); return fileInfo.LastWriteTime; }
+		}
+
 		public string Extension
 		{
 			get { return fileInfo.Extension; }

@@ -54,6 +54,11 @@ namespace ValnoVio.DocumentManagerBase.ExtendedFile
         /// </summary>
         DateTime CreationTime { get; }
 
+        /// <summary>
+        /// Time at which the file was last written.
+        /// </summary>
+        DateTime LastWriteTime { get; }
+
         string Extension { get; }
 
         string FullName { get; }

@@ -1072,7 +1072,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                 IFileInfo fileInfo = FileInfoFactory.Create(ConvertDocumentToFileName(document));
                 if (fileInfo.Exists())
                 {
-                    result = DateTime.Now;
+                    result = fileInfo.LastWriteTime;
                 }
             }
             catch
@@ -1089,7 +1089,7 @@ namespace Ecert.Onsite.Core.Data.Classes
                 IFileInfo fileInfo = FileInfoFactory.Create(ConvertDocumentValuesToFileName(localPath, name, id));
                 if (fileInfo.Exists())
                 {
-                    result = DateTime.Now;
+                    result = fileInfo.LastWriteTime;
                 }
             }
             catch
