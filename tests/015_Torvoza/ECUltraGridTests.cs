@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 using Ecert.Onsite.UI.Controls;
@@ -25,6 +26,22 @@ namespace Tests.OnsiteUI
                 grid.SetKeyColumns("PK_KonzertSammelauftrag");
                 var columns = grid.DisplayLayout.Bands[0].Columns;
                 Assert.Equal("True;False", columns["PK_KonZertSammelauftrag"].Hidden + ";" + columns["Name"].Hidden);
+            }
+        }
+
+        [Fact]
+        public void ADatePickerWithoutCheckBoxTellsItsBindingOfANewDate()
+        {
+            // A binding learns of a new ValueOrNull through the picker's PropertyChanged notice.
+            using (var form = new Form())
+            {
+                var picker = new NullableDateTimePicker { Value = new DateTime(2026, 1, 5) };
+                form.Controls.Add(picker);
+                form.Show();
+                var notices = new List<string>();
+                picker.PropertyChanged += (sender, e) => notices.Add(e.PropertyName);
+                picker.Value = new DateTime(2026, 2, 10);
+                Assert.Equal("ValueOrNull", string.Join(";", notices));
             }
         }
     }

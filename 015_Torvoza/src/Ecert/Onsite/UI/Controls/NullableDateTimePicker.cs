@@ -22,15 +22,12 @@ namespace Ecert.Onsite.UI.Controls
 
         void NullableDateTimePicker_ValueChanged(object sender, EventArgs e)
         {
-            // Binding is only told about ValueOrNull when the check box is shown, because only
-            // then can the value become null.
-            if (ShowCheckBox)
+            // Binding is told about ValueOrNull on every change, with or without the check box,
+            // as a new date changes it too.
+            PropertyChangedEventHandler handler = PropertyChanged;
+            if (handler != null)
             {
-                PropertyChangedEventHandler handler = PropertyChanged;
-                if (handler != null)
-                {
-                    handler(this, new PropertyChangedEventArgs("ValueOrNull"));
-                }
+                handler(this, new PropertyChangedEventArgs("ValueOrNull"));
             }
         }
 
