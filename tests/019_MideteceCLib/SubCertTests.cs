@@ -288,5 +288,44 @@ namespace Tests.ECLibSub
             selection.Daten.Tables["FisheryZertifizierungDruck"].Rows[0].Delete();
             Assert.False(selection.CheckCertificatesAreAssigned());
         }
+
+        /// <summary>Answers a load with an animal tree of one root and one child entry; saves accept the rows.</summary>
+        class AnimalTreeDao : NoSave
+        {
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable(Midetec.eCLib.CertMonitor.CertMonitorZuTierstamm._CertMonitorZuTierstamm);
+                dt.Columns.Add("PK_CertMonitorZuTierstamm", typeof(Guid)); dt.Columns.Add("FK_CertMonitorZuTierstammVorgaenger", typeof(Guid));
+                dt.Columns.Add("Ebene", typeof(int)); dt.Columns.Add("Monitoring", typeof(bool));
+                Guid root = Guid.NewGuid();
+                dt.Rows.Add(root, null, 0, false);
+                dt.Rows.Add(Guid.NewGuid(), root, 1, false);
+                dt.AcceptChanges();
+                return dt;
+            }
+        }
+
+        class AnimalFilter : Midetec.eCLib.CertMonitor.CertMonitorZuTierstamm
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new AnimalTreeDao(); }
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new AnimalTreeDao(); }
+        }
+
+        [Fact]
+        public void Saving_the_animal_filter_writes_the_changed_entries_below_the_root()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            Midetec.eCLib.MetadatenBroker.CheckMetadaten(typeof(AnimalFilter).FullName);
+            var filter = new AnimalFilter();
+            filter.DsDaten.Tables.Add(filter.FilterTableName);
+            filter.GetDaten(Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid());
+            DataTable children = filter.DsDaten.Tables[Midetec.eCLib.CertMonitor.CertMonitorZuTierstamm._CertMonitorZuTierstamm + "1"];
+
+            children.Rows[0]["Monitoring"] = true;
+            filter.Update();
+
+            Assert.Null(children.GetChanges());
+        }
     }
 }

@@ -55,9 +55,14 @@ namespace Midetec.eCLib.CertMonitor
             {
                 BeginnTran();
                 updateFilter(true);
-                // Only the top table is saved here; the child level tables from
-                // GetEbenenChildTable are not written in this method.
+                // The top table is saved before the child level tables, so parents reach the
+                // database before the rows that point to them.
                 doCertMonitorZuTierstamm.Update(DtCertMonitorZuTierstamm);
+
+                foreach (DataTable dtChild in GetEbenenChildTable(DtCertMonitorZuTierstamm, 1))
+                {
+                    doCertMonitorZuTierstamm.Update(dtChild);
+                }
 
                 CommitTran();
             }
