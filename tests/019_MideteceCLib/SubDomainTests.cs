@@ -525,5 +525,45 @@ namespace Tests.ECLibSub
 
             Assert.Throws<SerializationException>(() => AutoFillNamedSet.Load(Stored(new System.Collections.ArrayList { "Rechte" })));
         }
+
+        /// <summary>Gives the release row on the first load; later loads go to the database, which is not reachable here.</summary>
+        class Release : ReleaseMode
+        {
+            int loads;
+            public Release() : base("Test") { }
+            protected override IDataAccessObject getDataAccessObject(string name)
+            {
+                return loads++ == 0 ? new ReleaseRowDao() : base.getDataAccessObject(name);
+            }
+        }
+
+        class ReleaseRowDao : DataAccessBaseObject
+        {
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable("ReleaseMode");
+                dt.Columns.Add("ReleaseMode", typeof(bool)); dt.Columns.Add("ReleasePlanDate", typeof(DateTime));
+                dt.Columns.Add("WarningTimeMinutes", typeof(int)); dt.Columns.Add("RemindInMinutes", typeof(int));
+                dt.Rows.Add(true, new DateTime(2030, 1, 1), 10, 2);
+                return dt;
+            }
+        }
+
+        [Fact]
+        public void Release_mode_keeps_its_values_when_a_refresh_cannot_reach_the_database()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            DBConnectionInfo.SetConnection(DBConnectionInfo.DefaultDBConnection); // 127.0.0.1 in App.config
+            LookupsLoaded<Release>();
+            var release = new Release();
+            release.Refresh();
+
+            release.Refresh();
+
+            Assert.True(release.IsReleaseMode);
+            Assert.Equal(new DateTime(2030, 1, 1), release.ReleasePlanDate);
+            Assert.Equal(2, release.RemindInMinutes);
+        }
     }
 }

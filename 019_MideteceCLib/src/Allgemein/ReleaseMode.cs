@@ -188,15 +188,16 @@ namespace Midetec.eCLib.Allgemein
             m_isRefreshing = true;
             try
             {
-                // Defaults are reset first, so NULL columns in the row fall back to a 5 minute
-                // reminder and a 30 minute warning window.
-                IsReleaseMode = false;
-                ReleasePlanDate = null;
-                RemindInMinutes = 5;
-                WarningTimeMinutes = 30;
-
                 using (DataTable releaseModeData = GetReleaseModeData(m_appIdentity))
                 {
+                    // Defaults are reset once the data is read, so NULL columns in the row fall
+                    // back to a 5 minute reminder and a 30 minute warning window, and a failed
+                    // load keeps the previous values.
+                    IsReleaseMode = false;
+                    ReleasePlanDate = null;
+                    RemindInMinutes = 5;
+                    WarningTimeMinutes = 30;
+
                     // GetReleaseModeData throws when there are no rows, so Rows[0] always exists
                     // here.
                     DataRow row = releaseModeData.Rows[0];
