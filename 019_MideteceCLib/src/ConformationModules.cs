@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 using IDataAccessLayerBase;
 
@@ -62,15 +63,15 @@ namespace Midetec.eCLib
                 // cleared once both loads have returned.
                 System.Data.DataSet ds = new System.Data.DataSet();
 
-                // The modules and journal tables are both loaded with the same parameter array.
+                // The modules and journal tables are both loaded from the caller's parameter array.
                 IDataAccessObject DaoConformationModules = getDataAccessObject("ConformationModulesLogging");
                 IDataAccessObject DaoConformationJournal = getDataAccessObject("ConformationJournalLogging");
 
                 //DataAccessObject füllt DataTables (Schema aus Metadaten)
                 ds.Tables.Add(DaoConformationModules.GetDaten(param));
-                // The journal table is added after the modules table. Both share the parameters,
-                // so the data access layer must accept the same parameter layout for each.
-                ds.Tables.Add(DaoConformationJournal.GetDaten(param));
+                // The journal table is added after the modules table. Its query expects the web
+                // project first, which is always "0" here, as in ConformationModulesLogging.
+                ds.Tables.Add(DaoConformationJournal.GetDaten(new string[] { "0" }.Concat(param).ToArray()));
 
 
                 //WICHTIG! Tabelle vorm Mergen leeren        

@@ -685,5 +685,37 @@ namespace Tests.ECLibTop
             Assert.Equal(ScanStatus.SchonVorhanden, scanner.GetDatenKzaZuStandortByPK(scanner.Order.ToString()));
             Assert.Single(scanner.DsDaten.Tables["KzaZuStandortSuche"].Rows);
         }
+
+        /// <summary>Keeps the values each load was given, by the name of its data access object.</summary>
+        class ParamsDao : DataAccessBaseObject
+        {
+            readonly string name;
+            readonly Dictionary<string, string[]> sent;
+            public ParamsDao(string name, Dictionary<string, string[]> sent) { this.name = name; this.sent = sent; }
+            public override DataTable GetDaten(params string[] param)
+            {
+                sent[name] = param;
+                return new DataTable(name);
+            }
+        }
+
+        class Modules : ConformationModules
+        {
+            public readonly Dictionary<string, string[]> Sent = new Dictionary<string, string[]>();
+            protected override IDataAccessObject getDataAccessObject(string name) { return new ParamsDao(name, Sent); }
+        }
+
+        [Fact]
+        public void Conformation_journal_of_the_modules_gets_the_web_project_in_front_of_the_callers_values()
+        {
+            Login(typeof(Modules));
+            var modules = new Modules();
+            string kunde = Guid.NewGuid().ToString();
+
+            modules.GetDaten(new[] { kunde });
+
+            Assert.Equal(new[] { kunde }, modules.Sent["ConformationModulesLogging"]);
+            Assert.Equal(new[] { "0", kunde }, modules.Sent["ConformationJournalLogging"]);
+        }
     }
 }
