@@ -257,7 +257,7 @@ namespace Midetec.eCLib
                     {
                         if (iEinzelSperrMonat > 0)
                         {
-                            int jahr = iLetztesJahr;
+                            int jahr = DateTime.Now.Year;
                             // A reopened month that is not before the current month must belong to
                             // an earlier year, e.g. month 11 seen in March refers to November of
                             // the previous year.
