@@ -565,5 +565,35 @@ namespace Tests.ECLibSub
             Assert.Equal(new DateTime(2030, 1, 1), release.ReleasePlanDate);
             Assert.Equal(2, release.RemindInMinutes);
         }
+
+        /// <summary>Keeps the name of each table in the order the tables are saved.</summary>
+        class SaveOrderDao : DataAccessBaseObject
+        {
+            readonly System.Collections.Generic.List<string> saved;
+            public SaveOrderDao(System.Collections.Generic.List<string> saved) { this.saved = saved; }
+            public override void Update(DataTable daten) { saved.Add(daten?.TableName); }
+        }
+
+        class Dwh : Midetec.eCLib.Dwh.DwhAdmin
+        {
+            public readonly System.Collections.Generic.List<string> Saved = new System.Collections.Generic.List<string>();
+            protected override IDataAccessObject getDataAccessObject(string name, bool tran) { return new SaveOrderDao(Saved); }
+        }
+
+        [Fact]
+        public void A_module_package_link_is_saved_after_its_module_and_its_package()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            LookupsLoaded<Dwh>();
+            var dwh = new Dwh();
+            foreach (string table in new[] { "DwhModule", "DwhPackage", "DwhModulePackage" })
+                dwh.DsDaten.Tables.Add(table);
+
+            dwh.Update();
+
+            int link = dwh.Saved.IndexOf("DwhModulePackage");
+            Assert.True(link > dwh.Saved.IndexOf("DwhModule") && link > dwh.Saved.IndexOf("DwhPackage"), string.Join(", ", dwh.Saved));
+        }
     }
 }

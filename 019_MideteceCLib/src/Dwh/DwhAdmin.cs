@@ -769,9 +769,9 @@ namespace Midetec.eCLib.Dwh
 			try
 			{
 				BeginnTran();
-				daoModulePack.Update(DT_DwhModulePackage);
 				daoModule.Update(DT_DwhModule);
 				daoPack.Update(DT_DwhPackage);
+				daoModulePack.Update(DT_DwhModulePackage);
 				daoTable.Update(DT_DwhTable);
 				daoAss.Update(DT_DwhAssertion);
 				daoRef.Update(DT_DwhTableRef);
