@@ -112,6 +112,9 @@ namespace Midetec.eCLib
             ProzedurParameterCollection parameters = new ProzedurParameterCollection();
             parameters.Add("@PK_FileDatenImportDaten", PK_FileDatenImportDaten);
             parameters.Add("@FK_DatenImport", FK_DatenImport);
+            parameters.Add("@Import", Import);
+            parameters.Add("@StammdatenUberschreiben", StammdatenUberschreiben);
+            parameters.Add("@PersonVorhanden", PersonVorhanden);
             parameters.Add("@FK_User", new Guid(User));
 
             ExecuteProcedurNonQuery(procedure, parameters);
