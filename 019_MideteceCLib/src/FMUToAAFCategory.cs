@@ -1,5 +1,6 @@
 #region NameSpaces
 using System;
+using System.Collections.Generic;
 using System.Data;
 using ValnoVio.eCInterfaces;
 #endregion
@@ -13,7 +14,8 @@ namespace Midetec.eCLib
 	public class FMUToAAFCategory : eCDataLib, IDataLib
     {
         #region Felder
-
+        // Units whose cached rows were loaded for a history date.
+        private List<string> histUnits = new List<string>();
         #endregion
 
         #region Properties
@@ -87,12 +89,19 @@ namespace Midetec.eCLib
                     rows = DsDaten.Tables["FMUToAAFCategory"].Select("FK_ForestManagementUnit = '" + param[0] + "'");
                 }
 
-                // Loads from the database only if no rows for this unit are cached yet; a cached
-                // unit is never reloaded, even with a history date.
-                if (rows == null || rows.Length == 0)
+                // Loads from the database unless current rows of this unit are cached; a history
+                // date, or a load without one after a history load, replaces the unit's cached
+                // rows, whose pending changes are saved first.
+                if (rows == null || rows.Length == 0 || param.Length > 1 || histUnits.Contains(param[0]))
                 {
+                    if (rows != null && rows.Length > 0) UpdateRows(rows);
                     ds.Tables.Add(dao.GetDaten(param));
+                    if (rows != null)
+                        foreach (DataRow dr in rows)
+                            DsDaten.Tables["FMUToAAFCategory"].Rows.Remove(dr);
                     DsDaten.Merge(ds);
+                    histUnits.Remove(param[0]);
+                    if (param.Length > 1) histUnits.Add(param[0]);
                 }
                 // The default view is narrowed to this unit while rows of other units stay in the
                 // table.

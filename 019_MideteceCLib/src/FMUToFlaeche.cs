@@ -1,5 +1,6 @@
 #region NameSpaces
 using System;
+using System.Collections.Generic;
 using System.Data;
 using ValnoVio.eCInterfaces;
 #endregion
@@ -12,7 +13,8 @@ namespace Midetec.eCLib
 	public class FMUToFlaeche : eCDataLib, IDataLib
     {
         #region Felder
-
+        // Units whose cached rows were loaded for a history date.
+        private List<string> histUnits = new List<string>();
         #endregion
 
         #region Properties
@@ -86,11 +88,11 @@ namespace Midetec.eCLib
                 if (rows != null)
                 {
                     // With only a unit key, rows that are already cached are kept as they are and
-                    // nothing is loaded.
-                    if (rows.Length > 0 && param.Length == 1) return;
-                    // With a history date, pending changes to the cached rows are saved first,
-                    // then the rows are replaced by a fresh load.
-                    if (rows.Length > 0 && param.Length > 1) UpdateRows(rows);
+                    // nothing is loaded, unless they came from a history load.
+                    if (rows.Length > 0 && param.Length == 1 && !histUnits.Contains(param[0])) return;
+                    // Otherwise pending changes to the cached rows are saved first, then the rows
+                    // are replaced by a fresh load.
+                    if (rows.Length > 0) UpdateRows(rows);
                 }
 
                 ds.Tables.Add(dao.GetDaten(param));
@@ -121,6 +123,8 @@ namespace Midetec.eCLib
                     dt.Columns["Anmerkung"].AllowDBNull = true;
                 }
                 DsDaten.Merge(ds);
+                histUnits.Remove(param[0]);
+                if (param.Length > 1) histUnits.Add(param[0]);
                 DsDaten.Merge(DsMetaDaten);
             }
             catch(Exception ex)

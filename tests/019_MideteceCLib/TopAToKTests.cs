@@ -717,5 +717,60 @@ namespace Tests.ECLibTop
             Assert.Equal(new[] { kunde }, modules.Sent["ConformationModulesLogging"]);
             Assert.Equal(new[] { "0", kunde }, modules.Sent["ConformationJournalLogging"]);
         }
+
+        /// <summary>Answers with the unit's one row, "heute" now and "damals" for a history date.</summary>
+        class UnitDao : DataAccessBaseObject
+        {
+            static readonly Guid Pk = Guid.NewGuid();
+            readonly string table;
+            public UnitDao(string table) { this.table = table; }
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable(table);
+                dt.Columns.Add("PK", typeof(Guid));
+                foreach (string c in new[] { "FK_ForestManagementUnit", "Stand", "Del", "RowStateID", "GesamtFlaeche", "Flaeche1", "Flaeche2", "Flaeche3", "FK_Sorte", "SortenName", "CodeSorte", "Anmerkung" })
+                    dt.Columns.Add(c, typeof(string));
+                dt.Columns.Add("TimeStamp", typeof(DateTime));
+                dt.PrimaryKey = new[] { dt.Columns[0] };
+                dt.Rows.Add(Pk, param[0], param.Length > 1 ? "damals" : "heute");
+                return dt;
+            }
+            public override void Update(DataRow[] daten) { }
+        }
+
+        class Categories : FMUToAAFCategory
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new UnitDao("FMUToAAFCategory"); }
+            protected override IDataAccessObject getDataAccessObject(string name, bool tran) { return new UnitDao("FMUToAAFCategory"); }
+        }
+
+        class Areas : FMUToFlaeche
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new UnitDao("FMUToFlaeche"); }
+            protected override IDataAccessObject getDataAccessObject(string name, bool tran) { return new UnitDao("FMUToFlaeche"); }
+        }
+
+        [Fact]
+        public void A_unit_shown_for_a_history_date_and_then_again_now_shows_the_rows_of_each_time()
+        {
+            Login(typeof(Categories), typeof(Areas));
+            var categories = new Categories();
+            var areas = new Areas();
+            string unit = Guid.NewGuid().ToString();
+            Func<string> category = () => (string)categories.DsDaten.Tables["FMUToAAFCategory"].DefaultView[0]["Stand"];
+            Func<string> area = () => (string)areas.DsDaten.Tables["FMUToFlaeche"].Rows[0]["Stand"];
+
+            categories.GetDaten(unit);
+            areas.GetDaten(unit);
+            Assert.Equal("heute", category());
+            categories.GetDaten(unit, new DateTime(2020, 1, 1));
+            areas.GetDaten(unit, new DateTime(2020, 1, 1));
+            Assert.Equal("damals", category());
+            Assert.Equal("damals", area());
+            categories.GetDaten(unit);
+            areas.GetDaten(unit);
+            Assert.Equal("heute", category());
+            Assert.Equal("heute", area());
+        }
     }
 }
