@@ -138,7 +138,7 @@ namespace Midetec.eCLib  {
             List<ExportParameterBase> parameterListe = new List<ExportParameterBase>();
 
             // Export settings are loaded only when the row is not already in the cached table.
-            drStandardExport = this.ExportExportDaten.Rows.Find(fk_ExportUser);
+            drStandardExport = this.ExportExportDaten?.Rows.Find(fk_ExportUser);
             if (drStandardExport == null) {
                 GetDataZuExport(fk_ExportUser.ToString());
                 drStandardExport = this.ExportExportDaten.Rows.Find(fk_ExportUser);

@@ -772,5 +772,13 @@ namespace Tests.ECLibTop
             Assert.Equal("heute", category());
             Assert.Equal("heute", area());
         }
+
+        [Fact]
+        public void Preparing_an_export_not_yet_loaded_loads_its_settings()
+        {
+            var export = Bo<Export>();
+            string[] calls = Calls(() => export.prepareExport(Guid.NewGuid(), Guid.NewGuid(), new System.IO.FileInfo("export.xml")));
+            Assert.StartsWith("exec eCert_ExportExportParameter@Sel", calls[0]);
+        }
     }
 }
