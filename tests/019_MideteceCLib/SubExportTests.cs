@@ -133,5 +133,33 @@ namespace Tests.ECLibSub
             Assert.Throws<InvalidOperationException>(() => new FinanceCsvImport().Load(path));
             Assert.Throws<InvalidOperationException>(() => new FinanceExcelImport().Load(path));
         }
+
+        /// <summary>A cancelled export into a stream deletes no file, whether a file name is set or not.</summary>
+        [Fact]
+        public void Cancelled_xml_stream_export_leaves_the_files_on_disk_alone()
+        {
+            string other = TempFile("txt");
+            File.WriteAllText(other, "fremd");
+            foreach (bool standAlone in new[] { false, true })
+                foreach (string file in new[] { null, other })
+                {
+                    var dt = new DataTable("Betrieb");
+                    dt.Columns.Add("PK_PersonJob", typeof(string));
+                    dt.Rows.Add("p1");
+                    var exp = new ExportXmlBase();
+                    Exception error = null;
+                    exp.ExportError += (e, aborted) => error = e;
+                    exp.ExportStep += (max, act, toDo) => exp.ExportAbort();
+                    var props = new ExportPropertiesBase { StandAlone = standAlone, FK_Personen = new[] { "p1" } };
+                    if (file != null) props.FullFileName = file;
+                    exp.Properties = props;
+                    exp.ExportData = new DataSet(); exp.ExportData.Tables.Add(dt);
+
+                    exp.ExportStart(new MemoryStream());
+
+                    Assert.Null(error);
+                }
+            Assert.True(File.Exists(other));
+        }
     }
 }

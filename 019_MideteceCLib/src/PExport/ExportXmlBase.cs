@@ -161,13 +161,6 @@ namespace Midetec.eCLib.PExport {
             // Closing the writer flushes it and closes the file or stream it wraps.
             Writer.Close();
             Writer = null;
-
-            // When the run was cancelled the partly written file is deleted; with a stream,
-            // FullFileName still decides which file is removed.
-            if (Abort) {
-                if (File.Exists(properties.FullFileName))
-                    File.Delete(properties.FullFileName);
-            }
         }
 
         protected void WriteOutput() {
@@ -175,6 +168,13 @@ namespace Midetec.eCLib.PExport {
             XmlTextWriter Writer = null;
             Writer = new XmlTextWriter(properties.FullFileName, Options.Encoding);
             WriteOutput(Writer);
+
+            // When the run was cancelled the partly written file is deleted; a stream export
+            // deletes no file.
+            if (Abort) {
+                if (File.Exists(properties.FullFileName))
+                    File.Delete(properties.FullFileName);
+            }
         }
 
         #endregion Ausgabe (zu FK/Export-Parent), Default
@@ -256,11 +256,6 @@ namespace Midetec.eCLib.PExport {
 
             Writer.Close();
             Writer = null;
-
-            if (Abort) {
-                if (File.Exists(properties.FullFileName))
-                    File.Delete(properties.FullFileName);
-            }
         }
 
         protected void WriteOutputStandAlone() {
@@ -268,6 +263,11 @@ namespace Midetec.eCLib.PExport {
             XmlTextWriter Writer = null;
             Writer = new XmlTextWriter(properties.FullFileName, Options.Encoding);
             WriteOutputStandAlone(Writer);
+
+            if (Abort) {
+                if (File.Exists(properties.FullFileName))
+                    File.Delete(properties.FullFileName);
+            }
         }
 
         #endregion Ausgabe StandAlone
