@@ -134,6 +134,25 @@ namespace Tests.ECLibSub
             Assert.Throws<InvalidOperationException>(() => new FinanceExcelImport().Load(path));
         }
 
+        [Fact]
+        public void Csv_export_quotes_a_text_holding_the_separator_or_a_quote()
+        {
+            string path = TempFile("csv");
+            var dt = new DataTable("T");
+            dt.Columns.Add("Name", typeof(string));
+            dt.Columns.Add("Menge", typeof(int));
+            dt.Rows.Add("Müller; Hans", 3);
+            dt.Rows.Add("Rohr 5\"", 4);
+            var exp = new ExportCSVBase();
+            exp.Properties = new ExportPropertiesBase { FullFileName = path };
+            exp.ExportData = new DataSet(); exp.ExportData.Tables.Add(dt);
+            exp.FlatExportTable = dt;
+
+            exp.ExportStart();
+
+            Assert.Equal(new[] { "Name;Menge", "\"Müller; Hans\";3", "\"Rohr 5\"\"\";4" }, File.ReadAllLines(path));
+        }
+
         /// <summary>A cancelled export into a stream deletes no file, whether a file name is set or not.</summary>
         [Fact]
         public void Cancelled_xml_stream_export_leaves_the_files_on_disk_alone()

@@ -544,7 +544,18 @@ namespace Midetec.eCLib.PExport
                         if ((dr)[dc] == System.DBNull.Value)
                             line.Append(Options.Seperator);
                         else if (dc.DataType == typeof(string))
-                            line.Append(Options.TextMarker + (dr)[dc] + Options.TextMarker + Options.Seperator);
+                        {
+                            // Without a marker, a text holding the separator, a quote or a line
+                            // break is enclosed in quotes; the marker inside a text is doubled, so
+                            // the text stays one field.
+                            string text = (dr)[dc].ToString();
+                            string marker = Options.TextMarker;
+                            if (string.IsNullOrEmpty(marker) && (text.Contains(Options.Seperator) || text.IndexOfAny(new[] { '"', '\r', '\n' }) >= 0))
+                                marker = "\"";
+                            if (!string.IsNullOrEmpty(marker))
+                                text = text.Replace(marker, marker + marker);
+                            line.Append(marker + text + marker + Options.Seperator);
+                        }
                         else
                             line.Append((dr)[dc] + Options.Seperator);
                     }
@@ -571,7 +582,8 @@ namespace Midetec.eCLib.PExport
 			Options.WriteOrgColumnNames = false;
 			Options.WritePK = false;
 			Options.ColumnPadding = false;
-            // An empty marker means strings are written without quoting.
+            // An empty marker means strings are quoted only where they hold the separator, a quote
+            // or a line break.
             Options.TextMarker = string.Empty;
 		}
 		#endregion
