@@ -269,11 +269,12 @@ namespace Midetec.eCLib
             // UPDATE and not an INSERT.
             dtFor.Rows[0].AcceptChanges();
             dtFor.Rows[0].SetModified();
-            var changed = false;
+            // The texts of a template that is stored already are always written, so texts the
+            // user cleared replace the stored ones; a new template writes only non-empty texts.
+            var changed = row.RowState != DataRowState.Added;
             foreach (var field in languageFields)
             {
-                // The fresh row starts empty, so any non-empty field counts as changed; a call
-                // with all five texts empty writes nothing.
+                // The fresh row starts empty, so any non-empty field is copied into it.
                 if (dtFor.Rows[0][field].ToString() != row[field].ToString())
                 {
                     dtFor.Rows[0][field] = row[field];

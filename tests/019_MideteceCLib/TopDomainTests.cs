@@ -1002,5 +1002,28 @@ namespace Tests.ECLibTop
             Assert.Equal("---", lookup.Rows[0]["Bezeichnung"]);
             Assert.Equal("Alle", lookup.Rows[1]["Bezeichnung"]);
         }
+
+        class DeadlineTemplate : SanktionUndFristenManagementTemplate
+        {
+            public readonly TemplateDao Dao = new TemplateDao();
+            protected override IDataAccessObject getDataAccessObject(string name) { return Dao; }
+        }
+
+        [Fact]
+        public void Deadline_template_texts_all_cleared_are_saved_empty()
+        {
+            Login(typeof(DeadlineTemplate));
+            var template = new DeadlineTemplate();
+            var dt = Table("FristenManagementTemplate", "PK_FristenManagementTemplate:g", "SpracheText", "Anmerkung", "AbweichungText", "MassnahmeText", "MassnahmeBeschreibung", "Erfuellungsmethode");
+            dt.Rows.Add(Guid.NewGuid(), "DE", "a", "b", "c", "d", "e");
+            dt.AcceptChanges();
+            template.DsDaten.Tables.Add(dt);
+            foreach (DataColumn c in dt.Columns)
+                if (c.Ordinal > 1) dt.Rows[0][c] = DBNull.Value;
+
+            template.SaveLanguageTexts();
+
+            Assert.Equal(DBNull.Value, template.Dao.Saved.Rows[0]["Anmerkung"]);
+        }
     }
 }
