@@ -200,9 +200,11 @@ namespace Midetec.eCLib.PExport
                 }
 
                 //wenn nur eine Tabelle per Definition: 
+                // A standalone export has no export jobs to join its tables by, so its first table
+                // is the flat table, as with one table.
                 if (!Abort)
                 {
-                    if (dsExport.Tables.Count == 1)
+                    if (dsExport.Tables.Count == 1 || properties.StandAlone)
                     {
                         Step("Steps berechnen");
                         if (!Abort)
