@@ -595,5 +595,43 @@ namespace Tests.ECLibSub
             int link = dwh.Saved.IndexOf("DwhModulePackage");
             Assert.True(link > dwh.Saved.IndexOf("DwhModule") && link > dwh.Saved.IndexOf("DwhPackage"), string.Join(", ", dwh.Saved));
         }
+
+        /// <summary>Keeps what each save sends and accepts the rows, as the data adapter does.</summary>
+        class CertificateStore : DataAccessBaseObject
+        {
+            public byte[] Stored;
+            public override void Update(DataTable daten)
+            {
+                Stored = (byte[])daten.Rows[0]["FileData"];
+                daten.AcceptChanges();
+            }
+        }
+
+        class Certificates : Midetec.eCLib.Signatur.Signatur
+        {
+            public readonly CertificateStore Dao = new CertificateStore();
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return Dao; }
+        }
+
+        [Fact]
+        public void Certificate_saved_twice_is_stored_encrypted_once()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            MetadatenBroker.CheckMetadaten(string.Empty);   // the object's name while no certificate is loaded
+            var certificates = new Certificates();
+            DataTable dt = certificates.DsDaten.Tables.Add(certificates.X509CertificateData);
+            dt.Columns.Add("FileData", typeof(byte[]));
+            dt.Columns.Add("Certificatefilename");
+            byte[] file = { 1, 2, 3, 4, 5 };
+            dt.Rows.Add(file, "a.pfx");
+
+            certificates.Update();
+            dt.Rows[0]["Certificatefilename"] = "b.pfx";
+            certificates.Update();
+
+            Assert.Equal(file, new ValnoVio.CypherLib.Cypher().Decrypt(certificates.Dao.Stored));
+            Assert.Equal(file, dt.Rows[0]["FileData"]);
+        }
     }
 }

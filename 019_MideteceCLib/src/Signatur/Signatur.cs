@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using IDataAccessLayerBase ;
 using ValnoVio.eCInterfaces;
@@ -47,6 +48,7 @@ namespace Midetec.eCLib.Signatur
         public void Update()
         {           
             IDataAccessLayerBase.IDataAccessObject da = this.getDataAccessObject(X509CertificateData, true);
+            Dictionary<DataRow, byte[]> plainData = new Dictionary<DataRow, byte[]>();
             try
             {
                 BeginnTran();
@@ -62,6 +64,7 @@ namespace Midetec.eCLib.Signatur
                     // Encrypting in place means a failed save leaves ciphertext in the row; reload
                     // before retrying or it is encrypted twice.
                     byte[] bVal = dataRow.Field<byte[]>("FileData");
+                    plainData.Add(dataRow, bVal);
                     byte[] bValEncrypt = cypher.Encrypt(bVal);
                     dataRow["FileData"] = bValEncrypt;  
                 }
@@ -75,7 +78,14 @@ namespace Midetec.eCLib.Signatur
                 RollBackTran();
                 throw;
             }
-        
+
+            // The saved rows get their plaintext back, unchanged as after GetDaten, so a later
+            // save of the same row encrypts it only once.
+            foreach (KeyValuePair<DataRow, byte[]> saved in plainData)
+            {
+                saved.Key["FileData"] = saved.Value;
+                saved.Key.AcceptChanges();
+            }
         }
 
         public void GetDaten(string[] param)
