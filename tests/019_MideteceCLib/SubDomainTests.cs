@@ -633,5 +633,43 @@ namespace Tests.ECLibSub
             Assert.Equal(file, new ValnoVio.CypherLib.Cypher().Decrypt(certificates.Dao.Stored));
             Assert.Equal(file, dt.Rows[0]["FileData"]);
         }
+
+        /// <summary>Answers the article with one row in its unit, its emission tables with none.</summary>
+        class ArticleDao : DataAccessBaseObject
+        {
+            readonly string name;
+            public ArticleDao(string name) { this.name = name; }
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable(name);
+                dt.Columns.Add(name == CO2Article.DATATABLENAME ? "PK_CO2Artikel" : "FK_CO2Article", typeof(Guid));
+                foreach (string c in new[] { "FK_Unit", "RoundDigitsCO2" })
+                    dt.Columns.Add(c, typeof(int));
+                dt.Columns.Add("UnitCO2"); dt.Columns.Add("FactorCO2", typeof(decimal));
+                if (name == CO2Article.DATATABLENAME)
+                    dt.Rows.Add(new Guid(param[0]), 7, 2, "t", 1000m);
+                return dt;
+            }
+        }
+
+        class Article : CO2Article
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new ArticleDao(name); }
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new ArticleDao(name); }
+        }
+
+        [Fact]
+        public void CO2_article_loads_and_gives_new_emission_rows_its_unit()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            LookupsLoaded<Article>();
+            var article = new Article();
+
+            article.GetDaten(new[] { Guid.NewGuid().ToString() });
+
+            DataRow emission = article.DsDaten.Tables[CO2Article.DATATABLENAMECountryEmissions].NewRow();
+            Assert.Equal(new object[] { 7, 2, "t", 1000m }, emission.ItemArray.Skip(1).ToArray());
+        }
     }
 }

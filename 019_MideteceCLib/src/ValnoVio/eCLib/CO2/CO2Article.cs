@@ -162,7 +162,7 @@ namespace ValnoVio.eCLib.CO2
                 DsDaten.Tables[DATATABLENAMECountryEmissions].Columns["FK_CO2Article"].DefaultValue = pk;
                 DsDaten.Tables[DATATABLENAMEOwnerEmissions].Columns["FK_CO2Article"].DefaultValue = pk;
                 DataRow parentRow = DsDaten.Tables[DATATABLENAME].Rows[0];
-                string[] defaultFields = new string[] { "FK", "UnitCO2", "FactorCO2", "RoundDigitsCO2" };
+                string[] defaultFields = new string[] { "FK_Unit", "UnitCO2", "FactorCO2", "RoundDigitsCO2" };
                 for (int i = 0; i < defaultFields.Length; i++)
                 {
                     DsDaten.Tables[DATATABLENAMECountryEmissions].Columns[defaultFields[i]].DefaultValue = parentRow[defaultFields[i]];
