@@ -78,12 +78,13 @@ namespace Midetec.eCLib
 
             //und die Relation kommt auch extra zum DataSet
 
+            // Constraints are off before the relation is added, so translation rows without a
+            // parent row do not stop it.
+            DsDaten.EnforceConstraints = false;
             DataRelation dr = DsDaten.Relations.Add("ST_WertelistenItemsLoc", DT_SpecialistKnowledge.Columns["FK_ST"], DT_SpecialistKnowledgeLoc.Columns["FK_ST"]);
             // A changed FK_ST, as when the database assigns the real key, is carried into the
             // translation rows.
             dr.ChildKeyConstraint.UpdateRule = Rule.Cascade;
-            // Constraints are off so translation rows without a parent row do not stop the merge.
-            DsDaten.EnforceConstraints = false;
         }
 
         public void Update()

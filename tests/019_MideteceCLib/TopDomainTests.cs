@@ -1025,5 +1025,33 @@ namespace Tests.ECLibTop
 
             Assert.Equal(DBNull.Value, template.Dao.Saved.Rows[0]["Anmerkung"]);
         }
+
+        class Knowledge : SpecialistKnowledge
+        {
+            protected override IDataAccessObject getDataAccessObject(string name)
+            {
+                var dt = Table(name, "FK_ST:i", "Kontrollor:b", "Zertifizierer:b");
+                dt.PrimaryKey = new[] { dt.Columns[0] };
+                dt.Rows.Add(1, true, false);
+                if (name == SpecialistKnowledge.STR_WerteListenItemsLoc)
+                {
+                    dt = Table(name, "FK_ST:i", "Sprache", "Bezeichnung");
+                    dt.Rows.Add(1, "de", "Bio");
+                    dt.Rows.Add(2, "de", "Eintrag einer anderen Liste");
+                }
+                return new TableDao(dt);
+            }
+        }
+
+        [Fact]
+        public void Specialist_knowledge_loads_beside_translations_of_other_lists()
+        {
+            Login(typeof(Knowledge));
+            var knowledge = new Knowledge();
+
+            knowledge.GetSpecialistKnowledge();
+
+            Assert.Single(knowledge.DT_SpecialistKnowledge.Rows[0].GetChildRows("ST_WertelistenItemsLoc"));
+        }
     }
 }
