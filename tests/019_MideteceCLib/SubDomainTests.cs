@@ -671,5 +671,15 @@ namespace Tests.ECLibSub
             DataRow emission = article.DsDaten.Tables[CO2Article.DATATABLENAMECountryEmissions].NewRow();
             Assert.Equal(new object[] { 7, 2, "t", 1000m }, emission.ItemArray.Skip(1).ToArray());
         }
+
+        [Fact]
+        public void Mapper_session_ends_its_transaction_by_flush_or_close()
+        {
+            var session = new ValnoVio.eCLib.BasicMapper.Session();
+            session.BeginTransaction();
+            session.Flush();
+            session.BeginTransaction();
+            session.Close();
+        }
     }
 }
