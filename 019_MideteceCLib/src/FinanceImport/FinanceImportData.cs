@@ -162,10 +162,7 @@ namespace Midetec.eCLib.FinanceImport
 
         public void InsertUpdateFinanceImportData(Guid PK_FinanceImport, int FK_Client, bool importPerMandant = false)
         {
-            // The handler is attached only for this call; if the procedure throws, the detach
-            // below is skipped and the handler stays attached.
-            this.InfoMessage += Connection_InfoMessage;
-
+            // The base class forwards the server's info messages to InfoMessage during this call.
             this.ExecuteProcedurNonQuery(
                 "eCert_FinanceImportData@Execute",
                 "",
@@ -178,8 +175,6 @@ namespace Midetec.eCLib.FinanceImport
                 },
                 true
             );
-
-            this.InfoMessage -= Connection_InfoMessage;
         }
 
         /// <summary>
