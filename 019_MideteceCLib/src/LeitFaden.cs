@@ -285,7 +285,7 @@ namespace Midetec.eCLib
             dr["ID_LeitFaden"] = new Guid(id_Leitfaden);
             // The enum value is stored in Version1.
             dr["Version1"] = neueVersion;
-            dr["SSprache"] = Sprache;
+            dr["Sprache"] = Sprache;
             dr["AllowGlobalCorrectiveActions"] = LoadEinstellung("Leitfaden.AllowGlobalCorrectiveActions", false);
             DsDaten.Tables["LeitFaden"].Rows.Add(dr);
             // The guideline must be saved before the language row, which refers to the new key.

@@ -1053,5 +1053,47 @@ namespace Tests.ECLibTop
 
             Assert.Single(knowledge.DT_SpecialistKnowledge.Rows[0].GetChildRows("ST_WertelistenItemsLoc"));
         }
+
+        /// <summary>Answers every load of a guideline with its empty tables and keeps the guideline rows it is asked to save.</summary>
+        class GuideStore : DataAccessBaseObject
+        {
+            readonly string name;
+            readonly List<DataRow> saved;
+            public GuideStore(string name, List<DataRow> saved) { this.name = name; this.saved = saved; }
+            public override DataTable GetDaten(params string[] param)
+            {
+                return name == "LeitFaden"
+                    ? Table(name, "PK_LeitFaden:g", "ID_LeitFaden:g", "Version1:i", "Sprache", "AllowGlobalCorrectiveActions:b")
+                    : Table(name, "PK_" + name + ":g", "FK_LeitFaden:g");
+            }
+            public override void Update(DataTable daten)
+            {
+                if (daten.TableName == "LeitFaden")
+                    saved.AddRange(daten.Select());
+            }
+        }
+
+        class Guides : LeitFaden
+        {
+            public readonly List<DataRow> Saved = new List<DataRow>();
+            protected override IDataAccessObject getDataAccessObject(string name) { return new GuideStore(name, Saved); }
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new GuideStore(name, Saved); }
+        }
+
+        [Fact]
+        public void A_new_guideline_is_saved_in_the_users_language()
+        {
+            Login();
+            Guides guides = Tests.ECLibSub.SubJobTests.WithLookupCache(() =>
+            {
+                new Midetec.eCLib.ZertAuftrag.Zertauftrag().DtSTAll.Columns.Add("Code");   // the lookups' code column
+                return new Guides();
+            });
+
+            // No SQL Server here: the language row of the saved guideline is where it stops.
+            Assert.Throws<SqlException>(() => guides.InsertLeitfaden(Guid.NewGuid().ToString(), LeitFaden.NeueVersion.Neu));
+
+            Assert.Equal("de-DE", guides.Saved.Single()["Sprache"]);
+        }
     }
 }
