@@ -745,7 +745,7 @@ namespace Midetec.eCLib {
             // CopyToDataTable throws on an empty array, so an empty match is returned as a
             // schema-only clone.
             if (drList.Length != 0)
-                dtret = drList.CopyToDataTable();
+                dtret = System.Data.DataTableExtensions.CopyToDataTable(drList);
             else
                 dtret = dt.Clone();
 

@@ -420,5 +420,42 @@ namespace Tests.ECLibSub
 
             Assert.IsType<Midetec.eCLib.eCLibBuilder.BasicGeneric>(basic.Create(new[] { "Art" }));
         }
+
+        class SeasonLookups : FilterData
+        {
+            public void Set(DataSet meta) { DsMeta = meta; }
+        }
+
+        [Fact]
+        public void Season_filter_restricted_to_a_season_lists_only_that_season()
+        {
+            IDataAccessLayerBase.ApplicationSettings.IsDesignMode = false;
+            MetadatenBroker.CheckMetadaten(typeof(FilterData).FullName);
+            MetadatenBroker.CheckMetadaten(typeof(SeasonLookups).FullName);
+            var seasons = new DataTable("hilKonZertSaisonen");
+            seasons.Columns.Add("PK_KonZertSaison", typeof(Guid)); seasons.Columns.Add("Bezeichnung", typeof(string));
+            Guid s2025 = Guid.NewGuid(), s2026 = Guid.NewGuid();
+            seasons.Rows.Add(s2025, "2025"); seasons.Rows.Add(s2026, "2026");
+            var meta = new DataSet();
+            meta.Tables.Add(seasons);   // the seasons as loaded with the filters' lookups
+            var lookups = new SeasonLookups();
+            lookups.Set(meta);
+            try
+            {
+                var templateItem = new FilterTemplateItem { FilterDefinitionID = new Guid("23CCA080-A0BF-4108-B22C-2EEF41678DD6"), Key = "Saison" };
+                templateItem.Properties["RestrictTo"] = Newtonsoft.Json.JsonConvert.SerializeObject(new[] { s2026 });
+                var template = new FilterTemplate();
+                template.AddItem(templateItem);
+                var item = (SeasonFilterItem)new FilterInstance(template).Items[0];
+
+                item.InitMetaData(new FilterMetaData(new FilterData()));
+
+                Assert.Equal(new object[] { "2026" }, item.DT_Seasons.Rows.Cast<DataRow>().Select(r => r["Bezeichnung"]).ToArray());
+            }
+            finally
+            {
+                lookups.Set(null);
+            }
+        }
     }
 }

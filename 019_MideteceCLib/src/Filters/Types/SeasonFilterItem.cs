@@ -24,7 +24,7 @@ namespace Midetec.eCLib.Filters.Types
 		{
 		}
 
-		public int[] RestrictTo { get; set; }
+		public Guid[] RestrictTo { get; set; }
 
 		public bool InitWithDefaultFkSaison { get; set; }
 
@@ -49,7 +49,7 @@ namespace Midetec.eCLib.Filters.Types
 
 			if (RestrictTo != null)
 			{
-				var strwhere = String.Join(" or ", RestrictTo.Select(r => string.Format("PK_KonZertSaison = {0}", r)).ToArray());
+				var strwhere = String.Join(" or ", RestrictTo.Select(r => string.Format("PK_KonZertSaison = '{0}'", r)).ToArray());
 				dt = (FilterTableToTable(dt, strwhere));
 				dt.TableName = STR_TableSeason;
 			}
@@ -84,7 +84,7 @@ namespace Midetec.eCLib.Filters.Types
 			base.LoadDataValues();
 
 			NullAllowed = GetValue("NullAllowed", true);
-			RestrictTo = GetValue<int[]>("RestrictTo", null);
+			RestrictTo = GetValue<Guid[]>("RestrictTo", null);
 			InitWithDefaultFkSaison = GetValue("InitWithDefaultFkSaison", false);
 			//Feature 4687 / Beschluss einzeltermin/konzertkarte iconbasiert
 			WithUseDefaultFkSaison = GetValue<bool>("WithUseDefaultFkSaison", false);
