@@ -134,6 +134,9 @@ namespace WebApp.ControlModel
 		protected override void doProcessPostback(DataSet daten)
 		{
 			if (WebControl.PostData == null) return;
+			// The posted value replaces Value first, so the detail rows are synced to the client's
+			// selection.
+			this.Value = WebControl.PostData.getValue();
 			if (!string.IsNullOrEmpty(DetailTable))
 			{
 				//update table
@@ -187,10 +190,6 @@ namespace WebApp.ControlModel
 					}
 				}
 			}
-
-			// Value is set after the detail rows are synced, and that sync read the previous
-			// Value.
-			this.Value = WebControl.PostData.getValue();
 
 			if (!string.IsNullOrEmpty(DataObjekt) && !string.IsNullOrEmpty(DataAttribute))
 				this.doValuePostback(daten);

@@ -107,6 +107,35 @@ namespace Tests.WebAppControlModel
         }
 
         [Fact]
+        public void APostedMultiSelectionIsWrittenToTheDetailTable()
+        {
+            var ds = new DataSet();
+            var obj = ds.Tables.Add("Obj");
+            obj.Columns.Add("PK_Obj", typeof(Guid));
+            var pk = Guid.NewGuid();
+            obj.Rows.Add(pk);
+            var tag = ds.Tables.Add("Tag");
+            tag.Columns.Add("PK_Tag", typeof(int));
+            tag.Columns.Add("Name", typeof(string));
+            foreach (var t in new[] { "a", "b", "c" }) tag.Rows.Add(tag.Rows.Count + 1, t);
+            var detail = ds.Tables.Add("ObjZuTag");
+            detail.Columns.Add("FK_Obj", typeof(Guid));
+            detail.Columns.Add("FK_Tag", typeof(int));
+            detail.Rows.Add(pk, 1);
+            var mdd = new KoMultiDropDown { ID = "mddTag", DataItemMember = "Tag.PK_Tag,Name", DetailItemMember = "ObjZuTag.FK_Tag,FK_Obj" };
+            var panel = Bind(ds, mdd);
+
+            // The client posts tags 2 and 3 instead of 1; the page binds its data again before it takes the post.
+            var posted = JObject.Parse(ToJson(panel.ModelData, SerializableDataMode.Full));
+            posted["children"][mdd.ClientID]["val"] = "2,3";
+            panel.ModelData.SpreadSerializableData(JsonConvert.DeserializeObject<IWebAppSerializableData>(posted.ToString(), KoDataJsonConverter.Instance));
+            panel.ModelData.DataBind(ds, null);
+            panel.ModelData.PostBackData(ds);
+
+            Assert.Equal(new[] { 2, 3 }, detail.Select(null, null, DataViewRowState.CurrentRows).Select(r => (int)r["FK_Tag"]).OrderBy(v => v));
+        }
+
+        [Fact]
         public void GridChangesAfterAMissingRowAreStillApplied()
         {
             var ds = new DataSet();
