@@ -208,15 +208,13 @@ namespace WebApp.ControlModel
                 {
                     dr.SetFieldI(ReihungColName, node.TreeIndex);
                 }
+                dr[NodeTypeColname] = node.hasChildren ? 1 : 0;
                 if (state == DataRowState.Unchanged)
                 {
                     // AcceptChanges marks the written values as the original ones, so writing tree
                     // data alone never makes an unchanged row count as modified.
                     dr.AcceptChanges();
                 }
-                      // The node type is written after AcceptChanges, so on an unchanged row this
-                      // value does show as a change.
-                      dr[NodeTypeColname] = node.hasChildren ? 1 : 0;
 
             }
             // Children are visited even when the node has no data, so a root without a row still

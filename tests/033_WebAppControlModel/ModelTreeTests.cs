@@ -157,6 +157,24 @@ namespace Tests.WebAppControlModel
         }
 
         [Fact]
+        public void BuildingATreeLeavesUnchangedRowsUnchanged()
+        {
+            var dt = new DataTable("Obj");
+            dt.Columns.Add("PK_Tree", typeof(Guid));
+            dt.Columns.Add("FK_Vorgaenger", typeof(Guid));
+            dt.Columns.Add("Ebene", typeof(int));
+            Guid a = Guid.NewGuid();
+            dt.Rows.Add(a, Guid.Empty, 1);
+            dt.Rows.Add(Guid.NewGuid(), a, 2);
+            dt.AcceptChanges();
+
+            Assert.NotNull(new GridModel { TreeBuildMode = TreeBuildStrategyEnum.MitFKParent }.BuildTree(dt));
+
+            Assert.All(dt.Rows.Cast<DataRow>(), r => Assert.Equal(DataRowState.Unchanged, r.RowState));
+            Assert.Equal(1, dt.Rows[0]["TreeNodeType"]);
+        }
+
+        [Fact]
         public void NumberTakesItsUnitFactorFromItsOwnTable()
         {
             var ds = new DataSet();
