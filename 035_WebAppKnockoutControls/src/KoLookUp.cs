@@ -252,12 +252,7 @@ namespace WebApp.KnockoutControls
             string  cs = (string.IsNullOrEmpty(CssClass) ? "" : CssClass + " ") + "txtLkp";
             // In readonly mode, valueset is always added statically.
             cs += cls == string.Empty ? " valueset " : string.Empty;
-            // The class attribute, including txtLkp and valueset, is only written when ShowButton
-            // is true.
-            if (ShowButton)
-            {
-                output.WriteAttribute("class", cs);
-            }
+            output.WriteAttribute("class", cs);
             RenderEditModeAttributes(output);
             output.Write("/>");
             // The delete button needs both the model's AllowDelete and ShowDeleteButton. It always

@@ -58,6 +58,13 @@ namespace Tests.WebAppKnockoutControls
         }
 
         [Fact]
+        public void LookupWithoutButtonKeepsTheClassOfItsTextBox()
+        {
+            var lkp = new KoLookUp { ID = "lkpOrt", DataMember = "Obj.FK_Ort", CssClass = "wide", Page = NewPage() };
+            Assert.Contains("class=\"wide txtLkp", Render(lkp));
+        }
+
+        [Fact]
         public void WorkflowMenusHideTheEntriesOfACollapsedLastGroup()
         {
             // Two groups with one entry each; the first group is active, so the second is collapsed.
