@@ -996,6 +996,7 @@ namespace Midetec.eCLib
         {
             IDataAccessLayerBase.ProzedurParameterCollection Parameters = new ProzedurParameterCollection();
             Parameters.Add("@PK_VerarbeitungsproduktZuVerarbeiter", PK_VerarbeitungsproduktZuVerarbeiter);
+            Parameters.Add("@FK_Verarbeiter", fk_Verarbeiter);
             Parameters.Add("@FK_User", new Guid(Midetec.eCLib.User.PK_Person));
 
             ExecuteProcedurNonQuery("eCert_VerarbeitungsproduktZuVerarbeiterLohnVerarbeiterZuVerProdukt@Upd", Parameters);
