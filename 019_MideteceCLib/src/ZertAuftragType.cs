@@ -211,11 +211,12 @@ namespace Midetec.eCLib
                 {
                     // Inspection rows made before their object-type link was saved get the link's
                     // key. AcceptChanges keeps this assignment from being written as a change of
-                    // its own.
+                    // its own; new rows stay added, so that Update still inserts them.
                     if (IsNull(drs[i]["FK_ZertAuftragTypeZuZertObjektType"]))
                     {
                         drs[i]["FK_ZertAuftragTypeZuZertObjektType"] = drZertAuftragzuZertObjekt["PK_ZertAuftragTypeZuZertObjektType"];
-                        drs[i].AcceptChanges();
+                        if (drs[i].RowState != DataRowState.Added)
+                            drs[i].AcceptChanges();
                     }
                 }
 

@@ -1095,5 +1095,21 @@ namespace Tests.ECLibTop
 
             Assert.Equal("de-DE", guides.Saved.Single()["Sprache"]);
         }
+
+        [Fact]
+        public void Inspection_kinds_added_for_a_new_object_type_link_stay_new_when_the_link_is_selected()
+        {
+            Login(typeof(ZertAuftragType));
+            var type = new ZertAuftragType();
+            var kinds = Table(ZertAuftragType._ZertAuftragTypeZuZertObjektTypeZuKontrollArt, "FK_ZertAuftragType:i", "FK_ZertObjektType:i", "FK_ZertAuftragTypeZuZertObjektType:i");
+            type.DsDaten.Tables.Add(kinds);
+            DataRow kind = kinds.Rows.Add(1, 2, null);
+            DataRow link = Table("ZertAuftragTypeZuZertObjektType", "Selected:b", "FK_ZertAuftragType:i", "FK_ZertObjektType:i", "PK_ZertAuftragTypeZuZertObjektType:i").Rows.Add(true, 1, 2, -1);
+
+            type.SetKontrollArtToZertAuftragZuZertObjekt(link);
+
+            Assert.Equal(DataRowState.Added, kind.RowState);
+            Assert.Equal(-1, kind["FK_ZertAuftragTypeZuZertObjektType"]);
+        }
     }
 }
