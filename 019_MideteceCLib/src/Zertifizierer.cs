@@ -196,10 +196,6 @@ namespace Midetec.eCLib
                         dsTemp.Tables["Zertifizierer"].Columns["FK_Organ"],
                         dsTemp.Tables["KontrollStelleZuOrgan"].Columns["FK_Organ"],
                         false);
-            // The history table is loaded straight into DsDaten before the clear loop runs. The
-            // loop then clears it unless it sits at index 0, so the order of these steps decides
-            // whether the history survives.
-            GetHistoryDaten(param[0], param[1]);
             // Constraints stay off while the old rows are cleared and the new ones merged.
             // Otherwise the relations built above would be checked halfway through, while child
             // rows briefly have no parent. The finally block turns them back on even when the
@@ -217,6 +213,9 @@ namespace Midetec.eCLib
                     tbl.Clear();
                 }
 
+                // The history table is loaded straight into DsDaten, after the clear loop, so
+                // that the loop cannot clear it wherever it sits.
+                GetHistoryDaten(param[0], param[1]);
                 DsDaten.Merge(dsTemp);
                 DsDaten.Merge(this.DsMetaDaten);
             }

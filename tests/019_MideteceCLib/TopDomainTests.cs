@@ -1111,5 +1111,36 @@ namespace Tests.ECLibTop
             Assert.Equal(DataRowState.Added, kind.RowState);
             Assert.Equal(-1, kind["FK_ZertAuftragTypeZuZertObjektType"]);
         }
+
+        /// <summary>Answers every load with one row of the given certifier.</summary>
+        class OrganDao : DataAccessBaseObject
+        {
+            readonly string name;
+            public OrganDao(string name) { this.name = name; }
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = Table(name, "FK_Organ", "PK_Zertifizierer");
+                dt.Rows.Add(param[0], param[0]);
+                return dt;
+            }
+        }
+
+        class Certifier : Zertifizierer
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new OrganDao(name); }
+        }
+
+        [Fact]
+        public void Certifier_keeps_its_service_history_when_its_services_were_loaded_first()
+        {
+            Login(typeof(Certifier));
+            var certifier = new Certifier();
+            string[] param = { Guid.NewGuid().ToString(), Guid.NewGuid().ToString() };
+            certifier.GetDatenKDLZuOrgan(param, null);
+
+            certifier.GetDaten(param);
+
+            Assert.Single(certifier.DsDaten.Tables["KonzertdienstleistungzuOrganHistory"].Rows);
+        }
     }
 }
