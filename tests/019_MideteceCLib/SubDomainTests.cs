@@ -681,5 +681,27 @@ namespace Tests.ECLibSub
             session.BeginTransaction();
             session.Close();
         }
+
+        class RejectedAuditTypes : SelectAuditTypes
+        {
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new AuditTypesRejected(); }
+        }
+
+        class AuditTypesRejected : DataAccessBaseObject
+        {
+            public override void Update(DataTable daten) { throw new InvalidOperationException("rejected"); }
+        }
+
+        [Fact]
+        public void A_failed_save_of_the_audit_type_selection_ends_its_transaction()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            BusinessBaseObject.Ticket = new TicketExt(Guid.NewGuid(), "de-DE");
+            LookupsLoaded<RejectedAuditTypes>();
+            var types = new RejectedAuditTypes();
+
+            Assert.Throws<InvalidOperationException>(() => types.Update());
+            Assert.False(types.Trans.IsInTransaction);
+        }
     }
 }

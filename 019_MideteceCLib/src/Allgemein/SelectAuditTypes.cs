@@ -24,10 +24,18 @@ namespace Midetec.eCLib.Allgemein
         {
             IDataAccessLayerBase.IDataAccessObject _da = getDataAccessObject("SelectAuditTypes", true);
 
-            // The update runs inside a transaction, but there is no rollback here if it fails.
-            BeginnTran();
-            _da.Update(Daten.Tables["SelectAuditTypes"]);
-            CommitTran();
+            // The update runs inside a transaction, which is rolled back if it fails.
+            try
+            {
+                BeginnTran();
+                _da.Update(Daten.Tables["SelectAuditTypes"]);
+                CommitTran();
+            }
+            catch
+            {
+                RollBackTran();
+                throw;
+            }
         }
     }
 }
