@@ -111,8 +111,7 @@ namespace Midetec.eCLib
             }
             catch
             {
-                // No rollback happens here, unlike the other Update methods; an exception after
-                // BeginnTran leaves the transaction to the caller.
+                RollBackTran();
                 throw;
             }
         }

@@ -1142,5 +1142,20 @@ namespace Tests.ECLibTop
 
             Assert.Single(certifier.DsDaten.Tables["KonzertdienstleistungzuOrganHistory"].Rows);
         }
+
+        class PersonSearch : PersonSearchWeb
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new RejectedSave(); }
+        }
+
+        [Fact]
+        public void A_failed_save_of_the_person_search_ends_its_transaction()
+        {
+            Login(typeof(PersonSearch));
+            var search = new PersonSearch();
+
+            Assert.Throws<InvalidOperationException>(() => search.Update());
+            Assert.False(search.Trans.IsInTransaction);
+        }
     }
 }
