@@ -951,6 +951,7 @@ namespace DataAccessLayerBase
 				if (con != null && h != null)
 					con.InfoMessage -= con_InfoMessage;
 				OnEndUpdate();
+				CleanUp(con);
 			}
 		}
 
@@ -967,7 +968,9 @@ namespace DataAccessLayerBase
 				SqlTransaction sqltrans = (SqlTransaction)trans.getTransaction(getSqlConnection());
 				cmd.Transaction = sqltrans;                    
 			}
-			SqlDataReader meta = cmd.ExecuteReader();
+			// Outside a transaction the connection is the reader's own, so closing the reader
+			// (Load does) frees it.
+			SqlDataReader meta = cmd.ExecuteReader(IsInTransaction ? CommandBehavior.Default : CommandBehavior.CloseConnection);
 			using (DataTable tab = new DataTable(tableName))
 			{
 				tab.Load(meta);
@@ -1082,7 +1085,8 @@ namespace DataAccessLayerBase
 					// The bulk copy opens its connection from the global connection string rather
 					// than from ConnectionString or the transaction, so it runs outside any active
 					// transaction.
-					using (SqlBulkCopy bcp = new SqlBulkCopy((SqlConnection)IDataAccessLayerBase.DataAccessSettings.GetDbConnection(IDataAccessLayerBase.DBConnectionInfo.ConnectionString)))
+					using (SqlConnection bcpCon = (SqlConnection)IDataAccessLayerBase.DataAccessSettings.GetDbConnection(IDataAccessLayerBase.DBConnectionInfo.ConnectionString))
+					using (SqlBulkCopy bcp = new SqlBulkCopy(bcpCon))
 					{
 						bcp.DestinationTableName = tableName;
 						bcp.BulkCopyTimeout = 900; //15 min
@@ -1099,12 +1103,21 @@ namespace DataAccessLayerBase
 		public virtual void BulkInsert(DataTable daten, string tableName)
 		{
 
-			// The connection comes from getSqlConnection and is not released here.
-			SqlBulkCopy bcp = new SqlBulkCopy(getSqlConnection());
+			// The connection comes from getSqlConnection and goes back to the broker outside a
+			// transaction.
+			SqlConnection con = getSqlConnection();
+			try
+			{
+				SqlBulkCopy bcp = new SqlBulkCopy(con);
 
-			bcp.DestinationTableName = tableName;
-			bcp.BulkCopyTimeout = 900; //15 min
-			bcp.WriteToServer(daten);
+				bcp.DestinationTableName = tableName;
+				bcp.BulkCopyTimeout = 900; //15 min
+				bcp.WriteToServer(daten);
+			}
+			finally
+			{
+				CleanUp(con);
+			}
 		}
 		#region update event methods 
 
