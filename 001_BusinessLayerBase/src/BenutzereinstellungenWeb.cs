@@ -94,10 +94,12 @@ namespace BusinessLayerBase
                     if (!value.Equals((string)dr[DATA]))
                     {
                         dr[DATA] = value;
-                        // AcceptChanges marks the row Unchanged, so the changed layout is no
+                        // AcceptChanges marks a loaded row Unchanged, so the changed layout is no
                         // longer a pending edit; Update later has to force it back to Modified
-                        // before writing.
-                        dr.AcceptChanges();
+                        // before writing. A row added since the load stays Added, so it is
+                        // inserted.
+                        if (dr.RowState != DataRowState.Added)
+                            dr.AcceptChanges();
                     }
                 }
             }

@@ -153,6 +153,20 @@ namespace Tests.BusinessLayerBaseTests
         }
 
         [Fact]
+        public void GridLayoutSetTwiceBeforeItsFirstSaveIsInserted()
+        {
+            Login(Guid.NewGuid());
+            var layouts = new Layouts();
+            layouts["neu", PageZuContext] = "<ND a=\"1\"/>";
+            layouts["neu", PageZuContext] = "<ND a=\"2\"/>";
+            layouts.Save("neu", PageZuContext);
+
+            DataRow written = Assert.Single(layouts.Dao.Written);
+            Assert.Equal(DataRowState.Added, written.RowState);
+            Assert.Equal("<ND a=\"2\"/>", (string)written[BenutzereinstellungenWeb.DATA]);
+        }
+
+        [Fact]
         public void TransactionOfTheObjectOrOfTheTest()
         {
             var kunde = Login(Guid.NewGuid());
