@@ -755,7 +755,7 @@ namespace ValnoVio.DocumentManager
         /// 
         public void Transfer(TransferArt transferArt, string filename, string pathToFile, Guid? pk_Person, FilemanagerFormKey filemanagerFormKey = FilemanagerFormKey.UNSET)
         {
-            Document document = DocumentFactory.Create(filename, pk_Person, filemanagerFormKey);
+            Document document = DocumentFactory.Create(filename, pathToFile, pk_Person, filemanagerFormKey);
             CreateAndExecuteTransferItem(transferArt, document);
         }
 
@@ -771,7 +771,7 @@ namespace ValnoVio.DocumentManager
         public T Transfer<T>(TransferArt transferArt, string filename, string pathToFile, Guid? pk_Person, FilemanagerFormKey filemanagerFormKey = FilemanagerFormKey.UNSET)
         where T : Document
         {
-            Document document = DocumentFactory.Create(filename, pk_Person, filemanagerFormKey);
+            Document document = DocumentFactory.Create(filename, pathToFile, pk_Person, filemanagerFormKey);
             CreateAndExecuteTransferItem(transferArt, document);
             // The cast throws InvalidCastException if the factory's type differs from T.
             return (T)document;

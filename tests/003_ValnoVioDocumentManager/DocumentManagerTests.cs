@@ -224,6 +224,19 @@ namespace Tests.DocumentManagerTests
         }
 
         [Fact]
+        public void TransferWithAPathAndAPersonReadsTheFileAtThatPath()
+        {
+            Dm.Login();
+            string path = Path.Combine(Path.GetTempPath(), "dm003-befund.pdf");
+            File.WriteAllBytes(path, new byte[] { 37, 80, 68, 70 });
+            Guid person = Guid.NewGuid();
+            Document document = new ValnoVio.DocumentManager.DocumentManager(TransferMode.Synchron).Transfer<Document>(TransferArt.AddNew, "befund.pdf", path, person);
+            Assert.Equal(path, document.LocalFileNameWithPath);
+            Assert.Equal(4, document.Filesize);
+            Assert.Equal(person, document.FK_Person);
+        }
+
+        [Fact]
         public void EachJobStopsAtTheDatabaseCheckAndReportsTheItemAborted()
         {
             Dm.Login();
