@@ -5,7 +5,9 @@ namespace ValnoVio.DocumentManager
   public class HashcodePrequisit : IPrequisit
   {
     /// <summary>
-    /// Any exception, including a failed server connection, counts as a failed check.
+    /// True when the server's hashcode differs from the document's. Any exception, including a
+    /// failed server connection, counts as a changed hashcode, so the caller does not take the
+    /// document as unchanged and skip its transfer.
     /// </summary>
     public bool Check(TransferItem transferItem)
     {
@@ -23,7 +25,7 @@ namespace ValnoVio.DocumentManager
       }
       catch
       {
-        return false;
+        return true;
       }
     }
   }

@@ -237,6 +237,27 @@ namespace Tests.DocumentManagerTests
         }
 
         [Fact]
+        public void HashLookupOnAnUnreachableServerCountsAsAChangedDocument()
+        {
+            Dm.Login();
+            if (ChannelServices.GetChannel("dm003") == null)
+                ChannelServices.RegisterChannel(new TcpClientChannel("dm003", new BinaryClientFormatterSinkProvider()), false);
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string url = "tcp://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/DocumentServer";
+            probe.Stop();
+            FieldInfo field = typeof(DocumentServerProxy).GetField("documentServer", BindingFlags.NonPublic | BindingFlags.Static);
+            object server = field.GetValue(null);
+            field.SetValue(null, Activator.GetObject(typeof(DocumentDienst.DocumentServer), url));
+            try
+            {
+                // Taken as unchanged, a checkout would skip the download and report the transfer complete.
+                Assert.True(new HashcodePrequisit().Check(new TransferItem(Dm.Doc("a.pdf", new byte[] { 1 }), TransferArt.HistoryCheckout)));
+            }
+            finally { field.SetValue(null, server); }
+        }
+
+        [Fact]
         public void EachJobStopsAtTheDatabaseCheckAndReportsTheItemAborted()
         {
             Dm.Login();
