@@ -20,9 +20,9 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
         /// <summary>
         /// Shared by IfCondition and AssignVariableCallMethode across calls, so an IfCondition must
         /// be followed by AssignVariableCallMethode on the same ILGenerator before another
-        /// IfCondition replaces the label.
+        /// IfCondition replaces the label. Null while no IfCondition waits for its label.
         /// </summary>
-        private static System.Reflection.Emit.Label ifLabel;
+        private static System.Reflection.Emit.Label? ifLabel;
 
         
         /// <summary>
@@ -166,7 +166,7 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
             il.Emit(OpCodes.Call, propertiesMethodInfo);
             // When the property value is non-null or true, the code jumps past the next
             // AssignVariableCallMethode call to the label.
-            il.Emit(OpCodes.Brtrue,ifLabel);
+            il.Emit(OpCodes.Brtrue,ifLabel.Value);
            
         }
 
@@ -181,11 +181,11 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
             // wird immer aufgerufen
             MethodInfo methodInfo = type.GetMethod(MethodeName);
             il.Emit(OpCodes.Call, methodInfo);
-            // Label is a struct and never null, so this check always passes and the label is
-            // marked every time.
+            // Only a label defined by a preceding IfCondition is marked, and only once.
             if (ifLabel != null)
             {
-                il.MarkLabel(ifLabel);
+                il.MarkLabel(ifLabel.Value);
+                ifLabel = null;
             }
             
         }
