@@ -457,5 +457,26 @@ namespace Tests.ECLibSub
                 lookups.Set(null);
             }
         }
+
+        [Fact]
+        public void Extended_builder_lib_loads_its_own_object_after_another_lib_was_built()
+        {
+            IDataAccessLayerBase.ApplicationSettings.IsDesignMode = false;
+            IDataAccessLayerBase.DBConnectionInfo.SetConnection(IDataAccessLayerBase.DBConnectionInfo.DefaultDBConnection);
+            BusinessLayerBase.BusinessBaseObject.Ticket = new BusinessLayerBase.Authentication.TicketExt(Guid.NewGuid(), "de-DE");
+            var builder = new Midetec.eCLib.eCLibBuilder.ExtendedBuilder();
+            var first = (Midetec.eCLib.eCLibBuilder.ExtendedGeneric)builder.Create(new[] { "Alpha" });
+            builder.Create(new[] { "Beta" });
+            Midetec.Core.Diagnostics.RuntimeTracing.IsEnabled = true;
+            try
+            {
+                Assert.Throws<System.Data.SqlClient.SqlException>(() => first.GetDaten(new string[0]));
+            }
+            finally
+            {
+                Midetec.Core.Diagnostics.RuntimeTracing.IsEnabled = false;
+            }
+            Assert.Equal("exec eCert_Alpha@Sel", Midetec.Core.Diagnostics.RuntimeTracing.GetDbCalls().Last().SqlCall);
+        }
     }
 }

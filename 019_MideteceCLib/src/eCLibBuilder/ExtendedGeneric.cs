@@ -5,12 +5,12 @@ using ValnoVio.eCInterfaces;
 namespace Midetec.eCLib.eCLibBuilder
 {
     /// <summary>
-    /// Generated data library. Its data methods delegate to the static DynamicLibFactory, which
-    /// runs code emitted for this instance's statement.
+    /// Generated data library. Its data methods delegate to the static DynamicLibFactory methods,
+    /// which run the code emitted for this instance's statement and held in DynamicLibFactory_.
     /// </summary>
     public class ExtendedGeneric: eCDataLib, IDataLib
     {
-        BusinessObjectCompiler.DynamicLibFactory dynamicLibFactory_ = null;
+        BusinessObjectCompiler.DynamicLibFactory dynamicLibFactory_ = new BusinessObjectCompiler.DynamicLibFactory();
         public BusinessObjectCompiler.DynamicLibFactory DynamicLibFactory_
         {
             get { return dynamicLibFactory_; }

@@ -4,8 +4,8 @@ using System.Reflection.Emit;
 namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
 {
     /// <summary>
-    /// Holds the three generated methods in static fields, so all business objects share the
-    /// delegates from the latest GenerateDynamicLib call.
+    /// Holds the three generated methods of one business object: each ExtendedGeneric keeps its
+    /// own factory, so a GenerateDynamicLib for another object leaves its delegates alone.
     /// </summary>
     public class DynamicLibFactory
     {
@@ -13,9 +13,9 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
         public delegate object DynamicMethodGetMetaDatenDelegate(ExtendedGeneric target);
         public delegate object DynamicMethodUpdateDelegate(ExtendedGeneric target);
 
-        private static DynamicMethodGetMetaDatenDelegate getMetaDatenDelegate_;
-        private static DynamicMethodGetDatenDelegate getDatenDelegate_;
-        private static DynamicMethodUpdateDelegate updateDelegate_;
+        private DynamicMethodGetMetaDatenDelegate getMetaDatenDelegate_;
+        private DynamicMethodGetDatenDelegate getDatenDelegate_;
+        private DynamicMethodUpdateDelegate updateDelegate_;
 
         /// <summary>
         /// If no delegate has been generated yet, the call does nothing and the returned value is
@@ -23,19 +23,19 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
         /// </summary>
         public static void GetDaten(ExtendedGeneric extendedGeneric, string[] param)
         {
-            if (getDatenDelegate_ != null) getDatenDelegate_.Invoke(extendedGeneric, param);
+            if (extendedGeneric.DynamicLibFactory_.getDatenDelegate_ != null) extendedGeneric.DynamicLibFactory_.getDatenDelegate_.Invoke(extendedGeneric, param);
         }
 
         public static void GetMetaDaten(ExtendedGeneric extendedGeneric)
         {
 
-            if (getMetaDatenDelegate_ != null) getMetaDatenDelegate_.Invoke(extendedGeneric);
+            if (extendedGeneric.DynamicLibFactory_.getMetaDatenDelegate_ != null) extendedGeneric.DynamicLibFactory_.getMetaDatenDelegate_.Invoke(extendedGeneric);
         }
 
         public static void Update(ExtendedGeneric extendedGeneric)
         {
 
-            if (updateDelegate_ != null) updateDelegate_.Invoke(extendedGeneric);
+            if (extendedGeneric.DynamicLibFactory_.updateDelegate_ != null) extendedGeneric.DynamicLibFactory_.updateDelegate_.Invoke(extendedGeneric);
         }
         /// <summary>
         /// Generierung der gesamte Sammlung der drei Methoden.
@@ -43,7 +43,7 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
         public static void GenerateDynamicLib(ref ExtendedGeneric extendedGeneric, Statement statement)
         {
             // Order of generation is metadata, then data, then update; each step overwrites its
-            // own static delegate.
+            // own delegate in this object's factory.
             GenerateDynamicGetMetaDaten(ref extendedGeneric, statement);
             GenerateDynamicGetDaten(ref extendedGeneric, statement);
             GenerateDynamicUpdate(ref extendedGeneric, statement);
@@ -70,7 +70,7 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
             CodeGenerator codeGenerator = new CodeGenerator(extendedGeneric, statement, ilGenerator, CodeGeneratorEnum.GetMetaDaten);
             
             // CreateDelegate finalizes the method, so no IL may be emitted after this.
-            getMetaDatenDelegate_ = (DynamicMethodGetMetaDatenDelegate)dynamicGetMetaDatenMethod.CreateDelegate(typeof(DynamicMethodGetMetaDatenDelegate));
+            extendedGeneric.DynamicLibFactory_.getMetaDatenDelegate_ = (DynamicMethodGetMetaDatenDelegate)dynamicGetMetaDatenMethod.CreateDelegate(typeof(DynamicMethodGetMetaDatenDelegate));
 
         }
 
@@ -94,7 +94,7 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
 
             CodeGenerator codeGenerator = new CodeGenerator(extendedGeneric, statement, ilGenerator, CodeGeneratorEnum.GetDaten);
 
-            getDatenDelegate_ = (DynamicMethodGetDatenDelegate)dynamicGetDatenMethod.CreateDelegate(typeof(DynamicMethodGetDatenDelegate));
+            extendedGeneric.DynamicLibFactory_.getDatenDelegate_ = (DynamicMethodGetDatenDelegate)dynamicGetDatenMethod.CreateDelegate(typeof(DynamicMethodGetDatenDelegate));
 
         
         }
@@ -116,7 +116,7 @@ namespace Midetec.eCLib.eCLibBuilder.BusinessObjectCompiler
 
             CodeGenerator codeGenerator = new CodeGenerator(extendedGeneric, statement, ilGenerator, CodeGeneratorEnum.UpdateDaten);
 
-            updateDelegate_ = (DynamicMethodUpdateDelegate)dynamicUpdateMethod.CreateDelegate(typeof(DynamicMethodUpdateDelegate));
+            extendedGeneric.DynamicLibFactory_.updateDelegate_ = (DynamicMethodUpdateDelegate)dynamicUpdateMethod.CreateDelegate(typeof(DynamicMethodUpdateDelegate));
 
         }
     }
