@@ -290,10 +290,12 @@ namespace Midetec.eCLib
                 // An empty filter with sort "Sort" returns every row in the order given by the
                 // procedure, so declarations are recalculated in that sequence.
                 var ra = dtNextReCalc.Select("", "Sort");
+                Exception fehler = null;
                 for (int i = 0; i < ra.Length; i++)
                 {
                     // Each declaration is loaded, recalculated and saved on its own. An exception
-                    // skips only that declaration, and the loop goes on with the next one.
+                    // skips only that declaration, and the loop goes on with the next one; the
+                    // first such exception is thrown once all have been tried.
                     try
                     {
                         var fk_UmsatzDeklaration = ConvertEx.GuidFromValue(ra[i]["FK_UmsatzDeklaration"]);                        
@@ -302,12 +304,13 @@ namespace Midetec.eCLib
                         dek.calcValues(UmsatzdeklarationEdit.AllowEdit, false, false, true, false);
                         dek.Update();
                     }
-                    catch
+                    catch (Exception ex)
                     {
-                        ;
+                        if (fehler == null) fehler = ex;
                     }
 
                 }
+                if (fehler != null) throw fehler;
 
             }
 

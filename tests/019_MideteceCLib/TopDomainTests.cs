@@ -1157,5 +1157,30 @@ namespace Tests.ECLibTop
             Assert.Throws<InvalidOperationException>(() => search.Update());
             Assert.False(search.Trans.IsInTransaction);
         }
+
+        /// <summary>Names one declaration to recalculate.</summary>
+        class OneRecalcDao : DataAccessBaseObject
+        {
+            public override DataTable GetDaten(params string[] param)
+            {
+                DataTable dt = Table("GetNextProduktUmsatzReCalc", "FK_UmsatzDeklaration:g", "Sort:i");
+                dt.Rows.Add(Guid.NewGuid(), 1);
+                return dt;
+            }
+        }
+
+        class FeesToRecalc : Lizenzgebuehren
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new OneRecalcDao(); }
+        }
+
+        [Fact]
+        public void Recalculating_licence_fee_declarations_reports_a_declaration_that_could_not_be_loaded()
+        {
+            Login(typeof(FeesToRecalc), typeof(Midetec.eCLib.UmsatzDeklarationLizenzen.ProduktUmsatzDeklaration));
+
+            // No SQL Server here: loading the declaration fails.
+            Assert.Throws<SqlException>(() => new FeesToRecalc().ProduktUmsatzDeklarationRecalcDeclarations(new List<Guid> { Guid.NewGuid() }));
+        }
     }
 }
