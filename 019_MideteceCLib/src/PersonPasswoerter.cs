@@ -98,9 +98,11 @@ namespace Midetec.eCLib
                         };
 
                         AccessActiveDirectoy accessADForUsers = new AccessActiveDirectoy();
-                        // The reset result is not checked, so a failed reset still lets the save
-                        // below go ahead.
+                        // A password that was entered but not set in the directory stops the save
+                        // below; without one, the other changes are saved as before.
                         TryResetPasswordResult result = accessADForUsers.ResetLoginPasswordActiveDirectory(user, pwd);
+                        if (result != TryResetPasswordResult.OK && !string.IsNullOrEmpty(pwd.Trim()))
+                            throw new Exception("The password could not be set in the directory: " + result);
 
                         if (!string.IsNullOrEmpty(drLogin["MasterPassword"].ToString().Trim()))
                         {

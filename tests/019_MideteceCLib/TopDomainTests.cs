@@ -1182,5 +1182,41 @@ namespace Tests.ECLibTop
             // No SQL Server here: loading the declaration fails.
             Assert.Throws<SqlException>(() => new FeesToRecalc().ProduktUmsatzDeklarationRecalcDeclarations(new List<Guid> { Guid.NewGuid() }));
         }
+
+        /// <summary>Keeps the rows of every save.</summary>
+        class LoginStore : DataAccessBaseObject
+        {
+            readonly List<DataRow> saved;
+            public LoginStore(List<DataRow> saved) { this.saved = saved; }
+            public override void Update(DataTable daten) { if (daten != null) saved.AddRange(daten.Select()); }
+        }
+
+        class Logins : PersonPasswoerter
+        {
+            public readonly List<DataRow> Saved = new List<DataRow>();
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new LoginStore(Saved); }
+        }
+
+        [Fact, Trait("Process", "Ldap")]
+        public void A_directory_login_whose_new_password_the_directory_rejects_is_not_saved()
+        {
+            Login(typeof(Logins));
+            var logins = new Logins();
+            DataTable dt = Table("PersonPWD", "Login", "Pwd", "Domain", "MasterPassword", "AuthenticateInActiveDirectory:b");
+            logins.DsDaten.Tables.Add(dt);
+            dt.Rows.Add("jdoe", "", "corp.example", "", true);   // jdoe of the directory stand-in
+            dt.AcceptChanges();
+            dt.Rows[0]["Pwd"] = "abc";   // too short for the directory's password rules
+            ApplicationSettings.AppMode = ApplicationMode.Web;
+            try
+            {
+                Assert.Throws<Exception>(() => logins.Update());
+            }
+            finally
+            {
+                ApplicationSettings.AppMode = ApplicationMode.Client;
+            }
+            Assert.Empty(logins.Saved);
+        }
     }
 }
