@@ -110,6 +110,13 @@ namespace Tests.ActiveDirectoryAccessTests
         }
 
         [Fact]
+        public void GetUserAccount_ReadsAnOrdinaryEnabledAccountAsActive()
+        {
+            // userAccountControl 512: a normal account without the disabled bit.
+            Assert.True(Access().GetUserAccount("rkoch", false).Active);
+        }
+
+        [Fact]
         public void CheckUserActive_BySamAccountNameOrName()
         {
             IActiveDirectoryAccess access = Access();

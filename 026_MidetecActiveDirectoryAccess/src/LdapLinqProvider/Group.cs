@@ -234,8 +234,8 @@ namespace Midetec.ActiveDirectoryAccess.LdapLinqProvider
                 else if (key == ActiveDirectoryAttributes.UserAccountControl)
                 {
                     var userAccountControl = GetFirstItem<int>((ReadOnlyCollectionBase)prop.Value);
-                    // Only these account control values count as an active account
-                    if (userAccountControl == 544 || userAccountControl == 66048) userResult.Active = true;
+                    // The account is active unless bit 0x0002 (account disabled) is set
+                    if ((userAccountControl & 0x0002) == 0) userResult.Active = true;
                     else userResult.Active = false;
                 }
             }
