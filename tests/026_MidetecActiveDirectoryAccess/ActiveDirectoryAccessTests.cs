@@ -1,6 +1,8 @@
 using System;
+using System.Data;
 using System.Linq;
 using Midetec.ActiveDirectoryAccess;
+using Midetec.ActiveDirectoryAccess.LinqExtentions;
 using Midetec.ActiveDirectoryAccess.LdapLinqProvider;
 using ValnoVio.eCInterfaces.DataContracts;
 using Xunit;
@@ -226,6 +228,19 @@ namespace Tests.ActiveDirectoryAccessTests
 
             Assert.Equal("jdoe", doe.AsEnumerable().Single().SamAccountname);
             Assert.Equal("jsmith", smith.AsEnumerable().Single().SamAccountname);
+        }
+
+        [Fact]
+        public void ObjectConverter_ReadsTheRowsOfTheViewInItsOrder()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Name", typeof(string));
+            table.Rows.Add("b");
+            table.Rows.Add("x");
+            table.Rows.Add("a");
+            var view = new DataView(table, "Name <> 'x'", "Name", DataViewRowState.CurrentRows);
+
+            Assert.Equal(new[] { "a", "b" }, new ObjectConverter<Group>().Convert(view).Select(g => g.Name).ToArray());
         }
     }
 }

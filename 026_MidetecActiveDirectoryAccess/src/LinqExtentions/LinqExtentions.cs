@@ -182,8 +182,7 @@ namespace Midetec.ActiveDirectoryAccess.LinqExtentions
         /// <paramref name="source" /> <see cref="DataView" />.</returns>
         public static IEnumerable<T> AsEnumerable<T>(this DataView source)
         {
-            // Rows are read from the view's underlying table, so the view's sort and filter are
-            // not applied.
+            // Only the rows the view shows are read, in the view's sort order.
             var converter = new ObjectConverter<T>();
             return converter.Convert(source);
         }

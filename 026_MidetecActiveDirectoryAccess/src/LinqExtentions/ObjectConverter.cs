@@ -35,8 +35,8 @@ namespace Midetec.ActiveDirectoryAccess.LinqExtentions
             List<string> propertyList = GeneratePropertyList(source);
             List<string> fieldList = GenerateFieldList(source);
 
-            // Iterates the whole table, not just the rows visible in the view.
-            foreach (DataRow row in source.Table.Rows)
+            // Iterates the rows visible in the view, in the view's order.
+            foreach (DataRowView row in source)
             {
                 var item = (T)System.Activator.CreateInstance(typeof(T));
 
