@@ -180,7 +180,7 @@ namespace Midetec.ActiveDirectoryAccess
         public bool SaveUserAccount(ValnoVio.eCInterfaces.DataContracts.User user)
         {
                 // The user must resolve through the LINQ provider by sAMAccountName or Name before
-                // anything is written. If it does not, nothing is changed.
+                // anything is written. If it does not, nothing is changed and false is returned.
                 User user_ = GetUser(user.Name);
                 if (user_ != null)
                 {
@@ -233,9 +233,10 @@ namespace Midetec.ActiveDirectoryAccess
                         {
                            throw ex;
                         }
+                        return true;
                     }
                 }
-                return true;
+                return false;
         }
 
 
@@ -476,9 +477,10 @@ namespace Midetec.ActiveDirectoryAccess
                                 return TryResetPasswordResult.PasswordResetFromLdapConnectorFailed;
                             }
                         }
+                        else
+                            return TryResetPasswordResult.UserNotFound;
                     }
-                    // This result is reached both after a successful set and when neither search
-                    // finds exactly one entry.
+                    // This result is reached only after the password was set.
                     return TryResetPasswordResult.Ok;
                 }
                 else
@@ -563,7 +565,7 @@ namespace Midetec.ActiveDirectoryAccess
             try
             {
                 // The user is searched again by name through GetSearchResult. If it is not found,
-                // nothing is written and the method still returns true.
+                // nothing is written and the method returns false.
                 DirectoryEntry entry = ldapAccessor.LdapEntry;
                 SearchResult sr = GetSearchResult(user);
                 if (sr != null)
@@ -575,7 +577,7 @@ namespace Midetec.ActiveDirectoryAccess
                     deletingEntry.Properties[attribute].Value = attributeValueSetter(val).ToString();
                     deletingEntry.CommitChanges();
                 }
-                return true;
+                return sr != null;
             }
             catch
             {

@@ -198,6 +198,20 @@ namespace Tests.ActiveDirectoryAccessTests
         }
 
         [Fact]
+        public void ChangesOfAUserNotFoundOnceWhereTheyAreWrittenFail()
+        {
+            // Found once in the unit Staff; the whole domain has a second Paul Kern (unit Former).
+            Domain domain = LoadDomain("corp.example");
+            domain.DomainOrganisationUnitPath = "Staff";
+            domain.AllowUserAuthenticationInWholeDomain = true;
+
+            Assert.Equal(TryResetPasswordResult.UserNotFound, new LocalActiveDirectoryAccess(domain).SetPassword(new User { Name = "Paul Kern" }, "Neu-Pass123"));
+            // pkern is found by account name, but the entry is then looked up by the name twice held.
+            Assert.False(Access().SetUserInactive(new User { Name = "pkern" }));
+            Assert.False(Access().SaveUserAccount(new User { Name = "nobody" }));
+        }
+
+        [Fact]
         public void LinqProvider_TakesCapturedValuesNegationsAndOtherSortKeys()
         {
             string prefix = "j";
