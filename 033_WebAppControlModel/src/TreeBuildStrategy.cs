@@ -147,10 +147,8 @@ namespace WebApp.ControlModel
             {
                 return false;
             }
-            // This checks the column named by the current NodeTypeColname property but adds the
-            // one named by nodeTypeColum; the two match only when the passed name equals the
-            // stored one.
-            if (!dtSourceTable.CheckColumns(NodeTypeColname))
+            // A missing node type column is added with 0.
+            if (!dtSourceTable.CheckColumns(nodeTypeColum))
             {
                 dtSourceTable.AddColumn(nodeTypeColum, 0);
 

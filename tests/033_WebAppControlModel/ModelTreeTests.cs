@@ -232,5 +232,20 @@ namespace Tests.WebAppControlModel
             panel.ModelData.SpreadSerializableData(postData);
             Assert.Equal("Berta", txt.ModelData.Value);
         }
+
+        [Fact]
+        public void ATreeSetUpWithAnotherNodeTypeColumnGetsThatColumn()
+        {
+            var dt = new DataTable("Obj");
+            dt.Columns.Add("PK_Tree", typeof(Guid));
+            dt.Columns.Add("FK_Vorgaenger", typeof(Guid));
+            dt.Columns.Add("Ebene", typeof(int));
+            // The table holds the default node type column, but the tree is set up with another one.
+            dt.Columns.Add("TreeNodeType", typeof(int));
+
+            Assert.True(new TreeVorgaengerBuildStrategy().InitVorgaengerStrategy(dt, "PK_Tree", "FK_Vorgaenger", "Ebene", true, null, null, false, null, "Knotentyp"));
+
+            Assert.True(dt.Columns.Contains("Knotentyp"));
+        }
     }
 }
