@@ -2,6 +2,7 @@ using System.Text;
 using System.Web.UI;
 using System.ComponentModel;
 using System.Web.UI.WebControls;
+using WebApp.ControlModel.Interfaces;
 
 namespace WebApp.KnockoutControls
 {
@@ -70,6 +71,12 @@ namespace WebApp.KnockoutControls
 
         protected override void doRender(HtmlTextWriter output)
         {
+            // Read-only mode writes the fixed text of the text box instead of a bound textarea.
+            if (RenderMode == RenderModeEnum.ReadOnly)
+            {
+                base.doRender(output);
+                return;
+            }
             string locCompositeKeyFocus;
             // Text for the collapse button tooltip; without a localized text the title is left
             // out.

@@ -6,7 +6,9 @@ using System.Reflection;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using IBusinessLayerBase;
 using Moq;
+using WebApp.ControlModel.Interfaces;
 using WebApp.Interfaces;
 using WebApp.KnockoutControls;
 using WebApp.KnockoutControls.SideBarMenu;
@@ -82,6 +84,21 @@ namespace Tests.WebAppKnockoutControls
             var menus = new[] { new SideBarMenuFisheryAssessmentWorkflow(t, "Menu").DtMenuSetUp, new SideBarMenuKonZertWorkflow(t, "Menu").DtMenuSetUp };
             foreach (var menu in menus)
                 Assert.Equal(new[] { "G1", "E1", "G2" }, menu.DefaultView.ToTable().Rows.Cast<DataRow>().Select(r => (string)r["ItemName"]).ToArray());
+        }
+
+        [Fact]
+        public void AReadOnlyTextAreaShowsItsTextAsPlainText()
+        {
+            var area = new KoTextArea { ID = "txaNote", DataMember = "Obj.Note", RenderMode = RenderModeEnum.ReadOnly, Page = NewPage() };
+            area.Text = "Gate repaired";
+            // The text area's zoom buttons take their titles from the localisation store (no texts here).
+            var provider = LocObjectStoreProvider.InternalProvider;
+            LocObjectStoreProvider.InternalProvider = new Mock<ILocObjectStoreProviderInternal> { DefaultValue = DefaultValue.Mock }.Object;
+            string html;
+            try { html = Render(area); }
+            finally { LocObjectStoreProvider.InternalProvider = provider; }
+            Assert.Contains("<span>Gate repaired</span>", html);
+            Assert.DoesNotContain("<textarea", html);
         }
     }
 }
