@@ -478,5 +478,47 @@ namespace Tests.ECLibSub
             }
             Assert.Equal("exec eCert_Alpha@Sel", Midetec.Core.Diagnostics.RuntimeTracing.GetDbCalls().Last().SqlCall);
         }
+
+        /// <summary>The store of task-detail calls; like the database, it refuses a key it already holds.</summary>
+        class TaskDetailCallStore : DataAccessLayerBase.DataAccessBaseObject
+        {
+            public readonly List<Guid> Keys = new List<Guid>();
+            public override DataTable GetDaten()
+            {
+                var dt = new DataTable("WSTaskDetailCalls");
+                dt.Columns.Add("PK_WSTaskDetailCall", typeof(Guid)); dt.Columns.Add("FK_WSTaskDetails", typeof(Guid));
+                dt.Columns.Add("TransactionId", typeof(Guid)); dt.Columns.Add("StatusId", typeof(int));
+                return dt;
+            }
+            public override void Update(DataTable daten)
+            {
+                foreach (DataRow r in daten.Rows)
+                {
+                    if (Keys.Contains((Guid)r["PK_WSTaskDetailCall"]))
+                        throw new InvalidOperationException("duplicate key");
+                    Keys.Add((Guid)r["PK_WSTaskDetailCall"]);
+                }
+            }
+        }
+
+        class StoredTaskDetailCalls : TaskDetailsCallInserter
+        {
+            public readonly TaskDetailCallStore Store = new TaskDetailCallStore();
+            protected override IDataAccessLayerBase.IDataAccessObject getDataAccessObject(string name) { return Store; }
+        }
+
+        [Fact]
+        public void A_second_call_of_a_task_detail_is_recorded_beside_the_first()
+        {
+            IDataAccessLayerBase.ApplicationSettings.IsDesignMode = false;
+            MetadatenBroker.CheckMetadaten(typeof(StoredTaskDetailCalls).FullName);   // its lookups count as loaded
+            var calls = new StoredTaskDetailCalls();
+            var detail = new TaskDetails { PK_WSTaskDetails = Guid.NewGuid() };
+
+            calls.Update(detail, ExecutionStatus.Error, Guid.NewGuid());
+            calls.Update(detail, ExecutionStatus.Executed, Guid.NewGuid());
+
+            Assert.Equal(2, calls.Store.Keys.Count);
+        }
     }
 }

@@ -16,8 +16,8 @@ namespace Midetec.eCLib.Reminder
 
       DataRow row = callDataTable.NewRow();
 
-      // The call key equals the detail key, so a second call for the same detail reuses the key.
-      row["PK_WSTaskDetailCall"] = taskDetail.PK_WSTaskDetails;
+      // Each call gets a key of its own; the detail key goes to FK_WSTaskDetails.
+      row["PK_WSTaskDetailCall"] = Guid.NewGuid();
       row["FK_WSTaskDetails"] = taskDetail.PK_WSTaskDetails;
       row["TransactionId"] = transactionId;
       row["StatusId"] = executionStatus;
