@@ -703,5 +703,66 @@ namespace Tests.ECLibSub
             Assert.Throws<InvalidOperationException>(() => types.Update());
             Assert.False(types.Trans.IsInTransaction);
         }
+
+        /// <summary>
+        /// Answers a monitoring user not stored yet, the monitor combo with one monitor and an empty
+        /// product search; keeps the names of the saved users.
+        /// </summary>
+        class MonitorUserDao : DataAccessBaseObject
+        {
+            public static readonly Guid Monitor = Guid.NewGuid();
+            readonly string name;
+            readonly System.Collections.Generic.List<object> saved;
+            public MonitorUserDao(string name, System.Collections.Generic.List<object> saved) { this.name = name; this.saved = saved; }
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable(name);
+                if (name == SCMHinzufuegen._SCMProduktsuche)
+                {
+                    dt.Columns.Add("PK_Stammdaten", typeof(Guid));
+                    foreach (string c in new[] { "Selected", "Sort", "Ebene", "Add" })
+                        dt.Columns.Add(c, typeof(int));
+                    dt.Columns.Add("Monitoring", typeof(bool));
+                    return dt;
+                }
+                foreach (string c in new[] { "PK_CertMonitorUser", "FK_Person", "PK_CertMonitor" })
+                    dt.Columns.Add(c, typeof(Guid));
+                foreach (string c in new[] { "CertMonitor", "Bezeichnung" })
+                    dt.Columns.Add(c, typeof(string));
+                foreach (string c in new[] { "AllowMonitoring", "AutoMonitoring", "AllowCustomFilters", "CustomizeFilter" })
+                    dt.Columns.Add(c, typeof(bool));
+                if (name == SCMHinzufuegen._CertMonitorCmb)
+                {
+                    dt.PrimaryKey = new[] { dt.Columns["PK_CertMonitor"] };
+                    dt.Rows.Add(null, null, Monitor, "Bio-Monitor", null, true, true, false, false);
+                }
+                return dt;
+            }
+            public override void Update(DataTable daten)
+            {
+                if (daten.TableName == SCMHinzufuegen._CertMonitorUser)
+                    foreach (DataRow r in daten.Rows)
+                        saved.Add(r["Bezeichnung"]);
+            }
+        }
+
+        class StoredMonitorUsers : SCMHinzufuegen
+        {
+            public readonly System.Collections.Generic.List<object> Saved = new System.Collections.Generic.List<object>();
+            protected override IDataAccessObject getDataAccessObject(string name) { return new MonitorUserDao(name, Saved); }
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new MonitorUserDao(name, Saved); }
+        }
+
+        [Fact]
+        public void Monitoring_user_created_automatically_is_saved_with_the_name_of_its_monitor()
+        {
+            ApplicationSettings.IsDesignMode = false;
+            LookupsLoaded<StoredMonitorUsers>();
+            var add = new StoredMonitorUsers();
+
+            add.AuoCreateCertMonitorUser(Guid.NewGuid(), Guid.NewGuid(), true, MonitorUserDao.Monitor);
+
+            Assert.Equal(new object[] { "Bio-Monitor" }, add.Saved.ToArray());
+        }
     }
 }

@@ -273,6 +273,7 @@ namespace Midetec.eCLib.SCM
                 {
                     var drUser = dt.Rows[0];
                     drUser["PK_CertMonitor"] = drCMB["PK_CertMonitor"];
+                    drUser["CertMonitor"] = drCMB.FieldI<string>("CertMonitor", null);
                     drUser["AllowMonitoring"] = drCMB["AllowMonitoring"];
                     // AutoMonitoring starts out copied from AllowMonitoring, not from a column of
                     // its own.
