@@ -40,8 +40,8 @@ namespace ValnoVio.DocumentManager.DataLib {
 
         GetDaten(new string[] { fkDocument.ToString() });
 
-        // An empty key is replaced with a new Guid. A null keyItem is passed through here but
-        // would fail later when keyItem.Key is read.
+        // An empty key is replaced with a new Guid. Without a keyItem the history row gets a new
+        // Guid of its own.
         if(keyItem != null)
           if(keyItem.Key == Guid.Empty)
             keyItem.Key = Guid.NewGuid();
@@ -71,7 +71,7 @@ namespace ValnoVio.DocumentManager.DataLib {
           }
 
           DataRow newHistoryRow = documentManagerHistoryDataTable.NewRow();
-          newHistoryRow["PK_DocumentHistory"] = keyItem.Key;
+          newHistoryRow["PK_DocumentHistory"] = keyItem != null ? keyItem.Key : Guid.NewGuid();
           newHistoryRow["FK_Document"] = documentManagerDataTable.Rows[0]["PK_Document"];
           newHistoryRow["Version"] = version;
           var filename = documentManagerDataTable.Rows[0].Field<string>("FileName");
