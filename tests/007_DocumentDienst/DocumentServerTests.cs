@@ -123,6 +123,19 @@ namespace Tests.DocumentDienstTests
                 gzip.Write(data, offset, count);
             return ms.ToArray();
         }
+
+        [Fact]
+        public void FileStreamAsyncEnumeratesEachPartOnceAndEnds()
+        {
+            File.WriteAllBytes(server.Folder + "teile.bin", new byte[] { 1, 2, 3, 4, 5 });
+            var parts = new DocumentDienst.FileStreamAsync(server.Folder, "teile.bin", 2);
+
+            var read = new System.Collections.Generic.List<byte[]>();
+            while (read.Count < 10 && parts.MoveNext())
+                read.Add(((MemoryStream)parts.Current).ToArray());
+
+            Assert.Equal(new[] { new byte[] { 1, 2 }, new byte[] { 3, 4 }, new byte[] { 5 } }, read);
+        }
     }
 
     public class DocumentLoggerFactoryTests

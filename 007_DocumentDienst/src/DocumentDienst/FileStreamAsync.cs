@@ -20,7 +20,8 @@ namespace DocumentDienst
             this.dataPartLength_ = dataPartLength;
 
             fileStream = File.Open(path + filename, FileMode.Open, FileAccess.Read);
-            CurrentPosition_ = 0;
+            // Before the first part, as an enumerator starts; MoveNext moves to the first part.
+            CurrentPosition_ = -dataPartLength_;
 
             // Vorcachen
             int DocumentLength = (int)fileStream.Length;
@@ -35,12 +36,12 @@ namespace DocumentDienst
         {
             this.CurrentPosition_ += dataPartLength_;
 
-            return true;
+            return this.CurrentPosition_ < buffer.Length;
         }
 
         public void Reset()
         {
-            this.CurrentPosition_ = 0;
+            this.CurrentPosition_ = -dataPartLength_;
         }
 
         public object Current
