@@ -48,5 +48,14 @@ namespace Tests.CypherLibTests
         {
             Assert.Equal(80, new PasswordChecker().CheckValue(password));
         }
+
+        // Any two of the four kinds are enough, not only neighbours in the list of kinds.
+        [Theory]
+        [InlineData("AB12CD34")]
+        [InlineData("ab#cd!ef")]
+        public void TwoOfFourKindsAcceptEveryPair(string password)
+        {
+            Assert.True(new PasswordConvention(8, 2).CheckPasswordConvention(password));
+        }
     }
 }

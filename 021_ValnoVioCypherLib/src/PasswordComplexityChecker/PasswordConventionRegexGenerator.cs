@@ -12,8 +12,8 @@ namespace ValnoVio.CypherLib.PasswordComplexityChecker
     public class PasswordConventionRegexGenerator
     {
         /// <summary>
-        /// The format string always has one alternative per kind, whatever lettergroups holds, and
-        /// Shift indexes lettergroups with it.
+        /// The format string has one alternative per kind, whatever lettergroups holds (two more
+        /// when two of four kinds are required), and Shift indexes lettergroups with it.
         /// </summary>
         private static int absoluteCategoriesNumber = 4;
         private string[] lettergroups;
@@ -254,17 +254,17 @@ namespace ValnoVio.CypherLib.PasswordComplexityChecker
             string lengthTag = "." + OPENBCURLYRACKET + this.passwordLength.ToString() + ","
                 + CLOSECURLYBRACKET;
 
-            // For 3 required kinds this is 12 pattern slots, filled as objects[j*4+i] =
-            // Matrix[i,j].
-            int stringParamterLength = absoluteCategoriesNumber * this.mustMatchCategoriesNumber;
+            // For 3 required kinds this is 12 pattern slots, filled as objects[i*3+j] =
+            // Matrix[i,j], in the order of the placeholders.
+            int stringParamterLength = calculator.Matrix.GetLength(0) * this.mustMatchCategoriesNumber;
 
             object[] objects = new object[stringParamterLength + 1];
 
             int current = 0;
 
-            for (int j = 0; j < this.mustMatchCategoriesNumber; j++)
+            for (int i = 0; i < calculator.Matrix.GetLength(0); i++)
             {
-                for (int i = 0; i < absoluteCategoriesNumber; i++)
+                for (int j = 0; j < this.mustMatchCategoriesNumber; j++)
                 {
                     objects[current] = calculator.Matrix[i, j];
 
@@ -272,7 +272,7 @@ namespace ValnoVio.CypherLib.PasswordComplexityChecker
                 }
             }
 
-            // Index 4n holds the length tag, matching the trailing "{4n}" placeholder.
+            // The last index holds the length tag, matching the trailing placeholder.
             objects[stringParamterLength] = lengthTag;
 
             return objects;
@@ -280,7 +280,8 @@ namespace ValnoVio.CypherLib.PasswordComplexityChecker
 
         /// <summary>
         /// For n = 3 the format is "({0}{1}{2}|{3}{4}{5}|{6}{7}{8}|{9}{10}{11}){12}". That is four
-        /// alternatives of n lookaheads each, followed by the length tag.
+        /// alternatives of n lookaheads each, followed by the length tag. For four kinds with
+        /// n = 2 two more alternatives hold the pairs that are not neighbours.
         /// </summary>
         private void BuildFormatString(ref Calculator calculator)
         {
@@ -288,17 +289,21 @@ namespace ValnoVio.CypherLib.PasswordComplexityChecker
 
             int current = 0;
 
-            string[,] calculatedMatrix = new string[absoluteCategoriesNumber, this.mustMatchCategoriesNumber];
+            // The windows of n neighbouring kinds cover every choice of n kinds but the pairs two
+            // apart, which four kinds with n = 2 also need.
+            int alternatives = absoluteCategoriesNumber + (this.lettergroups.Length == 4 && this.mustMatchCategoriesNumber == 2 ? 2 : 0);
 
-            for (int i = 0; i < absoluteCategoriesNumber; i++)
+            string[,] calculatedMatrix = new string[alternatives, this.mustMatchCategoriesNumber];
+
+            for (int i = 0; i < alternatives; i++)
             {
                 for (int j = 0; j < this.mustMatchCategoriesNumber; j++)
                 {
                     formatString.Append(OPENBCURLYRACKET + current + CLOSECURLYBRACKET);
 
-                    // Matrix[i,j] holds the kind found n positions along from kind i, wrapping
-                    // around the list.
-                    calculatedMatrix[i, j] = this.Shift(i,j);
+                    // Matrix[i,j] holds the kind found j positions along from kind i, wrapping
+                    // around the list; for the pairs two apart 2j positions along.
+                    calculatedMatrix[i, j] = i < absoluteCategoriesNumber ? this.Shift(i, j) : this.Shift(i - absoluteCategoriesNumber, 2 * j);
 
                     current++;                    
                 }
@@ -310,7 +315,7 @@ namespace ValnoVio.CypherLib.PasswordComplexityChecker
             formatString.Remove(formatString.Length - 1, 1);
 
             formatString.Append(CLOSEBRACKET + OPENBCURLYRACKET 
-                + (absoluteCategoriesNumber*this.mustMatchCategoriesNumber) +
+                + (alternatives*this.mustMatchCategoriesNumber) +
                 CLOSECURLYBRACKET);
 
             calculator.FormatStringBuilder = formatString;
