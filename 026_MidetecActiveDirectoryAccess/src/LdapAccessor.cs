@@ -16,7 +16,7 @@ namespace Midetec.ActiveDirectoryAccess
         /// <summary>
         /// Constants
         /// </summary>
-        private const string DOMAINDNS = "domainDNS";
+        private const string CONTAINER = "container";
         /// <summary>
         /// Schema class names compared against DirectoryEntry.SchemaClassName in CheckDomainPath.
         /// </summary>
@@ -366,7 +366,7 @@ namespace Midetec.ActiveDirectoryAccess
                     else
                     {
                         // Without an OU, the CN=Users path is checked instead and must report the
-                        // domainDNS schema class to pass.
+                        // container schema class to pass.
                         string ldapString = GetLdapStringWithUserCN();
 
                         if (username_ == string.Empty && password_ == string.Empty)
@@ -374,7 +374,7 @@ namespace Midetec.ActiveDirectoryAccess
                         else
                             entry = new DirectoryEntry(ldapString, username_, password_, AuthenticationTypes.Secure);
 
-                        if (entry.SchemaClassName == DOMAINDNS)
+                        if (entry.SchemaClassName == CONTAINER)
                             return true;
                         return false;
                     }

@@ -256,5 +256,11 @@ namespace Tests.ActiveDirectoryAccessTests
 
             Assert.Equal(new[] { "a", "b" }, new ObjectConverter<Group>().Convert(view).Select(g => g.Name).ToArray());
         }
+
+        [Fact]
+        public void CheckDomainPath_AcceptsTheUsersContainerWithoutAnOrganisationUnit()
+        {
+            Assert.True(Access().CheckDomainPath());
+        }
     }
 }
