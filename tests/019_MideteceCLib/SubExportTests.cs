@@ -180,5 +180,35 @@ namespace Tests.ECLibSub
                 }
             Assert.True(File.Exists(other));
         }
+
+        /// <summary>Keeps the name of each table in the order the tables are saved.</summary>
+        class DwhSaveOrder : DataAccessLayerBase.DataAccessBaseObject
+        {
+            readonly List<string> saved;
+            public DwhSaveOrder(List<string> saved) { this.saved = saved; }
+            public override void Update(DataTable daten) { saved.Add(daten?.TableName); }
+        }
+
+        class Dwh : Midetec.eCLib.Dwh.DwhAdmin
+        {
+            public readonly List<string> Saved = new List<string>();
+            protected override IDataAccessLayerBase.IDataAccessObject getDataAccessObject(string name, bool tran) { return new DwhSaveOrder(Saved); }
+        }
+
+        [Fact]
+        public void Warehouse_columns_are_saved_before_the_relation_and_index_columns_that_name_them()
+        {
+            IDataAccessLayerBase.ApplicationSettings.IsDesignMode = false;
+            BusinessLayerBase.BusinessBaseObject.Ticket = new BusinessLayerBase.Authentication.TicketExt(Guid.NewGuid(), "de-DE");
+            Midetec.eCLib.MetadatenBroker.CheckMetadaten(typeof(Dwh).FullName);
+            var dwh = new Dwh();
+            foreach (string table in new[] { "DwhColumn", "DwhTableIndexColumn", "DwhTableRelationColumn" })
+                dwh.DsDaten.Tables.Add(table);
+
+            dwh.Update();
+
+            int column = dwh.Saved.IndexOf("DwhColumn");
+            Assert.True(column < dwh.Saved.IndexOf("DwhTableIndexColumn") && column < dwh.Saved.IndexOf("DwhTableRelationColumn"), string.Join(", ", dwh.Saved));
+        }
     }
 }

@@ -773,13 +773,13 @@ namespace Midetec.eCLib.Dwh
 				daoPack.Update(DT_DwhPackage);
 				daoModulePack.Update(DT_DwhModulePackage);
 				daoTable.Update(DT_DwhTable);
+				daoColumn.Update(DT_DwhColumn);
 				daoAss.Update(DT_DwhAssertion);
 				daoRef.Update(DT_DwhTableRef);
 				daoIndex.Update(DT_DwhTableIndex);
 				daoIndexCol.Update(DT_DwhTableIndexColumn);
 				daoRelation.Update(DT_DwhTableRelation);
 				daoRelationCol.Update(DT_DwhTableRelationColumn);
-				daoColumn.Update(DT_DwhColumn);
 				daoTrans.Update(DT_DwhTransformation);
 				daoTransProp.Update(DT_DwhTransformationProperty);
 				CommitTran();
