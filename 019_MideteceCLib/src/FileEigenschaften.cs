@@ -109,16 +109,19 @@ namespace Midetec.eCLib
                 IDataAccessObject daoFileEigenschaftenKategorien = getDataAccessObject("FileEigenschaftenKategorien", true);
                 IDataAccessObject daoFileEigenschaftenMail = getDataAccessObject("FileEigenschaftenPerson", true);
 
+                BeginnTran();
                 // Index 0 is the FileEigenschaften table as long as it was the first table merged
                 // into DsDaten.
                 daoFileEigenschaften.Update(DsDaten.Tables[0]);
                 daoFileEigenschaftenKategorien.Update(DsDaten.Tables["Kategorien"]);
                 // The table is found by name, so the mail query must return a table named
-                // "FileEigenschaftenPerson"; the three writes run without a transaction.
+                // "FileEigenschaftenPerson"; the three writes run in one transaction.
                 daoFileEigenschaftenMail.Update(DsDaten.Tables["FileEigenschaftenPerson"]);
+                CommitTran();
             }
             catch (Exception ex)
             {
+                RollBackTran();
                 throw ex;
             }
         }

@@ -780,5 +780,31 @@ namespace Tests.ECLibTop
             string[] calls = Calls(() => export.prepareExport(Guid.NewGuid(), Guid.NewGuid(), new System.IO.FileInfo("export.xml")));
             Assert.StartsWith("exec eCert_ExportExportParameter@Sel", calls[0]);
         }
+
+        /// <summary>Keeps, for each table saved, whether the save ran inside the object's transaction.</summary>
+        class PropertiesStore : DataAccessBaseObject
+        {
+            readonly List<bool> inTransaction;
+            public PropertiesStore(List<bool> inTransaction) { this.inTransaction = inTransaction; }
+            public override void Update(DataTable daten) { inTransaction.Add(Trans != null && Trans.IsInTransaction); }
+        }
+
+        class FileProperties : FileEigenschaften
+        {
+            public readonly List<bool> InTransaction = new List<bool>();
+            protected override IDataAccessObject getDataAccessObject(string name, bool t1) { return new PropertiesStore(InTransaction) { Trans = t1 ? Trans : null }; }
+        }
+
+        [Fact]
+        public void The_properties_of_a_file_its_categories_and_mails_are_saved_in_one_transaction()
+        {
+            var file = Bo<FileProperties>();
+            foreach (string table in new[] { "FileEigenschaften", "Kategorien", "FileEigenschaftenPerson" })
+                file.DsDaten.Tables.Add(table);
+
+            file.Update();
+
+            Assert.Equal(new[] { true, true, true }, file.InTransaction);
+        }
     }
 }
