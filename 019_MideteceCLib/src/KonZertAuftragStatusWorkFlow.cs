@@ -233,8 +233,9 @@ namespace Midetec.eCLib
                 DataTable dtRef = DsDaten.Tables["LeitfadenVersionenZuKDL"];
                 // Sorted by version, so for a guideline listed more than once the first row in
                 // that order wins; the dictionary drops later duplicates, which would otherwise
-                // break the primary key.
-                var arr = dtRef.Select("", "LeitfadenVersion");
+                // break the primary key. Without any service no versions were loaded and the
+                // lookup table stays empty.
+                var arr = dtRef == null ? new DataRow[0] : dtRef.Select("", "LeitfadenVersion");
                 Dictionary<System.Guid, string> versionList = new Dictionary<Guid, string>();
                 DataTable dtVersion = new DataTable("hilLeitfaden");
                 var dcPk = new DataColumn("PK_Leitfaden", typeof(Guid));

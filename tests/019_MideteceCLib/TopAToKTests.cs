@@ -806,5 +806,41 @@ namespace Tests.ECLibTop
 
             Assert.Equal(new[] { true, true, true }, file.InTransaction);
         }
+
+        /// <summary>Serves a workflow whose one row has no service; the other tables come with such a row too.</summary>
+        class WorkflowDao : DataAccessBaseObject
+        {
+            readonly string name;
+            public WorkflowDao(string name) { this.name = name; }
+            public override DataTable GetDaten(params string[] param)
+            {
+                var dt = new DataTable(name);
+                dt.Columns.Add("FK_Konzertdienstleistung", typeof(Guid));
+                dt.Rows.Add(DBNull.Value);
+                return dt;
+            }
+        }
+
+        class Workflow : KonZertAuftragStatusWorkFlow
+        {
+            protected override IDataAccessObject getDataAccessObject(string name) { return new WorkflowDao(name); }
+        }
+
+        [Fact]
+        public void The_web_application_loads_a_workflow_none_of_whose_rows_has_a_service()
+        {
+            var workflow = Bo<Workflow>();
+            ApplicationSettings.AppMode = ApplicationMode.Web;
+            try
+            {
+                workflow.GetDaten(Guid.NewGuid(), Guid.NewGuid(), KontrollModusEnum.Kontrolle, false);
+
+                Assert.Empty(workflow.DsDaten.Tables["hilLeitfaden"].Rows);
+            }
+            finally
+            {
+                ApplicationSettings.AppMode = ApplicationMode.Client;
+            }
+        }
     }
 }
