@@ -210,5 +210,11 @@ namespace Tests.ECLibSub
             int column = dwh.Saved.IndexOf("DwhColumn");
             Assert.True(column < dwh.Saved.IndexOf("DwhTableIndexColumn") && column < dwh.Saved.IndexOf("DwhTableRelationColumn"), string.Join(", ", dwh.Saved));
         }
+
+        [Fact]
+        public void An_empty_value_list_parameter_is_set_to_null_in_the_export_query()
+        {
+            Assert.Equal("null", new WerteListeBase().GetValueAsSQLString(""));
+        }
     }
 }

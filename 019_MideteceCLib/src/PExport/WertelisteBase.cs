@@ -66,11 +66,11 @@ namespace Midetec.eCLib.PExport
             {
                 return null;
             }
-            // For empty input FK_St is empty, so the result is an empty string rather than "null".
+            // For empty input FK_St is empty, so the result is the SQL null keyword.
             int st;
             if (dWert.FK_St != String.Empty &&
                 !int.TryParse(dWert.FK_St, NumberStyles.Integer, CultureInfo.InvariantCulture, out st)) return null;
-            return dWert.FK_St;
+            return dWert.FK_St == String.Empty ? "null" : dWert.FK_St;
         }
 
         /// <summary>
