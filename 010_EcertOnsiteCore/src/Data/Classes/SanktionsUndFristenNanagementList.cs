@@ -128,7 +128,7 @@ namespace Ecert.Onsite.Core.Data.Classes {
                     DataViewRowState.CurrentRows);
 
                     var merge = abw.MergeFristen;
-                    var mergeGroup = Guid.Empty;
+                    var mergeGroup = abw.FK_MergeGroup;
                     var mergeIndex = abw.GroupIndex;
 
                     if (merge && !mergeUsed.Contains(mergeGroup)) {
