@@ -146,5 +146,31 @@ namespace Tests.SharedTests
             i.daten.ResetData();
             Assert.Null(i.daten.KontrolleChecklisteTree);
         }
+
+        [Fact]
+        public void RefillingTheNavigationTreeKeepsTheSelectedNode()
+        {
+            // The order with two categories of one point each, as the tree source lists them.
+            Guid auftrag = Guid.NewGuid(), kat1 = Guid.NewGuid(), kat2 = Guid.NewGuid();
+            var tree = Table(new DataSet(), "Tree", "PK_Tree:g FK_Vorgaenger:g EintragIndex:i ImageIndex:i KontrolleTree_Caption:s FilterMatch:i ErfGrad:d Leitfaden:s Kriterienart:s Aktiv:b AktivCMWF:b InaktiveAnzeigen:b");
+            tree.Rows.Add(kat1, auftrag, 0, 0, "1 Hygiene", 0, DBNull.Value, "Bio", "", true, true, false);
+            tree.Rows.Add(Guid.NewGuid(), kat1, 1, 0, "1.1 Hände gewaschen", 0, DBNull.Value, "Bio", "", true, true, false);
+            tree.Rows.Add(kat2, auftrag, 2, 0, "2 Lager", 0, DBNull.Value, "Bio", "", true, true, false);
+            tree.Rows.Add(Guid.NewGuid(), kat2, 3, 0, "2.1 Boden sauber", 0, DBNull.Value, "Bio", "", true, true, false);
+            var view = new ValnoVio.Shared.Checkliste.View.ChecklisteTreeView(new Dictionary<string, string>());
+            var filter = new KonZertChecklisteFilterData();
+            using (var form = new System.Windows.Forms.Form())
+            {
+                var nav = new System.Windows.Forms.TreeView();
+                form.Controls.Add(nav);
+                form.Show();
+                view.FillTree(tree, nav, new Dictionary<Guid, bool>(), filter, auftrag);
+                nav.SelectedNode = view.FindNode(kat2);
+
+                view.FillTree(tree, nav, new Dictionary<Guid, bool>(), filter, auftrag);
+
+                Assert.Equal(kat2.ToString(), nav.SelectedNode.Name);
+            }
+        }
     }
 }

@@ -102,21 +102,21 @@ namespace ValnoVio.Shared.Checkliste.View
             KonZertChecklisteFilterData FilterData,
             Guid PK_KonZertSammelAuftrag)
         {
+            string selKey = null;
+
+            // The selection is remembered only while no filter text is set, so it returns when the
+            // filter is removed. It is read before the tree is cleared, which drops it.
+            if (tvKontrolleCheckliste_Nav.SelectedNode != null && FilterData.FilterText == null)
+            {
+                selKey = tvKontrolleCheckliste_Nav.SelectedNode.Name;
+            }
+
             // The inactive map, the tree and the key lookup are rebuilt from scratch, so all three
             // must be cleared together.
             inaktiveNodes.Clear();
             tvKontrolleCheckliste_Nav.BeginUpdate();
             tvKontrolleCheckliste_Nav.Nodes.Clear();
             nodeDictionary.Clear();
-
-            string selKey = null;
-
-            // The selection is remembered only while no filter text is set, so it returns when the
-            // filter is removed.
-            if (tvKontrolleCheckliste_Nav.SelectedNode != null && FilterData.FilterText == null)
-            {
-                selKey = tvKontrolleCheckliste_Nav.SelectedNode.Name;
-            }
 
             if (dt != null && dt.Rows.Count > 0)
             {
