@@ -44,5 +44,19 @@ namespace Tests.OnsiteUI
                 Assert.Equal("ValueOrNull", string.Join(";", notices));
             }
         }
+
+        [Fact]
+        public void AnExtendedTextBoxDrawsItsBorderInTheColourSetOnIt()
+        {
+            // The border is drawn by the text box it extends, in that text box's colour.
+            using (var form = new Form())
+            {
+                var box = new MidetecTextBoxExtended { BorderStyle = BorderStyle.FixedSingle };
+                form.Controls.Add(box);
+                form.Show();
+                box.BorderColor = System.Drawing.Color.Red;
+                Assert.Equal(System.Drawing.Color.Red, ((MidetecTextBox)box).BorderColor);
+            }
+        }
     }
 }

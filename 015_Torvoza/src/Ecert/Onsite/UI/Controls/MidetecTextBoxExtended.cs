@@ -69,7 +69,6 @@ namespace Ecert.Onsite.UI.Controls
         }
 
 
-        private Color _borderColor = SystemColors.ControlDark;
         /// <summary>
         /// Gets or sets the color of the border.
         /// </summary>
@@ -77,8 +76,8 @@ namespace Ecert.Onsite.UI.Controls
         [DefaultValue(typeof(Color), "ControlDark")]
         public Color BorderColor
         {
-            get { return _borderColor; }
-            set { _borderColor = value; }
+            get { return base.BorderColor; }
+            set { base.BorderColor = value; }
         }
 
 
