@@ -171,6 +171,37 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
                     measures[measures.Rows.Fixed, "Massnahme_Text"], measures[measures.Rows.Fixed, "JaNein"],
                     dependentShown, dependentShownOnAnswer, grid.Rows[PointRow(grid, "1.3")].Visible);
             }
+
+            /// <summary>
+            /// A deadline applied to point 1.2 whose measure link is that of the point's measure,
+            /// which was deleted before (marked deleted as the saved order keeps it): whether the
+            /// deleted measure took the deadline, and how many measures that count carry it.
+            /// </summary>
+            private static void ChecklistImportDeadline(HostForm host)
+            {
+                Timer cancelling = CancelMessageBoxes();
+                InspectionOrderForm form = OpenFromList(host, WriteOrder());
+                var page = Page<KonZertChecklistPage>(form, "Checkliste");
+                var grid = Field<C1FlexGrid>(page, "grdKontrolleCheckliste");
+                grid.Row = PointRow(grid, "1.2");
+                DataSet ds = form.InspectionOrder.Storage.Data;
+                DataTable measures = Ensure(ds, "KontrolleCheckListeZuAbweichungMassnahme", "FK_FristenManagementImported", typeof(Guid), "FK_FristVon", typeof(Guid),
+                    "FristVonDatum", typeof(DateTime), "PK_KontrolleCheckListeZuAbweichung", typeof(Guid), "Modus", typeof(int), "Fristen", typeof(bool), "FK_FristenMassnahmeKey", typeof(Guid));
+                DataRow deleted = measures.Rows[0];
+                deleted["__RowStatus"] = 3;
+                DataTable template = Ensure(ds, "KontrolleChecklisteFristCreateOnsite", "PK_Kontrolle", typeof(Guid), "JaNein", typeof(int), "FK_StKontrollErgebnis", typeof(int));
+                template.PrimaryKey = new[] { template.Columns["PK_Kontrolle"] };
+                template.Rows.Add(deleted["FK_Kontrolle"], 0, 1);
+                DataTable deadlines = Table(new DataSet(), "FristenManagementHist", "PK_FristenManagement", typeof(Guid), "ID_CheckListeZuAbweichungZuMassnahme", typeof(Guid),
+                    "FK_STKontrollErgebnis", typeof(int), "AbweichungText", typeof(string), "MassnahmeText", typeof(string), "Wiederholung", typeof(bool), "FK_Sanktionsstufe", typeof(Guid),
+                    "Punkte", typeof(decimal), "Zeiteinheit", typeof(int), "MaxDatum", typeof(DateTime), "FK_FristVon", typeof(Guid), "FristVonDatum", typeof(DateTime),
+                    "MassnahmenBegruendung", typeof(string), "MassnahmeBeschreibung", typeof(string), "Erfuellungsmethode", typeof(string), "Anmerkung", typeof(string), "FristVerantwortlich", typeof(int));
+                DataRow deadline = deadlines.Rows.Add(Guid.NewGuid(), deleted["ID_CheckListeZuAbweichungZuMassnahme"], 0, "Lager verschmutzt", "Lager reinigen");
+                typeof(KonZertChecklistPage).GetMethod("ImportFristRows", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { new[] { deadline } });
+                cancelling.Stop();
+                Answer(deleted["FK_FristenManagementImported"] is DBNull,
+                    measures.Select("__RowStatus <> 3 and FK_FristenManagementImported = '" + deadline["PK_FristenManagement"] + "'").Length);
+            }
         }
 
         [Fact]
@@ -179,6 +210,12 @@ namespace Tests.EcertOnsiteModulesInspectionOrder
             // Saved, closed; the point's first result ticked; its one measure, chosen; the point
             // depending on it hidden until it is answered, shown after, and still after reopening.
             Assert.Equal("True;True;1;1;Lager reinigen;1;False;True;True", RunProgram("ChecklistEdit"));
+        }
+
+        [Fact]
+        public void ADeadlineAppliedToAPointWhoseLinkedMeasureWasDeletedGoesToANewMeasure()
+        {
+            Assert.Equal("True;1", RunProgram("ChecklistImportDeadline"));
         }
     }
 }

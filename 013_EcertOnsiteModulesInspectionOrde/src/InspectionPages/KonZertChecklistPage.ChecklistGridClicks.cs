@@ -383,9 +383,9 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
                 dtAbwMass = objKonZertCheckliste.SetToAbweichungMassnahme(currentPK_Node, false, false);
                 if (string.IsNullOrEmpty(dtAbwMass.DefaultView.RowFilter))
                 {
-                    // Rows whose __RowStatus is 3 are kept out of the default view, so the lookup
-                    // of existing deviations and measures below only matches rows that still
-                    // count. Any filter the table already has is kept and combined with this one.
+                    // Rows whose __RowStatus is 3 are kept out of the default view, as they are
+                    // out of the lookup of existing deviations and measures below. Any filter the
+                    // table already has is kept and combined with this one.
                     dtAbwMass.DefaultView.RowFilter = "__RowStatus <> 3";
                 }
                 else
@@ -416,8 +416,9 @@ namespace Ecert.Onsite.Modules.InspectionOrder.InspectionPages
                     }
 
                     // Matches are limited to the current checklist row, so an entry imported for
-                    // another point is never reused here.
-                    filter = filter + $" and (FK_KontrolleCheckliste = '{currentPK_KontrolleCheckListe}')";
+                    // another point is never reused here, and to rows whose __RowStatus is not 3:
+                    // Select does not apply the default view's filter.
+                    filter = filter + $" and (FK_KontrolleCheckliste = '{currentPK_KontrolleCheckListe}') and __RowStatus <> 3";
 
                     DataRow[] existingDR = dtAbwMass.Select(filter);
 
